@@ -1,0 +1,22 @@
+namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Commands
+{
+    using Telranix.SolneVo.PhotoStudio.Core.AggregationEvents;
+    using Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.ViewModels;
+    using Prism.Events;
+    using Prism.Ioc;
+
+    /// <summary>
+    /// Asks the image navigator to zoom so the picture fills the view; publishes with no payload.
+    /// </summary>
+    public class ZoomToFillCommand : RemoveBgCommand
+    {
+        public ZoomToFillCommand(RemoveBackgroundViewModel vm) : base(vm)
+        {
+        }
+
+        public override void Execute(object parameter)
+        {
+            ContainerLocator.Container.Resolve<IEventAggregator>().GetEvent<ImageNavigatorZoomToFillEvent>().Publish();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services;
+
+/// <summary>
+/// Base for entries that differ only by their derived type.
+/// </summary>
+public abstract class ImageHistoryItem
+{
+    protected ImageHistoryItem()
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
+{
+    public class ArtificialIntelligenceSettings
+    {
+        /// <summary>
+        /// This is the directory that the factory searches for "removebg.model".
+        /// </summary>
+        public string ModelsDirectoryPath
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using Telranix.SolneVo.DesignSurface;
+using Telranix.SolneVo.DesignSurface.Tools;
+using Telranix.SolneVo.Imaging;
+using Telranix.SolneVo.Math;
+using Telranix.SolneVo.PhotoStudio.Modules.Erase.Properties;
+using Telranix.SolneVo.Shapes;
+
+namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors;
+
+/// <summary>
+/// Pan behaviour for the erase tools; adds nothing of its own, so all handling comes from
+/// EraseToolBehavior.
+/// </summary>
+public class PanBehavior : EraseToolBehavior
+{
+    public PanBehavior(ToolBehaviorContext toolContext)
+        : base(toolContext)
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace App.Metadata;
+
+/// <summary>
+/// Data points to a buffer of Length bytes.
+/// </summary>
+internal struct DataBlob
+{
+    public ThreadKey ThreadId;
+    
+    public IntPtr Data;
+    
+    public int Length;
+}

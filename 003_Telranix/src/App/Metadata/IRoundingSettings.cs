@@ -1,0 +1,21 @@
+using Telranix.SolneVo.Controls;
+
+namespace App.Metadata;
+
+/// <summary>
+/// Gets and sets the radius and the algorithm through explicit accessor methods.
+/// </summary>
+internal interface IRoundingSettings
+{
+	[System.Runtime.CompilerServices.SpecialName]
+	double GetRadius();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	void SetRadius(double p0);
+
+	[System.Runtime.CompilerServices.SpecialName]
+	RoundingAlgorithm GetAlgorithm();
+
+	[System.Runtime.CompilerServices.SpecialName]
+	void SetAlgorithm(RoundingAlgorithm p0);
+}

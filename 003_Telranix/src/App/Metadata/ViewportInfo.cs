@@ -1,0 +1,17 @@
+using System;
+
+namespace App.Metadata;
+
+/// <summary>
+/// Field order sets the memory layout, so keep it as it is.
+/// </summary>
+internal struct ViewportInfo
+{
+    public DataHeader Header;
+
+    public int Width;
+
+    public uint Flags;
+
+    public int Offset;
+}

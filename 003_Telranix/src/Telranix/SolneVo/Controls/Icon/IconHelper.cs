@@ -1,0 +1,65 @@
+using System;
+using System.Reflection;
+using App.Metadata;
+
+namespace Telranix.SolneVo.Controls.Icon
+{
+    [Obsolete("Please, use don't use this!")]
+    public static class SvgIconTypeExtensions
+    {
+        /// <summary>
+        /// Returns null when the value has no matching named field or when that field has no
+        /// PackSource attribute.
+        /// </summary>
+        public static Uri GetSource(this SvgIconType iconType)
+        {
+            Type type = iconType.GetType();
+            Assembly assembly = type.Assembly;
+            FieldInfo field = type.GetField(iconType.ToString());
+            string text = (field != null) ? field.GetCustomAttribute<PackSourceAttribute>()?.PackPath : null;
+            if (text == null)
+            {
+                return null;
+            }
+            // The attribute's path is resolved under Resources/SvgIcons in the assembly that
+            // defines the enum.
+            return new Uri(string.Format("pack://application:,,,/{0};component/Resources/SvgIcons/{1}", assembly, text));
+        }
+    }
+}
+
+namespace App.Metadata
+{
+    /// <summary>
+    /// A SvgIcon attribute
+    /// </summary>
+    /// <seealso cref="System.Attribute" />
+    [AttributeUsage(AttributeTargets.Field)]
+    [Obsolete("Please, use don't use this!")]
+    internal sealed class PackSourceAttribute : Attribute
+    {
+        /// <summary>
+        /// The file name
+        /// </summary>
+        private readonly string fileName;
+
+        /// <summary>
+        /// The file name is stored exactly as given and is later placed at the end of the pack URI.
+        /// </summary>
+        public PackSourceAttribute(string fileName)
+        {
+            this.fileName = fileName;
+        }
+
+        /// <summary>
+        /// Gets the file name.
+        /// </summary>
+        public string PackPath
+        {
+            get
+            {
+                return fileName;
+            }
+        }
+    }
+}

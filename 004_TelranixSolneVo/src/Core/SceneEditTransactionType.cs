@@ -1,0 +1,13 @@
+namespace Telranix.SolneVo.Core
+{
+    /// <summary>
+    /// Normal is the default value.
+    /// </summary>
+    public enum SceneEditTransactionType
+    {
+        Normal,
+        AutoCommitting,
+        AutoCancelling,
+        NestedInAutoClosing
+    }
+}

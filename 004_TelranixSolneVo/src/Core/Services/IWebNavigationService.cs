@@ -1,0 +1,7 @@
+namespace Telranix.SolneVo.Core.Services
+{
+    public interface IWebNavigationService
+    {
+        void NavigateToUrl(string url);
+    }
+}

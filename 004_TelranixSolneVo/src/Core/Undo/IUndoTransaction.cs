@@ -1,0 +1,13 @@
+using System;
+namespace Telranix.SolneVo.Core.Undo
+{
+    /// <summary>
+    /// Ends with either Commit or Cancel, and disposing it releases the transaction.
+    /// </summary>
+    public interface IUndoTransaction : IDisposable
+    {
+        IUndoUnitContainer Container { get; }
+        void Cancel();
+        void Commit();
+    }
+}

@@ -1,0 +1,12 @@
+namespace Telranix.SolneVo.Core.Undo
+{
+    /// <summary>
+    /// Kinds of change to an undo stack.
+    /// </summary>
+    public enum UndoStackChangeType
+    {
+        NodeAdded,
+        NodeRemoved,
+        StackCleared
+    }
+}

@@ -1,0 +1,18 @@
+using Telranix.SolneVo.Core.DataModel;
+using Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.DataModel;
+using Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.ViewModels;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Views;
+
+public partial class AdjustmentsView : Grid
+{
+	/// <summary>
+	/// Code-behind for the adjustments panel; its behaviour is in the markup.
+	/// </summary>
+	public AdjustmentsView()
+	{
+		InitializeComponent();
+	}
+}

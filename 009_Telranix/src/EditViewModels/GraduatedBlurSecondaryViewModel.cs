@@ -1,0 +1,18 @@
+using Prism.Events;
+using Telranix.SolneVo.DesignSurface.Tools;
+using Telranix.SolneVo.Documents;
+using Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels.Tools.GraduatedBlur;
+namespace EditViewModels
+{
+	/// <summary>
+	/// Secondary graduated blur panel; it behaves exactly like the base class and adds nothing of
+	/// its own.
+	/// </summary>
+	internal class GraduatedBlurSecondaryViewModel : GraduatedBlurViewModelAbstract
+	{
+		public GraduatedBlurSecondaryViewModel(IViewService viewService, ToolManager toolManager, IEventAggregator eventAggregator) : base(viewService, toolManager, eventAggregator)
+		{
+
+		}
+	}
+}

@@ -1,0 +1,542 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Packaging;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.Windows.Shapes;
+using Telranix.SolneVo.Controls;
+using Telranix.SolneVo.Controls.Helpers;
+using Telranix.SolneVo.Core;
+using Telranix.SolneVo.Core.DataModel;
+using Telranix.SolneVo.DesignSurface;
+using Telranix.SolneVo.DesignSurface.Models;
+using Telranix.SolneVo.Documents;
+using Telranix.SolneVo.Imaging;
+using Telranix.SolneVo.PhotoStudio.Core.Models;
+using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel;
+using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels;
+using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views;
+using EventArgs = System.EventArgs;
+using Path = System.IO.Path;
+using Size = System.Windows.Size;
+
+namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;
+
+public class PhotomontageDocument : PhotoStudioDocument
+{
+	private static readonly Version _currentVersion;
+
+	private BitmapSource _source;
+
+	private BitmapSource _thumb;
+
+	public static Version CurrentVersion
+	{
+		get
+		{
+			return _currentVersion;
+		}
+	}
+
+	public RootDocumentNode RootNode { get; private set; }
+
+	public PhotomontageDocument(IDesignerContext designerContext, string fileName)
+		: base(designerContext, fileName)
+	{
+	}
+
+	public PhotomontageDocument(IDesignerContext designerContext, BitmapSource source, BitmapSource thumb, string fileName)
+		: base(designerContext, fileName)
+	{
+		_source = source;
+		_thumb = thumb;
+	}
+
+	public override IDocumentView CreateDefaultView()
+	{
+		PhotomontageView photomontageView = new PhotomontageView(new PhotomontageViewModel(this, _source, _thumb));
+		// The source and thumbnail are handed over only once; a second view gets nulls.
+		_source = (_thumb = null);
+		return photomontageView;
+	}
+
+	/// <summary>
+	/// Builds a single white page of the given size, filled by one memory image bound to the main
+	/// image path; rendering code relies on the page being the first root child.
+	/// </summary>
+	internal void GenerateDefaultTemplate(int width, int height)
+	{
+		RootNode = DocumentNodeFactory.CreateInstance<RootDocumentNode>();
+		RootNode.TemplateId = TemplateDataItem.SpecialID;
+		PageDocumentNode pageDocumentNode = DocumentNodeFactory.CreateInstance<PageDocumentNode>();
+		RootNode.Children.Add(pageDocumentNode);
+		pageDocumentNode.Background = Brushes.White;
+		pageDocumentNode.Width = width;
+		pageDocumentNode.Height = height;
+		MemoryImageDocumentNode memoryImageDocumentNode = DocumentNodeFactory.CreateInstance<MemoryImageDocumentNode>();
+		pageDocumentNode.Children.Add(memoryImageDocumentNode);
+		memoryImageDocumentNode.Path = ImageDocumentNode.MainImage;
+		memoryImageDocumentNode.Width = width;
+		memoryImageDocumentNode.Height = height;
+	}
+
+	public override bool Save()
+	{
+		return SaveDocument(base.Path, saveAsTemplate: false);
+	}
+
+	public bool SaveAsTemplate(string fileName)
+	{
+		return SaveDocument(fileName, saveAsTemplate: true);
+	}
+
+	private bool SaveDocument(string fileName, bool saveAsTemplate)
+	{
+		CancelEventArgs cancelEventArgs = new CancelEventArgs(false);
+		OnSaving(cancelEventArgs);
+		if (cancelEventArgs.Cancel)
+		{
+			return false;
+		}
+		bool flag = false;
+		// The document is written to a sibling temporary file first, so a failure while writing
+		// leaves the existing file untouched.
+		string text = fileName + ".temporary";
+		if (File.Exists(fileName) && (File.GetAttributes(fileName) & FileAttributes.ReadOnly) != 0)
+		{
+			throw new UnauthorizedAccessException(string.Format(System.Globalization.CultureInfo.CurrentCulture, "Document is readonly", fileName));
+		}
+		try
+		{
+			DirectoryInfo directory = new FileInfo(text).Directory;
+			if (!Directory.Exists(Path.GetDirectoryName(text)))
+			{
+				directory.Create();
+			}
+			using Stream stream = new FileStream(text, FileMode.Create);
+			if (saveAsTemplate)
+			{
+				SaveCoreAsTemplate(stream);
+			}
+			else
+			{
+				SaveCore(stream);
+			}
+			flag = true;
+		}
+		finally
+		{
+			if (base.Container != null)
+			{
+				base.Container.BeginDocumentSave(this);
+			}
+			try
+			{
+				if (flag)
+				{
+					bool flag2 = false;
+					DateTime creationTime = DateTime.Now;
+					try
+					{
+						// The old file is deleted before the move because File.Move throws when
+						// the target exists; its creation time is kept and restored after the
+						// move.
+						if (File.Exists(fileName))
+						{
+							creationTime = File.GetCreationTime(fileName);
+							flag2 = true;
+							File.SetAttributes(fileName, FileAttributes.Normal);
+							File.Delete(fileName);
+						}
+					}
+					catch (IOException)
+					{
+					}
+					File.Move(text, fileName);
+					if (flag2)
+					{
+						File.SetCreationTime(fileName, creationTime);
+					}
+				}
+				else if (File.Exists(text))
+				{
+					File.Delete(text);
+				}
+			}
+			finally
+			{
+				if (base.Container != null)
+				{
+					base.Container.DocumentSaveCompleted(this, flag);
+				}
+			}
+		}
+		// Reached only when no exception escaped; a failed write propagates and leaves the dirty
+		// state as it was.
+		base.SourceIsDirty = false;
+		UndoService.SetClean();
+		OnSaved(EventArgs.Empty);
+		_modulesCleaned = true;
+		OnIsDirtyChanged(EventArgs.Empty);
+		return !cancelEventArgs.Cancel;
+	}
+
+	protected override void SaveCore(Stream stream)
+	{
+		SaveCore(stream, saveAsTemplate: false);
+	}
+
+	private void SaveCoreAsTemplate(Stream stream)
+	{
+		SaveCore(stream, saveAsTemplate: true);
+	}
+
+	private void AddFileToPackageIfNotExists(Package package, string fileName, string partType, byte[] bytes)
+	{
+		Uri uri = PackUriHelper.CreatePartUri(new Uri(fileName, UriKind.Relative));
+		if (package.PartExists(uri))
+		{
+			return;
+		}
+		PackagePart packagePart = package.CreatePart(uri, partType);
+		using Stream stream = packagePart.GetStream();
+		stream.Write(bytes, 0, bytes.Length);
+	}
+
+	private void CopyPartIfNotExists(Package package, string sourcePackageName, Uri partUri)
+	{
+		if (package.PartExists(partUri))
+		{
+			return;
+		}
+		using Package package2 = Package.Open(sourcePackageName, FileMode.Open, FileAccess.Read);
+		if (!package2.PartExists(partUri))
+		{
+			return;
+		}
+		PackagePart part = package2.GetPart(partUri);
+		PackagePart packagePart = package.CreatePart(partUri, part.ContentType);
+		using Stream stream = part.GetStream(FileMode.Open, FileAccess.Read);
+		using Stream stream2 = packagePart.GetStream();
+		stream.CopyTo(stream2);
+	}
+
+	private void SaveCore(Stream stream, bool saveAsTemplate)
+	{
+		Dictionary<string, string> dictionary = new Dictionary<string, string>();
+		using Package package = Package.Open(stream, FileMode.Create);
+		if (saveAsTemplate)
+		{
+			// A template must stand alone, so every referenced media file is copied into the
+			// package and its path rewritten to "package:<name>".
+			IEnumerable<MediaDocumentNode> obj = from e in RootNode.GetDescendants()
+				where e is MediaDocumentNode
+				select (e as MediaDocumentNode);
+			foreach (MediaDocumentNode item in obj)
+			{
+				if (item is EmbeddedImageDocumentNode embeddedImageDocumentNode)
+				{
+					// Already embedded media are copied part by part from the package they came
+					// from; a part missing there is silently skipped.
+					CopyPartIfNotExists(package, embeddedImageDocumentNode.PackageFullName, embeddedImageDocumentNode.PartUri);
+				}
+				else if (item is EmbeddedMetafileDocumentNode embeddedMetafileDocumentNode)
+				{
+					CopyPartIfNotExists(package, embeddedMetafileDocumentNode.PackageFullName, embeddedMetafileDocumentNode.PartUri);
+				}
+				else
+				{
+					if (!(item is MemoryImageDocumentNode memoryImageDocumentNode))
+					{
+						if (item is MetafileDocumentNode)
+						{
+							string fullPath = DataItem.GetFullPath(item.Path, MetafileDataItem.SearchPaths);
+							string text2 = Path.GetFileName(item.Path).Replace(".link", "");
+							// Dictionary.Add throws on a second node with the same path, which
+							// aborts the template save.
+							dictionary.Add(item.Path, "package:" + text2);
+							AddFileToPackageIfNotExists(package, text2, "image/svg+xml", File.ReadAllBytes(fullPath));
+						}
+						else
+						{
+							if (!(item is ImageDocumentNode))
+							{
+								continue;
+							}
+							string fullPath2 = DataItem.GetFullPath(item.Path, PropDataItem.SearchPaths);
+							string text3 = Path.GetFileName(item.Path).Replace(".link", "");
+							dictionary.Add(item.Path, "package:" + text3);
+							// Any extension other than png is stored as image/jpeg.
+							AddFileToPackageIfNotExists(package, text3, fullPath2.IsMatchExtension("png") ? "image/png" : "image/jpeg", File.ReadAllBytes(fullPath2));
+						}
+						continue;
+					}
+					string path = memoryImageDocumentNode.Path;
+					// A memory image with no path is left out of the package and keeps its node
+					// unchanged.
+					if (path != null)
+					{
+						string fileName = Path.GetFileName(path);
+						dictionary.Add(memoryImageDocumentNode.Path, "package:" + fileName);
+						AddFileToPackageIfNotExists(package, fileName, path.IsMatchExtension("png") ? "image/png" : "image/jpeg", File.ReadAllBytes(path));
+					}
+				}
+			}
+		}
+		Uri uri = PackUriHelper.CreatePartUri(new Uri("content.xml", UriKind.Relative));
+		using (Stream stream2 = package.CreatePart(uri, "text/xml").GetStream())
+		{
+			RootNode.Version = CurrentVersion;
+			string text4 = XamlWriter.Save(RootNode);
+			if (saveAsTemplate)
+			{
+				string value = Guid.NewGuid().ToString();
+				string value2 = Guid.NewGuid().ToString();
+				string value3 = Guid.NewGuid().ToString();
+				text4 = text4.Replace("EmbeddedImageDocumentNode", value);
+				text4 = text4.Replace("EmbeddedMetafileDocumentNode", value2);
+				text4 = text4.Replace("MemoryImageDocumentNode", value3);
+				// Rename order matters: the three Embedded/Memory names are swapped to GUID
+				// placeholders first, because "ImageDocumentNode" and "MetafileDocumentNode" are
+				// substrings of them and would otherwise be rewritten twice.
+				text4 = text4.Replace("ImageDocumentNode", "EmbeddedImageDocumentNode");
+				text4 = text4.Replace("MetafileDocumentNode", "EmbeddedMetafileDocumentNode");
+				// Memory images are restored as EmbeddedImageDocumentNode too, since their bytes
+				// were written into the package above.
+				text4 = text4.Replace(value3, "EmbeddedImageDocumentNode");
+				text4 = text4.Replace(value, "EmbeddedImageDocumentNode");
+				text4 = text4.Replace(value2, "EmbeddedMetafileDocumentNode");
+				foreach (KeyValuePair<string, string> item2 in dictionary)
+				{
+					// Only exact Path="..." attributes are rewritten, so a path that XamlWriter
+					// escapes differently stays unchanged.
+					text4 = text4.Replace("Path=\"" + item2.Key + "\"", "Path=\"" + item2.Value + "\"");
+				}
+			}
+			using StreamWriter streamWriter = new StreamWriter(stream2);
+			streamWriter.Write(text4);
+		}
+		// Thumbnail rendered at 256 px with embedded images loaded at 512 px; encoding failures
+		// are swallowed so the save still succeeds, leaving an empty thumbnail part.
+		BitmapSource source = GenerateBitmap(new ImageLength(ImageLengthType.Pixel, 256.0, fitToDocument: true), new ImageLength(ImageLengthType.Pixel, 512.0, fitToDocument: true));
+		if (source != null)
+		{
+			uri = PackUriHelper.CreatePartUri(new Uri("main_thumbnail.jpg", UriKind.Relative));
+			using Stream stream3 = package.CreatePart(uri, "image/jpeg").GetStream();
+			try
+			{
+				JpegBitmapEncoder jpegBitmapEncoder = new JpegBitmapEncoder();
+				// The converted bitmap is copied into a WriteableBitmap before JPEG encoding.
+				WriteableBitmap source2 = new WriteableBitmap(source);
+				jpegBitmapEncoder.Frames.Add(BitmapFrame.Create(source2));
+				jpegBitmapEncoder.Save(stream3);
+			}
+			catch (Exception)
+			{
+			}
+		}
+	}
+
+	public BitmapSource GenerateBitmap(ImageLength documentSize, ImageLength embeddedImagesSize)
+	{
+		// Assumes the first child of the root is the page, as created by GenerateDefaultTemplate.
+		PageDocumentNode pageDocumentNode = (PageDocumentNode)RootNode.Children[0];
+		FixedDocumentLoader fixedDocumentLoader = new FixedDocumentLoader();
+		FrameworkElement frameworkElement = pageDocumentNode.ConvertToUIElement(fixedDocumentLoader) as Canvas;
+		fixedDocumentLoader.Load(embeddedImagesSize);
+		BitmapSource bitmapSource = Render(frameworkElement, documentSize);
+		bitmapSource.Freeze();
+		// Pages with a transparent background keep alpha as Bgra32; opaque ones drop it to Rgb24.
+		IppFormatConvertedBitmap ippFormatConvertedBitmap = new IppFormatConvertedBitmap(bitmapSource, pageDocumentNode.Background.IsTransparent() ? PixelFormats.Bgra32 : PixelFormats.Rgb24);
+		ippFormatConvertedBitmap.Freeze();
+		return ippFormatConvertedBitmap;
+	}
+
+	public BitmapSource GenerateBitmapAndThumb(ImageLength documentSize, ImageLength embeddedImagesSize, ImageLength thumbSize, out ThumbnailBitmap thumb, bool drawWatermark = false)
+	{
+		PageDocumentNode pageDocumentNode = (PageDocumentNode)RootNode.Children[0];
+		FixedDocumentLoader fixedDocumentLoader = new FixedDocumentLoader();
+		FrameworkElement frameworkElement = pageDocumentNode.ConvertToUIElement(fixedDocumentLoader) as Canvas;
+		fixedDocumentLoader.Load(embeddedImagesSize);
+		if (drawWatermark)
+		{
+			BitmapImage arg = new BitmapImage(UriHelper.MakePackUri("Resources/watermark.png", Assembly.GetEntryAssembly()));
+			ImageBrush obj = new ImageBrush(arg)
+			{
+				TileMode = TileMode.Tile,
+				ViewportUnits = BrushMappingMode.Absolute
+			};
+			obj.Viewport = new Rect(0.0, 0.0, arg.PixelWidth, arg.PixelHeight);
+			ImageBrush fill = obj;
+			Rectangle element = new Rectangle
+			{
+				Fill = fill,
+				Width = frameworkElement.Width,
+				Height = frameworkElement.Height
+			};
+			((Panel)frameworkElement).Children.Add(element);
+		}
+		BitmapSource bitmapSource = Render(frameworkElement, documentSize);
+		BitmapSource source = Render(frameworkElement, thumbSize);
+		bitmapSource.Freeze();
+		bitmapSource = new IppFormatConvertedBitmap(bitmapSource, pageDocumentNode.Background.IsTransparent() ? PixelFormats.Bgra32 : PixelFormats.Rgb24);
+		bitmapSource.Freeze();
+		source.Freeze();
+		source = new IppFormatConvertedBitmap(source, pageDocumentNode.Background.IsTransparent() ? PixelFormats.Bgra32 : PixelFormats.Rgb24);
+		source.Freeze();
+		// The thumbnail records the full image's pixel size and 96 dpi.
+		thumb = new ThumbnailBitmap(source, bitmapSource.PixelWidth, bitmapSource.PixelHeight, 96.0, 96.0);
+		return bitmapSource;
+	}
+
+	public BitmapSource Render(FrameworkElement canvas, ImageLength documentSize)
+	{
+		// Canvas size is rounded and clamped to at least 1 px, since RenderTargetBitmap cannot
+		// have a zero dimension.
+		int num = (int)Math.Max(1.0, Math.Round(canvas.Width));
+		int num2 = (int)Math.Max(1.0, Math.Round(canvas.Height));
+		documentSize.ComputeSize(num, num2, out var width, out var height);
+		// When the requested size differs, a Viewbox scales the canvas; the child is detached
+		// afterwards so the canvas can be parented again.
+		if (num != width || num2 != height)
+		{
+			Viewbox viewbox = new Viewbox();
+			viewbox.Child = canvas;
+			RenderTargetBitmap renderTargetBitmap = new RenderTargetBitmap(width, height, 96.0, 96.0, PixelFormats.Default);
+			RenderOptions.SetBitmapScalingMode(viewbox, BitmapScalingMode.HighQuality);
+			viewbox.Measure(new Size(width, height));
+			viewbox.Arrange(new Rect(0.0, 0.0, width, height));
+			renderTargetBitmap.Render(viewbox);
+			renderTargetBitmap.Freeze();
+			viewbox.Child = null;
+			return renderTargetBitmap;
+		}
+		RenderTargetBitmap renderTargetBitmap2 = new RenderTargetBitmap(width, height, 96.0, 96.0, PixelFormats.Default);
+		canvas.Measure(new Size(width, height));
+		canvas.Arrange(new Rect(0.0, 0.0, width, height));
+		renderTargetBitmap2.Render(canvas);
+		renderTargetBitmap2.Freeze();
+		return renderTargetBitmap2;
+	}
+
+	static PhotomontageDocument()
+	{
+		_currentVersion = new Version("1.0.0.0");
+	}
+}
+
+public static class PolygonGeometrySource
+{
+	/// <summary>
+	/// Angle in degrees, clockwise from the top, mapped into the unit square: 0 gives (0.5, 0), 90
+	/// gives (1, 0.5).
+	/// </summary>
+	internal static Point PolarToXY(double angle)
+	{
+		double num = angle * Math.PI / 180.0;
+		return new Point(0.5 + 0.5 * Math.Sin(num), 0.5 - 0.5 * Math.Cos(num));
+	}
+
+	internal static Point NormToPixel(Rect bounds, Point normBasedPoint)
+	{
+		return new Point(bounds.X + normBasedPoint.X * bounds.Width, bounds.Y + normBasedPoint.Y * bounds.Height);
+	}
+
+	internal static Point PolarToPixel(double angle, Rect bounds)
+	{
+		Point normBasedPoint = PolarToXY(angle);
+		return NormToPixel(bounds, normBasedPoint);
+	}
+
+	/// <summary>
+	/// Without a stroke, or with a NaN or infinite thickness, no space is reserved.
+	/// </summary>
+	internal static double ComputeHalfStroke(Brush stroke, double strokeThickness)
+	{
+		if (stroke != null && !double.IsNaN(strokeThickness) && !double.IsInfinity(strokeThickness))
+		{
+			return Math.Abs(strokeThickness) / 2.0;
+		}
+		return 0.0;
+	}
+
+	internal static Rect ScaleRect(this Rect r, double scaleX, double scaleY)
+	{
+		Point point = r.Center();
+		double num = r.Width * scaleX;
+		double num2 = r.Height * scaleY;
+		return new Rect(point.X - num / 2.0, point.Y - num2 / 2.0, num, num2);
+	}
+
+	internal static Rect ScaleRect(this Rect r, double scale)
+	{
+		return r.ScaleRect(scale, scale);
+	}
+
+	public static Rect GetLogicalBounds(Rect layoutBounds, Brush stroke, double strokeThickness)
+	{
+		// Shrinks the layout bounds by half the stroke on every side so the stroke stays inside
+		// them.
+		double num = 0.0 - ComputeHalfStroke(stroke, strokeThickness);
+		layoutBounds.Inflate(num, num);
+		return layoutBounds;
+	}
+
+	public static PathGeometry CreateGeometry(Rect logicalBounds, int pointCount, double innerRadius)
+	{
+		// Point count is clamped to 3..100 and inner radius to 0..1; an inner radius of 1 yields a
+		// plain polygon.
+		int num = Math.Max(3, Math.Min(100, pointCount));
+		double num2 = 360.0 / (double)num;
+		double num3 = Math.Max(0.0, Math.Min(1.0, innerRadius));
+		Point[] array;
+		if (num3 < 1.0)
+		{
+			// Inner vertices are scaled by cos(pi/n), so innerRadius 1 would place them on the
+			// outer edges; for 5 points and radius 0.5, scale is 0.5 x 0.809 = 0.405.
+			double num4 = Math.Cos(Math.PI / (double)num);
+			double num5 = num3 * num4;
+			double num6 = num2 / 2.0;
+			array = new Point[num * 2];
+			Rect bounds = logicalBounds.ScaleRect(num5);
+			for (int i = 0; i < num; i++)
+			{
+				double num7 = num2 * (double)i;
+				array[i * 2] = PolarToPixel(num7, logicalBounds);
+				// Inner points sit halfway between outer points, alternating outer and inner to
+				// form the star.
+				array[i * 2 + 1] = PolarToPixel(num7 + num6, bounds);
+			}
+		}
+		else
+		{
+			array = new Point[num];
+			for (int j = 0; j < num; j++)
+			{
+				double angle = num2 * (double)j;
+				array[j] = PolarToPixel(angle, logicalBounds);
+			}
+		}
+		PathGeometry pathGeometry = new PathGeometry();
+		PathFigure pathFigure = new PathFigure
+		{
+			IsClosed = true,
+			IsFilled = true
+		};
+		pathGeometry.Figures.Add(pathFigure);
+		pathFigure.StartPoint = array[0];
+		PolyLineSegment polyLineSegment = new PolyLineSegment();
+		for (int k = 1; k < array.Length; k++)
+		{
+			polyLineSegment.Points.Add(array[k]);
+		}
+		pathFigure.Segments.Add(polyLineSegment);
+		return pathGeometry;
+	}
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Windows;
+using System.Windows.Media.Imaging;
+
+namespace Telranix.SolneVo.Imaging.BitmapSources;
+
+public class BM3DDenoisedBitmap : ChainedBitmap
+{
+	private float _filterStrength;
+
+	public override int DesiredBorder => 50;
+
+	public BM3DDenoisedBitmap(BitmapSource source, double h)
+		: base(source)
+	{
+		_filterStrength = (float)h;
+	}
+
+	/// <summary>
+	/// Only the Y plane is denoised, while U and V pass through unchanged. Conversion and filtering
+	/// cover the 50-pixel border so the filter has context at the block edges.
+	/// </summary>
+	protected override void CopyPixelsCore(Int32Rect sourceRect, nint buffer, int bufferSize, int stride)
+	{
+		int desiredBorder = DesiredBorder;
+		IppImage ippImage = IppImage.Create(Source, sourceRect, desiredBorder, IppFormat.ippFormat_8u_C3, IppChannelOrder.RGB);
+		IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, fHasBufferOwnership: true, "1");
+		IppImage ippImage3 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, fHasBufferOwnership: true, "1");
+		IppImage ippImage4 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, fHasBufferOwnership: true, "1");
+		IPP.RGBToYUV_8u_C3P3R(ippImage, ippImage.Stride, new nint[3] { ippImage2, ippImage3, ippImage4 }, ippImage2.Stride, ippImage.BoundsWithBorder);
+		IppImage ippImage5 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, fHasBufferOwnership: true, "1");
+		// BM3D writes into a separate plane, because the original Y plane is freed immediately
+		// after this call.
+		CV.BM3D(ippImage2, ippImage2.Stride, ippImage5, ippImage5.Stride, CV.CV_8UC1, ippImage2.BoundsWithBorder, _filterStrength);
+		ippImage2.Dispose();
+		// This reads only the Bounds of the already disposed plane, which share the size and
+		// border of the other planes. Its pixel data is not touched.
+		IPP.YUVToRGB_8u_P3C3R(new nint[3] { ippImage5, ippImage3, ippImage4 }, ippImage5.Stride, ippImage, ippImage.Stride, ippImage2.Bounds);
+		ippImage5.Dispose();
+		ippImage3.Dispose();
+		ippImage4.Dispose();
+		// The RGB image is rewritten in place, and only its inner area, without the border, is
+		// copied to the caller's buffer.
+		ippImage.ConvertPixels(ippImage.Bounds, buffer, bufferSize, stride, IPP.GetIppFormat(Format), Format.IsRGB());
+		ippImage.Dispose();
+	}
+
+	public new DenoisedBitmap Clone()
+	{
+		return (DenoisedBitmap)base.Clone();
+	}
+
+	public new DenoisedBitmap CloneCurrentValue()
+	{
+		return (DenoisedBitmap)base.CloneCurrentValue();
+	}
+
+	protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
+	{
+		base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
+		DenoisedBitmap denoisedBitmap = (DenoisedBitmap)sourceBitmap;
+	}
+}

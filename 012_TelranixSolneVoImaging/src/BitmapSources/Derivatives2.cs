@@ -1,0 +1,298 @@
+using System;
+using System.Windows;
+
+namespace Telranix.SolneVo.Imaging.BitmapSources;
+
+public class Derivatives2 : IDisposable
+{
+	private readonly float[] _falloffTable;
+
+	private readonly float[] _gainTable;
+
+	private float _flatnessComplement;
+
+	private float _noiseThreshold;
+
+	internal IppImage _bigBuffer1;
+
+	internal IppImage _bigBuffer2;
+
+	internal IppImage _bigBuffer3;
+
+	internal IppImage _bigBuffer4;
+
+	internal IppImage _bigBuffer5;
+
+	internal IppImage _bigBuffer6;
+
+	internal IppImage _smallBuffer1;
+
+	internal IppImage _smallBuffer2;
+
+	internal IppImage _workMask;
+
+	private static readonly float[] ThresholdLow = new float[7] { 16f, 6f, 4f, 2f, 1f, 0.5f, 0.1f };
+
+	private static readonly float[] GainLow = new float[7] { 8f, 7.5f, 7f, 5f, 3f, 2f, 1f };
+
+	private static readonly float[] GainExponentLow = new float[7] { 6f, 5.5f, 5f, 4.5f, 4f, 3f, 2f };
+
+	private static readonly float[] FalloffExponentLow = new float[7] { 4f, 4f, 3.5f, 2.5f, 1.5f, 1.2f, 1f };
+
+	private static readonly float[] ThresholdHigh = new float[7] { 12f, 5f, 2.5f, 1f, 0.5f, 0.1f, 0.01f };
+
+	private static readonly float[] GainHigh = new float[7] { 8f, 7f, 5f, 3f, 2f, 1f, 1f };
+
+	private static readonly float[] GainExponentHigh = new float[7] { 6f, 5f, 4.5f, 4f, 3f, 2f, 2f };
+
+	private static readonly float[] FalloffExponentHigh = new float[7] { 4f, 3.5f, 2.5f, 1.5f, 1.2f, 1f, 1f };
+
+	public nint WorkMaskBuffer => GetSmallBufferRoi(_workMask);
+
+	private int _sizeX;
+
+	private int _sizeY;
+
+	private System.Windows.Int32Thickness _borderInMem;
+
+	private int _bigBufferStride;
+
+	private int _smallBufferStride;
+
+	private int _sourceBufferStride;
+
+	private nint _sourceBuffer;
+
+	private int _sourcePitch;
+
+	private System.float4[] _workArray1;
+
+	private System.float4[] _workArray2;
+
+	private System.float4[] _workArray3;
+
+	private System.float4[] _workArray4;
+
+	public int SizeX
+	{
+		get
+		{
+			return _sizeX;
+		}
+		private set
+		{
+			_sizeX = value;
+		}
+	}
+
+	public int SizeY
+	{
+		get
+		{
+			return _sizeY;
+		}
+		private set
+		{
+			_sizeY = value;
+		}
+	}
+
+	public System.Windows.Int32Thickness BorderInMem
+	{
+		get
+		{
+			return _borderInMem;
+		}
+		private set
+		{
+			_borderInMem = value;
+		}
+	}
+
+	public int BigBufferStride
+	{
+		get
+		{
+			return _bigBufferStride;
+		}
+		private set
+		{
+			_bigBufferStride = value;
+		}
+	}
+
+	public int SmallBufferStride
+	{
+		get
+		{
+			return _smallBufferStride;
+		}
+		private set
+		{
+			_smallBufferStride = value;
+		}
+	}
+
+	public int SourceBufferStride
+	{
+		get
+		{
+			return _sourceBufferStride;
+		}
+		private set
+		{
+			_sourceBufferStride = value;
+		}
+	}
+
+	public nint SourceBuffer
+	{
+		get
+		{
+			return _sourceBuffer;
+		}
+		private set
+		{
+			_sourceBuffer = value;
+		}
+	}
+
+	public int SourcePitch
+	{
+		get
+		{
+			return _sourcePitch;
+		}
+		private set
+		{
+			_sourcePitch = value;
+		}
+	}
+
+	public int SizeXIncludingBorder => SizeX + BorderInMem.Left + BorderInMem.Right;
+
+	public int SizeYIncludingBorder => SizeY + BorderInMem.Top + BorderInMem.Bottom;
+
+	public nint GetSmallBufferRoi(IppImage buffer)
+	{
+		return buffer.Buffer;
+	}
+
+	public nint GetBigBufferRoi(IppImage buffer)
+	{
+		return buffer.Buffer;
+	}
+
+	private void ComputeTables(float sharpness, float flatness)
+	{
+		if (sharpness < 0f)
+		{
+			sharpness = 0f;
+		}
+		else if (sharpness > 1f)
+		{
+			sharpness = 1f;
+		}
+		if (flatness < 0f)
+		{
+			flatness = 0f;
+		}
+		else if (flatness > 1f)
+		{
+			flatness = 1f;
+		}
+		// Sharpness 0.25 gives 4.5, so index 4, next index 5, weight 0.5. Sharpness 0 gives index
+		// 6, and Min keeps the next index at 6.
+		float num = (1f - sharpness) * 6f;
+		int num2 = (int)num;
+		num -= (float)num2;
+		int num3 = Math.Min(num2 + 1, 6);
+		_flatnessComplement = 1f - flatness;
+		// The result is purely the High table at flatness 1 and purely the Low table at 0.
+		float num4 = ThresholdLow[num2] * (1f - num) + ThresholdLow[num3] * num;
+		_noiseThreshold = ThresholdHigh[num2] * (1f - num) + ThresholdHigh[num3] * num;
+		_noiseThreshold = _noiseThreshold * flatness + num4 * (1f - flatness);
+		num4 = GainLow[num2] * (1f - num) + GainLow[num3] * num;
+		float num5 = GainHigh[num2] * (1f - num) + GainHigh[num3] * num;
+		num5 = num5 * flatness + num4 * (1f - flatness);
+		num4 = GainExponentLow[num2] * (1f - num) + GainExponentLow[num3] * num;
+		float num6 = GainExponentHigh[num2] * (1f - num) + GainExponentHigh[num3] * num;
+		num6 = num6 * flatness + num4 * (1f - flatness);
+		num4 = FalloffExponentLow[num2] * (1f - num) + FalloffExponentLow[num3] * num;
+		float num7 = FalloffExponentHigh[num2] * (1f - num) + FalloffExponentHigh[num3] * num;
+		num7 = num7 * flatness + num4 * (1f - flatness);
+		int i;
+		// The 1000 samples run from x = 0 to 0.999. The falloff is a smoothstep of 1 - x raised to
+		// the falloff exponent, and the gain is 1 + gain * x raised to the gain exponent.
+		for (i = 0; i < 1000; i++)
+		{
+			float num8 = (float)i / 1000f;
+			float num9 = 1f - num8;
+			if (num9 < 0f)
+			{
+				num9 = 0f;
+			}
+			num9 = num9 * num9 * (3f - 2f * num9);
+			num9 = (float)Math.Pow(num9, num7);
+			_falloffTable[i] = num9;
+			num9 = num8;
+			num9 = (float)Math.Pow(num9, num6);
+			num9 = 1f + num5 * num9;
+			_gainTable[i] = num9;
+		}
+	}
+
+	/// <summary>
+	/// Matches Derivatives except that the buffers are filled by the IPP routine instead of the
+	/// SSE2 one. The tables and buffer layout must stay in step between the two classes.
+	/// </summary>
+	public unsafe Derivatives2(int sizeSrcBlockX, int sizeSrcBlockY, nint buffer, int stride, int radius, System.Windows.Int32Thickness borderInMem, float sharpness, float flatness)
+	{
+		_noiseThreshold = 0.01f;
+		_workArray1 = new System.float4[25];
+		_workArray2 = new System.float4[25];
+		_workArray3 = new System.float4[25];
+		_workArray4 = new System.float4[25];
+		SizeX = sizeSrcBlockX;
+		SizeY = sizeSrcBlockY;
+		SourceBuffer = buffer;
+		SourceBufferStride = stride;
+		// The pitch is in float4 pixels, so the stride has to be a multiple of 16 bytes.
+		SourcePitch = SourceBufferStride / sizeof(System.float4);
+		BorderInMem = borderInMem;
+		_falloffTable = new float[1000];
+		_gainTable = new float[1000];
+		// This must run before the native call, which receives the computed _noiseThreshold
+		// instead of the 0.01 default.
+		ComputeTables(sharpness, flatness);
+		_bigBuffer1 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
+		_bigBuffer2 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
+		_bigBuffer3 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
+		_bigBuffer4 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
+		_bigBuffer5 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
+		_bigBuffer6 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
+		_smallBuffer2 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, fHasBufferOwnership: true, "1");
+		_workMask = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, fHasBufferOwnership: true, "1");
+		_smallBuffer1 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, fHasBufferOwnership: true, "1");
+		SmallBufferStride = _smallBuffer2.Stride;
+		BigBufferStride = _bigBuffer1.Stride;
+		// Each border side takes one byte of the packed value, so every side must lie between 0
+		// and 255.
+		uint num = (uint)(borderInMem.Left | (borderInMem.Top << 8) | (borderInMem.Right << 16) | (borderInMem.Bottom << 24));
+		Int32Size int32Size = new Int32Size(SizeX, SizeY);
+		IPP.XMImageCalcBuffers_32f_C4R(SourceBuffer, SourceBufferStride, ref int32Size, num, _bigBuffer1.Buffer, _bigBuffer2.Buffer, _bigBuffer3.Buffer, _bigBuffer4.Buffer, _bigBuffer5.Buffer, _bigBuffer6.Buffer, BigBufferStride, _smallBuffer1.Buffer, _smallBuffer2.Buffer, _workMask.Buffer, SmallBufferStride, _noiseThreshold);
+	}
+
+	public void Dispose()
+	{
+		_bigBuffer1.Dispose();
+		_bigBuffer2.Dispose();
+		_bigBuffer3.Dispose();
+		_bigBuffer4.Dispose();
+		_bigBuffer5.Dispose();
+		_bigBuffer6.Dispose();
+		_smallBuffer2.Dispose();
+		_workMask.Dispose();
+		_smallBuffer1.Dispose();
+	}
+}

@@ -1,0 +1,45 @@
+using System.Windows;
+using System.Windows.Media.Imaging;
+using Telranix.SolneVo.Imaging.Helpers;
+using Telranix.SolneVo.Math;
+
+namespace Telranix.SolneVo.Imaging.BitmapSources;
+
+/// <summary>
+/// The first argument is kept apart from the chained source; the second is the chained input.
+/// </summary>
+public class StyleTransferBitmap3 : ChainedBitmap
+{
+	private float _value;
+
+	private BitmapSource _dest;
+
+	protected StyleTransferBitmap3()
+	{
+	}
+
+	public StyleTransferBitmap3(BitmapSource dest, BitmapSource source, double value)
+		: base(source)
+	{
+		_value = (float)value;
+		_dest = dest;
+	}
+
+	public new StyleTransferBitmap3 Clone()
+	{
+		return (StyleTransferBitmap3)base.Clone();
+	}
+
+	public new StyleTransferBitmap3 CloneCurrentValue()
+	{
+		return (StyleTransferBitmap3)base.CloneCurrentValue();
+	}
+
+	/// <summary>
+	/// Only base state is copied; value and the kept bitmap are not carried over here.
+	/// </summary>
+	protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
+	{
+		base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
+	}
+}

@@ -1,0 +1,36 @@
+using System;
+
+namespace Telranix.SolneVo.Imaging.Lensfun
+{
+  public sealed class Fov1DistortionCorrector : DistortionCorrector
+  {
+    private float omega;
+    private float scale;
+    public Fov1DistortionCorrector(float omega) {
+      this.omega = omega;
+      // The scale maps a half-width coordinate of 0.5 back to 0.5. Omega = 0 makes tan zero and
+      // the scale infinite, which the guard below avoids.
+      this.scale = 0.5f / (float) Math.Tan((double) (omega / 2f));
+    }
+
+    public override void Undistort(ref float x, ref float y) {
+      // Omega near zero means no distortion, so the input is left unchanged.
+      if (this.omega <= 0.001f)
+        return;
+      x = (float) Math.Tan((double) (x * this.omega)) * this.scale;
+      y = (float) Math.Tan((double) (y * this.omega)) * this.scale;
+    }
+
+    public override LfDistortionModel Model {
+      get {
+        return LfDistortionModel.Fov1;
+      }
+    }
+
+    public override float[] Params {
+      get {
+        return new float[1] {this.omega};
+      }
+    }
+  }
+}

@@ -1,0 +1,9 @@
+namespace Telranix.SolneVo.Imaging.Memory
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class BufferUtil
+    {
+    }
+}

@@ -1,0 +1,19 @@
+namespace Telranix.SolneVo.Imaging
+{
+    public class MetadataProperty<T> : IMetadataProperty
+    {
+        public T Value { get; set; }
+
+        public string Description { get; set; }
+
+        public override string ToString()
+        {
+            // Strings are returned as they are; a null non-string value throws here.
+            return Value is not string
+                ? Value.ToString()
+                : (object)Value as string;
+        }
+
+        public object ValueAsObject => Value;
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Windows;
+
+namespace Telranix.SolneVo.Imaging
+{
+    public class PyramidLayerDownBitmap : ResizedBitmap
+    {
+        protected override void CopyPixelsCore(Int32Rect sourceRect, nint buffer, int bufferSize, int stride)
+        {
+            base.CopyPixelsCore(sourceRect, buffer, bufferSize, stride);
+            // Logs every requested rectangle to the console as a trace of pyramid reads.
+            Console.WriteLine($"PyramidLayerDown({PixelWidth}x{PixelHeight} => {sourceRect})");
+        }
+    }
+}

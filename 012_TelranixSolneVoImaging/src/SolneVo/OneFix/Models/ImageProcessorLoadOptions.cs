@@ -1,0 +1,8 @@
+namespace SolneVo.OneFix.Models;
+
+public class ImageProcessorLoadOptions
+{
+	public ImageProcessorLoadOptions()
+	{
+	}
+}

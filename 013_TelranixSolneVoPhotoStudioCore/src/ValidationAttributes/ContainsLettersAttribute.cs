@@ -1,0 +1,28 @@
+using System.ComponentModel.DataAnnotations;
+using System.Linq;
+
+namespace Telranix.SolneVo.PhotoStudio.Core.ValidationAttributes
+{
+	public class ContainsLettersAttribute : ValidationAttribute
+	{
+		/// <summary>
+		/// Non-string values, null included, fail; a string passes if any char.IsLetter is true.
+		/// </summary>
+		public override bool IsValid(object value)
+		{
+			if (!(value is string value2))
+			{
+				return false;
+			}
+			return value2.Any(char.IsLetter);
+		}
+
+		/// <summary>
+		/// Empty message, so the caller supplies its own wording.
+		/// </summary>
+		public override string FormatErrorMessage(string name)
+		{
+			return string.Empty;
+		}
+	}
+}

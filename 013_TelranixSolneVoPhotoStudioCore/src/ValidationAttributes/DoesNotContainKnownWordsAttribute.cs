@@ -1,0 +1,26 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace Telranix.SolneVo.PhotoStudio.Core.ValidationAttributes
+{
+	public class DoesNotContainKnownWordsAttribute : ValidationAttribute
+	{
+		/// <summary>
+		/// Non-strings fail; the check ignores case under invariant culture.
+		/// </summary>
+		public override bool IsValid(object value)
+		{
+			if (!(value is string value2))
+			{
+				return false;
+			}
+			// The "administrator" check is already covered by "admin" as a substring.
+			return !value2.Contains("admin", StringComparison.InvariantCultureIgnoreCase) && !value2.Contains("administrator", StringComparison.InvariantCultureIgnoreCase) && !value2.Contains("password", StringComparison.InvariantCultureIgnoreCase);
+		}
+
+		public override string FormatErrorMessage(string name)
+		{
+			return string.Empty;
+		}
+	}
+}

@@ -1,0 +1,14 @@
+namespace Telranix.SolneVo.PhotoStudio.Core.ViewModels
+{
+	/// <summary>
+	/// Export-specific progress args; same rules as the base, negative percentage means
+	/// indeterminate.
+	/// </summary>
+	public class ExportProgressEventArgs : ProgressEventArgs
+	{
+		public ExportProgressEventArgs(int percentage, object state)
+			: base(percentage, state)
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+using Telranix.SolneVo.Controls;
+using Telranix.SolneVo.Controls.Base;
+
+namespace Telranix.SolneVo.PhotoStudio.Core.Views;
+
+/// <summary>
+/// Interaction logic for ImageExportView.xaml
+/// </summary>
+public partial class ImageExportView : Form
+{
+    /// <summary>
+    /// Empty form window whose content comes from its XAML.
+    /// </summary>
+    public ImageExportView()
+    {
+        this.InitializeComponent();
+    }
+}

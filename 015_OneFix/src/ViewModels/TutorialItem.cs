@@ -1,0 +1,26 @@
+using SolneVo.Core.MVVM;
+using SolneVo.Core.Imaging;
+using System.Windows;
+using SolneVo.Core;
+using SolneVo.UI.Control;
+using OneFix.Helpers;
+using OneFix.Enums;
+using System.Windows.Controls;
+using SolneVo.Platform;
+
+namespace OneFix.ViewModels
+{
+    /// <summary>
+    /// Tutorial entry; it keeps the base thumbnail and metadata behaviour, and CanRemove stays
+    /// false, so the user cannot remove it.
+    /// </summary>
+    public class TutorialItem : PhotoItem
+    {
+        #region Constructors
+        public TutorialItem(string path)
+            : base(path)
+        {
+        }
+        #endregion
+    }
+}
