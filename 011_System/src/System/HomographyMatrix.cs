@@ -6,7 +6,6 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
-using Telranix.SolneVo.helpers;
 
 namespace System
 {

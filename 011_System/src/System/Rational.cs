@@ -388,10 +388,9 @@ namespace System
 		/// <param name="denominator">initial value of denominator</param>
 		public Rational(int numerator, int denominator)
 		{
-			// A zero or negative denominator negates both parts, so 3/-4 becomes -3/4 and -1/0
-			// stays (1,0) after negation; that is why NegativeInfinity is stored as (1,0) like
-			// PositiveInfinity.
-			if (denominator > 0)
+			// A negative denominator negates both parts, so 3/-4 becomes -3/4; a zero denominator
+			// keeps the numerator's sign, so -1/0 stays NegativeInfinity.
+			if (denominator >= 0)
 			{
 				_numerator = numerator;
 				_denominator = denominator;

@@ -53,8 +53,8 @@ namespace System
         [System.Runtime.TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
         public float3(float2 xy, float z)
         {
-            this.x = xy.x;
-            this.y = xy.y;
+            this.x = xy._x;
+            this.y = xy._y;
             this.z = z;
         }
 
@@ -62,8 +62,8 @@ namespace System
         public float3(float x, float2 yz)
         {
             this.x = x;
-            this.y = yz.x;
-            this.z = yz.y;
+            this.y = yz._x;
+            this.z = yz._y;
         }
 
         public float X
@@ -136,8 +136,8 @@ namespace System
             [System.Runtime.TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                x = value.x;
-                y = value.y;
+                x = value._x;
+                y = value._y;
             }
         }
 
@@ -152,8 +152,8 @@ namespace System
             [System.Runtime.TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                x = value.x;
-                z = value.y;
+                x = value._x;
+                z = value._y;
             }
         }
 
@@ -170,8 +170,8 @@ namespace System
             [System.Runtime.TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                y = value.x;
-                x = value.y;
+                y = value._x;
+                x = value._y;
             }
         }
 
@@ -195,8 +195,8 @@ namespace System
             [System.Runtime.TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                y = value.x;
-                z = value.y;
+                y = value._x;
+                z = value._y;
             }
         }
 
@@ -211,8 +211,8 @@ namespace System
             [System.Runtime.TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                z = value.x;
-                x = value.y;
+                z = value._x;
+                x = value._y;
             }
         }
 
@@ -227,8 +227,8 @@ namespace System
             [System.Runtime.TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                z = value.x;
-                y = value.y;
+                z = value._x;
+                y = value._y;
             }
         }
 

@@ -108,9 +108,9 @@ namespace System
         [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
         public float4(float3 xyz, float w)
         {
-            _x = xyz._x;
-            _y = xyz._y;
-            _z = xyz._z;
+            _x = xyz.x;
+            _y = xyz.y;
+            _z = xyz.z;
             _w = w;
         }
 
@@ -122,9 +122,9 @@ namespace System
         public float4(float x, float3 yzw)
         {
             _x = x;
-            _y = yzw._x;
-            _z = yzw._y;
-            _w = yzw._z;
+            _y = yzw.x;
+            _z = yzw.y;
+            _w = yzw.z;
         }
 
         /// <summary>
@@ -531,9 +531,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _x = value._x;
-                _y = value._y;
-                _z = value._z;
+                _x = value.x;
+                _y = value.y;
+                _z = value.z;
             }
         }
 
@@ -547,9 +547,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _x = value._x;
-                _y = value._y;
-                _w = value._z;
+                _x = value.x;
+                _y = value.y;
+                _w = value.z;
             }
         }
 
@@ -572,9 +572,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _x = value._x;
-                _z = value._y;
-                _y = value._z;
+                _x = value.x;
+                _z = value.y;
+                _y = value.z;
             }
         }
 
@@ -597,9 +597,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _x = value._x;
-                _z = value._y;
-                _w = value._z;
+                _x = value.x;
+                _z = value.y;
+                _w = value.z;
             }
         }
 
@@ -622,9 +622,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _x = value._x;
-                _w = value._y;
-                _y = value._z;
+                _x = value.x;
+                _w = value.y;
+                _y = value.z;
             }
         }
 
@@ -638,9 +638,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _x = value._x;
-                _w = value._y;
-                _z = value._z;
+                _x = value.x;
+                _w = value.y;
+                _z = value.z;
             }
         }
 
@@ -681,9 +681,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _y = value._x;
-                _x = value._y;
-                _z = value._z;
+                _y = value.x;
+                _x = value.y;
+                _z = value.z;
             }
         }
 
@@ -697,9 +697,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _y = value._x;
-                _x = value._y;
-                _w = value._z;
+                _y = value.x;
+                _x = value.y;
+                _w = value.z;
             }
         }
 
@@ -753,9 +753,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _y = value._x;
-                _z = value._y;
-                _x = value._z;
+                _y = value.x;
+                _z = value.y;
+                _x = value.z;
             }
         }
 
@@ -787,9 +787,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _y = value._x;
-                _z = value._y;
-                _w = value._z;
+                _y = value.x;
+                _z = value.y;
+                _w = value.z;
             }
         }
 
@@ -803,9 +803,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _y = value._x;
-                _w = value._y;
-                _x = value._z;
+                _y = value.x;
+                _w = value.y;
+                _x = value.z;
             }
         }
 
@@ -828,9 +828,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _y = value._x;
-                _w = value._y;
-                _z = value._z;
+                _y = value.x;
+                _w = value.y;
+                _z = value.z;
             }
         }
 
@@ -862,9 +862,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _z = value._x;
-                _x = value._y;
-                _y = value._z;
+                _z = value.x;
+                _x = value.y;
+                _y = value.z;
             }
         }
 
@@ -887,9 +887,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _z = value._x;
-                _x = value._y;
-                _w = value._z;
+                _z = value.x;
+                _x = value.y;
+                _w = value.z;
             }
         }
 
@@ -908,9 +908,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _z = value._x;
-                _y = value._y;
-                _x = value._z;
+                _z = value.x;
+                _y = value.y;
+                _x = value.z;
             }
         }
 
@@ -942,9 +942,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _z = value._x;
-                _y = value._y;
-                _w = value._z;
+                _z = value.x;
+                _y = value.y;
+                _w = value.z;
             }
         }
 
@@ -994,9 +994,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _z = value._x;
-                _w = value._y;
-                _x = value._z;
+                _z = value.x;
+                _w = value.y;
+                _x = value.z;
             }
         }
 
@@ -1010,9 +1010,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _z = value._x;
-                _w = value._y;
-                _y = value._z;
+                _z = value.x;
+                _w = value.y;
+                _y = value.z;
             }
         }
 
@@ -1053,9 +1053,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _w = value._x;
-                _x = value._y;
-                _y = value._z;
+                _w = value.x;
+                _x = value.y;
+                _y = value.z;
             }
         }
 
@@ -1069,9 +1069,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _w = value._x;
-                _x = value._y;
-                _z = value._z;
+                _w = value.x;
+                _x = value.y;
+                _z = value.z;
             }
         }
 
@@ -1094,9 +1094,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _w = value._x;
-                _y = value._y;
-                _x = value._z;
+                _w = value.x;
+                _y = value.y;
+                _x = value.z;
             }
         }
 
@@ -1119,9 +1119,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _w = value._x;
-                _y = value._y;
-                _z = value._z;
+                _w = value.x;
+                _y = value.y;
+                _z = value.z;
             }
         }
 
@@ -1144,9 +1144,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _w = value._x;
-                _z = value._y;
-                _x = value._z;
+                _w = value.x;
+                _z = value.y;
+                _x = value.z;
             }
         }
 
@@ -1160,9 +1160,9 @@ namespace System
             [TargetedPatchingOptOut("Performance critical to inline this type of method across NGen image boundaries")]
             set
             {
-                _w = value._x;
-                _z = value._y;
-                _y = value._z;
+                _w = value.x;
+                _z = value.y;
+                _y = value.z;
             }
         }
 

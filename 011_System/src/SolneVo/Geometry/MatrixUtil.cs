@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 
-namespace SolneVo.Geometry;
+namespace SolneVo.Mathematics;
 
 /// <summary>
 /// Matrix helpers that skip arithmetic according to the matrix type. Multiplication uses row-vector

@@ -115,6 +115,15 @@ namespace System.Colorimetry
             BuildTags();
         }
 
+        /// <summary>
+        /// Reads the profile from a file (.icc, .icm or a .cdmp colour device model).
+        /// </summary>
+        public ICCProfile(string fileName)
+            : this(File.ReadAllBytes(fileName))
+        {
+            this.FileName = fileName;
+        }
+
         private void BuildHeaders()
         {
             this.Size = (int)BitConverterBE.ToUInt32(profileBytes, 0);

@@ -173,7 +173,9 @@ namespace System.Colorimetry
                 if (nbe == 1)
                 {
                     bytesRead += 2;
-                    heCurve.m_Curve[0] = BitConverterBE.ToU8Fixed8Number(value, startIndex + 12);
+                    // Stored like the sampled entries (raw / 0xffff); Apply and IsIdentity
+                    // scale it back by 0xffff / 0x100 to the u8Fixed8 gamma.
+                    heCurve.m_Curve[0] = BitConverterBE.ToUInt16(value, startIndex + 12) / (float)0xffff;
                 }
                 else
                 {

@@ -23,6 +23,11 @@ namespace System.Windows
             End = end;
         }
 
+        public Line(double startX, double startY, double endX, double endY)
+            : this(new Point(startX, startY), new Point(endX, endY))
+        {
+        }
+
         #endregion
 
         #region Methods

@@ -41,6 +41,11 @@ public partial struct Segment : IFormattable
         _end    = end;
     }
 
+    public Segment(double startX, double startY, double endX, double endY)
+        : this(new Point(startX, startY), new Point(endX, endY))
+    {
+    }
+
     public static bool operator ==(Segment segment1, Segment segment2)
     {
         return segment1.Start == segment2.Start && segment1.End == segment2.End;

@@ -136,7 +136,7 @@ public static class VectorExtensions
     /// <summary>
     /// Equals -(v1 × v2) in the usual cross-product sign convention.
     /// </summary>
-    public static double PerpDot(Vector vector1, Vector vector2) => vector1.X * -vector2.Y + vector1.Y * vector2.X;
+    public static double PerpDot(this Vector vector1, Vector vector2) => vector1.X * -vector2.Y + vector1.Y * vector2.X;
 
     public static Vector Normal(Point point1, Point point2)
     {

@@ -316,7 +316,7 @@ namespace System.Windows.Media
                         break;
                     // Odd cycles mirror the wrapped time so the curve plays backwards on alternate
                     // cycles.
-                    time = this.EndTime - this.StartTime - time;
+                    time = this.EndTime - (time - this.StartTime);
                     break;
                 case EnvelopeBehavior.OffsetRepeat:
                     time = MathHelper.Range(time, this.StartTime, this.EndTime, out cycles);

@@ -1,0 +1,87 @@
+// Stands in for Prism.Commands (Prism Library): DelegateCommandBase, DelegateCommand and
+// DelegateCommand<T>.
+using System;
+using System.Threading;
+using System.Windows.Input;
+
+namespace Prism.Commands
+{
+    public abstract class DelegateCommandBase : ICommand
+    {
+        // CanExecuteChanged is raised on the context of the thread that made the command.
+        private readonly SynchronizationContext _synchronizationContext = SynchronizationContext.Current;
+
+        public virtual event EventHandler CanExecuteChanged;
+
+        protected virtual void OnCanExecuteChanged()
+        {
+            var handler = CanExecuteChanged;
+            if (handler == null)
+                return;
+            if (_synchronizationContext != null && _synchronizationContext != SynchronizationContext.Current)
+                _synchronizationContext.Post(_ => handler.Invoke(this, EventArgs.Empty), null);
+            else
+                handler.Invoke(this, EventArgs.Empty);
+        }
+
+        public void RaiseCanExecuteChanged() => OnCanExecuteChanged();
+
+        void ICommand.Execute(object parameter) => Execute(parameter);
+
+        bool ICommand.CanExecute(object parameter) => CanExecute(parameter);
+
+        protected abstract void Execute(object parameter);
+
+        protected abstract bool CanExecute(object parameter);
+    }
+
+    public class DelegateCommand : DelegateCommandBase
+    {
+        private readonly Action _executeMethod;
+        private readonly Func<bool> _canExecuteMethod;
+
+        public DelegateCommand(Action executeMethod)
+            : this(executeMethod, () => true)
+        {
+        }
+
+        public DelegateCommand(Action executeMethod, Func<bool> canExecuteMethod)
+        {
+            _executeMethod = executeMethod ?? throw new ArgumentNullException(nameof(executeMethod));
+            _canExecuteMethod = canExecuteMethod ?? throw new ArgumentNullException(nameof(canExecuteMethod));
+        }
+
+        public void Execute() => _executeMethod();
+
+        public bool CanExecute() => _canExecuteMethod();
+
+        protected override void Execute(object parameter) => Execute();
+
+        protected override bool CanExecute(object parameter) => CanExecute();
+    }
+
+    public class DelegateCommand<T> : DelegateCommandBase
+    {
+        private readonly Action<T> _executeMethod;
+        private readonly Func<T, bool> _canExecuteMethod;
+
+        public DelegateCommand(Action<T> executeMethod)
+            : this(executeMethod, _ => true)
+        {
+        }
+
+        public DelegateCommand(Action<T> executeMethod, Func<T, bool> canExecuteMethod)
+        {
+            _executeMethod = executeMethod ?? throw new ArgumentNullException(nameof(executeMethod));
+            _canExecuteMethod = canExecuteMethod ?? throw new ArgumentNullException(nameof(canExecuteMethod));
+        }
+
+        public void Execute(T parameter) => _executeMethod(parameter);
+
+        public bool CanExecute(T parameter) => _canExecuteMethod(parameter);
+
+        protected override void Execute(object parameter) => Execute(parameter == null ? default : (T)parameter);
+
+        protected override bool CanExecute(object parameter) => CanExecute(parameter == null ? default : (T)parameter);
+    }
+}
