@@ -61,7 +61,7 @@ public class AIProgressControl : ContentControl
 
 	private Pen[] allPens;
 
-	private Particle[] particles;
+	private LineParticle[] particles;
 
 	private DispatcherTimer stopSpeedTimer;
 
@@ -171,7 +171,7 @@ public class AIProgressControl : ContentControl
 		stopwatch = new Stopwatch();
 		random = new Random();
 		_appliedTemplate = true;
-		particles = new Particle[500];
+		particles = new LineParticle[500];
 		BuildPens();
 	}
 
@@ -292,7 +292,7 @@ public class AIProgressControl : ContentControl
 		int num = activeParticles;
 		while (num-- > 0)
 		{
-			Particle value = particles[num];
+			LineParticle value = particles[num];
 			value.life += dt;
 			if (value.life < value.maxLife)
 			{
@@ -327,14 +327,14 @@ public class AIProgressControl : ContentControl
 			return;
 		}
 		double num2 = LineThickness * 0.5;
-		List<Particle> list = new List<Particle>();
+		List<LineParticle> list = new List<LineParticle>();
 		for (int i = 0; i < count; i++)
 		{
 			list.Add(particles[i]);
 		}
 		// Sorting by Layer draws particles in emission order, so newer lines always paint over
 		// older ones, whatever order swap-removal left in the array.
-		list = list.OrderBy((Particle p) => p.Layer).ToList();
+		list = list.OrderBy((LineParticle p) => p.Layer).ToList();
 		if (stopStart != -1 && StopAnimation == AIProgressControlStopAnimation.FadeOut)
 		{
 			// One opacity layer over all lines gives FadeOut. This must stay paired with the Pop
@@ -344,7 +344,7 @@ public class AIProgressControl : ContentControl
 		double num3 = ((stopStart != -1 && StopAnimation == AIProgressControlStopAnimation.ZeroSize) ? (1.0 - num) : 1.0);
 		for (int j = 0; j < count; j++)
 		{
-			Particle particle = list[j];
+			LineParticle particle = list[j];
 			double num4 = particle.life / particle.maxLife;
 			double num5 = MathHelper.Lerp(particle.startX, particle.endX, num4);
 			// Length follows a parabola over the particle's life: 4·t·(1−t) is 0 at birth and
@@ -451,7 +451,7 @@ public class AIProgressControl : ContentControl
 	{
 		if (activeParticles < MaxParticles)
 		{
-			Particle particle = particles[activeParticles];
+			LineParticle particle = particles[activeParticles];
 			particle.startX = random.NextDouble() * ActualWidth;
 			particle.endX = particle.startX + MathHelper.Lerp(MinOffset, MaxOffset, random.NextDouble());
 			particle.length = MathHelper.Lerp(MinLength, MaxLength, random.NextDouble());

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Telranix.SolneVo.Controls;
+using Grid = System.Windows.Controls.Grid;
 
 namespace Telranix.SolneVo.PhotoStudio.Controls
 {

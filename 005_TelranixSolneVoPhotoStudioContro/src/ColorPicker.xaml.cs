@@ -10,6 +10,9 @@ using ColorHelper;
 using Telranix.SolneVo.PhotoStudio.Controls.Helpers;
 using Telranix.SolneVo.PhotoStudio.Controls.Properties;
 using Telranix.SolneVo.Controls;
+using Grid = System.Windows.Controls.Grid;
+using ToggleButton = System.Windows.Controls.Primitives.ToggleButton;
+using RGB = ColorHelper.RGB;
 
 namespace Telranix.SolneVo.PhotoStudio.Controls
 {

@@ -1,5 +1,6 @@
 using Telranix.SolneVo.Controls;
 using System.Windows;
+using ToggleButton = System.Windows.Controls.Primitives.ToggleButton;
 
 namespace Telranix.SolneVo.PhotoStudio.Controls
 {

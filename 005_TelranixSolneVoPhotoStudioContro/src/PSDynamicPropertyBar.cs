@@ -115,7 +115,7 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
         /// <returns>The element to use to represent this property.</returns>
         protected override FrameworkElement CreateSliderCore(BindingBase binding, Double? value, PropertyInfo tag, DynamicPropertyBarEditorAttribute attribute, bool hideLabel = false)
         {
-            var control = new LabeledToolbarSlider { Width = 242, ValueBoxPlacement = LabelPlacement.Right };
+            var control = new Sliders.LabeledToolbarSlider { Width = 242, ValueBoxPlacement = LabelPlacement.Right };
             // Opacity sliders replace their style with the application resource
             // "OpacitySliderStyle", which must exist in Application resources.
             if (tag.Name == "Opacity")
@@ -169,7 +169,7 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
                         }
                     }
                 }
-                control.SetBinding(LabeledToolbarSlider.ValueProperty, binding);
+                control.SetBinding(Sliders.LabeledToolbarSlider.ValueProperty, binding);
             }
 
             else if (value != null)
@@ -192,14 +192,14 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
         /// <param name="obj">The object to release.</param>
         protected override void DestroySliderCore(Object obj)
         {
-            LabeledToolbarSlider slider = obj as LabeledToolbarSlider;
+            Sliders.LabeledToolbarSlider slider = obj as Sliders.LabeledToolbarSlider;
             if (slider != null)
                 slider.ValueChanged -= SliderValueChanged;
         }
 
         private void SliderValueChanged(Object sender, RoutedPropertyChangedEventArgs<Double> e)
         {
-            var sliderCtrl = (LabeledToolbarSlider)sender;
+            var sliderCtrl = (Sliders.LabeledToolbarSlider)sender;
             Double scaleRatio = 1;
             // Mirrors CreateSliderCore: a "%" slider shows values times 100, so the value is
             // divided back. A slider at 45 reports 0.45.

@@ -2,6 +2,7 @@ using Telranix.SolneVo.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using Border = System.Windows.Controls.Border;
 
 namespace Telranix.SolneVo.PhotoStudio.Controls
 {

@@ -5,7 +5,7 @@ namespace Telranix.SolneVo.PhotoStudio.Controls;
 /// take effect. life and maxLife are in seconds, and startX and endX are in device-independent
 /// pixels.
 /// </summary>
-internal struct Particle
+internal struct LineParticle
 {
 	private double _startX;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using Telranix.SolneVo.Controls;
 using Telranix.SolneVo.Controls.Helpers;
@@ -130,7 +131,7 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
 
         protected static void OnUpdateVisualState(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((AppBarToggleButton)d).UpdateVisualState(true);
+            ((SideBarButton)d).UpdateVisualState(true);
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
+using Border = System.Windows.Controls.Border;
 
 namespace Telranix.SolneVo.PhotoStudio.Controls
 {

@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System;
 using Telranix.SolneVo.Imaging.Lensfun;
@@ -62,8 +63,8 @@ namespace Telranix.SolneVo.Imaging
             // Map rows are padded up to a multiple of 4 pixels, e.g. width 101 becomes 104; only
             // roiSize columns are filled and read.
             var roiWidth = (sourceRect.Width + 3) / 4 * 4;
-            using var map_x = new IppImage(roiWidth, sourceRect.Height, IppFormat.ippFormat_32f_C1, use_cache: true);
-            using var map_y = new IppImage(roiWidth, sourceRect.Height, IppFormat.ippFormat_32f_C1, use_cache: true);
+            using var map_x = new IppImage(roiWidth, sourceRect.Height, IppFormat.ippFormat_32f_C1, isRGB: true);
+            using var map_y = new IppImage(roiWidth, sourceRect.Height, IppFormat.ippFormat_32f_C1, isRGB: true);
 
             var roiOffset = sourceRect.TopLeft();
             var roiSize = sourceRect.Size();

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Windows;
 
@@ -359,7 +361,7 @@ public static unsafe class AlphaMattingMathHelper
         Int32Thickness clipped = default;
         // A one-pixel margin lets the distance transform see the known pixels around the unknown
         // region.
-        var dfImgBounds = Int32RectExtensions.SafeInflate(unknownBounds, 1, trimap.Size, ref clipped);
+        var dfImgBounds = Int32RectExtensions.SafeInflate(unknownBounds, 1, trimap.Size, out clipped);
         var dfImgMask = new IppImage(dfImgBounds.Width, dfImgBounds.Height, IppFormat.IPP_32F, default, true);
         CV.DistanceTransform_8u32f_C1R(trimap[dfImgBounds.X, dfImgBounds.Y], trimap.Stride, dfImgMask,
             dfImgMask.Stride, dfImgMask.Size, DistanceTypes.DIST_L2, DistanceTransformMasks.DIST_MASK_PRECISE);

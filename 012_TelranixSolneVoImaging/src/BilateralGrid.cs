@@ -83,6 +83,56 @@ namespace Telranix.SolneVo.Imaging
 		private readonly int _cellSize;
 
 		private IntPtr _backBuffer, _buffer;
+
+		/// <summary>
+		/// Allocates a zeroed grid of float4 cells for an input of the given size whose values lie
+		/// in inputMin..inputMax. One cell spans sigmaSpatial pixels and sigmaRange values, and
+		/// padding cells are added on every side so the eight-cell neighborhoods stay inside. The
+		/// front and back buffers share one block, which ReleaseHandle frees.
+		/// </summary>
+		public BilateralGrid(int inputWidth, int inputHeight, float sigmaSpatial, float sigmaRange, float inputMin = 0, float inputMax = 1, int padding = 1, bool useSubsampling = false)
+			: base(true)
+		{
+			InputWidth = inputWidth;
+			InputHeight = inputHeight;
+			InputPixels = inputWidth * inputHeight;
+			SigmaSpatial = sigmaSpatial;
+			SigmaRange = sigmaRange;
+			InputMin = inputMin;
+			InputMax = inputMax;
+			InputDelta = inputMax - inputMin;
+			_padding = padding;
+			_useSubsampling = useSubsampling;
+
+			GridWidth = (int)Ceiling((inputWidth - 1) / sigmaSpatial) + 1 + 2 * padding;
+			GridHeight = (int)Ceiling((inputHeight - 1) / sigmaSpatial) + 1 + 2 * padding;
+			GridDepth = (int)Ceiling(InputDelta / sigmaRange) + 1 + 2 * padding;
+			Pitch = GridWidth;
+			SlicePitch = GridWidth * GridHeight;
+			GridTextureWidth = GridWidth;
+			GridTextureHeight = GridHeight * GridDepth;
+
+			_cellSize = 16;
+			_offset000 = 0;
+			_offset100 = 1;
+			_offset010 = Pitch;
+			_offset110 = Pitch + 1;
+			_offset001 = SlicePitch;
+			_offset101 = SlicePitch + 1;
+			_offset011 = SlicePitch + Pitch;
+			_offset111 = SlicePitch + Pitch + 1;
+
+			long size = (long)CellCount * _cellSize;
+			var block = AlignedMalloc(new IntPtr(2 * size), new IntPtr(16));
+			if (block == IntPtr.Zero)
+			{
+				throw new OutOfMemoryException();
+			}
+			SetHandle(block);
+			ZeroMemory(block, new UIntPtr((ulong)(2 * size)));
+			_buffer = block;
+			_backBuffer = block + (nint)size;
+		}
 		/// <summary>
 		/// Swaps the front and back buffers without copying; the implicit IntPtr conversion then
 		/// returns the new front buffer.

@@ -16,6 +16,16 @@ namespace Telranix.SolneVo.Imaging
     {
         public List<IppMemoryBitmap> _levels;
 
+        /// <summary>
+        /// The source is level 0. Levels are halved, rounding up, while a side is larger than
+        /// customStopValue; they are created on demand by CreateNextLevel or AutoCreateLevels.
+        /// </summary>
+        public BitmapSourcePyramid(IppMemoryBitmap source, int customStopValue)
+            : base(source.PixelWidth, source.PixelHeight, PyramidRoundingMode.Up, PyramidStopCondition.Custom, customStopValue)
+        {
+            _levels = new List<IppMemoryBitmap> { source };
+        }
+
         public override int LevelCount
         {
             get

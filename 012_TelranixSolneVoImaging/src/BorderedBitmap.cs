@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Media.Imaging;
-using Telranix.SolneVo.Math;
 
 namespace Telranix.SolneVo.Imaging
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows;
+using Telranix.SolneVo.Imaging.OpenCV;
 
 namespace Telranix.SolneVo.Imaging
 {

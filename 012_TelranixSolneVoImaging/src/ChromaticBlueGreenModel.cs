@@ -1,4 +1,3 @@
-using Telranix.SolneVo.Math;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 

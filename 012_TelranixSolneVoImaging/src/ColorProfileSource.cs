@@ -1,5 +1,4 @@
 using Telranix.SolneVo.Core;
-using Telranix.SolneVo.Math;
 using System;
 using System.Collections.Generic;
 using System.Colorimetry;
@@ -278,7 +277,7 @@ namespace Telranix.SolneVo.Imaging
 					ICCProfile iCCProfile = new ICCProfile(text);
 					// Only display-class RGB profiles are kept on this path; all other parsed
 					// profiles are ignored.
-					if (iCCProfile.DeviceClass == ICCProfileClass.DisplayDevice && iCCProfile.ColorSpace == ICCProfileColorSpace.kRGB)
+					if (iCCProfile.DeviceClass == DeviceClassEnum.DisplayDevice && iCCProfile.ColorSpace == ColorSpaceSignature.rgbData)
 					{
 						profiles.Add(new ColorProfile
 						{

@@ -86,7 +86,7 @@ namespace Telranix.SolneVo.Imaging
 		PixelFormat pixelFormat;
 		ColorContext? sourceContext;
 		ColorContext? destinationContext;
-		IccRenderingTransform? transform;
+		IccRenderingTransform transform;
 
 		// Internal members
 

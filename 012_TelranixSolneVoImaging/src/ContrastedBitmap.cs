@@ -2,6 +2,7 @@ using Telranix.SolneVo.Imaging.BitmapSources;
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
 namespace Telranix.SolneVo.Imaging

@@ -1,13 +1,11 @@
 using Telranix.SolneVo.Core;
 using Telranix.SolneVo.Imaging.AI;
 using Telranix.SolneVo.Imaging.BitmapSources;
-using Telranix.SolneVo.Imaging.IPP;
+using static Telranix.SolneVo.Imaging.IPP;
 using Telranix.SolneVo.Imaging.OpenCV;
 using System;
 using System.Runtime.InteropServices;
 using Telranix.SolneVo.Controls.Threading;
-using Telranix.SolneVo.Math.Geometry;
-using Telranix.SolneVo.Math.Geometry.GeometryHelpers;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -411,7 +409,7 @@ namespace Telranix.SolneVo.Imaging
 					// The chunk is grown by 2*r+2 pixels, clipped to the image, so the guided
 					// filter sees neighbours across chunk seams. border records how much was
 					// actually added on each side.
-					var workingArea = b.SafeInflate((Int32Thickness)(2 * r + 2), corrected.Bounds(), ref border);
+					var workingArea = b.SafeInflate((Int32Thickness)(2 * r + 2), corrected.Bounds(), out border);
 					using (var tmp = new IppImage(b.Width, b.Height, IPP.GetIppFormat(image.Format), border, true, "1"))
 					{
 						// Resamples the smaller guide into the chunk's working area at the size of

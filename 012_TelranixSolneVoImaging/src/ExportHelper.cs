@@ -2,7 +2,6 @@ using System;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;
 using System.Runtime.InteropServices.ComTypes;
-using Telranix.SolneVo.Math;
 using Telranix.SolneVo.Core;
 using Telranix.SolneVo.Controls;
 using Telranix.SolneVo.Imaging.BitmapSources;
@@ -103,8 +102,8 @@ namespace Telranix.SolneVo.Imaging
         public void SetSize(ImageLength size, IppiInterpolationType interpolation, double b = 0d, double c = (1d / 2d), int numLobes = 3)
         {
             // ComputeSize writes the target width and height from the source dimensions through
-            // the ref fields.
-            size.ComputeSize(m_source.PixelWidth, m_source.PixelHeight, ref m_pixelWidth, ref m_pixelHeight);
+            // the out fields.
+            size.ComputeSize(m_source.PixelWidth, m_source.PixelHeight, out m_pixelWidth, out m_pixelHeight);
             m_interpolation = interpolation;
             m_b = b;
             m_c = c;

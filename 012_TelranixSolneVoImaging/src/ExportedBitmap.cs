@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Runtime.InteropServices.ComTypes;
-using Telranix.SolneVo.Math;
 using Telranix.SolneVo.Core;
 using Telranix.SolneVo.Controls;
 

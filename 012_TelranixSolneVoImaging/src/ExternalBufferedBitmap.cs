@@ -58,6 +58,14 @@ namespace Telranix.SolneVo.Imaging
             get { return _buffer; }
         }
 
+        /// <summary>
+        /// Address of pixel (x, y) in the wrapped memory.
+        /// </summary>
+        public IntPtr BufferAt(int x, int y)
+        {
+            return _buffer + y * _stride + x * _pixelFormat.BytesPerPixel();
+        }
+
         public int Stride
         {
             get { return _stride; }

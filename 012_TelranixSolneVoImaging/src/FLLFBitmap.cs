@@ -370,14 +370,14 @@ namespace Telranix.SolneVo.Imaging
             }
             else if (x > 0)
             {
-                float x1 = (x / (2.0f * s)).Clamp();
+                float x1 = (x / (2.0f * s)).Clamp(0f, 1f);
                 float x2 = x1 * x1;
                 float x3 = 1.0f - x1;
                 y = b + s * 2.0f * x3 * x1 + x2 * (s + s * b1);
             }
             else
             {
-                float x1 = (-x / (2.0f * s)).Clamp();
+                float x1 = (-x / (2.0f * s)).Clamp(0f, 1f);
                 float x2 = x1 * x1;
                 float x3 = 1.0f - x1;
                 y = b - s * 2.0f * x3 * x1 + x2 * (-s - s * b2);

@@ -73,7 +73,7 @@ namespace Telranix.SolneVo.Imaging
 			{
 				// The thickness is zero, so no margin beyond the requested rectangle is asked for
 				// at this level.
-				Int32Rect sourceRect2 = sourceRect.SafeInflate((Int32Thickness)padding2, this.Size(), ref padding);
+				Int32Rect sourceRect2 = sourceRect.SafeInflate((Int32Thickness)padding2, this.Size(), out padding);
 				Int32Thickness padding4;
 				// Maps the region at this level to the matching region of the next smaller level.
 				// Only that part of the coarse level is then estimated.
@@ -128,7 +128,7 @@ namespace Telranix.SolneVo.Imaging
 			int num2 = innerIterations + 1;
 			if (smallBitmap != null)
 			{
-				Int32Rect sourceRect2 = sourceRect.SafeInflate((Int32Thickness)num2, this.Size(), ref padding);
+				Int32Rect sourceRect2 = sourceRect.SafeInflate((Int32Thickness)num2, this.Size(), out padding);
 				IPP.ResizeGetSrcRoi_32f(smallBitmap.Size(), this.Size(), sourceRect2, IppiInterpolationType.ippNearest, out var srcRoi2, out var _);
 				smallBitmap.Estimate(srcRoi2, out var F2, out var B2);
 				// The padding reported by SafeInflate becomes the border of F and B. The border is
@@ -179,7 +179,7 @@ namespace Telranix.SolneVo.Imaging
 			Int32Thickness padding = default(Int32Thickness);
 			if (smallBitmap != null)
 			{
-				Int32Rect sourceRect2 = sourceRect.SafeInflate((Int32Thickness)radius, this.Size(), ref padding);
+				Int32Rect sourceRect2 = sourceRect.SafeInflate((Int32Thickness)radius, this.Size(), out padding);
 				IPP.ResizeGetSrcRoi_32f(smallBitmap.Size(), this.Size(), sourceRect2, IppiInterpolationType.ippNearest, out var srcRoi2, out var _);
 				smallBitmap.Estimate(srcRoi2, out var F2, out var B2);
 				F = new IppImage(sourceRect.Width, sourceRect.Height, IppFormat.ippFormat_32f_C4, padding);

@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows;
+using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Imaging.BitmapSources;
-using Telranix.SolneVo.Math;
+using Telranix.SolneVo.Controls;
 
 namespace Telranix.SolneVo.Imaging
 {
@@ -251,7 +252,7 @@ namespace Telranix.SolneVo.Imaging
                         {
                             var col = columns[i];
                             var colBorder = new Int32Thickness();
-                            col.SafeInflate((Int32Thickness)1, imageSize, ref colBorder);
+                            col.SafeInflate((Int32Thickness)1, imageSize, out colBorder);
                             fg_spaces[i] = new IppImage(col.Width, col.Height, IppFormat.ippFormat_32f_C4
                                 , colBorder
                                 , true, "1");
@@ -263,7 +264,7 @@ namespace Telranix.SolneVo.Imaging
                         {
                             var row = rows[i];
                             Int32Thickness rowBorder = new Int32Thickness();
-                            row.SafeInflate((Int32Thickness)1, imageSize, ref rowBorder);
+                            row.SafeInflate((Int32Thickness)1, imageSize, out rowBorder);
                             fg_spaces_S[i] = new IppImage(row.Width, row.Height, IppFormat.ippFormat_32f_C4
                                 , rowBorder
                                 , true, "1");
@@ -301,7 +302,7 @@ namespace Telranix.SolneVo.Imaging
 
                                 var tile = tiles[j];
                                 var tileBorder = new Int32Thickness();
-                                tile.SafeInflate((Int32Thickness)1, imageSize, ref tileBorder);
+                                tile.SafeInflate((Int32Thickness)1, imageSize, out tileBorder);
                                 var fg_t = new IppImage(tile.Width, tile.Height, IppFormat.ippFormat_32f_C4
                                     , tileBorder
                                     , true, "1");
@@ -536,7 +537,7 @@ namespace Telranix.SolneVo.Imaging
                         {
                             var col = columns[i];
                             var colBorder = new Int32Thickness();
-                            col.SafeInflate((Int32Thickness)1, imageSize, ref colBorder);
+                            col.SafeInflate((Int32Thickness)1, imageSize, out colBorder);
                             fg_spaces[i] = new IppImage(col.Width, col.Height, IppFormat.ippFormat_8u_C3
                                 , colBorder
                                 , true, "1");
@@ -548,7 +549,7 @@ namespace Telranix.SolneVo.Imaging
                         {
                             var row = rows[i];
                             Int32Thickness rowBorder = new Int32Thickness();
-                            row.SafeInflate((Int32Thickness)1, imageSize, ref rowBorder);
+                            row.SafeInflate((Int32Thickness)1, imageSize, out rowBorder);
                             fg_spaces_S[i] = new IppImage(row.Width, row.Height, IppFormat.ippFormat_8u_C3
                                 , rowBorder
                                 , true, "1");
@@ -585,7 +586,7 @@ namespace Telranix.SolneVo.Imaging
 
                                 var tile = tiles[j];
                                 var tileBorder = new Int32Thickness();
-                                tile.SafeInflate((Int32Thickness)1, imageSize, ref tileBorder);
+                                tile.SafeInflate((Int32Thickness)1, imageSize, out tileBorder);
                                 var fg_t = new IppImage(tile.Width, tile.Height, IppFormat.ippFormat_8u_C3
                                     , tileBorder
                                     , true, "1");

@@ -58,10 +58,9 @@ namespace Telranix.SolneVo.Imaging
         private ChromaticBlueGreenModel _chromaticBlueGreenModel;
 
         /// <summary>
-        /// Takes a PerspectiveModel as the source, so only the fields the two types share are
-        /// blended; the radial term 3 and the tangential terms of the source are ignored.
+        /// Adds s times each field of another fisheye model, as LensProfile blends profiles.
         /// </summary>
-        public void AddWeighted(PerspectiveModel model, double s)
+        public void AddWeighted(FisheyeModel model, double s)
         {
             FocalLengthX = MultiplyAdd(FocalLengthX, model.FocalLengthX, s);
             FocalLengthY = MultiplyAdd(FocalLengthY, model.FocalLengthY, s);

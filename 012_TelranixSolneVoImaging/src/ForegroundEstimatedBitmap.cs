@@ -1,4 +1,3 @@
-using Telranix.SolneVo.Imaging.Ippi;
 using System;
 using System.Windows;
 using System.Windows.Media.Imaging;

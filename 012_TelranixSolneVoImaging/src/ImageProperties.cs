@@ -899,7 +899,7 @@ namespace Telranix.SolneVo.Imaging
                             if ((gpsMetadata.LatitudeRef ?? GPSLatitudeRef.North) == GPSLatitudeRef.South)
                                 imageProperties.Latitude = -imageProperties.Latitude;
 
-                            if ((gpsMetadata.LongitudeRef ?? GPSLongitudeRef.East) == GPSLongitudeRef.West)
+                            if (((GPSLongitudeRef?)gpsMetadata.LongitudeRef ?? GPSLongitudeRef.East) == GPSLongitudeRef.West)
                                 imageProperties.Longitude = -imageProperties.Longitude;
 
                             // The text form is the signed latitude and longitude, each in DMS,

@@ -36,6 +36,126 @@ namespace Telranix.SolneVo.Imaging
         private nint buffer;
 
         #region Constructor
+        private const int DefaultAlignment = 64;
+
+        /// <summary>
+        /// Allocates a zeroed image of the given size and format with the border kept in memory
+        /// around it. Rows are padded so every row starts on a 64-byte boundary.
+        /// </summary>
+        public IppImage(int width, int height, IppFormat format, Int32Thickness border = default(Int32Thickness), bool isRGB = true, string tag = "1")
+            : base(true)
+        {
+            Allocate(width, height, format, border, DefaultAlignment);
+            IsRGB = isRGB;
+        }
+
+        /// <summary>
+        /// Wraps memory owned by someone else; buffer points at pixel (0, 0) and border tells how
+        /// much of that memory lies around it. A read-only image never frees the memory.
+        /// </summary>
+        public IppImage(int width, int height, IppFormat format, nint buffer, int stride, Int32Thickness border = default(Int32Thickness), bool readOnly = true)
+            : base(readOnly == false)
+        {
+            Width = width;
+            Height = height;
+            Format = format;
+            BytesPerPixel = IPP.GetBytesPerPixel(format);
+            Stride = stride;
+            BorderInMem = border;
+            startOffset = border.Top * stride + border.Left * BytesPerPixel;
+            BufferSize = stride * (height + border.Top + border.Bottom);
+            alignment = 1;
+            isReadOnly = readOnly;
+            this.buffer = buffer;
+            SetHandle(buffer - startOffset);
+        }
+
+        public IppImage(BitmapSource source, Int32Rect sourceRect)
+            : this(source, sourceRect, default(Int32Thickness), DefaultAlignment)
+        {
+        }
+
+        public IppImage(BitmapSource source, Int32Rect sourceRect, int border)
+            : this(source, sourceRect, new Int32Thickness(border), DefaultAlignment)
+        {
+        }
+
+        public IppImage(BitmapSource source, Int32Rect sourceRect, Int32Thickness border)
+            : this(source, sourceRect, border, DefaultAlignment)
+        {
+        }
+
+        /// <summary>
+        /// Copies the source pixels without padding the rows beyond the requested alignment.
+        /// </summary>
+        public IppImage(BitmapSource source, Int32Rect sourceRect, AlignmentEnum alignment)
+            : this(source, sourceRect, default(Int32Thickness), (int)alignment)
+        {
+        }
+
+        /// <summary>
+        /// Copies sourceRect of the source in the source's own format, together with as much of
+        /// the requested border as the source holds around the rectangle. Formats with no native
+        /// layout are read as Bgra32.
+        /// </summary>
+        private IppImage(BitmapSource source, Int32Rect sourceRect, Int32Thickness border, int alignment)
+            : base(true)
+        {
+            var format = IPP.GetIppFormat(source.Format);
+            if (format == IppFormat.IppFormat_Invalid)
+            {
+                source = new FormatConvertedBitmap(source, PixelFormats.Bgra32, null, 0);
+                format = IppFormat.ippFormat_8u_AC4;
+            }
+            border = ComputeBorder(new Int32Size(source.PixelWidth, source.PixelHeight), sourceRect, border);
+            Allocate(sourceRect.Width, sourceRect.Height, format, border, alignment);
+            IsRGB = source.Format.GetIppChannelOrder() == IppChannelOrder.RGB;
+            var origin = this[-border.Left, -border.Top];
+            source.CopyPixels(sourceRect.Inflate(border), origin, BufferSize - (int)(origin - handle), Stride);
+        }
+
+        /// <summary>
+        /// Copies sourceRect of the source and converts it to format, swapping the channels when
+        /// the source order differs from isRGB.
+        /// </summary>
+        public IppImage(BitmapSource source, Int32Rect sourceRect, Int32Thickness border, IppFormat format, bool isRGB)
+            : base(true)
+        {
+            using (var tmp = new IppImage(source, sourceRect, border))
+            {
+                var b = tmp.BorderInMem;
+                Allocate(sourceRect.Width, sourceRect.Height, format, b, DefaultAlignment);
+                IsRGB = isRGB;
+                IPP.Convert(tmp[-b.Left, -b.Top], tmp.Stride, tmp.Format, this[-b.Left, -b.Top], Stride, format, tmp.BoundsWithBorder.OffsetTo(0, 0), tmp.IsRGB != isRGB);
+            }
+        }
+
+        private void Allocate(int width, int height, IppFormat format, Int32Thickness border, int rowAlignment)
+        {
+            Width = width;
+            Height = height;
+            Format = format;
+            BorderInMem = border;
+            BytesPerPixel = IPP.GetBytesPerPixel(format);
+            alignment = System.Math.Max(1, rowAlignment);
+            var lineSize = (width + border.Left + border.Right) * BytesPerPixel;
+            Stride = (lineSize + alignment - 1) / alignment * alignment;
+            BufferSize = Stride * (height + border.Top + border.Bottom) + alignment - 1;
+
+            var memory = Marshal.AllocHGlobal(BufferSize);
+            SetHandle(memory);
+            MemoryUtil.ZeroMemory(memory, BufferSize);
+            allocatedWithIpp = false;
+            var aligned = (memory + (alignment - 1)) / alignment * alignment;
+            startOffset = (int)(aligned - memory) + border.Top * Stride + border.Left * BytesPerPixel;
+            buffer = memory + startOffset;
+
+            instanceCount++;
+            totalAllocatedBytes += BufferSize;
+            memoryPressure = new IppImageMemoryPressure(BufferSize);
+            memoryPressure.AddRef();
+        }
+
         public IppChannelOrder ChannelOrder => IsRGB ? IppChannelOrder.RGB : IppChannelOrder.BGR;
 
         public static IppImage Create(IppImage source, Int32Rect sourceRect = default(Int32Rect), Int32Thickness requestedBorder = default(Int32Thickness), IppFormat requestedFormat = IppFormat.IppFormat_Invalid, IppChannelOrder requestedOrder = IppChannelOrder.Default, bool? copyPixels = null, IppiBorderType borderType = IppiBorderType.ippBorderDefault, object borderValue = null)
@@ -294,7 +414,7 @@ namespace Telranix.SolneVo.Imaging
             if (border == new Int32Thickness(0))
                 return border;
             var maxBorder = new Int32Thickness();
-            rect.SafeInflate(border, new Int32Rect(0, 0, size.Width, size.Height), ref maxBorder);
+            rect.SafeInflate(border, new Int32Rect(0, 0, size.Width, size.Height), out maxBorder);
             return maxBorder;
         }
 
@@ -336,6 +456,29 @@ namespace Telranix.SolneVo.Imaging
             }
             return true;
         }
+
+        /// <summary>
+        /// Address of pixel (x, y) relative to pixel (0, 0); the border is reachable with negative
+        /// coordinates. Throws when the image is disposed or the pixel lies outside the memory.
+        /// </summary>
+        public nint GetBuffer(int x, int y)
+        {
+            if (IsClosed)
+                throw new ObjectDisposedException(nameof(IppImage));
+            if (x < -BorderInMem.Left || x >= Width + BorderInMem.Right)
+                throw new ArgumentOutOfRangeException(nameof(x));
+            if (y < -BorderInMem.Top || y >= Height + BorderInMem.Bottom)
+                throw new ArgumentOutOfRangeException(nameof(y));
+            return FastGetBuffer(x, y);
+        }
+
+        /// <summary>
+        /// Address of pixel (x, y) with no checks, so a caller may also compute an origin that lies
+        /// outside the image.
+        /// </summary>
+        public nint FastGetBuffer(int x, int y) => buffer + y * Stride + x * BytesPerPixel;
+
+        public nint FastGetBuffer(int y) => buffer + y * Stride;
 
         public nint this[int y] => FastGetBuffer(y);
 
@@ -522,7 +665,7 @@ namespace Telranix.SolneVo.Imaging
         public void Clear()
         {
             // Clears the whole allocation, including border and padding.
-            MemoryUtil.ZeroMemory(Buffer, BufferSize);
+            MemoryUtil.ZeroMemory(handle, BufferSize);
         }
 
         public int BufferSize { get; private set; }
@@ -2612,7 +2755,7 @@ namespace Telranix.SolneVo.Imaging
             return dst;
         }
 
-        public static IppImage Convert(IppImage image, IppFormat format, bool swapChannels)
+        public static IppImage Convert(IppImage image, IppFormat format, bool swapChannels = false)
         {
             // Swapping channels flips the channel order recorded in the result.
             var dst = new IppImage(image.Width, image.Height, format, image.BorderInMem, swapChannels ? !image.IsRGB : image.IsRGB, "1");
@@ -2846,6 +2989,25 @@ namespace Telranix.SolneVo.Imaging
         public static IppImage FilterSeparable(IppImage image, float[] kernel, IppiBorderType borderType = IppiBorderType.ippBorderRepl, params float[] borderValue)
         {
             return FilterSeparable(image, kernel, kernel, borderType, borderValue);
+        }
+
+        /// <summary>
+        /// Convolves the image with kernelX along the rows and kernelY along the columns. The
+        /// border type tells how pixels outside the image are made up.
+        /// </summary>
+        public static unsafe IppImage FilterSeparable(IppImage image, float[] kernelX, float[] kernelY, IppiBorderType borderType = IppiBorderType.ippBorderRepl, params float[] borderValue)
+        {
+            var dst = new IppImage(image.Width, image.Height, image.Format, image.BorderInMem, image.IsRGB, "1");
+            switch (image.Format)
+            {
+                case IppFormat.ippFormat_32f_C1:
+                    fixed (float* pKerX = kernelX, pKerY = kernelY)
+                        IPP.FilterSeparable_32f_C1R(image, image.Stride, dst, dst.Stride, dst.Bounds, (IntPtr)pKerX, kernelX.Length, (IntPtr)pKerY, kernelY.Length, borderType);
+                    break;
+                default:
+                    throw new NotImplementedException();
+            }
+            return dst;
         }
 
         public static IppImage BoxFilter(IppImage image, int radius, IppiBorderType borderType = IppiBorderType.ippBorderRepl, params float[] borderValue)

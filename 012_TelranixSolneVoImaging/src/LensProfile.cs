@@ -1,6 +1,5 @@
-using Telranix.SolneVo.Imaging.IPP;
+using static Telranix.SolneVo.Imaging.IPP;
 using Telranix.SolneVo.Imaging.LibRaw;
-using Telranix.SolneVo.Math;
 using System;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;

@@ -1,6 +1,5 @@
 namespace Telranix.SolneVo.Imaging;
 
-using Telranix.SolneVo.Math;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -39,6 +38,19 @@ public class LensProfileSet
 	public override string ToString()
 	{
 		return Name;
+	}
+
+	/// <summary>
+	/// Lens identity as the first profile of the set gives it; all values are empty when the set
+	/// holds no profile.
+	/// </summary>
+	public void Lensfun_GetLensInfo(out ulong lensId, out LensInfo lensInfo, out string description, out string prettyName)
+	{
+		LensProfile profile = Profiles.Count > 0 ? Profiles[0] : null;
+		lensId = profile?.LensID ?? 0;
+		lensInfo = profile?.LensInfo ?? default(LensInfo);
+		description = profile?.Lens;
+		prettyName = profile?.LensPrettyName;
 	}
 
 	/// <summary>

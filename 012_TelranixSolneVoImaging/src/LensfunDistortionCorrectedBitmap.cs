@@ -1,25 +1,11 @@
 using System.Windows;
 using System;
+using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Imaging.Lensfun;
 
 namespace Telranix.SolneVo.Imaging
 {
-    /// <summary>
-    /// Only Linear, Cubic, CatmullRom and Lanczos select their own kernel; the others are treated
-    /// as nearest neighbour.
-    /// </summary>
-    public enum LensDistortionInterpolationType
-    {
-        Linear,
-        Cubic,
-        Cubic2PB05C03,
-        CatmullRom,
-        Cubic2PHalfA,
-        Cubic2P0C1,
-        Lanczos
-    }
-
     /// <summary>
     /// Same remap pipeline as the Adobe variant, but driven by a Poly3, Poly5 or PtLens model with
     /// normalisation scales instead of focal lengths.
@@ -95,8 +81,8 @@ namespace Telranix.SolneVo.Imaging
             // Map width rounded up to a multiple of 4, e.g. 101 becomes 104; only roiSize columns
             // are used.
             var roiWidth = (sourceRect.Width + 3) / 4 * 4;
-            using var map_x = new IppImage(roiWidth, sourceRect.Height, IppFormat.ippFormat_32f_C1, use_cache: true);
-            using var map_y = new IppImage(roiWidth, sourceRect.Height, IppFormat.ippFormat_32f_C1, use_cache: true);
+            using var map_x = new IppImage(roiWidth, sourceRect.Height, IppFormat.ippFormat_32f_C1, isRGB: true);
+            using var map_y = new IppImage(roiWidth, sourceRect.Height, IppFormat.ippFormat_32f_C1, isRGB: true);
 
             var roiOffset = sourceRect.TopLeft();
             var roiSize = sourceRect.Size();

@@ -53,7 +53,7 @@ public class MaskedImageTest
         Width = image.Width;
         Height = image.Height;
         Image = image;
-        Mask = new IppImage(image.Width, image.Height, IppFormat.ippFormat_8u_C1, new Int32Thickness(maskBorder), preferUnmanagedMemory: true, "1");
+        Mask = new IppImage(image.Width, image.Height, IppFormat.ippFormat_8u_C1, new Int32Thickness(maskBorder), isRGB: true, "1");
         IPP.Set_8u_C1R(205, Mask, Mask.Stride, Mask.Bounds.Inflate(Mask.BorderInMem));
         IPP.Set_8u_C1R(0, Mask, Mask.Stride, Mask.Bounds);
         BBox = Int32Rect.Empty;
@@ -167,8 +167,8 @@ public class MaskedImageTest
     public MaskedImageTest Clone()
     {
         // The copy's image has no border while the mask keeps its border size.
-        IppImage image = new IppImage(Width, Height, Image.Format, default(Int32Thickness), preferUnmanagedMemory: true, "1");
-        IppImage mask = new IppImage(Width, Height, Mask.Format, Mask.BorderInMem, preferUnmanagedMemory: true, "1");
+        IppImage image = new IppImage(Width, Height, Image.Format, default(Int32Thickness), isRGB: true, "1");
+        IppImage mask = new IppImage(Width, Height, Mask.Format, Mask.BorderInMem, isRGB: true, "1");
         if (image.Format == IppFormat.ippFormat_8u_C3)
         {
             IPP.Copy_8u_C3R(Image, Image.Stride, image, image.Stride, image.Bounds);
@@ -196,8 +196,8 @@ public class MaskedImageTest
         // Odd sizes lose a pixel: 101 becomes 50.
         int width = Width / 2;
         int height = Height / 2;
-        IppImage image = new IppImage(width, height, Image.Format, default(Int32Thickness), preferUnmanagedMemory: true, "1");
-        IppImage mask = new IppImage(width, height, Mask.Format, Mask.BorderInMem, preferUnmanagedMemory: true, "1");
+        IppImage image = new IppImage(width, height, Image.Format, default(Int32Thickness), isRGB: true, "1");
+        IppImage mask = new IppImage(width, height, Mask.Format, Mask.BorderInMem, isRGB: true, "1");
         if (image.Format == IppFormat.ippFormat_8u_C3)
         {
             IPP.Resize_8u(Image, Image.Size, Image.Stride, image, image.Size, image.Stride, new Int32Point(0, 0), image.Size, 3, IppiInterpolationType.ippLinear, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
@@ -226,8 +226,8 @@ public class MaskedImageTest
     {
         int width = Width / 2;
         int height = Height / 2;
-        IppImage image = new IppImage(width, height, Image.Format, default(Int32Thickness), preferUnmanagedMemory: true, "1");
-        IppImage mask = new IppImage(width, height, Mask.Format, Mask.BorderInMem, preferUnmanagedMemory: true, "1");
+        IppImage image = new IppImage(width, height, Image.Format, default(Int32Thickness), isRGB: true, "1");
+        IppImage mask = new IppImage(width, height, Mask.Format, Mask.BorderInMem, isRGB: true, "1");
         if (image.Format == IppFormat.ippFormat_8u_C3)
         {
             IPP.Resize_8u(Image, Image.Size, Image.Stride, image, image.Size, image.Stride, new Int32Point(0, 0), image.Size, 3, IppiInterpolationType.ippLinear, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
@@ -252,9 +252,9 @@ public class MaskedImageTest
     /// </summary>
     internal MaskedImageTest ResizeTo(int width, int height)
     {
-        IppImage image = new IppImage(width, height, Image.Format, default(Int32Thickness), preferUnmanagedMemory: true, "1");
+        IppImage image = new IppImage(width, height, Image.Format, default(Int32Thickness), isRGB: true, "1");
         Int32Thickness borderInMem = Mask.BorderInMem;
-        IppImage mask = new IppImage(width, height, Mask.Format, borderInMem, preferUnmanagedMemory: true, "1");
+        IppImage mask = new IppImage(width, height, Mask.Format, borderInMem, isRGB: true, "1");
         if (image.Format == IppFormat.ippFormat_8u_C3)
         {
             IPP.Resize_8u(Image, Image.Size, Image.Stride, image, image.Size, image.Stride, new Int32Point(0, 0), image.Size, 3, IppiInterpolationType.ippLinear, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);

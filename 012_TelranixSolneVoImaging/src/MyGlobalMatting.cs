@@ -152,7 +152,7 @@ namespace Telranix.SolneVo.Imaging
             // Growing the region by one pixel reaches known pixels just outside the unknown
             // bounding box; the neighbour tests keep row and column reads within the expanded
             // rectangle.
-            var expanded = roi.SafeInflate((Int32Thickness)1, trimap.Size, ref thick);
+            var expanded = roi.SafeInflate((Int32Thickness)1, trimap.Size, out thick);
             for (int j = 0; j < expanded.Height; j++)
             {
                 byte* pTri = (byte*)trimap[expanded.X, j + expanded.Y];

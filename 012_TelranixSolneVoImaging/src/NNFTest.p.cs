@@ -55,7 +55,7 @@ public partial class NNFTest
         Output = output;
         // One entry per valid patch origin in the input; three floats per entry are read back as
         // NNFPatch.
-        nnfImage = new IppImage(inputColumns, inputRows, IppFormat.ippFormat_32f_C3, default(Int32Thickness), preferUnmanagedMemory: true, "1");
+        nnfImage = new IppImage(inputColumns, inputRows, IppFormat.ippFormat_32f_C3, default(Int32Thickness), isRGB: true, "1");
     }
 
     /// <summary>

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Runtime.InteropServices;
-using Telranix.SolneVo.Math;
 
 namespace Telranix.SolneVo.Imaging
 {

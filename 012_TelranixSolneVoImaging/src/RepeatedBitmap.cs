@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
 using System.Windows;
+using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Telranix.SolneVo.Math;
 
 namespace Telranix.SolneVo.Imaging
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Core;
 
@@ -36,6 +37,13 @@ namespace Telranix.SolneVo.Imaging
 
         public ResizedBitmap(BitmapSource source, double scale, IppiInterpolationType interpolation = IppiInterpolationType.ippSuper)
             : this(source, scale, scale, interpolation)
+        { }
+
+        /// <summary>
+        /// Scales each side by its own factor, rounding to whole pixels and keeping at least one.
+        /// </summary>
+        public ResizedBitmap(BitmapSource source, double scaleX, double scaleY, IppiInterpolationType interpolation = IppiInterpolationType.ippSuper)
+            : this(source, System.Math.Max(1, (int)System.Math.Round(source.PixelWidth * scaleX)), System.Math.Max(1, (int)System.Math.Round(source.PixelHeight * scaleY)), interpolation)
         { }
 
         public IppiInterpolationType InterpolationType

@@ -1,5 +1,4 @@
 using Telranix.SolneVo.Imaging.BitmapSources;
-using Telranix.SolneVo.Math;
 using System.Windows;
 using System.Windows.Media.Imaging;
 

@@ -1,11 +1,9 @@
 using Telranix.SolneVo.Imaging.AI;
 using Telranix.SolneVo.Imaging.BitmapSources;
-using Telranix.SolneVo.Math;
 using System;
 using System.Windows;
 using System.Windows.Media;
 using System.Collections.Generic;
-using Telranix.SolneVo.Imaging.BitmapSources.ColorSpace;
 using System.IO;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
@@ -71,7 +69,7 @@ namespace Telranix.SolneVo.Imaging
                 {
                     using (var stream = DataItemHelper.GetStream(fileName))
                     {
-                        var bitmap = BitmapDecoder.Create(stream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.None).Frames[0];
+                        BitmapSource bitmap = BitmapDecoder.Create(stream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.None).Frames[0];
                         // Converting to Rgb24 keeps every cached frame in one format, which the C3
                         // resize above depends on.
                         if (bitmap.Format != PixelFormats.Rgb24)

@@ -1,7 +1,6 @@
 using Telranix.SolneVo.Core;
 using Telranix.SolneVo.Imaging.AI;
 using Telranix.SolneVo.Imaging.BitmapSources;
-using Telranix.SolneVo.Math;
 using SolneVo.Mathematics.Collision;
 using System;
 using System.Diagnostics;

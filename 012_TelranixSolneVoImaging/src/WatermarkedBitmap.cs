@@ -1,6 +1,5 @@
 using Telranix.SolneVo.Imaging;
 using Telranix.SolneVo.Imaging.BitmapSources;
-using Telranix.SolneVo.Math;
 using System;
 using System.Windows;
 using System.Windows.Media.Imaging;

@@ -1,3 +1,4 @@
+using System.Windows.Media;
 namespace Telranix.SolneVo.Imaging
 {
     /// <summary>

@@ -2,6 +2,7 @@ using Telranix.SolneVo.Core;
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Windows.Media;
 
 namespace Telranix.SolneVo.Imaging
 {

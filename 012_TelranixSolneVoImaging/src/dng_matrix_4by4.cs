@@ -40,21 +40,21 @@ namespace Telranix.SolneVo.Imaging
             if (is3by3)
                 {
                 
-                // The dimensions are changed after base(m) has copied the source, so fData must
+                // The dimensions are changed after base(m) has copied the source, so mData must
                 // already have room for a fourth row and column or the writes below fail.
-                fRows = 4;
-                fCols = 4;
+                mRows = 4;
+                mCols = 4;
                 
-                fData [0][3] = 0.0;
-                fData [1][3] = 0.0;
-                fData [2][3] = 0.0;
+                mData [0][3] = 0.0;
+                mData [1][3] = 0.0;
+                mData [2][3] = 0.0;
                 
-                fData [3][0] = 0.0;
-                fData [3][1] = 0.0;
-                fData [3][2] = 0.0;
+                mData [3][0] = 0.0;
+                mData [3][1] = 0.0;
+                mData [3][2] = 0.0;
                 // The corner 1 keeps the upper-left 3x3 acting as before, so a vector with W = 1
                 // keeps its last component through the product.
-                fData [3][3] = 1.0;
+                mData [3][3] = 1.0;
                 
                 }
             
@@ -69,10 +69,10 @@ namespace Telranix.SolneVo.Imaging
             
             {
                 
-            fData [0][0] = a00; fData [0][1] = a01; fData [0][2] = a02; fData [0][3] = a03;
-            fData [1][0] = a10; fData [1][1] = a11; fData [1][2] = a12; fData [1][3] = a13;
-            fData [2][0] = a20; fData [2][1] = a21; fData [2][2] = a22; fData [2][3] = a23;
-            fData [3][0] = a30; fData [3][1] = a31; fData [3][2] = a32; fData [3][3] = a33;
+            mData [0][0] = a00; mData [0][1] = a01; mData [0][2] = a02; mData [0][3] = a03;
+            mData [1][0] = a10; mData [1][1] = a11; mData [1][2] = a12; mData [1][3] = a13;
+            mData [2][0] = a20; mData [2][1] = a21; mData [2][2] = a22; mData [2][3] = a23;
+            mData [3][0] = a30; mData [3][1] = a31; mData [3][2] = a32; mData [3][3] = a33;
             
             }
             
@@ -86,10 +86,10 @@ namespace Telranix.SolneVo.Imaging
             
             {
 
-            fData [0][0] = a [0]; fData [0][1] = a [1]; fData [0][2] = a [2]; fData [0][3] = a [3];
-            fData [1][0] = a [4]; fData [1][1] = a [5]; fData [1][2] = a [6]; fData [1][3] = a [7];
-            fData [2][0] = a [8]; fData [2][1] = a [9]; fData [2][2] = a [10]; fData [2][3] = a [11];
-            fData [3][0] = a [12]; fData [3][1] = a [13]; fData [3][2] = a [14]; fData [3][3] = a [15];
+            mData [0][0] = a [0]; mData [0][1] = a [1]; mData [0][2] = a [2]; mData [0][3] = a [3];
+            mData [1][0] = a [4]; mData [1][1] = a [5]; mData [1][2] = a [6]; mData [1][3] = a [7];
+            mData [2][0] = a [8]; mData [2][1] = a [9]; mData [2][2] = a [10]; mData [2][3] = a [11];
+            mData [3][0] = a [12]; mData [3][1] = a [13]; mData [3][2] = a [14]; mData [3][3] = a [15];
             
             }
             
@@ -103,10 +103,10 @@ namespace Telranix.SolneVo.Imaging
             
             {
             
-            fData [0][0] = a00;
-            fData [1][1] = a11;
-            fData [2][2] = a22;
-            fData [3][3] = a33;
+            mData [0][0] = a00;
+            mData [1][1] = a11;
+            mData [2][2] = a22;
+            mData [3][3] = a33;
             
             }
 

@@ -276,7 +276,16 @@ public enum AlphaChannelUsage
     /// <summary>
     /// Alpha channel is not used
     /// </summary>
-    Unused
+    Unused,
+
+    /// <summary>
+    /// Alpha channel goes through the filter like the colour channels
+    /// </summary>
+    PropagateChannel,
+
+    // Other spellings used by callers: the alpha channel holds opacity and is left untouched.
+    UseAlphaChannel = Transparency,
+    IgnoreAlpha = Transparency,
 }
 
 public enum MeteringMode : uint
@@ -294,6 +303,9 @@ public enum ColorRemapping
 {
     Rgb,
     Lum,
+
+    // The name Algorithms uses for Rgb: the colour channels are filtered directly.
+    Std = Rgb,
 }
 
 public enum HistCompMethods
@@ -348,6 +360,25 @@ public enum IppiInterpolationType
     /// </summary>
     ippHahn = 0,
     ippSuper = 8,
+
+    // Other spellings used by callers.
+    Nearest = ippNearest,
+    InterNearest = ippNearest,
+    Linear = ippLinear,
+    InterLinear = ippLinear,
+    Cubic = ippCubic,
+    CUBIC = ippCubic,
+    iCubic = ippCubic,
+    IppCubic = ippCubic,
+    IPPI_INTER_CUBIC = ippCubic,
+    IppiInterpolationCubic = ippCubic,
+    InterCubic2PCatmullRom = ippCubic,
+    Lanczos = ippLanczos,
+    LANCZOS = ippLanczos,
+    Super = ippSuper,
+    SUPER = ippSuper,
+    InterSuper = ippSuper,
+    IPPI_INTER_SUPER = ippSuper,
 }
 
 public enum IppiDitherType
@@ -373,6 +404,8 @@ public enum IppCmpOp
     ippCmpEq,
     ippCmpGreaterEq,
     ippCmpGreater,
+
+    GreaterEq = ippCmpGreaterEq,
 }
 
 public enum IppNormType
@@ -417,6 +450,38 @@ public enum IppFormat : uint
     ippFormat_16u_AC4, ippFormat_16s_AC4,
     ippFormat_32s_AC4, ippFormat_32f_AC4,
     ippFormat_32sc_AC4, ippFormat_32fc_AC4,
+
+    // Other spellings used by callers. Auto keeps the source format, as IppFormat_Invalid does.
+    Auto = IppFormat_Invalid,
+    Format8u = ippFormat_8u_C4,
+    Format8u_C1 = ippFormat_8u_C1,
+    Format8uGRAY = ippFormat_8u_C1,
+    Gray8u = ippFormat_8u_C1,
+    IPP_8U = ippFormat_8u_C1,
+    IPP_8U_C1 = ippFormat_8u_C1,
+    IPP_8u_C1 = ippFormat_8u_C1,
+    RGB_8_3 = ippFormat_8u_C3,
+    Rgb24 = ippFormat_8u_C3,
+    IPP_8U_C4 = ippFormat_8u_C4,
+    Rgba8u = ippFormat_8u_C4,
+    C16U1 = ippFormat_16u_C1,
+    Rgba16u = ippFormat_16u_C4,
+    s16u_C4 = ippFormat_16u_C4,
+    S32Gray = ippFormat_32s_C1,
+    IPP_32S_C2 = ippFormat_32s_C2,
+    P2L = ippFormat_32s_C2,
+    Format32f = ippFormat_32f_C1,
+    Format32fC1 = ippFormat_32f_C1,
+    Format32f_C1 = ippFormat_32f_C1,
+    Format32fGray = ippFormat_32f_C1,
+    Float_32_1 = ippFormat_32f_C1,
+    IPP_32F = ippFormat_32f_C1,
+    IPP_32F_C1 = ippFormat_32f_C1,
+    W32f_444 = ippFormat_32f_C1,
+    ipp32fC3 = ippFormat_32f_C3,
+    Format32fC4 = ippFormat_32f_C4,
+    Float_32_4 = ippFormat_32f_C4,
+    Rgb32fAC1O4 = ippFormat_32f_AC4,
 }
 
 public enum IppiPyramidState
@@ -656,7 +721,16 @@ public enum IppChannelOrder
 {
     Default = 0,
     RGB,
-    BGR
+    BGR,
+
+    // Other spellings used by callers. Interleaved, IppC and ippChannelOrderUnknown keep the
+    // source order, as Default does.
+    Rgb = RGB,
+    ippChannelOrderRGB = RGB,
+    Bgr = BGR,
+    Interleaved = Default,
+    IppC = Default,
+    ippChannelOrderUnknown = Default,
 };
 
 public enum GrabCutProgressOperation

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Design;
 using Telranix.SolneVo.Imaging.BitmapSources;
+using Telranix.SolneVo.Imaging.Memory;
 
 namespace Telranix.SolneVo.Imaging
 {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Runtime;
 using Telranix.SolneVo.Core;
-using Telranix.SolneVo.Core.Reporting;
 
 namespace Telranix.SolneVo.PhotoStudio.Core;
 

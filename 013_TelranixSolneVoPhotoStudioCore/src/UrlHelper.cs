@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using Telranix.SolneVo.Core.Reporting;
 
 namespace Telranix.SolneVo.PhotoStudio.Core;
 

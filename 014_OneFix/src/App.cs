@@ -12,12 +12,11 @@ namespace OneFix
 	using SolneVo.Boost.Properties;
 	using SolneVo.Controls;
 	using SolneVo.Core;
-	using SolneVo.Imaging;
-	using SolneVo.ServiceLocation;
+	using Telranix.SolneVo.Imaging;
+	using Telranix.SolneVo.Core.ServiceLocation;
 	using Microsoft.Shell;
 	using SolneVo.Boost.ViewModels;
 	using SolneVo.Boost;
-	using SolneVo.Share.Models;
 	using Microsoft.Win32;
 	using System.Net;
 
@@ -26,7 +25,6 @@ namespace OneFix
 
 	using System.Security.Cryptography.X509Certificates;
 
-	using OneFix.InternalHelpers;
 
 	///<summary>
 	///Interaction logic for App.xaml
@@ -236,9 +234,9 @@ namespace OneFix
 
 				try
 				{
-					var IE = SolneVo.Imaging.IPP.InitStatus;
-					var capabilities = SolneVo.Imaging.IPP.GetCpuFeaturesStatus;
-					var cpuid = SolneVo.Imaging.IPP.CPUID;
+					var IE = Telranix.SolneVo.Imaging.IPP.InitStatus;
+					var capabilities = Telranix.SolneVo.Imaging.IPP.GetCpuFeaturesStatus;
+					var cpuid = Telranix.SolneVo.Imaging.IPP.CPUID;
 
 					if (OneFix.Properties.Settings.Default.IsProblemReportsEnabled)
 					{
@@ -286,7 +284,7 @@ namespace OneFix
 		public void Init()
 		{
 			var services = new SolneVoServiceLocator();
-			ServiceLocator.RegisterServiceLocator(services);
+			ServiceLocator.SetLocatorProvider(() => services);
 			SolneVo.Boost.Bootstrap bootStrap = new SolneVo.Boost.Bootstrap();
 			bootStrap.Init();
 			_appHelper = new AppHelper(this, new StartupWindowViewModel());

@@ -63,10 +63,10 @@ namespace RemoveBgViewModels
                     _regionManager.RequestNavigate("RemoveBg_AdjustmentsBackgroundColorRegion", ViewNames.BackgroundColorView);
                     break;
                 case ImageColorType.LinearGradient:
-                    _regionManager.RequestNavigate("RemoveBg_AdjustmentsBackgroundColorRegion", ViewNames.BackgroundColorLinearView);
+                    _regionManager.RequestNavigate("RemoveBg_AdjustmentsBackgroundColorRegion", ViewNames.BackgroundLinearGradientView);
                     break;
                 case ImageColorType.RadialGradient:
-                    _regionManager.RequestNavigate("RemoveBg_AdjustmentsBackgroundColorRegion", ViewNames.BackgroundColorRadialView);
+                    _regionManager.RequestNavigate("RemoveBg_AdjustmentsBackgroundColorRegion", ViewNames.BackgroundRadialGradientView);
                     break;
             }
         }

@@ -198,8 +198,8 @@ internal class BackgroundPickerViewModel : BackgroundEditorViewModel
             {
                 ImagePath = item.UniqueId,
                 Type = item is MyBackgroundDataItem
-                    ? BackgroundImageType.MyImage
-                    : BackgroundImageType.EmbeddedImage
+                    ? BackgroundImageType.UserDefinedImage
+                    : BackgroundImageType.PredefinedImage
             };
         });
     }

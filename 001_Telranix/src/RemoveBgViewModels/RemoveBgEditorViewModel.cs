@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Prism.Events;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Controls;
-using Telranix.SolneVo.Math;
 using Telranix.SolneVo.PhotoStudio.Core.AggregationEvents.DualView;
 using Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services;
 using CommunityToolkit.Mvvm.Input;

@@ -5,8 +5,9 @@ using System.IO.Packaging;
 using System.Diagnostics.CodeAnalysis;
 using System.Security;
 using System.Windows.Interop;
+using App.Metadata;
 
-namespace Geometry
+namespace GeometryHelpers
 {
     /// <summary>
     /// Works around casting an IntPtr to a struct.

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-namespace Geometry
+namespace GeometryHelpers
 {
     internal static class ScaleTransforms
     {

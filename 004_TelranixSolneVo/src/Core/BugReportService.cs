@@ -11,7 +11,11 @@ namespace Telranix.SolneVo.Core
         Success,
         Caution,
         Critical,
-        Unspecified
+        Unspecified,
+        /// <summary>
+        /// The name modules report errors under; the same level as Critical.
+        /// </summary>
+        Error = Critical
     }
     public interface IBugReportService
     {

@@ -23,6 +23,12 @@ public class OrderedList<ItemType> : List<ItemType>, IOrderedList<ItemType>
     #region Constructors
 
     /// <summary>
+    ///     Creates an OrderedList sorted by the items' own ordering (IComparable)
+    /// </summary>
+    public OrderedList() : this(Comparer<ItemType>.Default) {
+    }
+
+    /// <summary>
     ///     Creates an OrderedList using the provided comparer to define the sort ordering
     /// </summary>
     /// <param name="comparer">Comparer used to define the sort ordering for the list elements</param>

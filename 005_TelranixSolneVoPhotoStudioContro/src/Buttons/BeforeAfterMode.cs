@@ -33,5 +33,10 @@ public enum BeforeAfterMode
     /// <summary>
     /// BeforeAfter (split horizontally)
     /// </summary>
-    BeforeAfterTopBottomSplit
+    BeforeAfterTopBottomSplit,
+
+    /// <summary>
+    /// None (no comparison; cycling leaves it unchanged)
+    /// </summary>
+    None
 }

@@ -9,7 +9,7 @@ namespace Telranix.SolneVo.PhotoStudio.Controls.Buttons;
 /// <summary>
 /// Interaction logic for ToolbarRoundIconButton.xaml
 /// </summary>
-public partial class ToolbarRoundIconButton
+public partial class ToolbarRoundIconButton : Button
 {
     #region Properties
 

@@ -9,7 +9,7 @@ using System.Windows.Controls.Primitives;
 
 namespace Telranix.SolneVo.PhotoStudio.Controls.ComboBoxes;
 
-public partial class StyledComboBox
+public partial class StyledComboBox : ComboBox
 {
 	#region Dependency properties
 

@@ -3,7 +3,7 @@ using System.Windows.Input;
 
 namespace Telranix.SolneVo.PhotoStudio.Controls.ComboBoxes;
 
-public partial class TextComboBoxItem : ICommandable
+public partial class TextComboBoxItem : System.Windows.Controls.ComboBoxItem, ICommandable
 {
 	#region Dependency properties
 

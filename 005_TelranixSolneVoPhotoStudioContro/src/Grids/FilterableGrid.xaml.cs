@@ -11,6 +11,8 @@ using System.Windows.Media.Animation;
 using Telranix.SolneVo.Controls;
 using Telranix.SolneVo.Core.DataModel;
 using Telranix.SolneVo.PhotoStudio.Controls.Icons;
+using Grid = System.Windows.Controls.Grid;
+using IDataItem = Telranix.SolneVo.Core.DataModel.IDataItem;
 
 namespace Telranix.SolneVo.PhotoStudio.Controls.Grids
 {

@@ -2,7 +2,7 @@ using System.Windows;
 
 namespace Telranix.SolneVo.PhotoStudio.Controls.Icons;
 
-public partial class IconButtonWithListAnimationItem
+public partial class IconButtonWithListAnimationItem : System.Windows.Controls.Button
 {
 	#region Dependency properties
 

@@ -24,9 +24,9 @@ internal static class SvgIcons
 			return null;
 		}
 
-		// The assembly's full display name is used as the pack URI's assembly segment, so the SVG
-		// files must be embedded as resources of the assembly that declares the enum.
-		var resourceName = $"pack://application:,,,/{assembly};component/Resources/SvgIcons/{svgIconResourceName}";
+		// The assembly's simple name is the pack URI's assembly segment, so the SVG files must be
+		// embedded as resources of the assembly that declares the enum.
+		var resourceName = $"pack://application:,,,/{assembly.GetName().Name};component/Resources/SvgIcons/{svgIconResourceName}";
 
 		return new Uri(resourceName);
 	}

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Media;
-using Telranix.SolneVo.PhotoStudio.Controls.Sliders.Base;
 
 namespace Telranix.SolneVo.PhotoStudio.Controls.Sliders;
 

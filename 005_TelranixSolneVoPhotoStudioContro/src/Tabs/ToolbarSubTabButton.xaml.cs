@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Telranix.SolneVo.PhotoStudio.Controls.Buttons;
-using Telranix.SolneVo.Math;
 
 namespace Telranix.SolneVo.PhotoStudio.Controls.Tabs
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Telranix.SolneVo.Math;
 
 namespace Telranix.SolneVo.PhotoStudio.Controls.Toggles
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Core;
-using Telranix.SolneVo.Imaging.CompositionLanguage.Filters;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources
 {
@@ -61,9 +60,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 				return;
 			}
 			// The tile is cloned with the border so the output buffer never aliases the source.
-			using (IppImage ippImage = IppImage.Create(Source, sourceRect, num, IppFormat.IppFormat_Invalid, IppChannelOrder.Default, isCloneData: true))
+			using (IppImage ippImage = IppImage.Create(Source, sourceRect, num, IppFormat.IppFormat_Invalid, IppChannelOrder.Default, copyPixels: true))
 			{
-				using (IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, alloc: true))
+				using (IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, isRGB: true))
 				{
 					CV.AMFilter(IntPtr.Zero, 0, CV.CV_32FC4, ippImage, ippImage.Stride, CV.CV_32FC4, ippImage2, ippImage2.Stride, CV.CV_32FC4, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r, adjust_outliers);
 					// Only the inner Bounds go to the caller; the border served as filter context.

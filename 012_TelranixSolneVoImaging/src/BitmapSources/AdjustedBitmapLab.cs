@@ -1,3 +1,4 @@
+using System.Windows.Media;
 using System;
 using System.Linq;
 using System.Windows;
@@ -127,7 +128,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       base.CopyPixelsCore(sourceRect, buffer, bufferSize, stride);
       Int32Rect rc = sourceRect.OffsetTo(0, 0);
       // Computed but never used.
-      float br = ColorHelper.sRgbToScRgb(0.5f);
+      float br = Helpers.ColorHelper.sRgbToScRgb(0.5f);
 
       IntPtr buf = buffer;
       int step = stride;

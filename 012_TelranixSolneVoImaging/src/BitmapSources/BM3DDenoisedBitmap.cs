@@ -1,3 +1,4 @@
+using System.Windows.Media;
 using System;
 using System.Windows;
 using System.Windows.Media.Imaging;
@@ -24,11 +25,11 @@ public class BM3DDenoisedBitmap : ChainedBitmap
 	{
 		int desiredBorder = DesiredBorder;
 		IppImage ippImage = IppImage.Create(Source, sourceRect, desiredBorder, IppFormat.ippFormat_8u_C3, IppChannelOrder.RGB);
-		IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, fHasBufferOwnership: true, "1");
-		IppImage ippImage3 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, fHasBufferOwnership: true, "1");
-		IppImage ippImage4 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, fHasBufferOwnership: true, "1");
+		IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, isRGB: true, "1");
+		IppImage ippImage3 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, isRGB: true, "1");
+		IppImage ippImage4 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, isRGB: true, "1");
 		IPP.RGBToYUV_8u_C3P3R(ippImage, ippImage.Stride, new nint[3] { ippImage2, ippImage3, ippImage4 }, ippImage2.Stride, ippImage.BoundsWithBorder);
-		IppImage ippImage5 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, fHasBufferOwnership: true, "1");
+		IppImage ippImage5 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, isRGB: true, "1");
 		// BM3D writes into a separate plane, because the original Y plane is freed immediately
 		// after this call.
 		CV.BM3D(ippImage2, ippImage2.Stride, ippImage5, ippImage5.Stride, CV.CV_8UC1, ippImage2.BoundsWithBorder, _filterStrength);

@@ -1,3 +1,4 @@
+using Telranix.SolneVo.Imaging.Memory;
 using System;
 using System.Buffers;
 using System.Numerics;

@@ -255,7 +255,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                                 ProfileBytes = psdImage.ProfileBytes
                             };
                             // Same ordering as in Initialize: index 0 is always an RGB profile.
-                            if (profile.ICCProfile.ColorSpace == ICCProfile.ColorSpaces.RGB)
+                            if (profile.ICCProfile.ColorSpace == System.Colorimetry.ColorSpaceSignature.rgbData)
                             {
                                 _originalColorProfiles.Add(profile);
                             }
@@ -301,7 +301,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                                 ? colorContexts.Select(cc => new ColorProfile { ProfileBytes = cc.GetProfileBytes() }).ToList()
                                 : new List<ColorProfile>(new[] { ColorProfileSource.sRGB });
                                 // Same profile choice as in Initialize.
-                                _colorProfile = _originalColorProfiles.FirstOrDefault(c => c.ICCProfile.ColorSpace == ICCProfile.ColorSpaces.RGB);
+                                _colorProfile = _originalColorProfiles.FirstOrDefault(c => c.ICCProfile.ColorSpace == System.Colorimetry.ColorSpaceSignature.rgbData);
                                 if (_colorProfile == null)
                                 {
                                     _originalColorProfiles.Add(ColorProfileSource.sRGB);
@@ -662,7 +662,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                             // A non-RGB embedded profile (for example CMYK) is kept second, behind
                             // sRGB. That way ColorProfile is always an RGB profile while the
                             // original stays available in the list.
-                            if (profile.ICCProfile.ColorSpace == ICCProfile.ColorSpaces.RGB)
+                            if (profile.ICCProfile.ColorSpace == System.Colorimetry.ColorSpaceSignature.rgbData)
                             {
                                 _originalColorProfiles.Add(profile);
                             }
@@ -757,7 +757,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                                 // The working profile is the first RGB one found. If the file
                                 // embeds only non-RGB profiles, sRGB is appended and used. With no
                                 // embedded profiles at all, the list holds just sRGB.
-                                _colorProfile = _originalColorProfiles.FirstOrDefault(c => c.ICCProfile.ColorSpace == ICCProfile.ColorSpaces.RGB);
+                                _colorProfile = _originalColorProfiles.FirstOrDefault(c => c.ICCProfile.ColorSpace == System.Colorimetry.ColorSpaceSignature.rgbData);
                                 if (_colorProfile == null)
                                 {
                                     _originalColorProfiles.Add(ColorProfileSource.sRGB);

@@ -1,3 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+
 namespace Telranix.SolneVo.Imaging.BitmapSources;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Colorimetry;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
-using Telranix.SolneVo.Imaging.PInvokeIPP;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources
 {
@@ -61,7 +60,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             // The matrix/curve route needs three RGB primaries and TRCs. Any other colour space,
             // or a profile with no matrix, is rejected, and the exception carries the raw profile
             // bytes for diagnosis.
-            if (sourceICCProfile.ColorSpace != ICCColorSpaceType.RGB || sourceICCProfile.IsMatrixEmpty())
+            if (sourceICCProfile.ColorSpace != ColorSpaceSignature.rgbData || sourceICCProfile.IsMatrixEmpty())
             {
                 details = $"sourceFormat='{source.Format}' sourceICCProfile='{sourceICCProfile.Description}' finalSpace='{finalSpace}' destFormat='{format}'";
                 throw new ColorSpaceConvertedBitmapException($"ICCProfile '{sourceICCProfile.Description}' not supported.",
@@ -142,9 +141,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
                 // The source space is taken into XYZ. A Lab PCS destination needs an XYZ-to-Lab
                 // step with the source illuminant as white point. Any other PCS throws.
-                if ((int)ICCColorSpaceType.XYZ != (int)destICCProfile.ProfileConnectionColorSpace)
+                if ((int)ColorSpaceSignature.XYZData != (int)destICCProfile.ProfileConnectionColorSpace)
                 {
-                    if ((int)ICCColorSpaceType.Lab == (int)destICCProfile.ProfileConnectionColorSpace)
+                    if ((int)ColorSpaceSignature.labData == (int)destICCProfile.ProfileConnectionColorSpace)
                     {
                         m_ClutSource = new XYZToLabBitmap(m_ClutSource, sourceICCProfile.Illuminant.X, sourceICCProfile.Illuminant.Y, sourceICCProfile.Illuminant.Z);
                     }
@@ -166,7 +165,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 return;
             }
 
-            if (destICCProfile.ColorSpace != ICCColorSpaceType.RGB || destICCProfile.IsMatrixEmpty())
+            if (destICCProfile.ColorSpace != ColorSpaceSignature.rgbData || destICCProfile.IsMatrixEmpty())
             {
                 string details = $"sourceFormat='{source.Format}' sourceSpace='{sourceSpace}' destICCProfile='{destICCProfile.Description}' destFormat='{format}'";
                 throw new ColorSpaceConvertedBitmapException($"ICCProfile '{destICCProfile.Description}' not supported.",
@@ -256,13 +255,13 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 // illuminant.
                 if (sourceICCProfile.ProfileConnectionColorSpace != destICCProfile.ProfileConnectionColorSpace)
                 {
-                    if ((int)ICCColorSpaceType.Lab == (int)sourceICCProfile.ProfileConnectionColorSpace
-                        && (int)ICCColorSpaceType.XYZ == (int)destICCProfile.ProfileConnectionColorSpace)
+                    if ((int)ColorSpaceSignature.labData == (int)sourceICCProfile.ProfileConnectionColorSpace
+                        && (int)ColorSpaceSignature.XYZData == (int)destICCProfile.ProfileConnectionColorSpace)
                     {
                         m_ClutSource = new LabToXYZBitmap(m_ClutSource, sourceICCProfile.Illuminant.X, sourceICCProfile.Illuminant.Y, sourceICCProfile.Illuminant.Z);
                     }
-                    else if ((int)ICCColorSpaceType.XYZ == (int)sourceICCProfile.ProfileConnectionColorSpace
-                             && (int)ICCColorSpaceType.Lab == (int)destICCProfile.ProfileConnectionColorSpace)
+                    else if ((int)ColorSpaceSignature.XYZData == (int)sourceICCProfile.ProfileConnectionColorSpace
+                             && (int)ColorSpaceSignature.labData == (int)destICCProfile.ProfileConnectionColorSpace)
                     {
                         m_ClutSource = new XYZToLabBitmap(m_ClutSource, sourceICCProfile.Illuminant.X, sourceICCProfile.Illuminant.Y, sourceICCProfile.Illuminant.Z);
                     }
@@ -284,14 +283,14 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
             string details;
 
-            if (sourceICCProfile.ColorSpace != ICCColorSpaceType.RGB || sourceICCProfile.IsMatrixEmpty())
+            if (sourceICCProfile.ColorSpace != ColorSpaceSignature.rgbData || sourceICCProfile.IsMatrixEmpty())
             {
                 details = $"sourceFormat='{source.Format}' sourceICCProfile='{sourceICCProfile.Description}' destICCProfile='{destICCProfile.Description}' destFormat='{format}'";
                 throw new ColorSpaceConvertedBitmapException($"ICCProfile '{sourceICCProfile.Description}' not supported.",
                     new InvalidOperationException(details)) { ProfileBytes = sourceICCProfile.ProfileBytes };
             }
 
-            if (destICCProfile.ColorSpace != ICCColorSpaceType.RGB || destICCProfile.IsMatrixEmpty())
+            if (destICCProfile.ColorSpace != ColorSpaceSignature.rgbData || destICCProfile.IsMatrixEmpty())
             {
                 details = $"sourceFormat='{source.Format}' sourceICCProfile='{sourceICCProfile.Description}' destICCProfile='{destICCProfile.Description}' destFormat='{format}'";
                 throw new ColorSpaceConvertedBitmapException($"ICCProfile '{destICCProfile.Description}' not supported.",

@@ -1,6 +1,6 @@
+using System.Windows.Media;
 using System;
 using System.Windows.Media.Imaging;
-using Telranix.SolneVo.Imaging.PInvokeIPP;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources
 {

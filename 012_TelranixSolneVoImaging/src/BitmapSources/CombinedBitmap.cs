@@ -1,3 +1,4 @@
+using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;

@@ -15,7 +15,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         #endregion
 
         #region Constructors
-        public ContrastBitmap(BitmapSource source, double contrast, CancellationToken token)
+        public ContrastBitmap(BitmapSource source, double contrast, CancellationToken token = default)
         : base(source, token)
         {
             // Maps a contrast of 0 to a blend factor of 1 and each unit to 4 more; for example,

@@ -44,6 +44,17 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             dirtyRect = Int32Rect.Empty;            
             return false;           
         }
+
+        /// <summary>
+        /// Like the buffer overload, this one renders nothing.
+        /// </summary>
+        public bool RenderTile(int level, int tilePositionX, int tilePositionY, int tileWidth, int tileHeight, int tileOverlap, out Array pixels, out int stride, out Int32Rect dirtyRect)
+        {
+            pixels = null;
+            stride = 0;
+            dirtyRect = Int32Rect.Empty;
+            return false;
+        }
     }
     
     /// <summary>
@@ -74,6 +85,27 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
         private bool _currentLevelOnly;
 
+        /// <summary>
+        /// Same tile as the array overload, written into the caller's tile buffer at the dirty
+        /// rectangle's position.
+        /// </summary>
+        public bool RenderTile(int level, int tilePositionX, int tilePositionY, int tileWidth, int tileHeight, int tileOverlap, IntPtr buffer, int bufferSize, int stride, out Int32Rect dirtyRect)
+        {
+            dirtyRect = new Int32Rect(0, 0, tileWidth + 2 * tileOverlap, tileHeight + 2 * tileOverlap);
+            Int32Rect tileRect = new Int32Rect(tilePositionX * tileWidth - tileOverlap, tilePositionY * tileHeight - tileOverlap, dirtyRect.Width, dirtyRect.Height);
+            Int32Thickness clipping = default;
+            tileRect = tileRect.IntersectDetail(new Int32Rect(0, 0, _sources[level].PixelWidth, _sources[level].PixelHeight), out clipping);
+            dirtyRect = dirtyRect.Inflate(-clipping.Left, -clipping.Top, -clipping.Right, -clipping.Bottom);
+            if (!dirtyRect.IsEmpty)
+            {
+                int pixelStride = Format.BitsPerPixel + 7 >> 3;
+                int offset = dirtyRect.Y * stride + dirtyRect.X * pixelStride;
+                _sources[level].CopyPixels(tileRect, buffer + offset, bufferSize - offset, stride);
+                return true;
+            }
+            return false;
+        }
+
         public bool RenderTile(int level, int tilePositionX, int tilePositionY, int tileWidth, int tileHeight, int tileOverlap, out Array pixels, out int stride,
             out Int32Rect dirtyRect)
         {
@@ -86,7 +118,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             Int32Thickness clipping = default;
             // The clipping records how much of the request fell outside this level's bitmap on
             // each side.
-            tileRect = tileRect.IntersectDetail(new Int32Rect(0, 0, _sources[level].PixelWidth, _sources[level].PixelHeight), ref clipping);            
+            tileRect = tileRect.IntersectDetail(new Int32Rect(0, 0, _sources[level].PixelWidth, _sources[level].PixelHeight), out clipping);            
             // The dirty rectangle is trimmed by the same margins, so it stays the same size as the
             // clipped source rectangle that is copied into the buffer.
             dirtyRect = dirtyRect.Inflate(-clipping.Left, -clipping.Top, -clipping.Right, -clipping.Bottom);

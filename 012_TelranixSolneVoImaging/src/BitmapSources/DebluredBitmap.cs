@@ -60,7 +60,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 *imagePtr *= filter;
                 imagePtr++;
             }
-            byte[] buffer = bitmap.Buffer;
+            IntPtr buffer = bitmap.Buffer;
             int stride = bitmap.Stride;
             // The inverse transform is copied back into the same bitmap buffer with the bitmap's
             // own stride.
@@ -372,6 +372,19 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             return DehazedBitmap.GetBrightestColor(source, int32Rect);
         }
 
+        /// <summary>
+        /// Estimates the airlight on the source resized by scale; a scale of 1 works on the source
+        /// as it is.
+        /// </summary>
+        public static Color GetEstimatedAirlight(BitmapSource source, double scale)
+        {
+            if (scale == 1.0)
+            {
+                return DehazedBitmap.EstimateAirlight(source);
+            }
+            return DehazedBitmap.EstimateAirlight(new ResizedBitmap(source, scale));
+        }
+
         public override int DesiredBorder
         {
             get
@@ -463,7 +476,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             IppImage gray = IppImage.ColorToGray(image);
             // The guided filter refines the coarse transmission using the grey image as guide;
             // epsilon is squared before use.
-            transmission = IppImage.GuidedFilter(gray, transmission, this.refineRadius, (double)(this.refineEpsilon * this.refineEpsilon), IppiBorderType.ippBorderRepl, new float[1]);
+            transmission = IppImage.GuidedFilter(gray, transmission, this.refineRadius, this.refineEpsilon * this.refineEpsilon, IppiBorderType.ippBorderRepl, new float[1]);
             gray.Dispose();
             if (mask != null)
             {

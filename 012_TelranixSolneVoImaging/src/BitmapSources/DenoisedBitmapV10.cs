@@ -1,9 +1,9 @@
+using System.Windows.Media;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Core;
-using Telranix.SolneVo.Imaging.CompositionLanguage.Filters;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources
 {
@@ -51,7 +51,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			// channel counts skip filtering and leave the buffer unwritten.
 			int num = Format.ChannelCount();
 			int num2 = Format.BytesPerChannel();
-			IppImage ippImage = IppImage.Create(Source, sourceRect, desiredBorder, IppFormat.IppFormat_Invalid, IppChannelOrder.Default, isCloneData: true);
+			IppImage ippImage = IppImage.Create(Source, sourceRect, desiredBorder, IppFormat.IppFormat_Invalid, IppChannelOrder.Default, copyPixels: true);
 			if (num == 1)
 			{
 				switch (num2)
@@ -102,7 +102,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 				{
 					// For float RGB the guide is built by scaling to 8-bit over the bordered
 					// bounds rather than with IppImage.Create.
-					IppImage ippImage4 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C3, ippImage.BorderInMem, alloc: true);
+					IppImage ippImage4 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C3, ippImage.BorderInMem, isRGB: true);
 					IPP.Scale_32f8u_C3R(ippImage, ippImage.Stride, ippImage4, ippImage4.Stride, ippImage.BoundsWithBorder);
 					CV.FastGlobalSmootherFilter(ippImage4, ippImage4.Stride, CV.CV_8UC3, ippImage, ippImage.Stride, CV.CV_32FC3, ippImage, ippImage.Stride, CV.CV_32FC3, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
 					ippImage4.Dispose();

@@ -276,15 +276,15 @@ public class Derivatives : IDisposable
 		// The tables must be built before the native call below, because that call reads
 		// _noiseThreshold.
 		ComputeTables(sharpness, flatness);
-		_bigBuffer1 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
-		_bigBuffer2 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
-		_bigBuffer3 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
-		_bigBuffer4 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
-		_bigBuffer5 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
-		_bigBuffer6 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
-		_smallBuffer2 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, fHasBufferOwnership: true, "1");
-		_workMask = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, fHasBufferOwnership: true, "1");
-		_smallBuffer1 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, fHasBufferOwnership: true, "1");
+		_bigBuffer1 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, isRGB: true, "1");
+		_bigBuffer2 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, isRGB: true, "1");
+		_bigBuffer3 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, isRGB: true, "1");
+		_bigBuffer4 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, isRGB: true, "1");
+		_bigBuffer5 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, isRGB: true, "1");
+		_bigBuffer6 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, isRGB: true, "1");
+		_smallBuffer2 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, isRGB: true, "1");
+		_workMask = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, isRGB: true, "1");
+		_smallBuffer1 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, isRGB: true, "1");
 		SmallBufferStride = _smallBuffer2.Stride;
 		BigBufferStride = _bigBuffer1.Stride;
 		// Each border side is packed into one byte, so every side must be 0 to 255 or it spills

@@ -265,15 +265,15 @@ public class Derivatives2 : IDisposable
 		// This must run before the native call, which receives the computed _noiseThreshold
 		// instead of the 0.01 default.
 		ComputeTables(sharpness, flatness);
-		_bigBuffer1 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
-		_bigBuffer2 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
-		_bigBuffer3 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
-		_bigBuffer4 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
-		_bigBuffer5 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
-		_bigBuffer6 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, fHasBufferOwnership: true, "1");
-		_smallBuffer2 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, fHasBufferOwnership: true, "1");
-		_workMask = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, fHasBufferOwnership: true, "1");
-		_smallBuffer1 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, fHasBufferOwnership: true, "1");
+		_bigBuffer1 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, isRGB: true, "1");
+		_bigBuffer2 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, isRGB: true, "1");
+		_bigBuffer3 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, isRGB: true, "1");
+		_bigBuffer4 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, isRGB: true, "1");
+		_bigBuffer5 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, isRGB: true, "1");
+		_bigBuffer6 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C4, BorderInMem, isRGB: true, "1");
+		_smallBuffer2 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, isRGB: true, "1");
+		_workMask = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, isRGB: true, "1");
+		_smallBuffer1 = new IppImage(SizeX, SizeY, IppFormat.ippFormat_32f_C1, BorderInMem, isRGB: true, "1");
 		SmallBufferStride = _smallBuffer2.Stride;
 		BigBufferStride = _bigBuffer1.Stride;
 		// Each border side takes one byte of the packed value, so every side must lie between 0

@@ -120,7 +120,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
             // Only RGB device profiles are supported. The mBB curve stages also expect exactly
             // three channels.
-            if (profile.ColorSpace != tag.rgbData)
+            if (profile.ColorSpace != ColorSpaceSignature.rgbData)
                 throw new NotImplementedException("profile.ColorSpace must be rgbData");
 
             this.m_profile = profile;
@@ -285,7 +285,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                     var clut = this.m_mbb.CLUT;
                     // Lab and XYZ connection spaces need different table setup, so the flag goes
                     // to InitFromClut.
-                    bool pcsIsLab = profile.ProfileConnectionColorSpace == tag.Lab;
+                    bool pcsIsLab = profile.ProfileConnectionColorSpace == ColorSpaceSignature.labData;
 
                     this.m_clut = new Lut3D();
                     this.m_clut.InitFromClut(clut.GridPoints, clut.m_pData, pcsIsLab);
@@ -384,6 +384,6 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         /// <summary>
         /// Any connection space other than XYZ is reported as Lab.
         /// </summary>
-        public ConnectionSpace ConnectionSpace => this.m_profile.ProfileConnectionColorSpace == tag.XYZ ? ConnectionSpace.XYZ : ConnectionSpace.Lab;
+        public ConnectionSpace ConnectionSpace => this.m_profile.ProfileConnectionColorSpace == ColorSpaceSignature.XYZData ? ConnectionSpace.XYZ : ConnectionSpace.Lab;
     }
 }

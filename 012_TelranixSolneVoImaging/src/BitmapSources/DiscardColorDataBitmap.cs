@@ -2,7 +2,6 @@ using System.Windows;
 using Telranix.SolneVo.Imaging;
 using System.Windows.Media.Imaging;
 using System.Windows.Interop;
-using Telranix.SolneVo.Math;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources
 {

@@ -29,7 +29,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         /// </summary>
         private IppImage CreateAlphaMask(DustModel dustModel, Int32Rect rect, Int32Size size, bool isRefresh = false)
         {
-            var alphaMask = new IppImage(size.Width, size.Height, IppFormat.ippFormat_32f_C1, zero: true, poolable: "1");
+            var alphaMask = new IppImage(size.Width, size.Height, IppFormat.ippFormat_32f_C1, isRGB: true, tag: "1");
             if (dustModel.IsIsolatedPoint)
             {
                 SSE.CreateBrush_32f_C1R(alphaMask, alphaMask.Stride, alphaMask.Size,
@@ -40,7 +40,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 // The kernel covers the feathered diameter, rounded up, so a soft edge is not
                 // clipped.
                 var kernelSize = (int)Math.Ceiling(dustModel.ActualRadius * 2);
-                var brush = new IppImage(kernelSize, kernelSize, IppFormat.ippFormat_32f_C1, zero: true, poolable: "1");
+                var brush = new IppImage(kernelSize, kernelSize, IppFormat.ippFormat_32f_C1, isRGB: true, tag: "1");
                 SSE.CreateBrush_32f_C1R(brush, brush.Stride, brush.Size,
                     (float)dustModel.Radius * 2, (float)dustModel.Feather);
                 for (int i = 0; i < dustModel.Points.Length; i++)
@@ -52,7 +52,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                     // kernel centres each stamp on its point.
                     int dstX = (int)Math.Round(pos.X - kernelSize / 2.0f);
                     int dstY = (int)Math.Round(pos.Y - kernelSize / 2.0f);
-                    SSE.PaintBrush_32f_C1IR(brush, brush.Stride, alphaMask.GetBuffer(dstX, dstY), alphaMask.Stride, brush.Size);
+                    SSE.PaintBrush_32f_C1IR(brush, brush.Stride, alphaMask.GetBuffer(dstX, dstY), alphaMask.Stride, brush.Size, 1f, 1f);
                 }
                 brush.Dispose();
             }

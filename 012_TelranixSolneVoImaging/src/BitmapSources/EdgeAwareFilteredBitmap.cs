@@ -16,7 +16,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         #endregion
 
         #region Constructors
-        public EdgeAwareFilteredBitmap(BitmapSource source, BitmapSource guide, int radius, double epsilon, int scale, CancellationToken token)
+        public EdgeAwareFilteredBitmap(BitmapSource source, BitmapSource guide, int radius, double epsilon = 0.0001, int scale = 1, CancellationToken token = default)
             : base(source, token)
         {
             this._radius = radius;

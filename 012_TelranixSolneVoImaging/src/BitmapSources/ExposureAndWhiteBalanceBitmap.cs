@@ -1,3 +1,4 @@
+using System.Windows.Media;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -40,7 +41,7 @@ public class ExposureAndWhiteBalanceBitmap : MaskedBitmapEx
         _whitePoint = (float)whitePoint;
         // The stored black point is replaced by its linear scRGB equivalent, so the later tables
         // see a linear value.
-        ColorHelper.sRgbToScRgb((float)blackPoint, ref _blackPoint);
+        Helpers.ColorHelper.sRgbToScRgb((float)blackPoint, ref _blackPoint);
         _isLinearRGB = isLinearRGB;
 
         // The matrix stays identity when temperature and tint are both zero, and the per-pixel
@@ -62,7 +63,7 @@ public class ExposureAndWhiteBalanceBitmap : MaskedBitmapEx
             // RGB to XYZ, then adaptation from the shifted white to the reference white, then back
             // to RGB, all in one matrix.
             _colorMatrix = cs.RGB2XYZ;
-            _colorMatrix.Adaptation(whitePointOrigin, refWhite);
+            _colorMatrix.Adaptation(whitePointOrigin, refWhite, AdaptationMethod.Bradford);
             _colorMatrix.Append(cs.XYZ2RGB);
         }
 

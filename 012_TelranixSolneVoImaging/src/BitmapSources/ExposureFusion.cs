@@ -1,3 +1,4 @@
+using System.Windows.Media;
 using System;
 using System.Numerics;
 using System.Windows;
@@ -69,7 +70,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
 
             // The Laplacian pyramid of the input is the accumulator, and each level adds the
             // remapped detail on top of it.
-            var GaussianPyramid = I.GaussianPyramid(ExposureFusion.Kernel);
+            var GaussianPyramid = I.GaussianPyramid(ExposureFusion.Kernel, true);
             var LaplacianPyramid = I.LaplacianPyramid(ExposureFusion.Kernel);
             foreach (var g0 in g) {
                 var I_remap = Remap(I, (float)g0, (float)detail, (float)sigma);
@@ -121,7 +122,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
             // every other pyramid is built to that same length.
             IppImage[] blendPyramid = sources[0].LaplacianPyramid(Kernel, maxLevels);
             for (int s = 0; s < sources.Length; s++) {
-                var maskGaussPyramid = masks[s].GaussianPyramid(Kernel, pyramidSize: blendPyramid.Length);
+                var maskGaussPyramid = masks[s].GaussianPyramid(Kernel, true, blendPyramid.Length);
                 if (s == 0) {
                     for (int l = 0; l < blendPyramid.Length; ++l) {
                         // Level by level the accumulated value is sum over s of Laplacian_s times
@@ -152,14 +153,14 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
                 for (int s = 0; s < sources.Length; s++) {
                     IppImage src = sources[s];
                     // Each output is a single-channel weight map that the caller owns.
-                    IppImage gray = new IppImage(src.Width, src.Height, IppFormat.ippFormat_32f_C1, rb: true);
+                    IppImage gray = new IppImage(src.Width, src.Height, IppFormat.ippFormat_32f_C1, isRGB: true);
                     WellExposedness2(src, gray, wellExposednessSigma);
                     outs[s] = gray;
                 }
             } else {
                 // The mean of all sources replaces fixed mid-grey as the target, to a degree set
                 // by beta. This branch assumes single-channel sources.
-                IppImage mean = new IppImage(sources[0].Width, sources[0].Height, IppFormat.ippFormat_32f_C1, rb: true);
+                IppImage mean = new IppImage(sources[0].Width, sources[0].Height, IppFormat.ippFormat_32f_C1, isRGB: true);
                 for (int s = 0; s < sources.Length; s++) {
                     mean.Add(sources[s]);
                 }
@@ -167,7 +168,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
 
                 for (int s = 0; s < sources.Length; s++) {
                     IppImage src = sources[s];
-                    IppImage gray = new IppImage(src.Width, src.Height, IppFormat.ippFormat_32f_C1, rb: true);
+                    IppImage gray = new IppImage(src.Width, src.Height, IppFormat.ippFormat_32f_C1, isRGB: true);
                     WellExposedness2(src, gray, mean, beta, wellExposednessSigma);
                     outs[s] = gray;
                 }
@@ -280,7 +281,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
 
             IppImage[] blendPyramid = sources[0].LaplacianPyramid(Kernel, options.MaxLevels);
             for (int s = 0; s < sources.Length; s++) {
-                var maskGaussPyramid = masks[s].GaussianPyramid(Kernel, pyramidSize: blendPyramid.Length);
+                var maskGaussPyramid = masks[s].GaussianPyramid(Kernel, true, blendPyramid.Length);
                 if (s == 0) {
                     for (int l = 0; l < blendPyramid.Length; ++l) {
                         blendPyramid[l].Multiply(maskGaussPyramid[l]);
@@ -315,12 +316,12 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
 
             IppImage mean = null;
             if (useBeta) {
-                mean = new IppImage(sources[0].Width, sources[0].Height, IppFormat.ippFormat_32f_C1, rb: true);
+                mean = new IppImage(sources[0].Width, sources[0].Height, IppFormat.ippFormat_32f_C1, isRGB: true);
             }
 
             for (int s = 0; s < sources.Length; s++) {
                 IppImage src = sources[s];
-                IppImage gray = new IppImage(src.Width, src.Height, IppFormat.ippFormat_32f_C1, rb: true);
+                IppImage gray = new IppImage(src.Width, src.Height, IppFormat.ippFormat_32f_C1, isRGB: true);
                 if (src.Format == IppFormat.ippFormat_32f_C1) {
                     if (options.ContrastTerm) {
                         Contrast(src, gray);
@@ -335,7 +336,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
                     IppImage srcGray = null;
                     // The grey image is needed whenever contrast, saturation or the mean uses it.
                     if (useBeta || options.ContrastTerm || options.SaturationTerm && options.SaturationFactor > 0.0) {
-                        srcGray = new IppImage(src.Width, src.Height, IppFormat.ippFormat_32f_C1, rb: true);
+                        srcGray = new IppImage(src.Width, src.Height, IppFormat.ippFormat_32f_C1, isRGB: true);
                         IPP.RGBToGray_32f_C3C1R(src, src.Stride, srcGray, srcGray.Stride, src.Bounds);
                     }
 
@@ -392,7 +393,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
 
             IppImage[] blendPyramid = sources[0].LaplacianPyramid(Kernel);
             for (int s = 0; s < sources.Length; s++) {
-                var maskGaussPyramid = masks[s].GaussianPyramid(Kernel, pyramidSize: blendPyramid.Length);
+                var maskGaussPyramid = masks[s].GaussianPyramid(Kernel, true, blendPyramid.Length);
                 if (s == 0) {
                     for (int l = 0; l < blendPyramid.Length; ++l) {
                         blendPyramid[l].Multiply(maskGaussPyramid[l]);
@@ -510,7 +511,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
             IppImage[] outs = new IppImage[sources.Length];
             for (int s = 0; s < sources.Length; s++) {
                 IppImage src = sources[s];
-                IppImage gray = new IppImage(src.Width, src.Height, IppFormat.ippFormat_32f_C1, rb: true);
+                IppImage gray = new IppImage(src.Width, src.Height, IppFormat.ippFormat_32f_C1, isRGB: true);
                 if (src.Format == IppFormat.ippFormat_32f_C1)  // grayscale source
                   {
                     Contrast(src, gray);
@@ -518,7 +519,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
 
                 } else // color source
                   {
-                    IppImage srcGray = new IppImage(src.Width, src.Height, IppFormat.ippFormat_32f_C1, rb: true);
+                    IppImage srcGray = new IppImage(src.Width, src.Height, IppFormat.ippFormat_32f_C1, isRGB: true);
                     IPP.RGBToGray_32f_C3C1R(src, src.Stride, srcGray, srcGray.Stride, src.Bounds);
 
                     Contrast(srcGray, gray);

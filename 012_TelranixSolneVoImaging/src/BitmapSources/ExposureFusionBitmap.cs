@@ -1,3 +1,4 @@
+using System.Windows.Media;
 using System;
 using System.Windows;
 using System.Windows.Media.Imaging;
@@ -13,7 +14,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
             kernel = new[] { 0.06136f, 0.24477f, 0.38774f, 0.24477f, 0.06136f };
             ExposedBitmaps = new BitmapSource[exposures.Length];
             for (int i = 0; i < exposures.Length; i++) {
-                ExposedBitmaps[i] = new ExposureAndWhiteBalanceBitmap(source, ColorSpaces.sRGB, exposures[i]);
+                ExposedBitmaps[i] = new ExposureAndWhiteBalanceBitmap(source, ColorSpaces.sRGB, exposures[i], 0.0, 0.0, 0.0, 1.0, 0.0, false);
             }
 
             // mu is not stored, and the weights ws, wc and we are kept but not passed to the

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Core;
-using Telranix.SolneVo.Imaging.CompositionLanguage.Filters;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources
 {
@@ -54,9 +53,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 				return;
 			}
 			IppImage ippImage = IppImage.Create(Source, sourceRect, desiredBorder, IppFormat.ippFormat_32f_C4, IppChannelOrder.Default);
-			IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, alloc: true);
-			IppImage ippImage3 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, alloc: true);
-			IppImage ippImage4 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, alloc: true);
+			IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
+			IppImage ippImage3 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
+			IppImage ippImage4 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
 			IPP.SRGBToLab_32f_AC4P3R(ippImage, ippImage.Stride, new nint[]
 			{
 				ippImage2.Buffer,

@@ -71,7 +71,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             {
                 Int32Thickness sourceB = new Int32Thickness();
                 Int32Rect componentRect =
-                    sourceRect.SafeInflate((Int32Thickness)border, this.Size(), ref sourceB);
+                    sourceRect.SafeInflate((Int32Thickness)border, this.Size(), out sourceB);
 
                 Int32Thickness componentSourceBorder;
                 Int32Rect componentSourceRect;
@@ -178,7 +178,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 // sourceB receives the margin actually added on each side. It is smaller wherever
                 // the widened rect would cross the image edge.
                 Int32Rect componentRect =
-                    sourceRect.SafeInflate((Int32Thickness)border, this.Size(), ref sourceB);
+                    sourceRect.SafeInflate((Int32Thickness)border, this.Size(), out sourceB);
 
                 Int32Thickness componentSourceBorder;
                 Int32Rect componentSourceRect;
@@ -282,7 +282,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             if (componentSource != null)
             {
                 Int32Thickness borderResult = default(Int32Thickness);
-                Int32Rect sourceRectB = sourceRect.SafeInflate((Int32Thickness)radius, this.Size(), ref borderResult);
+                Int32Rect sourceRectB = sourceRect.SafeInflate((Int32Thickness)radius, this.Size(), out borderResult);
 
                 Int32Thickness componentSourceBorder;
                 Int32Rect componentSourceRect;

@@ -1,11 +1,9 @@
-using Telranix.SolneVo.Core.IO;
 using Telranix.SolneVo.Imaging.Memory;
 using System;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Collections.Generic;
 using System.Linq;
-using Telranix.SolneVo.Math;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources
 {

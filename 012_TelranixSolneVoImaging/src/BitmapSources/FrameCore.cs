@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Core;
-using Telranix.SolneVo.Imaging.ImageProcessing;
 using System.Colorimetry;
 using Telranix.SolneVo.Imaging.Helpers;
 

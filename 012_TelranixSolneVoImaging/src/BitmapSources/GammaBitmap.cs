@@ -1,4 +1,5 @@
 #nullable enable
+using System.Windows.Media;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,5 +1,5 @@
 using Telranix.SolneVo.Imaging.OpenCV;
-using Telranix.SolneVo.Imaging.IPP;
+using static Telranix.SolneVo.Imaging.IPP;
 using System.Windows.Media;
 using System.Windows;
 using Telranix.SolneVo.Core;
@@ -146,14 +146,14 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 var bgdmodel = new IppImage(1, 65, IppFormat.ippFormat_32f_C2);
                 var fgdmodel = new IppImage(1, 65, IppFormat.ippFormat_32f_C2);
 
-                CV.GrabCutInit_8u_C3C1R(bmp, bmp.Stride, buffer, stride, bmp.Bounds, fgdmodel, bgdmodel);
+                CV.GrabCutInit_8u_C3C1R(bmp, bmp.Stride, buffer, stride, bmp.Bounds, fgdmodel, bgdmodel, 1);
                 // The init call counts as the first iteration, so iterCount 5 gives one init and
                 // four evals.
                 for (int i = 1; i < iterCount; ++i)
                 {
                     if (token?.IsCancellationRequested ?? false)
                         break;
-                    CV.GrabCutEval_8u_C3C1R(bmp, bmp.Stride, buffer, stride, bmp.Bounds, fgdmodel, bgdmodel);
+                    CV.GrabCutEval_8u_C3C1R(bmp, bmp.Stride, buffer, stride, bmp.Bounds, fgdmodel, bgdmodel, 1);
                 }
 
                 bmp.Dispose();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media.Imaging;
-using DependencyPropertyNotifier = Telranix.SolneVo.Imaging.BitmapSources.ValuePropertyNotifier;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources
 {

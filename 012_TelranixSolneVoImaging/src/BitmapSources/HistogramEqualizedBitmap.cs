@@ -1,4 +1,3 @@
-using DependencyPropertyNotifier = Telranix.SolneVo.Imaging.BitmapSources.ValuePropertyNotifier;
 using System.Windows.Media.Imaging;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources

@@ -1,4 +1,3 @@
-using Telranix.SolneVo.Diagnostics;
 using Telranix.SolneVo.Imaging.Memory;
 using System;
 using System.Threading.Tasks;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Effects;
 using System.Windows;
-using DependencyPropertyNotifier = Telranix.SolneVo.Imaging.BitmapSources.ValuePropertyNotifier;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources
 {

@@ -1,5 +1,4 @@
 using Telranix.SolneVo.Imaging;
-using Telranix.SolneVo.Math;
 using System;
 using System.Windows;
 using System.Windows.Media;

@@ -1,5 +1,5 @@
+using Telranix.SolneVo.Imaging.Memory;
 using System;
-using Telranix.SolneVo.Controls.ImagingEditors;
 using Telranix.SolneVo.Core;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources

@@ -131,6 +131,40 @@ public class MaskedBitmapHelper {
         return false;
     }
 
+    /// <summary>
+    /// Points at the cached mask of a semantic at the origin of sourceRect, for kernels that read
+    /// the mask in place. A constant mask is expanded once into a full image of its cached rect,
+    /// kept in tempImages. Without a cached mask the buffer and stride are 0.
+    /// </summary>
+    public unsafe void GetMaskRoi(Int32Rect sourceRect, MaskSemantic semantic, out IntPtr maskBuffer, out int maskStride) {
+        lock (masksLock) {
+            foreach (var kvp in masks) {
+                Int32Rect maskSrcRoi = kvp.Key;
+                if (!maskSrcRoi.Contains(sourceRect)) {
+                    continue;
+                }
+                if (!kvp.Value.TryGetValue(semantic, out IppImage maskImage)) {
+                    break;
+                }
+                if (IsSingleValueMask(maskImage)) {
+                    var key = (maskSrcRoi, semantic);
+                    if (!tempImages.TryGetValue(key, out IppImage fullMask)) {
+                        fullMask = new IppImage(maskSrcRoi.Width, maskSrcRoi.Height, IppFormat.ippFormat_32f_C1, new Int32Thickness(0), true);
+                        IPP.Set_32f_C1R(*(float*)maskImage.Buffer, fullMask.Buffer, fullMask.Stride, fullMask.Bounds);
+                        tempImages.Add(key, fullMask);
+                    }
+                    maskImage = fullMask;
+                }
+                maskBuffer = maskImage[sourceRect.X - maskSrcRoi.X, sourceRect.Y - maskSrcRoi.Y];
+                maskStride = maskImage.Stride;
+                return;
+            }
+        }
+
+        maskBuffer = IntPtr.Zero;
+        maskStride = 0;
+    }
+
     private bool IsSingleValueMask(IppImage image) {
         return image.Width == 1 && image.Height == 1;
     }

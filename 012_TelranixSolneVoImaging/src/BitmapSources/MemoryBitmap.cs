@@ -76,18 +76,54 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             _memoryBitmapId = ++_memoryBitmapTotalCount;
         }
 
+        /// <summary>
+        /// An empty bitmap whose buffer width and height are rounded up to whole tiles.
+        /// </summary>
+        public MemoryBitmap(int pixelWidth, int pixelHeight, double dpiX, double dpiY, PixelFormat pixelFormat, BitmapPalette palette, int alignment, Int32Size tile)
+            : base(pixelWidth, pixelHeight, dpiX, dpiY, pixelFormat, palette, alignment, tile.Width, tile.Height)
+        {
+            _memoryBitmapCount++;
+
+            _memoryBitmapId = ++_memoryBitmapTotalCount;
+
+            Tile = tile;
+        }
+
         public MemoryBitmap(BitmapSource source, Int32Rect sourceRect, int alignment) : base(source, sourceRect, alignment)
+
         {
             _memoryBitmapCount++;
 
             _memoryBitmapId = ++_memoryBitmapTotalCount;
         }
 
-        public MemoryBitmap(BitmapSource source, int alignment = 64) : base(source, alignment)
+        public MemoryBitmap(BitmapSource source, int alignment = 64) : base(source, Int32Rect.Empty, alignment)
         {
             _memoryBitmapCount++;
 
             _memoryBitmapId = ++_memoryBitmapTotalCount;
+        }
+
+        /// <summary>
+        /// Copies the whole source; the buffer width and height are rounded up to whole tiles.
+        /// </summary>
+        public MemoryBitmap(BitmapSource source, int alignment, Int32Size tile) : this(source, Int32Rect.Empty, alignment, tile, default(Int32Size))
+        {
+        }
+
+        /// <summary>
+        /// Copies sourceRect (Empty for the whole source); the buffer width and height are rounded
+        /// up to whole tiles.
+        /// </summary>
+        public MemoryBitmap(BitmapSource source, Int32Rect sourceRect, int alignment, Int32Size tile, Int32Size border) : base(source, sourceRect, alignment, tile.Width, tile.Height)
+        {
+            _memoryBitmapCount++;
+
+            _memoryBitmapId = ++_memoryBitmapTotalCount;
+
+            Tile = tile;
+
+            Border = border;
         }
 
         ~MemoryBitmap()

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Core;
-using Telranix.SolneVo.Imaging.CompositionLanguage.Filters;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources
 {
@@ -43,7 +42,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			// There is no pass-through branch, so every tile is filtered even without a mask.
 			int desiredBorder = DesiredBorder;
 			using IppImage ippImage = IppImage.Create(Source, sourceRect, desiredBorder, IppFormat.ippFormat_8u_C3, IppChannelOrder.Default);
-			using IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, alloc: true);
+			using IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, isRGB: true);
 			CV.FastNlMeansDenoisingColored_8u_C3R(ippImage, ippImage.Stride, ippImage2, ippImage2.Stride, ippImage.BoundsWithBorder, m_hLuminance, m_hColor, m_templateWindowSize, m_searchWindowSize);
 			IPP.Scale_8u32f_C3AC4R(ippImage2, ippImage2.Stride, buffer, stride, ippImage2.Bounds);
 		}

@@ -214,7 +214,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       if (source.Format != PixelFormats.Rgb128Float && source.Format != PixelFormats.Rgba128Float)
         throw new NotImplementedException("source.Format must be Rgb128Float or Rgba128Float");
 
-      if (profile.ColorSpace != DataColorSpace.Rgb)
+      if (profile.ColorSpace != ColorSpaceSignature.rgbData)
         throw new NotImplementedException("profile.ColorSpace must be rgbData");
 
       this.profile = profile;
@@ -237,7 +237,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         // The per-channel branch below is skipped when the red curve satisfies NeedRGBTable
         // against both green and blue. In that case one gamma function and one 1024-entry table
         // are built and shared by all three channels.
-        if (DeviceToPCSBitmap.NeedRGBTable(profile.RedTRC, profile.GreenTRC) && DeviceToPCSBitmap.NeedRGBTable(profile.RedTRC, profile.BlueTRC))
+        if (DeviceToPCSBitmap.Compare_TRC(profile.RedTRC, profile.GreenTRC) && DeviceToPCSBitmap.Compare_TRC(profile.RedTRC, profile.BlueTRC))
         {
           // GetGammaFunction returns the inverse of the profile's tone curve, mapping linear
           // values to encoded device values.
@@ -351,7 +351,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
           IccCLUT CLUT = destMbb.CLUT;
           this.lut_AB = new Lut3D();
           // The last argument is true only when the profile connection space is Lab.
-          this.lut_AB.InitFromClut(CLUT.GridPoints, CLUT.m_pData, profile.ProfileConnectionColorSpace == DataColorSpace.Lab);
+          this.lut_AB.InitFromClut(CLUT.GridPoints, CLUT.m_pData, profile.ProfileConnectionColorSpace == ColorSpaceSignature.labData);
         }
       }
     }
@@ -436,7 +436,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       {
         // Any connection space other than XYZ is reported as Lab. This requires the ICC
         // constructor; after the DNG constructor, profile is null.
-        if (profile.ProfileConnectionColorSpace == DataColorSpace.Xyz)
+        if (profile.ProfileConnectionColorSpace == ColorSpaceSignature.XYZData)
           return ConnectionSpace.XYZ;
 
         return ConnectionSpace.Lab;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Imaging.Helpers;
-using Telranix.SolneVo.Math;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources;
 
@@ -90,7 +89,7 @@ public class RotatedBitmap2 : ChainedBitmap
 			_byteToLinear = new float[256];
 			for (int i = 0; i < 256; i++)
 			{
-				_byteToLinear[i] = ColorHelper.sRgbToScRgb((byte)i);
+				_byteToLinear[i] = Helpers.ColorHelper.sRgbToScRgb((byte)i);
 			}
 		}
 	}

@@ -52,8 +52,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
             // Uses the map bounds, not the tile rectangle. The table size passed is width and
             // height minus one, which gives the index range.
-            IPP.LUT2D_32f_C4IR(buffer, stride, ippMap.Bounds, ippMap, ippMap.Stride, s_lutExposure.Buffer,
-                new Int32Size(s_lutExposure.Width - 1, s_lutExposure.Height - 1), s_lutExposure.Stride, 5, 0.1f);
+            IPP.LUT2D_32f_C4IR(buffer, stride, ippMap.Bounds, ippMap, ippMap.Stride, exposureAdjustmentLut.Buffer,
+                new Int32Size(exposureAdjustmentLut.Width - 1, exposureAdjustmentLut.Height - 1), exposureAdjustmentLut.Stride, 5, 0.1f);
             ippMap.Dispose();
 
         }

@@ -1,4 +1,3 @@
-using Telranix.SolneVo.Core.IO;
 using Telranix.SolneVo.Imaging.Memory;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows;
 using System.Windows.Media.Imaging;
-using DependencyPropertyNotifier = Telranix.SolneVo.Imaging.BitmapSources.ValuePropertyNotifier;
 using Telranix.SolneVo.Imaging;
 using Telranix.SolneVo.Imaging.Primitives;
 using Telranix.SolneVo.Imaging.Filters.ResizeFiltering;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Imaging.Helpers;
-using Telranix.SolneVo.Math;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources;
 

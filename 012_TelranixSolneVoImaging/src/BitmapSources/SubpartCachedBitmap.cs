@@ -31,7 +31,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         // rect : the subpart area
         // border : the border to add to the rect
         // bitmap : the source bitmap
-        public SubpartCachedBitmap(BitmapSource source, Int32Rect rect, int border)
+        public SubpartCachedBitmap(BitmapSource source, Int32Rect rect, int border = 0)
         {
             Int32Thickness borderThickness;
             // The rect grows by border on each side; borderThickness receives the margins
@@ -61,5 +61,17 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         public override BitmapPalette? Palette => null;
 
         public Int32Rect AvailableRect => _availableRect;
+
+        /// <summary>
+        /// Copies from the cached data; the rect is in full-image coordinates and must lie inside
+        /// AvailableRect.
+        /// </summary>
+        protected override void CopyPixelsCore(Int32Rect sourceRect, System.IntPtr buffer, int bufferSize, int stride)
+        {
+            Int32Rect rect = sourceRect.OffsetTo(0, 0);
+            rect.Width *= Format.BytesPerPixel();
+
+            IPP.Copy_8u_C1R(_availableRectData[sourceRect.X - _availableRect.X, sourceRect.Y - _availableRect.Y], _availableRectData.Stride, buffer, stride, rect);
+        }
     }
 }

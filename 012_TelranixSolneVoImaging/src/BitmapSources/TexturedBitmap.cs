@@ -3,7 +3,6 @@ using System;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows;
-using Telranix.SolneVo.Math;
 #pragma warning disable CS8603
 
 namespace Telranix.SolneVo.Imaging.BitmapSources

@@ -1,3 +1,4 @@
+using Telranix.SolneVo.Controls;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Imaging.Memory;
@@ -66,7 +67,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         /// <summary>
         /// Applies the same subdivision rule as TrySubdivise; keep both in step.
         /// </summary>
-        public TileCachedBitmap(BitmapSource source, int desiredTileWidth, int desiredTileHeight, bool isParallel = true)
+        public TileCachedBitmap(BitmapSource source, int desiredTileWidth = 256, int desiredTileHeight = 256, bool isParallel = true)
             : base(source)
         {
             _isParallel = isParallel;

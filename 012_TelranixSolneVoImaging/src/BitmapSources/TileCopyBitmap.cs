@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Windows.Media;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Core;
@@ -136,7 +138,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         protected override void DisposeManagedResources()
         {
             // Nulling the array makes any later tile access throw.
-            _tiles.ForEach(t => ((IppImage)t)?.Dispose());
+            _tiles.Cast<object>().ForEach(t => ((IppImage)t)?.Dispose());
             _tiles = null!;
         }
     }

@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media.Imaging;
-using Telranix.SolneVo.Imaging.Controls;
 using Telranix.SolneVo.Imaging.Extensions;
-using Telranix.SolneVo.Imaging.ExtendedOperations;
 using System.Windows.Media;
-using Telranix.SolneVo.Imaging.LightSources;
 using Telranix.SolneVo.Imaging.ChainedOperations;
 using Telranix.SolneVo.Imaging;
-using Telranix.SolneVo.Imaging.Libs;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources;
 
@@ -75,10 +71,10 @@ public class TiledBitmap<Tile, TileFactory> : ChainedBitmap
         // Right - 1 is the last pixel column inside the rectangle, so a rectangle ending exactly
         // on a tile edge does not reach the next tile. With 256-pixel tiles, X=0 and Width=256
         // give ix1 = 255 / 256 = 0.
-        int ix1 = (sourceRect.Right - 1) / TileWidth;
+        int ix1 = (sourceRect.Right() - 1) / TileWidth;
 
         int iy0 = sourceRect.Y / TileHeight;
-        int iy1 = (sourceRect.Bottom - 1) / TileHeight;
+        int iy1 = (sourceRect.Bottom() - 1) / TileHeight;
 
         for (int y = iy0; y <= iy1; ++y)
         {
@@ -115,10 +111,10 @@ public class TiledBitmap<Tile, TileFactory> : ChainedBitmap
     protected override void CopyPixelsCore(Int32Rect sourceRect, nint buffer, int bufferSize, int stride)
     {
         int ix0 = sourceRect.X / TileWidth;
-        int ix1 = (sourceRect.Right - 1) / TileWidth;
+        int ix1 = (sourceRect.Right() - 1) / TileWidth;
 
         int iy0 = sourceRect.Y / TileHeight;
-        int iy1 = (sourceRect.Bottom - 1) / TileHeight;
+        int iy1 = (sourceRect.Bottom() - 1) / TileHeight;
 
         for (int y = iy0; y <= iy1; ++y)
         {
@@ -176,10 +172,10 @@ public class TiledBitmap<Tile, TileFactory> : ChainedBitmap
         Int32Rect destRect = new Int32Rect(destinationX, destinationY, sourceRect.Width, sourceRect.Height);
 
         int ix0 = destRect.X / TileWidth;
-        int ix1 = (destRect.Right - 1) / TileWidth;
+        int ix1 = (destRect.Right() - 1) / TileWidth;
 
         int iy0 = destRect.Y / TileHeight;
-        int iy1 = (destRect.Bottom - 1) / TileHeight;
+        int iy1 = (destRect.Bottom() - 1) / TileHeight;
 
         for (int y = iy0; y <= iy1; ++y)
         {
@@ -351,10 +347,10 @@ public class TiledBitmap<Tile, TileFactory> : ChainedBitmap
         List<Int32Rect> tileClippedRects = new List<Int32Rect>();
 
         int ix0 = sourceRect.X / TileWidth;
-        int ix1 = (sourceRect.Right - 1) / TileWidth;
+        int ix1 = (sourceRect.Right() - 1) / TileWidth;
 
         int iy0 = sourceRect.Y / TileHeight;
-        int iy1 = (sourceRect.Bottom - 1) / TileHeight;
+        int iy1 = (sourceRect.Bottom() - 1) / TileHeight;
 
         for (int y = iy0; y <= iy1; ++y)
         {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Telranix.SolneVo.Math;
 
 #nullable disable
 namespace Telranix.SolneVo.Imaging.BitmapSources

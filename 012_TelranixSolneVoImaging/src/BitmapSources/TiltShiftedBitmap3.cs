@@ -54,7 +54,7 @@ public class TiltShiftedBitmap3 : MaskedBitmapEx
 		// copied straight out.
 		if (image != null || flags != 0f)
 		{
-			IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, isMonochrome: true, "1");
+			IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, isRGB: true, "1");
 			// The pixels are squared first, so the blur averages in the squared domain. The final
 			// square root brings the result back to the original scale.
 			IPP.Sqr_32f_C4IR((nint)ippImage, ippImage.Stride, ippImage.BoundsWithBorder);
@@ -70,7 +70,7 @@ public class TiltShiftedBitmap3 : MaskedBitmapEx
 			}
 			else
 			{
-				using IppImage ippImage3 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isMonochrome: true, "1");
+				using IppImage ippImage3 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true, "1");
 				ippImage3.Set(1f, 1f, 1f, 1f);
 				IPP.LensBlur_32f_AC4MR(ippImage.Buffer, ippImage.Stride, (nint)ippImage2, ippImage2.Stride, (nint)ippImage3, ippImage3.Stride, int32Rect, desiredBorder);
 			}

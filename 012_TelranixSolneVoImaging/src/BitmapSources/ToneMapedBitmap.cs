@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Media.Imaging;
-using Telranix.SolneVo.Numerics;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources;
 

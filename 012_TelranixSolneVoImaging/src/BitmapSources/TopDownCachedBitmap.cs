@@ -1,3 +1,4 @@
+using Telranix.SolneVo.Controls;
 using System;
 using System.ComponentModel;
 using System.Windows.Media.Imaging;

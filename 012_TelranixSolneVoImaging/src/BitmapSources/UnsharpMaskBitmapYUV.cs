@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Media.Imaging;
 
-using Telranix.SolneVo.Core.IO;
 using Telranix.SolneVo.Imaging.Memory;
 
 

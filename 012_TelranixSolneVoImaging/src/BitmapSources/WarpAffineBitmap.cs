@@ -48,6 +48,18 @@ public class WarpAffineBitmap : ChainedBitmap
     /// column is changed in place, so the caller's array changes too. Cubic B and C default to 0
     /// and 0.5, so plain Cubic acts the same as Cubic_CatmullRom.
     /// </summary>
+    protected WarpAffineBitmap()
+    {
+    }
+
+    /// <summary>
+    /// The matrix is turned into coefficients by GetAffineCoeffs.
+    /// </summary>
+    public WarpAffineBitmap(BitmapSource source, Matrix matrix, WarpInterpolationType interpolationType = WarpInterpolationType.Linear, bool canResize = true)
+        : this(source, GetAffineCoeffs(matrix), interpolationType, canResize)
+    {
+    }
+
     public WarpAffineBitmap(BitmapSource source, double[,] coeffs, WarpInterpolationType interpolationType, bool canResize = true) : base(source)
     {
         mCoeffs = new double[2, 3]; //corresponding https://en.wikipedia.org/wiki/Affine_transformation#/media/File:2D_affine_transformation_matrix.svg (one can prefer to start coeffs at index [1,1]
@@ -121,6 +133,23 @@ public class WarpAffineBitmap : ChainedBitmap
 
     public override int PixelWidth => mWidth;
     public override int PixelHeight => mHeight;
+
+    protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
+    {
+        base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
+        var other = (WarpAffineBitmap)sourceBitmap;
+        mCoeffs = (double[,])other.mCoeffs.Clone();
+        mWidth = other.mWidth;
+        mHeight = other.mHeight;
+        mInterpolationType = other.mInterpolationType;
+        mCubicB = other.mCubicB;
+        mCubicC = other.mCubicC;
+        mBorderType = other.mBorderType;
+        mSmoothEdge = other.mSmoothEdge;
+        mBorderValue = (double[])other.mBorderValue.Clone();
+        mDirection = other.mDirection;
+    }
+
 
     /// <summary>
     /// The default is ippBorderTransp, set in the constructor. With it, destination pixels that map

@@ -1,9 +1,9 @@
+using System.Windows.Media;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media.Imaging;
 
-using Telranix.SolneVo.Core.Logging;
 using Telranix.SolneVo.Imaging.Memory;
 
 using CoreMath = System.Math;
@@ -108,9 +108,9 @@ public class WarpPerspectiveBitmap : ChainedBitmap
         double[,] coeffs = new double[3, 3];
 
         // On failure the image falls back to the source size with the trivial flag set.
-        IPPStatus result = IPP.GetPerspectiveTransform(source.Bounds(), src, coeffs);
+        IppStatus result = IPP.GetPerspectiveTransform(source.Bounds(), src, coeffs);
 
-        if ((int)result == (int)IPPStatus.ippStsNoErr)
+        if ((int)result == (int)IppStatus.ippStsNoErr)
         {
             var mat = HomographyMatrix.Identity;
             // The coefficient array is read transposed here: column j of coeffs fills row j of the

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Media.Imaging;
-using Telranix.SolneVo.Imaging.Int;
 using Math = System.Math;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources

@@ -21,7 +21,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         /// Only 128-bit float RGB or RGBA sources are accepted, because the IPP routines below work
         /// on 32-bit float channels.
         /// </summary>
-        public WhiteBalanceBitmap(BitmapSource source, double temperature, double tint) : base(source)
+        public WhiteBalanceBitmap(BitmapSource source, double temperature, double tint = 0.0) : base(source)
         {
             if (source.Format != PixelFormats.Rgb128Float && source.Format != PixelFormats.Rgba128Float)
             {
@@ -102,7 +102,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 IPP.CreateMapWhiteBalance_32f_AC4R(map, map.Stride, offsetSourceRect, adjustedTemperature, temperatureMask, temperatureMask?.Stride ?? 0,
                     adjustedTint, tintMask, tintMask?.Stride ?? 0);
 
-                var lut = LutExposureBitmap.RangeExposureLut;
+                var lut = LutExposureBitmap.exposureAdjustmentLut;
                 IPP.ApplyMapWhiteBalance_32f_AC4R(buffer, stride, map, map.Stride, offsetSourceRect, lut, new Int32Size(lut.Width - 1, lut.Height - 1), lut.Stride, true, false);
 
                 map.Dispose();

@@ -1,3 +1,4 @@
+using Telranix.SolneVo.Imaging.Memory;
 using System;
 using System.Windows;
 using System.Windows.Media;
@@ -23,7 +24,7 @@ public partial class sRBGBitmap : ChainedBitmap
         for (int i = 0; i < LinearToGamma.Length; i++)
         {
             // Dividing by Length-1 makes the last entry exactly 1.0.
-            LinearToGamma[i] = ColorHelper.ScRgbTosRgb(i/(float)(LinearToGamma.Length - 1));
+            LinearToGamma[i] = Helpers.ColorHelper.ScRgbTosRgb(i/(float)(LinearToGamma.Length - 1));
         }
     }
 

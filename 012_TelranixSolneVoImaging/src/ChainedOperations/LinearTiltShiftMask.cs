@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using Telranix.SolneVo.Imaging.BitmapSources;
 
 namespace Telranix.SolneVo.Imaging.ChainedOperations
 {

@@ -1,4 +1,5 @@
 using System.Windows;
+using Telranix.SolneVo.Imaging.BitmapSources;
 
 namespace Telranix.SolneVo.Imaging.ChainedOperations
 {

@@ -107,7 +107,7 @@ namespace Telranix.SolneVo.Imaging.ColorProfiles
                 try
                 {
                     var profile = new ICCProfile(file);
-                    if (profile.DeviceClass == deviceClass && profile.ColorSpace == ColorSpaceEnum.RGB)
+                    if (profile.DeviceClass == deviceClass && profile.ColorSpace == ColorSpaceSignature.rgbData)
                     {
                         result.Add(profile);
                     }

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Collections.Concurrent;
 using System.Windows;
+using System.Windows.Media.Imaging;
 
 using Telranix.SolneVo.Imaging.BitmapSources;
 using Telranix.SolneVo.Imaging.Utils;

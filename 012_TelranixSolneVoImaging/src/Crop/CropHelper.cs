@@ -231,7 +231,7 @@ namespace Telranix.SolneVo.Imaging.Crop
 			Plane2D planeHit = default(Plane2D);
 			// At most four projections, one per side of the frustum. Each step moves the centre
 			// onto the nearest plane it lies outside.
-			while (num5 < 4 && frustum.GetNearestPlane(point, ref planeHit))
+			while (num5 < 4 && frustum.GetNearestPlane(point, out planeHit))
 			{
 				double signedDistanceFromPoint = planeHit.GetSignedDistanceFromPoint(point);
 				point += planeHit.Normal * (0.0 - signedDistanceFromPoint);
@@ -272,7 +272,7 @@ namespace Telranix.SolneVo.Imaging.Crop
 				_constrainedFrustum.Transform(_transform);
 				result = true;
 			}
-			for (num = 0; num < 4 && _constrainedFrustum.GetNearestPlane(point, ref planeHit); num++)
+			for (num = 0; num < 4 && _constrainedFrustum.GetNearestPlane(point, out planeHit); num++)
 			{
 				double signedDistanceFromPoint = planeHit.GetSignedDistanceFromPoint(point);
 				point += planeHit.Normal * (0.0 - signedDistanceFromPoint);
@@ -314,7 +314,7 @@ namespace Telranix.SolneVo.Imaging.Crop
 			Plane2D planeHit = default(Plane2D);
 			// After four corrections a centre still outside by more than 1e-6 means the rect
 			// cannot fit at all, so this throws. Smaller residues are accepted.
-			while (frustum.GetNearestPlane(point, ref planeHit))
+			while (frustum.GetNearestPlane(point, out planeHit))
 			{
 				double signedDistanceFromPoint = planeHit.GetSignedDistanceFromPoint(point);
 				if (num < 4)
@@ -698,7 +698,7 @@ namespace Telranix.SolneVo.Imaging.Crop
 				Ray[] array3 = array2;
 				foreach (Ray ray5 in array3)
 				{
-					if (plane.IntersectWithRay(ray5, ref scale) && scale > 0.0 && scale < num)
+					if (plane.IntersectWithRay(ray5, out scale) && scale > 0.0 && scale < num)
 					{
 						num = scale;
 						result = scale;
@@ -741,7 +741,7 @@ namespace Telranix.SolneVo.Imaging.Crop
 				{
 					// Hits at a scale of 1e-6 or less are ignored, because a ray starting on a
 					// plane would otherwise report a zero scale.
-					if (plane.IntersectWithRay(item, ref scale) && scale > 9.9999997473787516E-07 && scale < num)
+					if (plane.IntersectWithRay(item, out scale) && scale > 9.9999997473787516E-07 && scale < num)
 					{
 						num = scale;
 						result = scale;
@@ -770,7 +770,7 @@ namespace Telranix.SolneVo.Imaging.Crop
 			{
 				foreach (Ray item in list)
 				{
-					if (plane.IntersectWithRay(item, ref scale) && scale > 9.9999997473787516E-07 && scale < num)
+					if (plane.IntersectWithRay(item, out scale) && scale > 9.9999997473787516E-07 && scale < num)
 					{
 						num = scale;
 						result = scale;
@@ -792,7 +792,7 @@ namespace Telranix.SolneVo.Imaging.Crop
 			{
 				foreach (Ray item in list)
 				{
-					if (plane.IntersectWithRay(item, ref scale) && scale > 9.9999997473787516E-07 && scale < num)
+					if (plane.IntersectWithRay(item, out scale) && scale > 9.9999997473787516E-07 && scale < num)
 					{
 						num = scale;
 						result = scale;

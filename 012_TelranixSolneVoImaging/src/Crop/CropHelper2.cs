@@ -573,7 +573,7 @@ public class CropHelper2 : NotificationObject
         int num = 0;
         // Each pass projects the center onto the nearest violated plane. After four passes the
         // center must sit on a plane, otherwise the size cannot fit and the method throws.
-        while (frustum.GetNearestPlane(point, ref cropRectPlane))
+        while (frustum.GetNearestPlane(point, out cropRectPlane))
         {
             double signedDistanceFromPoint = cropRectPlane.GetSignedDistanceFromPoint(point);
             if (num >= 4)

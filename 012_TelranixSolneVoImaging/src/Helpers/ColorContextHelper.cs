@@ -14,7 +14,7 @@ namespace Telranix.SolneVo.Imaging.Helpers
 
         /// <summary>
         /// The retry uses the entry assembly's folder, while the constructor looked in the
-        /// ClientDataBaseFile folder.
+        /// executable's folder.
         /// </summary>
         public static string AdobeRgbProfilePath { get { return _AdobeRgbProfilePath ?? (_AdobeRgbProfilePath = System.IO.Path.Combine(_ClientDataFolderPath, "AdobeRGB1998.icc")); } }
 
@@ -34,7 +34,7 @@ namespace Telranix.SolneVo.Imaging.Helpers
 
         static ColorContextHelper()
         {
-            var executablePath = Environment.ClientDataBaseFile;
+            var executablePath = Environment.ProcessPath;
             var folder = System.IO.Path.GetDirectoryName(executablePath);
             _ClientFolderPath = folder;
             _ClientDataFolderPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);

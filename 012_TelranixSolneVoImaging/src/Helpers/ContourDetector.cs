@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
-using Telranix.SolneVo.Imaging.IPP;
+using static Telranix.SolneVo.Imaging.IPP;
 
 namespace Telranix.SolneVo.Imaging.Helpers;
 

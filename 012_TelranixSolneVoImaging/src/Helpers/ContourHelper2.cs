@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Telranix.SolneVo.Imaging.IPP;
+using static Telranix.SolneVo.Imaging.IPP;
 
 namespace Telranix.SolneVo.Imaging.Helpers;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using Telranix.SolneVo.Imaging.BitmapSources;
-using Telranix.SolneVo.Imaging.Core;
 
 namespace Telranix.SolneVo.Imaging.Helpers;
 

@@ -2,14 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
-using Telranix.SolneVo.DDC;
-using Telranix.SolneVo.Helpers;
 using Telranix.SolneVo.Imaging.Helpers;
 using Telranix.SolneVo.Imaging.LibRaw;
-using Telranix.SolneVo.Localization;
-using Telranix.SolneVo.Math.Helpers;
-using Telranix.SolneVo.Math.Linear;
-using Telranix.SolneVo.Math.Polynomial;
 
 namespace Telranix.SolneVo.Imaging.Helpers
 {

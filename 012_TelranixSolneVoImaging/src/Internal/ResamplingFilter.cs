@@ -9,7 +9,7 @@ namespace Telranix.SolneVo.Imaging.Internal {
     /// </summary>
     internal abstract class ResamplingFilter {
 
-        public static readonly ResamplingFilter Default = new DefaultResamplingFilter();
+        public static readonly ResamplingFilter Default = new Resampling.HermiteFilter();
 
         /// <summary>
         /// Half-width of the sampling window in source pixels at scale 1. When shrinking, it is

@@ -5,8 +5,6 @@ namespace Telranix.SolneVo.Imaging.Interop
 
     using System.Windows;
 
-    using Telranix.SolneVo.Imaging.Media;
-
     #endregion
 
     public class SourceData : BufferedBitmap

@@ -1,6 +1,7 @@
 namespace Telranix.SolneVo.Imaging.Lensfun
 {
     using System.Globalization;
+    using System.Windows.Media;
     using System.Linq;
     using System.Xml.Linq;
     using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Security.Cryptography;
-using Telranix.SolneVo.Common;
 using Telranix.SolneVo.Imaging.MemoryOperations;
 using Microsoft.Win32.SafeHandles;
 

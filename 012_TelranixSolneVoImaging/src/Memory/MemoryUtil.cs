@@ -40,6 +40,11 @@ public static class MemoryUtil
     public static void FillMemory(IntPtr destination,  int length, byte fill)  { SafeNativeMethods.FillMemory(destination, (UIntPtr)(uint)length, fill); }
 
     /// <summary>
+    /// Frees memory obtained from Marshal.AllocHGlobal.
+    /// </summary>
+    public static void FreeUnmanagedMemory(IntPtr memory) { Marshal.FreeHGlobal(memory); }
+
+    /// <summary>
     /// Returns null when GlobalMemoryStatusEx fails instead of throwing.
     /// </summary>
     public static MemoryStatus? GetMemoryStatus()

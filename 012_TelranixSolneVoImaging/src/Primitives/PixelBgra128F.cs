@@ -3,6 +3,8 @@ using Telranix.SolneVo.Core;
 using Telranix.SolneVo.Imaging.Helpers;
 
 namespace Telranix.SolneVo.Imaging.Primitives;
+
+using ColorHelper = Telranix.SolneVo.Imaging.Helpers.ColorHelper;
     /// <summary>
     /// Float BGRA pixel whose colour channels are linear and whose alpha is carried along by
     /// arithmetic, unlike the RGB float pixel.

@@ -4,6 +4,7 @@ using Telranix.SolneVo.Imaging.Helpers;
 
 namespace Telranix.SolneVo.Imaging.Primitives
 {
+	using ColorHelper = Telranix.SolneVo.Imaging.Helpers.ColorHelper;
 	/// <summary>
 	/// 32-bit BGRA color structure.
 	/// </summary>

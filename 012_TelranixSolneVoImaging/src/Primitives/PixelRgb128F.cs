@@ -4,6 +4,8 @@ using Telranix.SolneVo.Imaging.Helpers;
 using System.Runtime;
 
 namespace Telranix.SolneVo.Imaging.Primitives;
+
+using ColorHelper = Telranix.SolneVo.Imaging.Helpers.ColorHelper;
     /// <summary>
     /// Pixel with linear (scRGB) float channels r, g, b and alpha a. Every constructor sets alpha
     /// to 1, so every operator and adjustment below returns an opaque pixel whatever alpha its

@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 
 namespace Telranix.SolneVo.Imaging.Primitives
 {
+    using ColorHelper = Telranix.SolneVo.Imaging.Helpers.ColorHelper;
     /// <summary>
     /// Represents a pixel of RGBA with 32-bit float IEEE precision in the range of [0, 1] in the scRGB color space.
     /// </summary>

@@ -1,10 +1,12 @@
+using Telranix.SolneVo.Imaging.Internal;
+
 namespace Telranix.SolneVo.Imaging.Resampling
 {
 	internal sealed class HermiteFilter : ResamplingFilter
 	{
 		internal HermiteFilter()
 		{
-			Radius = 2.0;
+			Support = 2.0;
 		}
 
 		/// <summary>

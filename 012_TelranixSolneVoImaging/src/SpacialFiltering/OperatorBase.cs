@@ -1,5 +1,8 @@
 using System;
 using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using Telranix.SolneVo.Imaging.Interop;
 
 namespace Telranix.SolneVo.Imaging.SpacialFiltering
 {
@@ -35,6 +38,52 @@ namespace Telranix.SolneVo.Imaging.SpacialFiltering
         {
             ProgressChanged?.Invoke(this, new ProgressChangedEventArgs((int)percentComplete));
         }
+        /// <summary>
+        /// Changes one pixel in place (3 bytes, or 4 with alpha).
+        /// </summary>
+        protected unsafe delegate void PixelFilter(byte* pixel);
+
+        /// <summary>
+        /// Runs filter on every pixel of the region. With a mask (one byte per region pixel, read
+        /// from maskBuffer with maskStride; IntPtr.Zero for none) each changed byte is blended with
+        /// the original by the mask weight, and pixels of weight 0 are skipped.
+        /// </summary>
+        protected unsafe void FilterPixels(SourceData sourceData, Int32Rect? regionOfInterest, IntPtr maskBuffer, int maskStride, PixelFilter filter)
+        {
+            int stride = ((BitmapSource)sourceData).BufferStride();
+            int bytesPerPixel = sourceData.Format.BytesPerPixel();
+            Int32Rect roi = regionOfInterest ?? new Int32Rect(0, 0, sourceData.PixelWidth, sourceData.PixelHeight);
+            int pixelStep = sourceData.Format.HasAlpha() ? 4 : 3;
+            byte* original = stackalloc byte[4];
+            for (int y = 0; y < roi.Height; y++)
+            {
+                byte* pixel = (byte*)sourceData.Buffer + (roi.Y + y) * stride + roi.X * bytesPerPixel;
+                byte* mask = maskBuffer == IntPtr.Zero ? null : (byte*)maskBuffer + y * maskStride;
+                for (int x = 0; x < roi.Width; x++, pixel += bytesPerPixel)
+                {
+                    if (mask == null)
+                    {
+                        filter(pixel);
+                        continue;
+                    }
+                    byte weight = mask[x];
+                    if (weight == 0)
+                    {
+                        continue;
+                    }
+                    for (int c = 0; c < pixelStep; c++)
+                    {
+                        original[c] = pixel[c];
+                    }
+                    filter(pixel);
+                    for (int c = 0; c < pixelStep; c++)
+                    {
+                        pixel[c] = DoBlend(original[c], pixel[c], weight);
+                    }
+                }
+            }
+        }
+
         public abstract void FilterInPlace(SourceData sourceData, System.Windows.Int32Rect? regionOfInterest, LocalAdjustmentsMask binaryMask);
         public SourceData GetFiltredImage(SourceData sourceData, System.Windows.Int32Rect? regionOfInterest, LocalAdjustmentsMask binaryMask)
         {

@@ -1,6 +1,8 @@
 using System;
 using System.Windows;
+using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Telranix.SolneVo.Imaging.Interop;
 
 namespace Telranix.SolneVo.Imaging.SpacialFiltering
 {

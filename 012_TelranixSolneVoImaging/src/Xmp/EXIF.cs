@@ -802,7 +802,7 @@ namespace Telranix.SolneVo.Imaging.Xmp
             // For a JPEG that holds any metadata, this steps down from the file-level block into
             // the EXIF sub-IFD under APP1 IFD0. Blocks already in "exif" format are left as they
             // are.
-            if (BitmapMetadataExtensions.Extract(metadata, false).Keys.Count > 0 && metadata.Format != "exif" && metadata.Format == "jpg")
+            if (System.Windows.Media.Imaging.BitmapMetadataExtensions.Extract(metadata, false).Keys.Count > 0 && metadata.Format != "exif" && metadata.Format == "jpg")
             {
                 // The "as" cast gives null when the query returns something other than a block,
                 // and the check below then returns early.
@@ -930,7 +930,7 @@ namespace Telranix.SolneVo.Imaging.Xmp
             {
                 // Entries whose value is null are left out by the helper's name. Because Read
                 // never stores null, every collected entry is written.
-                BitmapMetadataExtensions.SetQueryIfNotNull(bitmapMetadata, item.Key, item.Value);
+                System.Windows.Media.Imaging.BitmapMetadataExtensions.SetQueryIfNotNull(bitmapMetadata, item.Key, item.Value);
             }
             return bitmapMetadata;
         }

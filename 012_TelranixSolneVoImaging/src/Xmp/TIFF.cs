@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media.Imaging;
-using Telranix.SolneVo.Controls.Extensions;
 
 namespace Telranix.SolneVo.Imaging.Xmp
 {

@@ -461,7 +461,16 @@ public abstract class AdornerBase : Adorner, INotifyPropertyChanged, IDisposable
         Checked = 8,
         CheckedMouseOver = Checked | MouseOver,
         CheckedPressed = Checked | Pressed,
-        CheckedDisabled = Checked | Disabled
+        CheckedDisabled = Checked | Disabled,
+        /// <summary>
+        /// Names the Edit adorners use: Active is a part being dragged (drawn as Pressed); for a
+        /// line drawn while dragging, Showed is the line and Previous its start handle (plain),
+        /// Next the handle under the pointer (Pressed).
+        /// </summary>
+        Active = Pressed,
+        Showed = Normal,
+        Previous = Normal,
+        Next = Pressed
     }
 
     protected enum CommonParts {

@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
@@ -101,16 +102,16 @@ public class UndoRedoDebugAdorner : AdornerBase
         // Each change rebuilds the whole list rather than patching it, and hidden entries are left
         // out.
         Undos.Clear();
-        Undos.AddRange(from c in UndoService.UndoStack
+        Undos.AddRange((from c in UndoService.UndoStack
                        where !c.IsHidden
-                       select c.Description);
+                       select c.Description).ToList());
     }
 
     private void HandleRedoStackChanged(object sender, UndoStackChangedEventArgs e)
     {
         Redos.Clear();
-        Redos.AddRange(from c in UndoService.RedoStack
+        Redos.AddRange((from c in UndoService.RedoStack
                        where !c.IsHidden
-                       select c.Description);
+                       select c.Description).ToList());
     }
 }

@@ -1,5 +1,4 @@
 using Telranix.SolneVo.PhotoStudio.Core.Enums;
-using Telranix.SolneVo.PhotoStudio.Core.Interfaces;
 using Telranix.SolneVo.PhotoStudio.Core.Mvvm;
 using System;
 using System.ComponentModel;

@@ -118,7 +118,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Models
 				double frac = 0;
 				// The squared radius is passed as the tolerance, and the out values are not used.
 				return CollisionHelper.GetClosestPointOnLineSegment(hitPoint, start, end,
-					radiusSquared, ref distance, ref startCrossing, ref frac);
+					radiusSquared, out distance, out startCrossing, out frac);
 			}
 
 		public override bool HitTest(Point hitPoint, Rect bounds, Matrix matrix, double zoom)

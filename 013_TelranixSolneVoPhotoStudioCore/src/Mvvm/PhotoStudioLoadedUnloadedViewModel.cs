@@ -16,7 +16,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Mvvm
 {
     [INotifyPropertyChanged]
     public partial class PhotoStudioLoadedUnloadedViewModel<TDocument, TView, TViewModel>
-                : LoadedUnloadedViewModel, IWeakEventListener, INotifyPropertyChanged
+                : LoadedUnloadedViewModel, IWeakEventListener
         where TDocument : PhotoStudioDocument
         where TView : PhotoStudioView
         where TViewModel : PhotoStudioViewModel

@@ -6,7 +6,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.ViewModels
 	/// </summary>
 	public class ExportProgressEventArgs : ProgressEventArgs
 	{
-		public ExportProgressEventArgs(int percentage, object state)
+		public ExportProgressEventArgs(int percentage, object state = null)
 			: base(percentage, state)
 		{
 		}

@@ -1,6 +1,5 @@
 using System.Windows;
 using Telranix.SolneVo.Controls;
-using Telranix.SolneVo.Controls.Base;
 
 namespace Telranix.SolneVo.PhotoStudio.Core.Views;
 

@@ -227,7 +227,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Views
             multiBinding.Bindings.Add(new Binding("IsWatermarkAdornerEnabled") { Source = this });
             multiBinding.Converter = new IsAllTrueToVisibilityConverter();
 
-            watermarkAdorner.SetBinding(VisibilityProperty, multiBinding);
+            watermarkAdorner.SetBinding(UIElement.VisibilityProperty, multiBinding);
 
             sv.AdornerLayer.Add(watermarkAdorner);
 

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
-using OneFix.Providers;
+using OneFix.Models;
 using OneFix.ViewModels;
 
 namespace OneFix.Converters

@@ -181,6 +181,12 @@ public enum PaletteFlags : ulong
 	GeometryFilter     = 1UL << 56,
 	Perspective        = 1UL << 57,
 	/// <summary>
+	/// State bits of one palette, combined with its panel bit (the palette converters read them).
+	/// </summary>
+	IsVisible          = 1UL << 61,
+	IsExpanded         = 1UL << 62,
+	IsHidden           = 1UL << 63,
+	/// <summary>
 	/// All sets every bit, including unused ones, so masks compared to All for equality only match
 	/// this exact value.
 	/// </summary>

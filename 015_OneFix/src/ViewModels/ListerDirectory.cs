@@ -1,5 +1,5 @@
-using SolneVo.Controls;
-using SolneVo.Threading;
+using Telranix.SolneVo.Controls.Threading;
+using Telranix.SolneVo.Core.Definitions;
 using System;
 using System.Text.RegularExpressions;
 using System.Threading;

@@ -1,7 +1,8 @@
-using SolneVo.Controls;
-using SolneVo.Core.MVVM;
-using SolneVo.Imaging;
-using SolneVo.Threading;
+using SolneVo.Core;
+using Telranix.SolneVo.Controls.Threading;
+using Telranix.SolneVo.Core.Definitions;
+using Telranix.SolneVo.Core.Mvvm;
+using Telranix.SolneVo.Imaging;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -92,7 +93,7 @@ namespace OneFix.ViewModels
 			private set
 			{
 				m_description = value;
-				NotifyPropertyChanged("Description");
+				RaisePropertyChanged("Description");
 			}
 		}
 
@@ -102,7 +103,7 @@ namespace OneFix.ViewModels
 			set
 			{
 				m_flags = value;
-				NotifyPropertyChanged("Flags");
+				RaisePropertyChanged("Flags");
 			}
 		}
 
@@ -112,7 +113,7 @@ namespace OneFix.ViewModels
 			set
 			{
 				m_icon = value;
-				NotifyPropertyChanged("Icon");
+				RaisePropertyChanged("Icon");
 			}
 		}
 
@@ -152,7 +153,7 @@ namespace OneFix.ViewModels
 					if (thumbnail != null)
 					{
 						m_thumbnail = thumbnail.BitmapSource;
-						NotifyPropertyChanged("Thumbnail");
+						RaisePropertyChanged("Thumbnail");
 					}
 
 					// Only exceptions reach another attempt; a finished load never repeats.
@@ -181,9 +182,11 @@ namespace OneFix.ViewModels
 			set
 			{
 				m_tag = value;
-				NotifyPropertyChanged("Tag");
+				RaisePropertyChanged("Tag");
 			}
 		}
+
+		public DateTime DateTaken { get; set; }
 
 		#endregion
 

@@ -1,7 +1,3 @@
-using SolneVo.Controls;
-using SolneVo.Core.MVVM;
-using SolneVo.Imaging;
-using SolneVo.Threading;
 using System;
 
 namespace OneFix.ViewModels

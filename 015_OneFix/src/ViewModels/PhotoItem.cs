@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Media.Imaging;
-using SolneVo.Core.MVVM;
+using Telranix.SolneVo.Core.Mvvm;
 using SolneVo.Core.Imaging;
 using System.IO;
 using System.Windows.Media;
@@ -9,7 +9,6 @@ using SolneVo.Core;
 using SolneVo.UI.Control;
 using OneFix.Helpers;
 using System.Windows.Data;
-using OneFix.Enums;
 using System.Windows.Controls;
 
 namespace OneFix.ViewModels

@@ -1,10 +1,9 @@
-using SolneVo.Core.MVVM;
+using Telranix.SolneVo.Core.Mvvm;
 using SolneVo.Core.Imaging;
 using System.Windows;
 using SolneVo.Core;
 using SolneVo.UI.Control;
 using OneFix.Helpers;
-using OneFix.Enums;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
 

@@ -1,4 +1,3 @@
-using SolneVo.Core.MVVM;
 using OneFix.Helpers;
 
 namespace OneFix.ViewModels

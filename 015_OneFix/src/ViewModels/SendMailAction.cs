@@ -114,6 +114,15 @@ namespace OneFix.ViewModels
             public string Language { get; set; }
             public string AppName { get; set; }
             public bool Subscribe { get; set; } = true;
+
+            /// <summary>
+            /// Sends the mail through the mail service (solnevoUtilscfcPortType.sendMail). The
+            /// service's address is not part of this program, so the call cannot be made.
+            /// </summary>
+            public void Send()
+            {
+                throw new InvalidOperationException("No address is configured for the mail service.");
+            }
         }
     }
 }

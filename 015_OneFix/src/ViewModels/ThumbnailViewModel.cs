@@ -1,6 +1,5 @@
-using SolneVo.Core.MVVM;
-using SolneVo.Imaging;
-using SolneVo.Threading;
+using Telranix.SolneVo.Controls.Threading;
+using Telranix.SolneVo.Core.Mvvm;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -31,7 +30,7 @@ namespace OneFix.ViewModels
 			set
 			{
 				m_info = value;
-				NotifyPropertyChanged("Info");
+				RaisePropertyChanged("Info");
 			}
 		}
 
@@ -41,7 +40,7 @@ namespace OneFix.ViewModels
 			set
 			{
 				m_pixelWidth = value;
-				NotifyPropertyChanged("PixelWidth");
+				RaisePropertyChanged("PixelWidth");
 			}
 		}
 
@@ -51,7 +50,7 @@ namespace OneFix.ViewModels
 			set
 			{
 				m_pixelHeight = value;
-				NotifyPropertyChanged("PixelHeight");
+				RaisePropertyChanged("PixelHeight");
 			}
 		}
 
@@ -61,7 +60,7 @@ namespace OneFix.ViewModels
 			set
 			{
 				m_DateTaken = value;
-				NotifyPropertyChanged("DateTaken");
+				RaisePropertyChanged("DateTaken");
 			}
 		}
 
@@ -80,7 +79,7 @@ namespace OneFix.ViewModels
 			set
 			{
 				m_name = value;
-				NotifyPropertyChanged("Name");
+				RaisePropertyChanged("Name");
 			}
 		}
 
@@ -90,7 +89,7 @@ namespace OneFix.ViewModels
 			set
 			{
 				m_fileName = value;
-				NotifyPropertyChanged("FileName");
+				RaisePropertyChanged("FileName");
 			}
 		}
 
@@ -100,7 +99,7 @@ namespace OneFix.ViewModels
 			set
 			{
 				m_imageSize = value;
-				NotifyPropertyChanged("ImageSize");
+				RaisePropertyChanged("ImageSize");
 			}
 		}
 

@@ -1,12 +1,10 @@
-using SolneVo.Core.MVVM;
+using Telranix.SolneVo.Core.Mvvm;
 using SolneVo.Core.Imaging;
 using System.Windows;
 using SolneVo.Core;
 using SolneVo.UI.Control;
 using OneFix.Helpers;
-using OneFix.Enums;
 using System.Windows.Controls;
-using SolneVo.Platform;
 
 namespace OneFix.ViewModels
 {

@@ -6,15 +6,10 @@ using SolneVo.Share;
 using System.ComponentModel;
 using OneFix.ViewModels;
 using SolneVo.Controls;
-using Flickr;
 using System.Windows.Interop;
-using SolneVo.OneFix.Model;
-using Common;
-using SolneVo.ResourceManagement;
 using System.Collections.Concurrent;
 using Facebook;
 using LinqToTwitter;
-using SolneVo.OneFix.Assets;
 
 namespace OneFix.Views
 {

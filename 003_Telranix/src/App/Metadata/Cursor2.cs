@@ -76,7 +76,7 @@ namespace App.Metadata
 		{
 			if (GetBlock() != null)
 			{
-				return GetBlock().IsValid();
+				return GetBlock().GetHasData();
 			}
 			return false;
 		}

@@ -43,6 +43,12 @@ public class DataItem : NotificationObject, IDataItem
     internal bool IsThumbBeingGenerated;
 
     /// <summary>
+    /// Set on every item before a reload; the loader clears it on each item it still finds, and
+    /// items still flagged afterwards are removed (see DataSource).
+    /// </summary>
+    internal bool exist;
+
+    /// <summary>
     /// Gives an id that is supposedly unique for the category.
     /// </summary>
     private string _uniqueId;

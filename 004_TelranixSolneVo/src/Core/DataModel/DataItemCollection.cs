@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using Telranix.SolneVo.Core.Helpers;
 using System.Windows;
 

@@ -34,6 +34,29 @@ namespace Telranix.SolneVo.Core.Helpers
         }
 
         /// <summary>
+        /// Returns the shell's display name for a special folder (its value is the CSIDL), or null
+        /// when the folder has no location or SHGetFileInfo returns 0.
+        /// </summary>
+        public static string GetDisplayName(Environment.SpecialFolder folder)
+        {
+            const uint SHGFI_DISPLAYNAME = 0x200;
+            const uint SHGFI_PIDL = 0x8;
+
+            if (SHGetFolderLocation(IntPtr.Zero, (int)folder, IntPtr.Zero, 0, out IntPtr pidl).IsFailure)
+                return null;
+            try
+            {
+                if (SHGetFileInfo(pidl, 0, out SHFILEINFO shellInfo, (uint)Marshal.SizeOf(typeof(SHFILEINFO)), SHGFI_PIDL | SHGFI_DISPLAYNAME) != 0)
+                    return shellInfo.szDisplayName;
+                return null;
+            }
+            finally
+            {
+                ILFree(pidl);
+            }
+        }
+
+        /// <summary>
         /// Follows the HRESULT rule: negative values are failures, and zero or positive values are
         /// successes.
         /// </summary>

@@ -1,10 +1,16 @@
 using System.ComponentModel;
 namespace Telranix.SolneVo.Core.Services
 {
+    /// <summary>
+    /// Read from the registry value "Development mode": 0 production, 1 development, 2 the staging
+    /// servers. DeveloppementMode is the name 013 reads the development value under.
+    /// </summary>
     public enum ApplicationMode
     {
         Production,
-        Development
+        Development,
+        Stage,
+        DeveloppementMode = Development
     }
     /// <summary>
     /// Each value is nullable, so it can be absent.

@@ -1,3 +1,5 @@
+using System;
+
 namespace Telranix.SolneVo.Core.Services;
 
 public class InstallationInstallerConfigService : ConfigService<InstallerConfig>, IInstallationInstallerConfigService

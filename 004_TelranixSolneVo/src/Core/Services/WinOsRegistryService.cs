@@ -1,3 +1,5 @@
+using System;
+using System.Threading;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;

@@ -7,6 +7,13 @@ namespace Telranix.SolneVo.Core.Undo
     {
         MergedIntoOneUnit,
         MergedIntoNothing,
-        CouldNotMerge
+        CouldNotMerge,
+        // Names used by the modules' undo units for the same three results.
+        Merged = MergedIntoOneUnit,
+        Mergeable = MergedIntoOneUnit,
+        Nop = MergedIntoNothing,
+        Void = MergedIntoNothing,
+        NotMerged = CouldNotMerge,
+        Unmergeable = CouldNotMerge
     }
 }

@@ -99,6 +99,14 @@ namespace Telranix.SolneVo.DesignSurface.Models
 
         protected virtual void SetDefaults() {  }
 
+        /// <summary>
+        /// Gives a newly created node its default values (see DocumentNodeFactory).
+        /// </summary>
+        public void SetDefaultAttributes()
+        {
+            SetDefaults();
+        }
+
         [DefaultValue(true)]
         public bool IsVisible 
         {

@@ -39,6 +39,13 @@ namespace Telranix.SolneVo.DesignSurface.Tools
         LeftOrRight = Left | Right,
         BottomLeft = Bottom | Left,
         BottomRight = Bottom | Right,
-        All = Top | Left | Right | Bottom
+        All = Top | Left | Right | Bottom,
+        /// <summary>
+        /// Axis names for the same edges: Min is the left/top edge, Max the right/bottom edge.
+        /// </summary>
+        MinX = Left,
+        MinY = Top,
+        MaxX = Right,
+        MaxY = Bottom
     }
 }

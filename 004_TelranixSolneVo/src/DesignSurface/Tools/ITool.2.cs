@@ -16,22 +16,4 @@ namespace Telranix.SolneVo.DesignSurface.Tools
         ToolBehaviorContext GetActiveViewContext();
         ToolContext ToolContext { get; }
     }
-    /// <summary>
-    /// None sits in the middle of the list, so its numeric value is 8, not zero.
-    /// </summary>
-    public enum ToolCategory
-    {
-        Selection,
-        Subselection,
-        Drawing,
-        Shapes,
-        Text,
-        Pan,
-        Zoom,
-        Droppers,
-        None,
-        Cut,
-        Image,
-        Wizard
-    }
 }

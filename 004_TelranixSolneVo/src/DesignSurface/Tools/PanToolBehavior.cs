@@ -112,8 +112,8 @@ namespace Telranix.SolneVo.DesignSurface.Tools
                     Y = Math.Max(0, Math.Min(pointerPosition.Y, scrollView.ZoomedExtentHeight / scrollView.ZoomFactor))
                 };
 
-                // Overwrite sets the zoom to exactly 1 instead of scaling the current zoom.
-                scrollView.ZoomAroundFixedPoint(1, ZoomValueAction.Overwrite, viewport, CoordinateSpace.Viewport);
+                // SetValue sets the zoom to exactly 1 instead of scaling the current zoom.
+                scrollView.ZoomAroundFixedPoint(1, ZoomValueAction.SetValue, viewport, CoordinateSpace.RelativeToViewport);
             }
 
             return DoSomethingWhenMouseUp();

@@ -11,7 +11,7 @@ namespace Telranix.SolneVo.DesignSurface.Tools
         {
             // Matches only the space key alone; space combined with other modifiers does not
             // activate panning.
-            return modifiers == ExtendedModifierKeys.SpaceKey;
+            return modifiers == ExtendedModifierKeys.Space;
         }
 
         public ToolBehaviorBase CreateInstance(ToolBehaviorContext context)

@@ -2,6 +2,8 @@ using System;
 
 namespace Telranix.SolneVo.DesignSurface.Tools
 {
+    public delegate void ToolEventHandler(object sender, ToolEventArgs e);
+
     public sealed class ToolEventArgs : EventArgs
     {
         #region Variables

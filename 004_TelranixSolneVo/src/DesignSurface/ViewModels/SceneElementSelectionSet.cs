@@ -1,5 +1,6 @@
 #pragma warning disable CA1034
 
+using System.Collections.Generic;
 using Telranix.SolneVo.Core;
 using Telranix.SolneVo.Core.Undo;
 
@@ -7,6 +8,23 @@ namespace Telranix.SolneVo.DesignSurface.ViewModels;
 
 public class SceneElementSelectionSet : SelectionSet<SceneElement, SceneElementOrderedCollection>
 {
+    private readonly SceneViewModel _viewModel;
+
+    /// <summary>
+    /// The selection is kept in document order (SceneElement.CompareTo), which agrees with the
+    /// sibling order of the given comparer and also orders elements of different parents.
+    /// </summary>
+    public SceneElementSelectionSet(SceneViewModel viewModel, IComparer<SceneElement> comparer)
+        : base(new MixedSceneElementStorageProvider(viewModel))
+    {
+        _viewModel = viewModel;
+    }
+
+    /// <summary>
+    /// Selection changes are recorded in the document's open transaction.
+    /// </summary>
+    protected override IUndoService UndoService => _viewModel.Document?.UndoService;
+
     /// <summary>
     /// True only when the element is selected and shares the primary selection's parent. With
     /// nothing selected it is always false.

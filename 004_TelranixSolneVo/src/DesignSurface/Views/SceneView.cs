@@ -15,6 +15,12 @@ namespace Telranix.SolneVo.DesignSurface.Views;
 /// </summary>
 public abstract class SceneView : DocumentView
 {
+	protected SceneView(SceneViewModel viewModel)
+		: base(viewModel.Document)
+	{
+		ViewModel = viewModel;
+	}
+
 	#region Public properties
 
 	/// <summary>

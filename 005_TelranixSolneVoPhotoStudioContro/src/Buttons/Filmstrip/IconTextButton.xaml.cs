@@ -8,7 +8,7 @@ namespace Telranix.SolneVo.PhotoStudio.Controls.Buttons.Filmstrip;
 /// <summary>
 /// Interaction logic for IconTextButton.xaml
 /// </summary>
-public partial class IconTextButton
+public partial class IconTextButton : Button
 {
     /// <summary>
     /// A null Icon is allowed, so the button can show only text.

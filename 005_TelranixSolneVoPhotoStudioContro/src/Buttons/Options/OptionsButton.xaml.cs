@@ -10,7 +10,7 @@ namespace Telranix.SolneVo.PhotoStudio.Controls.Buttons.Options;
 /// <summary>
 /// Interaction logic for OptionsButton.xaml
 /// </summary>
-public partial class OptionsButton
+public partial class OptionsButton : Button
 {
     public static readonly DependencyProperty TextProperty = DependencyProperty.Register(nameof(Text), typeof(string), typeof(OptionsButton));
     public string Text

@@ -7,7 +7,7 @@ using Telranix.SolneVo.PhotoStudio.Controls.Icons;
 
 namespace Telranix.SolneVo.PhotoStudio.Controls.Buttons.Paywalls;
 
-public partial class PaywallButton
+public partial class PaywallButton : Button
 {
     public static readonly DependencyProperty IconProperty = DependencyProperty.Register(nameof(Icon), typeof(CommonSvgIconType?), typeof(PaywallButton));
     public static readonly DependencyProperty TextProperty = DependencyProperty.Register(nameof(Text), typeof(string), typeof(PaywallButton));

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq.Expressions;
-using Telranix.SolneVo.Core.ComponentModel;
-using Telranix.SolneVo.Imaging.Xmp.Colors;
 
 namespace Telranix.SolneVo.Imaging.Xmp.Schemas
 {

@@ -1,3 +1,7 @@
+using System;
+using System.Linq;
+using System.Windows.Media.Imaging;
+
 namespace Telranix.SolneVo.Imaging.Xmp.Schemas
 {
     /// <summary>
@@ -68,7 +72,7 @@ namespace Telranix.SolneVo.Imaging.Xmp.Schemas
     /// <summary>
     /// Device settings as a grid of text entries, Columns wide by Rows high.
     /// </summary>
-    public class DeviceSettings : IXmpStructure
+    public class DeviceSettings : IXmpStructure, IXmpObject
     {
         private int columns;
         private int rows;
@@ -91,6 +95,31 @@ namespace Telranix.SolneVo.Imaging.Xmp.Schemas
         public string[] Settings {
             get { return settings; }
             set { settings = value; }
+        }
+
+        public object GetValue()
+        {
+            string queryBase = "/exif:";
+
+            BitmapMetadata metadata = new BitmapMetadata("xmpstruct");
+            metadata.SetQueryIfNotNullOrEmpty(queryBase + "Columns", Columns.ToString());
+            metadata.SetQueryIfNotNullOrEmpty(queryBase + "Rows", Rows.ToString());
+            if (Settings != null && Settings.Length > 0)
+            {
+                BitmapMetadata seq = new BitmapMetadata("xmpseq");
+                for (int i = 0; i < Settings.Length; i++)
+                {
+                    seq.SetQueryIfNotNullOrEmpty("/{ulong=" + i + "}", Settings[i]);
+                }
+                metadata.SetQuery(queryBase + "Settings", seq);
+            }
+
+            if (!metadata.Any())
+            {
+                return null;
+            }
+
+            return metadata;
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Linq.Expressions;
-using Telranix.SolneVo.Imaging.Xmp.Colors;
 
 namespace Telranix.SolneVo.Imaging.Xmp.Schemas
 {

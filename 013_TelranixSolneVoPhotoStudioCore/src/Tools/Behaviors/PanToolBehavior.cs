@@ -36,8 +36,8 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Tools.Behaviors
 			// Pan the artboard to reflect drag distance
 			System.Windows.Vector delta = dragCurrentPosition - mousePreviousPos;
 
-			// InScroll stays true for the whole drag and is cleared only in OnDragEnd.
-			ActiveView.Artboard.InScroll = true;
+			// IsInScroll stays true for the whole drag and is cleared only in OnDragEnd.
+			ActiveView.Artboard.IsInScroll = true;
 			// Subtracting moves the content with the pointer. For example, a drag of 10 px right
 			// at zoom 2 lowers the horizontal offset by 20.
 			ActiveView.Artboard.ScrollToHorizontalOffset(ActiveView.Artboard.HorizontalOffset - delta.X * zoom);
@@ -74,9 +74,9 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Tools.Behaviors
 
 		protected override bool OnDragEnd(System.Windows.Point dragStartPosition, System.Windows.Point dragEndPosition)
 		{
-			// This pairs with the InScroll = true set in OnDrag. The scroll info is refreshed once
+			// This pairs with the IsInScroll = true set in OnDrag. The scroll info is refreshed once
 			// the drag is over.
-			ActiveView.Artboard.InScroll = false;
+			ActiveView.Artboard.IsInScroll = false;
 			ActiveView.Artboard.InvalidateScrollInfo();
 			return base.OnDragEnd(dragStartPosition, dragEndPosition);
 		}

@@ -8,6 +8,7 @@ namespace SolneVo.Store
     using System.Threading.Tasks;
     using Windows.Services.Store;
     using System.Collections.ObjectModel;
+    using SolneVo.Core;
     using SolneVo.Resources;
 
     /// <summary>

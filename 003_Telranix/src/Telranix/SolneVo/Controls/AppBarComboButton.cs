@@ -227,7 +227,7 @@ namespace Telranix.SolneVo.Controls
 			}
 			// Overflow states take precedence, but only for the List overflow style. Otherwise an
 			// overflowed button uses the label states below.
-			if (IsInOverflow && commandBarParent.OverflowStyle == OverflowStyle.List)
+			if (IsInOverflow && commandBarParent.OverflowStyle == CommandBarOverflowStyle.CommandBar)
 			{
 				if (commandBarParent.OverflowWithMenuIcons())
 				{

@@ -174,7 +174,7 @@ namespace Telranix.SolneVo.Controls
 				return;
 			}
 			// Overflow states take precedence, but only for the List overflow style.
-			if (IsInOverflow && commandBar.OverflowStyle == OverflowStyle.List)
+			if (IsInOverflow && commandBar.OverflowStyle == CommandBarOverflowStyle.CommandBar)
 			{
 				if (commandBar.OverflowWithMenuIcons())
 				{

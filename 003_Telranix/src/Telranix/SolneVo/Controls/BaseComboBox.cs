@@ -9,7 +9,6 @@ namespace Telranix.SolneVo.Controls
     using System.Windows.Input;
     using System.Windows.Media;
     using Telranix.SolneVo.Controls.Icon;
-    using Telranix.SolneVo.Controls.Templates;
     using Microsoft.Xaml.Behaviors;
 
 	/// <summary>

@@ -10,5 +10,21 @@ public enum BeforeAfterDisplayMode
 	BeforeAfterLeftRightSplit,
 	BeforeAfterTopBottom,
 	BeforeAfterTopBottomSplit,
-	Before
+	Before,
+	/// <summary>
+	/// The same modes under the names the modules and views use.
+	/// </summary>
+	None = After,
+	Off = After,
+	OnlyAfter = After,
+	BeforeOnly = Before,
+	LeftRight = BeforeAfterLeftRight,
+	SideBySide = BeforeAfterLeftRight,
+	Dual = BeforeAfterLeftRight,
+	Horizontal = BeforeAfterLeftRight,
+	LeftRightSplit = BeforeAfterLeftRightSplit,
+	Splitter = BeforeAfterLeftRightSplit,
+	TopBottom = BeforeAfterTopBottom,
+	Vertical = BeforeAfterTopBottom,
+	TopBottomSplit = BeforeAfterTopBottomSplit
 }

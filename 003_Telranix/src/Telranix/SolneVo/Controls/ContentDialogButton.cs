@@ -9,5 +9,9 @@ public enum ContentDialogButton
 	Primary,
 	Secondary,
 	Tertiary,
-	Close
+	Close,
+	/// <summary>
+	/// The first (primary) button, as PSContentDialog names it.
+	/// </summary>
+	First = Primary
 }

@@ -712,7 +712,7 @@ public static class DragAndDropManager
         }
         else if (s_trackedPart is SelectorItem selector)
         {
-            SharedHelpers.GetAncestorOfType<ListViewBase>(VisualTreeHelper.GetParent(s_trackedPart))?.P08swxPubt(selector, MouseButton.Left);
+            SharedHelpers.GetAncestorOfType<ListViewBase>(VisualTreeHelper.GetParent(s_trackedPart))?.HandleItemClicked(selector, MouseButton.Left);
         }
         else if (Keyboard.Modifiers == ModifierKeys.None && s_trackedPart is ListBoxItem listBoxItem)
         {

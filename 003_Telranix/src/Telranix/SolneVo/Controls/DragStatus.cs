@@ -16,5 +16,11 @@ public enum DragStatus
 	DropImpossible,
 	DropComplete,
 	DropCancel,
-	DragVisualQuery
+	DragVisualQuery,
+	/// <summary>
+	/// Names used by drop targets: Accepted is the completed drop, DragContinue the moment the
+	/// source supplies its drag cue.
+	/// </summary>
+	Accepted = DropComplete,
+	DragContinue = DragVisualQuery
 }

@@ -1295,7 +1295,7 @@ namespace Telranix.SolneVo.Controls
     #region Toggle
     protected virtual Control CreateToggle(PropertyInfo propertyInfo, DynamicPropertyBarEditorAttribute attribute)
     {
-      var toggle = new ToggleButton();
+      var toggle = new AppBarToggleButton();
       if (ToggleButtonStyle != null)
       {
         toggle.Style = ToggleButtonStyle;
@@ -1341,7 +1341,7 @@ namespace Telranix.SolneVo.Controls
 
     protected virtual void DestroyToggle(Control control)
     {
-      ToggleButton toggle = (ToggleButton)control;
+      AppBarToggleButton toggle = (AppBarToggleButton)control;
       toggle.Checked -= OnToggleChecked;
       toggle.Unchecked -= OnToggleUnchecked;
     }

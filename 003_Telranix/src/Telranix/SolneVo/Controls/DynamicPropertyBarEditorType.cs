@@ -17,5 +17,17 @@ public enum DynamicPropertyBarEditorType
 	Toggle,
 	ShapeStroke,
 	ShapeFill,
-	BrushPicker
+	BrushPicker,
+	/// <summary>
+	/// The editors under the names the element view models use in their attributes.
+	/// </summary>
+	Command = Button,
+	Integer = Slider,
+	Double = NumberBox,
+	Boolean = Toggle,
+	Color = TextColor,
+	Size = TextBackground,
+	Border = TextBorder,
+	Thickness = ShapeStroke,
+	SingleColor = ShapeFill
 }

@@ -335,7 +335,7 @@ namespace Telranix.SolneVo.Controls
                 }
                 else
                 {
-                    _pivot = ((num < num2) ? PivotPosition.Down : PivotPosition.Up);
+                    _pivot = ((num < num2) ? PivotPosition.Bottom : PivotPosition.Top);
                 }
                 UpdateVisualState(animate: true);
             }

@@ -8,6 +8,8 @@ namespace Telranix.SolneVo.Controls
     /// </summary>
     public enum FluentSymbol
     {
+        None = 0,
+
         /// <summary>
         /// 59136 is 0xE700, the first code point in this list. Most later members count upward from
         /// here, so 59152 (Add) is 0xE710.

@@ -209,6 +209,17 @@ public class ImageNavigator : ContentControl
         e.Handled = true;
 
     }
+    public static readonly DependencyProperty CornerRadiusProperty = DependencyProperty.Register(nameof(CornerRadius), typeof(CornerRadius), typeof(ImageNavigator), new PropertyMetadata(default(CornerRadius)));
+
+    /// <summary>
+    /// Corner radius of the viewport highlight.
+    /// </summary>
+    public CornerRadius CornerRadius
+    {
+        get => (CornerRadius)GetValue(CornerRadiusProperty);
+        set => SetValue(CornerRadiusProperty, value);
+    }
+
     public event RoutedPropertyChangedEventHandler<bool> IsDraggingChanged;
     public bool IsDragging
     {

@@ -258,7 +258,7 @@ public class NumberFormatter : INumberFormatterOptions, INumberFormatter,
             m_cultureInfo, out result))
         {
             // Factors convert into base units, e.g. "300 ppi" in the ResolutionPpc table gives 300
-            // * 2.54 = 762 before rounding.
+            // / 2.54 ≈ 118.1 before rounding.
             result *= factor;
 
             if (NumberRounder != null)
@@ -394,11 +394,11 @@ public class NumberFormatter : INumberFormatterOptions, INumberFormatter,
                     {
                         "px/in", "ppi", "px/cm", "ppc", "ppcm"
                     };
-                    // Base unit is pixels per centimetre: 300 px/in becomes 300 * 2.54 = 762
-                    // px/cm... read as text parsed in ppi and multiplied by 2.54.
+                    // Base unit is pixels per centimetre: 300 px/in becomes 300 / 2.54 ≈ 118.1
+                    // px/cm.
                     m_unitFactors = new double[]
                     {
-                        2.54, 2.54, 1.0, 1.0, 1.0
+                        1 / 2.54, 1 / 2.54, 1.0, 1.0, 1.0
                     };
                     break;
                 }
@@ -409,11 +409,10 @@ public class NumberFormatter : INumberFormatterOptions, INumberFormatter,
                     {
                         "px/in", "ppi", "px/cm", "ppc", "ppcm"
                     };
-                    // Base unit is pixels per inch: 100 px/cm becomes 100 / 2.54 ≈ 39.37 on the
-                    // inch scale... multiplied by 1 / 2.54.
+                    // Base unit is pixels per inch: 100 px/cm becomes 100 * 2.54 = 254 px/in.
                     m_unitFactors = new double[]
                     {
-                        1.0, 1.0, 1 / 2.54, 1 / 2.54, 1 / 2.54
+                        1.0, 1.0, 2.54, 2.54, 2.54
                     };
                     break;
                 }
@@ -468,9 +467,21 @@ public class NumberFormatter : INumberFormatterOptions, INumberFormatter,
                     break;
                 }
 
-            // Other enum values leave the unit tables unset and no displayed unit.
+            case NumberFormatterEnum.FactorPercentage:
+                {
+                    // Base unit is a factor, so 150 % = 1.5.
+                    DisplayedUnit = "%";
+                    m_unitStrings = new string[] { "%" };
+                    m_unitFactors = new double[] { 0.01 };
+                    FractionDigits = 0;
+                    break;
+                }
+
+            // Other enum values have empty unit tables and no displayed unit.
             default:
                 {
+                    m_unitStrings = new string[0];
+                    m_unitFactors = new double[0];
                     break;
                 }
         }

@@ -16,6 +16,7 @@ namespace Telranix.SolneVo.Controls
         Alpha = 7,
         Angle = 8,
         ResolutionPpi = 9,
-        ResolutionPpc = 10
+        ResolutionPpc = 10,
+        FactorPercentage = 11
     }
 }

@@ -2518,7 +2518,7 @@ namespace Telranix.SolneVo.Controls
                                 Rect rcTarget;
                                 if (scrollInfo.GetType() == typeof(ScrollPresenter))
                                 {
-                                    rcTarget = ((ScrollPresenter)scrollInfo).MakeVisible(targetVisual, rectangle, false);
+                                    rcTarget = ((ScrollPresenter)scrollInfo).MakeVisible(targetVisual, rectangle);
                                 }
                                 else
                                 {

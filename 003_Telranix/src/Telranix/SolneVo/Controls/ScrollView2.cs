@@ -14,7 +14,7 @@ using System.Windows.Shapes;
 using System.Windows.Automation;
 
 using Telranix.SolneVo.Controls.Helpers;
-using Geometry;
+using GeometryHelpers;
 
 namespace Telranix.SolneVo.Controls
 {

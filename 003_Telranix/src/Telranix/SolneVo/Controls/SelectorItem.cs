@@ -137,7 +137,7 @@ namespace Telranix.SolneVo.Controls
                 // for Loaded so the list only sees containers that are in the visual tree.
                 if (args.InRecycleQueue || this.IsLoaded)
                 {
-                    listViewBase.OnContainerContentChanging(this, args);
+                    listViewBase.ForwardContainerContentChanging(this, args);
                     return;
                 }
 
@@ -160,7 +160,7 @@ namespace Telranix.SolneVo.Controls
                 // Content is read again here because it may have changed since the deferred
                 // subscription was made.
                 var args = new ContainerContentChangingEventArgs(Content, this, -1);
-                listViewBase.OnContainerContentChanging(this, args);
+                listViewBase.ForwardContainerContentChanging(this, args);
             }
         }
 
@@ -345,7 +345,7 @@ namespace Telranix.SolneVo.Controls
 				{
 					// Selection is updated before the command runs, so the command sees the new
 					// selection.
-					GetListViewBase()?.HandleSelectionOnItemClick(this, MouseButton.Left);
+					GetListViewBase()?.HandleItemClicked(this, MouseButton.Left);
 					// The Command runs only when the owning list has item clicks enabled; an item
 					// without a ListViewBase owner never runs it.
 					if (GetListViewBase()?.IsItemClickEnabled ?? false)
@@ -457,7 +457,7 @@ namespace Telranix.SolneVo.Controls
             // focus.
             if (IsValidItemContainer(this) && Focus())
             {
-				GetListViewBase()?.NotifyListOfDoubleClickedItem(this);
+				GetListViewBase()?.HandleItemDoubleClick(this);
             }
         }
 

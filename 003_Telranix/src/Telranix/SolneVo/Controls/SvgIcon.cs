@@ -14,7 +14,7 @@ namespace Telranix.SolneVo.Controls
     /// </summary>
     public sealed class SvgIcon : IconElement
     {
-        private Border _root;
+        private System.Windows.Controls.Border _root;
 
         public static readonly DependencyProperty UriSourceProperty;
         public static readonly DependencyProperty PreserveSizeProperty;
@@ -62,7 +62,7 @@ namespace Telranix.SolneVo.Controls
             
             // If the template has no Border named PART_Root, _root stays null and no viewer is
             // ever created.
-            _root = GetTemplateChild("PART_Root") as Border;            
+            _root = GetTemplateChild("PART_Root") as System.Windows.Controls.Border;            
 
             // Property changes that came in before the template was applied were ignored, so the
             // viewer is built here.

@@ -181,7 +181,7 @@ namespace Telranix.SolneVo.Controls
 				{
 					panel.Background = new SolidColorBrush(Color.FromArgb(1, 0, 0, 0));
 				}
-				else if (VisualTreeHelper.GetChild(menu, 0) is Border border)
+				else if (VisualTreeHelper.GetChild(menu, 0) is System.Windows.Controls.Border border)
 				{
 					border.Background = new SolidColorBrush(Color.FromArgb(1, 0, 0, 0));
 					// Square corners are used here, presumably so the rounded border does not

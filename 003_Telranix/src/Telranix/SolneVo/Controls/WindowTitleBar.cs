@@ -9,6 +9,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using App.Metadata;
 using Microsoft.Xaml.Behaviors;
+using WindowState = System.Windows.WindowState;
 
 namespace Telranix.SolneVo.Controls;
 

@@ -6,5 +6,12 @@ namespace Telranix.SolneVo.Controls;
 public enum ZoomMode
 {
     Disabled,
-    Enabled
+    Enabled,
+    /// <summary>
+    /// Names the module views use when they set up their zoomable artboard; zooming is on.
+    /// </summary>
+    FitToPreferredSize = Enabled,
+    FitInScrollViewport = Enabled,
+    FitToViewportSize = Enabled,
+    Initial = Enabled
 }

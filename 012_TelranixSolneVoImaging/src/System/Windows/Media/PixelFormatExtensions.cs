@@ -8,6 +8,7 @@ using Telranix.SolneVo.Imaging.Helpers;
 
 namespace System.Windows.Media
 {
+	using ColorHelper = Telranix.SolneVo.Imaging.Helpers.ColorHelper;
 	public static class PixelFormatExtensions
 	{
 		#region Internal Classes

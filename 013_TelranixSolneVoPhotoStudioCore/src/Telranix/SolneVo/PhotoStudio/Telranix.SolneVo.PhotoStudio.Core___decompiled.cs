@@ -7,6 +7,8 @@ using Telranix.SolneVo.Documents;
 using Telranix.SolneVo.PhotoStudio.Core.Enums;
 using Telranix.SolneVo.PhotoStudio.Core.Models;
 using InstallerCom;
+// IInstallerService takes the installer's own mode (Any/Restart/Resume), as InstallerService does.
+using UpdateMode = InstallerCom.UpdateMode;
 
 namespace Telranix.SolneVo.PhotoStudio
 {
@@ -82,7 +84,8 @@ namespace Telranix.SolneVo.PhotoStudio.Core.AttachedProperties
 	public enum OwnerType
 	{
 		MainWindow,
-		FirstActiveWindow
+		FirstActiveWindow,
+		Main = MainWindow
 	}
 }
 namespace Telranix.SolneVo.PhotoStudio.Core.DataModel
@@ -118,7 +121,26 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Enums
 		RemoveSky,
 		Edit,
 		Photomontage,
-		Erase
+		Erase,
+		/// <summary>
+		/// The names the modules declare their type under: the same five features.
+		/// </summary>
+		DSLR = RemoveSky,
+		PhotomontageModule = Photomontage,
+		Retouch = Erase,
+		Undefined = None,
+		/// <summary>
+		/// Operations named in LongRunningOperationFinishedPayload, after the five features.
+		/// </summary>
+		Correction = 5,
+		AutoEnhance,
+		Loading,
+		LoadingImage,
+		Crop,
+		ArtisticEffects,
+		BackgroundEditor,
+		BackgroundMaterials,
+		DesignerFrames
 	}
 	public enum FetureQuality
 	{
@@ -142,7 +164,9 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Models
 		Standard,
 		Complete,
 		Partial,
-		Default
+		Default,
+		All,
+		Minimal
 	}
 	public enum CryptionType
 	{
@@ -150,7 +174,11 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Models
 		Free,
 		Home,
 		Premium,
-		Unknown
+		Unknown,
+		/// <summary>
+		/// What CryptHelper.TryDecryptString returns when no key and no plain text fits.
+		/// </summary>
+		Failed = Unknown
 	}
 	/// <summary>
 	/// Composite members are unions of the four side bits; for example, TopLeft 0x3 is Left 0x1 |
@@ -185,14 +213,16 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Models
 	public enum ImageExportFormat
 	{
 		Jpeg,
-		Png
+		Png,
+		PNG = Png
 	}
 	public enum ImageExportQuality
 	{
 		Low,
 		Medium,
 		High,
-		Max
+		Max,
+		Maximum = Max
 	}
 	public enum ImageExportResizeMode
 	{
@@ -281,7 +311,36 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Services
 		Standard = 2,
 		Pro = 3,
 		Ultimate = 4,
-		Trial = 5
+		Trial = 5,
+		/// <summary>
+		/// The Store variants of an unlicensed copy. They sit below None, so they fall inside no
+		/// module's licensed range and every document licence is higher than them.
+		/// </summary>
+		StoreA = -2,
+		StoreB = -1,
+		/// <summary>
+		/// The general paid tiers under the names Photomontage and Sky Replacement use: their
+		/// documents ask for Standard, and Sky Replacement accepts Plus to Plus + 2 (Standard, Pro,
+		/// Ultimate).
+		/// </summary>
+		LicensedFull = Standard,
+		Plus = Standard,
+		/// <summary>
+		/// Module licences, each module's lowest first (the level its documents are raised to), so
+		/// a module licence satisfies only its own module's switch and no general tier range.
+		/// </summary>
+		Basic = 6,
+		BasicSubscribe = 7,
+		BasicMod = 8,
+		Php = 9,
+		Full = 10,
+		SolnevoSite = 11,
+		SolnevoId = 12,
+		StandardVersion = 13,
+		StandardRegistered = 14,
+		ProVersion = 15,
+		ProRegistered = 16,
+		ProOEMVersion = 17
 	}
 }
 namespace Telranix.SolneVo.PhotoStudio.Core.UserMamagement

@@ -67,7 +67,7 @@ namespace Telranix.SolneVo.Controls.Converters
             bool ret = (expectedType == valueType);
 
             // Any Negation other than None inverts the result.
-            return (this.Negation == DataTypeNegation.None) ? ret : !ret;
+            return (this.Negation == DataTypeNegation.Normal) ? ret : !ret;
         }
     }
 }

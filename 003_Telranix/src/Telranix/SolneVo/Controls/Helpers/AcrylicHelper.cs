@@ -92,7 +92,7 @@ namespace Telranix.SolneVo.Controls.Helpers
                     }
                     else
                     {
-                        Border border = VisualTreeHelper.GetChild(dependencyObject, 0) as Border;
+                        System.Windows.Controls.Border border = VisualTreeHelper.GetChild(dependencyObject, 0) as System.Windows.Controls.Border;
                         if (border != null)
                         {
                             border.Background = new SolidColorBrush(Color.FromArgb(1, 0, 0, 0));
@@ -133,7 +133,7 @@ namespace Telranix.SolneVo.Controls.Helpers
                 }
                 else
                 {
-                    Border border = child as Border;
+                    System.Windows.Controls.Border border = child as System.Windows.Controls.Border;
                     if (border != null)
                     {
                         border.Background = new SolidColorBrush(Color.FromArgb(1, 0, 0, 0));

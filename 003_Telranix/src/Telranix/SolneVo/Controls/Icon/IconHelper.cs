@@ -9,21 +9,21 @@ namespace Telranix.SolneVo.Controls.Icon
     {
         /// <summary>
         /// Returns null when the value has no matching named field or when that field has no
-        /// PackSource attribute.
+        /// SvgFile attribute.
         /// </summary>
         public static Uri GetSource(this SvgIconType iconType)
         {
             Type type = iconType.GetType();
             Assembly assembly = type.Assembly;
             FieldInfo field = type.GetField(iconType.ToString());
-            string text = (field != null) ? field.GetCustomAttribute<PackSourceAttribute>()?.PackPath : null;
+            string text = (field != null) ? field.GetCustomAttribute<SvgFileAttribute>()?.PackPath : null;
             if (text == null)
             {
                 return null;
             }
             // The attribute's path is resolved under Resources/SvgIcons in the assembly that
             // defines the enum.
-            return new Uri(string.Format("pack://application:,,,/{0};component/Resources/SvgIcons/{1}", assembly, text));
+            return new Uri(string.Format("pack://application:,,,/{0};component/Resources/SvgIcons/{1}", assembly.GetName().Name, text));
         }
     }
 }
@@ -36,7 +36,7 @@ namespace App.Metadata
     /// <seealso cref="System.Attribute" />
     [AttributeUsage(AttributeTargets.Field)]
     [Obsolete("Please, use don't use this!")]
-    internal sealed class PackSourceAttribute : Attribute
+    internal sealed class SvgFileAttribute : Attribute
     {
         /// <summary>
         /// The file name
@@ -46,7 +46,7 @@ namespace App.Metadata
         /// <summary>
         /// The file name is stored exactly as given and is later placed at the end of the pack URI.
         /// </summary>
-        public PackSourceAttribute(string fileName)
+        public SvgFileAttribute(string fileName)
         {
             this.fileName = fileName;
         }

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Imaging;
 using Telranix.SolneVo.Imaging.BitmapSources;
-using Telranix.SolneVo.Math;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg
 {

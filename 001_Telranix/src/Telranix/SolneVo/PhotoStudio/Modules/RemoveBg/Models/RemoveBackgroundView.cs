@@ -29,9 +29,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Models
         /// </summary>
         protected override void InitializeCommands()
         {
-            // Command classes are looked up in the namespace of PhotoStudioProView, taken as its
+            // Command classes are looked up in the namespace of RemoveBgCommand, taken as its
             // full name up to the last dot.
-            var viewNamespace = typeof(PhotoStudioProView).FullName;
+            var viewNamespace = typeof(Commands.RemoveBgCommand).FullName;
             viewNamespace = viewNamespace.Substring(0, viewNamespace.LastIndexOf('.'));
 
             // Iterate over all commands

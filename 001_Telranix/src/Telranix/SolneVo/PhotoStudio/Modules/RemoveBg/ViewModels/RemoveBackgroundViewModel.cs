@@ -133,7 +133,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.ViewModels
         private bool IsBackgroundTransparent()
         {
             if (_imageSettingsService.Get().Background is BackgroundColorSettings colorSettings
-                && colorSettings.Type == BackgroundColorType.Solid
+                && colorSettings.Type == ImageColorType.SolidColor
                 && colorSettings?.Color?.StartColor == Colors.Transparent)
             {
                 return true;

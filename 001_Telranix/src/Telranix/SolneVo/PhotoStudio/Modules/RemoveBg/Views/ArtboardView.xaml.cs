@@ -27,7 +27,7 @@ public partial class ArtboardView
     private ScrollView SelectionZoomArea;
     private Image ModifiedImage;
     private Image SelectionImage;
-    private Grid SelectionRegion;
+    private System.Windows.Controls.Grid SelectionRegion;
     private IppImage _brush;
 
     private double _zoom = 1;
@@ -149,7 +149,7 @@ public partial class ArtboardView
     {
         SelectionZoomArea = (ScrollView)((FrameworkElement)sender).FindName("SelectionZoomArea");
         SelectionImage = (Image)SelectionZoomArea.FindName("SelectionImage");
-        SelectionRegion = (Grid)SelectionZoomArea.Parent;
+        SelectionRegion = (System.Windows.Controls.Grid)SelectionZoomArea.Parent;
 
         SelectionZoomArea.ZoomToFit();
 
@@ -254,7 +254,7 @@ public partial class ArtboardView
 
         // Clips the square to the bitmap; brushOrigin becomes the brush offset of the visible
         // part, and nothing is drawn when fully outside.
-        if (BoundsHelper.GetDrawData(ref paintArea, InkImage.Bounds(), ref brushOrigin))
+        if (BoundsHelper.GetDrawData(ref paintArea, InkImage.Bounds(), out brushOrigin))
         {
             if (!wasPressed)
             {

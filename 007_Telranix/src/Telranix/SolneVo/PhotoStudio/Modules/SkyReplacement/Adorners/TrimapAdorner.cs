@@ -1,3 +1,4 @@
+using Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Models.Corrections;
 using Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Tools.Behaviors;
 using Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.ViewModels;
 using Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Views;
@@ -23,7 +24,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Adorners
 
         private List<Tuple<Point, double>> _points = new List<Tuple<Point, double>>();
 
-        private static readonly string[] RenderPropertyNamesInternal = new[] { nameof(ViewModel.ZoomedBrushSize), nameof(ViewModel.PointerPosition), nameof(ViewModel.Label) };
+        private static readonly string[] RenderPropertyNamesInternal = new[] { nameof(TrimapBehavior.ZoomedBrushSize), nameof(TrimapBehavior.PointerPosition), nameof(TrimapBehavior.Label) };
 
         public TrimapAdorner(SkyReplacementView view, UIElement adornedElement, int id = 1)
             : base(view, adornedElement)

@@ -35,6 +35,13 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.DataModel
       };
     }
 
+    public SkyDataItem(string uniqueId, string fileName)
+      : base(uniqueId, fileName, uniqueId)
+    {
+      _size = new Lazy<System.Windows.Size>(GetSize);
+      _meanColor = new Lazy<Color?>(GetMeanColor);
+    }
+
     private readonly Lazy<System.Windows.Size> _size;
 
     /// <summary>

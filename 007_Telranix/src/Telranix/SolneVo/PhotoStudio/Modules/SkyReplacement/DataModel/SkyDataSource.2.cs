@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Windows.Media.Imaging;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.DataModel
 {
@@ -198,8 +199,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.DataModel
 
             #region Look for Skies in standard folder
 
-            // The category title and priority are declared outside the loops, so ParseGroup
-            // receives the previous folder's values through ref and can carry them over.
+            // The category title and priority are declared outside the loops; ParseGroup sets
+            // them anew (out) for every folder.
             string categoryTitle = null;
             int categoryPriority = 0;
             foreach (string folder in SkyDataItem.SearchPaths)
@@ -210,7 +211,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.DataModel
                     foreach (string dir in Directory.GetDirectories(folder, "*", SearchOption.TopDirectoryOnly))
                     {
                         string groupTitle = null;
-                        ParseGroup<StringTable>(dir, "Skies_", ref groupTitle, ref categoryTitle, ref categoryPriority);
+                        ParseGroup<StringTable>(dir, "Skies_", out groupTitle, out categoryTitle, out categoryPriority);
 
                         // Resets for each folder, so item order restarts within every category.
                         int itemPriority = 0;

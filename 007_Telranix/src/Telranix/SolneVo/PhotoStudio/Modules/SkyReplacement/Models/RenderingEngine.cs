@@ -736,7 +736,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Models
                             // The region of interest is grown by 100 px per side, clipped to the
                             // image. A cached matting is reused only if it already covers that
                             // margin, which edge smoothing reads beyond the visible region.
-                            var roiWithEdgeSmooth = roi.SafeInflate(100, bitmap.Size(), ref inflation);
+                            var roiWithEdgeSmooth = roi.SafeInflate(100, bitmap.Size(), out inflation);
                             if (_mattingCache.CanReuse(bitmap.Size(), settings.Trimap.TrimapVersion, roiWithEdgeSmooth))
                             {
                                 cachedMatting = _mattingCache.Matting;
@@ -1107,7 +1107,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Models
         private object _mattingCacheSync;
         private MattingCache _mattingCache;
 
-        public class MattingCache : DisposableObject
+        public class MattingCache : Telranix.SolneVo.Core.DisposableObject
         {
             private SubpartCachedBitmap _matting;
             private IppMemoryBitmap _thumbMatting;

@@ -1,4 +1,3 @@
-using Telranix.SolneVo.Core.Models;
 using Telranix.SolneVo.PhotoStudio.Core.Models;
 using Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Models.Corrections;
 

@@ -80,8 +80,8 @@ public partial class SharedViewModel : LoadedUnloadedViewModel
     public bool IsTrimapTool
     {
         get => ToolManager.ActiveTool is TrimapTool;
-        // Setting false does not clear the tool; it switches to CloneTool.
-        set => ToolManager.ActiveTool = ToolManager.FindTool(value ? typeof(TrimapTool) : typeof(CloneTool));
+        // Setting false does not clear the tool; it switches to the module's other tool, the pan tool.
+        set => ToolManager.ActiveTool = ToolManager.FindTool(value ? typeof(TrimapTool) : typeof(Licensing.PanTool));
     }
 
     public TrimapTool TrimapTool => ToolManager.ActiveTool as TrimapTool;

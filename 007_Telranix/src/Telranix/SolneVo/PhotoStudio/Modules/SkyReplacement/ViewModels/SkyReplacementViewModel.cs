@@ -1,5 +1,4 @@
 using Telranix.SolneVo.Controls;
-using Telranix.SolneVo.Controls.ImageLength;
 using Telranix.SolneVo.Core.DataModel;
 using Telranix.SolneVo.Core.Mvvm;
 using Telranix.SolneVo.DesignSurface.Views;
@@ -109,7 +108,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.ViewModels
             }
         }
 
-        private void EngineOnLoadProgress(RenderingEngine sender, ProgressEventArgs e)
+        private void EngineOnLoadProgress(RenderingEngine sender, Telranix.SolneVo.Imaging.ProgressEventArgs e)
         {
             // Engine progress is a 0..1 fraction, turned into a whole percent, e.g. 0.374 becomes
             // 37.
@@ -273,6 +272,15 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.ViewModels
                 this.mask.AddDirtyRect(this.mask.Bounds());
                 this.mask.Unlock();
             }
+        }
+
+        /// <summary>
+        /// Clears the brush stroke outlines drawn over the sky mask once a stroke is committed.
+        /// </summary>
+        internal void ClearSkyMaskOutlines()
+        {
+            this.DefaultView?.GetArtboardTrimapAdorner()?.ClearPoints();
+            this.DefaultView?.GetTrimapArtboardAdorner()?.ClearPoints();
         }
 
         private void EngineOnProcessingChanged(object? sender, bool e)
@@ -512,7 +520,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.ViewModels
             return bitmap;
         }
 
-        private void OnBitmapProgress(ProgressChainedBitmap? sender, ProgressEventArgs e)
+        private void OnBitmapProgress(ProgressChainedBitmap? sender, Telranix.SolneVo.Imaging.ProgressEventArgs e)
         {
             // The value from e.Progress is rounded and passed on as is; unlike the load handler,
             // it is not multiplied by 100.

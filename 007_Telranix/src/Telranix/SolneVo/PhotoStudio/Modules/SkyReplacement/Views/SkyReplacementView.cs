@@ -36,6 +36,14 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Views;
 /// </summary>
 public class SkyReplacementView : PhotoStudioView
 {
+	/// <summary>
+	/// The adorner that shows the brush strokes while painting: the one over the main artboard.
+	/// </summary>
+	internal TrimapAdorner GetBrushOutlineAdorner()
+	{
+		return _artboardTrimapAdorner;
+	}
+
 	internal TrimapAdorner GetArtboardTrimapAdorner()
 	{
 		return _artboardTrimapAdorner;
@@ -137,12 +145,12 @@ public class SkyReplacementView : PhotoStudioView
 		_trimapCanvas.Children.Add(_trimapBaseImage);
 		_trimapCanvas.Children.Add(_trimapOverlayImage);
 		_previewImage.Stretch = Stretch.Fill;
-		_previewImage.Width = base.ViewModel.PixelWidth;
-		_previewImage.Height = base.ViewModel.PixelHeight;
+		_previewImage.Width = ViewModel.PixelWidth;
+		_previewImage.Height = ViewModel.PixelHeight;
 		_renderedImage.Stretch = Stretch.Fill;
 		_trimapBaseImage.Stretch = Stretch.Fill;
-		_trimapBaseImage.Width = base.ViewModel.PixelWidth;
-		_trimapBaseImage.Height = base.ViewModel.PixelHeight;
+		_trimapBaseImage.Width = ViewModel.PixelWidth;
+		_trimapBaseImage.Height = ViewModel.PixelHeight;
 		_trimapOverlayImage.Stretch = Stretch.Fill;
 		// The overlay is drawn at 40% opacity so the base photo stays visible under the mask.
 		_trimapOverlayImage.Opacity = 0.4;
@@ -368,14 +376,14 @@ public class SkyReplacementView : PhotoStudioView
 
 	/// <summary>
 	/// Each view command is matched by name to a type called &lt;Name&gt;Command in the namespace
-	/// of DisplayModeCommand. Commands with no such type, or whose type is not a SceneCommand, are
+	/// of SkyReplacementCommand. Commands with no such type, or whose type is not a SceneCommand, are
 	/// skipped.
 	/// </summary>
 	protected override void InitializeCommands()
 	{
-		string text = typeof(Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Commands.Generated.DisplayModeCommand).FullName;
+		string text = typeof(SkyReplacementCommand).FullName;
 		text = text.Substring(0, text.LastIndexOf('.'));
-		RoutedUICommand[] allCommands = BaseCommands<ViewCommands, StringTable>.AllCommands;
+		RoutedUICommand[] allCommands = BaseCommands<ViewCommands, StringTable>.AllCommands.ToArray();
 		foreach (RoutedUICommand routedUICommand in allCommands)
 		{
 			Type type = Type.GetType(text + "." + routedUICommand.Name + "Command");
@@ -392,14 +400,14 @@ public class SkyReplacementView : PhotoStudioView
 	}
 
 	/// <summary>
-	/// When no tool is active, the brush tool is picked.
+	/// When no tool is active, the brush tool is picked: the trimap tool, the module's brush.
 	/// </summary>
 	private void EnsureActiveTool()
 	{
 		ToolManager toolManager = ViewModel?.DesignerContext?.ToolManager;
 		if (toolManager.ActiveTool == null)
 		{
-			toolManager.ActiveTool = toolManager.FindTool(typeof(BrushTool));
+			toolManager.ActiveTool = toolManager.FindTool(typeof(TrimapTool));
 		}
 	}
 

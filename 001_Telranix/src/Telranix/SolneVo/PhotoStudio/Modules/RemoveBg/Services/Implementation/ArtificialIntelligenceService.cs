@@ -28,13 +28,15 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
             {
                 // An IppMemoryBitmap is passed on directly. Any other BitmapSource is first copied
                 // into one.
+                // The mask must keep the source size, so it is not cropped; only the copy made
+                // here is disposed.
                 if (source is IppMemoryBitmap sourceIpp)
                 {
-                    backgroundMask = CutoutHelper.GetMask(sourceIpp);
+                    backgroundMask = CutoutHelper.GetMask(sourceIpp, true, false, true, false, true);
                 }
                 else
                 {
-                    backgroundMask = CutoutHelper.GetMask(new IppMemoryBitmap(source));
+                    backgroundMask = CutoutHelper.GetMask(new IppMemoryBitmap(source), true, false, true, true, true);
                 }
             }
 

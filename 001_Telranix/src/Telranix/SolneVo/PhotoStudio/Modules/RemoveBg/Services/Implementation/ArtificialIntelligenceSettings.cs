@@ -10,5 +10,14 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
             get;
             set;
         }
+
+        /// <summary>
+        /// Base address of the web API that removes backgrounds when no local model is installed.
+        /// </summary>
+        public string WebApiBaseAddress
+        {
+            get;
+            set;
+        } = "http://localhost/";
     }
 }

@@ -149,7 +149,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
         {
             Stream stream;
 
-            if (settings.Type == BackgroundImageType.Predefined)
+            if (settings.Type == BackgroundImageType.PredefinedImage)
             {
                 // Predefined backgrounds are referenced by their thumbnail path; the full-size
                 // image lives at the same path with "thumbnails" replaced by "original" and a .jpg
@@ -190,7 +190,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
                     background = _imageProcessor.Scale(background, settings.ScalePercent);
                 }
 
-                if (settings.Symmetry != FlipAxesType.None)
+                if (settings.Symmetry != ImageSymmetry.None)
                 {
                     background = _imageProcessor.Flip(background, settings.Symmetry);
                 }

@@ -83,7 +83,7 @@ public class TrimapBehavior : SkyReplacementToolBehavior
         // Saved here and restored in OnDetach so leaving the tool returns the view to its previous
         // before/after mode.
         oldDisplayMode = ActiveView.BeforeAfterDisplayMode;
-        ActiveView.BeforeAfterDisplayMode = BeforeAfterDisplayMode.OnlyAfter;
+        ActiveView.BeforeAfterDisplayMode = BeforeAfterDisplayMode.After;
     }
 
     public bool IsProcessing
@@ -250,11 +250,11 @@ public class TrimapBehavior : SkyReplacementToolBehavior
             Int32Rect @int = new Int32Rect(point.X - num, point.Y - num, width, width);
             // Clips the stamp to the mask bounds and moves srcPoint to the matching offset inside
             // the pencil image; fully outside points are skipped.
-            if (BoundsHelper.GetDrawData(ref @int, Mask.Bounds(), ref srcPoint))
+            if (BoundsHelper.GetDrawData(ref @int, Mask.Bounds(), out srcPoint))
             {
                 // Tiles are copied before the first write into them, keeping trimapCopy equal to
                 // the pre-stroke state.
-                trimapCopy.EnsureTiles(@int, useCurrentValues: true);
+                trimapCopy.EnsureTiles(@int, initFromSource: true);
                 if (!flag)
                 {
                     flag = true;
@@ -286,7 +286,7 @@ public class TrimapBehavior : SkyReplacementToolBehavior
         {
             EnsureEditTransaction("Trimap");
             Int32Rect area = dirtyRect;
-            trimapCopy.EnsureTiles(area, useCurrentValues: true);
+            trimapCopy.EnsureTiles(area, initFromSource: true);
             base.EditTransaction.AddUndoUnit(new MaskChangedUndoUnit(ActiveViewModel, area, trimapCopy, area.X, area.Y, false, false));
             // Bumping the shared static version records a trimap change so dependents can notice
             // it and undo restores the old version.

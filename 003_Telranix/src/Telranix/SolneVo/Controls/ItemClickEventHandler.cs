@@ -1,0 +1,4 @@
+namespace Telranix.SolneVo.Controls
+{
+    public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
+}

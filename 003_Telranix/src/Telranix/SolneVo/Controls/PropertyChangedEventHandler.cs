@@ -1,0 +1,4 @@
+namespace Telranix.SolneVo.Controls
+{
+    public delegate void PropertyChangedEventHandler<T>(object sender, PropertyChangedEventArgs<T> e);
+}

@@ -1,0 +1,4 @@
+namespace Telranix.SolneVo.Controls
+{
+    public delegate void ScrollViewViewChangedEventHandler(object sender, ScrollViewViewChangedEventArgs e);
+}

@@ -1,0 +1,3 @@
+namespace Telranix.SolneVo.Documents.Commands;
+
+public delegate void CommandChangedEventHandler(object sender, CommandChangedEventArgs e);

@@ -1,0 +1,4 @@
+namespace Telranix.SolneVo.Imaging.BitmapSources
+{
+    public delegate void BitmapImageFormatAndColorConvertionEventHandler(object sender, BitmapImageFormatAndColorConvertionEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Telranix.SolneVo.Imaging.BitmapSources
+{
+    public delegate void BitmapImagePreProcessingEventHandler(object sender, BitmapImagePreProcessingEventArgs e);
+}

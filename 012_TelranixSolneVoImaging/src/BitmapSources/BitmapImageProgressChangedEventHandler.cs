@@ -1,0 +1,4 @@
+namespace Telranix.SolneVo.Imaging.BitmapSources
+{
+    public delegate void BitmapImageProgressChangedEventHandler(object sender, BitmapImageProgressChangedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace Telranix.SolneVo.Imaging
+{
+    public delegate void GlobalMattingProgressEventHandler(object sender, GlobalMattingProgressEventArgs e);
+}

@@ -1,0 +1,11 @@
+using OneFix.ViewModels;
+
+namespace SolneVo.PhotoMaximizer.Models
+{
+	/// <summary>
+	/// Shell of the enlarging edition of the program.
+	/// </summary>
+	public class PhotoMaximizerShellViewModel : OneFixShellViewModel
+	{
+	}
+}
