@@ -77,6 +77,10 @@ namespace Telranix.SolneVo.Imaging
 			}
 		}
 
+		public GuidedFilterBitmap(BitmapSource source, int radius, double epsilon) : this(source, null, radius, epsilon, PixelFormats.Default)
+		{
+		}
+
 		public GuidedFilterBitmap(BitmapSource source, int radius, double epsilon, PixelFormat destinationFormat) : this(source, null, radius, epsilon, destinationFormat)
 		{
 		}

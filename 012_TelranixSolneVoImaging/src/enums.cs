@@ -600,6 +600,8 @@ public enum DistanceTransformMasks
 {
     DIST_MASK_3 = 3,
     DIST_MASK_5 = 5,
+    // Other spelling used by callers.
+    Mask_5x5 = DIST_MASK_5,
     /// <summary>
     /// PRECISE is 0, so a default value of this type selects the precise mask.
     /// </summary>
@@ -698,6 +700,9 @@ public enum GraduatedFilterType
     Classic,
     Reversed,
     Dual,
+
+    // The name the tilt-shift uses for Dual: full weight in a band around the middle line.
+    Linear = Dual,
 }
 
 public enum LineSegmentDetectorModes

@@ -11,6 +11,7 @@ using Prism.Commands;
 using System.Windows.Media;
 using Telranix.SolneVo.Core;
 using Telranix.SolneVo.Core.DataModel;
+using DataItem = Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Models.DataItem;
 
 namespace RemoveBgViewModels
 {

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Core.DataModel;
+using DataItem = Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Models.DataItem;
 using Telranix.SolneVo.Core.Enums;
 using Telranix.SolneVo.Core.Helpers;
 using Telranix.SolneVo.PhotoStudio.Core.AggregationEvents;
@@ -237,7 +238,7 @@ internal class BackgroundPickerViewModel : BackgroundEditorViewModel
         });
         // Compositing the new thumbnail runs in the background; the item stays Processing until it
         // finishes.
-        _ = Task.Run(() => ApplyMaskAndRefresh());
+        Task.Run(() => ApplyMaskAndRefresh());
 
         // A throwaway item is enough here, since selection uses only UniqueId and the item's type.
         SetSelectedBackgroundImage(new MyBackgroundDataItem { UniqueId = uniqueId });

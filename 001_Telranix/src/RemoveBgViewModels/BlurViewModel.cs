@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Core.DataModel;
+using DataItem = Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Models.DataItem;
 using Telranix.SolneVo.Core.Enums;
 using Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Models;
 using Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services;

@@ -20,7 +20,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Views;
 /// <summary>
 ///     Interaction logic for ArtboardView.xaml
 /// </summary>
-public partial class ArtboardView
+public partial class ArtboardView : UserControl
 {
     private readonly IEventAggregator _eventAggregator;
     private ScrollView ZoomArea;
