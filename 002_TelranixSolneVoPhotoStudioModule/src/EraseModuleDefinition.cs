@@ -1,5 +1,4 @@
 using Telranix.SolneVo.Core;
-using Telranix.SolneVo.Core.StringTables;
 using Telranix.SolneVo.DesignSurface;
 using Telranix.SolneVo.PhotoStudio.Core;
 using Telranix.SolneVo.PhotoStudio.Core.Commands;

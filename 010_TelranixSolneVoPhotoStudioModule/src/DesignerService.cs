@@ -1,17 +1,13 @@
 using System;
 using Telranix.SolneVo.Controls;
-using Telranix.SolneVo.Core.Observables;
 using Telranix.SolneVo.DesignSurface;
 using Telranix.SolneVo.DesignSurface.ViewModels;
 using Telranix.SolneVo.Documents;
-using Telranix.SolneVo.PhotoStudio.Core.Commands.Providers;
 using Telranix.SolneVo.PhotoStudio.Core.Enums;
 using Telranix.SolneVo.PhotoStudio.Core.Models;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Commands;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Services;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools;
-using Telranix.SolneVo.Windows.UI.Extensions;
 
 using System.Windows.Media.Imaging;
 

@@ -305,6 +305,22 @@ namespace Telranix.SolneVo.Imaging
         }
 
         /// <summary>
+        /// Copies sourceRect of a bitmap of the same pixel format into the BufferedBitmap at
+        /// destinationX, destinationY.
+        /// </summary>
+        public void WritePixels(Int32Rect sourceRect, BitmapSource source, int destinationX, int destinationY)
+        {
+            Lock();
+
+            int offset = destinationX * _bytesPerPixel + destinationY * Stride;
+            source.CopyPixels(sourceRect, Buffer + offset, BufferSize - offset, Stride);
+
+            AddDirtyRect(new Int32Rect(destinationX, destinationY, sourceRect.Width, sourceRect.Height));
+
+            Unlock();
+        }
+
+        /// <summary>
         /// Copies a memory buffer into the BufferedBitmap.
         /// </summary>
         /// <param name="sourceRect">The rectangle of the source data to copy.</param>

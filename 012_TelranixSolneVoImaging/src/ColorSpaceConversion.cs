@@ -1,3 +1,4 @@
+using System;
 using System.Colorimetry;
 using Telranix.SolneVo.Core;
 
@@ -28,5 +29,13 @@ namespace Telranix.SolneVo.Imaging
     /// <summary>
     /// Thrown when a colour matrix has no inverse.
     /// </summary>
-    public class MatrixNotInvertibleException : SolneVoException { }
+    public class MatrixNotInvertibleException : SolneVoException
+    {
+        public MatrixNotInvertibleException()
+        { }
+
+        public MatrixNotInvertibleException(string message, Exception innerException = null)
+            : base(message, innerException)
+        { }
+    }
 }

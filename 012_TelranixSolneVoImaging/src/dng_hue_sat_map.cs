@@ -4,6 +4,7 @@ using System.Runtime.ConstrainedExecution;
 
 using Microsoft.Win32.SafeHandles;
 using System.Linq;
+using System.Windows;
 
 namespace Telranix.SolneVo.Imaging
 {
@@ -275,6 +276,108 @@ namespace Telranix.SolneVo.Imaging
 		}
 
 		public uint DeltasCount => fValDivisions * fHueDivisions * fSatDivisions;
+
+		/// <summary>
+		/// Interpolates the table at hue h (0..6, wrapping) and saturation s (0..1) over the first
+		/// value division, as the DNG reference does for two-dimensional maps: bilinear between
+		/// the two nearest hue and saturation entries. The hue shift is in degrees.
+		/// </summary>
+		private unsafe void Lookup(float h, float s, out float hueShift, out float satScale, out float valScale)
+		{
+			float hScale = fHueDivisions < 2 ? 0f : fHueDivisions * (1.0f / 6.0f);
+			float sScale = fSatDivisions - 1;
+			int maxHueIndex0 = (int)fHueDivisions - 1;
+			int maxSatIndex0 = (int)fSatDivisions - 2;
+
+			float hScaled = h * hScale;
+			float sScaled = Math.Clamp(s, 0f, 1f) * sScale;
+			int hIndex0 = (int)hScaled;
+			int sIndex0 = Math.Max(0, Math.Min((int)sScaled, maxSatIndex0));
+			int hIndex1 = hIndex0 + 1;
+			if (hIndex0 >= maxHueIndex0)
+			{
+				hIndex0 = maxHueIndex0;
+				hIndex1 = 0;
+			}
+			float hFract1 = hScaled - hIndex0;
+			float sFract1 = sScaled - sIndex0;
+			float hFract0 = 1.0f - hFract1;
+			float sFract0 = 1.0f - sFract1;
+
+			HSBModify* table = (HSBModify*)fDeltas;
+			HSBModify* e00 = table + hIndex0 * fHueStep + sIndex0;
+			HSBModify* e01 = table + hIndex1 * fHueStep + sIndex0;
+			int next = fSatDivisions > 1 ? 1 : 0;
+
+			float hueShift0 = hFract0 * e00->fHueShift + hFract1 * e01->fHueShift;
+			float satScale0 = hFract0 * e00->fSatScale + hFract1 * e01->fSatScale;
+			float valScale0 = hFract0 * e00->fValScale + hFract1 * e01->fValScale;
+			e00 += next;
+			e01 += next;
+			float hueShift1 = hFract0 * e00->fHueShift + hFract1 * e01->fHueShift;
+			float satScale1 = hFract0 * e00->fSatScale + hFract1 * e01->fSatScale;
+			float valScale1 = hFract0 * e00->fValScale + hFract1 * e01->fValScale;
+
+			hueShift = sFract0 * hueShift0 + sFract1 * hueShift1;
+			satScale = sFract0 * satScale0 + sFract1 * satScale1;
+			valScale = sFract0 * valScale0 + sFract1 * valScale1;
+		}
+
+		/// <summary>
+		/// Applies the map to float HSV pixels (IPP layout, each of H, S, V in 0..1, four floats per
+		/// pixel) in pSrcDst: the hue is shifted in place, while the saturation and value scales are
+		/// written, one float per pixel, to pSat and pVal for the caller to apply after converting
+		/// back to RGB. Only the first value division is read.
+		/// </summary>
+		public unsafe void Apply_32f_C4R_HSV_H1(IntPtr pSrcDst, int srcDstStep, IntPtr pSat, int satStep, IntPtr pVal, int valStep, Int32Rect roiRect)
+		{
+			for (int y = 0; y < roiRect.Height; y++)
+			{
+				float* p = (float*)(pSrcDst + (roiRect.Y + y) * srcDstStep) + roiRect.X * 4;
+				float* sat = (float*)(pSat + (roiRect.Y + y) * satStep) + roiRect.X;
+				float* val = (float*)(pVal + (roiRect.Y + y) * valStep) + roiRect.X;
+				for (int x = 0; x < roiRect.Width; x++, p += 4)
+				{
+					Lookup(p[0] * 6.0f, p[1], out float hueShift, out float satScale, out float valScale);
+					float hue = p[0] + hueShift * (1.0f / 360.0f);
+					hue -= (float)Math.Floor(hue);
+					p[0] = hue;
+					sat[x] = satScale;
+					val[x] = valScale;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Applies the map to float CIE LUV pixels (four floats per pixel) in place, in their
+		/// polar LCh form: the hue angle around the u,v plane selects the entry (0 degrees at +u),
+		/// the saturation s = C / L (clamped to 0..1) the position between saturation divisions;
+		/// the hue is shifted, the chroma scaled by the saturation scale and L by the value scale.
+		/// </summary>
+		public unsafe void ApplyTest_32f_C4R(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect)
+		{
+			for (int y = 0; y < roiRect.Height; y++)
+			{
+				float* p = (float*)(pSrcDst + (roiRect.Y + y) * srcDstStep) + roiRect.X * 4;
+				for (int x = 0; x < roiRect.Width; x++, p += 4)
+				{
+					float l = p[0];
+					float chroma = (float)Math.Sqrt(p[1] * p[1] + p[2] * p[2]);
+					float degrees = (float)(Math.Atan2(p[2], p[1]) * 180.0 / Math.PI);
+					if (degrees < 0f)
+						degrees += 360f;
+					float saturation = l > 0f ? chroma / l : 0f;
+
+					Lookup(degrees / 60.0f, saturation, out float hueShift, out float satScale, out float valScale);
+
+					double angle = (degrees + hueShift) * Math.PI / 180.0;
+					chroma *= satScale;
+					p[0] = l * valScale;
+					p[1] = chroma * (float)Math.Cos(angle);
+					p[2] = chroma * (float)Math.Sin(angle);
+				}
+			}
+		}
 
 		/// <summary>
 		/// This is YCbCr chroma in polar form: s is the chroma radius, h the angle scaled to [0,6)

@@ -6,6 +6,7 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using Telranix.SolneVo.DesignSurface.Tools;
+using Telranix.SolneVo.PhotoStudio.Modules.Erase.Selection;
 using Telranix.SolneVo.PhotoStudio.Modules.Erase.Models;
 using Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors;
 using Telranix.SolneVo.PhotoStudio.Modules.Erase.Views;

@@ -182,7 +182,7 @@ internal partial class CloneStampViewModel : LoadedUnloadedViewModel
         // stays selected.
         if (toolManager.ActiveTool == toolManager.FindTool(typeof(CloneStampTool)))
         {
-            toolManager.ActiveTool = toolManager.FindTool(typeof(OffsetTool));
+            toolManager.ActiveTool = toolManager.FindTool(typeof(DummyTool));
         }
     }
 }

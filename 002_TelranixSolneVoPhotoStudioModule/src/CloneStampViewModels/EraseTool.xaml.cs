@@ -1,4 +1,5 @@
 using CloneStampViewModels;
+using Telranix.SolneVo.PhotoStudio.Modules.Erase;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Telranix.SolneVo.DesignSurface.Tools;
 using Telranix.SolneVo.PhotoStudio.Core.Mvvm;
@@ -59,12 +60,9 @@ namespace CloneStampViewModels
             }
             set
             {
-                // The label depends on the combine mode, so it is re-read from the behavior after
-                // the new mode is pushed.
                 if (this.SetProperty(ref _combineMode, value, "CombineMode") && _patchToolBehavior != null)
                 {
                     _patchToolBehavior.CombineMode = value;
-                    BlurSelectionLabel = _patchToolBehavior.BlurSelectionLabel;
                 }
             }
         }
@@ -100,7 +98,6 @@ namespace CloneStampViewModels
             {
                 IsSource = _patchToolBehavior.IsSource;
                 CombineMode = _patchToolBehavior.CombineMode;
-                BlurSelectionLabel = _patchToolBehavior.BlurSelectionLabel;
             }
         }
 
@@ -115,7 +112,7 @@ namespace CloneStampViewModels
             // chosen elsewhere is not overridden.
             if (_toolManager.ActiveTool == _toolManager.FindTool(typeof(PatchTool)))
             {
-                _toolManager.ActiveTool = _toolManager.FindTool(typeof(InformationTool));
+                _toolManager.ActiveTool = _toolManager.FindTool(typeof(DummyTool));
             }
         }
     }

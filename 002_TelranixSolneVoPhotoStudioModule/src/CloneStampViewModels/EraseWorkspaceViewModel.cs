@@ -72,7 +72,7 @@ namespace CloneStampViewModels
         /// Null when no erase view is active; the thumbnail is shown only while the view model's
         /// Image is null.
         /// </summary>
-        public ImageSource Image => (ActiveViewModel != null) ? (ActiveViewModel.Image ?? ActiveViewModel.Thumbnail) : null;
+        public ImageSource Image => (ActiveViewModel != null) ? ((ImageSource)ActiveViewModel.Image ?? ActiveViewModel.Thumbnail) : null;
 
         #endregion
     }

@@ -46,11 +46,11 @@ internal partial class ToolSelectionViewModel : LoadedUnloadedViewModel
         // Unsubscribe first so the restore below does not notify through the handler.
         _toolManager.ActiveToolChanged -= OnActiveToolChanged;
 
-        // Only restore the stroke tool if selection is still active; a tool picked elsewhere is
-        // kept.
+        // Only fall back to the pan-only tool if selection is still active; a tool picked
+        // elsewhere is kept.
         if (_toolManager.ActiveTool == _toolManager.FindTool(typeof(BrushSelectionTool)))
         {
-            _toolManager.ActiveTool = _toolManager.FindTool(typeof(BrushStrokeTool));
+            _toolManager.ActiveTool = _toolManager.FindTool(typeof(DummyTool));
             OnPropertyChanged(nameof(BrushSelectionTool));
         }
     }

@@ -1,4 +1,3 @@
-using Telranix.SolneVo.Controls.Geometries;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -16,7 +16,6 @@ using Telranix.SolneVo.Imaging;
 using Telranix.SolneVo.Imaging.AI;
 using Telranix.SolneVo.Imaging.BitmapSources;
 using Telranix.SolneVo.Imaging.Helpers;
-using Telranix.SolneVo.Math;
 using SolneVo.Imaging;
 using SolneVo.Mathematics;
 using Microsoft.ML.OnnxRuntime;
@@ -431,7 +430,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 						Int32Thickness paddingTemp = default;
 						// One pixel of padding, clipped to the mask bounds, so outline tracing has
 						// a free border.
-						maskBBox = maskBBox.SafeInflate(padding, outMask[i].Bounds, ref paddingTemp);
+						maskBBox = maskBBox.SafeInflate(padding, outMask[i].Bounds, out paddingTemp);
 
 						Rect scaledRect = maskBBox.AsRect();
 						// Ratio from the cropped mask to the full source. For example, a
@@ -462,7 +461,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 						// SafeInflate reports through borderThickness how much inflation fits
 						// inside the source. Only that clipped amount is applied, so the ring
 						// never leaves the image.
-						scaledBBox.SafeInflate(new Int32Thickness(move), source.Bounds(), ref borderThickness);
+						scaledBBox.SafeInflate(new Int32Thickness(move), source.Bounds(), out borderThickness);
 						scaledBBox = scaledBBox.Inflate(borderThickness);
 
 						// The mask is upscaled to the source size and cropped to the inflated box,
@@ -576,15 +575,15 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 				// AggregateException.
 				if (antecedant.IsFaulted)
 				{
-					Completed?.Invoke(this, new ObjectDetectionCompletedEventArgs(null, antecedant.Exception, isCanceled: false, userState));
+					Completed?.Invoke(this, new ObjectDetectionCompletedEventArgs(null, antecedant.Exception, cancelled: false, userState));
 				}
 				else if (antecedant.IsCanceled || token.IsCancellationRequested)
 				{
-					Completed?.Invoke(this, new ObjectDetectionCompletedEventArgs(null, null, isCanceled: true, userState));
+					Completed?.Invoke(this, new ObjectDetectionCompletedEventArgs(null, null, cancelled: true, userState));
 				}
 				else
 				{
-					Completed?.Invoke(this, new ObjectDetectionCompletedEventArgs(antecedant.Result, null, isCanceled: false, userState));
+					Completed?.Invoke(this, new ObjectDetectionCompletedEventArgs(antecedant.Result, null, cancelled: false, userState));
 				}
 			}, TaskScheduler.FromCurrentSynchronizationContext());
 		}

@@ -1,13 +1,9 @@
 using Telranix.SolneVo.Controls;
-using Telranix.SolneVo.Controls.Geometries;
 using Telranix.SolneVo.Controls.Threading;
 using Telranix.SolneVo.Core.Mvvm;
 using Telranix.SolneVo.Imaging;
 using Telranix.SolneVo.Imaging.BitmapSources;
-using Telranix.SolneVo.Imaging.Structures;
 using Telranix.SolneVo.PhotoStudio.Controls;
-using Telranix.SolneVo.PhotoStudio.Controls.Design;
-using Telranix.SolneVo.PhotoStudio.Controls.Design.Filters;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.ML.OnnxRuntime;
 using Microsoft.ML.OnnxRuntime.Tensors;

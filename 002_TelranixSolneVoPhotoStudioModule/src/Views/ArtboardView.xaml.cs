@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using Telranix.SolneVo.Controls;
 using Telranix.SolneVo.PhotoStudio.Core.ViewModels;
-using Telranix.SolneVo.PhotoStudio.Core.ViewModels.Commands;
 using Telranix.SolneVo.PhotoStudio.Core.Views;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Views;

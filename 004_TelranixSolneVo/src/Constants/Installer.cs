@@ -1,12 +1,14 @@
 using System;
+using System.IO;
 
 namespace Telranix.SolneVo.Constants;
 
 /// <summary>
-/// Where the application is installed: the folder of the running program, which also holds
-/// app-config.json, installer-config.json and the installer.
+/// Where the installer keeps its files: %ProgramData%\solneVo Photo Studio 12\Installation, which
+/// holds the installer (solneVoPhotoStudio12Installer.exe, also started from there by Update.exe)
+/// and its app-config.json and installer-config.json.
 /// </summary>
 public static class Installer
 {
-    public static string InstallationFolder => AppContext.BaseDirectory;
+    public static string InstallationFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"solneVo Photo Studio 12\Installation");
 }

@@ -19,7 +19,6 @@ namespace EditViewModels
 	using Telranix.SolneVo.PhotoStudio.Modules.Edit.Properties;
 	using Telranix.SolneVo.PhotoStudio.Modules.Edit.Tools;
 	using Telranix.SolneVo.PhotoStudio.Modules.Edit.Tools.Behaviors;
-	using Telranix.SolneVo.PhotoStudio.Modules.Edit.Tools.Views;
 
 	/// <summary>
 	/// This class control the crop light box
@@ -321,7 +320,7 @@ namespace EditViewModels
 			}
 			if(_toolManager.ActiveTool == _toolManager.FindTool(typeof(CropTool)))
 			{
-				_toolManager.ActiveTool = _toolManager.FindTool(typeof(SelectTool));
+				_toolManager.ActiveTool = _toolManager.FindTool(typeof(PanTool));
 			}
 		}
 

@@ -1,4 +1,3 @@
-using Telranix.SolneVo.Core.Validation;
 using Telranix.SolneVo.Documents;
 using Telranix.SolneVo.PhotoStudio.Core.Helpers;
 using Telranix.SolneVo.PhotoStudio.Core.Models;

@@ -1,4 +1,3 @@
-using Telranix.SolneVo.Core.Resources;
 using Telranix.SolneVo.Documents;
 using Telranix.SolneVo.PhotoStudio.Core.Mvvm;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Models;

@@ -110,7 +110,7 @@ namespace EditViewModels
                 // the value is unchanged. Nothing raises PropertyChanged for this property.
                 _toolManager.ActiveTool = _toolManager.FindTool(value
                     ? typeof(TiltShiftTool)
-                    : typeof(DefaultTool));
+                    : typeof(PanTool));
             }
         }
 
@@ -380,7 +380,7 @@ namespace EditViewModels
             // panel state is selected again before the references are swapped.
             _toolManager.ActiveTool = _toolManager.FindTool(_isTiltShiftTool
                 ? typeof(TiltShiftTool)
-                : typeof(DefaultTool));
+                : typeof(PanTool));
             // These references are shared with the settings object. The setters above mutate them
             // directly, and every write is guarded against null until this method has run.
             _vignetting = settings.Vignetting;

@@ -1,6 +1,5 @@
 using Telranix.SolneVo.Controls;
 using Telranix.SolneVo.Core.Services;
-using Telranix.SolneVo.DataExchange;
 using Telranix.SolneVo.DesignSurface.ViewModels;
 using Telranix.SolneVo.Documents;
 using Telranix.SolneVo.Imaging;
@@ -9,7 +8,6 @@ using Telranix.SolneVo.PhotoStudio.Core;
 using Telranix.SolneVo.PhotoStudio.Core.AggregationEvents;
 using Telranix.SolneVo.PhotoStudio.Core.Models;
 using Telranix.SolneVo.PhotoStudio.Core.Properties;
-using Telranix.SolneVo.PhotoStudio.Core.ResourceManager;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.DataModel;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Models;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Properties;
@@ -32,7 +30,7 @@ namespace EditViewModels
         /// Thumbnails are sized by their long side to 160 units, so a 4:3 image yields a 160 by 120
         /// thumbnail.
         /// </summary>
-        public static ImageLength ThumbnailSize = new ImageLength(ImageLengthType.LongSide, 160d, true);
+        public static ImageLength ThumbnailSize = new ImageLength(ImageLengthType.LongEdge, 160d, true);
 
         private readonly IUserManagementService _userManagementService;
         private readonly IInstallationInstallerConfigService _installerConfigService;

@@ -1,5 +1,4 @@
 using System;
-using Telranix.SolneVo.Core.Resources;
 using Telranix.SolneVo.Documents;
 using Telranix.SolneVo.PhotoStudio.Core.Mvvm;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Models;

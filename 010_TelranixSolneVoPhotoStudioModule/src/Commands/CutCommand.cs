@@ -6,7 +6,6 @@ using Telranix.SolneVo.DesignSurface.Models;
 using Telranix.SolneVo.DesignSurface.ViewModels;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Properties;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels;
-using SolneVo.PhotoStudio.Modules.Photomontage;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Commands
 {

@@ -35,7 +35,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
         public static string UserClipartsPath;
         public static string[] SearchPaths;
 
-        public readonly ImageLength ThumbnailSize = new ImageLength(ImageLengthType.Inflate, 80);
+        public readonly ImageLength ThumbnailSize = new ImageLength(ImageLengthType.LongEdge, 80);
 
         // サイズ（ピクセル数）
         private Size _originalSize = Size.Empty;
@@ -70,7 +70,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
                     // bitmap size.
                     var height = System.Math.Max(1, (int) System.Math.Round(svgViewbox.DrawingCanvas.Bounds.Height));
 
-                    var finalThumbnailSize = new ImageLength(ImageLengthType.Inflate, 80);
+                    var finalThumbnailSize = new ImageLength(ImageLengthType.LongEdge, 80);
                     
                     finalThumbnailSize.ComputeSize(width, height, out var finalWidth, out var finalHeight);
                     

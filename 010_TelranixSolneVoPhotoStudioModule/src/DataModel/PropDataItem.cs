@@ -37,7 +37,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
             return SearchPaths;
         }
 
-        public readonly ImageLength ThumbnailSize = new ImageLength(ImageLengthType.Inflate, 80);
+        public readonly ImageLength ThumbnailSize = new ImageLength(ImageLengthType.LongEdge, 80);
 
         public static string UserPropsPath;
         public static string[] SearchPaths;

@@ -18,7 +18,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
         /// Thumbnails are requested at this length; the third argument is passed as shown and its
         /// meaning lives in ImageLength.
         /// </summary>
-        public static readonly ImageLength ThumbnailSize = new ImageLength(ImageLengthType.Stretch, 320, true);
+        public static readonly ImageLength ThumbnailSize = new ImageLength(ImageLengthType.LongEdge, 320, true);
 
         public static string[] SearchPaths = new[] { Path.Combine(DirectoryHelper.ModulesDirectory, "Photomontage", "Assets", "Texts") };
 

@@ -14,6 +14,8 @@ using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views;
+using Grid = System.Windows.Controls.Grid;
+using RectExtensions = System.Windows.RectExtensions;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Drawers
 {

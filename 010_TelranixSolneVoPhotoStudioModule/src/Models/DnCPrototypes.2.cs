@@ -1,15 +1,12 @@
 using System.ComponentModel;
-using Telranix.SolneVo.PhotoStudio.Modules.Editing.Models;
 using System.Windows;
 using Telranix.SolneVo.Core;
-using Telranix.SolneVo.Core.Diagnostics;
 using System.IO;
 using SharpVectors.Converters;
 using SharpVectors.Renderers.Wpf;
 using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows.Shapes;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Themes;
 using Telranix.SolneVo.Controls;
 using System.Windows.Media.Effects;
 

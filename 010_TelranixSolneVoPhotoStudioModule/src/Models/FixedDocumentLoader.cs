@@ -10,7 +10,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.IO;
 using Telranix.SolneVo.Core;
 using Telranix.SolneVo.Core.DataModel;
 

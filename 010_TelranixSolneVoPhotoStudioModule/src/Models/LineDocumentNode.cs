@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using Line = System.Windows.Shapes.Line;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models
 {

@@ -324,7 +324,7 @@ public class PhotomontageDocument : PhotoStudioDocument
 		}
 		// Thumbnail rendered at 256 px with embedded images loaded at 512 px; encoding failures
 		// are swallowed so the save still succeeds, leaving an empty thumbnail part.
-		BitmapSource source = GenerateBitmap(new ImageLength(ImageLengthType.Pixel, 256.0, fitToDocument: true), new ImageLength(ImageLengthType.Pixel, 512.0, fitToDocument: true));
+		BitmapSource source = GenerateBitmap(new ImageLength(ImageLengthType.LongEdge, 256.0), new ImageLength(ImageLengthType.LongEdge, 512.0));
 		if (source != null)
 		{
 			uri = PackUriHelper.CreatePartUri(new Uri("main_thumbnail.jpg", UriKind.Relative));

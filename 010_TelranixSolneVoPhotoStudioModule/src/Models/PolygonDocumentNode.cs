@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Telranix.SolneVo.DesignSurface.Models;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Services.Parsers.Node;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views.Editor;
 using Newtonsoft.Json;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;

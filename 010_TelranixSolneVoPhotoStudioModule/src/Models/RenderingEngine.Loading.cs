@@ -17,7 +17,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models
         /// Size requested from ThumbnailService for the quick preview that is shown before the full
         /// image loads.
         /// </summary>
-        public static ImageLength RequestedLoadingSize = new ImageLength(ImageLengthType.Unbounded, 160);
+        public static ImageLength RequestedLoadingSize = new ImageLength(ImageLengthType.LongEdge, 160);
 
         /// <summary>
         /// All load and cutout work runs on this one scheduler, so the thumbnail, full-image and

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Markup;
 using Telranix.SolneVo.DesignSurface.Models;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Services.Parsers.Node;
 using Newtonsoft.Json;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Services.Parsers.Node;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;
 

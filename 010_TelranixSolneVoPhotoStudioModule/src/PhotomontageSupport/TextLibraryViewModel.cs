@@ -9,7 +9,6 @@ using Prism.Events;
 using Prism.Mvvm;
 using Telranix.SolneVo.Core.DataModel;
 using Telranix.SolneVo.PhotoStudio.Core.AggregationEvents;
-using Telranix.SolneVo.Controls.Interfaces;
  
 namespace PhotomontageSupport
 {

@@ -3,7 +3,6 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
     using Telranix.SolneVo.Core.Mvvm;
     using Telranix.SolneVo.DesignSurface.Views;
     using Telranix.SolneVo.Documents;
-    using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Interfaces;
     using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;
     using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views;
 

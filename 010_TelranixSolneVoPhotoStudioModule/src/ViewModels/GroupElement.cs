@@ -1,6 +1,5 @@
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
 {
-    using Interfaces;
 
     using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;
     using Telranix.SolneVo.PhotoStudio.Modules.Photomontage;

@@ -183,7 +183,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
             // lands in bitmap, including null, becomes the source.
             FixedDocumentLoader.TryLoadImage(
                 ImageDocumentNode.Path,
-                new ImageLength(ImageLengthType.PIXEL, 2048, true),
+                new ImageLength(ImageLengthType.LongEdge, 2048, true),
                 out bitmap);
 
             _imageBrush.ImageSource = bitmap;

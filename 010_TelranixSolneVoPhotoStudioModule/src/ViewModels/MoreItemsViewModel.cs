@@ -4,7 +4,6 @@ using Telranix.SolneVo.Core.DataModel;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel;
 using Telranix.SolneVo.PhotoStudio.Core.Mvvm;
 using Telranix.SolneVo.PhotoStudio.Core.Services;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Services;
 using Telranix.SolneVo.PhotoStudio.Core;
 using Prism.Commands;
 using Prism.Mvvm;

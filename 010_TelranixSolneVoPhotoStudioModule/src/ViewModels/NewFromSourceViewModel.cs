@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel;
 using Telranix.SolneVo.PhotoStudio.Core.Mvvm;
 using Telranix.SolneVo.PhotoStudio.Core.Services;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Services;
 using Telranix.SolneVo.Core.DataModel;
 using Prism.Commands;
 using Prism.Mvvm;

@@ -2,12 +2,9 @@
 
 using System.Windows;
 using Telranix.SolneVo.Documents;
-using Telranix.SolneVo.Icons;
-using Telranix.SolneVo.PhotoStudio.Resources.Photomontage;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels;
 using Telranix.SolneVo.PhotoStudio.Core.Mvvm;
-using Telranix.SolneVo.PhotoStudio.Common;
 using Telranix.SolneVo.PhotoStudio.Core;
 using Telranix.SolneVo.PhotoStudio.Core.Services;
 using Prism.Commands;

@@ -1,5 +1,4 @@
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Services;
 using Prism.Mvvm;
 using System.Diagnostics.CodeAnalysis;
 

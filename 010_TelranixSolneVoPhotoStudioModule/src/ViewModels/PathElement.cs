@@ -1,8 +1,6 @@
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Behaviors.Tasks;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Services;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels.Constraints;
 using System;
 using System.Windows;
 using System.Windows.Media;

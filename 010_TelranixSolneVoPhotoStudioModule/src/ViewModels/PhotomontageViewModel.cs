@@ -34,6 +34,7 @@ using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Properties;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors;
+using ProgressEventArgs = Telranix.SolneVo.Imaging.ProgressEventArgs;
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels;
 public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 {
@@ -336,7 +337,7 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 					Width = renderTargetBitmap.PixelWidth,
 					Height = renderTargetBitmap.PixelHeight
 				};
-				ImageLength imageLength = new ImageLength(ImageLengthType.MAX, renderTargetBitmap.PixelWidth - 8, true);
+				ImageLength imageLength = new ImageLength(ImageLengthType.LongEdge, renderTargetBitmap.PixelWidth - 8, true);
 				if (item.IsSpecial)
 				{
 					IppMemoryBitmap ippMemoryBitmap = null;
@@ -394,7 +395,7 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 						// The cut-out is fitted inside the template's checkerboard box and aligned
 						// to its bottom edge. This matches the bottom alignment used when the
 						// template is really loaded.
-						new ImageLength(ImageLengthType.PIXELS_XY, width2, height2, allowVariableAspectRatio: true).ComputeSize(cutoutImage.PixelWidth, cutoutImage.PixelHeight, out var width3, out var height3);
+						new ImageLength(ImageLengthType.WidthAndHeight, width2, height2, false).ComputeSize(cutoutImage.PixelWidth, cutoutImage.PixelHeight, out var width3, out var height3);
 						Image child2 = new Image
 						{
 							Source = new IppMemoryBitmap(new ResizedBitmap(cutoutImage, width3, height3)),
@@ -588,7 +589,7 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 		Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models.PageDocumentNode pageDocumentNode = Document.RootNode.Children[0] as Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models.PageDocumentNode;
 		// The preview is capped at 512 pixels and the source at 1024. The watermark scale is the
 		// preview width over the original width, for example 512 / 2048 = 0.25.
-		ThumbnailBitmap thumbnailBitmap = new ThumbnailBitmap(Document.GenerateBitmap(new ImageLength(ImageLengthType.MAX, 512.0, true), new ImageLength(ImageLengthType.MAX, 1024.0, true)), (int)pageDocumentNode.Width, (int)pageDocumentNode.Height, 96.0, 96.0);
+		ThumbnailBitmap thumbnailBitmap = new ThumbnailBitmap(Document.GenerateBitmap(new ImageLength(ImageLengthType.LongEdge, 512.0, true), new ImageLength(ImageLengthType.LongEdge, 1024.0, true)), (int)pageDocumentNode.Width, (int)pageDocumentNode.Height, 96.0, 96.0);
 		if (IsWatermarkVisible)
 		{
 			double scale = (double)thumbnailBitmap.PixelWidth / (double)thumbnailBitmap.OriginalPixelWidth;
@@ -735,7 +736,7 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 		Application.Current.Dispatcher.Invoke(delegate
 		{
 			// The exact export width and height are used with a fixed aspect ratio.
-			ImageLength width = new ImageLength(ImageLengthType.PIXELS_XY, ExportSettings.ImageSize.Width, ExportSettings.ImageSize.Height, allowVariableAspectRatio: false);
+			ImageLength width = new ImageLength(ImageLengthType.WidthAndHeight, ExportSettings.ImageSize.Width, ExportSettings.ImageSize.Height, false);
 			GeneratePreviewTemplateImages();
 			BitmapSource bitmapSource = Document.GenerateBitmapAndThumb(width, ImageLength.Original, ImageLength.Thumbnail, out var thumbnail, IsWatermarkVisible);
 			SaveAsJpegOrPngToStream(bitmapSource, thumbnail, stream, token);

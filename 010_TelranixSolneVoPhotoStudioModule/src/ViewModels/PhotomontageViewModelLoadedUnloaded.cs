@@ -2,7 +2,6 @@
 
 using System.Windows.Media;
 using Telranix.SolneVo.Documents;
-using Telranix.SolneVo.PhotoStudio.Web.GetMoreContent;
 using System.Windows;
 using Telranix.SolneVo.PhotoStudio.Core.Services;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;
@@ -15,7 +14,6 @@ using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Properties;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
-using FilterHelper = Telranix.SolneVo.Core.DataModel.FilterHelper;
 
 #endregion
 

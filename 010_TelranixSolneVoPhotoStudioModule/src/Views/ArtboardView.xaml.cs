@@ -3,11 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using Telranix.SolneVo.Controls;
 using Telranix.SolneVo.Core;
-using Telranix.SolneVo.Core.Observables;
 using Telranix.SolneVo.DesignSurface.ViewModels;
 using Telranix.SolneVo.Documents;
-using Telranix.SolneVo.PhotoStudio.Core.Controls.ViewModels;
-using Telranix.SolneVo.PhotoStudio.Global;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views

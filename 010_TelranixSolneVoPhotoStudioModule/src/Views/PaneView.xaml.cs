@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Telranix.SolneVo.Controls;
-using Telranix.SolneVo.PhotoStudio.Core.Models.Data;
 using Telranix.SolneVo.PhotoStudio.Core.Commands;
 using Telranix.SolneVo.PhotoStudio.Core.Properties;
 

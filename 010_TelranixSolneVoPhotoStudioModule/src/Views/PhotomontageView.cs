@@ -6,7 +6,6 @@ using Telranix.SolneVo.DesignSurface.Models;
 using Telranix.SolneVo.DesignSurface.Tools;
 using Telranix.SolneVo.DesignSurface.ViewModels;
 using Telranix.SolneVo.DesignSurface.Views;
-using Telranix.SolneVo.DesignSurface.Views.UserControls;
 using Telranix.SolneVo.PhotoStudio.Core.Commands;
 using Telranix.SolneVo.PhotoStudio.Core.Properties;
 using Telranix.SolneVo.PhotoStudio.Core.Views;
@@ -22,6 +21,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
+using SmokeAdorner = Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Adorners.SmokeAdorner;
 
 
 

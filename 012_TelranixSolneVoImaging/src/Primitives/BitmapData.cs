@@ -5,7 +5,7 @@ namespace Telranix.SolneVo.Imaging.Primitives
     /// <summary>
     /// Data structure for image (u,v,l). Contains buffer pixels of image.
     /// </summary>
-    public class BitmapData : DisposableObject
+    public partial class BitmapData : DisposableObject
     {
         /// <summary>
         /// Holds pixel values

@@ -17,6 +17,9 @@ namespace Telranix.SolneVo.Imaging
         /// <summary>The profile connection space white (D50).</summary>
         public static dng_xy_coord PCStoXY => new dng_xy_coord(0.3457, 0.3585);
 
+        /// <summary>The D65 white point, as the DNG SDK's D65_xy_coord.</summary>
+        public static dng_xy_coord D65 => new dng_xy_coord(0.3127, 0.3290);
+
         /// <summary>The PCS white as XYZ with Y = 1.</summary>
         public static dng_vector_3 PCStoXYZ => XYtoXYZ(PCStoXY);
 

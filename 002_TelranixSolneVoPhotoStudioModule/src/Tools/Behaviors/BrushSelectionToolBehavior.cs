@@ -391,7 +391,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors
 
             // The brush image is centred on the point. For a 15-pixel brush at (100,100), the
             // top-left is (93,93).
-            return ActiveViewModel.PickObjectsIntersecting(
+            return ActiveViewModel.FindIntersectingObjects(
                 new Int32Point(p.X - brush.PixelWidth / 2, p.Y - brush.PixelHeight / 2),
                 brush,
                 ignoredObjects);
@@ -399,7 +399,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors
 
         internal SelectableObject FindObjectAt(Point point, List<SelectableObject> ignoredObjects = null)
         {
-            return ActiveViewModel.FindSelectableObjectAt(point.AsInt32Point(), ignoredObjects);
+            return ActiveViewModel.FindBestObjectAt(point.AsInt32Point(), ignoredObjects);
         }
 
         #endregion Selection
@@ -541,8 +541,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors
                         List<SelectableObject> selectableObjectsToAdd = new List<SelectableObject>();
                         selectableObjectsToAdd.AddRange(selectedSelectableObject);
                         // Objects that the mask touches are collected together with the picked
-                        // objects and handed to AppendObjectsForPaste.
-                        selectableObjectsToAdd.AddRange(ActiveViewModel.PickObjectsIntersecting(brushBounds.TopLeft(), new CroppedBitmap(new IppImageBitmap(brushMaskIppImage), brushBoundsInRoi), selectedSelectableObject, 1));
+                        // objects and removed from the selectable objects by RecordSelectionChange.
+                        selectableObjectsToAdd.AddRange(ActiveViewModel.FindIntersectingObjects(brushBounds.TopLeft(), new CroppedBitmap(new IppImageBitmap(brushMaskIppImage), brushBoundsInRoi), selectedSelectableObject, 1));
                         brushMaskIppImage.Dispose();
 
                         // The undo transaction and the view-model changes run on the UI
@@ -555,7 +555,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors
                             // The undo unit records the old pixels at the selection's image
                             // position, so undo restores exactly the rectangle that was written.
                             EditTransaction.AddUndoUnit(new ImageChangeUndoUnit(ActiveViewModel, brushBoundsInRoi, oldBitmap, brushBounds.X, brushBounds.Y, false));
-                            ActiveViewModel.AppendObjectsForPaste(null, selectableObjectsToAdd);
+                            ActiveViewModel.RecordSelectionChange(null, selectableObjectsToAdd);
                             CommitEditTransaction();
                         });
                     }

@@ -12,7 +12,6 @@ using Telranix.SolneVo.DesignSurface.Tools;
 using Telranix.SolneVo.Imaging;
 using Telranix.SolneVo.Imaging.BitmapSources;
 using Telranix.SolneVo.Imaging.Helpers;
-using Telranix.SolneVo.Math;
 using Telranix.SolneVo.PhotoStudio.Controls;
 using Telranix.SolneVo.PhotoStudio.Core.Enums;
 using Telranix.SolneVo.PhotoStudio.Modules.Erase.Properties;
@@ -295,7 +294,7 @@ public class CloneStampBehavior : EraseToolBehavior
             dialog.Title = StringTable.Correction_CloneStamp;
             dialog.Header = StringTable.Correction_CloneStamp_CloneSourceUndefined;
             dialog.PrimaryButtonText = Telranix.SolneVo.Controls.Properties.StringTable.OK;
-            dialog.Severity = ContentDialogSeverity.Information;
+            dialog.Severity = ContentDialogSeverity.Informational;
             dialog.ShowDialog();
         }
         return base.OnButtonDown(position);
@@ -471,11 +470,11 @@ public class CloneStampBehavior : EraseToolBehavior
                 // unit uses as the old image.
                 _initialBitmap.EnsureTiles(item, force: true);
                 base.EditTransaction.AddUndoUnit(new ImageChangeUndoUnit(ActiveViewModel, item, _initialBitmap, item.X, item.Y, false));
-                // Objects over changed areas are collected so they can be redrawn once after all
-                // rectangles.
-                list2.AddRange(ActiveViewModel.ComputeAffectedObjectsTree(item, list2));
+                // Objects over changed areas are collected so they can be dropped once, in the same
+                // undo step, after all rectangles.
+                list2.AddRange(ActiveViewModel.FindObjectsInRect(item, list2));
             }
-            ActiveViewModel.RedrawSelectableObjects(null, list2);
+            ActiveViewModel.RecordSelectionChange(null, list2);
             CommitEditTransaction();
         }
         // Caches are dropped so the next stroke starts from the current image and empty coverage.

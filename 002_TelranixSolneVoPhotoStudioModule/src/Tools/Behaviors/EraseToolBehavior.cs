@@ -159,7 +159,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors
         public double ZoomFactor
         {
             get { return _zoomFactor; }
-            set { this.SetAndRaisePropertyChanged("ZoomFactor", value, ref _zoomFactor); }
+            set { SetAndRaisePropertyChanged(ref _zoomFactor, value, "ZoomFactor"); }
         }
 
         /// <summary>

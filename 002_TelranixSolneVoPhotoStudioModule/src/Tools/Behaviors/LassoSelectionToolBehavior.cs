@@ -38,7 +38,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors
         public StreamGeometry MarqueeTrackerGeometry
         {
             get { return _lassoTrackerGeometry; }
-            set { this.SetAndRaisePropertyChanged("MarqueeTrackerGeometry", value, ref _lassoTrackerGeometry); }
+            set { SetAndRaisePropertyChanged(ref _lassoTrackerGeometry, value, "MarqueeTrackerGeometry"); }
         }
 
         #endregion

@@ -1,9 +1,7 @@
 using Telranix.SolneVo.DesignSurface;
 using Telranix.SolneVo.DesignSurface.Tools;
 using Telranix.SolneVo.Imaging;
-using Telranix.SolneVo.Math;
 using Telranix.SolneVo.PhotoStudio.Modules.Erase.Properties;
-using Telranix.SolneVo.Shapes;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors;
 

@@ -5,8 +5,6 @@ using Telranix.SolneVo.Imaging;
 using Telranix.SolneVo.Imaging.BitmapSources;
 using Telranix.SolneVo.Imaging.Helpers;
 using Telranix.SolneVo.Imaging.OpenCV;
-using Telranix.SolneVo.PhotoStudio.Common.Helpers;
-using Telranix.SolneVo.PhotoStudio.Common.Tools.Behaviors;
 using Telranix.SolneVo.PhotoStudio.Modules.Erase.Properties;
 using Telranix.SolneVo.PhotoStudio.Modules.Erase.UndoUnits;
 using Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels;
@@ -263,7 +261,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors
                 CV.SeamlessClone_8u_C3IR(srcImage, srcImage.Stride, dstImage, dstImage.Stride, maskImage.Buffer, maskImage.Stride, srcImage.Size, CloneMode);
                 srcImage.Dispose();
                 srcImage = null;
-                List<SelectableObject> item = ActiveViewModel.AddSelectableObjects(rect.TopLeft(), new IppImageBitmap(maskImage));
+                List<SelectableObject> item = ActiveViewModel.FindIntersectingObjects(rect.TopLeft(), new IppImageBitmap(maskImage));
                 maskImage.Dispose();
                 maskImage = null;
                 IppImageBitmap ippImageBitmap = new IppImageBitmap(dstImage);
@@ -280,7 +278,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors
                     // origin.
                     base.EditTransaction.AddUndoUnit(new ImageChangeUndoUnit(base.ActiveViewModel, item.Bounds(), item, dstRect.X, dstRect.Y, true));
                     base.EditTransaction.AddUndoUnit(new SelectionChangeUndoUnit(base.ActiveViewModel, undoSelectionData, false));
-                    base.ActiveViewModel.SetSelectableObjects(null, item2);
+                    base.ActiveViewModel.RecordSelectionChange(null, item2);
                     CommitEditTransaction();
                 }
                 base.ActiveViewModel.IsPatching = false;

@@ -1,9 +1,7 @@
 using System.Windows;
-using Telranix.SolneVo.Mathematics;
 using System.Windows.Media;
 using Telranix.SolneVo.DesignSurface.Models;
 using Telranix.SolneVo.DesignSurface.ViewModels;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Behaviors.Tools;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;

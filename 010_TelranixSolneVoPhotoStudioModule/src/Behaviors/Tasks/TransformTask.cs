@@ -6,6 +6,7 @@ using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors.Tasks;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views;
+using System;
 using System.Windows;
 using System.Windows.Media;
 

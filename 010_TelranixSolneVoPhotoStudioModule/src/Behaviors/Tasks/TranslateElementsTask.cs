@@ -2,6 +2,7 @@ using Telranix.Core;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels;
 using System.Collections.Generic;
+using System;
 using System.Windows;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Behaviors.Tasks

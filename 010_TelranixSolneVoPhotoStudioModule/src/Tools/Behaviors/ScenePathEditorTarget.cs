@@ -3,7 +3,6 @@ using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels;
 using System.Windows.Media;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Behaviors.Tasks;
 using System.Windows;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Data.Document;
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 {
      /// <summary>

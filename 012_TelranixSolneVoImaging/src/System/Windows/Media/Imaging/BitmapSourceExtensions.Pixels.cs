@@ -21,6 +21,36 @@ namespace System.Windows.Media.Imaging
 		}
 
 		/// <summary>
+		/// 256-bin histograms of red, green, blue and gray (ColorHelper.RGBToGray) over the whole
+		/// bitmap, read as Bgra32. Peak is the highest count of the four.
+		/// </summary>
+		public static HistogramData GetHistogram(BitmapSource bitmapSource)
+		{
+			BitmapSource bgra = bitmapSource.Format == PixelFormats.Bgra32
+				? bitmapSource
+				: new FormatConvertedBitmap(bitmapSource, PixelFormats.Bgra32, null, 0);
+			var histogram = new HistogramData();
+			int width = bgra.PixelWidth;
+			var row = new byte[width * 4];
+			for (int y = 0; y < bgra.PixelHeight; y++)
+			{
+				bgra.CopyPixels(new Int32Rect(0, y, width, 1), row, row.Length, 0);
+				for (int i = 0; i < row.Length; i += 4)
+				{
+					histogram.B[row[i]]++;
+					histogram.G[row[i + 1]]++;
+					histogram.R[row[i + 2]]++;
+					histogram.L[Math.Clamp(Telranix.SolneVo.Imaging.Helpers.ColorHelper.RGBToGray(row[i + 2], row[i + 1], row[i]), 0, 255)]++;
+				}
+			}
+			for (int i = 0; i < 256; i++)
+			{
+				histogram.Peak = Math.Max(histogram.Peak, Math.Max(Math.Max(histogram.L[i], histogram.R[i]), Math.Max(histogram.G[i], histogram.B[i])));
+			}
+			return histogram;
+		}
+
+		/// <summary>
 		/// Copies sourceRect into buffer converted to dstFormat, swapping red and blue when the
 		/// source order differs from isRGB. Memory bitmaps are read in place; other sources are
 		/// copied first.

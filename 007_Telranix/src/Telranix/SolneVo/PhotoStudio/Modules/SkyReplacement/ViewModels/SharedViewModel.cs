@@ -81,7 +81,7 @@ public partial class SharedViewModel : LoadedUnloadedViewModel
     {
         get => ToolManager.ActiveTool is TrimapTool;
         // Setting false does not clear the tool; it switches to the module's other tool, the pan tool.
-        set => ToolManager.ActiveTool = ToolManager.FindTool(value ? typeof(TrimapTool) : typeof(Licensing.PanTool));
+        set => ToolManager.ActiveTool = ToolManager.FindTool(value ? typeof(TrimapTool) : typeof(global::Licensing.PanTool));
     }
 
     public TrimapTool TrimapTool => ToolManager.ActiveTool as TrimapTool;

@@ -3,11 +3,10 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using Telranix.SolneVo.Imaging;
-using Telranix.SolneVo.Math;
 using Telranix.SolneVo.PhotoStudio.Core.Adorners;
 using Telranix.SolneVo.PhotoStudio.Core.Services;
 using Telranix.SolneVo.PhotoStudio.Core.Tools.Behaviors;
-using Telranix.SolneVo.PhotoStudio.Core.Viewer;
+using Telranix.SolneVo.PhotoStudio.Modules.Edit.Models.Corrections;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Tools.Behaviors;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Views;
 

@@ -1,5 +1,4 @@
 using System;
-using Telranix.SolneVo.DesignSurface.Commands;
 using Telranix.SolneVo.DesignSurface.Models;
 using Telranix.SolneVo.DesignSurface.Tools;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels;

@@ -1,6 +1,5 @@
 using Telranix.SolneVo.Imaging.BitmapSources;
 using System.Linq;
-using Telranix.SolneVo.DesignSurface.Commands;
 using Telranix.SolneVo.DesignSurface.Models;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Models;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels;

@@ -1,6 +1,5 @@
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Properties;
 using System.Windows.Input;
-using Telranix.SolneVo.Dialogs;
 using Telranix.SolneVo.PhotoStudio.Core.Models;
 using System.Reflection;
 using Telranix.SolneVo.Core;

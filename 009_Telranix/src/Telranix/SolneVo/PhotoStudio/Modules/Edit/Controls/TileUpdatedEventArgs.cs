@@ -52,3 +52,11 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Controls
         #endregion
     }
 }
+
+namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Controls
+{
+    /// <summary>
+    /// Raised by a tile when its bitmap changes.
+    /// </summary>
+    public delegate void TileUpdatedEventHandler(MultiScaleImageTile sender, TileUpdatedEventArgs e);
+}

@@ -11,6 +11,14 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.DataModel {
     // </summary>
     public class DataItemEdit: DataItem {
 
+        // <summary>
+        //     The title is the unique id, as for the other items of this module.
+        // </summary>
+        public DataItemEdit(string uniqueId, string fileName, string category, int priority): base(uniqueId, fileName, uniqueId) {
+            Category = category;
+            Priority = priority;
+        }
+
         [HandleProcessCorruptedStateExceptions]
         public IppMemoryBitmap RenderSource(BitmapSource source) {
             // Any failure building or freezing the bitmap yields null, so callers must check for

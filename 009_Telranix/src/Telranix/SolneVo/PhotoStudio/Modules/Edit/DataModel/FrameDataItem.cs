@@ -59,8 +59,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.DataModel {
 		//     Initializes a new instance of the <see cref="FrameDataItem" /> class.
 		// </summary>
 		public FrameDataItem(string uniqueId, string fileName): base(uniqueId, fileName, uniqueId) {
-			// Thumbnails are sized at 160 in canvas-percent units.
-			ThumbnailSize = new ImageLength(ImageLengthType.CanvasPercent, 160.0, true);
+			// Thumbnails are sized at 160 on their long edge.
+			ThumbnailSize = new ImageLength(ImageLengthType.LongEdge, 160.0, true);
 		}
 
 		// <summary>

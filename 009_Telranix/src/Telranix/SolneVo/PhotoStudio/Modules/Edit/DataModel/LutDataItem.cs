@@ -27,11 +27,18 @@ public partial class LutDataItem : DataItem
     /// </summary>
     public static CancellationTokenSource ThumbnailCancellation;
 
-    public readonly ImageLength ThumbnailSize = new ImageLength(0.03, ImageUnit.InchSize);
+    public readonly ImageLength ThumbnailSize = new ImageLength(ImageLengthType.Scale, 0.03);
 
     protected override string[] GetSearchPaths()
     {
         return SearchPaths;
+    }
+
+    /// <summary>
+    /// The title is the unique id until the data source sets the localized one.
+    /// </summary>
+    public LutDataItem(string uniqueId, string fileName) : base(uniqueId, fileName, uniqueId)
+    {
     }
 
     public LutUsage Usage

@@ -20,7 +20,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.DataModel
     /// </summary>
     public class TextureDataItem : DataItem
     {
-        public readonly ImageLength ThumbnailSize = new ImageLength(300);
+        public readonly ImageLength ThumbnailSize = new ImageLength(ImageLengthType.LongEdge, 300);
         public static string[] SearchPaths = new[]
             {
                 Path.Combine(DirectoryHelper.ModulesDirectory, "Edit", "Assets", "Textures")
@@ -33,6 +33,16 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.DataModel
         public static CancellationTokenSource CancellationSource = new CancellationTokenSource();
 
         private readonly Lazy<Size> _size;
+
+        /// <summary>
+        /// The blend mode is the one the data source read from the texture's folder name; the
+        /// image size is read on first use.
+        /// </summary>
+        public TextureDataItem(string uniqueId, string fileName, TextureBlendMode blendMode) : base(uniqueId, fileName, uniqueId)
+        {
+            BlendMode = blendMode;
+            _size = new Lazy<Size>(ComputeSize);
+        }
         private Size ComputeSize()
         {
             Int32Size imageSize;

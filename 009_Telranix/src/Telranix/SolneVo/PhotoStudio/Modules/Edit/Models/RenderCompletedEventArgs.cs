@@ -75,3 +75,11 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models
         }
     }
 }
+
+namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models
+{
+    /// <summary>
+    /// Raised by the rendering engine when a background render has finished.
+    /// </summary>
+    public delegate void RenderCompletedEventHandler(object sender, RenderCompletedEventArgs e);
+}

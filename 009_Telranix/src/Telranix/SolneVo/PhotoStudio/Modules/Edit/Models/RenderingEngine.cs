@@ -10,16 +10,12 @@ using Prism.Ioc;
 using Telranix.SolneVo.Imaging;
 using Telranix.SolneVo.Imaging.Crop;
 using Telranix.SolneVo.Controls;
-using Telranix.SolneVo.PhotoStudio.Core.Image;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels;
-using Telranix.SolneVo.PhotoStudio.Modules.Edit.Overlays;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.DataModel;
 using Telranix.SolneVo.Imaging.BitmapSources;
 using System.Windows;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Models.Corrections;
 using System.Threading;
-using Telranix.SolneVo.PhotoStudio.Core.Interop;
-using Telranix.SolneVo.PhotoStudio.Core.Infrastructure;
 using Telranix.SolneVo.Core;
 using Telranix.SolneVo.Core.Mvvm;
 using Telranix.SolneVo.Core.DataModel;
@@ -273,10 +269,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models
         #endregion
 
         #region Rendered Sources
-        public static ImageLength RequestedLoadingSize = new ImageLength( ImageLengthType.ViewportHeight, 160, true );
-        public static ImageLength RequestedThumbnailSize = new ImageLength( ImageLengthType.ViewportHeight, 384, true );
+        public static ImageLength RequestedLoadingSize = new ImageLength( ImageLengthType.Height, 160, true );
+        public static ImageLength RequestedThumbnailSize = new ImageLength( ImageLengthType.Height, 384, true );
         public static ImageLength RequestedPreviewSize = new ImageLength( ImageLengthType.Scale, 1, true );
-        private readonly ImageLength _maxMemoryBitmapSize = new ImageLength( ImageLengthType.ViewportHeight, 512, true );
+        private readonly ImageLength _maxMemoryBitmapSize = new ImageLength( ImageLengthType.Height, 512, true );
         public ThumbnailBitmap Thumbnail
         {
             get => _Thumbnail;

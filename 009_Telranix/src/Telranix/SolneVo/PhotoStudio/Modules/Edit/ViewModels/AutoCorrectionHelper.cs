@@ -9,7 +9,8 @@ using Telranix.SolneVo.Controls;
 using Telranix.SolneVo.Controls.Threading;
 using Telranix.SolneVo.Imaging;
 using Telranix.SolneVo.Imaging.BitmapSources;
-using Telranix.SolneVo.PhotoStudio.Modules.Edit.Models.RenderingEngine;
+using static Telranix.SolneVo.PhotoStudio.Modules.Edit.Models.RenderingEngine;
+using AdjustedBitmap = Telranix.SolneVo.PhotoStudio.Modules.Edit.Models.RenderingEngine.AdjustedBitmap;
 
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels
@@ -21,13 +22,13 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels
         /// <summary>
         /// The estimation size is shared by all instances, so changing it affects every estimate.
         /// </summary>
-        public static ImageLength AutoCorrectionEstimateSize = new ImageLength(ImageLengthType.SmoothEstimatePercentage, 0.015, false);
+        public static ImageLength AutoCorrectionEstimateSize = new ImageLength(ImageLengthType.Scale, 0.015, false);
 
         #endregion
 
         #region Instance Variable
 
-        private readonly ImageLength _user_estimatesize = new ImageLength(ImageLengthType.ShortEdgePixelLength, 512, true);
+        private readonly ImageLength _user_estimatesize = new ImageLength(ImageLengthType.ShortEdge, 512, true);
         private readonly TaskScheduler _scheduler = new OrderedTaskScheduler();
         private readonly string _debug_directory;
 

@@ -29,6 +29,7 @@ using System.Threading;
 using System.Windows.Input;
 using CoreStringTable = Telranix.SolneVo.PhotoStudio.Core.Properties.StringTable;
 using RenderOptions = Telranix.SolneVo.PhotoStudio.Modules.Edit.Models.RenderOptions;
+using ProgressEventArgs = Telranix.SolneVo.Imaging.ProgressEventArgs;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels
 {

@@ -19,14 +19,12 @@ using PixelFormat = System.Windows.Media.PixelFormat;
 using Size = System.Windows.Size;
 using Point = System.Windows.Point;
 using Brushes = System.Windows.Media.Brushes;
+using Grid = System.Windows.Controls.Grid;
 
-using Telranix.SolneVo.Collections.Specialized;
 using Telranix.SolneVo.Controls;
 using Telranix.SolneVo.Controls.Threading;
 using Telranix.SolneVo.Core;
 using Telranix.SolneVo.Core.DataModel;
-using Telranix.SolneVo.DesignSurface.Controls;
-using Telranix.SolneVo.DesignSurface.Markers;
 using Telranix.SolneVo.DesignSurface.Models;
 using Telranix.SolneVo.DesignSurface.Tools;
 using Telranix.SolneVo.DesignSurface.Views;
@@ -34,38 +32,20 @@ using Telranix.SolneVo.Imaging;
 using Telranix.SolneVo.Imaging.BitmapSources;
 using Telranix.SolneVo.Imaging.Crop;
 using Telranix.SolneVo.Imaging.Filters;
-using Telranix.SolneVo.PhotoStudio.Commands;
-using Telranix.SolneVo.PhotoStudio.ContextualHelp;
 using Telranix.SolneVo.PhotoStudio.Controls;
-using Telranix.SolneVo.PhotoStudio.Controls.OpenFileDialog;
 using Telranix.SolneVo.PhotoStudio.Core.Adorners;
 using Telranix.SolneVo.PhotoStudio.Core.Commands;
-using Telranix.SolneVo.PhotoStudio.Core.Controls;
 using Telranix.SolneVo.PhotoStudio.Core.Extensions;
-using Telranix.SolneVo.PhotoStudio.Core.ProcessorItemIds;
 using Telranix.SolneVo.PhotoStudio.Core.Properties;
 using Telranix.SolneVo.PhotoStudio.Core.Services;
-using Telranix.SolneVo.PhotoStudio.Core.Styles;
-using Telranix.SolneVo.PhotoStudio.Core.Tasks;
 using Telranix.SolneVo.PhotoStudio.Core.ViewModels;
 using Telranix.SolneVo.PhotoStudio.Core.Views;
-using Telranix.SolneVo.PhotoStudio.Core.Filters;
-using Telranix.SolneVo.PhotoStudio.Filters;
-using Telranix.SolneVo.PhotoStudio.Models;
-using Telranix.SolneVo.PhotoStudio.Messaging;
-using Telranix.SolneVo.PhotoStudio.Modules.ContextHelp;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Adorners;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Commands;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Controls;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.DataModel;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Models;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels;
-using Telranix.SolneVo.PhotoStudio.Services;
-using Telranix.SolneVo.PhotoStudio.Tasks;
-using Telranix.SolneVo.PhotoStudio.Tasks.Layers;
-using Telranix.SolneVo.PhotoStudio.TipsOfTheDay;
-using Telranix.SolneVo.PhotoStudio.ViewModels;
-using Telranix.SolneVo.PhotoStudio.ViewModels.Layers;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Services;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
@@ -284,13 +264,15 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 
 		protected override void InitializeCommands()
 		{
-			string fullName = typeof(ViewCommands).FullName;
+			// The command classes are this module's own (Commands.ZoomInCommand...); Type.GetType
+			// without an assembly name searches only this assembly.
+			string fullName = typeof(ZoomInCommand).FullName;
 			fullName = fullName.Substring(0, fullName.LastIndexOf('.'));
-			RoutedUICommand[] allCommands = BaseCommands<ViewCommands, StringTable>.AllCommands;
+			RoutedUICommand[] allCommands = BaseCommands<ViewCommands, StringTable>.AllCommands.ToArray();
 			foreach (RoutedUICommand routedUICommand in allCommands)
 			{
 				string name = routedUICommand.Name;
-				// Each command class is found by name convention: the ViewCommands namespace plus
+				// Each command class is found by name convention: the Edit commands namespace plus
 				// the command name plus "Command". Names with no matching SceneCommand type are
 				// skipped.
 				Type type = Type.GetType(fullName + "." + name + "Command");
@@ -373,7 +355,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 			// needs ViewModel, DesignerContext and ToolManager to be present.
 			if (toolManager.ActiveTool == null)
 			{
-				toolManager.ActiveTool = toolManager.FindTool(typeof(MoveTool));
+				toolManager.ActiveTool = toolManager.FindTool(typeof(EditViewModels.PanTool));
 			}
 		}
 

@@ -1,3 +1,4 @@
+using System;
 using Telranix.SolneVo.PhotoStudio.Core.Models;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models.Corrections;

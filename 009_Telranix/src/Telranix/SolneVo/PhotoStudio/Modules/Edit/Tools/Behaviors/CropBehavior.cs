@@ -27,6 +27,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using RotateFlipType = System.Drawing.RotateFlipType;
 using Rational = System.Rational;
+using RenderOptions = Telranix.SolneVo.PhotoStudio.Modules.Edit.Models.RenderOptions;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Tools.Behaviors;
 

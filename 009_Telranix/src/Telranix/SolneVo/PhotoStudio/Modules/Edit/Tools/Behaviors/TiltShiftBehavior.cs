@@ -5,15 +5,9 @@ using System.Windows;
 using System.Windows.Input;
 using Telranix.SolneVo.Controls;
 using Telranix.SolneVo.Core.Mvvm;
-using Telranix.SolneVo.DesignSurface.Helpers;
-using Telranix.SolneVo.DesignSurface.Rendering;
-using Telranix.SolneVo.DesignSurface.Rendering.Algorithms;
 using Telranix.SolneVo.DesignSurface.Tools;
 using Telranix.SolneVo.DesignSurface.Views;
-using Telranix.SolneVo.Gpu;
 using Telranix.SolneVo.Imaging;
-using Telranix.SolneVo.Math;
-using Telranix.SolneVo.PhotoStudio.Modules.Edit.Algorithms;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.Models.Corrections;
 using Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels;
 using EditViewModels;
@@ -546,7 +540,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Tools.Behaviors
                         double angleVector = (dragCurrentPosition - center).AngleInDegrees() - anglePoint;
                         double angleFinal = startAngle + angleVector;
                         if (IsShiftDown)
-                            angleFinal = angleFinal.SnapToAngle(15);
+                            angleFinal = MathHelper.SnapToAngle(angleFinal, 15);
 
                         dir = dir.Rotated(angleFinal);
                         // End is placed opposite start, so the centre stays fixed.

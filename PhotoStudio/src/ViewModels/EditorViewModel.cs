@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using System.Linq;
+using Prism.Commands;
+using Prism.Events;
+using Prism.Regions;
+using Telranix.SolneVo.Documents;
+using Telranix.SolneVo.PhotoStudio.Core;
+using Telranix.SolneVo.PhotoStudio.Core.AggregationEvents;
+using Telranix.SolneVo.PhotoStudio.Core.Constants;
+using Telranix.SolneVo.PhotoStudio.Core.Views;
+
+namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
+{
+    /// <summary>
+    /// The editor: the active module's navigator, toolbar and artboard views in their regions, and
+    /// the photo opened as a document of the module's designer service.
+    /// </summary>
+    public class EditorViewModel : INavigationAware
+    {
+        private readonly IReadOnlyList<IModuleDefinition> _modules;
+        private readonly IRegionManager _regionManager;
+        private readonly IEventAggregator _eventAggregator;
+        private readonly IDocumentService _documentService;
+        private readonly IViewService _viewService;
+        private IModuleDefinition _module;
+
+        public EditorViewModel(IEnumerable<IModuleDefinition> modules, IRegionManager regionManager, IEventAggregator eventAggregator,
+            IDocumentService documentService, IViewService viewService)
+        {
+            _modules = modules.ToList();
+            _regionManager = regionManager;
+            _eventAggregator = eventAggregator;
+            _documentService = documentService;
+            _viewService = viewService;
+            UndoCommand = new DelegateCommand(() => _eventAggregator.GetEvent<MainWindowUndoButtonPressedEvent>().Publish());
+            RedoCommand = new DelegateCommand(() => _eventAggregator.GetEvent<MainWindowRedoButtonPressedEvent>().Publish());
+            ResetCommand = new DelegateCommand(() => _eventAggregator.GetEvent<MainWindowResetButtonPressedEvent>().Publish());
+            ExportCommand = new DelegateCommand(Export);
+            HomeCommand = new DelegateCommand(GoHome);
+        }
+
+        public DelegateCommand UndoCommand { get; }
+        public DelegateCommand RedoCommand { get; }
+        public DelegateCommand ResetCommand { get; }
+        public DelegateCommand ExportCommand { get; }
+        public DelegateCommand HomeCommand { get; }
+
+        public void OnNavigatedTo(NavigationContext navigationContext)
+        {
+            var names = navigationContext.Parameters.GetValue<ModuleViewNames>(ViewNavigationParameters.ModuleViewNames);
+            var path = navigationContext.Parameters.GetValue<string>(ViewNavigationParameters.ImagePath);
+            _module = _modules.First(m => m.IsActive);
+            _regionManager.RequestNavigate(RegionNames.EditViewImageNavigator, names.ImageNavigatorView);
+            _regionManager.RequestNavigate(RegionNames.EditViewFeatureToolbar, names.ToolbarView);
+            _regionManager.RequestNavigate(RegionNames.EditViewArtboard, names.ArtboardView, _ => OpenPhoto(path));
+        }
+
+        private void OpenPhoto(string path)
+        {
+            var document = _module.DesignerService.CreateDocumentWithFileName(path, false);
+            _documentService.OpenDocument(document);
+            _viewService.OpenView(document.CreateDefaultView());
+            _eventAggregator.GetEvent<NewPhotoOpenedEvent>().Publish();
+        }
+
+        /// <summary>
+        /// Exports with the last settings; the module's view model stamps the watermark while the
+        /// program is unlicensed.
+        /// </summary>
+        private void Export()
+        {
+            (_viewService.ActiveView as PhotoStudioView)?.ViewModel.ExportWithLastSettingsAsync();
+        }
+
+        private void GoHome()
+        {
+            if (_viewService.ActiveView != null)
+            {
+                _viewService.CloseView(_viewService.ActiveView, true);
+            }
+            _module?.Deactivate();
+            _module = null;
+            _regionManager.RequestNavigate(RegionNames.MainWindowContent, ViewNames.HomeView);
+        }
+
+        public bool IsNavigationTarget(NavigationContext navigationContext) => false;
+
+        public void OnNavigatedFrom(NavigationContext navigationContext)
+        {
+        }
+    }
+}
