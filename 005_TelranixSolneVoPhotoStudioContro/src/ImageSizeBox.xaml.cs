@@ -268,16 +268,16 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
                 int widthVal;
                 // With IsHomotetic the other dimension is derived from OriginalSize through
                 // ImageLength, keeping the original aspect ratio.
-                var widthX = new ImageLength(ImageLengthType.PercentWidth, width, DontEnLarge);
+                var widthX = new ImageLength(ImageLengthType.Width, width, DontEnLarge);
                 widthX.ComputeSize(OriginalSize.Width, OriginalSize.Height, out widthVal, out heightVal);
                 if (heightVal > MaxHeight * OriginalSize.Height)
                 {
-                    var height = new ImageLength(ImageLengthType.PercentHeight, (int) System.Math.Round(MaxHeight * OriginalSize.Height), DontEnLarge);
+                    var height = new ImageLength(ImageLengthType.Height, (int) System.Math.Round(MaxHeight * OriginalSize.Height), DontEnLarge);
                     height.ComputeSize(OriginalSize.Width, OriginalSize.Height, out widthVal, out heightVal);
                 }
                 else if (heightVal < MinPixelHeight)
                 {
-                    var height = new ImageLength(ImageLengthType.PercentHeight, MinPixelHeight, DontEnLarge);
+                    var height = new ImageLength(ImageLengthType.Height, MinPixelHeight, DontEnLarge);
                     height.ComputeSize(OriginalSize.Width, OriginalSize.Height, out widthVal, out heightVal);
                 }
 
@@ -415,16 +415,16 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
             {
                 int heightVal;
                 int widthVal;
-                var heightX = new ImageLength(ImageLengthType.PercentHeight, height, DontEnLarge);
+                var heightX = new ImageLength(ImageLengthType.Height, height, DontEnLarge);
                 heightX.ComputeSize(OriginalSize.Width, OriginalSize.Height, out widthVal, out heightVal);
                 if (widthVal > MaxScaleFactor * OriginalSize.Width)
                 {
-                    var width = new ImageLength(ImageLengthType.PercentWidth, (int) System.Math.Round(MaxScaleFactor * OriginalSize.Width), DontEnLarge);
+                    var width = new ImageLength(ImageLengthType.Width, (int) System.Math.Round(MaxScaleFactor * OriginalSize.Width), DontEnLarge);
                     width.ComputeSize(OriginalSize.Width, OriginalSize.Height, out widthVal, out heightVal);
                 }
                 else if (widthVal < MinPixelWidth)
                 {
-                    var width = new ImageLength(ImageLengthType.PercentWidth, MinPixelWidth, DontEnLarge);
+                    var width = new ImageLength(ImageLengthType.Width, MinPixelWidth, DontEnLarge);
                     width.ComputeSize(OriginalSize.Width, OriginalSize.Height, out widthVal, out heightVal);
                 }
 

@@ -3,7 +3,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage
     /// <summary>
     /// Photomontage view toolbar
     /// </summary>
-    internal static class ToolbarTabViewNames
+    internal static class ViewNames
     {
         /// <summary>
         /// These names are plain strings and must match the names the tab views are registered
@@ -19,7 +19,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage
     /// <summary>
     /// Photomontage view toolbar
     /// </summary>
-    internal static class ToolbarNames
+    internal static class PaneModel
     {
         /// <summary>
         /// Region names must match those declared in the toolbar XAML.

@@ -34,6 +34,19 @@ namespace Telranix.SolneVo.Imaging
             _dpiX = dpiX == 0.0 ? dpiY : dpiX;
             _dpiY = dpiY == 0.0 ? dpiX : dpiY;
         }
+
+        /// <summary>
+        /// A thumbnail holding a copy of an already reduced bitmap; the original size is kept for
+        /// the scale.
+        /// </summary>
+        public ThumbnailBitmap(BitmapSource source, int originalPixelWidth, int originalPixelHeight, double dpiX = 96.0, double dpiY = 96.0)
+            : base(CreateSafeBitmapSource(source), new System.Windows.Int32Rect(0, 0, source.PixelWidth, source.PixelHeight))
+        {
+            OriginalPixelWidth = originalPixelWidth;
+            OriginalPixelHeight = originalPixelHeight;
+            _dpiX = dpiX == 0.0 ? dpiY : dpiX;
+            _dpiY = dpiY == 0.0 ? dpiX : dpiY;
+        }
         #endregion
 
         #region Internal method
@@ -76,6 +89,29 @@ namespace Telranix.SolneVo.Imaging
         public double Scale => System.Math.Sqrt(PixelWidth * PixelWidth + PixelHeight * PixelHeight) /
                                System.Math.Sqrt(OriginalPixelWidth * OriginalPixelWidth + OriginalPixelHeight * OriginalPixelHeight);
         public override ImageMetadata Metadata => _metadata;
+
+        /// <summary>
+        /// The thumbnail itself, under the name the OneFix lister reads.
+        /// </summary>
+        public BitmapSource BitmapSource => this;
+        #endregion
+
+        #region OneFix
+        /// <summary>
+        /// Thumbnail-sized image of the file name in folder; null when that is not a file.
+        /// </summary>
+        public static ThumbnailBitmap Load(string folder, string name)
+        {
+            string path = System.IO.Path.Combine(folder, name);
+            if (!System.IO.File.Exists(path))
+                return null;
+            return ThumbnailService.GetThumbnail(path, Telranix.SolneVo.Controls.ImageLength.Thumbnail);
+        }
+
+        public BitmapSource GetBitmapSource()
+        {
+            return this;
+        }
         #endregion
 
         #region Fields

@@ -1,29 +1,38 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using Prism.Ioc;
 using Prism.Modularity;
-using Telranix.SolneVo.PhotoStudio.Modules.Edit;
-using Telranix.SolneVo.PhotoStudio.Modules.Erase;
-using Telranix.SolneVo.PhotoStudio.Modules.Photomontage;
-using Telranix.SolneVo.PhotoStudio.Modules.RemoveBg;
-using Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement;
 
 namespace Telranix.SolneVo.PhotoStudio.Shell
 {
     /// <summary>
-    /// The modules the editor ships with. Each registers its services, views and its module
+    /// Loads the installed modules from Modules/&lt;Name&gt;/ beside the program, where each keeps its
+    /// assembly, module.def and assets. Each module registers its services, views and its module
     /// definition (a named IModuleDefinition), then initializes.
     /// </summary>
     public static class ModuleLoader
     {
-        public static IModule[] CreateModules() => new IModule[]
+        public const string ModulesFolderName = "Modules";
+        public const string ModuleAssemblyPattern = "Telranix.SolneVo.PhotoStudio.Modules.*.dll";
+
+        public static IModule[] CreateModules()
         {
-            new RemoveBgModule(),
-            new EraseModule(),
-            new SkyReplacementModule(),
-            new EditModule(),
-            new PhotomontageModule()
-        };
+            string folder = Path.Combine(AppContext.BaseDirectory, ModulesFolderName);
+            if (!Directory.Exists(folder))
+            {
+                return Array.Empty<IModule>();
+            }
+            return Directory.GetDirectories(folder)
+                .SelectMany(d => Directory.GetFiles(d, ModuleAssemblyPattern))
+                .Select(Assembly.LoadFrom)
+                .SelectMany(a => a.GetExportedTypes())
+                .Where(t => typeof(IModule).IsAssignableFrom(t) && t.IsClass && !t.IsAbstract)
+                .Select(t => (IModule)Activator.CreateInstance(t))
+                .ToArray();
+        }
 
         public static void Load(IContainerExtension container, IEnumerable<IModule> modules)
         {

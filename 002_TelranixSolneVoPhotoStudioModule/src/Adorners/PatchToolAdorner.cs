@@ -67,7 +67,7 @@ public class PatchToolAdorner : EraseToolAdorner<PatchToolBehavior>
 			Point anchor = default(Point);
 			// Clamps the target and source rectangles to the image, adjusting both together;
 			// nothing is drawn when this returns false.
-			if (BoundsHelper.GetCloneData(ref rect, ref src, imageBounds.AsRect(), ref anchor))
+			if (BoundsHelper.GetCloneData(ref rect, ref src, imageBounds.AsRect(), out anchor))
 			{
 				PathGeometry clip = geometry.TransformGeometry(new TranslateTransform(offset.X, offset.Y));
 				// When dragging the target, pixels under the moved outline are copied into the

@@ -237,7 +237,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Controls
                 Point point = Geometry.Bounds.Center();
                 // The reference size is 928 by 608 scaled to the control; for a control larger
                 // than that, num2 falls below 1.
-                new ImageLength(ImageLengthType.Percent, 928.0, 608.0, true).ComputeSize((int)ActualWidth, (int)ActualHeight, out var width, out var height);
+                new ImageLength(ImageLengthType.WidthAndHeight, 928.0, 608.0, true).ComputeSize((int)ActualWidth, (int)ActualHeight, out var width, out var height);
                 // Capped at 1 so the outline is never thinner than 3 units; at num2 = 0.5 the pen
                 // width becomes 6.
                 double num2 = System.Math.Min(1.0, System.Math.Max(width, height) / System.Math.Max(ActualWidth, ActualHeight));

@@ -1230,5 +1230,160 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 			}
 			return (Byte)((meanIntensity / sumWeights) + 0.5f);
 		}
+
+		/// <summary>
+		/// Signature of the native reconstructions below.
+		/// </summary>
+		private delegate IppStatus NativeReconstruct(IntPtr pSrc, Int32Size srcSize, Int32 srcStep, IntPtr pDst, Int32 dstStep, IntPtr pNnf, Int32Size nnfSize, Int32 nnfStep, IntPtr pOcc, Int32 occStep, IntPtr pWeight, Int32 weightStep, Int32 patchSize, Int32Rect roiRect, Boolean isScaled);
+
+		/// <summary>
+		/// Rebuilds the occluded pixels of target inside bbox from the source pixels the NNF
+		/// matches, each pixel being the mean of the votes of the patches covering it, weighted by
+		/// the match similarity and by the distance to the hole's rim. Returns target.
+		/// </summary>
+		public static IppImage ReconstructWeightedMean(IppImage target, IppImage nnf, IppImage source, IppImage occlusion, Int32Rect bbox, Int32 patchRadius, Boolean partialComparison, Boolean trimPatch)
+		{
+			return Reconstruct(ReconstructWeightedMean_8u_C3R, target, nnf, source, occlusion, bbox, patchRadius);
+		}
+
+		/// <summary>
+		/// As ReconstructWeightedMean, with unweighted votes.
+		/// </summary>
+		public static IppImage ReconstructMean(IppImage target, IppImage nnf, IppImage source, IppImage occlusion, Int32Rect bbox, Int32 patchRadius, Boolean partialComparison, Boolean trimPatch)
+		{
+			return Reconstruct(ReconstructMean_8u_C3R, target, nnf, source, occlusion, bbox, patchRadius);
+		}
+
+		/// <summary>
+		/// As ReconstructWeightedMean, each pixel taking the mode the votes converge to.
+		/// </summary>
+		public static IppImage ReconstructMeanShift(IppImage target, IppImage nnf, IppImage source, IppImage occlusion, Int32Rect bbox, Int32 patchRadius, Boolean partialComparison, Boolean trimPatch)
+		{
+			return Reconstruct(ReconstructMeanShift_8u_C3R, target, nnf, source, occlusion, bbox, patchRadius);
+		}
+
+		/// <summary>
+		/// Pastes, for each pixel, the vote of the best matching patch covering it.
+		/// </summary>
+		public static IppImage ReconstructBestPatch(IppImage target, IppImage nnf, IppImage source, IppImage occlusion, Int32Rect bbox, Int32 patchRadius, Boolean partialComparison, Boolean trimPatch)
+		{
+			return Reconstruct(ReconstructBest_8u_C3R, target, nnf, source, occlusion, bbox, patchRadius);
+		}
+
+		/// <summary>
+		/// Each pixel takes the peak of the histogram of its votes. nWeight, the cost of one fully
+		/// mismatched pixel, is the scale of the NNF distances.
+		/// </summary>
+		public static IppImage ReconstructHisto(IppImage target, IppImage nnf, IppImage source, IppImage occlusion, Int32Rect bbox, Int32 patchRadius, Int64 nWeight, Boolean partialComparison, Boolean trimPatch)
+		{
+			return Reconstruct(ReconstructHisto_8u_C3R, target, nnf, source, occlusion, bbox, patchRadius);
+		}
+
+		/// <summary>
+		/// The NNF itself says how it was built: a trimmed NNF is smaller than the image (indexed by
+		/// patch corner), and with partial comparison the patches with an occluded center hold no
+		/// match (distance int.MaxValue), so no vote is taken from them. Its distances are
+		/// normalized by the compared area.
+		/// </summary>
+		private static IppImage Reconstruct(NativeReconstruct reconstruct, IppImage target, IppImage nnf, IppImage source, IppImage occlusion, Int32Rect bbox, Int32 patchRadius)
+		{
+			if(bbox.IsEmpty)
+			{
+				bbox = occlusion.Bounds;
+			}
+			using(IppImage weights = WeightMap(occlusion))
+			{
+				IppStatus status = reconstruct(source.Buffer, source.Size, source.Stride, target.Buffer, target.Stride,
+				                               nnf.Buffer, nnf.Size, nnf.Stride, occlusion.Buffer, occlusion.Stride,
+				                               weights.Buffer, weights.Stride, patchRadius * 2 + 1, bbox, true);
+				if(status != IppStatus.ippStsNoErr)
+				{
+					throw new InvalidOperationException("Reconstruction failed: " + status);
+				}
+			}
+			return target;
+		}
+
+		/// <summary>
+		/// Seeds each NNF entry (a NearestMatch) with a random position whose patch lies inside the
+		/// image, drawn among the unoccluded candidates when useCandidates is set, else drawn again
+		/// while occluded (at most 20 times); distance is the cost stored with each seed.
+		/// </summary>
+		public static unsafe void Randomize(IppImage nnf, IppImage occlusion, Int32 radius, Boolean useCandidates, Int32 distance)
+		{
+			List<UInt32> candidates = useCandidates ? GetCandidates(occlusion, radius) : null;
+			Int32 maxX = Math.Max(radius + 1, occlusion.Width - radius);
+			Int32 maxY = Math.Max(radius + 1, occlusion.Height - radius);
+
+			for(Int32 y = 0; y < nnf.Height; y++)
+			{
+				NearestMatch* nn = (NearestMatch*)nnf[y];
+				for(Int32 x = 0; x < nnf.Width; x++)
+				{
+					Int32 bx, by;
+					if(candidates != null && candidates.Count > 0)
+					{
+						UInt32 candidate = candidates[_rng.Next(candidates.Count)];
+						bx = (Int32)(candidate >> 16);
+						by = (Int32)(candidate & 0xFFFF);
+					}
+					else
+					{
+						Int32 tries = 20;
+						do
+						{
+							bx = _rng.Next(radius, maxX);
+							by = _rng.Next(radius, maxY);
+						}
+						while(*(Byte*)occlusion[bx, by] != 0 && tries-- > 0);
+					}
+					nn->X = (Int16)bx;
+					nn->Y = (Int16)by;
+					nn->D = distance;
+					nn++;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Debug view of an NNF: red and green give the match position relative to the NNF size,
+		/// blue the distance (white where there is no match).
+		/// </summary>
+		public static unsafe void SaveNNFAsPng(IppImage nnf, String fileName)
+		{
+			Int32 maxDistance = 1;
+			for(Int32 y = 0; y < nnf.Height; y++)
+			{
+				NearestMatch* nn = (NearestMatch*)nnf[y];
+				for(Int32 x = 0; x < nnf.Width; x++, nn++)
+				{
+					if(nn->D != Int32.MaxValue && nn->D > maxDistance)
+					{
+						maxDistance = nn->D;
+					}
+				}
+			}
+
+			using(IppImage image = new IppImage(nnf.Width, nnf.Height, IppFormat.RGB_8_3))
+			{
+				for(Int32 y = 0; y < nnf.Height; y++)
+				{
+					NearestMatch* nn = (NearestMatch*)nnf[y];
+					Byte* p = (Byte*)image[y];
+					for(Int32 x = 0; x < nnf.Width; x++, nn++, p += 3)
+					{
+						if(nn->D == Int32.MaxValue)
+						{
+							p[0] = p[1] = p[2] = 255;
+							continue;
+						}
+						p[0] = (Byte)Math.Min(255, Math.Max(0, nn->X * 255 / Math.Max(1, nnf.Width - 1)));
+						p[1] = (Byte)Math.Min(255, Math.Max(0, nn->Y * 255 / Math.Max(1, nnf.Height - 1)));
+						p[2] = (Byte)((Int64)nn->D * 255 / maxDistance);
+					}
+				}
+				image.SavePng(fileName);
+			}
+		}
 	}
 }

@@ -38,7 +38,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 
 		public event TypedEventHandler<ObjectDetection, ObjectDetectionProgressEventArgs> Progress;
 
-		public readonly ImageLength ModelSize = new ImageLength(ImageLengthType.Pixel, 928.0, 608.0, isAbsolute: true);
+		public readonly ImageLength ModelSize = new ImageLength(ImageLengthType.WidthAndHeight, 928.0, 608.0, true);
 
 		public const int MaxObjs = 150;
 
@@ -418,7 +418,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 							outMask[i] = IppImage.ResizeLinear(outMask[i], thumb.Size());
 						}
 						// Crop to thumbCrop so the masks line up with the source area.
-						outMask[i] = IppImage.Crop(outMask[i], thumbCrop.AsRect());
+						outMask[i] = IppImage.Crop(outMask[i], thumbCrop);
 						Int32Rect maskBBox = GetMaskBBox(outMask[i]);
 						if (!maskBBox.HasArea)
 						{

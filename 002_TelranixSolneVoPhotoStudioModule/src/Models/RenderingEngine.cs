@@ -33,10 +33,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
         /// Width used for the first quick thumbnail in LoadThumbnailAsync; the other sizes are not
         /// used in this file.
         /// </summary>
-        public static ImageLength RequestedLoadingSize = new ImageLength(ImageLengthType.WidthDpiIndependent, 160d, true);
+        public static ImageLength RequestedLoadingSize = new ImageLength(ImageLengthType.Width, 160d, true);
 
-        public static ImageLength RequestedThumbnailSize = new ImageLength(ImageLengthType.WidthDpiIndependent, 384d, true);
-        public static ImageLength RequestedPreviewSize = new ImageLength(ImageLengthType.DpiIndependentFraction, 1, true);
+        public static ImageLength RequestedThumbnailSize = new ImageLength(ImageLengthType.Width, 384d, true);
+        public static ImageLength RequestedPreviewSize = new ImageLength(ImageLengthType.Scale, 1, true);
 
         protected readonly TaskScheduler _taskScheduler;
         protected CancellationTokenSource _cts;

@@ -23,7 +23,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 	{
 		public AutoDetectionHelper(string debugDir)
 		{
-			option1 = new ImageLength(ImageLengthType.Pixel, 1333, 800, false);
+			option1 = new ImageLength(ImageLengthType.WidthAndHeight, 1333, 800, false);
 			taskScheduler = new OrderedTaskScheduler();
 			this.debugDir = debugDir;
 		}
@@ -352,7 +352,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 			{
 				rect = rect.Inflate(dilate);
 				dstRect = dstRect.Inflate(dilate);
-				tmp = new BorderedBitmap3(tmp, new Int32Thickness(dilate), border: IppiBorderType.Replicate, color: Colors.Black);
+				tmp = new BorderedBitmap3(tmp, new Int32Thickness(dilate), IppiBorderType.Replicate, Colors.Black);
 				var temp = new BitmapSources.IppMemoryBitmap(tmp.PixelWidth, tmp.PixelHeight, tmp.Format, 0);
 				int kernelSize = dilate * 2 + 1;
 				var mask = BrushBuilder.CreateDiscMask(kernelSize);
@@ -386,7 +386,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 
 			// Here dilation is applied in mask pixels before the resize, so its reach scales with
 			// the mask.
-			var extended = new BorderedBitmap3(original, new Int32Thickness(border), border: IppiBorderType.Replicate, color: Colors.Black);
+			var extended = new BorderedBitmap3(original, new Int32Thickness(border), IppiBorderType.Replicate, Colors.Black);
 			using var temp = new BitmapSources.IppMemoryBitmap(extended);
 			int kernelSize = dilateRadius * 2 + 1;
 			var mask = BrushBuilder.CreateDiscMask(kernelSize);

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Telranix.SolneVo.Imaging;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels;
 

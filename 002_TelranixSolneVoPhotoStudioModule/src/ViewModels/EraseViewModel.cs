@@ -413,7 +413,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 						{
 							// The field already holds the new value, so the old value is its
 							// negation.
-							t.AddUndoUnit(new PropertyChangeUndoUnit<EraseViewModel, bool>(this, nameof(IsAutoDetection), !_smartDetection, _smartDetection, mergeable: true));
+							t.AddUndoUnit(new PropertyChangeUndoUnit<EraseViewModel, bool>(this, nameof(IsAutoDetection), !_smartDetection, _smartDetection, isFirstRedo: true));
 							t.Commit();
 						}
 					}
@@ -579,7 +579,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 
 		#region Rendering engine
 
-		private void RenderingEngine_LoadProgress(RenderingEngine sender, ProgressEventArgs e)
+		private void RenderingEngine_LoadProgress(RenderingEngine sender, Telranix.SolneVo.Imaging.ProgressEventArgs e)
 		{
 			// The engine reports progress as a fraction from 0 to 1. For example, 0.427 is
 			// published as 43.
@@ -845,7 +845,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 			var image = Engine.Image;
 
 			// Create thumbnail
-			new ImageLength(ImageLengthType.HeightOrWidth, 512d).ComputeSize(image.PixelWidth, image.PixelHeight, out var width, out var height);
+			new ImageLength(ImageLengthType.LongEdge, 512d).ComputeSize(image.PixelWidth, image.PixelHeight, out var width, out var height);
 			var thumbnail = new ThumbnailBitmap(new ResizedBitmap(image, width, height, IppiInterpolationType.Linear), image.PixelWidth, image.PixelHeight);
 
 			// Add watermark if it's visible

@@ -198,6 +198,120 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
         }
 
         /// <summary>
+        /// Tests if the object mask, above the threshold, overlaps a non-zero pixel of an 8-bit
+        /// gray bitmap (a brush or a hole mask) whose top-left corner lies at point.
+        /// </summary>
+        public bool IntersectsWith(Int32Point point, BitmapSource bitmap, byte threshold)
+        {
+            var area = Bounds.Intersect(new Int32Rect(point.X, point.Y, bitmap.PixelWidth, bitmap.PixelHeight));
+            if (!area.HasArea)
+            {
+                return false;
+            }
+
+            if (bitmap.Format != PixelFormats.Gray8)
+            {
+                bitmap = new FormatConvertedBitmap(bitmap, PixelFormats.Gray8, null, 0);
+            }
+
+            // Only the overlapping part of the bitmap is read.
+            var pixels = new byte[area.Width * area.Height];
+            bitmap.CopyPixels(new Int32Rect(area.X - point.X, area.Y - point.Y, area.Width, area.Height), pixels, area.Width, 0);
+            for (int y = 0; y < area.Height; y++)
+            {
+                if (!Mask.TryGetBuffer(area.X - Bounds.X, area.Y - Bounds.Y + y, out var buffer, out int stride))
+                {
+                    return false;
+                }
+
+                unsafe
+                {
+                    byte* mask = (byte*)buffer;
+                    for (int x = 0; x < area.Width; x++)
+                    {
+                        if (mask[x] > threshold && pixels[y * area.Width + x] != 0)
+                        {
+                            return true;
+                        }
+                    }
+                }
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Tests if the object mask has a pixel above the threshold inside an image area.
+        /// </summary>
+        public bool IntersectsWith(Int32Rect area, byte threshold)
+        {
+            area = Bounds.Intersect(area);
+            if (!area.HasArea)
+            {
+                return false;
+            }
+
+            for (int y = 0; y < area.Height; y++)
+            {
+                if (!Mask.TryGetBuffer(area.X - Bounds.X, area.Y - Bounds.Y + y, out var buffer, out int stride))
+                {
+                    return false;
+                }
+
+                unsafe
+                {
+                    byte* mask = (byte*)buffer;
+                    for (int x = 0; x < area.Width; x++)
+                    {
+                        if (mask[x] > threshold)
+                        {
+                            return true;
+                        }
+                    }
+                }
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Counts the image pixels where both object masks are above the threshold.
+        /// </summary>
+        public int IntersectsWithPixelCount(SelectableObject other, byte threshold)
+        {
+            var area = Bounds.Intersect(other.Bounds);
+            if (!area.HasArea)
+            {
+                return 0;
+            }
+
+            int count = 0;
+            for (int y = 0; y < area.Height; y++)
+            {
+                if (!Mask.TryGetBuffer(area.X - Bounds.X, area.Y - Bounds.Y + y, out var buffer, out int stride)
+                    || !other.Mask.TryGetBuffer(area.X - other.Bounds.X, area.Y - other.Bounds.Y + y, out var otherBuffer, out int otherStride))
+                {
+                    return count;
+                }
+
+                unsafe
+                {
+                    byte* mask = (byte*)buffer;
+                    byte* otherMask = (byte*)otherBuffer;
+                    for (int x = 0; x < area.Width; x++)
+                    {
+                        if (mask[x] > threshold && otherMask[x] > threshold)
+                        {
+                            count++;
+                        }
+                    }
+                }
+            }
+
+            return count;
+        }
+
+        /// <summary>
         /// Returns the object mask opacity at a point
         /// </summary>
         public byte IntersectsWithOpacity(Int32Point point)

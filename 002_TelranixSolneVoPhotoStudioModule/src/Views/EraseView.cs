@@ -19,6 +19,7 @@ using Telranix.SolneVo.PhotoStudio.Modules.Erase.Controls;
 using Telranix.SolneVo.PhotoStudio.Modules.Erase.Models;
 using Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels;
 using System.Windows.Data;
+using Grid = System.Windows.Controls.Grid;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Views
 {
@@ -335,7 +336,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Views
             CloneStampAdorner = new CloneStampAdorner(this, Artboard.Content as UIElement);
             // Each tool adorner's visibility follows its bool on this view, so the tools switch
             // overlays without adding or removing them.
-            CloneStampAdorner.SetBinding(VisibilityProperty, new Binding("IsCloneStampAdornerVisible")
+            CloneStampAdorner.SetBinding(UIElement.VisibilityProperty, new Binding("IsCloneStampAdornerVisible")
             {
                 Source = this,
                 Converter = new BooleanToVisibilityConverter()
@@ -345,7 +346,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Views
 
             // Create patch tool adorner
             PatchToolAdorner = new PatchToolAdorner(this, Artboard.Content as UIElement);
-            PatchToolAdorner.SetBinding(VisibilityProperty, new Binding("IsPatchToolAdornerVisible")
+            PatchToolAdorner.SetBinding(UIElement.VisibilityProperty, new Binding("IsPatchToolAdornerVisible")
             {
                 Source = this,
                 Converter = new BooleanToVisibilityConverter()
@@ -355,7 +356,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Views
 
             // Create brush selection tool adorner
             BrushSelectionToolAdorner = new BrushSelectionToolAdorner(this, Artboard.Content as UIElement);
-            BrushSelectionToolAdorner.SetBinding(VisibilityProperty, new Binding("IsBrushSelectionToolAdornerVisible")
+            BrushSelectionToolAdorner.SetBinding(UIElement.VisibilityProperty, new Binding("IsBrushSelectionToolAdornerVisible")
             {
                 Source = this,
                 Converter = new BooleanToVisibilityConverter()
@@ -365,7 +366,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Views
 
             // Create selection adorner
             SelectionAdorner = new SelectionAdorner(this, Artboard.Content as UIElement);
-            SelectionAdorner.SetBinding(VisibilityProperty, new Binding("IsSelectionAdornerVisible")
+            SelectionAdorner.SetBinding(UIElement.VisibilityProperty, new Binding("IsSelectionAdornerVisible")
             {
                 Source = this,
                 Converter = new BooleanToVisibilityConverter()
@@ -384,7 +385,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Views
             if (CloneStampAdorner != null)
             {
                 AdornerLayer.Remove(CloneStampAdorner);
-                CloneStampAdorner.ClearValue(VisibilityProperty);
+                CloneStampAdorner.ClearValue(UIElement.VisibilityProperty);
                 CloneStampAdorner.Dispose();
                 CloneStampAdorner = null;
             }
@@ -392,7 +393,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Views
             if (PatchToolAdorner != null)
             {
                 AdornerLayer.Remove(PatchToolAdorner);
-                PatchToolAdorner.ClearValue(VisibilityProperty);
+                PatchToolAdorner.ClearValue(UIElement.VisibilityProperty);
                 PatchToolAdorner.Dispose();
                 PatchToolAdorner = null;
             }
@@ -400,7 +401,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Views
             if (BrushSelectionToolAdorner != null)
             {
                 AdornerLayer.Remove(BrushSelectionToolAdorner);
-                BrushSelectionToolAdorner.ClearValue(VisibilityProperty);
+                BrushSelectionToolAdorner.ClearValue(UIElement.VisibilityProperty);
                 BrushSelectionToolAdorner.Dispose();
                 BrushSelectionToolAdorner = null;
             }
@@ -408,7 +409,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Views
             if (SelectionAdorner != null)
             {
                 AdornerLayer.Remove(SelectionAdorner);
-                SelectionAdorner.ClearValue(VisibilityProperty);
+                SelectionAdorner.ClearValue(UIElement.VisibilityProperty);
                 SelectionAdorner.Dispose();
                 SelectionAdorner = null;
             }
@@ -473,9 +474,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Views
 
                     break;
 
-                case RenderingEngineState.NoViewModel:
-                case RenderingEngineState.ImageLoadingError:
-                case RenderingEngineState.ThreadError:
+                case RenderingEngineState.Faulted:
+                case RenderingEngineState.Canceled:
                     // Failure states are final here: the handler detaches itself and refreshes
                     // CanDualView.
                     renderingEngine.StateChanged -= OnRenderingEngineStateChanged;

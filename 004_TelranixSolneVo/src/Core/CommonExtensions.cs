@@ -22,6 +22,12 @@ public static class CommonExtensions
             action(item);
     }
 
+    public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+    {
+        foreach (var item in items)
+            collection.Add(item);
+    }
+
     /// <summary>
     /// True when the path ends with one of the extensions (ordinal, case-insensitive).
     /// </summary>

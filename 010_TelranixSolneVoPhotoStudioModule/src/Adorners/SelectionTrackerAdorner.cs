@@ -83,7 +83,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Adorners
             SelectionBehavior = ActiveToolBehavior as SelectionBehavior;
             SelectionTracker = ViewModel.SelectionTracker;
             PropertyChangedEventManager.AddListener(ViewModel, this, PropertyNameHelper.GetPropertyName((SceneViewModel v) => v.ActiveSceneInsertionPoint));
-            PropertyChangedEventManager.AddListener(ViewModel, this, PropertyNameHelper.GetPropertyName((SceneViewModel v) => v.SelectionTracker));
+            PropertyChangedEventManager.AddListener(ViewModel, this, PropertyNameHelper.GetPropertyName((PhotomontageViewModel v) => v.SelectionTracker));
 
             // The icon is parsed once here so that each render does not have to parse it again.
             _refreshFallback = new PathGeometry();
@@ -168,7 +168,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Adorners
                 {
                     _activeHandle = ((SelectionBehavior)sender).ActiveHandle;
                 }
-                else if (propertyName == PropertyNameHelper.GetPropertyName((SceneViewModel v) => v.SelectionTracker))
+                else if (propertyName == PropertyNameHelper.GetPropertyName((PhotomontageViewModel v) => v.SelectionTracker))
                 {
                     SelectionTracker = ViewModel.SelectionTracker;
                 }
@@ -180,7 +180,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Adorners
 
         protected override void DisposeManagedResources()
         {
-            PropertyChangedEventManager.RemoveListener(ViewModel, this, PropertyNameHelper.GetPropertyName((SceneViewModel v) => v.SelectionTracker));
+            PropertyChangedEventManager.RemoveListener(ViewModel, this, PropertyNameHelper.GetPropertyName((PhotomontageViewModel v) => v.SelectionTracker));
             SelectionTracker = null;
             PropertyChangedEventManager.RemoveListener(ViewModel, this, PropertyNameHelper.GetPropertyName((SceneViewModel v) => v.ActiveSceneInsertionPoint));
             ViewModel.SelectionChanged -= OnSceneViewModelSelectionChanged;

@@ -34,6 +34,23 @@ internal static class ImageCache
     }
 
     /// <summary>
+    /// Empties the slot named by the key (such as ImageDocumentNode.MainImage).
+    /// </summary>
+    internal static void Release(this string str)
+    {
+        Remove(str);
+    }
+
+    /// <summary>
+    /// Puts the target in the slot named by the key, replacing what it held.
+    /// </summary>
+    internal static void SetTarget(this string str, WeakReference target)
+    {
+        Remove(str);
+        Add(str, target);
+    }
+
+    /// <summary>
     /// Adding a key that is already present does nothing, so an existing value is never replaced.
     /// </summary>
     private static void AddToCache(string str, object value, Hashtable hashtable)

@@ -41,6 +41,15 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
         private Size _originalSize = Size.Empty;
         private readonly Lazy<Size> _size;
 
+        /// <summary>
+        /// The id also serves as the title; the size is read on first use.
+        /// </summary>
+        public MetafileDataItem(string uniqueId, string fileName)
+            : base(uniqueId, fileName, uniqueId)
+        {
+            _size = new Lazy<Size>(GetSize);
+        }
+
         public override Size Size => _size.Value;
         /// <summary>
         /// Renders the SVG to a PNG beside it on first use and reuses that PNG on later calls;

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using Telranix.SolneVo.Core.DataModel;
 using System.IO;
 using System.Linq;
+using System.Windows.Media.Imaging;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Properties;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel

@@ -47,6 +47,15 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
         private readonly Lazy<Size> _size;
 
         /// <summary>
+        /// The id also serves as the title; the size is read on first use.
+        /// </summary>
+        public PropDataItem(string uniqueId, string fileName)
+            : base(uniqueId, fileName, uniqueId)
+        {
+            _size = new Lazy<Size>(GetSize);
+        }
+
+        /// <summary>
         /// Cancels any running cutout before deleting, so its callback is not left working on a
         /// removed item.
         /// </summary>

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Windows.Media.Imaging;
 
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
 {

@@ -30,6 +30,17 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
         /// </summary>
         private readonly Lazy<Size> _size;
 
+        /// <summary>
+        /// The id also serves as the title; thumbnails use the standard thumbnail length and the
+        /// size is read from the package on first use.
+        /// </summary>
+        public TemplateDataItem(string uniqueId, string fileName)
+            : base(uniqueId, fileName, uniqueId)
+        {
+            ThumbnailSize = ImageLength.Thumbnail;
+            _size = new Lazy<Size>(GetSize);
+        }
+
         static TemplateDataItem()
         {
             SearchPaths = new string[] { Path.Combine(DirectoryHelper.ModulesDirectory, "Photomontage", "Assets", "Templates") };

@@ -63,5 +63,14 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
         }
 
         private readonly Lazy<Size> sizeLazy;
+
+        /// <summary>
+        /// The id also serves as the title; the size is read on first use.
+        /// </summary>
+        public TextDataItem(string uniqueId, string fileName)
+            : base(uniqueId, fileName, uniqueId)
+        {
+            sizeLazy = new Lazy<Size>(GetSize);
+        }
     }
 }

@@ -1,5 +1,6 @@
 using Telranix.SolneVo.Controls;
 using Telranix.SolneVo.Imaging;
+using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Caching;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel;
 using System;
 using System.Collections.Generic;

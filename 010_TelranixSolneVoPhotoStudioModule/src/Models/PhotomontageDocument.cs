@@ -86,6 +86,14 @@ public class PhotomontageDocument : PhotoStudioDocument
 		memoryImageDocumentNode.Height = height;
 	}
 
+	/// <summary>
+	/// A new montage gets the default template, its page the size of the photo.
+	/// </summary>
+	internal void InitializeSize(int width, int height)
+	{
+		GenerateDefaultTemplate(width, height);
+	}
+
 	public override bool Save()
 	{
 		return SaveDocument(base.Path, saveAsTemplate: false);
@@ -115,7 +123,7 @@ public class PhotomontageDocument : PhotoStudioDocument
 		try
 		{
 			DirectoryInfo directory = new FileInfo(text).Directory;
-			if (!Directory.Exists(Path.GetDirectoryName(text)))
+			if (!Directory.Exists(System.IO.Path.GetDirectoryName(text)))
 			{
 				directory.Create();
 			}
@@ -257,7 +265,7 @@ public class PhotomontageDocument : PhotoStudioDocument
 						if (item is MetafileDocumentNode)
 						{
 							string fullPath = DataItem.GetFullPath(item.Path, MetafileDataItem.SearchPaths);
-							string text2 = Path.GetFileName(item.Path).Replace(".link", "");
+							string text2 = System.IO.Path.GetFileName(item.Path).Replace(".link", "");
 							// Dictionary.Add throws on a second node with the same path, which
 							// aborts the template save.
 							dictionary.Add(item.Path, "package:" + text2);
@@ -270,7 +278,7 @@ public class PhotomontageDocument : PhotoStudioDocument
 								continue;
 							}
 							string fullPath2 = DataItem.GetFullPath(item.Path, PropDataItem.SearchPaths);
-							string text3 = Path.GetFileName(item.Path).Replace(".link", "");
+							string text3 = System.IO.Path.GetFileName(item.Path).Replace(".link", "");
 							dictionary.Add(item.Path, "package:" + text3);
 							// Any extension other than png is stored as image/jpeg.
 							AddFileToPackageIfNotExists(package, text3, fullPath2.IsMatchExtension("png") ? "image/png" : "image/jpeg", File.ReadAllBytes(fullPath2));
@@ -282,7 +290,7 @@ public class PhotomontageDocument : PhotoStudioDocument
 					// unchanged.
 					if (path != null)
 					{
-						string fileName = Path.GetFileName(path);
+						string fileName = System.IO.Path.GetFileName(path);
 						dictionary.Add(memoryImageDocumentNode.Path, "package:" + fileName);
 						AddFileToPackageIfNotExists(package, fileName, path.IsMatchExtension("png") ? "image/png" : "image/jpeg", File.ReadAllBytes(path));
 					}

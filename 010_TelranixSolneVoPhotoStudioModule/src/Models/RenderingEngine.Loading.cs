@@ -108,6 +108,14 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models
 
         #endregion LastError Property
 
+        /// <summary>
+        /// The montage engine keeps no effects of its own on the photo, so there is nothing to
+        /// apply and Image stays as loaded, whatever wait says.
+        /// </summary>
+        public void ApplySmallEffects(bool wait)
+        {
+        }
+
         public RenderingEngine()
         {
             _taskScheduler = new OrderedTaskScheduler();

@@ -34,7 +34,7 @@ namespace PhotomontageSupport
             {
                 foreach (var item in TextDataSource.Items)
                 {
-                    item.BeginRegenerateThumbnail();
+                    item.BeginRegenerateThumbnail(null);
                 }
             });
         }

@@ -284,6 +284,15 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
             return result;
         }
 
+        /// <summary>
+        /// The render transform as stored, or with includeOrigin the transform about the render
+        /// transform origin.
+        /// </summary>
+        public Transform GetComputedRenderTransform(bool includeOrigin)
+        {
+            return includeOrigin ? new MatrixTransform(GetEffectiveRenderTransform()) : RenderTransform;
+        }
+
         public System.Windows.Media.Matrix GetTransformFromParent()
         {
             var result = GetEffectiveRenderTransform();

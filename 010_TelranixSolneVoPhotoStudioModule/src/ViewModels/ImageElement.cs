@@ -3,6 +3,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
     using Telranix.SolneVo.Controls;
     using Telranix.SolneVo.DesignSurface.Models;
     using Telranix.SolneVo.Imaging;
+    using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Caching;
     using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;
 
     using System;
@@ -146,7 +147,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
             if (uri != null)
             {
                 // The cache holds weak references, so an entry can outlive its bitmap.
-                var weakReference = ImageCache.Instance.GetImage(uri) as WeakReference;
+                var weakReference = ImageCache.Get(uri) as WeakReference;
                 if (weakReference != null)
                 {
                     var bitmapSource = weakReference.Target as BitmapSource;
@@ -157,7 +158,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
 
                     // The bitmap was collected, so the stale entry is dropped and the caller gets
                     // null.
-                    ImageCache.Instance.RemoveImage(uri); // remove freed image
+                    ImageCache.Remove(uri); // remove freed image
                 }
             }
 

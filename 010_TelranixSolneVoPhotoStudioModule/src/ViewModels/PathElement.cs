@@ -27,6 +27,14 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
 			return new PathTransformHelper(this, PathEditMode.ScenePath);
 		}
 
+		/// <summary>
+		/// Orders path elements as they stand in the document.
+		/// </summary>
+		public int Compare(IPathElement other)
+		{
+			return CompareTo(other);
+		}
+
 		#endregion
 		#region Properties
 

@@ -31,6 +31,7 @@ using Telranix.SolneVo.PhotoStudio.Core.Services;
 using Telranix.SolneVo.PhotoStudio.Core.ViewModels;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Commands;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel;
+using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Caching;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Properties;
 using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors;
@@ -259,7 +260,7 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 		{
 			if (SetAndRaisePropertyChanged(ref _isLoading, value, "IsLoading"))
 			{
-				UpdateIsBusy(raisePropertyChangedEvent: true);
+				UpdateIsBusy(true);
 			}
 		}
 	}
@@ -446,7 +447,7 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 	{
 		string text = typeof(PhotomontageCommands).FullName;
 		text = text.Substring(0, text.LastIndexOf('.'));
-		RoutedUICommand[] allCommands = BaseCommands<PhotomontageCommands, Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Properties.StringTable>.AllCommands;
+		IEnumerable<RoutedUICommand> allCommands = BaseCommands<PhotomontageCommands, Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Properties.StringTable>.AllCommands;
 		foreach (RoutedUICommand routedUICommand in allCommands)
 		{
 			Type type = Type.GetType(text + "." + ((RoutedCommand)routedUICommand).Name + "Command");

@@ -645,11 +645,11 @@ public class RichTextElement : Base2DElement
         {
             Source = this
         });
-        // Zoom comes from the nearest DesignItemControl ancestor rather than from this element. It
-        // resolves only once the proxy sits in that visual tree.
+        // Zoom comes from the nearest ScrollView ancestor (the artboard) rather than from this
+        // element. It resolves only once the proxy sits in that visual tree.
         _textEditProxy.SetBinding(SimpleTextControl.ZoomFactorProperty, new System.Windows.Data.Binding("ZoomFactor")
         {
-            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor, typeof(DesignItemControl), 1)
+            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor, typeof(ScrollView), 1)
         });
         // Loads the stored markup into the proxy before reading formatting. In edit mode the
         // formatting is read from the proxy's selection, and otherwise from the markup itself.
@@ -690,6 +690,38 @@ public class RichTextElement : Base2DElement
     internal void UpdateXamlFromDrag()
     {
         CaptureXaml();
+    }
+
+    /// <summary>
+    /// Writes the text being edited into the document node, so a render shows it.
+    /// </summary>
+    internal void Flush()
+    {
+        CaptureXaml();
+    }
+
+    /// <summary>
+    /// Enters editing with the caret at the pointer position (in surface coordinates).
+    /// </summary>
+    internal void BeginEdit(Point pointerPosition)
+    {
+        SetCaretFromAbsolutePosition(pointerPosition);
+    }
+
+    /// <summary>
+    /// Sets the height to what the text needs at the current width, border and padding.
+    /// </summary>
+    internal void AdjustSizeToText()
+    {
+        var box = new RichTextBox
+        {
+            Document = ConvertToFlowDocument(Xaml),
+            BorderThickness = BorderThickness,
+            Padding = Padding,
+            Width = Width
+        };
+        box.Measure(new Size(Width, double.PositiveInfinity));
+        Height = Math.Ceiling(box.DesiredSize.Height);
     }
 
     protected override void DisposeManagedResources()

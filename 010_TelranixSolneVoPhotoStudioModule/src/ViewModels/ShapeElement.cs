@@ -146,6 +146,17 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
             
         }
 
+        /// <summary>
+        /// Drops the rendered geometry, so it is rebuilt from the defining geometry on the next
+        /// read.
+        /// </summary>
+        protected void MarkDefiningGeometryForUpdate()
+        {
+            _renderedGeometry = (Geometry)null!;
+
+            RaisePropertyChanged(nameof(RenderedGeometry));
+        }
+
         #region Render and layout
 
         internal void EnsureGeometry()

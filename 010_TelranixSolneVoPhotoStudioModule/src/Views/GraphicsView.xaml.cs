@@ -42,7 +42,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views
         /// <param name="isDrillingEnabled"> Enable nested scene elements picking. </param>
         /// <param name="includeRoot"> Include scene root </param>
         /// <param name="includeDesignRoot"> Treat "Design" as a transparent element </param>
-        public HitElementHelper(PhotomontageView sceneView, bool selectedOnly, bool smartInvisiblePanelSelect, bool isDrillingEnabled, bool includeRoot, bool includeDesignRoot)
+        public HitElementHelper(PhotomontageView sceneView, bool selectedOnly, bool smartInvisiblePanelSelect, bool isDrillingEnabled, bool includeRoot = false, bool includeDesignRoot = false)
         {
             _sceneView = sceneView;
             _isDrillingEnabled = isDrillingEnabled;

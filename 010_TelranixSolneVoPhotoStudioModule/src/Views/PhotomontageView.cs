@@ -21,6 +21,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
+using Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools;
 using SmokeAdorner = Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Adorners.SmokeAdorner;
 
 
@@ -176,9 +177,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views
 
         protected override void InitializeCommands()
         {
-            // Removes the last segment of the view model's full type name to get its namespace;
-            // each command name N is looked up there as a type NCommand.
-            string sceneCommandsNamespace = typeof(PhotomontageViewModel).FullName;
+            // Removes the last segment of a command's full type name to get the commands
+            // namespace; each command name N is looked up there as a type NCommand.
+            string sceneCommandsNamespace = typeof(Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Commands.PhotomontageCommand).FullName;
             sceneCommandsNamespace = sceneCommandsNamespace.Substring(0, sceneCommandsNamespace.LastIndexOf('.'));
             foreach (RoutedUICommand command in BaseCommands<ViewCommands, StringTable>.AllCommands)
             {
@@ -341,6 +342,21 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views
         {
             return GetSelectableElementCore(nodePath, false);
         }
+
+        /// <summary>
+        /// Without drilling, a hit inside nested elements selects the child of the active
+        /// container that holds it; with drilling, the hit element itself.
+        /// </summary>
+        private SceneElement GetSelectableElementCore(SceneElement nodePath, bool isDrillingEnabled)
+        {
+            if (nodePath == null || isDrillingEnabled)
+                return nodePath;
+            SceneElement container = ViewModel.ActiveSceneInsertionPoint;
+            SceneElement element = nodePath;
+            while (element.ParentNode != null && element.ParentNode != container)
+                element = element.ParentNode;
+            return element.ParentNode == container ? element : nodePath;
+        }
         #endregion
 
         #region adorners
@@ -368,7 +384,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views
             AdornerLayer.Add(SmokeAdorner);
 
             SelectionTrackerAdorner = new SelectionTrackerAdorner(this, _sceneTreeView);
-            SelectionTrackerAdorner.SetBinding(VisibilityProperty, new Binding("IsSelectionTrackerAdornerVisible")
+            SelectionTrackerAdorner.SetBinding(UIElement.VisibilityProperty, new Binding("IsSelectionTrackerAdornerVisible")
             {
                 Source = this,
                 Converter = new BooleanToVisibilityConverter()
@@ -394,7 +410,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views
                 AdornerLayer.Remove(SelectionTrackerAdorner);
                 // Clears the binding whose source is this view, so the adorner no longer
                 // references the view.
-                SelectionTrackerAdorner.ClearValue(VisibilityProperty);
+                SelectionTrackerAdorner.ClearValue(UIElement.VisibilityProperty);
                 SelectionTrackerAdorner.Dispose();
                 SelectionTrackerAdorner = null;
             }

@@ -1,4 +1,5 @@
 using System;
+using FFTWSharp;
 using Microsoft.Win32.SafeHandles;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources

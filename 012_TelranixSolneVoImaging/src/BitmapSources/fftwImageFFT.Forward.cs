@@ -1,4 +1,5 @@
 using System;
+using FFTWSharp;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources
 {

@@ -1,4 +1,5 @@
 using System;
+using FFTWSharp;
 using System.Numerics;
 
 namespace Telranix.SolneVo.Imaging.BitmapSources

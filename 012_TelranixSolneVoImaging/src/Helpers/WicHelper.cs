@@ -87,8 +87,14 @@ namespace WIC
             var factory = (IWICImagingFactory)new WICImagingFactory();
             IEnumUnknown enumerator = factory.CreateComponentEnumerator(WICDecoder, WICComponentEnumerateDefault);
             var item = new object[1];
-            while (enumerator.Next(1, item, out int fetched) == 0 && fetched == 1)
+            // The end is told by the fetched count (Next returns S_FALSE there, a success code).
+            while (true)
             {
+                enumerator.Next(1, item, out int fetched);
+                if (fetched != 1)
+                {
+                    yield break;
+                }
                 if (item[0] is IWICBitmapDecoderInfo info)
                 {
                     yield return info;

@@ -34,7 +34,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
         /// <summary>
         /// Size of the preview used when a sidecar is created from the image itself.
         /// </summary>
-        public static ImageLength ThumbSize = new(ImageLengthType.Pixel, 300, true);
+        public static ImageLength ThumbSize = new(ImageLengthType.LongEdge, 300, true);
         public static bool SaveRatingLabelGoodInSidecar = true;
 
         private static bool _isEnabled = true;
@@ -194,7 +194,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
                 QualityLevel = 80
             };
             // embedded thumbnail must be less than 160x160
-            new ImageLength(ImageLengthType.Pixel, 160, true).ComputeSize(thumbnail.PixelWidth, thumbnail.PixelHeight, 1.0, out int tw, out int th);
+            new ImageLength(ImageLengthType.LongEdge, 160, true).ComputeSize(thumbnail.PixelWidth, thumbnail.PixelHeight, 1.0, out int tw, out int th);
             // The embedded thumbnail is a reduced copy of the same bitmap, fitted inside 160
             // pixels.
             IppMemoryBitmap thumb = new IppMemoryBitmap(new ResizedBitmap(thumbnail, tw, th, IppiInterpolationType.ippSuper));

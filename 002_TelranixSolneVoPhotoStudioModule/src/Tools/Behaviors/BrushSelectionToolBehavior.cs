@@ -494,7 +494,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors
                             // true, tl gives the position in the mask, br gives the matching
                             // offset in the brush image, and size gives the overlap. Points whose
                             // brush lies wholly outside the crop are skipped.
-                            if (BrushBuilder.GetBrushROI(brushImageByte.PixelWidth, bounds, pt, ref tl, ref br, ref size))
+                            if (BrushBuilder.GetBrushROI(brushImageByte.PixelWidth, bounds, pt, out tl, out br, out size))
                             {
                                 IntPtr brushMaskIntPtr = brushMask.BufferAt(tl.X, tl.Y);
                                 IntPtr brushImageIntPtr = brushImageByte.BufferAt(br.X, br.Y);

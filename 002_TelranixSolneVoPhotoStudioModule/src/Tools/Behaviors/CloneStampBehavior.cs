@@ -384,14 +384,14 @@ public class CloneStampBehavior : EraseToolBehavior
                 Int32Rect brushRect = new Int32Rect(dstRoiOffset2.X, dstRoiOffset2.Y, width, height);
                 // Source tiles are captured before the image is written, so later reads see the
                 // pre-stroke pixels.
-                _initialBitmap.EnsureTiles(srcRoiRect, force: true);
+                _initialBitmap.EnsureTiles(srcRoiRect, true);
                 if (num)
                 {
-                    _initialBitmap.EnsureTiles(dstRoiRect, force: true);
+                    _initialBitmap.EnsureTiles(dstRoiRect, true);
                 }
                 if (flag)
                 {
-                    _brushAccumulationBitmap.EnsureTiles(dstRoiRect, force: false);
+                    _brushAccumulationBitmap.EnsureTiles(dstRoiRect);
                 }
                 // The bitmap is locked once for all dabs in this call and unlocked after the loop,
                 // only if some dab was drawn.
@@ -468,7 +468,7 @@ public class CloneStampBehavior : EraseToolBehavior
             {
                 // Forces each dirty area's pre-stroke pixels into the snapshot, which the undo
                 // unit uses as the old image.
-                _initialBitmap.EnsureTiles(item, force: true);
+                _initialBitmap.EnsureTiles(item, true);
                 base.EditTransaction.AddUndoUnit(new ImageChangeUndoUnit(ActiveViewModel, item, _initialBitmap, item.X, item.Y, false));
                 // Objects over changed areas are collected so they can be dropped once, in the same
                 // undo step, after all rectangles.

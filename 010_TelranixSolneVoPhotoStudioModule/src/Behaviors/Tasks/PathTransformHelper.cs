@@ -26,7 +26,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Behaviors.Tasks
 
             // The geometry and stroke are captured once, so each Update scales from the starting
             // shape rather than compounding. A clipping mask has no stroke.
-            if (_editMode == PathEditMode.Artistic)
+            if (_editMode == PathEditMode.ScenePath)
             {
                 initialGeometry = ((IPathElement)_element).PathGeometry.CloneCurrentValue();
                 oldHalfStroke = ((IPathElement)_element).HalfStrokeThickness;
@@ -64,7 +64,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Behaviors.Tasks
             // Scaling about (halfStroke, halfStroke) keeps the geometry's stroke-inset corner
             // fixed. Only Artistic mode writes the result back.
             var transfoGeometry = GeometryExtensions.TransformGeometry(initialGeometry, scaleTransform);
-            if (_editMode == PathEditMode.Artistic)
+            if (_editMode == PathEditMode.ScenePath)
             {
                 ((IPathElement)_element).PathGeometry = transfoGeometry;
             }

@@ -53,12 +53,40 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Behaviors.Tasks
         Vector startTranslation;
 
         /// <summary>
-        /// These fields are not set in this class; a click repeat counts only when
+        /// These fields are set by the selection behavior through WasButtonDown,
+        /// IsTextCursorEnable and ElementUnderCursor; a click repeat counts only when
         /// RunningClickRepeat is true and savedElement holds a RichTextElement.
         /// </summary>
         internal int countClick = 0;
         internal bool RunningClickRepeat = false;
         internal Base2DElement savedElement = null;
+
+        /// <summary>
+        /// Number of quick repeated presses before this one.
+        /// </summary>
+        public int WasButtonDown
+        {
+            get { return countClick; }
+            set { countClick = value; }
+        }
+
+        /// <summary>
+        /// True when releasing without moving should enter text editing.
+        /// </summary>
+        public bool IsTextCursorEnable
+        {
+            get { return RunningClickRepeat; }
+            set { RunningClickRepeat = value; }
+        }
+
+        /// <summary>
+        /// The element under the pointer when the button went down.
+        /// </summary>
+        public Base2DElement ElementUnderCursor
+        {
+            get { return savedElement; }
+            set { savedElement = value; }
+        }
 
         protected SelectionBehavior _selectionBehavior;
 

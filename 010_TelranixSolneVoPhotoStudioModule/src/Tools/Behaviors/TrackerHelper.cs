@@ -472,10 +472,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
                 var bottomRight = GetHandlePosition(SelectionHandleHitResult.BottomRight, out radius);
                 var bottomLeft = GetHandlePosition(SelectionHandleHitResult.BottomLeft, out radius);
 
-                if (position.ClosestPointDistanceOnLineSegment(topLeft, topRight) < radius
-                    || position.ClosestPointDistanceOnLineSegment(topRight, bottomRight) < radius
-                    || position.ClosestPointDistanceOnLineSegment(bottomRight, bottomLeft) < radius
-                    || position.ClosestPointDistanceOnLineSegment(bottomLeft, topLeft) < radius)
+                if (PointExtensions.ClosestPointDistanceOnLineSegment(position, topLeft, topRight) < radius
+                    || PointExtensions.ClosestPointDistanceOnLineSegment(position, topRight, bottomRight) < radius
+                    || PointExtensions.ClosestPointDistanceOnLineSegment(position, bottomRight, bottomLeft) < radius
+                    || PointExtensions.ClosestPointDistanceOnLineSegment(position, bottomLeft, topLeft) < radius)
                 {
                     selectionHandleHitResult = SelectionHandleHitResult.Move;
                 }

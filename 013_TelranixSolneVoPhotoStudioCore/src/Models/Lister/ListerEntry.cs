@@ -246,8 +246,8 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Models.Lister
             set { SetAndRaisePropertyChanged(ref m_Icon, value); }
         }
 
-        public static ImageLength ThumbnailResizeLength { get; set; } = new ImageLength(ImageLengthType.LongSide, 160, true);
-        public static ImageLength ThumbnailRegenerateResizeLength { get; set; } = new ImageLength(ImageLengthType.LongSide, 160, true);
+        public static ImageLength ThumbnailResizeLength { get; set; } = new ImageLength(ImageLengthType.LongEdge, 160, true);
+        public static ImageLength ThumbnailRegenerateResizeLength { get; set; } = new ImageLength(ImageLengthType.LongEdge, 160, true);
         protected ImageSource _thumbnail;
         /// <summary>
         /// Gets item thumbnail image

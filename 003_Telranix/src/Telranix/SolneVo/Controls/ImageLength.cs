@@ -38,6 +38,7 @@ namespace Telranix.SolneVo.Controls
         private static readonly ImageLength _original;
         private static readonly ImageLength _max;
         private static readonly ImageLength _thumbnail;
+        private static readonly ImageLength _medium;
         private static readonly ImageLength _oneMegapixel;
         private static readonly ImageLength _twoMegapixels;
 
@@ -48,6 +49,7 @@ namespace Telranix.SolneVo.Controls
             // or below that size keeps scale 1.
             _max = new ImageLength(ImageLengthType.LongEdge, 65000, true);
             _thumbnail = new ImageLength(ImageLengthType.LongEdge, 160, true);
+            _medium = new ImageLength(ImageLengthType.LongEdge, 512, true);
             _oneMegapixel = new ImageLength(ImageLengthType.Megapixels, 1, true);
             _twoMegapixels = new ImageLength(ImageLengthType.Megapixels, 2, true);
         }
@@ -134,6 +136,11 @@ namespace Telranix.SolneVo.Controls
         /// Thumbnail size image
         /// </summary>
         public static ImageLength Thumbnail => _thumbnail;
+
+        /// <summary>
+        /// Medium size image, between the thumbnail and full size
+        /// </summary>
+        public static ImageLength Medium => _medium;
 
         /// <summary>
         /// 1 megapixel image

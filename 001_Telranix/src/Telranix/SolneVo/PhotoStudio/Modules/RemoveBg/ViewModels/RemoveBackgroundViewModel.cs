@@ -83,7 +83,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.ViewModels
             
             // The longest side is limited to 512 pixels; for example, 4000x3000 gives about
             // 512x384.
-            var length = new ImageLength(ImageLengthType.SpecifiedSize, 512, true);
+            var length = new ImageLength(ImageLengthType.LongEdge, 512, true);
             length.ComputeSize(source.PixelWidth, source.PixelHeight, out var width, out var height);
             var resized = new ResizedBitmap(source, width, height, IppiInterpolationType.IppCubic);
             var thumbnail = new ThumbnailBitmap(resized, source.PixelWidth, source.PixelHeight, 96, 96);

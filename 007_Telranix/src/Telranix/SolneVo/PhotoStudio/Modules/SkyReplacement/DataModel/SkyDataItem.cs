@@ -69,7 +69,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.DataModel
     public override System.Windows.Size Size => _size.Value;
 
     private readonly Lazy<Color?> _meanColor;
-    public readonly ImageLength ThumbnailSize = new ImageLength(ImageLengthType.Pixel, 16);
+    public readonly ImageLength ThumbnailSize = new ImageLength(ImageLengthType.LongEdge, 16);
 
     private Size _originalSize = Size.Empty;
 

@@ -44,9 +44,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Models
 
         static RenderingEngine()
         {
-            RequestedLoadingSize = new ImageLength(ImageLengthType.Percentage, 160.0, true);
-            RequestedThumbnailSize = new ImageLength(ImageLengthType.Percentage, 512, true);
-            RequestedPreviewSize = new ImageLength(ImageLengthType.Document, 1.0, true);
+            RequestedLoadingSize = new ImageLength(ImageLengthType.LongEdge, 160.0, true);
+            RequestedThumbnailSize = new ImageLength(ImageLengthType.LongEdge, 512, true);
+            RequestedPreviewSize = new ImageLength(ImageLengthType.Scale, 1.0, true);
         }
 
 

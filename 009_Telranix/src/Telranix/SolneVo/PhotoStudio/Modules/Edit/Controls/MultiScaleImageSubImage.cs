@@ -122,7 +122,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Controls
             // Clips the wanted rectangle to the source image and records how far each edge was
             // cut, so the destination can shrink by the same margins. For example, cutting 10
             // pixels off the left moves the destination's left edge in by 10.
-            wantedBounds = wantedBounds.IntersectDetail(sourceBounds, ref detail);
+            wantedBounds = wantedBounds.IntersectDetail(sourceBounds, out detail);
             destBounds = destBounds.Inflate(-detail.Left, -detail.Top, -detail.Right, -detail.Bottom);
 
             // A tile lying wholly outside the source clips to an empty area and is skipped, but it
@@ -194,7 +194,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Controls
 
                 try
                 {
-                    wantedBounds = wantedBounds.IntersectDetail(sourceBounds, ref detail);
+                    wantedBounds = wantedBounds.IntersectDetail(sourceBounds, out detail);
                     destBounds = destBounds.Inflate(-detail.Left, -detail.Top, -detail.Right, -detail.Bottom);
 
                     if (destBounds.Width > 0 && destBounds.Height > 0)

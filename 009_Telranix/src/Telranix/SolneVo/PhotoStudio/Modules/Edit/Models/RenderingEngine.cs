@@ -1642,7 +1642,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models
                 reducedSize.ComputeSize( image.Width, image.Height, out int width, out int height );
 
                 using var resized = IppImage.ResizeSuper( image, new Int32Size( width, height ) );
-                resized.Histogram( levels, ref histogram.R, ref histogram.G, ref histogram.B, ref alpha );
+                resized.Histogram( levels, out histogram.R, out histogram.G, out histogram.B, out alpha );
             }
 
             for( int i = 0; i < levels; ++i)

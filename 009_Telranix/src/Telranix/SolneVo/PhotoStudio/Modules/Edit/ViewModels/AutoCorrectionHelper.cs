@@ -21,8 +21,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels
 
         /// <summary>
         /// The estimation size is shared by all instances, so changing it affects every estimate.
+        /// The estimators get the 512 px working copy, so the size is a pixel budget (0.015
+        /// megapixel, about 150 x 100), about what the engine's 1.5 % gives on a full-size photo.
         /// </summary>
-        public static ImageLength AutoCorrectionEstimateSize = new ImageLength(ImageLengthType.Scale, 0.015, false);
+        public static ImageLength AutoCorrectionEstimateSize = new ImageLength(ImageLengthType.Megapixels, 0.015, false);
 
         #endregion
 

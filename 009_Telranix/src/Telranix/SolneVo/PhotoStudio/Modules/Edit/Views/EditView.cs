@@ -290,13 +290,13 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 			{
 				// The images are emptied before the references are dropped, so pending progressive
 				// work and preview bitmaps are let go.
-				previewImage.UpdateAsync(new List<BitmapSource>(), 0, new ParallelOptions(), reorderWithoutResize: true);
+				previewImage.UpdateAsync(new List<BitmapSource>(), 0, new ParallelOptions(), true);
 				previewImage.UpdatePreview(null, 0, 0);
 				previewImage = null;
 			}
 			if (beforeArtboardImage != null)
 			{
-				beforeArtboardImage.UpdateAsync(new List<BitmapSource>(), 0, new ParallelOptions(), reorderWithoutResize: true);
+				beforeArtboardImage.UpdateAsync(new List<BitmapSource>(), 0, new ParallelOptions(), true);
 				beforeArtboardImage.UpdatePreview(null, 0, 0);
 				beforeArtboardImage = null;
 			}
@@ -334,7 +334,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 				TaskScheduler = UI_TASK_SCHEDULER,
 				CancellationToken = e.Token
 			};
-			previewImage.UpdateAsync(e.Bitmap, e.Timestamp, parallelOptions, reorderWithoutResize: true);
+			previewImage.UpdateAsync(e.Bitmap, e.Timestamp, parallelOptions, true);
 			Rect contentViewportRect = base.Artboard.ContentViewportRect;
 			// The view rect is pushed only when the artboard has a real size. A zero-sized
 			// viewport before layout would give the image an empty visible area.
@@ -846,7 +846,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 				beforeArtboardImage.UpdateAsync(pyramid, 0, new ParallelOptions
 				{
 					MaxDegreeOfParallelism = 1
-				}, reorderWithoutResize: true);
+				}, true);
 			}
 			else
 			{
@@ -854,7 +854,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 				beforeArtboardImage.UpdateAsync(pyramid, 0, new ParallelOptions
 				{
 					MaxDegreeOfParallelism = 1
-				}, reorderWithoutResize: true);
+				}, true);
 			}
 		}
 

@@ -250,7 +250,7 @@ public class CropBehavior : EditToolBehavior
     {
         DisposeCropImage();
         EditSettings settings = ActiveDocument.Settings;
-        RenderingEngine renderer = ActiveViewModel.Renderer;
+        RenderingEngine renderer = ActiveViewModel.renderer;
         if (renderer == null)
         {
             return;
@@ -367,11 +367,11 @@ public class CropBehavior : EditToolBehavior
         double cropLayoutHeight = ActiveView.CropLayoutHeight;
         ActiveView.CropLayoutWidth = (flag ? ActiveViewModel.OriginalPixelHeight : ActiveViewModel.OriginalPixelWidth);
         ActiveView.CropLayoutHeight = (flag ? ActiveViewModel.OriginalPixelWidth : ActiveViewModel.OriginalPixelHeight);
-        // Only a real change in layout size forces a re-measure. A 180 degree turn keeps both
+        // Only a real change in layout size refits the artboard. A 180 degree turn keeps both
         // sides, so it skips this.
         if (cropLayoutWidth != ActiveView.CropLayoutWidth || cropLayoutHeight != ActiveView.CropLayoutHeight)
         {
-            ActiveView.InvalidateMeasure(32.0, DispatcherPriority.Render);
+            ActiveView.FitArtboardAfterDelay(32.0, DispatcherPriority.Render);
         }
         RaisePropertyChanged("RotateFlip");
         // The Original ratio depends on whether the image is turned, so it is rebuilt in place.
