@@ -8,7 +8,7 @@ namespace Telranix.SolneVo.Core
     /// </summary>
     public interface ISceneEditTransaction : IDisposable
     {
-        void Commit(bool notifyDocument = true);
+        void Commit(bool notifyDocument = true, bool mergeUndoUnitsWithPreceding = false);
         void Cancel(bool notifyDocument = true);
         void Update();
         void AddUndoUnit(IUndoUnit undoUnit);

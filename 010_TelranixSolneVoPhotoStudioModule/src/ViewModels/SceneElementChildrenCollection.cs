@@ -15,7 +15,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
     /// indexing and membership always reflect the document tree, and each read maps a node back to
     /// its scene element through the view model.
     /// </summary>
-    public class SceneElementChildrenCollection : ISceneElementChildrenCollection
+    public class SceneElementChildrenCollection : ISceneElementChildrenCollection, INotifyCollectionChanged
     {
         public SceneElementChildrenCollection(SceneElement parent)
         {

@@ -34,6 +34,11 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views
 
         private HitLatencyCalculator _hitLatencyCalculator;
 
+        /// <summary>
+        /// Puts the data items dragged from the module's lists onto the page.
+        /// </summary>
+        private Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Drawers.DragDropOperationUI _dragDropOperationUI;
+
         #region views
         internal SceneTreeView _sceneTreeView;
         #endregion
@@ -144,6 +149,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views
 
             // Created last, after the event router, so it can rely on the view being fully set up.
             _hitLatencyCalculator = new HitLatencyCalculator(this);
+            _dragDropOperationUI = new Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Drawers.DragDropOperationUI(this);
 
             Artboard.ViewChanged += OnArtboardViewChanged;
         }
@@ -222,6 +228,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views
 
             _hitLatencyCalculator.Dispose();
             _hitLatencyCalculator = null;
+            _dragDropOperationUI.Dispose();
+            _dragDropOperationUI = null;
 
             base.DisposeManagedResources();
         }

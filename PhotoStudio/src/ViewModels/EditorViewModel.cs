@@ -3,10 +3,13 @@ using System.Linq;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;
+using Telranix.SolneVo.DesignSurface.Models;
+using Telranix.SolneVo.DesignSurface.Views;
 using Telranix.SolneVo.Documents;
 using Telranix.SolneVo.PhotoStudio.Core;
 using Telranix.SolneVo.PhotoStudio.Core.AggregationEvents;
 using Telranix.SolneVo.PhotoStudio.Core.Constants;
+using Telranix.SolneVo.PhotoStudio.Core.Models;
 using Telranix.SolneVo.PhotoStudio.Core.Views;
 
 namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
@@ -23,6 +26,8 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
         private readonly IDocumentService _documentService;
         private readonly IViewService _viewService;
         private IModuleDefinition _module;
+        private SceneCommand _undo;
+        private SceneCommand _redo;
 
         public EditorViewModel(IEnumerable<IModuleDefinition> modules, IRegionManager regionManager, IEventAggregator eventAggregator,
             IDocumentService documentService, IViewService viewService)
@@ -32,9 +37,9 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
             _eventAggregator = eventAggregator;
             _documentService = documentService;
             _viewService = viewService;
-            UndoCommand = new DelegateCommand(() => _eventAggregator.GetEvent<MainWindowUndoButtonPressedEvent>().Publish());
-            RedoCommand = new DelegateCommand(() => _eventAggregator.GetEvent<MainWindowRedoButtonPressedEvent>().Publish());
-            ResetCommand = new DelegateCommand(() => _eventAggregator.GetEvent<MainWindowResetButtonPressedEvent>().Publish());
+            UndoCommand = new DelegateCommand(Undo);
+            RedoCommand = new DelegateCommand(Redo);
+            ResetCommand = new DelegateCommand(Reset);
             ExportCommand = new DelegateCommand(Export);
             HomeCommand = new DelegateCommand(GoHome);
         }
@@ -59,8 +64,45 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
         {
             var document = _module.DesignerService.CreateDocumentWithFileName(path, false);
             _documentService.OpenDocument(document);
-            _viewService.OpenView(document.CreateDefaultView());
+            var view = document.CreateDefaultView();
+            _viewService.OpenView(view);
+            if (view is SceneView sceneView)
+            {
+                _undo = new Telranix.SolneVo.DesignSurface.Models.UndoCommand(sceneView.ViewModel);
+                _redo = new Telranix.SolneVo.DesignSurface.Models.RedoCommand(sceneView.ViewModel);
+            }
             _eventAggregator.GetEvent<NewPhotoOpenedEvent>().Publish();
+        }
+
+        /// <summary>
+        /// Undo, redo and reset act on the open document; the module's panels then refresh on the
+        /// main window's events.
+        /// </summary>
+        private void Undo()
+        {
+            if (_undo != null && _undo.CanExecute(null))
+            {
+                _undo.Execute(null);
+            }
+            _eventAggregator.GetEvent<MainWindowUndoButtonPressedEvent>().Publish();
+        }
+
+        private void Redo()
+        {
+            if (_redo != null && _redo.CanExecute(null))
+            {
+                _redo.Execute(null);
+            }
+            _eventAggregator.GetEvent<MainWindowRedoButtonPressedEvent>().Publish();
+        }
+
+        private void Reset()
+        {
+            if (_documentService.ActiveDocument is PhotoStudioDocument document && document.CanReset)
+            {
+                document.Reset();
+            }
+            _eventAggregator.GetEvent<MainWindowResetButtonPressedEvent>().Publish();
         }
 
         /// <summary>
@@ -74,6 +116,9 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
 
         private void GoHome()
         {
+            _undo?.Dispose();
+            _redo?.Dispose();
+            _undo = _redo = null;
             if (_viewService.ActiveView != null)
             {
                 _viewService.CloseView(_viewService.ActiveView, true);

@@ -10,7 +10,8 @@ namespace Program.Tests.Edit
         [Fact]
         public void AnInactiveAdjustmentReportsNoStep()
         {
-            var adjustment = new AdjustmentSettings { Exposure = 0.5, Shadows = 0.2, Vibrance = 0.3 };
+            // New corrections start active; a switched-off one keeps its values but renders nothing.
+            var adjustment = new AdjustmentSettings { IsActive = false, Exposure = 0.5, Shadows = 0.2, Vibrance = 0.3 };
 
             Assert.False(adjustment.HasExposure);
             Assert.False(adjustment.HasShadowsOrHighlights);
@@ -21,7 +22,7 @@ namespace Program.Tests.Edit
         [Fact]
         public void ShadowsAndHighlightsShareOneStep()
         {
-            var adjustment = new AdjustmentSettings { IsActive = true, Highlights = -0.4 };
+            var adjustment = new AdjustmentSettings { Highlights = -0.4 };
 
             Assert.True(adjustment.HasShadowsOrHighlights);
             Assert.False(adjustment.HasExposure);

@@ -9,5 +9,9 @@ namespace Telranix.SolneVo.Core.Undo
         IUndoUnitContainer Container { get; }
         void Cancel();
         void Commit();
+        /// <summary>
+        /// Commits into the preceding step of the undo stack, so both are undone together.
+        /// </summary>
+        void Commit(bool mergeWithPreceding);
     }
 }

@@ -188,7 +188,7 @@ public class UndoService : IUndoService
         UndoStackChanged?.Invoke(this, new UndoStackChangedEventArgs(UndoStackChangeType.NodeAdded, container));
     }
 
-    private void EndContainer(UndoUnitContainer container, bool commit)
+    private void EndContainer(UndoUnitContainer container, bool commit, bool mergeWithPreceding = false)
     {
         if (_openContainers.Count == 0)
             throw new InvalidOperationException(InternalErrorStringTable.CannotEndWithoutOpenUndoContainer);
@@ -213,6 +213,10 @@ public class UndoService : IUndoService
         {
             _openContainers.Peek().Add(container);
         }
+        else if (mergeWithPreceding && Peek(_undoStack) is UndoUnitContainer preceding)
+        {
+            preceding.Units.Add(container);
+        }
         else
         {
             PushUndo(container);
@@ -234,6 +238,8 @@ public class UndoService : IUndoService
 
         public void Commit() => End(true);
 
+        public void Commit(bool mergeWithPreceding) => End(true, mergeWithPreceding);
+
         public void Cancel() => End(false);
 
         public void Dispose()
@@ -242,12 +248,12 @@ public class UndoService : IUndoService
                 Cancel();
         }
 
-        private void End(bool commit)
+        private void End(bool commit, bool mergeWithPreceding = false)
         {
             var container = _container;
             _container = null;
             if (container != null)
-                _service.EndContainer(container, commit);
+                _service.EndContainer(container, commit, mergeWithPreceding);
         }
     }
 }

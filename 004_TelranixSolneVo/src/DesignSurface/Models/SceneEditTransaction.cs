@@ -77,7 +77,7 @@ namespace Telranix.SolneVo.DesignSurface.Models
         /// <summary>
         /// Commits this transaction.
         /// </summary>
-        public void Commit(bool notifyDocument = true)
+        public void Commit(bool notifyDocument = true, bool mergeUndoUnitsWithPreceding = false)
         {
             if (this.undoTransaction != null)
             {
@@ -85,7 +85,7 @@ namespace Telranix.SolneVo.DesignSurface.Models
                 // cleared before the completed hook, so a repeated Commit, Cancel or Dispose does
                 // nothing.
                 document.OnCompletingEditTransaction(notifyDocument, this);
-                this.undoTransaction.Commit();
+                this.undoTransaction.Commit(mergeUndoUnitsWithPreceding);
                 this.undoTransaction = null;
                 document.OnCompletedEditTransaction(notifyDocument, this);
             }

@@ -62,7 +62,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Behaviors.Tasks
             };
 
             // Scaling about (halfStroke, halfStroke) keeps the geometry's stroke-inset corner
-            // fixed. Only Artistic mode writes the result back.
+            // fixed. Only ScenePath mode writes the result back.
             var transfoGeometry = GeometryExtensions.TransformGeometry(initialGeometry, scaleTransform);
             if (_editMode == PathEditMode.ScenePath)
             {

@@ -67,7 +67,6 @@ public partial class LutDataItem : DataItem
                 try
                 {
                     _lut3D = new Lut3D(FullPath);
-                    _lut3D.Load(FullPath);
                 }
                 catch (Exception)
                 {

@@ -1541,7 +1541,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models
                 if (destinationFormat != current.Format)
                     current = new IppFormatConvertedBitmap(current, destinationFormat);
             }
-            else if (ColorProfileSource.GetICCProfile(destinationColorContext, true).ColorSpace == IccColorSpaceType.ICC_SPACE_RGB)
+            else if (ColorProfileSource.GetICCProfile(destinationColorContext, true).ColorSpace == System.Colorimetry.ColorSpaceSignature.rgbData)
             {
                 current = new ColorSpaceConvertedBitmap(current, dng_space_sRGB.Instance, ColorProfileSource.GetICCProfile(destinationColorContext, true), destinationFormat, false);
             }

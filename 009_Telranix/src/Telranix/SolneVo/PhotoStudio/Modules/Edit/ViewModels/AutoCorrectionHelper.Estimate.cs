@@ -100,9 +100,12 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels
 
             if (fuse)
             {
-                var fused = ExposureFusion.Enfuse(color, -2.0, 2.0, AutoExposureFusionCount);
-                colorTarget = new IppMemoryBitmap(new IppImageBitmap(fused).EnsureFormat(PixelFormats.Rgba128Float));
-                fused.Dispose();
+                var exposures = new double[AutoExposureFusionCount];
+                for (int i = 0; i < exposures.Length; i++)
+                {
+                    exposures[i] = -2.0 + 4.0 * i / (exposures.Length - 1);
+                }
+                colorTarget = new IppMemoryBitmap(new ExposureFusionBitmap(color, exposures));
             }
             else
             {

@@ -689,7 +689,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 			{
 				System.Windows.Rect r = crop;
 				r.Scale(bitmapSource.PixelWidth, bitmapSource.PixelHeight);
-				CropHelper cropHelper = new CropHelper(bitmapSource.PixelWidth, bitmapSource.PixelHeight, rotation, r, applyObliqueCompensation: false);
+				CropHelper cropHelper = new CropHelper(bitmapSource.PixelWidth, bitmapSource.PixelHeight, rotation, r);
 				// A crop that collapses to zero width or height at any level makes the whole
 				// method return null. pyramid may then hold only the levels built so far, or none
 				// at all.
@@ -748,7 +748,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 				{
 					System.Windows.Rect r2 = crop;
 					r2.Scale(bitmapSource.PixelWidth, bitmapSource.PixelHeight);
-					CropHelper cropHelper2 = new CropHelper(bitmapSource.PixelWidth, bitmapSource.PixelHeight, rotation, r2, applyObliqueCompensation: false);
+					CropHelper cropHelper2 = new CropHelper(bitmapSource.PixelWidth, bitmapSource.PixelHeight, rotation, r2);
 					if (cropHelper2.CropRectInTransformedBoundsCoordinates.Width == 0 || cropHelper2.CropRectInTransformedBoundsCoordinates.Height == 0)
 					{
 						return null;

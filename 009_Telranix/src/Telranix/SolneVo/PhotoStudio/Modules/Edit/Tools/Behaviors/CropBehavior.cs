@@ -52,15 +52,15 @@ public class CropBehavior : EditToolBehavior
     {
         _aspectRatios = new ObservableCollection<AspectRatioViewModel>();
         _handleHelper = new HandleHelper();
-        _handleHelper.AddPointHandle(CropHelper.CropHandle.TopLeft, new Point(0.0, 0.0), new Vector(-1.0, -1.0));
-        _handleHelper.AddPointHandle(CropHelper.CropHandle.TopRight, new Point(1.0, 0.0), new Vector(1.0, -1.0));
-        _handleHelper.AddPointHandle(CropHelper.CropHandle.BottomLeft, new Point(0.0, 1.0), new Vector(-1.0, 1.0));
-        _handleHelper.AddPointHandle(CropHelper.CropHandle.BottomRight, new Point(1.0, 1.0), new Vector(1.0, 1.0));
-        _handleHelper.AddLineHandle(CropHelper.CropHandle.Top, topLeft: new Point(0.0, 0.0), bottomRight: new Point(1.0, 0.0), new Vector(0.0, -1.0));
-        _handleHelper.AddLineHandle(CropHelper.CropHandle.Left, topLeft: new Point(0.0, 0.0), bottomRight: new Point(0.0, 1.0), new Vector(-1.0, 0.0));
-        _handleHelper.AddLineHandle(CropHelper.CropHandle.Right, topLeft: new Point(1.0, 0.0), bottomRight: new Point(1.0, 1.0), new Vector(1.0, 0.0));
-        _handleHelper.AddLineHandle(CropHelper.CropHandle.Bottom, topLeft: new Point(0.0, 1.0), bottomRight: new Point(1.0, 1.0), new Vector(0.0, 1.0));
-        _handleHelper.AddAreaHandle(CropHelper.CropHandle.Inside, new Rect(0.0, 0.0, 1.0, 1.0));
+        _handleHelper.AddPointHandle(CropHelper.CropHandle.TopLeft, new Point(0.0, 0.0), new Vector(-1.0, -1.0), 0.0, 11.0);
+        _handleHelper.AddPointHandle(CropHelper.CropHandle.TopRight, new Point(1.0, 0.0), new Vector(1.0, -1.0), 0.0, 11.0);
+        _handleHelper.AddPointHandle(CropHelper.CropHandle.BottomLeft, new Point(0.0, 1.0), new Vector(-1.0, 1.0), 0.0, 11.0);
+        _handleHelper.AddPointHandle(CropHelper.CropHandle.BottomRight, new Point(1.0, 1.0), new Vector(1.0, 1.0), 0.0, 11.0);
+        _handleHelper.AddLineHandle(CropHelper.CropHandle.Top, new Point(0.0, 0.0), new Point(1.0, 0.0), new Vector(0.0, -1.0), 0.0, 11.0);
+        _handleHelper.AddLineHandle(CropHelper.CropHandle.Left, new Point(0.0, 0.0), new Point(0.0, 1.0), new Vector(-1.0, 0.0), 0.0, 11.0);
+        _handleHelper.AddLineHandle(CropHelper.CropHandle.Right, new Point(1.0, 0.0), new Point(1.0, 1.0), new Vector(1.0, 0.0), 0.0, 11.0);
+        _handleHelper.AddLineHandle(CropHelper.CropHandle.Bottom, new Point(0.0, 1.0), new Point(1.0, 1.0), new Vector(0.0, 1.0), 0.0, 11.0);
+        _handleHelper.AddAreaHandle(CropHelper.CropHandle.InsideRect, new Rect(0.0, 0.0, 1.0, 1.0));
         _okCommand = new RelayCommand(Ok, CanOk);
         _cancelCommand = new RelayCommand(Cancel);
     }
@@ -221,7 +221,7 @@ public class CropBehavior : EditToolBehavior
         }
         // The fitted size is clamped again for the current angle, so a rotated frame stays inside
         // the image.
-        cropHelper.CropRect = cropHelper.ConstrainCropRect(cropHelper.ImageRect.Constrain(constrainedSize, outside), cropHelper.CropAngle, isZooming: true);
+        cropHelper.CropRect = cropHelper.ConstrainCropRect(cropHelper.ImageRect.Constrain(constrainedSize, outside), cropHelper.CropAngle, true);
         cropHelper.Constrained = true;
     }
 
@@ -262,7 +262,7 @@ public class CropBehavior : EditToolBehavior
         };
         BitmapSource renderChain = RenderingEngine.BuildRenderChain(renderer.CropImage, renderer.CropImageScale, settings, options);
         // Every bitmap in the chain is frozen so the tiled cache can read it off the UI thread.
-        renderChain.GetHierarchy(inner: true).ForEach(delegate (BitmapSource im)
+        renderChain.GetHierarchy(true).ForEach(delegate (BitmapSource im)
         {
             im.Freeze();
         });
@@ -405,7 +405,7 @@ public class CropBehavior : EditToolBehavior
         if (obj != null && obj is CropHelper.CropHandle)
         {
             Telranix.SolneVo.Imaging.Crop.CropHelper.CropHandle cropHandle = (_dragHandle = (CropHelper.CropHandle)obj);
-            if (cropHandle == CropHelper.CropHandle.Inside)
+            if (cropHandle == CropHelper.CropHandle.InsideRect)
             {
                 cropHelper.BeginDragging();
                 Artboard.Cursor = ToolCursors.Grabbing;
@@ -417,7 +417,7 @@ public class CropBehavior : EditToolBehavior
         }
         else if (obj == null)
         {
-            _dragHandle = CropHelper.CropHandle.Center;
+            _dragHandle = CropHelper.CropHandle.OutsideRect;
             cropHelper.BeginDragging();
         }
         return base.OnButtonDown(pointerPosition);
@@ -432,7 +432,7 @@ public class CropBehavior : EditToolBehavior
             cropHelper.Straighten(dragStartPosition, dragEndPosition);
             IsStraightening = false;
         }
-        // The guard matters because straightening and Center drags may not have begun a helper
+        // The guard matters because straightening and rotation drags may not have begun a helper
         // drag.
         if (cropHelper.IsDragging)
         {
@@ -466,11 +466,11 @@ public class CropBehavior : EditToolBehavior
         }
         // Any other handle, including TopLeft through Bottom, resizes along that handle's
         // direction.
-        if (_dragHandle == CropHelper.CropHandle.Inside)
+        if (_dragHandle == CropHelper.CropHandle.InsideRect)
         {
             cropHelper.Move(dragStartPosition, dragCurrentPosition);
         }
-        else if (_dragHandle == CropHelper.CropHandle.Center)
+        else if (_dragHandle == CropHelper.CropHandle.OutsideRect)
         {
             cropHelper.Rotate(dragStartPosition, dragCurrentPosition);
         }
@@ -517,7 +517,7 @@ public class CropBehavior : EditToolBehavior
         if (obj != null && obj is CropHelper.CropHandle)
         {
             CropHelper.CropHandle cropHandle = (CropHelper.CropHandle)obj;
-            if (cropHandle == CropHelper.CropHandle.Inside)
+            if (cropHandle == CropHelper.CropHandle.InsideRect)
             {
                 return ToolCursors.Grab;
             }

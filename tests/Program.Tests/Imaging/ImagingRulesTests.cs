@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Text;
+using Telranix.SolneVo.Imaging;
+using Telranix.SolneVo.Imaging.BitmapSources;
+using Telranix.SolneVo.Imaging.Crop;
+using Telranix.SolneVo.Imaging.Xmp;
+using Xunit;
+
+namespace Program.Tests.Imaging
+{
+    // Colour management, LUTs, metadata and crop ratios: the rules of the imaging engine that run
+    // on plain values.
+    public class ImagingRulesTests
+    {
+        [Fact]
+        public void ProPhotoWhiteStaysWhiteInSrgbAndSrgbGammaRoundTrips()
+        {
+            // Raw rendering converts ProPhoto to sRGB through the PCS; both spaces are scaled to
+            // the D50 white, so white must come out white.
+            dng_vector white = dng_matrices.ProPhotoRGBToSRGB * new dng_vector_3(1, 1, 1);
+            dng_vector red = dng_matrices.ProPhotoRGBToSRGB * (dng_matrices.SRGBToProPhotoRGB * new dng_vector_3(1, 0, 0));
+
+            Assert.Equal(new[] { 1.0, 1.0, 1.0 }, new[] { white[0], white[1], white[2] }, (a, b) => Math.Abs(a - b) < 1e-6);
+            Assert.Equal(new[] { 1.0, 0.0, 0.0 }, new[] { red[0], red[1], red[2] }, (a, b) => Math.Abs(a - b) < 1e-6);
+            Assert.Equal(0.7354, dng_space_sRGB.Instance.GammaEncode(0.5), 4);
+            Assert.Equal(0.5, dng_space_sRGB.Instance.GammaDecode(dng_space_sRGB.Instance.GammaEncode(0.5)), 9);
+        }
+
+        private static Lut3D Cube(string text) => Lut3D.Parse(new MemoryStream(Encoding.ASCII.GetBytes(text)));
+
+        [Fact]
+        public void CubeFileGivesTitleSizeAndEntriesInFileOrder()
+        {
+            Lut3D lut = Cube("# comment\nTITLE \"Warm\"\nDOMAIN_MIN 0 0 0\nLUT_3D_SIZE 2\n\n" +
+                             "0 0 0\n1 0 0\n0 1 0\n1 1 0\n0 0 1\n1 0 1\n0 1 1\n0.5 0.25 1e-1\n");
+
+            Assert.Equal("Warm", lut.Title);
+            Assert.Equal(2, lut.Size);
+            Assert.Equal(new[] { 0.5f, 0.25f, 0.1f }, lut.Data[21..]);
+            Assert.False(lut.IsBlackAndWhite);
+        }
+
+        [Fact]
+        public void CubeFileWithoutA3DSizeIsRefused()
+        {
+            Assert.Throws<NotSupportedException>(() => Cube("LUT_1D_SIZE 2\n0 0 0\n1 1 1\n"));
+            Assert.Throws<InvalidDataException>(() => Cube("TITLE \"x\"\n0 0 0\n"));
+        }
+
+        [Fact]
+        public void IccClutIsTurnedToRedFastestOrder()
+        {
+            // An ICC CLUT varies its first (red) input slowest: entry (r=1, g=0, b=0) is the 5th.
+            byte[] clut = new byte[8 * 3];
+            clut[4 * 3] = 255;
+            var lut = new Lut3D();
+
+            lut.InitFromClut(2, clut, false);
+
+            Assert.Equal(1f, lut.Data[1 * 3]);
+            Assert.Equal(0f, lut.Data[4 * 3]);
+        }
+
+        [Fact]
+        public void ExifValuesParseFromTheirStoredForms()
+        {
+            // EXIF dates put colons in the date, and a broken one gives the minimum date, not an
+            // exception; WIC packs a rational as denominator (high word) and numerator (low word).
+            Assert.Equal("2020-01-02T03:04:05", new XmpDate("2020:01:02 03:04:05").GetValue());
+            Assert.Equal("0001-01-01T00:00:00", new XmpDate("2020:01:xx 03:04:05").GetValue());
+            Rational rational = new XmpRational(0x0000000A00000003UL).Value;
+            Assert.Equal((3, 10), (rational.Numerator, rational.Denominator));
+        }
+
+        [Fact]
+        public void CropRatiosAreNamedFromTheStringTableOrTheirAspect()
+        {
+            // The edit module's ratio list shows these names; an auto-named ratio follows Swap.
+            var ratio = new AppCropRatio(new Rational(16, 9));
+
+            Assert.Equal("Unconstrained", new CropRatio().Name);
+            Assert.Equal("16:9", ratio.Name);
+            ratio.Swap(true);
+            Assert.Equal("9:16", ratio.Name);
+        }
+    }
+}
