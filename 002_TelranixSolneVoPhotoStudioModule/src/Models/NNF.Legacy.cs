@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using System.Windows.Media.Imaging;
 using Telranix.SolneVo.Imaging;
 using Telranix.SolneVo.Imaging.BitmapSources;
 

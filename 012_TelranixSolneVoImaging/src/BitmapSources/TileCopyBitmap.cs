@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Media;
 using System.Windows;
@@ -135,6 +136,36 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             }
         }
         
+        /// <summary>
+        /// Copies sourceRect of a buffer into the tiles with its top-left corner at
+        /// (destinationX, destinationY); the tiles it reaches are first created from the source.
+        /// </summary>
+        public unsafe void WritePixels(Int32Rect sourceRect, IntPtr sourceBuffer, int sourceStride, int destinationX, int destinationY)
+        {
+            Int32Rect destinationRect = new Int32Rect(destinationX, destinationY, sourceRect.Width, sourceRect.Height);
+            EnsureTiles(destinationRect);
+            int bytesPerPixel = Format.BitsPerPixel / 8;
+            GetTiles(destinationRect, out int startX, out int startY, out int endX, out int endY);
+            for (int ty = startY; ty <= endY; ty++)
+            {
+                for (int tx = startX; tx <= endX; tx++)
+                {
+                    Int32Rect tileRect = GetTileRect(tx, ty);
+                    Int32Rect part = tileRect.Intersect(destinationRect);
+                    if (!part.HasArea)
+                        continue;
+                    IppImage tile = _tiles[tx, ty]!;
+                    int rowBytes = part.Width * bytesPerPixel;
+                    for (int row = 0; row < part.Height; row++)
+                    {
+                        byte* src = (byte*)sourceBuffer + (sourceRect.Y + part.Y - destinationY + row) * sourceStride + (sourceRect.X + part.X - destinationX) * bytesPerPixel;
+                        byte* dst = (byte*)tile.DangerousGetHandle() + (part.Y - tileRect.Y + row) * tile.Stride + (part.X - tileRect.X) * bytesPerPixel;
+                        Buffer.MemoryCopy(src, dst, rowBytes, rowBytes);
+                    }
+                }
+            }
+        }
+
         protected override void DisposeManagedResources()
         {
             // Nulling the array makes any later tile access throw.

@@ -14,6 +14,22 @@ namespace Telranix.SolneVo.Imaging.Memory
         private FileMapView _view;
 
         /// <summary>
+        /// A buffer in an unnamed section of the paging file, mapped whole; the row bytes are
+        /// rounded up to the alignment as in AlignedMemoryBuffer.
+        /// </summary>
+        public MemorySectionBuffer(int pixelWidth, int pixelHeight, int bytesPerPixel, int alignment)
+        {
+            int stride = (pixelWidth * bytesPerPixel + alignment - 1) / alignment * alignment;
+            int bufferSize = stride * pixelHeight;
+            _mappedFile = MemoryMappedFile.Create(null, (ulong)bufferSize);
+            _view = _mappedFile.MapView(0, (ulong)bufferSize);
+            _buffer = _view.SafeFileMapViewHandle.DangerousGetHandle();
+            _memoryPressure = bufferSize;
+            GC.AddMemoryPressure(_memoryPressure);
+            Initialize(_buffer, bufferSize, stride);
+        }
+
+        /// <summary>
         /// Returns the raw mapping handle without adding a reference. It is only valid while this
         /// buffer has not been disposed.
         /// </summary>

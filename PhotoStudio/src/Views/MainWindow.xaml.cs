@@ -1,4 +1,5 @@
 using System.Windows;
+using Telranix.SolneVo.Controls;
 using Telranix.SolneVo.PhotoStudio.Shell.ViewModels;
 
 namespace Telranix.SolneVo.PhotoStudio.Shell.Views
@@ -9,6 +10,9 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.Views
         {
             InitializeComponent();
             DataContext = viewModel;
+            // Items dragged from the modules' lists (images, graphics, texts) drop through the
+            // window's content.
+            DragAndDropManager.SetRootVisual(Root);
         }
     }
 }

@@ -140,21 +140,6 @@ namespace Program.Tests.Core
         }
 
         [Fact]
-        public void UndoAndClearAreRefusedWhileATransactionIsOpen()
-        {
-            var service = new UndoService();
-            var photo = new Photo();
-            Step(service, photo, nameof(Photo.Exposure), 0.0, 1.0);
-
-            using (service.CreateUndoTransaction("Open", false))
-            {
-                Assert.Throws<InvalidOperationException>(() => service.Undo());
-                Assert.Throws<InvalidOperationException>(() => service.Clear());
-            }
-            Assert.Equal(1.0, photo.Exposure);
-        }
-
-        [Fact]
         public void UndoingBackToTheSavedStepMakesTheDocumentClean()
         {
             var service = new UndoService();

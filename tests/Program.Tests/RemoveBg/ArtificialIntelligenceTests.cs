@@ -55,15 +55,23 @@ namespace Program.Tests.RemoveBg
             Assert.Same(_web, Chosen());
         }
 
+        // Answers in place of the server and notes the request before the client disposes it.
         private sealed class RecordingHandler : HttpMessageHandler
         {
-            public HttpRequestMessage Request;
+            public HttpMethod Method;
+            public string Path;
+            public string Boundary;
+            public string PartName;
             public byte[] Upload;
 
             protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             {
-                Request = request;
-                Upload = await ((MultipartFormDataContent)request.Content).Single().ReadAsByteArrayAsync();
+                var content = (MultipartFormDataContent)request.Content;
+                Method = request.Method;
+                Path = request.RequestUri.AbsolutePath;
+                Boundary = content.Headers.ContentType.Parameters.Single(p => p.Name == "boundary").Value.Trim('"');
+                PartName = content.Single().Headers.ContentDisposition.Name.Trim('"');
+                Upload = await content.Single().ReadAsByteArrayAsync();
                 return new HttpResponseMessage(HttpStatusCode.OK) { Content = new ByteArrayContent(new byte[] { 7, 8, 9 }) };
             }
         }
@@ -71,17 +79,16 @@ namespace Program.Tests.RemoveBg
         [Fact]
         public async Task TheWebApiPostsThePhotoAsTheImagePart()
         {
-            // The client is built as the module registers it; the handler answers in place of the server.
+            // The client as the module registers it, on its default base address.
             var handler = new RecordingHandler();
             var api = RestService.For<ISolnevoWebApi>(new HttpClient(handler) { BaseAddress = new Uri(new ArtificialIntelligenceSettings().WebApiBaseAddress) });
 
             var answer = await api.RemoveBackgroundAsync(new MemoryStream(new byte[] { 1, 2, 3 }));
 
-            Assert.Equal(HttpMethod.Post, handler.Request.Method);
-            Assert.Equal("/removebg", handler.Request.RequestUri.AbsolutePath);
-            var content = (MultipartFormDataContent)handler.Request.Content;
-            Assert.Equal("----MyGreatBoundary", content.Headers.ContentType.Parameters.Single(p => p.Name == "boundary").Value.Trim('"'));
-            Assert.Equal("image", content.Single().Headers.ContentDisposition.Name.Trim('"'));
+            Assert.Equal(HttpMethod.Post, handler.Method);
+            Assert.Equal("/removebg", handler.Path);
+            Assert.Equal("----MyGreatBoundary", handler.Boundary);
+            Assert.Equal("image", handler.PartName);
             Assert.Equal(new byte[] { 1, 2, 3 }, handler.Upload);
             Assert.Equal(new byte[] { 7, 8, 9 }, await answer.ReadAsByteArrayAsync());
         }

@@ -6,14 +6,13 @@ using Xunit;
 
 namespace Program.Tests.RemoveBg
 {
-    // Undo of the background settings: each change stored through ImageSettingsService becomes a
-    // history step of RemoveBgUndoService, kept by HistoryService; undo and redo put the step's
-    // settings back into the settings storage.
+    // Undo of the background settings: RemoveBgUndoService keeps its steps in HistoryService, and
+    // undo, redo and reset put a step's settings back into the settings storage.
     public class UndoTests
     {
-        // The settings of the open image, as the registered in-memory storage keeps them. Its own
-        // defaults come from ImageSettings' constructor, which starts on a WPF colour that cannot
-        // load here, so this one hands out blur defaults built without it.
+        // The settings of the open image. The registered in-memory storage makes its defaults with
+        // ImageSettings' constructor, which starts on a WPF colour that cannot load here, so this
+        // one hands out blur defaults made without it.
         private sealed class SettingsStorage : ISettingsStorage<ImageSettings>
         {
             private ImageSettings _settings;
@@ -23,6 +22,13 @@ namespace Program.Tests.RemoveBg
             public void Store(ImageSettings settings) => _settings = settings;
 
             public ImageSettings SetDefault() => _settings = Settings(new BackgroundBlurSettings());
+        }
+
+        // The service's own listeners record new steps; they also read the artboard's WPF mask,
+        // which cannot load here, so the events it publishes go to fresh events nobody listens to.
+        private sealed class Unheard : IEventAggregator
+        {
+            public TEventType GetEvent<TEventType>() where TEventType : EventBase, new() => new TEventType();
         }
 
         private static ImageSettings Settings(IBackgroundSettings background)
@@ -35,50 +41,49 @@ namespace Program.Tests.RemoveBg
         }
 
         private readonly SettingsStorage _storage = new SettingsStorage();
-        private readonly ImageSettingsService _settingsService;
+        private readonly HistoryService<ImageHistoryItem> _history = new HistoryService<ImageHistoryItem>();
         private readonly RemoveBgUndoService _undo;
 
-        // Three changes of background kind, so each one is a step of its own.
         private readonly ImageSettings _preset = Settings(new BackgroundImageSettings { ImagePath = "black_01.jpg", Type = BackgroundImageType.PredefinedImage });
         private readonly ImageSettings _userImage = Settings(new BackgroundImageSettings { ImagePath = "mine.jpg", Type = BackgroundImageType.UserDefinedImage });
         private readonly ImageSettings _blur = Settings(new BackgroundBlurSettings { BlurPercent = 40 });
 
         public UndoTests()
         {
-            var events = new EventAggregator();
-            _settingsService = new ImageSettingsService(events, _storage);
-            _undo = new RemoveBgUndoService(events, new HistoryService<ImageHistoryItem>(), new InMemoryArtBoardImageStorage(), _storage);
+            _undo = new RemoveBgUndoService(new Unheard(), _history, new InMemoryArtBoardImageStorage(), _storage);
+
+            // Three background changes, all undone: the history as the service leaves it then.
+            _history.AddRedoItem(new ImageSettingsHistoryItem { Settings = _blur });
+            _history.AddRedoItem(new ImageSettingsHistoryItem { Settings = _userImage });
+            _history.AddRedoItem(new ImageSettingsHistoryItem { Settings = _preset });
         }
 
         [Fact]
-        public void UndoAndRedoWalkTheStoredChanges()
+        public void RedoAndUndoWalkTheSteps()
         {
-            _settingsService.Store(_preset);
-            _settingsService.Store(_userImage);
-
-            _undo.Undo();
-            Assert.Same(_preset, _storage.Get());
-            // The first step goes back to the defaults.
-            _undo.Undo();
-            Assert.IsType<BackgroundBlurSettings>(_storage.Get().Background);
-            Assert.False(_undo.CanUndo);
-
             _undo.Redo();
+            _undo.Redo();
+            Assert.Same(_userImage, _storage.Get());
+
+            _undo.Undo();
             Assert.Same(_preset, _storage.Get());
-            Assert.True(_undo.CanRedo);
+            // Before the first step stand the defaults.
+            _undo.Undo();
+            Assert.Equal(0, Assert.IsType<BackgroundBlurSettings>(_storage.Get().Background).BlurPercent);
+            Assert.False(_undo.CanUndo);
         }
 
         [Fact]
-        public void RedoAfterResetReplaysTheChangesInTheirOrder()
+        public void RedoAfterResetReplaysTheStepsInTheirOrder()
         {
-            _settingsService.Store(_preset);
-            _settingsService.Store(_userImage);
-            _settingsService.Store(_blur);
+            _undo.Redo();
+            _undo.Redo();
+            _undo.Redo();
+            Assert.Same(_blur, _storage.Get());
 
             // The document's Reset: back to the defaults, every step left to redo.
             _undo.Reset();
-            Assert.IsType<BackgroundBlurSettings>(_storage.Get().Background);
-            Assert.Equal(0, ((BackgroundBlurSettings)_storage.Get().Background).BlurPercent);
+            Assert.Equal(0, Assert.IsType<BackgroundBlurSettings>(_storage.Get().Background).BlurPercent);
 
             _undo.Redo();
             Assert.Same(_preset, _storage.Get());
@@ -91,15 +96,13 @@ namespace Program.Tests.RemoveBg
         [Fact]
         public void ResetOfTheHistoryLeavesNothingToRedo()
         {
-            // A new photo resets the history: no redo step of the old photo may survive.
-            var history = new HistoryService<ImageHistoryItem>();
-            history.AddUndoItem(new ImageSettingsHistoryItem());
-            history.AddRedoItem(new ImageSettingsHistoryItem());
+            // A new photo resets the history: no step of the old photo may be redone.
+            _history.AddUndoItem(new ImageSettingsHistoryItem());
 
-            history.Reset();
+            _history.Reset();
 
-            Assert.False(history.CanUndo);
-            Assert.False(history.CanRedo);
+            Assert.False(_history.CanUndo);
+            Assert.False(_history.CanRedo);
         }
     }
 }
