@@ -51,7 +51,7 @@ namespace Telranix.SolneVo.Imaging.AI
                 }
                 ModelImage.GetInputSize(imageInput.Value, (width + 7) / 8 * 8, (height + 7) / 8 * 8, out int modelWidth, out int modelHeight);
 
-                float[] planes = ModelImage.ReadRgb(image, imageStride, width, height, false, modelWidth, modelHeight);
+                float[] planes = ModelImage.ReadRgb(image, imageStride, 3, width, height, false, modelWidth, modelHeight);
                 float[] mask = new float[modelWidth * modelHeight];
                 for (int y = 0; y < modelHeight; y++)
                 {
@@ -93,8 +93,8 @@ namespace Telranix.SolneVo.Imaging.AI
                         channels[c] = ModelImage.Resize(channel, outWidth, outHeight, width, height);
                     }
 
-                    int imageBpp = ModelImage.BytesPerPixel(imageStride, width);
-                    int outputBpp = ModelImage.BytesPerPixel(outputStride, width);
+                    const int imageBpp = 3;
+                    const int outputBpp = 3;
                     for (int y = 0; y < height; y++)
                     {
                         byte* src = (byte*)image + (long)y * imageStride;

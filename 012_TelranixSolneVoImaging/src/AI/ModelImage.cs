@@ -26,8 +26,9 @@ namespace Telranix.SolneVo.Imaging.AI
         }
 
         /// <summary>
-        /// Bytes per pixel of a row: rows are padded by less than a pixel per pixel, so the
-        /// integer ratio of stride and width gives it (1 to 4).
+        /// Bytes per pixel guessed from a row: the integer ratio of stride and width (1 to 4). Rows
+        /// padded to 64 bytes make narrow images ambiguous, so a caller that knows its layout
+        /// passes it instead.
         /// </summary>
         internal static int BytesPerPixel(int stride, int width)
         {
@@ -49,9 +50,8 @@ namespace Telranix.SolneVo.Imaging.AI
         /// Planar RGB (3 x height x width) in 0..1, resampled to width x height. For 3-byte pixels
         /// bgr tells the byte order; 4-byte pixels are BGRA; 1-byte pixels are gray.
         /// </summary>
-        internal static unsafe float[] ReadRgb(IntPtr buffer, int stride, int sourceWidth, int sourceHeight, bool bgr, int width, int height)
+        internal static unsafe float[] ReadRgb(IntPtr buffer, int stride, int bpp, int sourceWidth, int sourceHeight, bool bgr, int width, int height)
         {
-            int bpp = BytesPerPixel(stride, sourceWidth);
             bool reversed = bpp == 4 || (bpp == 3 && bgr);
             float[] planes = new float[3 * width * height];
             int plane = width * height;

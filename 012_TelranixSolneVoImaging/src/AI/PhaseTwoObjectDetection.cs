@@ -118,14 +118,16 @@ namespace Telranix.SolneVo.Imaging.AI
                     Array.Copy(maskValues, i * maskPlane, plane, 0, maskPlane);
                     mask = ModelImage.Resize(plane, maskWidth, maskHeight, width, height);
                 }
+                // Logits are positive inside, probabilities above one half; a mask whose values
+                // all lie in 0..1 is read as probabilities, any other as logits.
+                bool logits = hasMask && mask.Any(v => v > 1f || v < 0f);
                 for (int y = 0; y < height; y++)
                 {
                     byte* row = (byte*)masks[i] + (long)y * maskStride;
                     for (int x = 0; x < width; x++)
                     {
-                        // Logits are positive inside, probabilities above one half.
                         float v = mask[y * width + x];
-                        bool inside = hasMask && (v > 1f || v < 0f ? v > 0f : v > 0.5f);
+                        bool inside = hasMask && (logits ? v > 0f : v > 0.5f);
                         row[x] = inside ? byte.MaxValue : (byte)0;
                     }
                 }

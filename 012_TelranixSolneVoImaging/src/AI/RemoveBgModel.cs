@@ -30,7 +30,7 @@ namespace Telranix.SolneVo.Imaging.AI
             var input = _session.InputMetadata.First();
             ModelImage.GetInputSize(input.Value, width, height, out int modelWidth, out int modelHeight);
 
-            float[] planes = ModelImage.ReadRgb(src, srcStride, width, height, true, modelWidth, modelHeight);
+            float[] planes = ModelImage.ReadRgb(src, srcStride, ModelImage.BytesPerPixel(srcStride, width), width, height, true, modelWidth, modelHeight);
             ModelImage.NormalizeImageNet(planes);
             var tensor = new DenseTensor<float>(planes, new[] { 1, 3, modelHeight, modelWidth });
 

@@ -37,7 +37,7 @@ namespace Telranix.SolneVo.Imaging.AI
             var input = _session.InputMetadata.First();
             ModelImage.GetInputSize(input.Value, width, height, out int modelWidth, out int modelHeight);
 
-            float[] planes = ModelImage.ReadRgb(src, srcStride, width, height, false, modelWidth, modelHeight);
+            float[] planes = ModelImage.ReadRgb(src, srcStride, ModelImage.BytesPerPixel(srcStride, width), width, height, false, modelWidth, modelHeight);
             ModelImage.NormalizeImageNet(planes);
             var tensor = new DenseTensor<float>(planes, new[] { 1, 3, modelHeight, modelWidth });
 
@@ -52,6 +52,8 @@ namespace Telranix.SolneVo.Imaging.AI
                 float[] values = output.ToArray();
                 int classes = values.Length / plane;
                 sky = new float[plane];
+                // A single plane whose values all lie in 0..1 is read as probabilities, any other as logits.
+                bool logits = classes < 2 && values.Take(plane).Any(v => v < 0f || v > 1f);
                 for (int i = 0; i < plane; i++)
                 {
                     if (classes >= 2)
@@ -62,7 +64,7 @@ namespace Telranix.SolneVo.Imaging.AI
                     else
                     {
                         float v = values[i];
-                        sky[i] = v >= 0f && v <= 1f ? v : 1f / (1f + (float)System.Math.Exp(-v));
+                        sky[i] = logits ? 1f / (1f + (float)System.Math.Exp(-v)) : v;
                     }
                 }
             }
@@ -70,7 +72,7 @@ namespace Telranix.SolneVo.Imaging.AI
             sky = ModelImage.Resize(sky, outWidth, outHeight, width, height);
             if (postProcessing == PostProcessing.Refine)
             {
-                float[] guide = ModelImage.ReadRgb(src, srcStride, width, height, false, width, height);
+                float[] guide = ModelImage.ReadRgb(src, srcStride, ModelImage.BytesPerPixel(srcStride, width), width, height, false, width, height);
                 float[] gray = new float[width * height];
                 for (int i = 0; i < gray.Length; i++)
                 {
