@@ -5,7 +5,7 @@ using Telranix.SolneVo.PhotoStudio;
 using Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Properties;
 using Xunit;
 
-namespace Program.Tests.SkyReplacement
+namespace Program.Tests.Sky
 {
     // What the module ships in Modules/SkyReplacement/: its module.def, and the built-in skies the
     // sky library reads from Assets/Skies/<priority>_<group>/.

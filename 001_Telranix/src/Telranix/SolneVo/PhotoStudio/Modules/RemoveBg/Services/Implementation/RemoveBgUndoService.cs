@@ -179,8 +179,12 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
         }
         public void Reset()
         {
-            // Moves every undo entry, and then the current one, onto the redo stack, then returns
-            // to the default state.
+            // Moves the current entry, and then every undo entry, onto the redo stack, so redo
+            // replays the steps in their order; then returns to the default state.
+            if (_item != null)
+            {
+                _imageHistoryService.AddRedoItem(_item);
+            }
             do
             {
                 ImageHistoryItem undoneItem = _imageHistoryService.Undo();
@@ -190,10 +194,6 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
                 }
             }
             while (CanUndo);
-            if (_item != null)
-            {
-                _imageHistoryService.AddRedoItem(_item);
-            }
             _item = null;
             ApplyHistoryItemState(_item);
         }
