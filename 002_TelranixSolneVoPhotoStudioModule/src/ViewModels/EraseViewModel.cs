@@ -532,7 +532,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 		public SelectableObjectCollection FilterObjects(SelectableObjectCollection allObjects, byte binThreshold = 0)
 		{
 			var accessories = allObjects.Where(o => Models.ObjectDetection.IsAccessory(o.ObjectType));
-			var persons = allObjects.Where(o => !Models.ObjectDetection.IsAccessory(o.ObjectType) && o.ObjectType != Telranix.SolneVo.Imaging.DetectedObjectType.Undefined);
+			// Persons are left out here: they are in people already, merged or disposed.
+			var persons = allObjects.Where(o => !Models.ObjectDetection.IsAccessory(o.ObjectType) && o.ObjectType != Telranix.SolneVo.Imaging.DetectedObjectType.Person && o.ObjectType != Telranix.SolneVo.Imaging.DetectedObjectType.Undefined);
 			var people = new SelectableObjectCollection();
 			people.AddRange(allObjects.Where(o => o.ObjectType == Telranix.SolneVo.Imaging.DetectedObjectType.Person));
 			var remainder = new SelectableObjectCollection();
@@ -566,8 +567,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 					remainder.Add(accessory);
 				}
 			}
-			// The order of the result is merged people first, then non-accessory objects with a
-			// defined type, then unmatched accessories.
+			// The order of the result is merged people first, then the other non-accessory objects
+			// with a defined type, then unmatched accessories.
 			people.AddRange(persons);
 			people.AddRange(remainder);
 			return people;

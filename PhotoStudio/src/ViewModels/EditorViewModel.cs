@@ -1,15 +1,20 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
+using System.Windows.Input;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;
 using Telranix.SolneVo.DesignSurface.Models;
 using Telranix.SolneVo.DesignSurface.Views;
 using Telranix.SolneVo.Documents;
+using Telranix.SolneVo.Documents.Commands;
 using Telranix.SolneVo.PhotoStudio.Core;
 using Telranix.SolneVo.PhotoStudio.Core.AggregationEvents;
 using Telranix.SolneVo.PhotoStudio.Core.Constants;
+using Telranix.SolneVo.PhotoStudio.Core.Enums;
 using Telranix.SolneVo.PhotoStudio.Core.Models;
+using Telranix.SolneVo.PhotoStudio.Core.ViewModels;
 using Telranix.SolneVo.PhotoStudio.Core.Views;
 
 namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
@@ -25,13 +30,16 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
         private readonly IEventAggregator _eventAggregator;
         private readonly IDocumentService _documentService;
         private readonly IViewService _viewService;
+        private readonly CommandService _commandService;
+        private readonly List<CommandBinding> _commandBindings = new List<CommandBinding>();
         private IModuleDefinition _module;
         private SceneCommand _undo;
         private SceneCommand _redo;
 
         public EditorViewModel(IEnumerable<IModuleDefinition> modules, IRegionManager regionManager, IEventAggregator eventAggregator,
-            IDocumentService documentService, IViewService viewService)
+            IDocumentService documentService, IViewService viewService, ICommandService commandService)
         {
+            _commandService = (CommandService)commandService;
             _modules = modules.ToList();
             _regionManager = regionManager;
             _eventAggregator = eventAggregator;
@@ -55,9 +63,28 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
             var names = navigationContext.Parameters.GetValue<ModuleViewNames>(ViewNavigationParameters.ModuleViewNames);
             var path = navigationContext.Parameters.GetValue<string>(ViewNavigationParameters.ImagePath);
             _module = _modules.First(m => m.IsActive);
+            BindModuleCommands();
             _regionManager.RequestNavigate(RegionNames.EditViewImageNavigator, names.ImageNavigatorView);
             _regionManager.RequestNavigate(RegionNames.EditViewFeatureToolbar, names.ToolbarView);
             _regionManager.RequestNavigate(RegionNames.EditViewArtboard, names.ArtboardView, _ => OpenPhoto(path));
+        }
+
+        /// <summary>
+        /// The module's routed commands (zoom, before/after, rotate, flip...) reach the command
+        /// targets its view registered with the command service.
+        /// </summary>
+        private void BindModuleCommands()
+        {
+            var window = Application.Current.MainWindow;
+            foreach (var command in _module.AllCommands)
+            {
+                string name = command.Name;
+                var binding = new CommandBinding(command,
+                    (s, e) => _commandService.Execute(name, e.Parameter),
+                    (s, e) => e.CanExecute = _commandService.CanExecute(name, e.Parameter));
+                window.CommandBindings.Add(binding);
+                _commandBindings.Add(binding);
+            }
         }
 
         private void OpenPhoto(string path)
@@ -111,11 +138,36 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
         /// </summary>
         private void Export()
         {
-            (_viewService.ActiveView as PhotoStudioView)?.ViewModel.ExportWithLastSettingsAsync();
+            var viewModel = (_viewService.ActiveView as PhotoStudioView)?.ViewModel;
+            if (viewModel == null || !viewModel.ExportSettings.QueryThumbnail())
+            {
+                return;
+            }
+            // The export size is taken from the photo, as an export dialog would set it.
+            viewModel.ExportSettings.SetImageSize();
+            viewModel.Exported -= OnExported;
+            viewModel.Exported += OnExported;
+            viewModel.ExportWithLastSettingsAsync();
+        }
+
+        private void OnExported(object sender, ExportCompletedEventArgs e)
+        {
+            if (e.Cancelled)
+            {
+                return;
+            }
+            _eventAggregator.GetEvent<InformationDialogRequestedEvent>().Publish(new InformationDialogRequestedPayload
+            {
+                Severity = e.Error == null ? ContentDialogSeverity.Success : ContentDialogSeverity.Error,
+                Title = "Export",
+                Message = e.Error == null ? e.FileName : e.Error.Message
+            });
         }
 
         private void GoHome()
         {
+            _commandBindings.ForEach(b => Application.Current.MainWindow.CommandBindings.Remove(b));
+            _commandBindings.Clear();
             _undo?.Dispose();
             _redo?.Dispose();
             _undo = _redo = null;

@@ -1499,7 +1499,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models
 
             if (options.RenderIntent != RenderIntent.Crop && settings.Vignetting.AffectsRender)
             {
-                current = new VignettedBitmap(current.EnsureFormat(PixelFormats.Rgba128Float), settings.Vignetting.Amount, settings.Vignetting.MidPoint, settings.Vignetting.Feather, 0);
+                current = new VignettedBitmap(current.EnsureFormat(PixelFormats.Rgba128Float), settings.Vignetting.Amount, settings.Vignetting.MidPoint, settings.Vignetting.Feather, CodePath.SSE);
             }
 
             if (options.RenderIntent != RenderIntent.Crop && settings.Frame.AffectsRender)

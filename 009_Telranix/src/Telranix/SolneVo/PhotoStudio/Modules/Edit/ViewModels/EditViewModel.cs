@@ -735,7 +735,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels
                 }
                 if (!settings.Adjustment.Highlights.IsZero())
                 {
-                    editInfo.Add("Edit", "Sub-Highlights", "Highlights", (int)System.Math.Round(settings.Adjustment.Highlights * 100.0));
+                    editInfo.Add("Edit", "Sub-Adjustments", "Highlights", (int)System.Math.Round(settings.Adjustment.Highlights * 100.0));
                 }
                 if (!settings.Adjustment.Contrast.IsZero())
                 {
