@@ -37,6 +37,9 @@ internal class AdjustmentsViewModel : SettingsViewModelBase, INavigationAware
         // BindIfReady runs before tab selection; SelectInitialTab is called again once a
         // background mask is created.
         BindIfReady();
+        // The background tab starts selected, so its view is shown at once; SelectInitialTab may
+        // move to the selection tab after it.
+        TabNavigate(ViewNames.BackgroundView);
         SelectInitialTab();
     }
 

@@ -186,6 +186,8 @@ namespace RemoveBgViewModels
             // primary mask has masked pixels. Otherwise the secondary image is shown as is, with
             // only the watermark added.
             _isProcessed = !_imageProcessor.HasSingleColor(payload.GetSecondary()) && _imageProcessor.HasMaskedPixels(payload.GetPrimary());
+            // The brush paints on the selection overlay, so each new mask starts a fresh one.
+            OnResetImage();
 
             if (_isProcessed)
             {

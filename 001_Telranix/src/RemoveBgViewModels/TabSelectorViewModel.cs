@@ -24,6 +24,9 @@ namespace RemoveBgViewModels
             _regionManager = regionManager;
 
             eventAggregator.GetEvent<BitmapEvent>().Subscribe(OnPreviewLoad, ThreadOption.UIThread);
+            // The colour tab starts selected, so its view is shown at once; setting the flag
+            // again later does not navigate.
+            NavigateToView(ViewNames.ColorView);
         }
         
 

@@ -115,4 +115,13 @@ public class RemoveBackgroundDocument : PhotoStudioDocument
         // The passed container is not forwarded; the undo service always receives null.
         _undoService.Undo(null);
     }
+
+    /// <summary>
+    ///     Goes to the state undone last; the base would redo on the document's own undo service,
+    ///     which never holds this module's steps
+    /// </summary>
+    public override void Redo(IUndoUnitContainer container = null)
+    {
+        _undoService.Redo(null);
+    }
 }
