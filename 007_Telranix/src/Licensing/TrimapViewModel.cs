@@ -250,14 +250,14 @@ internal class TrimapViewModel : SkyReplacementViewModelBase, INavigationAware
 		{
 			// The trimap tool is switched only when it is not already active, so repeated updates
 			// don't re-fire ActiveToolChanged.
-			if (_toolManager.ActiveTool != _toolManager.FindTool(Type.GetTypeFromHandle(MetadataResolver.GetTypeHandle(33554475))))
+			if (_toolManager.ActiveTool != _toolManager.FindTool(typeof(Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Tools.TrimapTool)))
 			{
-				_toolManager.ActiveTool = _toolManager.FindTool(Type.GetTypeFromHandle(MetadataResolver.GetTypeHandle(33554475)));
+				_toolManager.ActiveTool = _toolManager.FindTool(typeof(Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Tools.TrimapTool));
 			}
 		}
-		else if (_toolManager.ActiveTool == _toolManager.FindTool(Type.GetTypeFromHandle(MetadataResolver.GetTypeHandle(33554475))))
+		else if (_toolManager.ActiveTool == _toolManager.FindTool(typeof(Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Tools.TrimapTool)))
 		{
-			_toolManager.ActiveTool = _toolManager.FindTool(Type.GetTypeFromHandle(MetadataResolver.GetTypeHandle(33554474)));
+			_toolManager.ActiveTool = _toolManager.FindTool(typeof(PanTool));
 		}
 	}
 }

@@ -30,7 +30,8 @@ namespace Telranix.SolneVo.Imaging.AI
         }
 
         /// <summary>
-        /// Segments src (8-bit RGB, or BGRA for 4-byte pixels) into the 8-bit mask: 255 is sky.
+        /// Segments src (8-bit RGB, or BGRA for 4-byte pixels) into the 8-bit foreground mask the
+        /// sky module reads as alpha: 0 is sky, 255 foreground.
         /// </summary>
         public void Segment(IntPtr src, int srcStride, int width, int height, IntPtr mask, int maskStride, PostProcessing postProcessing)
         {
@@ -79,6 +80,10 @@ namespace Telranix.SolneVo.Imaging.AI
                     gray[i] = 0.299f * guide[i] + 0.587f * guide[gray.Length + i] + 0.114f * guide[2 * gray.Length + i];
                 }
                 sky = GuidedFilter(gray, sky, width, height, System.Math.Max(2, System.Math.Min(width, height) / 64), 1e-3f);
+            }
+            for (int i = 0; i < sky.Length; i++)
+            {
+                sky[i] = 1f - sky[i];
             }
             ModelImage.WriteMask(sky, width, height, mask, maskStride);
         }

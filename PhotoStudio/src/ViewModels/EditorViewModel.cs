@@ -180,7 +180,11 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
             _regionManager.RequestNavigate(RegionNames.MainWindowContent, ViewNames.HomeView);
         }
 
-        public bool IsNavigationTarget(NavigationContext navigationContext) => false;
+        /// <summary>
+        /// One editor serves every photo: its regions keep each module's views, which are reused
+        /// for the module's next photo instead of standing twice on the same artboard.
+        /// </summary>
+        public bool IsNavigationTarget(NavigationContext navigationContext) => true;
 
         public void OnNavigatedFrom(NavigationContext navigationContext)
         {

@@ -76,8 +76,9 @@ namespace Program.Tests.Imaging
             using (var sky = new SkyReplacement(_dir.FullName))
                 sky.Segment(Pin(image), 8 * 3, 8, 8, Pin(mask), 8, SkyReplacement.PostProcessing.Refine);
 
-            Assert.All(mask.Take(32), v => Assert.True(v > 230, $"sky {v}"));
-            Assert.All(mask.Skip(32), v => Assert.True(v < 25, $"ground {v}"));
+            // The mask is the foreground's alpha: sky 0, ground 255.
+            Assert.All(mask.Take(32), v => Assert.True(v < 25, $"sky {v}"));
+            Assert.All(mask.Skip(32), v => Assert.True(v > 230, $"ground {v}"));
         }
 
         private void InpaintingModel()

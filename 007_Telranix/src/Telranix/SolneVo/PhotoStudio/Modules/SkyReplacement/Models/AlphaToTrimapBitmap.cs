@@ -1,6 +1,8 @@
 using Telranix.SolneVo.Imaging;
 using Telranix.SolneVo.Imaging.BitmapSources;
+using System;
 using System.Threading;
+using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
@@ -76,5 +78,41 @@ public class AlphaToTrimapBitmap : CancellableChainedBitmap
             num3 += 1.0;
         }
         return array;
+    }
+
+    /// <summary>
+    /// Below the low threshold a pixel gets the sky label 0, at or above the high one the
+    /// foreground label 255, in between the unknown label 128; in band mode a band of _bandSize
+    /// around the edge is then set to unknown. Without this the trimap was the soft mask itself.
+    /// </summary>
+    protected unsafe override void CopyPixelsCore(Int32Rect sourceRect, IntPtr buffer, int bufferSize, int stride)
+    {
+        _token.ThrowIfCancellationRequested();
+        // Read with a border of twice the band so the morphology at the tile edge sees real
+        // neighbours.
+        using (var sourceMask = IppImage.Create(Source, sourceRect, (Int32Thickness)(_bandSize * 2), IppFormat.Format8u_C1, IppChannelOrder.IppC))
+        {
+            for (int j = 0; j < sourceRect.Height; j++)
+            {
+                var sourcePtr = (byte*)sourceMask[j];
+                var targetPtr = (byte*)(buffer + j * stride);
+                for (int i = 0; i < sourceRect.Width; i++)
+                {
+                    targetPtr[i] = sourcePtr[i] < _lowThreshold ? _notSkyReplacement : sourcePtr[i] >= _highThreshold ? _foregroundValue : _unknownValue;
+                }
+            }
+            if (_bandSize > 0)
+            {
+                using (var binary = sourceMask.Clone())
+                using (var gradient = sourceMask.Clone())
+                {
+                    // The morphological gradient of the binarised mask is nonzero only in a band
+                    // straddling the edge.
+                    IPP.CompareC_8u_C1R(sourceMask, sourceMask.Stride, _highThreshold, binary, binary.Stride, sourceMask.BoundsWithBorder, IppCmpOp.GreaterEq);
+                    IPP.MorphGradient_8u_C1R(binary, binary.Stride, gradient, gradient.Stride, gradient.BoundsWithBorder, CreateCircularMask(_bandSize), new Int32Size(_bandSize, _bandSize), IppiBorderType.Replicate, 0);
+                    IPP.Set_8u_C1MR(_unknownValue, buffer, stride, sourceRect.OffsetTo(0, 0), gradient, gradient.Stride);
+                }
+            }
+        }
     }
 }

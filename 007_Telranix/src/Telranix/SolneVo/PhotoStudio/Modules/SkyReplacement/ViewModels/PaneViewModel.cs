@@ -54,9 +54,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.ViewModels
 			: base(viewService, toolManager)
 		{
 			_regionManager = regionManager;
-			// Subscribes to the view model active at construction; later views are handled in
-			// ViewService_ActiveViewChanged.
-			ActiveViewModel.StateChanged += OnViewModelStateChanged;
+			// Subscribes to the view model active at construction, if any (the host opens the photo
+			// after this pane is built); later views are handled in ViewService_ActiveViewChanged.
+			ActiveViewModel?.StateChanged += OnViewModelStateChanged;
 		}
 
 		protected override void ViewLoaded()
