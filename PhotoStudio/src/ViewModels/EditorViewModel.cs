@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Input;
 using Prism.Commands;
 using Prism.Events;
+using Prism.Mvvm;
 using Prism.Regions;
 using Telranix.SolneVo.DesignSurface.Models;
 using Telranix.SolneVo.DesignSurface.Views;
@@ -23,7 +24,7 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
     /// The editor: the active module's navigator, toolbar and artboard views in their regions, and
     /// the photo opened as a document of the module's designer service.
     /// </summary>
-    public class EditorViewModel : INavigationAware
+    public class EditorViewModel : BindableBase, INavigationAware
     {
         private readonly IReadOnlyList<IModuleDefinition> _modules;
         private readonly IRegionManager _regionManager;
@@ -58,6 +59,17 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
         public DelegateCommand ExportCommand { get; }
         public DelegateCommand HomeCommand { get; }
 
+        private IReadOnlyList<RoutedUICommand> _moduleCommands;
+
+        /// <summary>
+        /// The active module's commands, shown as the editor's command bar.
+        /// </summary>
+        public IReadOnlyList<RoutedUICommand> ModuleCommands
+        {
+            get => _moduleCommands;
+            private set => SetProperty(ref _moduleCommands, value);
+        }
+
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
             var names = navigationContext.Parameters.GetValue<ModuleViewNames>(ViewNavigationParameters.ModuleViewNames);
@@ -85,6 +97,7 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
                 window.CommandBindings.Add(binding);
                 _commandBindings.Add(binding);
             }
+            ModuleCommands = _module.AllCommands.ToList();
         }
 
         private void OpenPhoto(string path)
