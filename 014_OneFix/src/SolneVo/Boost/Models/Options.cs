@@ -26,6 +26,12 @@ namespace SolneVo.Boost.Models
 		{
 			Directory.CreateDirectory(AppUtil.ConfigDirectory);
 			File.WriteAllText(FilePath, JsonConvert.SerializeObject(ApplicationSettings, Formatting.Indented));
+
+			// App.Main reads the language and the problem-report choice from the program settings.
+			if (!string.IsNullOrEmpty(ApplicationSettings.language))
+				global::OneFix.Properties.Settings.Default.Language = ApplicationSettings.language;
+			global::OneFix.Properties.Settings.Default.IsProblemReportsEnabled = ApplicationSettings.senProblemFeedback;
+			global::OneFix.Properties.Settings.Default.Save();
 		}
 
 		private static ApplicationSettings Load()
