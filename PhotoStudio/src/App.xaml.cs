@@ -3,6 +3,7 @@ using System.Windows;
 using Prism.Ioc;
 using Prism.Regions;
 using Prism.Unity;
+using Telranix.SolneVo.Core;
 using Telranix.SolneVo.PhotoStudio.Core.Constants;
 using Telranix.SolneVo.PhotoStudio.Shell.Views;
 
@@ -25,11 +26,22 @@ namespace Telranix.SolneVo.PhotoStudio.Shell
             ShellRegistrations.RegisterViews(container);
             ModuleLoader.Load(container, ModuleLoader.CreateModules());
 
+            var bugReportService = container.Resolve<IBugReportService>();
+            DispatcherUnhandledException += (sender, args) =>
+            {
+                bugReportService.ReportBug(args.Exception);
+                args.Handled = true;
+            };
+
             var window = container.Resolve<MainWindow>();
             RegionManager.SetRegionManager(window, container.Resolve<IRegionManager>());
             MainWindow = window;
             window.Show();
-            container.Resolve<IRegionManager>().RequestNavigate(RegionNames.MainWindowContent, ViewNames.HomeView);
+            container.Resolve<IRegionManager>().RequestNavigate(RegionNames.MainWindowContent, ViewNames.HomeView, result =>
+            {
+                if (result.Error != null)
+                    bugReportService.ReportBug(result.Error);
+            });
         }
     }
 }

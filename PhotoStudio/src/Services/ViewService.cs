@@ -66,11 +66,13 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.Services
             }
             _views.Remove(view);
             ViewClosed?.Invoke(this, new ViewEventArgs(view));
-            if (closeDocument && view is IDocumentView documentView && documentView.Document != null)
-            {
-                _documentService.CloseDocument(documentView.Document);
-            }
+            var document = closeDocument ? (view as IDocumentView)?.Document : null;
+            // The view is disposed first: disposing it still reads its document.
             view.Dispose();
+            if (document != null)
+            {
+                _documentService.CloseDocument(document);
+            }
         }
     }
 }

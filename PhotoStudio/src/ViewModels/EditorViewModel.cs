@@ -6,6 +6,7 @@ using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
+using Telranix.SolneVo.Core;
 using Telranix.SolneVo.DesignSurface.Models;
 using Telranix.SolneVo.DesignSurface.Views;
 using Telranix.SolneVo.Documents;
@@ -32,14 +33,16 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
         private readonly IDocumentService _documentService;
         private readonly IViewService _viewService;
         private readonly CommandService _commandService;
+        private readonly IBugReportService _bugReportService;
         private readonly List<CommandBinding> _commandBindings = new List<CommandBinding>();
         private IModuleDefinition _module;
         private SceneCommand _undo;
         private SceneCommand _redo;
 
         public EditorViewModel(IEnumerable<IModuleDefinition> modules, IRegionManager regionManager, IEventAggregator eventAggregator,
-            IDocumentService documentService, IViewService viewService, ICommandService commandService)
+            IDocumentService documentService, IViewService viewService, ICommandService commandService, IBugReportService bugReportService)
         {
+            _bugReportService = bugReportService;
             _commandService = (CommandService)commandService;
             _modules = modules.ToList();
             _regionManager = regionManager;
@@ -78,7 +81,14 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
             BindModuleCommands();
             _regionManager.RequestNavigate(RegionNames.EditViewImageNavigator, names.ImageNavigatorView);
             _regionManager.RequestNavigate(RegionNames.EditViewFeatureToolbar, names.ToolbarView);
-            _regionManager.RequestNavigate(RegionNames.EditViewArtboard, names.ArtboardView, _ => OpenPhoto(path));
+            _regionManager.RequestNavigate(RegionNames.EditViewArtboard, names.ArtboardView, result =>
+            {
+                // A failed navigation, or a photo that fails to open, comes back here with its error.
+                if (result.Error != null)
+                    _bugReportService.ReportBug(result.Error);
+                else if (result.Result == true)
+                    OpenPhoto(path);
+            });
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Prism.Commands;
 using Prism.Regions;
+using Telranix.SolneVo.Core;
 using Telranix.SolneVo.PhotoStudio.Core;
 using Telranix.SolneVo.PhotoStudio.Core.Constants;
 using Telranix.SolneVo.PhotoStudio.Core.Services;
@@ -16,9 +17,11 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
     {
         private readonly IRegionManager _regionManager;
         private readonly IFileDialogService _fileDialogService;
+        private readonly IBugReportService _bugReportService;
 
-        public HomeViewModel(IEnumerable<IModuleDefinition> modules, IRegionManager regionManager, IFileDialogService fileDialogService)
+        public HomeViewModel(IEnumerable<IModuleDefinition> modules, IRegionManager regionManager, IFileDialogService fileDialogService, IBugReportService bugReportService)
         {
+            _bugReportService = bugReportService;
             _regionManager = regionManager;
             _fileDialogService = fileDialogService;
             Modules = modules.Where(m => m.IsInstalled).OrderBy(m => m.Priority).ToList();
@@ -47,7 +50,11 @@ namespace Telranix.SolneVo.PhotoStudio.Shell.ViewModels
                 { ViewNavigationParameters.ModuleViewNames, module.ModuleViewNames },
                 { ViewNavigationParameters.ImagePath, path }
             };
-            _regionManager.RequestNavigate(RegionNames.MainWindowContent, ViewNames.EditorView, parameters);
+            _regionManager.RequestNavigate(RegionNames.MainWindowContent, ViewNames.EditorView, result =>
+            {
+                if (result.Error != null)
+                    _bugReportService.ReportBug(result.Error);
+            }, parameters);
         }
     }
 }
