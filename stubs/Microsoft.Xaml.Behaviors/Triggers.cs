@@ -13,14 +13,21 @@ namespace Microsoft.Xaml.Behaviors
     [ContentProperty("Actions")]
     public abstract class TriggerBase : Animatable, IAttachedObject
     {
+        // Held as a dependency property so the actions get this trigger as inheritance context
+        // and their bindings find the associated object's DataContext.
+        private static readonly DependencyPropertyKey ActionsPropertyKey =
+            DependencyProperty.RegisterReadOnly("Actions", typeof(TriggerActionCollection), typeof(TriggerBase), new FrameworkPropertyMetadata());
+
+        public static readonly DependencyProperty ActionsProperty = ActionsPropertyKey.DependencyProperty;
+
         private DependencyObject _associatedObject;
 
         internal TriggerBase()
         {
-            Actions = new TriggerActionCollection();
+            SetValue(ActionsPropertyKey, new TriggerActionCollection());
         }
 
-        public TriggerActionCollection Actions { get; }
+        public TriggerActionCollection Actions => (TriggerActionCollection)GetValue(ActionsProperty);
 
         protected DependencyObject AssociatedObject => _associatedObject;
 

@@ -22,8 +22,6 @@ namespace Licensing
 		/// </summary>
 		private int _selectedCategoryIndex = 1;
 
-		private string skyId;
-
 		public IEnumerable Skies => DataSource<SkyDataSource, SkyDataItem>.Items;
 
 		public int SelectedCategoryIndex
@@ -42,13 +40,15 @@ namespace Licensing
 		{
 			get
 			{
-				return skyId;
+				// Read from the settings, so an undo of a sky pick, which sets the settings back,
+				// shows in the list when the listener added in OnInitialized raises SkyId.
+				return Settings?.Sky.SkyId;
 			}
 			set
 			{
-				// Settings is pushed only when the value actually changed and Settings exists, so
-				// the initial copy from Settings in OnInitialized writes nothing back.
-				if (SetProperty(ref skyId, value, "SkyId") && Settings != null)
+				// Settings is pushed only when the value differs from it and Settings exists; the
+				// settings then raise SkyId through that listener.
+				if (Settings != null && Settings.Sky.SkyId != value)
 				{
 					Settings.Sky.SkyId = value;
 				}
@@ -73,7 +73,6 @@ namespace Licensing
 			// Listens for SkyId changes on the settings so the view stays in step when they change
 			// elsewhere.
 			AddPropertyListeners(Settings.Sky, null, "SkyId");
-			SkyId = Settings.Sky.SkyId;
 		}
 
 		protected override void OnUninitialized()

@@ -168,7 +168,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Drawers
                         if (dataItem is PropDataItem)
                         {
                             var data = dataItem as PropDataItem;
-                            var imageElement = destinationContainer.ViewModel.CreateSceneElement((SceneElement)destinationContainer, typeof(ImageElement), -1) as ImageElement;
+                            var imageElement = destinationContainer.ViewModel.CreateSceneElement((SceneElement)destinationContainer, typeof(ImageDocumentNode), -1) as ImageElement;
                             if (imageElement != null)
                             {
                                 imageElement.Width = realBounds.Width;

@@ -846,8 +846,8 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 			memoryImageDocumentNode2.Height = renderingEngine.Image.PixelHeight;
 			sceneEditTransaction.AddUndoUnit(new DocumentNodeCollectionChangeUndoUnit(this, pageDocumentNode, 0, null, memoryImageDocumentNode2));
 		}
-		// The transaction merges with the preceding undo units, so the template switch and the
-		// cleared selection are undone together.
+		// The cleared selection was recorded in this transaction, so the template switch and the
+		// cleared selection are undone together, as one step of their own.
 		sceneEditTransaction.Commit(mergeUndoUnitsWithPreceding: true);
 	}
 

@@ -22,15 +22,15 @@ namespace Telranix.SolneVo.Imaging.AI
         }
 
         /// <summary>
-        /// Segments the BGR(A) image src into the 8-bit mask dst of the same size: 255 is
-        /// subject, 0 background.
+        /// Segments src (8-bit RGB, or BGRA for 4-byte pixels) into the 8-bit mask dst of the same
+        /// size: 255 is subject, 0 background.
         /// </summary>
         public void Segment(IntPtr src, int srcStride, IntPtr dst, int dstStride, int width, int height)
         {
             var input = _session.InputMetadata.First();
             ModelImage.GetInputSize(input.Value, width, height, out int modelWidth, out int modelHeight);
 
-            float[] planes = ModelImage.ReadRgb(src, srcStride, ModelImage.BytesPerPixel(srcStride, width), width, height, true, modelWidth, modelHeight);
+            float[] planes = ModelImage.ReadRgb(src, srcStride, ModelImage.BytesPerPixel(srcStride, width), width, height, false, modelWidth, modelHeight);
             ModelImage.NormalizeImageNet(planes);
             var tensor = new DenseTensor<float>(planes, new[] { 1, 3, modelHeight, modelWidth });
 

@@ -1,3 +1,4 @@
+// Grants no licence: the licence is always None, the watermark always shows, activation always refuses.
 using System;
 using Telranix.SolneVo.PhotoStudio.Core.Services;
 

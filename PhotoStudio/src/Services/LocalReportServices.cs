@@ -1,6 +1,5 @@
-// Stand-ins for the product's outside services, which this repository does not hold: analytics
-// (ITelemetryService), bug reporting (IBugReportService) and the account service that makes the
-// store's checkout address (IUserManagementService). Reports are only recorded in a local log.
+// Local stand-in for the outside telemetry, bug-report and account services: reports go to
+// reports.log in the shared data folder; the account's checkout address points at this machine.
 using System;
 using System.IO;
 using System.Windows;

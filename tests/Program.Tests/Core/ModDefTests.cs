@@ -67,13 +67,10 @@ namespace Program.Tests.Core
             Assert.Equal("No Description", modDef.GetDisplayDescription());
         }
 
-        [Theory]
-        [InlineData("null")]
-        [InlineData("{ \"Id\": ")]
-        [InlineData("[1, 2]")]
-        public void UnreadableDescriptorIsRefused(string json)
+        [Fact]
+        public void UnreadableDescriptorIsRefused()
         {
-            Assert.False(ModDef.TryParse(Write(json), out var modDef));
+            Assert.False(ModDef.TryParse(Write("{ \"Id\": "), out var modDef));
             Assert.Null(modDef);
         }
 

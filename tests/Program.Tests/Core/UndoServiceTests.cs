@@ -13,6 +13,7 @@ namespace Program.Tests.Core
         {
             public double Exposure { get; set; }
             public string Name { get; set; }
+            public bool IsInEditMode { get; set; }
         }
 
         private static void Change(UndoService service, Photo photo, string key, object oldValue, object newValue)
@@ -20,12 +21,12 @@ namespace Program.Tests.Core
             service.Add(new PropertyChangeUndoUnit(photo, key, oldValue, newValue));
         }
 
-        private static void Step(UndoService service, Photo photo, string key, object oldValue, object newValue, bool hidden = false)
+        private static void Step(UndoService service, Photo photo, string key, object oldValue, object newValue, bool hidden = false, bool merge = false)
         {
             using (var transaction = service.CreateUndoTransaction(key, hidden))
             {
                 Change(service, photo, key, oldValue, newValue);
-                transaction.Commit();
+                transaction.Commit(merge);
             }
         }
 
@@ -137,6 +138,28 @@ namespace Program.Tests.Core
             Assert.Equal(1.0, photo.Exposure);
             Assert.Equal("auto", photo.Name);
             Assert.False(service.CanRedo);
+        }
+
+        [Fact]
+        public void TextEditCommittedWithMergeIsUndoneAlone()
+        {
+            // A text edit as the photomontage records it: after the user's step, entering edit
+            // mode (hidden), leaving it (hidden, merge) and the new text (merge).
+            var service = new UndoService();
+            var photo = new Photo { Name = "old" };
+            Step(service, photo, nameof(Photo.Exposure), 0.0, 1.0);
+            Step(service, photo, nameof(Photo.IsInEditMode), false, true, hidden: true);
+            Step(service, photo, nameof(Photo.IsInEditMode), true, false, hidden: true, merge: true);
+            Step(service, photo, nameof(Photo.Name), "old", "new", merge: true);
+
+            service.Undo();
+            Assert.Equal("old", photo.Name);
+            Assert.Equal(1.0, photo.Exposure);
+
+            service.Undo();
+            Assert.Equal(0.0, photo.Exposure);
+            Assert.False(photo.IsInEditMode);
+            Assert.False(service.CanUndo);
         }
 
         [Fact]

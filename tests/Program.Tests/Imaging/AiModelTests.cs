@@ -47,16 +47,17 @@ namespace Program.Tests.Imaging
         }
 
         [Fact]
-        public void RemoveBackgroundMaskFollowsTheRedChannelOfABgraImage()
+        public void RemoveBackgroundMaskFollowsTheRedChannelOfAnRgbImage()
         {
             // The model (4x4) hands back its input; the mask is its red plane, stretched to 0..255
-            // and resized to the 8x8 image. Left half red subject, right half blue background.
+            // and resized to the 8x8 image. CutoutHelper passes the photo's Rgb24 pixels: left
+            // half red subject, right half blue background.
             IdentityModel(RemoveBgModel.ModelFileName, 1, 3, 4, 4);
-            byte[] image = Image(8, 8, 4, (x, y) => x < 4 ? new byte[] { 0, 0, 255, 255 } : new byte[] { 255, 0, 0, 255 });
+            byte[] image = Image(8, 8, 3, (x, y) => x < 4 ? new byte[] { 255, 0, 0 } : new byte[] { 0, 0, 255 });
             var mask = new byte[8 * 8];
 
             using (var model = new RemoveBgModel(_dir.FullName))
-                model.Segment(Pin(image), 8 * 4, Pin(mask), 8, 8, 8);
+                model.Segment(Pin(image), 8 * 3, Pin(mask), 8, 8, 8);
 
             for (int y = 0; y < 8; y++)
             {
@@ -139,7 +140,7 @@ namespace Program.Tests.Imaging
         {
             // The erase tool passes IppImage crops, whose rows are padded to 64 bytes: a 44 pixel
             // wide RGB crop (at the image edge) has a stride of 192, not 132. Pixels outside the
-            // hole must come through unchanged. (Fails: ModelImage.BytesPerPixel takes 192 / 44 = 4.)
+            // hole must come through unchanged.
             InpaintingModel();
             byte[] image = Image(64, 8, 3, (x, y) => new byte[] { (byte)x, 100, 200 });
             var hole = new byte[64 * 8];
@@ -186,7 +187,7 @@ namespace Program.Tests.Imaging
         public void ObjectDetectionReadsAMaskOfLogitsAsLogitsThroughout()
         {
             // A mask holding logits (values outside 0..1) is inside wherever its logit is positive,
-            // also where a logit happens to lie in 0..0.5. (Fails: the kind is chosen per pixel.)
+            // also where a logit happens to lie in 0..0.5.
             var detection = new PhaseTwoObjectDetection(ObjectDetectionModel());
             var mask = new byte[4];
 

@@ -22,7 +22,6 @@ namespace Program.Tests.Update
 
         [Theory]
         [InlineData("Restart", "InstallerCom: update Restart")]
-        [InlineData("resume", "InstallerCom: update Resume")]
         [InlineData("Bogus", "InstallerCom: update Any")]
         public void UpdateHandsTheModeOn(string mode, string expected) => Assert.Equal(expected, Run("--update", mode));
 

@@ -10,7 +10,9 @@ namespace Telranix.SolneVo.Core.Undo
         void Cancel();
         void Commit();
         /// <summary>
-        /// Commits into the preceding step of the undo stack, so both are undone together.
+        /// Inside an open transaction the units join the units before them there, as any commit's
+        /// do; at the top they are a step of their own. A closed step is a finished action and is
+        /// never extended, so one Undo takes back one action.
         /// </summary>
         void Commit(bool mergeWithPreceding);
     }

@@ -188,7 +188,7 @@ public class UndoService : IUndoService
         UndoStackChanged?.Invoke(this, new UndoStackChangedEventArgs(UndoStackChangeType.NodeAdded, container));
     }
 
-    private void EndContainer(UndoUnitContainer container, bool commit, bool mergeWithPreceding = false)
+    private void EndContainer(UndoUnitContainer container, bool commit)
     {
         if (_openContainers.Count == 0)
             throw new InvalidOperationException(InternalErrorStringTable.CannotEndWithoutOpenUndoContainer);
@@ -213,10 +213,6 @@ public class UndoService : IUndoService
         {
             _openContainers.Peek().Add(container);
         }
-        else if (mergeWithPreceding && Peek(_undoStack) is UndoUnitContainer preceding)
-        {
-            preceding.Units.Add(container);
-        }
         else
         {
             PushUndo(container);
@@ -238,7 +234,7 @@ public class UndoService : IUndoService
 
         public void Commit() => End(true);
 
-        public void Commit(bool mergeWithPreceding) => End(true, mergeWithPreceding);
+        public void Commit(bool mergeWithPreceding) => End(true);
 
         public void Cancel() => End(false);
 
@@ -248,12 +244,12 @@ public class UndoService : IUndoService
                 Cancel();
         }
 
-        private void End(bool commit, bool mergeWithPreceding = false)
+        private void End(bool commit)
         {
             var container = _container;
             _container = null;
             if (container != null)
-                _service.EndContainer(container, commit, mergeWithPreceding);
+                _service.EndContainer(container, commit);
         }
     }
 }

@@ -65,13 +65,16 @@ public class EventRouter : IEventRouter
     public bool IsSpaceDown => Keyboard.IsKeyDown(Key.Space);
 
     /// <summary>
-    /// The behavior below is suspended while the new one is on top.
+    /// The behavior below is suspended while the new one is on top. A behavior pushed while the
+    /// button is down takes over the press in progress.
     /// </summary>
     public void PushBehavior(ToolBehaviorBase behavior)
     {
         ActiveBehavior?.Suspend();
         _behaviors.Push(behavior);
         behavior.Attach();
+        if (IsButtonDown)
+            behavior.HandleLeftButtonDown(_dragStartPosition, _clickCount);
     }
 
     /// <summary>

@@ -19,6 +19,8 @@ public abstract class SceneView : DocumentView
 		: base(viewModel.Document)
 	{
 		ViewModel = viewModel;
+		// The module commands reach their view through the view model.
+		viewModel.DefaultView = this;
 	}
 
 	#region Public properties

@@ -400,14 +400,15 @@ public class SkyReplacementView : PhotoStudioView
 	}
 
 	/// <summary>
-	/// When no tool is active, the brush tool is picked: the trimap tool, the module's brush.
+	/// When no tool is active, the pan tool is picked, as the selection tab's UpdateActiveTool
+	/// picks outside selection editing; that tab sets the trimap tool itself while editing.
 	/// </summary>
 	private void EnsureActiveTool()
 	{
 		ToolManager toolManager = ViewModel?.DesignerContext?.ToolManager;
 		if (toolManager.ActiveTool == null)
 		{
-			toolManager.ActiveTool = toolManager.FindTool(typeof(TrimapTool));
+			toolManager.ActiveTool = toolManager.FindTool(typeof(global::Licensing.PanTool));
 		}
 	}
 

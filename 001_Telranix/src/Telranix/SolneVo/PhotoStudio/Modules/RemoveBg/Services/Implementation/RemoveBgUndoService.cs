@@ -225,7 +225,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
             var eventAggregator = _eventAggregator.GetEvent<WriteableBitmapEvent>();
             
             var payload = new WriteableBitmapPayload();
-            payload.SetBitmap(historyItem.Mask);
+            payload.SetBitmap(historyItem.Mask?.Clone());
             eventAggregator.Publish(payload);
         }
         
