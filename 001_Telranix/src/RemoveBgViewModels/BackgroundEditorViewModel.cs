@@ -31,9 +31,9 @@ namespace RemoveBgViewModels
             ImageProcessor = imageProcessor;
 
             eventAggregator.GetEvent<BitmapEvent>().Subscribe(PreviewLoadHandle, ThreadOption.UIThread);
-            // Runs off the UI thread so resizing the stored images does not block construction;
+            // Queued on the UI dispatcher so it runs after derived constructors have finished;
             // any exception is rethrown from the continuation.
-            Task.Run(GetImageSources).Await(exception => throw exception);
+            Application.Current.Dispatcher.InvokeAsync(GetImageSources).Task.Await(exception => throw exception);
         }
 
 
