@@ -33,6 +33,7 @@ internal class BackgroundPickerViewModel : BackgroundEditorViewModel
     private string _selectedImage;
     private int _selectedCategoryIndex;
     private string _selectedCategory;
+    private readonly object _applyMaskLock = new object();
 
     public BackgroundPickerViewModel(IImageSettingsService imageSettingsService, IEventAggregator eventAggregator,
         IArtBoardImageStorage artBoardImageStorage, IImageProcessor imageProcessor, IFileDialogService fileWorker,
@@ -121,7 +122,8 @@ internal class BackgroundPickerViewModel : BackgroundEditorViewModel
     {
         // Only items still Processing are composited; marking each Completed stops a later pass
         // from redoing it or compositing onto an already composited thumbnail.
-        foreach (var _dataItem in Images.Where(x => x.State == DataItemState.Processing).Cast<DataItem>())
+        lock (_applyMaskLock)
+        foreach (var _dataItem in Images.ToList().Where(x => x.State == DataItemState.Processing).Cast<DataItem>())
         {
             //Lets find out what is the background thumbnail...
             var thumbnailImage = _dataItem is MyBackgroundDataItem
