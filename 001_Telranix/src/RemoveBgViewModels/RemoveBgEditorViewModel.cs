@@ -195,6 +195,7 @@ namespace RemoveBgViewModels
             }
             else
             {
+                IsLoading++;
                 await UpdateImageWithCurrentSettings(payload.GetSecondary(), payload.GetSecondary());
             }
 
@@ -233,8 +234,11 @@ namespace RemoveBgViewModels
 
             var mask = artboardImage?.Mask;
 
-            artboardImage.UserDefinedMask = null;
-            _artBoardImageStorage.Store(artboardImage);
+            if (artboardImage != null)
+            {
+                artboardImage.UserDefinedMask = null;
+                _artBoardImageStorage.Store(artboardImage);
+            }
             
             var selectionColor = _imageProcessor.CreateBitmapWithColorPalette(ImageWidth, ImageHeight);
             // When a mask was produced, the selection overlay takes its alpha from that mask.
