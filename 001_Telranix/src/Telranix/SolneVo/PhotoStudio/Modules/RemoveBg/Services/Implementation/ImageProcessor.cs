@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -215,8 +216,8 @@ public class ImageProcessor : IImageProcessor
     {
         // Lock and AddDirtyRect are needed so WPF sees the direct buffer write.
         source.Lock();
-        // Sets the first byte of each row to 255 over the bitmap bounds, using a single-channel
-        // copy routine on the back buffer.
+        // Sets every byte over the bitmap bounds to 255, using a single-channel routine on the back
+        // buffer: each pixel of the one-byte palette bitmap becomes index 255 (foreground).
         IPP.Set_8u_C1R(255, source.BackBuffer, source.BackBufferStride, source.Bounds());
         source.AddDirtyRect(source.Bounds());
         source.Unlock();
@@ -399,13 +400,24 @@ public class ImageProcessor : IImageProcessor
 
     private BitmapSource ConvertBitmapToBitmapSource(br.Bitmap source)
     {
-        // The HBITMAP created here is never released.
-        return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-            source.GetHbitmap(),
-            IntPtr.Zero,
-            Int32Rect.Empty,
-            BitmapSizeOptions.FromEmptyOptions());
+        // The HBITMAP created here is released once the bitmap source has been made.
+        var hBitmap = source.GetHbitmap();
+        try
+        {
+            return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+                hBitmap,
+                IntPtr.Zero,
+                Int32Rect.Empty,
+                BitmapSizeOptions.FromEmptyOptions());
+        }
+        finally
+        {
+            DeleteObject(hBitmap);
+        }
     }
+
+    [DllImport("gdi32.dll")]
+    private static extern bool DeleteObject(IntPtr hObject);
 
     public BitmapSource Copy(BitmapSource source)
     {
