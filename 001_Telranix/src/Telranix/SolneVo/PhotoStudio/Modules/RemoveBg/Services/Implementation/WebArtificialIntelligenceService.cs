@@ -41,7 +41,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
         using (HttpContent content = _solnevoWebApi.RemoveBackgroundAsync(stream).GetAwaiter().GetResult())
           using (var ms = new MemoryStream(content.ReadAsByteArrayAsync().GetAwaiter().GetResult()))
             using (var resizedBitmap = new ResizedBitmap(ms.ConvertToBitmapImageSafe(), mask.Size()))
+            {
+              mask.Dispose();
               mask = new IppMemoryBitmap(resizedBitmap);
+            }
       }
 
       // Frozen so the mask can be shared across threads.
