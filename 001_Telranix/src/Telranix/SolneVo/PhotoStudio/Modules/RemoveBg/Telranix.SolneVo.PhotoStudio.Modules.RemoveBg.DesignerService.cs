@@ -82,9 +82,16 @@ public class DesignerService : DesignerServiceBase
 		// in the background; the document is never filled in synchronously.
 		Task.Run(delegate
 		{
-			BitmapSource source = _fileService.ReadImage(fileName);
-			BitmapSource thumbnail = null;
-			SetImage(source, thumbnail, fileName, metadata);
+			try
+			{
+				BitmapSource source = _fileService.ReadImage(fileName);
+				BitmapSource thumbnail = null;
+				SetImage(source, thumbnail, fileName, metadata);
+			}
+			catch (Exception)
+			{
+				_eventAggregator.GetEvent<LongRunningOperationFinishedEvent>().Publish(new LongRunningOperationFinishedPayload());
+			}
 		});
 		return new RemoveBackgroundDocument(base.DesignerContext, _artBoardImageStorage, _eventAggregator, _undoService, _imageSettingsService, fileName)
 		{
@@ -102,7 +109,14 @@ public class DesignerService : DesignerServiceBase
 		});
 		Task.Run(delegate
 		{
-			SetImage(source, thumb, fileName, metadata);
+			try
+			{
+				SetImage(source, thumb, fileName, metadata);
+			}
+			catch (Exception)
+			{
+				_eventAggregator.GetEvent<LongRunningOperationFinishedEvent>().Publish(new LongRunningOperationFinishedPayload());
+			}
 		});
 		return new RemoveBackgroundDocument(base.DesignerContext, _artBoardImageStorage, _eventAggregator, _undoService, _imageSettingsService, fileName)
 		{
@@ -152,7 +166,7 @@ public class DesignerService : DesignerServiceBase
 		// image during the AI call.
 		bitmapEvent.Publish(bitmapPayload);
 		// A blocking service call on the worker thread; if it throws, the finished event below is
-		// not published.
+		// skipped and the caller's catch publishes it instead.
 		artBoardImage.Mask = _artificialIntelligenceFactory.GetService().GetBackgroundImageMask(artBoardImage.Source);
 		_artBoardImageStorage.Store(artBoardImage);
 		BitmapPairEvent bitmapPairEvent = _eventAggregator.GetEvent<BitmapPairEvent>();
