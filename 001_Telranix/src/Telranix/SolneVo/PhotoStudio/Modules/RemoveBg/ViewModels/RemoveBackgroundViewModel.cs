@@ -168,7 +168,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.ViewModels
             {
                 var image = _artBoardImageStorage.Get();
                 bitmap = image?.Source;
-                bitmap.Freeze();
+                bitmap?.Freeze();
                 var thumb = image?.Thumbnail;
                 if (thumb != null)
                 {
@@ -184,7 +184,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.ViewModels
             {
                 // A new thumbnail is built only when the bitmap's pixel buffer can be read;
                 // otherwise thumbnail stays null.
-                if (bitmap.TryGetBuffer(out var _, out var _))
+                if (bitmap != null && bitmap.TryGetBuffer(out var _, out var _))
                 {
                     // If a buffer is available, create the thumbnail from the bitmap
                     ImageLength.Thumbnail.ComputeSize(bitmap.PixelWidth, bitmap.PixelHeight, out var thumbWidth, out var thumbHeight);
