@@ -176,6 +176,23 @@ public class SelectionAdorner : EraseToolAdorner<SelectionToolBehavior>
 		CreatePaths();
 		SelectedBrush = new SolidColorBrush(Color.FromArgb(32, byte.MaxValue, 0, 0));
 		base.ViewModel.Selection.Changed += OnSelectionChanged;
+		Loaded += OnLoaded;
+		Unloaded += OnUnloaded;
+	}
+
+	private void OnLoaded(object sender, RoutedEventArgs e)
+	{
+		base.ViewModel.Selection.Changed -= OnSelectionChanged;
+		base.ViewModel.Selection.Changed += OnSelectionChanged;
+		UpdateSelectionPath();
+	}
+
+	private void OnUnloaded(object sender, RoutedEventArgs e)
+	{
+		base.ViewModel.Selection.Changed -= OnSelectionChanged;
+		m_DashedPath.BeginAnimation(Shape.StrokeDashOffsetProperty, null);
+		m_SelectionPath.Visibility = Visibility.Hidden;
+		m_SelectionPath.Data = null;
 	}
 
 	private void OnSelectionChanged(SelectionModel selection, GeometrySelectionChangedEventArgs e)
