@@ -142,6 +142,10 @@ internal partial class CloneStampViewModel : LoadedUnloadedViewModel
 
     private void OnActiveToolChanged(object sender, ToolEventArgs e)
     {
+        if (cloneStampBehavior != null)
+        {
+            cloneStampBehavior.SelectSourceChanged -= OnSelectSourceChanged;
+        }
         cloneStampBehavior = ((toolManager.ActiveTool as CloneStampTool)?.DataContext as CloneStampBehavior);
         SyncFromBehavior(cloneStampBehavior);
     }
