@@ -19,14 +19,14 @@ namespace CloneStampViewModels
         private static readonly ImageInpainting Inpainting = new ImageInpainting(Path.Combine(DirectoryHelper.ModulesDirectory, "Erase", "Models"));
         public static async Task InpaintAsync(int width, int height, IppImage image, IppImage hole, IppMemoryBitmap output, bool blend, CancellationToken token = default)
         {
-            // The continuation swallows faults and cancellation from the run and resumes on the
-            // caller's synchronization context, so awaiting never throws.
+            // The continuation passes faults and cancellation from the run on to the caller and
+            // resumes on the caller's synchronization context.
             await Task.Factory.StartNew(() => {
                 // A token cancelled before the task starts skips the model run; once the run has
                 // begun it is not interrupted.
                 token.ThrowIfCancellationRequested();
                 Inpainting.Run(width, height, image.Buffer, image.Stride, hole.Buffer, hole.Stride, output.Buffer, output.Stride, blend);
-            }, token, TaskCreationOptions.LongRunning, Scheduler).ContinueWith(_ => { }, TaskScheduler.FromCurrentSynchronizationContext());
+            }, token, TaskCreationOptions.LongRunning, Scheduler).ContinueWith(t => t.GetAwaiter().GetResult(), TaskScheduler.FromCurrentSynchronizationContext());
         }
     }
 }
