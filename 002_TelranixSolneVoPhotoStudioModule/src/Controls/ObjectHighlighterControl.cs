@@ -47,6 +47,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Controls
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
             base.OnRenderSizeChanged(sizeInfo);
+            UpdateTemplateSettings();
         }
 
         public override void OnApplyTemplate()
@@ -230,9 +231,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Controls
 
         private void UpdateTemplateSettings()
         {
-            // All three checks are needed: before templating there is nothing to update, and with
-            // no geometry the last settings are kept.
-            if (!isTemplateMissing && ellipse != null && Geometry != null)
+            // All checks are needed: before templating there is nothing to update, and with
+            // no geometry or before layout gives a size the last settings are kept.
+            if (!isTemplateMissing && ellipse != null && Geometry != null && ActualWidth > 0 && ActualHeight > 0)
             {
                 Point point = Geometry.Bounds.Center();
                 // The reference size is 928 by 608 scaled to the control; for a control larger
