@@ -244,12 +244,12 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 			newSource = new IppImage(halfWidth, halfHeight, src.Format, isRGB: src.IsRGB);
 			newMask   = new IppImage(halfWidth, halfHeight, mask.Format);
 
-			for(yDest = 0, y = 0; y < src.Height; y += 2, yDest++)
+			for(yDest = 0, y = 0; yDest < halfHeight; y += 2, yDest++)
 			{
 				Byte* pDest = (Byte*)newSource[yDest];
 				Byte* pDestAlpha = (Byte*)newMask[yDest];
 
-				for(x = 0, xDest = 0; x < src.Width; x += 2, xDest++)
+				for(x = 0, xDest = 0; xDest < halfWidth; x += 2, xDest++)
 				{
 					red = green = blue = masked = nul = sum = 0;
 
@@ -290,13 +290,14 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 					}
 
 					// When more than 75% of the in-image window is masked, or nothing unmasked
-					// remains, the output colour is set to black. Only the other branch clears the
-					// mask byte.
+					// remains, the output colour is set to black and the mask byte is set to 0xFF.
+					// The other branch clears the mask byte.
 					if((sum == 0) || (masked > 0.75 * nul))
 					{
 						pDest[0] = 0;
 						pDest[1] = 0;
 						pDest[2] = 0;
+						*pDestAlpha = 0xFF;
 					}
 					else
 					{
@@ -332,12 +333,12 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 			newSource = new IppImage(halfWidth, halfHeight, src.Format, isRGB: src.IsRGB);
 			newMask   = new IppImage(halfWidth, halfHeight, mask.Format);
 
-			for(yDest = 0, y = 0; y < src.Height; y += 2, yDest++)
+			for(yDest = 0, y = 0; yDest < halfHeight; y += 2, yDest++)
 			{
 				Byte* pDest = (Byte*)newSource[yDest];
 				Byte* pDestAlpha = (Byte*)newMask[yDest];
 
-				for(x = 0, xDest = 0; x < src.Width; x += 2, xDest++)
+				for(x = 0, xDest = 0; xDest < halfWidth; x += 2, xDest++)
 				{
 					red = green = blue = masked = nul = sum = 0;
 
