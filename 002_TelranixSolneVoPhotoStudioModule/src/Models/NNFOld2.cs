@@ -1477,7 +1477,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
             // The hole is filled once from the resized NNF to give a better starting image than
             // the plain upscale.
             InpaintHelper.ReconstructWeightedMean(initialNextLevelImage, nextLevelNNF._NNF, nextLevelImage, nextLevelOcclusion,
-                                          nextLevelOcclusionBounds, _patchRadius * 2, false, _trimPatch);
+                                          nextLevelOcclusionBounds, _patchRadius, false, _trimPatch);
 
             // The NNF must hold this filled image before Validate, so its distances reflect the
             // image the next Minimize will use.
@@ -2004,7 +2004,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
         }
 
 
-        public int OnionPeelInitialization(int nnIters = 10, bool debug = true)
+        public int OnionPeelInitialization(int nnIters = 10, bool debug = false)
         {
             // The setter re-selects the distance function, so each peel step ignores pixels still
             // inside the hole.
