@@ -166,7 +166,7 @@ public partial class NearestNeighborField
         // level.
         IPP.Resize_16u(nnf._scaledDistances, nnf._scaledDistances.Size, nnf._scaledDistances.Stride,
             _scaledDistances, _scaledDistances.Size, _scaledDistances.Stride, new Int32Point(0, 0), _scaledDistances.Size,
-            4, IppiInterpolationType.Nearest,
+            2, IppiInterpolationType.Nearest,
             1.0f / 3.0f, 1.0f / 3.0f, 3, IppiBorderType.Replicate);
         InitializeScaleDistances();
     }
@@ -185,27 +185,29 @@ public partial class NearestNeighborField
 
     /// <summary>
     /// Each of these overloads sums squared differences over the first three channels of each pixel
-    /// in a (2r+1)-square patch. The pointer advances by three per pixel, so it relies on the skip
-    /// values to realign at each row.
+    /// in a (2r+1)-square patch. The pointer steps over the fourth channel of each pixel, and the
+    /// skip values move it to the start of the next row.
     /// </summary>
     private unsafe uint DistRgb(ushort* a, ushort* b)
     {
-        uint dist = 0;
+        ulong dist = 0;
         for (int ya = 0; ya < _patchDiamater; ++ya)
         {
             for (int xa = 0; xa < _patchDiamater; ++xa)
             {
-                int diffR = (*a++) - (*b++);
-                int diffG = (*a++) - (*b++);
-                int diffB = (*a++) - (*b++);
-                dist += (uint)(diffR * diffR + diffG * diffG + diffB * diffB);
+                long diffR = (*a++) - (*b++);
+                long diffG = (*a++) - (*b++);
+                long diffB = (*a++) - (*b++);
+                a++;
+                b++;
+                dist += (ulong)(diffR * diffR + diffG * diffG + diffB * diffB);
             }
 
             a += _skipPels;
             b += _skip;
         }
 
-        return dist;
+        return (uint)Math.Min(dist, uint.MaxValue);
     }
 
     private unsafe uint DistRgb(byte* a, byte* b)
@@ -218,6 +220,8 @@ public partial class NearestNeighborField
                 int diffR = (*a++) - (*b++);
                 int diffG = (*a++) - (*b++);
                 int diffB = (*a++) - (*b++);
+                a++;
+                b++;
                 dist += (uint)(diffR * diffR + diffG * diffG + diffB * diffB);
             }
 
@@ -274,27 +278,29 @@ public partial class NearestNeighborField
     /// </summary>
     private unsafe uint DistRgb(ushort* a, ushort* b, uint maxDist)
     {
-        uint dist = 0;
+        ulong dist = 0;
         for (int ya = 0; ya < _patchDiamater; ++ya)
         {
             for (int xa = 0; xa < _patchDiamater; ++xa)
             {
-                int diffR = (*a++) - (*b++);
-                int diffG = (*a++) - (*b++);
-                int diffB = (*a++) - (*b++);
-                dist += (uint)(diffR * diffR + diffG * diffG + diffB * diffB);
+                long diffR = (*a++) - (*b++);
+                long diffG = (*a++) - (*b++);
+                long diffB = (*a++) - (*b++);
+                a++;
+                b++;
+                dist += (ulong)(diffR * diffR + diffG * diffG + diffB * diffB);
             }
 
             if (dist >= maxDist)
             {
-                return dist;
+                return (uint)Math.Min(dist, uint.MaxValue);
             }
 
             a += _skipPels;
             b += _skip;
         }
 
-        return dist;
+        return (uint)Math.Min(dist, uint.MaxValue);
     }
 
     private unsafe uint DistRgb(byte* a, byte* b, uint maxDist)
@@ -307,6 +313,8 @@ public partial class NearestNeighborField
                 int diffR = (*a++) - (*b++);
                 int diffG = (*a++) - (*b++);
                 int diffB = (*a++) - (*b++);
+                a++;
+                b++;
                 dist += (uint)(diffR * diffR + diffG * diffG + diffB * diffB);
             }
 
