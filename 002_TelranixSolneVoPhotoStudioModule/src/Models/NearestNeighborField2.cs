@@ -156,6 +156,8 @@ public partial class NearestNeighborField2
                 int diffR = (*a++) - (*b++);
                 int diffG = (*a++) - (*b++);
                 int diffB = (*a++) - (*b++);
+                a++;
+                b++;
                 dist += (uint)(diffR * diffR + diffG * diffG + diffB * diffB);
             }
 
