@@ -716,6 +716,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
                                             // full sums, which is why the partial-distance branch
                                             // above re-scores instead.
                                             int rcD = rc->D;
+                                            if (rcD == int.MaxValue)
+                                            {
+                                                rcD = Distance(x + diracBankX, y, rc->X, rc->Y);
+                                            }
 
                                             // Update the distance from the new guess (partial update)
                                             int inner = diracBankX;
@@ -783,6 +787,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
                                         if ((uint)rcY < _heightOffsets && !IsDilatedMasked(rcX, rcY))
                                         {
                                             int rcD = rc->D;
+                                            if (rcD == int.MaxValue)
+                                            {
+                                                rcD = Distance(x, y + diracBankY, rc->X, rc->Y);
+                                            }
 
                                             // Same incremental update as the horizontal case,
                                             // applied to the top and bottom rows of the patch.
