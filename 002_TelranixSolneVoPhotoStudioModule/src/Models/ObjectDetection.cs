@@ -340,6 +340,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 				float[] tpb = tensor_pred_boxes.ToArray();
 				tensor_pred_boxes = null;
 				float[] tps = tensor_pred_scores.ToArray();
+				session.Dispose();
 				bool isVertPhoto = (source.PixelHeight > source.PixelWidth);
 				IppImage[] outMask = new IppImage[MaxObjs];
 				IppImage[] objectClasses = new IppImage[MaxObjs];
@@ -562,14 +563,17 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 					timerPhase2.Tick += TimerPhase2_Tick;
 					timerPhase2.Start();
 				});
-				return PhaseOneObjectInfoDetection(frozenSource, threshold, true, default(CancellationToken));
+				return PhaseOneObjectInfoDetection(frozenSource, threshold, true, token);
 			}, token, TaskCreationOptions.LongRunning, scheduler).ContinueWith(delegate(Task<List<ObjectInfo>> antecedant)
 			{
 				// The continuation runs on the synchronization context that called DetectAsync.
 				// The timer is stopped before Completed fires so no progress arrives after
 				// completion.
-				timerPhase2.Tick -= TimerPhase2_Tick;
-				timerPhase2.Stop();
+				if (timerPhase2 != null)
+				{
+					timerPhase2.Tick -= TimerPhase2_Tick;
+					timerPhase2.Stop();
+				}
 
 				// Faults take precedence over cancellation. The exception is passed through as an
 				// AggregateException.
