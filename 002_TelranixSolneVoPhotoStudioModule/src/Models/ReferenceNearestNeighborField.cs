@@ -440,11 +440,11 @@ public partial class ReferenceNearestNeighborField : INearestNeighborField
     {
         ReferenceNearestNeighborField upscaled = new ReferenceNearestNeighborField(src, mask, radius, trimPatch);
         upscaled.Randomize();
-        int rangeX = src_m.Width - PatchSize + 1;
-        int rangeY = src_m.Height - PatchSize + 1;
-        int upRangeX = upscaled.src_m.Width - PatchSize + 1;
-        int upRangeY = upscaled.src_m.Height - PatchSize + 1;
-        int offset = radius;
+        int rangeX = trimPatch ? src_m.Width - PatchSize + 1 : src_m.Width;
+        int rangeY = trimPatch ? src_m.Height - PatchSize + 1 : src_m.Height;
+        int upRangeX = trimPatch ? upscaled.src_m.Width - PatchSize + 1 : upscaled.src_m.Width;
+        int upRangeY = trimPatch ? upscaled.src_m.Height - PatchSize + 1 : upscaled.src_m.Height;
+        int offset = trimPatch ? radius : 0;
         for (int i = 0; i < upRangeY; i++)
         {
             for (int j = 0; j < upRangeX; j++)
@@ -473,7 +473,7 @@ public partial class ReferenceNearestNeighborField : INearestNeighborField
                 int upX = upCenterX - offset;
                 int upY = upCenterY - offset;
                 // The doubled match may overrun the fine range, so it is clamped to a valid
-                // top-left.
+                // position.
                 int candidateX = Math.Max(0, Math.Min(upX, upRangeX - 1));
                 int candidateY = Math.Max(0, Math.Min(upY, upRangeY - 1));
                 if (!upscaled.IsHole(candidateX, candidateY))
