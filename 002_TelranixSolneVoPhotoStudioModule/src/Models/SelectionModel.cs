@@ -604,6 +604,11 @@ public class SelectionModel : NotificationObject
 				return true;
 			}
 		}
+		else
+		{
+			PixelWidth = cropRect.Width;
+			PixelHeight = cropRect.Height;
+		}
 		return false;
 	}
 
@@ -618,7 +623,7 @@ public class SelectionModel : NotificationObject
 		{
 			return null;
 		}
-		Int32Rect int32Rect = Bounds.AsInt32RectRoundOut();
+		Int32Rect int32Rect = Geometry.Bounds.AsInt32RectRoundOut();
 		if (!int32Rect.IntersectsWith(rect))
 		{
 			return null;
