@@ -262,7 +262,7 @@ public class CloneStampBehavior : EraseToolBehavior
             }
             // The builder works in zoomed units, so the on-screen brush follows the zoom.
             _brushBuilder.BrushSize = ZoomedBrushSize;
-            _brushBuilder.Begin(position);
+            _brushBuilder.Begin((base.IsControlDown && _lastPosition.HasValue) ? _lastPosition.Value : position);
             // The offset is kept while aligned; otherwise CloneEnd clears it and the next stroke
             // measures it again from the source.
             if (!Offset.HasValue)
