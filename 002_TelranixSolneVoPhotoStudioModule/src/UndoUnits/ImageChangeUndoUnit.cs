@@ -39,12 +39,12 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.UndoUnits
 		{
 			get
 			{
-				return _firstRedo;
+				return _isFirstRedo;
 			}
 
 			set
 			{
-				_firstRedo = value;
+				_isFirstRedo = value;
 			}
 		}
 
