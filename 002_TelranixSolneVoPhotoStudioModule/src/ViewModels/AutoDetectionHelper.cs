@@ -341,7 +341,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 				{
 					tmp = new BorderedBitmap3(original, new Int32Thickness(border - 1), IppiBorderType.Constant, Colors.Black);
 				}
-				tmp = new BorderedBitmap3(original, new Int32Thickness(1), IppiBorderType.Replicate, Colors.Black);
+				tmp = new BorderedBitmap3(tmp, new Int32Thickness(1), IppiBorderType.Replicate, Colors.Black);
 			}
 
 			tmp = SmoothUpsample(tmp, dstRect.Width, dstRect.Height, 2, IppiInterpolationType.Linear);
