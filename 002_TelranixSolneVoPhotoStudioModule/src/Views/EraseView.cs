@@ -488,6 +488,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Views
             if (renderingEngine.State == RenderingEngineState.Ready)
             {
                 _image.Source = renderingEngine.Image;
+                this.RaisePropertyChanged("CanDualView");
             }
         }
 
