@@ -335,7 +335,7 @@ namespace App.Metadata
 					Cursor2<T> cursor = default(Cursor2<T>);
 					cursor.SetBlock(this);
 					cursor.Offset = max;
-					cursor.SetPosition(max);
+					cursor.SetPosition(LeftSize + max);
 					cursor.Found = num3 == 0;
 					result = cursor;
 				}
