@@ -19,9 +19,9 @@ namespace Telranix.SolneVo.Controls
         public static readonly DependencyProperty OverflowStyleProperty = DependencyProperty.Register("OverflowStyle", typeof(CommandBarOverflowStyle), typeof(CommandBar), new PropertyMetadata(CommandBarOverflowStyle.CommandBar));
         public static readonly DependencyProperty InternalHasOverflowItemsChangedProperty = DependencyProperty.Register("InternalHasOverflowItemsChanged", typeof(bool), typeof(CommandBar), new PropertyMetadata(false, OnHasOverflowChanged));
         /// <summary>
-        /// This default collection is created once, when the metadata is registered. Every
-        /// CommandBar that never has PrimaryCommands assigned therefore returns the same instance,
-        /// so items added through one bar are seen by all such bars.
+        /// The default collection is created once, when the metadata is registered, so each
+        /// CommandBar sets its own collection in the constructor and items added through one bar
+        /// are not seen by others.
         /// </summary>
         private static readonly DependencyPropertyKey _primaryCommands = DependencyProperty.RegisterReadOnly("PrimaryCommands", typeof(ObservableCollection<ICommandBarElement>), typeof(CommandBar), new PropertyMetadata(new ObservableCollection<ICommandBarElement>()));
         public static readonly DependencyProperty PrimaryCommandsProperty = _primaryCommands.DependencyProperty;
@@ -94,6 +94,7 @@ namespace Telranix.SolneVo.Controls
             // The settings object is assigned through the read-only key. Templates can rely on it
             // being non-null from construction onward.
             CommandBarTemplateSettings = new CommandBarTemplateSettings();
+            SetValue(_primaryCommands, new ObservableCollection<ICommandBarElement>());
 
             // This mirrors HasOverflowItems into a property of this class. Any change to it then
             // reaches OnHasOverflowChanged and re-runs the visual state logic. The binding does
@@ -164,7 +165,7 @@ namespace Telranix.SolneVo.Controls
 
             // The bindings inside VisualState storyboards are rebound here so that their paths
             // resolve against this control.
-            foreach (VisualStateGroup visualState in VisualStateManager.GetVisualStateGroups(group))
+            foreach (VisualStateGroup visualState in group != null ? VisualStateManager.GetVisualStateGroups(group) : new VisualStateGroup[0])
             {
                 foreach (VisualTransition transition in visualState.Transitions)
                 {
