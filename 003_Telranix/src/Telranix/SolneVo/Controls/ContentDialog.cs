@@ -1090,9 +1090,13 @@ namespace Telranix.SolneVo.Controls
         {
             if (newValue)
             {
-                // The window is hidden while its size and position are changed and shown again at
-                // the end, so the intermediate layouts are not drawn.
-                base.Visibility = Visibility.Hidden;
+                // A window that is already visible is hidden while its size and position are
+                // changed and shown again at the end, so the intermediate layouts are not drawn.
+                bool wasVisible = base.IsVisible;
+                if (wasVisible)
+                {
+                    base.Visibility = Visibility.Hidden;
+                }
                 base.SizeToContent = SizeToContent.Manual;
                 // The size limits are raised well above the screen size so that the virtual-screen
                 // width and height below are not clamped by a smaller MaxWidth or MaxHeight from
@@ -1111,7 +1115,10 @@ namespace Telranix.SolneVo.Controls
                 // Maximizing afterwards fits the window to the monitor that holds it, which takes
                 // precedence over the size set just above.
                 base.WindowState = WindowState.Maximized;
-                base.Visibility = Visibility.Visible;
+                if (wasVisible)
+                {
+                    base.Visibility = Visibility.Visible;
+                }
             }
         }
 
