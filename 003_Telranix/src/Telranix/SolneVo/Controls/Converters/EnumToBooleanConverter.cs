@@ -62,7 +62,8 @@ namespace Telranix.SolneVo.Controls.Converters
 
                 return ((Nullable<bool>)value == val);
             }
-            if (value == null && parameter == null)
+            if (value == null && (parameter == null || string.Equals(parameter as string, "null",
+                StringComparison.OrdinalIgnoreCase)))
             {
                 return true;
             }
