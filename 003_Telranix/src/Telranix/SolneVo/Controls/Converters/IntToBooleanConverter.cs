@@ -13,6 +13,10 @@ namespace Telranix.SolneVo.Controls.Converters
     {
         public virtual object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
+            if (value == null)
+            {
+                return false;
+            }
             string val = value.ToString();
             string parameterStr = parameter.ToString();
             // A comma or pipe list matches if the value equals any entry, ignoring case. Commas
