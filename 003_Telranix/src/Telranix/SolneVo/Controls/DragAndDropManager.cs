@@ -268,7 +268,7 @@ public static class DragAndDropManager
         PointHitTestParameters hitTestParameters = new PointHitTestParameters(RootVisual.TransformToVisual(Application.Current.MainWindow).Transform(Options.CurrentDragPoint));
         // MyHitTestResult keeps every visual under the point, front to back, not just the topmost,
         // so a drop target behind an overlay can still be found.
-        VisualTreeHelper.HitTest(RootVisual, null, MyHitTestResult, hitTestParameters);
+        VisualTreeHelper.HitTest(Application.Current.MainWindow, null, MyHitTestResult, hitTestParameters);
         if (s_hitTestResults.Count > 0)
         {
             foreach (DependencyObject hit in s_hitTestResults)
