@@ -737,9 +737,9 @@ namespace Telranix.SolneVo.Controls
       object? thickness = GetPropertyValue(Selection!, "Padding");
       Color? color = null;
 
-      if (background != DependencyProperty.UnsetValue)
+      if (background is SolidColorBrush solidBackground)
       {
-        color = ((SolidColorBrush)background!).Color;
+        color = solidBackground.Color;
       }
 
       double? value = null;
@@ -844,9 +844,9 @@ namespace Telranix.SolneVo.Controls
       object? thickness = GetPropertyValue(Selection!, "BorderThickness");
       Color? color = null;
 
-      if (background != DependencyProperty.UnsetValue)
+      if (background is SolidColorBrush solidBorder)
       {
-        color = ((SolidColorBrush)background!).Color;
+        color = solidBorder.Color;
       }
 
       double? value = null;
@@ -949,9 +949,9 @@ namespace Telranix.SolneVo.Controls
       var type = PrimarySelection!.GetType();
       Color? value = null;
 
-      if (color != DependencyProperty.UnsetValue)
+      if (color is SolidColorBrush solidColor)
       {
-        value = ((SolidColorBrush)color!).Color;
+        value = solidColor.Color;
       }
 
       FrameworkElement container = CreateColorPickerCore(null, value, type.GetProperty(propertyInfo.Name)!, true);
@@ -988,9 +988,9 @@ namespace Telranix.SolneVo.Controls
       var type = PrimarySelection!.GetType();
       Color? color = null;
 
-      if (fill != DependencyProperty.UnsetValue)
+      if (fill is SolidColorBrush solidFill)
       {
-        color = ((SolidColorBrush)fill!).Color;
+        color = solidFill.Color;
       }
 
       // This replaces the Form set above, so the flyout holds only the picker and the FormSection
@@ -1057,9 +1057,9 @@ namespace Telranix.SolneVo.Controls
       object? thickness = GetPropertyValue(Selection!, "StrokeThickness");
       Color? color = null;
 
-      if (stroke != DependencyProperty.UnsetValue)
+      if (stroke is SolidColorBrush solidStroke)
       {
-        color = ((SolidColorBrush)stroke!).Color;
+        color = solidStroke.Color;
       }
 
       double? value = null;
