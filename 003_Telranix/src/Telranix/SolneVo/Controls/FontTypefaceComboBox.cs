@@ -60,11 +60,11 @@ namespace Telranix.SolneVo.Controls
 
         void UpdateValueAndList()
         {
-            // Throws when Value is null, which happens when no normal face exists or hovering
-            // clears Value.
-            var style = this.Value.Style;
-            var weight = this.Value.Weight;
-            var stretch = this.Value.Stretch;
+            // Value is null when no normal face exists or hovering clears Value; the normal
+            // style, weight and stretch are used then.
+            var style = this.Value?.Style ?? FontStyles.Normal;
+            var weight = this.Value?.Weight ?? FontWeights.Normal;
+            var stretch = this.Value?.Stretch ?? FontStretches.Normal;
 
             FamilyTypeface familyTypefaceToSelect = null;
             allTypefaces = this.Family.FamilyTypefaces.ToList();
@@ -90,8 +90,10 @@ namespace Telranix.SolneVo.Controls
                     }
                 }
             }
-            // Value is not reassigned here; selection follows only when Value later changes.
+            // Value is reassigned here and the selection is brought in line with it.
             this.ItemsSource = allTypefaces;
+            this.Value = familyTypefaceToSelect;
+            UpdateComboBoxSelection();
         }
 
         public FontFamily Family
