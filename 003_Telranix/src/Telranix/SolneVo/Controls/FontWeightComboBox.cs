@@ -160,9 +160,9 @@ namespace Telranix.SolneVo.Controls
             if (this.ItemsSource is List<FontWeight> list)
             {
                 // Text is matched to the weight's ToString form; when nothing matches,
-                // FirstOrDefault gives default(FontWeight), which becomes Value.
+                // Value is left as it was.
                 var weight = list.FirstOrDefault(a => a.ToString() == this.Text);
-                this.Value = weight;
+                if (list.Exists(a => a.ToString() == this.Text)) this.Value = weight;
             }
 
             if (!IsDropDownOpen)
