@@ -108,9 +108,9 @@ namespace Telranix.SolneVo.Controls
                 return;
             }
 
-            // GetVisualChild(0) expects at least one visual child, which holds because Content is
-            // non-null at this point.
-            if (GetVisualChild(0) is not FrameworkElement content)
+            // GetVisualChild(0) expects at least one visual child, which may not exist yet if the
+            // content template has not been expanded.
+            if (VisualChildrenCount == 0 || GetVisualChild(0) is not FrameworkElement content)
             {
                 return;
             }
