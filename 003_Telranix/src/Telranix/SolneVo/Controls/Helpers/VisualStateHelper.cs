@@ -37,7 +37,7 @@ namespace Telranix.SolneVo.Controls.Helpers
             string checkedState;
 
             if (button.IsChecked == false)
-                checkedState = "Unckecked";
+                checkedState = "Unchecked";
 
             else if (button.IsChecked == true)
                 checkedState = "Checked";
