@@ -92,6 +92,10 @@ public sealed class IconElementConverter : TypeConverter
             if (char.IsWhiteSpace(vStr, 0) || char.IsWhiteSpace(vStr, vStr.Length - 1))
             {
                 vStr = vStr.Trim();
+                if (vStr.Length == 0)
+                {
+                    return null;
+                }
             }
 
             // The SVG check runs first so a name like "Map.svg" is never taken for a symbol or
