@@ -87,6 +87,10 @@ public sealed class IconSourceConverter : TypeConverter
             if (char.IsWhiteSpace(vStr, 0) || char.IsWhiteSpace(vStr, vStr.Length - 1))
             {
                 vStr = vStr.Trim();
+                if (vStr.Length == 0)
+                {
+                    return null;
+                }
             }
 
             // The SVG check runs first so a file name is never tried as a symbol or path; a
