@@ -49,6 +49,15 @@ namespace Program.Tests.Controls
         }
 
         [Fact]
+        public void SameSingleValueLengthsAreEqual()
+        {
+            // Single-value lengths carry NaN in Value2, which must not make them unequal.
+            Assert.True(ImageLength.Parse("800w") == ImageLength.Parse("800w"));
+            Assert.False(ImageLength.Parse("800w") != ImageLength.Parse("800w"));
+            Assert.Equal(ImageLength.Thumbnail, ImageLength.Thumbnail);
+        }
+
+        [Fact]
         public void BadInputIsRejected()
         {
             Assert.False(ImageLength.TryParse("abc", out ImageLength result));

@@ -225,12 +225,11 @@ namespace Telranix.SolneVo.Controls
         /// </summary>
         public static bool operator ==(ImageLength gl1, ImageLength gl2)
         {
-            // Value2 is NaN for single-value types, and NaN == NaN is false, so two single-value
-            // lengths built from identical arguments never compare equal here. Only None, whose
-            // Value2 is 0, and the two-value types can be equal.
+            // Value2 is NaN for single-value types, so it is compared with double.Equals, which
+            // treats NaN as equal to NaN.
             return (gl1.LengthType == gl2.LengthType &&
                     gl1.Value1 == gl2.Value1 &&
-                    gl1.Value2 == gl2.Value2 &&
+                    gl1.Value2.Equals(gl2.Value2) &&
                     gl1.DontEnlarge == gl2.DontEnlarge);
         }
 
@@ -239,11 +238,10 @@ namespace Telranix.SolneVo.Controls
         /// </summary>
         public static bool operator !=(ImageLength gl1, ImageLength gl2)
         {
-            // This is written as the negation of ==, so NaN in Value2 makes it true for any two
-            // single-value lengths.
+            // This is written as the negation of ==, with Value2 compared the same way.
             return (gl1.LengthType != gl2.LengthType ||
                     gl1.Value1 != gl2.Value1 ||
-                    gl1.Value2 != gl2.Value2 ||
+                    !gl1.Value2.Equals(gl2.Value2) ||
                     gl1.DontEnlarge != gl2.DontEnlarge);
         }
 
