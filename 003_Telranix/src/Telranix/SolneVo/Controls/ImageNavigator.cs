@@ -352,11 +352,10 @@ public class ImageNavigator : ContentControl
             SetBinding(ViewportHeightProperty, new Binding("ViewportHeight") { Source = scrollViewer });
             SetBinding(HorizontalOffsetProperty, new Binding("HorizontalOffset") { Source = scrollViewer });
             SetBinding(VerticalOffsetProperty, new Binding("VerticalOffset") { Source = scrollViewer });
-            // Extent comes from the content's Width and Height, which are NaN unless set
-            // explicitly. The int target then fails to convert, so ExtentWidth stays 0 and the
-            // navigator stays hidden.
-            SetBinding(ExtentWidthProperty, new Binding("Content.Width") { Source = scrollViewer });
-            SetBinding(ExtentHeightProperty, new Binding("Content.Height") { Source = scrollViewer });
+            // Extent comes from the scroll viewer's own extent, which reflects the content's
+            // measured size even when no Width or Height is set on the content.
+            SetBinding(ExtentWidthProperty, new Binding("ExtentWidth") { Source = scrollViewer });
+            SetBinding(ExtentHeightProperty, new Binding("ExtentHeight") { Source = scrollViewer });
             // A ScrollViewer is not zoomed, so the factor is fixed at 1 rather than bound.
             ZoomFactor = 1.0;
         }
