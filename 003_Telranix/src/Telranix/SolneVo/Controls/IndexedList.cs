@@ -207,9 +207,8 @@ namespace Telranix.SolneVo.Controls
             if (newValue != null)
             {
                 SetGroupStyleToItemView();
-                // This flag governs only the sync done when ItemView is assigned. The
-                // SelectionChanged handler below syncs on every later selection change regardless
-                // of it.
+                // This flag governs the sync done when ItemView is assigned and the one the
+                // SelectionChanged handler below does on every later selection change.
                 if (UpdateIndexOnItemChange)
                 {
                     SelectGroupContainingSelectedElement();
@@ -221,7 +220,10 @@ namespace Telranix.SolneVo.Controls
 
         private void ItemViewSelectionChanged(object a, SelectionChangedEventArgs b)
         {
-            SelectGroupContainingSelectedElement();
+            if (UpdateIndexOnItemChange)
+            {
+                SelectGroupContainingSelectedElement();
+            }
         }
 
         private void SelectGroupContainingSelectedElement()
