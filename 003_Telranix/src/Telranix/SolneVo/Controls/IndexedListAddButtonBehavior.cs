@@ -32,6 +32,26 @@ public class IndexedListAddButtonBehavior : Behavior<ButtonBase>
                 Converter = new BooleanToVisibilityConverter()
             });
         }
+        else
+        {
+            AssociatedObject.Loaded += onAssociatedObjectLoaded;
+        }
+    }
+
+    void onAssociatedObjectLoaded(object sender, RoutedEventArgs e)
+    {
+        AssociatedObject.Loaded -= onAssociatedObjectLoaded;
+
+        var indexedList = getIndexedList();
+
+        if (indexedList != null)
+        {
+            AssociatedObject.SetBinding(UIElement.VisibilityProperty, new Binding("IsAddButtonVisible")
+            {
+                Source = indexedList,
+                Converter = new BooleanToVisibilityConverter()
+            });
+        }
     }
 
     /// <summary>
@@ -44,6 +64,7 @@ public class IndexedListAddButtonBehavior : Behavior<ButtonBase>
     {
         // Clears the binding and any local Visibility value, so the button falls back to its style
         // or default visibility.
+        AssociatedObject.Loaded -= onAssociatedObjectLoaded;
         AssociatedObject.ClearValue(UIElement.VisibilityProperty);
         base.OnDetaching();
     }
