@@ -25,6 +25,12 @@ public class IndexedListItemsPanelBehavior : Behavior<Panel>
 
         var indexedList = getIndexedList();
 
+        if (indexedList == null && !AssociatedObject.IsLoaded)
+        {
+            AssociatedObject.Loaded += associatedObjectLoaded;
+            return;
+        }
+
         if (indexedList != null)
         {
             // Both checks name the same type, so the second branch never runs.
@@ -55,6 +61,7 @@ public class IndexedListItemsPanelBehavior : Behavior<Panel>
     /// </remarks>
     protected override void OnDetaching()
     {
+        AssociatedObject.Loaded -= associatedObjectLoaded;
         // Clears the binding set in OnAttached so the panel returns to its default FirstColumn.
         if (AssociatedObject is UniformGrid)
         {
@@ -67,9 +74,15 @@ public class IndexedListItemsPanelBehavior : Behavior<Panel>
         base.OnDetaching();
     }
 
+    void associatedObjectLoaded(object sender, RoutedEventArgs e)
+    {
+        AssociatedObject.Loaded -= associatedObjectLoaded;
+        OnAttached();
+    }
+
     /// <summary>
-    /// Walks up the visual tree to the nearest IndexedList and returns null when there is none. The
-    /// tree must already be built when the behavior attaches, otherwise nothing is bound.
+    /// Walks up the visual tree to the nearest IndexedList and returns null when there is none. When
+    /// the tree is not yet built on attach, the lookup is repeated once the panel has loaded.
     /// </summary>
     IndexedList getIndexedList()
     {
