@@ -125,6 +125,11 @@ namespace Telranix.SolneVo.Controls
 		private static void OnCanExecutePaste(object s, CanExecuteRoutedEventArgs e)
 		{
 			MaskedTextBox maskedTextBox = (MaskedTextBox)s;
+			// Without a mask the event is left unhandled, so the TextBox's own Paste applies.
+			if (maskedTextBox.Mask == null)
+			{
+				return;
+			}
 			string text = null;
 			try
 			{
@@ -185,6 +190,11 @@ namespace Telranix.SolneVo.Controls
 				e.Handled = true;
 				return;
 			}
+			if (Mask == null)
+			{
+				base.OnPreviewTextInput(e);
+				return;
+			}
 			int num = base.SelectionStart;
 			MaskedTextProvider maskProvider = MaskProvider;
 			// At or past the end of the text nothing is inserted, so the provider is written back
@@ -217,6 +227,10 @@ namespace Telranix.SolneVo.Controls
 		{
 			base.OnPreviewKeyDown(e);
 			MaskedTextProvider? maskProvider = MaskProvider;
+			if (maskProvider == null)
+			{
+				return;
+			}
 			int num = base.SelectionStart;
 			int selectionLength = base.SelectionLength;
 			// With a selection, the end index is inclusive for RemoveAt: start 3, length 2 removes
