@@ -125,7 +125,7 @@ namespace Telranix.SolneVo.Controls
 
             // The selection moves back before removal so the pivot never points past its last
             // item.
-            _pivot.SelectedIndex--;
+            _pivot.SelectedIndex = _pivot.Items.Count - 2;
             _pivot.Items.RemoveAt(_pivot.Items.Count - 1);
             _breadcrumbBar.Items.RemoveAt(_breadcrumbBar.Items.Count - 1);
 
