@@ -268,8 +268,16 @@ namespace Telranix.SolneVo.Controls
             if (m_bInSelect) return;
             if (ItemContainerGenerator.IndexFromContainer(sender as DependencyObject) == SelectedIndex)
             {
-                // Unchecking the selected button clears the selection. Unchecking any other button
-                // leaves it alone.
+                // Unchecking the selected button clears the selection, unless another button is
+                // already checked and its Checked handler will move the selection. Unchecking any
+                // other button leaves it alone.
+                for (int i = 0; i < Items.Count; i++)
+                {
+                    if (ItemContainerGenerator.ContainerFromIndex(i) is ToggleButton other && other != sender && other.IsChecked == true)
+                    {
+                        return;
+                    }
+                }
                 Select(-1);
             }
         }
