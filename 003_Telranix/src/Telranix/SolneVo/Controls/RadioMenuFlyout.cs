@@ -83,7 +83,28 @@ namespace Telranix.SolneVo.Controls
 
         protected virtual void OnSelectedIndexChanged(int oldValue, int newValue)
         {
-            Select(newValue);
+            if (!_internalIndexUpdate)
+            {
+                _internalIndexUpdate = true;
+                try
+                {
+                    if (newValue != -1 &&
+                        ItemContainerGenerator.ContainerFromIndex(newValue) is MenuItem newContainer)
+                    {
+                        newContainer.IsChecked = true;
+                    }
+
+                    if (oldValue != -1 &&
+                        ItemContainerGenerator.ContainerFromIndex(oldValue) is MenuItem oldContainer)
+                    {
+                        oldContainer.IsChecked = false;
+                    }
+                }
+                finally
+                {
+                    _internalIndexUpdate = false;
+                }
+            }
             // This runs on every index change, including changes made inside Select.
             UpdateSelectedValues();
         }
@@ -134,13 +155,13 @@ namespace Telranix.SolneVo.Controls
                     // ContainerFromIndex returns null for containers not yet generated, and those
                     // are skipped. PrepareContainerForItemOverride syncs them later.
                     if (SelectedIndex != -1 &&
-                        ItemContainerGenerator.ContainerFromIndex(SelectedIndex) is ToggleButton newContainer)
+                        ItemContainerGenerator.ContainerFromIndex(SelectedIndex) is MenuItem newContainer)
                     {
                         newContainer.IsChecked = true;
                     }
 
                     if (oldIndex != -1 &&
-                        ItemContainerGenerator.ContainerFromIndex(oldIndex) is ToggleButton oldContainer)
+                        ItemContainerGenerator.ContainerFromIndex(oldIndex) is MenuItem oldContainer)
                     {
                         oldContainer.IsChecked = false;
                     }
