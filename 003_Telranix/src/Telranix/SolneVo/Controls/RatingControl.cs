@@ -240,7 +240,7 @@ namespace Telranix.SolneVo.Controls
         {
             var stackPanel = (StackPanel)sender;
 
-            if (!this.isMouseDownInControl)
+            if (!this.isMouseDownInControl && !this.IsReadOnly)
             {
                 this.isMouseDownInControl = true;
                 // Capture the mouse so the button-up still arrives if the pointer leaves the row.
