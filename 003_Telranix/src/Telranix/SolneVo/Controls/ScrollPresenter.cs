@@ -417,12 +417,13 @@ namespace Telranix.SolneVo.Controls
         {
             if (IsScrollOwner)
             {
-                // Only the requested factor changes. The offsets are kept as they are, so the view
+                // Only the requested factor and the state change. The offsets are kept as they are, so the view
                 // zooms around the content origin rather than a fixed point.
                 var newZoom = ValidateZoomFactor(zoom, "ZoomFactor");
                 if (!DoubleUtil.AreClose(scrollInfoState.RequestedZoomFactor, newZoom))
                 {
                     scrollInfoState.RequestedZoomFactor = newZoom;
+                    scrollInfoState.State = ZoomState.Normal;
                     // Measure rather than arrange, because the extent is recomputed from the zoom
                     // during measure.
                     InvalidateMeasure();
