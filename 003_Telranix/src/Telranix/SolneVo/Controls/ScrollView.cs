@@ -740,7 +740,10 @@ namespace Telranix.SolneVo.Controls
 
         private static void OnZoomModeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((ScrollView)d).OnZoomModeChanged((ZoomMode)e.OldValue, (ZoomMode)e.NewValue);
+            if (d is ScrollView scrollView)
+            {
+                scrollView.OnZoomModeChanged((ZoomMode)e.OldValue, (ZoomMode)e.NewValue);
+            }
         }
 
         protected virtual void OnZoomModeChanged(ZoomMode oldValue, ZoomMode newValue)
