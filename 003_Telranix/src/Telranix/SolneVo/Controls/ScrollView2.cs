@@ -1155,6 +1155,7 @@ namespace Telranix.SolneVo.Controls
 						}
 					}
 				}
+				e.Handled = true;
 			}
 
 			if (e.Handled)
@@ -2831,6 +2832,7 @@ namespace Telranix.SolneVo.Controls
 			CommandHelpers.RegisterCommandHandler(typeof(ScrollView2), ComponentCommands.ScrollPageDown, new ExecutedRoutedEventHandler(HandlesScrollingInput), new CanExecuteRoutedEventHandler(QueryScrollingCanExecute));
 			CommandHelpers.RegisterCommandHandler(typeof(ScrollView2), ZoomInCommand, new ExecutedRoutedEventHandler(HandlesScrollingInput), new CanExecuteRoutedEventHandler(QueryScrollingCanExecute));
 			CommandHelpers.RegisterCommandHandler(typeof(ScrollView2), ZoomOutCommand, new ExecutedRoutedEventHandler(HandlesScrollingInput), new CanExecuteRoutedEventHandler(QueryScrollingCanExecute));
+			CommandHelpers.RegisterCommandHandler(typeof(ScrollView2), ActualSizeCommand, new ExecutedRoutedEventHandler(HandlesScrollingInput), new CanExecuteRoutedEventHandler(QueryScrollingCanExecute));
 			CommandHelpers.RegisterCommandHandler(typeof(ScrollView2), CenterViewCommand, new ExecutedRoutedEventHandler(HandlesScrollingInput), new CanExecuteRoutedEventHandler(QueryScrollingCanExecute));
 			CommandHelpers.RegisterCommandHandler(typeof(ScrollView2), ZoomToFitCommand, new ExecutedRoutedEventHandler(HandlesScrollingInput), new CanExecuteRoutedEventHandler(QueryScrollingCanExecute));
 			CommandHelpers.RegisterCommandHandler(typeof(ScrollView2), ZoomToFillCommand, new ExecutedRoutedEventHandler(HandlesScrollingInput), new CanExecuteRoutedEventHandler(QueryScrollingCanExecute));
@@ -2956,7 +2958,7 @@ namespace Telranix.SolneVo.Controls
 			CompleteScrollManipulation = 32,
 			FirstMeasurePass = 64,
 			SecondMeasurePass = 128,
-			ThirdMeasurePass = 192,
+			ThirdMeasurePass = 1024,
 			HandlesMouseScrolling = 256,
 			HandlesMouseWheelZooming = 512,
 		}
