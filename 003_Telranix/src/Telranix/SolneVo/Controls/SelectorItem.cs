@@ -384,7 +384,10 @@ namespace Telranix.SolneVo.Controls
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
-            UpdateIsPressed();
+            if (IsMouseCaptured && Mouse.LeftButton == MouseButtonState.Pressed)
+            {
+                UpdateIsPressed();
+            }
         }
 
         /// <summary>
@@ -394,7 +397,10 @@ namespace Telranix.SolneVo.Controls
         protected override void OnMouseEnter(MouseEventArgs e)
         {
             base.OnMouseEnter(e);
-            UpdateIsPressed();
+            if (IsMouseCaptured && Mouse.LeftButton == MouseButtonState.Pressed)
+            {
+                UpdateIsPressed();
+            }
         }
 
         /// <summary>
