@@ -48,6 +48,10 @@ namespace Telranix.SolneVo.Controls
         private static object OnCoerceUriSource(DependencyObject dependencyObject, object uriSourceValue)
         {
             var self = (SvgIconSource)dependencyObject;
+            if (uriSourceValue == null)
+            {
+                return null;
+            }
             var originalString = ((Uri)uriSourceValue).OriginalString;
             var preserveSize = originalString.EndsWith("!");
             if (preserveSize)
