@@ -418,7 +418,7 @@ public class TeachingTip : ContentControl
                                 // already present, _smokeAdorner stays null here and the Closed
                                 // handler will not remove the other adorner.
                                 if (adorners == null || !adorners.Any(adorner => adorner is SmokeAdorner))
-                                    adornerL?.Add(this._smokeAdorner = new SmokeAdorner(contentUI));
+                                    adornerL?.Add(this._smokeAdorner = new DropShadowAdorner(contentUI, this));
                             }
                         }
                     }
