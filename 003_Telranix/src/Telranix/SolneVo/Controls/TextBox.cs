@@ -219,6 +219,8 @@ namespace Telranix.SolneVo.Controls
 			// second subscription would run Clear twice.
 			if (_deleteButton != null)
 				_deleteButton.Click -= DeleteButton_OnClick;
+			if (QueryButton != null)
+				QueryButton.Click -= QueryButton_OnClick;
 
 			// Either part may be missing from a custom template. The as-casts then leave the field
 			// null, and the null checks around them keep that case quiet.
@@ -227,6 +229,8 @@ namespace Telranix.SolneVo.Controls
 
 			if (_deleteButton != null)
 				_deleteButton.Click += DeleteButton_OnClick;
+			if (QueryButton != null)
+				QueryButton.Click += QueryButton_OnClick;
 
 			// The template is usually applied before Loaded fires, so the focus request is posted
 			// at Loaded priority instead of run at once. The flag skips it when the Loaded handler
@@ -243,6 +247,11 @@ namespace Telranix.SolneVo.Controls
 		private void DeleteButton_OnClick(object sender, RoutedEventArgs e)
 		{
 			Clear();
+		}
+
+		private void QueryButton_OnClick(object sender, RoutedEventArgs e)
+		{
+			QuerySubmitted?.Invoke(this, EventArgs.Empty);
 		}
 
 		/// <summary>
