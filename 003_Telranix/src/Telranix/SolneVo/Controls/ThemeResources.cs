@@ -36,13 +36,13 @@ namespace Telranix.SolneVo.Controls
 		{
 			if (_requestedTheme == ApplicationTheme.Dark)
 			{
-				MergedDictionaries.Add(CreateResourceDictionary("Themes/Common_themeresources_dark.xaml"));
-				MergedDictionaries.Add(CreateResourceDictionary("TextBox/TextBox_themeresources_dark.xaml"));
+				MergedDictionaries.Insert(0, CreateResourceDictionary("Themes/Common_themeresources_dark.xaml"));
+				MergedDictionaries.Insert(1, CreateResourceDictionary("TextBox/TextBox_themeresources_dark.xaml"));
 			}
 			else
 			{
-				MergedDictionaries.Add(CreateResourceDictionary("Themes/Common_themeresources_light.xaml"));
-				MergedDictionaries.Add(CreateResourceDictionary("TextBox/TextBox_themeresources_light.xaml"));
+				MergedDictionaries.Insert(0, CreateResourceDictionary("Themes/Common_themeresources_light.xaml"));
+				MergedDictionaries.Insert(1, CreateResourceDictionary("TextBox/TextBox_themeresources_light.xaml"));
 			}
 		}
 
@@ -77,6 +77,7 @@ namespace Telranix.SolneVo.Controls
 			{
 				throw new InvalidOperationException("Can only create one instance of ThemeResources.");
 			}
+			Current = this;
 
 			// Common resources must be merged first. RemoveCommonResources relies on them being at
 			// the front, and the per-control dictionaries below can reference their keys.
