@@ -193,9 +193,12 @@ namespace Telranix.SolneVo.Controls
 
         private void OnFlyoutClosed(object? sender, RoutedEventArgs e)
         {
-            // Detaches from the current Flyout; if Flyout was replaced while it was open, this
-            // removes the handler from the new flyout and not from the one that raised the event.
-            Flyout!.Closed -= OnFlyoutClosed;
+            // Detaches from the flyout that raised the event, which may no longer be the current
+            // Flyout if it was replaced or cleared while it was open.
+            if (sender is FlyoutBase flyout)
+            {
+                flyout.Closed -= OnFlyoutClosed;
+            }
             // Keeps IsFlyoutOpen in sync when the flyout closes on its own, for example on a click
             // outside it; the resulting CloseFlyout call then finds it already closed.
             IsFlyoutOpen = false;
