@@ -285,7 +285,7 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 		double width = rect2.Width;
 		// When the next X reaches within one unit of the right edge, layout wraps to a new row.
 		// The margin allows for rounding drift in the summed widths.
-		double num5 = arrangeSize.Width - 1.0;
+		double num5 = rect.Right - 1.0;
 		// Leading empty cells are skipped by shifting the first child over FirstColumn cells, each
 		// including its gap.
 		rect2.X += (rect2.Width + ColumnSpacing) * (double)FirstColumn;
