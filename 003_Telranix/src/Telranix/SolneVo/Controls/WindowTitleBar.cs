@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -153,12 +154,12 @@ public sealed class WindowTitleBar : ContentControl
 			thumb.MouseRightButtonUp -= OnThumbMouseRightButtonUp;
 		}
 		base.OnApplyTemplate();
-		// A WindowChromeBehavior2 is added each time the template is applied while HandlesChrome
-		// is true. When the control is not yet in a window, nothing is added.
+		// A WindowChromeBehavior2 is added when the template is applied while HandlesChrome is
+		// true and the window has none yet. When the control is not yet in a window, nothing is added.
 		if (HandlesChrome)
 		{
 			Window window = Window.GetWindow(this);
-			if (window != null)
+			if (window != null && !Interaction.GetBehaviors(window).OfType<WindowChromeBehavior2>().Any())
 			{
 				((FreezableCollection<Behavior>)Interaction.GetBehaviors(window)).Add((Behavior)new WindowChromeBehavior2());
 			}
