@@ -844,7 +844,8 @@ namespace Telranix.SolneVo.Core.Definitions
 						// A new navigation discards the forward history, as in a web browser, and
 						// pushes the current directory so Back can return to it.
 						caller.ForwardItems.Clear();
-						caller.BackwardItems.Insert(0, caller.CurrentDirectory);
+						if (caller.CurrentDirectory != null)
+							caller.BackwardItems.Insert(0, caller.CurrentDirectory);
 						caller.CurrentDirectory = (IListerDirectory)e.Parameter;
 					}
 					else
@@ -876,7 +877,7 @@ namespace Telranix.SolneVo.Core.Definitions
 			{
 				caller.IsInEditMode = true;
 			}
-			else if (e.Command == RefreshCommand)
+			else if ((e.Command == RefreshCommand) && (caller.CurrentDirectory != null))
 			{
 				caller.CurrentDirectory.Refresh();
 
@@ -946,9 +947,9 @@ namespace Telranix.SolneVo.Core.Definitions
 			{
 				IListerDirectory parameter = e.Parameter as IListerDirectory ?? caller.CurrentDirectory;
 
-				// Unlike the toggle, this removes by reference, so an entry with the same FullName
-				// but a different instance is left in place.
-				caller.Favorites.Remove(parameter);
+				// Like the toggle, this matches by FullName, so an entry for the same path is
+				// removed even if it is a different instance.
+				caller.Favorites.Remove(caller.Favorites.FirstOrDefault(d => d.FullName == parameter.FullName));
 			}
 			else if (e.Command == GoUpCommand)
 			{
