@@ -31,9 +31,12 @@ namespace Telranix.SolneVo.Core.Helpers
             if (chain == null)
                 return false;
 
-            // A name mismatch is rejected outright. Other policy errors are left to the bundle
-            // match below.
+            // A name mismatch is rejected outright, as is a chain whose signatures don't verify.
+            // Other policy errors are left to the bundle match below.
             if ((sslPolicyErrors & System.Net.Security.SslPolicyErrors.RemoteCertificateNameMismatch) != 0)
+                return false;
+
+            if (chain.ChainStatus.Any(s => (s.Status & X509ChainStatusFlags.NotSignatureValid) != 0))
                 return false;
 
             foreach (X509Certificate2 certificate2 in chain.ChainElements.Select(e => e.Certificate))
