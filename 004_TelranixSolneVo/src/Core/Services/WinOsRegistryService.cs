@@ -134,19 +134,21 @@ public class WinOsRegistryService : IWinOsRegistryService
     public IDisposable ListenKeyChanges(RegistryHive registryHive, string subKey, RegChangeNotifyFilter filters,
         Action onChangedAction)
     {
-        // Stop flag, checked only after each change notification.
+        // Stop flag, waited on together with each change notification.
         var manualResetEvent = new ManualResetEvent(false);
         var registryKeyListeningThread = new Thread(() =>
         {
             var keyToListen = RegistryKey.OpenBaseKey(registryHive, RegistryView.Default).OpenSubKey(subKey, false);
+            if (keyToListen == null) return;
+            using var changedEvent = new AutoResetEvent(false);
             while (true)
             {
-                // Synchronous call that blocks until this key's values change; subkeys are not
-                // watched.
-                RegNotifyChangeKeyValue(keyToListen.Handle.DangerousGetHandle(), false, filters, IntPtr.Zero, false);
-                // The loop only sees the flag after the next change, so Dispose waits until the
-                // key changes again.
-                if (manualResetEvent.WaitOne(0)) break;
+                // Asks for changedEvent to be signalled when this key's values change; subkeys
+                // are not watched.
+                RegNotifyChangeKeyValue(keyToListen.Handle.DangerousGetHandle(), false, filters,
+                    changedEvent.SafeWaitHandle.DangerousGetHandle(), true);
+                // Wakes on either a change or the stop flag, so Dispose does not wait for a change.
+                if (WaitHandle.WaitAny(new WaitHandle[] { manualResetEvent, changedEvent }) == 0) break;
                 // Runs on the listener thread, so callers touching WPF UI must dispatch.
                 onChangedAction();
             }
