@@ -90,8 +90,8 @@ namespace Telranix.SolneVo.DesignSurface.ViewModels
 				// Cannot order detached nodes.
 				return 0;
 			}
-			int index1 = source.ChildIndex;
-			int index2 = target.ChildIndex;
+			int index1 = source.ParentNode != null ? source.ChildIndex : -1;
+			int index2 = target.ParentNode != null ? target.ChildIndex : -1;
 
 			// Equal indexes with different nodes happen when both are missing from their parents
 			// (-1); a disposed node then sorts first.
