@@ -27,7 +27,7 @@ public class SceneElementComparer : IComparer<SceneElement>
         {
             return x.ParentNode.Children.IndexOf(x).CompareTo(x.ParentNode.Children.IndexOf(y));
         }
-        // Elements with different parents, or with no parent, compare as greater.
-        return int.MaxValue;
+        // Elements with different parents, or with no parent, compare as equal.
+        return 0;
     }
 }
