@@ -101,6 +101,7 @@ public class SceneViewModel : DisposableNotificationObject
             element = node.SceneNode;
             if (element == null || element.ViewModel != this)
             {
+                element = null;
                 string? elementTypeQualifiedName = node.GetType().AssemblyQualifiedName;
                 if (elementTypeQualifiedName != null)
                 {
