@@ -65,6 +65,7 @@ public abstract class SceneView : DocumentView
 	{
 		// Assumes ViewModel is set; after disposing it, the model and router references are
 		// cleared so the view no longer holds them.
+		base.DisposeManagedResources();
 		ViewModel.Dispose();
 		ViewModel = null;
 		EventRouter = null;
