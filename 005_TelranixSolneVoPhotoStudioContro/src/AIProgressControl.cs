@@ -149,6 +149,7 @@ public class AIProgressControl : ContentControl
 		// Each composition frame invalidates the visual, which makes OnRender run once per frame
 		// while the animation is live. This must be matched by the unsubscribe in
 		// StopSpeedAndFade.
+		CompositionTarget.Rendering -= UpdateCanvas_OnRendering;
 		CompositionTarget.Rendering += UpdateCanvas_OnRendering;
 		stopwatch.Restart();
 		isStoppedAnimation = true;
