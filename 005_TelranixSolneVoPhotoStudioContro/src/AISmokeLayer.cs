@@ -63,9 +63,8 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
             }
             else
             {
-                // Deactivating only arms the delay timer; the state checked on each update is
-                // IsActive, so the layer switches to "Hidden" as soon as an update runs after
-                // IsActive is false.
+                // Deactivating only arms the delay timer; while IsActive is false the state follows
+                // the changing flag, so the layer switches to "Hidden" once the timer clears it.
                 StartTimer(StopDuration);
             }
             // Runs on both edges; a no-op until a template has been applied.
@@ -145,7 +144,7 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
             }
             else
             {
-                VisualStateManager.GoToState(this, IsActive ? "Visible" : "Hidden", useTransitions);                
+                VisualStateManager.GoToState(this, _isChanging ? "Visible" : "Hidden", useTransitions);                
             }
         }
 
