@@ -83,8 +83,8 @@ public partial class StyledComboBox : ComboBox
 		{
 			// Handle dropdown POST render or render status changed
 			ItemContainerGenerator.StatusChanged += OnOpenedDropDown;
-			// Both events share one handler, and whichever fires first unsubscribes both, so the
-			// measuring runs at most once per load.
+			// Both events share one handler, and whichever fires first with the containers generated
+			// unsubscribes both, so the measuring runs at most once per load.
 			DropDownOpened += OnOpenedDropDown;
 
 			// Open comboBox dropdown
@@ -103,6 +103,11 @@ public partial class StyledComboBox : ComboBox
 
 	private void OnOpenedDropDown(object sender, EventArgs e)
 	{
+		if (!IsDropDownOpen || ItemContainerGenerator.Status != GeneratorStatus.ContainersGenerated)
+		{
+			return;
+		}
+
 		ItemContainerGenerator.StatusChanged -= OnOpenedDropDown;
 		DropDownOpened -= OnOpenedDropDown;
 
