@@ -163,15 +163,16 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
         {
             // A fresh emitter each activation discards particles left from a previous run; the
             // death handler is attached to this new instance only.
+            _particleEmitter.DeathSystemEvent -= OnEmitterDeath;
+            CompositionTarget.Rendering -= OnCompositionTargetRendering;
             _particleEmitter = new ParticleEmitter(MaxParticles, 50.0f) { StartVelocityRange = new Range2f(-3.0f, -3.0f, 3.0f, 3.0f), LifetimeRange = new Range1f(100.0f, 100.0f) };
             Visibility = Visibility.Visible;
             _particleEmitter.DeathSystemEvent += OnEmitterDeath;
             _particleEmitter.Spawn = true;
             UpdateEmitterDomain();
 
-            // Each activation adds another Rendering subscription; only OnEmitterDeath or
-            // StopAnimation removes one, so activating twice before death doubles the per-frame
-            // updates.
+            // Any previous Rendering subscription was removed above, so only one is active at a
+            // time.
             CompositionTarget.Rendering += OnCompositionTargetRendering;
             _stopWatch.Start();
         }
