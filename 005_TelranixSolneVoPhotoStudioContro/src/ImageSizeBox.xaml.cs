@@ -129,6 +129,7 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
             {
                 instance.OriginalSize = (Int32Size)e.NewValue;
             }
+            instance._textBoxLocked = true;
             instance.UpdateImageSizes();
 
             // Handle the text update
