@@ -154,9 +154,12 @@ public partial class LabeledToolbarSlider : UserControl
 
             _this.UpdateTextValue();
 
-            // Reattaching runs even before the control has loaded, so a Value set early can
-            // subscribe the handler once here and again in UIElementLoaded.
-            _this.Slider.ValueChanged += _this.OnSliderValueChanged;
+            // Reattaching waits until the control has loaded; before that, UIElementLoaded
+            // subscribes the handler the first time.
+            if ( _this._IsLoaded )
+            {
+                _this.Slider.ValueChanged += _this.OnSliderValueChanged;
+            }
         } ) { BindsTwoWayByDefault = true } );
 
     /// <summary>
