@@ -299,7 +299,7 @@ namespace Telranix.SolneVo.PhotoStudio.Controls.Sliders
             _this.UpdateTextBox();
 
             // Enable event
-            _this.Slider.ValueChanged += _this.Slider_OnValueChanged;
+            if (_this._isInitialized) _this.Slider.ValueChanged += _this.Slider_OnValueChanged;
         }
 
         #endregion
