@@ -112,9 +112,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.DataModel
           // out.
           if (channels == 4)
           {
-            IPP.Mean_StdDev_8u_C3CR(thumbnail.Buffer, thumbnail.Stride, thumbnail.Bounds(), 1 + thumbnail.Format.GetChannelIndex(Channel.Red), out var rMean, out _);
-            IPP.Mean_StdDev_8u_C3CR(thumbnail.Buffer, thumbnail.Stride, thumbnail.Bounds(), 1 + thumbnail.Format.GetChannelIndex(Channel.Green), out var gMean, out _);
-            IPP.Mean_StdDev_8u_C3CR(thumbnail.Buffer, thumbnail.Stride, thumbnail.Bounds(), 1 + thumbnail.Format.GetChannelIndex(Channel.Blue), out var bMean, out _);
+            var rMean = MeanOfChannel(thumbnail, thumbnail.Format.GetChannelIndex(Channel.Red), 4);
+            var gMean = MeanOfChannel(thumbnail, thumbnail.Format.GetChannelIndex(Channel.Green), 4);
+            var bMean = MeanOfChannel(thumbnail, thumbnail.Format.GetChannelIndex(Channel.Blue), 4);
             return Color.FromRgb((byte)Math.Round(rMean), (byte)Math.Round(gMean), (byte)Math.Round(bMean));
           }
 
@@ -130,6 +130,17 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.DataModel
     }
 
     public Color? MeanColor => _meanColor.Value;
+
+    private static double MeanOfChannel(BitmapSource bitmap, int channel, int channels)
+    {
+      var stride = bitmap.PixelWidth * channels;
+      var pixels = new byte[stride * bitmap.PixelHeight];
+      bitmap.CopyPixels(pixels, stride, 0);
+      double sum = 0;
+      for (var i = channel; i < pixels.Length; i += channels)
+        sum += pixels[i];
+      return sum / ((double)bitmap.PixelWidth * bitmap.PixelHeight);
+    }
 
     protected override async Task<BitmapSource> GetThumbnailAsync()
     {
