@@ -1012,7 +1012,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Models
                     };
                     if(!noNeedToRecomputeThumbnail)
                     {
-                        thumbComposition = new CompositionBitmap(thumbBitmap, thumbMatting, Colors.Black, cancellationToken)
+                        thumbComposition = new CompositionBitmap(thumbBitmap, thumbMatting, Colors.White, cancellationToken)
                         {
                             Decontaminate = settings.Edge.Decontaminate
                         };

@@ -1118,6 +1118,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models
                 for ( int index = 1; index <= previewPyramidLevel; index++ )
                 {
                     var level = BuildRenderChain( ImagePyramid[index], Math.Pow( 0.5, index ), settings, options );
+                    if ( level == null )
+                        return;
                     level.Freeze();
                     bitmaps.Add( level );
                 }
@@ -1132,7 +1134,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models
             {
                 options.RenderIntent = RenderIntent.Thumbnail;
                 thumbnailRender = BuildRenderChain( ImagePyramid[thumbnailPyramidLevel], Math.Pow( 0.5, thumbnailPyramidLevel ), settings, options );
-                thumbnailRender.Freeze();
+                thumbnailRender?.Freeze();
             }
 
             Task.Factory.StartNew( () =>
