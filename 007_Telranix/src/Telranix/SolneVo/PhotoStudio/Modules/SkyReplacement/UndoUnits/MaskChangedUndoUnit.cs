@@ -85,6 +85,7 @@ public class MaskChangedUndoUnit : UndoUnit
         var bitmap2 = new IppMemoryBitmap(Mask, rect1);
 		// Writes the current pixels back, so merging leaves the visible mask as it was.
 		Mask.WritePixels(bitmap1.Bounds(), bitmap1, rect1.X, rect1.Y);
+		bitmap1.Dispose();
 		if (!string.IsNullOrEmpty(mcuu._maskPath) && File.Exists(mcuu._maskPath))
 			FileHelper.TryDeleteUnique(mcuu._maskPath);
 		if (!string.IsNullOrEmpty(_maskPath) && File.Exists(_maskPath))
@@ -94,6 +95,7 @@ public class MaskChangedUndoUnit : UndoUnit
         {
             _mask_init = false
         };
+		bitmap2.Dispose();
 		return UndoUnitMergeResult.Merged;
 	}
 
