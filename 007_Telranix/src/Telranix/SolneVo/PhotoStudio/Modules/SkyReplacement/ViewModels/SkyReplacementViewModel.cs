@@ -466,13 +466,16 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.ViewModels
         {
             AnalyticsEditCollection list = new AnalyticsEditCollection();
 
-            // FirstOrDefault returns null when no item matches the current SkyId, so the next line
-            // expects that id to exist in the data source.
-            SkyDataItem sky = DataSource<SkyDataSource, SkyDataItem>.Items.FirstOrDefault(i => i.UniqueId == Document.Settings.Sky.SkyId);
-            // just use "Custom" as a value, instead of the id of the user sky
-            string value = sky.IsUser ? "Custom" : sky.UniqueId;
+            // FirstOrDefault returns null when no item matches the current SkyId; no sky edit is
+            // recorded in that case.
+            SkyDataItem? sky = DataSource<SkyDataSource, SkyDataItem>.Items.FirstOrDefault(i => i.UniqueId == Document.Settings.Sky.SkyId);
+            if (sky is not null)
+            {
+                // just use "Custom" as a value, instead of the id of the user sky
+                string value = sky.IsUser ? "Custom" : sky.UniqueId;
 
-            list.Add("SkyReplacement", "Sky", value);
+                list.Add("SkyReplacement", "Sky", value);
+            }
 
             return list;
         }
