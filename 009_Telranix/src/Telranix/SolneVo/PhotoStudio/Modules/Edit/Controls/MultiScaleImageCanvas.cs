@@ -234,7 +234,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Controls
 			UIElement uIElement = d as UIElement;
 			if (uIElement != null)
 			{
-				(VisualTreeHelper.GetParent(uIElement) as Canvas)?.InvalidateArrange();
+				(VisualTreeHelper.GetParent(uIElement) as MultiScaleImageCanvas)?.InvalidateArrange();
 			}
 		}
 
@@ -430,7 +430,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Controls
 			// which is what arrange uses.
 			Size availableSize = new Size(double.PositiveInfinity, double.PositiveInfinity);
 			_ = ItemsControl.GetItemsOwner(this).ItemContainerGenerator.Items.Count;
-			Rect bounds = default(Rect);
+			Rect bounds;
+			System.Collections.IList items = ItemsControl.GetItemsOwner(this).ItemContainerGenerator.Items;
+			GetVisibleTileIndices(items, items.Count, Rect.Empty, out bounds);
 			List<int> visibleItems = _visibleItems;
 			List<int> realizedItems = _realizedItems;
 			int index = realizedItems.Count;
@@ -471,15 +473,16 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Controls
 			{
 				VerifyScrollData(arrangeSize, _scrollState.ExtentSize);
 			}
+			Vector offset = IsScrolling() ? _scrollState.PreviousOffset : default(Vector);
 			foreach (UIElement internalChild in base.InternalChildren)
 			{
 				if (internalChild != null)
 				{
 					double left = GetLeft(internalChild);
 					double top = GetTop(internalChild);
-					// Left and Top are in extent coordinates. Subtracting the requested offset
+					// Left and Top are in extent coordinates. Subtracting the clamped offset
 					// moves each tile into panel coordinates.
-					internalChild.Arrange(new Rect(new Point(left - _scrollState.Offset.X, top - _scrollState.Offset.Y), internalChild.DesiredSize));
+					internalChild.Arrange(new Rect(new Point(left - offset.X, top - offset.Y), internalChild.DesiredSize));
 				}
 			}
 			return arrangeSize;
