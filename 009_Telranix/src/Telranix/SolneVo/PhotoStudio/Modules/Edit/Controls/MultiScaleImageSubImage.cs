@@ -131,10 +131,11 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Controls
             {
                 var writableBitmap = (WriteableBitmap)Source;
                 writableBitmap.Lock();
+                var offset = destBounds.Y * writableBitmap.BackBufferStride + destBounds.X * ((writableBitmap.Format.BitsPerPixel + 7) / 8);
                 try
                 {
-                    e.CopyPixels(wantedBounds, writableBitmap.BackBuffer,
-                        writableBitmap.BackBufferStride * writableBitmap.PixelHeight,
+                    e.CopyPixels(wantedBounds, writableBitmap.BackBuffer + offset,
+                        writableBitmap.BackBufferStride * writableBitmap.PixelHeight - offset,
                         writableBitmap.BackBufferStride);
                 }
                 catch (System.AccessViolationException ex)
@@ -143,16 +144,16 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Controls
                     // On a failed copy, the region is filled with a solid colour instead, so the
                     // tile is still drawn and the failure shows on screen.
                     new ColoredBitmap(e.PixelWidth, e.PixelHeight, Colors.Red, writableBitmap.Format)
-                        .CopyPixels(wantedBounds, writableBitmap.BackBuffer,
-                        writableBitmap.BackBufferStride * writableBitmap.PixelHeight,
+                        .CopyPixels(wantedBounds, writableBitmap.BackBuffer + offset,
+                        writableBitmap.BackBufferStride * writableBitmap.PixelHeight - offset,
                         writableBitmap.BackBufferStride);
                 }
                 catch (System.Exception ex)
                 {
                     System.Console.WriteLine(ex.Message);
                     new ColoredBitmap(e.PixelWidth, e.PixelHeight, Colors.Green, writableBitmap.Format)
-                        .CopyPixels(wantedBounds, writableBitmap.BackBuffer,
-                        writableBitmap.BackBufferStride * writableBitmap.PixelHeight,
+                        .CopyPixels(wantedBounds, writableBitmap.BackBuffer + offset,
+                        writableBitmap.BackBufferStride * writableBitmap.PixelHeight - offset,
                         writableBitmap.BackBufferStride);
                 }
                 // The dirty rect must be added before Unlock, or WPF does not redraw the changed
@@ -235,7 +236,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Controls
             }, b.Options.CancellationToken, TaskCreationOptions.None, scheduler).ContinueWith(antecedant =>
             {
                 var data = antecedant.Result;
-                ((WriteableBitmap)Source).WritePixels(data.Bounds(), data.Buffer, data.BufferSize, data.Stride);
+                if (data != null)
+                {
+                    ((WriteableBitmap)Source).WritePixels(destBounds, data.Buffer, data.BufferSize, data.Stride);
+                }
 
                 IsContentVisible = true;
 
