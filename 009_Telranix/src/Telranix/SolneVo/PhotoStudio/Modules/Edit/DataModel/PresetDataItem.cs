@@ -83,9 +83,8 @@ public class PresetDataItem : DataItemEdit
     {
         if (_thumbnail != null)
         {
-            // Once a thumbnail is cached, presets always show the shared placeholder instead of
-            // rendering their own image.
-            return s_placeholder;
+            // Once a thumbnail is cached, it is returned instead of rendering the image again.
+            return _thumbnail;
         }
 
         return await base.GetThumbnailAsync();
