@@ -79,9 +79,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.DataModel
             var sourceVFactor = (double)Math.Min(size.Width, size.Height) / Math.Min(result.Width, result.Height);
             factor = Math.Max(sourceHFactor, sourceVFactor);
 
-            // A zero-sized item (Size.Empty or unreadable) divides by zero here, and the size of
-            // the result is checked before rendering.
-            while (factor <= 0.5)
+            // An empty or unreadable item gives a factor that is not positive or divides by zero
+            // here, and the size of the result is checked before rendering.
+            while (factor > 0 && factor <= 0.5)
             {
                 result.Width = (result.Width + 1) >> 1;
                 result.Height = (result.Height + 1) >> 1;
