@@ -137,7 +137,6 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models
                         propTo.AddSubProperty(subProp);
                     }
                 }
-                propTo = new PropertyToSerialize(property.Name, !settingsBase.IsDefault, !settingsBase.IsDefault);
                 return true;
             }
             else
