@@ -1089,6 +1089,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models
             List<System.Windows.Media.Imaging.BitmapSource> bitmaps = new List<BitmapSource>();
 
             BitmapSource level0 = BuildRenderChain( ImagePyramid[0], 1, settings, options );
+            if ( level0 == null )
+                return;
             level0.Freeze();
             bitmaps.Add( level0 );
 
@@ -1158,7 +1160,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models
                     { 
                         Thumbnail = t.thumb, 
                         Preview = t.preview, 
-                        Bitmap = bitmaps.Take(previewPyramidLevel).ToList(), 
+                        Bitmap = bitmaps.Take(previewPyramidLevel + 1).ToList(), 
                         Timestamp = timestamp,
                         Histogram=t.histo,
                         Token=ct
