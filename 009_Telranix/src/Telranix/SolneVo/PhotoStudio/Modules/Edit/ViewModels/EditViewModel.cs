@@ -1012,14 +1012,22 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels
                         // This full-size render is used only to measure the output size, with crop
                         // and frame applied, for computing the scale.
                         var bigThumbnail = RenderingEngine.BuildRenderChain(image, 1.0, settings, renderOptions);
+                        if (bigThumbnail == null)
+                        {
+                            return;
+                        }
                         var scale = requestedSize.ComputeScale(bigThumbnail.PixelWidth, bigThumbnail.PixelHeight, 1.0);
                         // Picks the pyramid level closest to the requested scale, on the
                         // assumption that each level halves the size. For example, a scale of 0.2
                         // gives round(2.32) = 2, which is rendered at 0.25.
                         var imageLevel = (int)System.Math.Round(-System.Math.Log(scale, 2.0));
-                        imageLevel = IntHelper.Clamp(imageLevel, 0, renderer.ImagePyramid.LevelCount);
+                        imageLevel = IntHelper.Clamp(imageLevel, 0, renderer.ImagePyramid.LevelCount - 1);
                         scale = System.Math.Pow(0.5, imageLevel);
                         var thumbnail = RenderingEngine.BuildRenderChain(renderer.ImagePyramid[imageLevel], scale, settings, renderOptions);
+                        if (thumbnail == null)
+                        {
+                            return;
+                        }
                         thumbnail.Freeze();
                         foreach (var item in items)
                         {
@@ -1063,11 +1071,19 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels
                             RenderIntent = RenderIntent.Thumbnail,
                         };
                         var bigThumbnail = RenderingEngine.BuildRenderChain(image, 1.0, settings, renderOptions);
+                        if (bigThumbnail == null)
+                        {
+                            return;
+                        }
                         var scale = requestedSize.ComputeScale(bigThumbnail.PixelWidth, bigThumbnail.PixelHeight, 1.0);
                         var imageLevel = (int)System.Math.Round(-System.Math.Log(scale, 2.0));
-                        imageLevel = IntHelper.Clamp(imageLevel, 0, renderer.ImagePyramid.LevelCount);
+                        imageLevel = IntHelper.Clamp(imageLevel, 0, renderer.ImagePyramid.LevelCount - 1);
                         scale = System.Math.Pow(0.5, imageLevel);
                         var thumbnail = RenderingEngine.BuildRenderChain(renderer.ImagePyramid[imageLevel], scale, settings, renderOptions);
+                        if (thumbnail == null)
+                        {
+                            return;
+                        }
                         thumbnail.Freeze();
                         foreach (var item in items)
                         {
@@ -1111,11 +1127,19 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels
                             RenderIntent = RenderIntent.Thumbnail,
                         };
                         var bigThumbnail = RenderingEngine.BuildRenderChain(image, 1.0, settings, renderOptions);
+                        if (bigThumbnail == null)
+                        {
+                            return;
+                        }
                         var scale = requestedSize.ComputeScale(bigThumbnail.PixelWidth, bigThumbnail.PixelHeight, 1.0);
                         var imageLevel = (int)System.Math.Round(-System.Math.Log(scale, 2.0));
-                        imageLevel = IntHelper.Clamp(imageLevel, 0, renderer.ImagePyramid.LevelCount);
+                        imageLevel = IntHelper.Clamp(imageLevel, 0, renderer.ImagePyramid.LevelCount - 1);
                         scale = System.Math.Pow(0.5, imageLevel);
                         var thumbnail = RenderingEngine.BuildRenderChain(renderer.ImagePyramid[imageLevel], scale, settings, renderOptions);
+                        if (thumbnail == null)
+                        {
+                            return;
+                        }
                         thumbnail.Freeze();
                         foreach (var item in items)
                         {
