@@ -110,6 +110,40 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 
 		private WatermarkAdorner _watermarkAdorner2;
 
+		private static readonly List<WeakReference<EditView>> thumbListeners = new List<WeakReference<EditView>>();
+
+		private static bool thumbHandlersRegistered;
+
+		private static List<EditView> GetThumbListeners()
+		{
+			List<EditView> views = new List<EditView>();
+			thumbListeners.RemoveAll((WeakReference<EditView> w) => !w.TryGetTarget(out _));
+			foreach (WeakReference<EditView> w in thumbListeners)
+			{
+				if (w.TryGetTarget(out EditView view))
+				{
+					views.Add(view);
+				}
+			}
+			return views;
+		}
+
+		private static void OnThumbDragStarted(object sender, RoutedEventArgs e)
+		{
+			foreach (EditView view in GetThumbListeners())
+			{
+				view.thumb_DragStarted(sender, e);
+			}
+		}
+
+		private static void OnThumbDragCompleted(object sender, RoutedEventArgs e)
+		{
+			foreach (EditView view in GetThumbListeners())
+			{
+				view.thumb_DragCompleted(sender, e);
+			}
+		}
+
 		public EditView(EditViewModel viewModel)
 			: base(viewModel)
 		{
@@ -136,10 +170,15 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 			gridImage.Background = Brushes.Transparent;
 			base.EventRouter = new EventRouter(this);
 			EventRouter.InitializeKeyboardHook(base.ViewModel.DesignerContext);
-			// Class handlers stay registered for the life of the process, and each new EditView
-			// adds another pair.
-			EventManager.RegisterClassHandler(typeof(Thumb), Thumb.DragStartedEvent, new RoutedEventHandler(thumb_DragStarted));
-			EventManager.RegisterClassHandler(typeof(Thumb), Thumb.DragCompletedEvent, new RoutedEventHandler(thumb_DragCompleted));
+			// Class handlers stay registered for the life of the process, so one static pair is
+			// registered and forwards to the live views.
+			thumbListeners.Add(new WeakReference<EditView>(this));
+			if (!thumbHandlersRegistered)
+			{
+				thumbHandlersRegistered = true;
+				EventManager.RegisterClassHandler(typeof(Thumb), Thumb.DragStartedEvent, new RoutedEventHandler(OnThumbDragStarted));
+				EventManager.RegisterClassHandler(typeof(Thumb), Thumb.DragCompletedEvent, new RoutedEventHandler(OnThumbDragCompleted));
+			}
 			base.Artboard.ViewChanged += artboard_ViewChanged;
 		}
 
@@ -301,6 +340,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 				beforeArtboardImage = null;
 			}
 			base.Artboard.ViewChanged -= artboard_ViewChanged;
+			thumbListeners.RemoveAll((WeakReference<EditView> w) => !w.TryGetTarget(out EditView view) || view == this);
 			RemoveBeforeArtboard();
 			base.DisposeManagedResources();
 		}
