@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
@@ -26,6 +27,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Adorners
         private PhotomontageView view;
         private Geometry feedback;
         private ObservableCollection<UIElement> children;
+        private readonly List<Visual> visualChildren = new List<Visual>();
         private bool invalidateOnZoomFactorChanged;
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -156,18 +158,31 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Adorners
 
         /// <summary>
         /// Mirrors the collection into the visual tree; every item must be a Visual or the foreach
-        /// cast throws. A Reset (Clear) carries no OldItems, so cleared children are not removed as
-        /// visual children here.
+        /// cast throws. A Reset (Clear) carries no OldItems, so the added visuals are tracked and
+        /// all removed as visual children on Reset.
         /// </summary>
         private void OnChildrenCollectionChanged(object sender, NotifyCollectionChangedEventArgs b)
         {
+            if (b.Action == NotifyCollectionChangedAction.Reset)
+            {
+                foreach (Visual child in visualChildren)
+                    base.RemoveVisualChild(child);
+                visualChildren.Clear();
+            }
+
             if (b.NewItems != null)
                 foreach (Visual child in b.NewItems)
+                {
                     base.AddVisualChild(child);
+                    visualChildren.Add(child);
+                }
 
             if (b.OldItems != null)
                 foreach (Visual child in b.OldItems)
+                {
                     base.RemoveVisualChild(child);
+                    visualChildren.Remove(child);
+                }
         }
 
         #region Overrides
