@@ -69,7 +69,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Behaviors.Tasks
 			Matrix transformMatrix = base.EditingElementSet.GetTransformMatrix(null);
 			rotationCenter = base.EditingElementSet.RenderTransformOriginInElementCoordinates * transformMatrix;
 			Matrix identity = Matrix.Identity;
-			angleDirection = System.Math.Sign(identity.Determinant);
+			angleDirection = System.Math.Sign(transformMatrix.Determinant);
 			lastPointerAngle = this.GetPointerAngle(pointerPosition);
 			unsnappedAngle = startTransform.RotationAngle;
 			shiftSnapping = base.IsShiftDown;
