@@ -244,13 +244,13 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Behaviors.Tasks
             get
             {
                 // undo unit string is different when we are moving every nodes and just one
-                if (EditingElementSet.Selection.Count > 1)
+                if (EditingElementSet != null && EditingElementSet.Selection.Count > 1)
                 {
                     // The format string receives the selection count, for example 3 for three
                     // moved elements.
                     return string.Format(CultureInfo.CurrentCulture, StringTable.UndoUnit_TranslateMultiple, EditingElementSet.Selection.Count);
                 }
-                else if (EditingElement != null)
+                else if (EditingElementSet != null && EditingElement != null)
                 {
                     // The element's runtime type name serves as the label in the single-element
                     // message.
@@ -274,7 +274,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Behaviors.Tasks
         {
             // A double-click on a primary text element starts text editing at the pointer position
             // before the task ends.
-            if (clickCount == 2 && this.EditingElementSet.PrimarySelection != null && this.EditingElementSet.PrimarySelection is RichTextElement)
+            if (clickCount == 2 && this.EditingElementSet != null && this.EditingElementSet.PrimarySelection != null && this.EditingElementSet.PrimarySelection is RichTextElement)
             {
                 _selectionBehavior.Edit(this.EditingElementSet.PrimarySelection as RichTextElement, pointerPosition);
             }
