@@ -132,10 +132,13 @@ public static class CfXamlHelper
                                   (double)child.GetValue(FrameworkElement.HeightProperty));
             rect.Union(childRect);
         }
-        canvas.Width = rect.Width;
-        canvas.Height = rect.Height;
-        ((DependencyObject)canvas).SetValue(Canvas.LeftProperty, -rect.X);
-        ((DependencyObject)canvas).SetValue(Canvas.TopProperty, -rect.Y);
+        if (!rect.IsEmpty)
+        {
+            canvas.Width = rect.Width;
+            canvas.Height = rect.Height;
+            ((DependencyObject)canvas).SetValue(Canvas.LeftProperty, -rect.X);
+            ((DependencyObject)canvas).SetValue(Canvas.TopProperty, -rect.Y);
+        }
 
         return canvas;
     }
