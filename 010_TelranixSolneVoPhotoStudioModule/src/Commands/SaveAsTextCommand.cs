@@ -59,8 +59,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Commands
                 Base2DElement element = ViewModel.ElementSelectionSet.PrimarySelection as Base2DElement;
                 if (element != null)
                 {
-                    // Execute assumes the node behind the selection is a rich text node.
-                    RichTextDocumentNode richTextDocumentNode = (RichTextDocumentNode)element.DocumentNode;
+                    // Only a node behind the selection that is a rich text node is saved.
+                    RichTextDocumentNode richTextDocumentNode = element.DocumentNode as RichTextDocumentNode;
+                    if (richTextDocumentNode == null)
+                        return;
 
                     // The transform is cleared while saving and put back in the finally block.
                     // This keeps the canvas unchanged even if saving fails.
