@@ -77,7 +77,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Commands
                 else if (state == 1)
                 {
                     // With children A, B, C, D and B and C selected, this skips C and picks D.
-                    if (!oldSelection.Contains(element))
+                    if (!oldSelection.Contains(element) && element.IsSelectable)
                     {
                         next = element;
                         break;
@@ -86,9 +86,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Commands
             }
 
             // No pick happens when nothing was selected or no unselected child follows, so
-            // selection wraps to the first child: with A, B, C and C selected, A is chosen.
+            // selection wraps to the first selectable child: with A, B, C and C selected, A is chosen.
             if (next is null)
-                next = ((SceneViewModel)ViewModel).ActiveSceneInsertionPoint.Children[0];
+                next = ((SceneViewModel)ViewModel).ActiveSceneInsertionPoint.Children.Cast<SceneElement>().FirstOrDefault(c => c.IsSelectable);
 
             ((SceneViewModel)ViewModel).ElementSelectionSet.SetSelection(next);
         }
