@@ -79,7 +79,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Commands
                 {
                     // With children A, B, C, D and C selected, the reversed order is D, C, B, A,
                     // so B is picked.
-                    if (!oldSelection.Contains(element))
+                    if (!oldSelection.Contains(element) && element.IsSelectable)
                     {
                         prev = element;
                         break;
@@ -87,10 +87,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Commands
                 }
             }
 
-            // After the reversal, children[0] is the last child, so with A, B, C and A selected
-            // the selection wraps to C.
+            // After the reversal, the first selectable entry is the last selectable child, so
+            // with A, B, C and A selected the selection wraps to C.
             if (prev is null)
-                prev = children[0];
+                prev = children.FirstOrDefault(e => e.IsSelectable) ?? children[0];
 
             ((SceneViewModel)ViewModel).ElementSelectionSet.SetSelection(prev);
         }
