@@ -3,6 +3,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls;
 using System;
 using System.ComponentModel;
 using System.Windows;
+using System.Windows.Data;
 using System.Windows.Documents;
 
 public static class FlowDocumentPagePadding
@@ -19,18 +20,26 @@ public static class FlowDocumentPagePadding
          if (o is not FlowDocument doc)
            return;
 
-         var dpd = DependencyPropertyDescriptor.FromProperty(
-             FlowDocument.PagePaddingProperty,
-             typeof(FlowDocument));
-         // Removing before adding keeps exactly one subscription when the attached value is set
-         // repeatedly. It also stops this assignment from re-entering PaddingChanged.
-         dpd.RemoveValueChanged(doc, PaddingChanged);
-
+         // The observing binding is created only once, so repeated sets keep exactly one observer.
+         // It lives on the document itself and does not keep the document alive.
          doc.PagePadding = (Thickness)args.NewValue;
 
-         dpd.AddValueChanged(doc, PaddingChanged);
+         if (BindingOperations.GetBindingExpression(doc, ObservedPagePaddingProperty) == null)
+           BindingOperations.SetBinding(doc, ObservedPagePaddingProperty,
+             new Binding { Source = doc, Path = new PropertyPath(FlowDocument.PagePaddingProperty) });
        }
      )));
+
+    private static readonly DependencyProperty ObservedPagePaddingProperty =
+    DependencyProperty.RegisterAttached(
+     "ObservedPagePadding",
+     typeof(Thickness),
+     typeof(FlowDocumentPagePadding),
+     new PropertyMetadata(new Thickness(), (o, _) =>
+     {
+       if (o is FlowDocument d)
+         PaddingChanged(d, EventArgs.Empty);
+     }));
 
     public static Thickness GetPagePadding(DependencyObject obj) => (Thickness)obj.GetValue(PagePaddingProperty);
 
