@@ -164,6 +164,11 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
         private void SetFormattedText(string s)
         {
           
+            if (s == null)
+            {
+                _rtb.Document.Blocks.Clear();
+                return;
+            }
             TextPointer start = _rtb.Selection.Start;
             TextPointer end = _rtb.Selection.End;
             // The start is stored as an offset from ContentStart and the end as an offset from
@@ -178,6 +183,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
             {
                 byte[] toArray = System.Text.Encoding.Default.GetBytes(s);
                 textStream.Write(toArray, 0, toArray.Length);
+                textStream.Seek(0, SeekOrigin.Begin);
                 t.Load(textStream, s.StartsWith(@"<Section") ? DataFormats.Xaml : DataFormats.Rtf);
                 string value = t.Text;
                 // The old selection is restored only when the plain text is unchanged, for example
@@ -224,9 +230,11 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
                 sb.Append(rtf, 0, index);
                 while (index != -1)
                 {
-                    // The value runs up to the next backslash. A value that does not parse as an
-                    // integer is copied as it stands.
-                    int index2 = rtf.IndexOf(@"\", index);
+                    // The value runs over the digits that follow the tag. A value that does not
+                    // parse as an integer is copied as it stands.
+                    int index2 = index;
+                    while (index2 < rtf.Length && (char.IsDigit(rtf[index2]) || (index2 == index && rtf[index2] == '-')))
+                        index2++;
                     var fontSizeText = rtf.Substring(index, index2 - index);
                     int fontSize;
                     if (int.TryParse(fontSizeText, out fontSize))
@@ -261,9 +269,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
                     else
                         sb.Append(fontSizeText);
 
-                    // Searching starts after the closing delimiter, so the text just appended
-                    // cannot be matched again.
-                    index = rtf.IndexOf(@"\fs", index2 + 1);
+                    // Searching starts right after the value, so the value just appended cannot
+                    // be matched again.
+                    index = rtf.IndexOf(@"\fs", index2);
                     if (index == -1)
                         sb.Append(rtf, index2, rtf.Length - index2);
                     else
@@ -1008,8 +1016,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
         }
 
         /// <summary>
-        /// Bold has no indeterminate state, so false always applies Normal weight. Unlike the other
-        /// formatting setters, this one does not call SaveText.
+        /// Bold has no indeterminate state, so false always applies Normal weight.
         /// </summary>
         protected virtual void OnSelectionIsBoldChanged(bool oldValue, bool newValue)
         {
@@ -1019,6 +1026,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
 
                 var tr = TextRange;
                 tr?.ApplyPropertyValue(TextElement.FontWeightProperty, newValue ? FontWeights.Bold : FontWeights.Normal);
+                SaveText();
 
                 _ignorePropertyChange = false;
                 UpdateSelection2();
