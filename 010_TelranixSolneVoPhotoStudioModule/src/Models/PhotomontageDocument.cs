@@ -266,9 +266,8 @@ public class PhotomontageDocument : PhotoStudioDocument
 						{
 							string fullPath = DataItem.GetFullPath(item.Path, MetafileDataItem.SearchPaths);
 							string text2 = System.IO.Path.GetFileName(item.Path).Replace(".link", "");
-							// Dictionary.Add throws on a second node with the same path, which
-							// aborts the template save.
-							dictionary.Add(item.Path, "package:" + text2);
+							// A second node with the same path maps to the same package entry.
+							dictionary[item.Path] = "package:" + text2;
 							AddFileToPackageIfNotExists(package, text2, "image/svg+xml", File.ReadAllBytes(fullPath));
 						}
 						else
@@ -279,7 +278,7 @@ public class PhotomontageDocument : PhotoStudioDocument
 							}
 							string fullPath2 = DataItem.GetFullPath(item.Path, PropDataItem.SearchPaths);
 							string text3 = System.IO.Path.GetFileName(item.Path).Replace(".link", "");
-							dictionary.Add(item.Path, "package:" + text3);
+							dictionary[item.Path] = "package:" + text3;
 							// Any extension other than png is stored as image/jpeg.
 							AddFileToPackageIfNotExists(package, text3, fullPath2.IsMatchExtension("png") ? "image/png" : "image/jpeg", File.ReadAllBytes(fullPath2));
 						}
@@ -291,7 +290,7 @@ public class PhotomontageDocument : PhotoStudioDocument
 					if (path != null)
 					{
 						string fileName = System.IO.Path.GetFileName(path);
-						dictionary.Add(memoryImageDocumentNode.Path, "package:" + fileName);
+						dictionary[memoryImageDocumentNode.Path] = "package:" + fileName;
 						AddFileToPackageIfNotExists(package, fileName, path.IsMatchExtension("png") ? "image/png" : "image/jpeg", File.ReadAllBytes(path));
 					}
 				}
