@@ -584,12 +584,15 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 		private bool HandleDefaultEvent(Point pointerPosition)
 		{
 			startElementToEdit = false;
+			startElementSelection = false;
+			startElementAdd = false;
+			startRubberBandToggle = false;
 			// The element under the cursor at the previous press is kept so that a second click on
 			// the same text element can start editing.
 			Base2DElement oldElemAtCursor = pointedElement;
-			// This lookup uses the raw pointer position, without the root transform used
-			// elsewhere.
-			pointedElement = ActiveView.GetSelectableElementAtPoint(pointerPosition, false) as Base2DElement;
+			// This lookup maps the pointer position to root coordinates, as done elsewhere.
+			Point inRootPoint = ActiveViewModel.ActiveEditingContainer.GetTransformToRoot().Transform(pointerPosition);
+			pointedElement = ActiveView.GetSelectableElementAtPoint(inRootPoint, false) as Base2DElement;
 			if ((pointedElement != null))
 			{
 				activatePointedElementInMove = (((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet).IsSelected((SceneElement)pointedElement));
@@ -664,7 +667,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 				}
 				else
 				{
-					SceneElement newTarget = ActiveView.GetSelectableElementAtPoint(dragStartPosition, true);
+					SceneElement newTarget = ActiveView.GetSelectableElementAtPoint(ActiveViewModel.ActiveEditingContainer.GetTransformToRoot().Transform(dragStartPosition), true);
 					// If the drag starts over an element that is not selected, the pointed element
 					// is selected first so the move applies to it. If it starts over a selected
 					// element, that element becomes the one moved, which keeps a multi-selection
@@ -813,7 +816,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 			if ((clickCount > 1 && !base.IsControlDown && !IsShiftDown && !IsAltDown && !doubleHandled))
 			{
 				bool setDefaultHandler = true;
-				SceneElement clickedElement = ActiveView.GetSelectableElementAtPoint(pointerPosition, true);
+				SceneElement clickedElement = ActiveView.GetSelectableElementAtPoint(ActiveViewModel.ActiveEditingContainer.GetTransformToRoot().Transform(pointerPosition), true);
 				if ((clickedElement != null))
 				{
 					doubleHandled = ProcessDoubleClick(setDefaultHandler, clickedElement);
