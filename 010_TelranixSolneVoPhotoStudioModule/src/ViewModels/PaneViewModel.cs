@@ -107,9 +107,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
             get => _isTemplateAiTabSelected;
             set
             {
-                // Navigation runs only when the value actually changes, so setting it to false
-                // also navigates to the templates view.
-                if (SetAndRaisePropertyChanged(ref _isTemplateAiTabSelected, value))
+                // Navigation runs only when the value actually changes to true, so setting it
+                // to false does not navigate.
+                if (SetAndRaisePropertyChanged(ref _isTemplateAiTabSelected, value) && value)
                 {
                     TabNavigateCommand.Execute(ViewNames.TemplatesAiView);
                 }
@@ -125,9 +125,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
             get => _isMoreItemsTabSelected;
             set
             {
-                // As with the templates flag, navigation happens on any real change, including to
-                // false; the two flags are not kept mutually exclusive here.
-                if (SetAndRaisePropertyChanged(ref _isMoreItemsTabSelected, value))
+                // As with the templates flag, navigation runs only on a real change to true; the
+                // two flags are not kept mutually exclusive here.
+                if (SetAndRaisePropertyChanged(ref _isMoreItemsTabSelected, value) && value)
                 {
                     TabNavigateCommand.Execute(ViewNames.MoreItemsView);
                 }
