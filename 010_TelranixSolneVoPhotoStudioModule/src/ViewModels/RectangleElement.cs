@@ -55,10 +55,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
 		}
 
 		/// <summary>
-		/// Corners are drawn from Radius, that is RadiusX, so a separately set RadiusY has no
-		/// effect on the drawn shape. A new geometry is built on every read.
+		/// Corners are drawn from RadiusX and RadiusY. A new geometry is built on every read.
 		/// </summary>
-		protected override Geometry DefiningGeometry => new RectangleGeometry(GetBounds(), Radius, Radius);
+		protected override Geometry DefiningGeometry => new RectangleGeometry(GetBounds(), RadiusX, RadiusY);
 
 		#endregion
 	}
