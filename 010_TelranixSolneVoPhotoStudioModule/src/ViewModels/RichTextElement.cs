@@ -66,7 +66,7 @@ public class RichTextElement : Base2DElement
         TextEditProxy = new SimpleTextControl(this);
     }
 
-    [DynamicPropertyBarEditor(EditorType = DynamicPropertyBarEditorType.Command, ToolTip = "PhotomontageCommands_FontIncreaseText", Icon = "fontsize_decrease.svg!", Command = "FontIncrease", CommandSource = typeof(PhotomontageCommands), StringTable = typeof(StringTable), Priority = 10)]
+    [DynamicPropertyBarEditor(EditorType = DynamicPropertyBarEditorType.Command, ToolTip = "PhotomontageCommands_FontDecreaseText", Icon = "fontsize_decrease.svg!", Command = "FontDecrease", CommandSource = typeof(PhotomontageCommands), StringTable = typeof(StringTable), Priority = 10)]
     public int FontDecrease
     {
         get
@@ -79,7 +79,7 @@ public class RichTextElement : Base2DElement
         }
     }
 
-    [DynamicPropertyBarEditor(EditorType = DynamicPropertyBarEditorType.Command, ToolTip = "PhotomontageCommands_FontDecreaseText", Icon = "fontsize_increase.svg!", Command = "FontDecrease", CommandSource = typeof(PhotomontageCommands), StringTable = typeof(StringTable), Priority = 11)]
+    [DynamicPropertyBarEditor(EditorType = DynamicPropertyBarEditorType.Command, ToolTip = "PhotomontageCommands_FontIncreaseText", Icon = "fontsize_increase.svg!", Command = "FontIncrease", CommandSource = typeof(PhotomontageCommands), StringTable = typeof(StringTable), Priority = 11)]
     public int FontIncreate
     {
         get
