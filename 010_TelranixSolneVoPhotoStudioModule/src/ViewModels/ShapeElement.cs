@@ -23,7 +23,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
 
         /// <summary>
         /// Created lazily from the current stroke and thickness and kept afterwards; changing
-        /// either does not rebuild it here.
+        /// either discards it so it is rebuilt on next access.
         /// </summary>
         private Pen _pen;
         /// <summary>
@@ -70,7 +70,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
             // InvalidateStretchSize
             if (propertyName == nameof(Width) ||
                 propertyName == nameof(Height) ||
-                propertyName == nameof(PathGeometry))
+                propertyName == nameof(PathGeometry) ||
+                propertyName == nameof(Stretch))
             {
                 // Size or path changes alter the stretch transform, so the cached geometry is
                 // dropped and rebuilt lazily on the next read.
@@ -83,6 +84,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels
             {
                 // Implicit margin
                 _renderedGeometry = (Geometry)null!;
+                _pen = null;
 
                 RaisePropertyChanged(nameof(RenderedGeometry));
                 RaisePropertyChanged(nameof(ComputedMargin));
