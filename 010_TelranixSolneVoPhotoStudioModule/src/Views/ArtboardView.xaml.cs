@@ -39,8 +39,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views
                     OnSelectionChanged();
                     ConnectHandlerToView(viewmodel.ActiveView);
                 }
-                // Subscribed on each load but never removed on unload, so a repeated load adds the
-                // handler again.
+                // Subscribed on each load and removed again on unload.
                 viewmodel.ViewChanged += OnViewChanged;
 
             }
@@ -62,8 +61,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views
             viewmodel.ElementSelectionSet.Changed -= OnSelectionChanged;
         }
         /// <summary>
-        /// Detaches only the active view's selection handlers, so the view model keeps no reference
-        /// to this control through them.
+        /// Detaches the active view's selection handlers and the view-changed handler, so the view
+        /// model keeps no reference to this control through them.
         /// </summary>
         private void ViewUnloaded(object sender, RoutedEventArgs e)
         {
@@ -74,6 +73,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views
                 {
                     DisconnectHandlerToView(viewmodel.ActiveView);
                 }
+                viewmodel.ViewChanged -= OnViewChanged;
             }
         }
 
