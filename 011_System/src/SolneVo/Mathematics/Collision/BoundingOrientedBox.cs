@@ -24,9 +24,9 @@ public class BoundingOrientedBox : BoundingBox
         Vector3 center = Vector3.Transform(Center, matrix);
         Vector3 extents = Extents * VectorHelper.Scale(matrix);
         Quaternion quaternion = Quaternion.CreateFromRotationMatrix(VectorHelper.Rotation(matrix));
-        // The existing orientation comes first in the product; swapping the operands changes the
-        // result for non-commuting rotations.
-        Quaternion orientation = Quaternion.Multiply(Orientation, quaternion);
+        // The new rotation comes first in the product so it applies after the existing orientation;
+        // swapping the operands changes the result for non-commuting rotations.
+        Quaternion orientation = Quaternion.Multiply(quaternion, Orientation);
         return new BoundingOrientedBox(center, extents, orientation);
     }
 
@@ -37,7 +37,7 @@ public class BoundingOrientedBox : BoundingBox
     {
         Vector3 center = VectorHelper.Transform(Center, scale, rotation, translation);
         Vector3 extents = Extents * scale;
-        Quaternion orientation = Quaternion.Multiply(Orientation, rotation);
+        Quaternion orientation = Quaternion.Multiply(rotation, Orientation);
         return new BoundingOrientedBox(center, extents, orientation);
     }
 
