@@ -15,10 +15,10 @@ namespace SolneVo.Mathematics.Geolocation
         public double Seconds { get; set; }
 
         /// <summary>
-        /// The sign comes from Degrees alone, and Minutes and Seconds add as magnitudes, so −12°30'
-        /// gives −12.5.
+        /// The sign comes from Degrees, or from Minutes and Seconds when Degrees is 0, and the parts
+        /// add as magnitudes, so −12°30' gives −12.5 and 0°−30' gives −0.5.
         /// </summary>
-        public double TotalDegrees => Math.Sign(Degrees) * (Math.Abs(Degrees) + (Minutes / 60.0) + (Seconds / 3600.0));
+        public double TotalDegrees => (Degrees < 0 || (Degrees == 0 && (Minutes < 0 || Seconds < 0)) ? -1 : 1) * (Math.Abs(Degrees) + (Math.Abs(Minutes) / 60.0) + (Math.Abs(Seconds) / 3600.0));
         public double TotalMinutes => Minutes + (Seconds / 60.0);
 
         #endregion
@@ -27,12 +27,13 @@ namespace SolneVo.Mathematics.Geolocation
 
         /// <summary>
         /// Degrees truncates toward zero. Minutes and seconds come from the absolute fraction and
-        /// stay non-negative: 12.5125 gives 12°30'45".
+        /// stay non-negative: 12.5125 gives 12°30'45". Below one degree they keep the sign, which
+        /// Degrees 0 cannot hold: −0.5 gives 0°−30'.
         /// </summary>
         public GPSCoordinates(double degrees) : this()
         {
             Degrees = (int)degrees;
-            degrees = (Math.Abs(degrees) - Math.Abs(Degrees)) * 60;
+            degrees = (Degrees == 0 ? degrees : Math.Abs(degrees) - Math.Abs(Degrees)) * 60;
             Minutes = (int)degrees;
             Seconds = (degrees - Minutes) * 60;
         }
@@ -140,7 +141,7 @@ namespace SolneVo.Mathematics.Geolocation
 
                                 if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out doubleSec))
                                 {
-                                    result = new GPSCoordinates(intDegrees * direction, intMinutes, doubleSec);
+                                    result = new GPSCoordinates(intDegrees * direction, intDegrees == 0 ? intMinutes * direction : intMinutes, intDegrees == 0 ? doubleSec * direction : doubleSec);
                                     return true;
                                 }
                             }
@@ -154,7 +155,7 @@ namespace SolneVo.Mathematics.Geolocation
                             // With no minute separator left, the rest is read as decimal minutes.
                             if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out doubleMinutes))
                             {
-                                result = new GPSCoordinates(intDegrees * direction, doubleMinutes);
+                                result = new GPSCoordinates(intDegrees * direction, intDegrees == 0 ? doubleMinutes * direction : doubleMinutes);
                                 return true;
                             }
                         }
