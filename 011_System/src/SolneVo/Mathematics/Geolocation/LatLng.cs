@@ -103,7 +103,7 @@ namespace SolneVo.Mathematics.Geolocation
                     if (i == 0)
                     {
                         // Example: 49°21'13.95" gives 49 + 21/60 + 13.95/3600 ≈ 49.35388 degrees.
-                        lat = deg + minutes / 60.0 + seconds / 3600.0;
+                        lat = (splitted[0].StartsWith("-") ? -1 : 1) * (Math.Abs(deg) + minutes / 60.0 + seconds / 3600.0);
                         if (splitted.Length == 4)
                         {
                             if (splitted[3].Contains("S"))
@@ -123,7 +123,7 @@ namespace SolneVo.Mathematics.Geolocation
                     }
                     else
                     {
-                        lon = deg + minutes / 60.0 + seconds / 3600.0;
+                        lon = (splitted[0].StartsWith("-") ? -1 : 1) * (Math.Abs(deg) + minutes / 60.0 + seconds / 3600.0);
                         if (splitted.Length == 4)
                         {
                             if (splitted[3].Contains("W"))
