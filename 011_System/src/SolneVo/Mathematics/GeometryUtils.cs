@@ -71,6 +71,11 @@ namespace SolneVo.Mathematics
                             }
                             current.Add(lineSegment.Point);
                         }
+                        else if (current.Count > 0)
+                        {
+                            lineStrips.Add(current);
+                            current = new List<Point>();
+                        }
 
                         // The pen moves even for unstroked segments, so the next stroked point
                         // starts from the right place.
@@ -91,6 +96,11 @@ namespace SolneVo.Mathematics
                                     }
                                     current.Add(point);
                                 }
+                            }
+                            else if (current.Count > 0)
+                            {
+                                lineStrips.Add(current);
+                                current = new List<Point>();
                             }
 
                             lastPoint = polyLineSegment.Points[polyLineSegment.Points.Count - 1];
