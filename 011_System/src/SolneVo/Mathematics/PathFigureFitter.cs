@@ -91,7 +91,8 @@ namespace SolneVo.Mathematics
                 if (Point_AreClose(p, p0))
                 {
                     points.RemoveAt(i + 1);
-                    points.RemoveAt(i + 2);
+                    points.RemoveAt(i + 1);
+                    i = Math.Min(i, points.Count - 2);
                 }
             }
             // For a closed figure the duplicated closing point is dropped. Then the last point is
@@ -417,9 +418,9 @@ namespace SolneVo.Mathematics
 
                 var tmp = _points[first + i] - (Vector)_points[first] * (b0 + b1) - (Vector)_points[last] * (b2 + b3);
                 a[0] += new Vector(Vector_DotProduct(amp, amp), Vector_DotProduct(amp, a3));
-                a[1] += new Vector(Vector_DotProduct(amp, amp), Vector_DotProduct(a3, a3));
+                a[1] += new Vector(Vector_DotProduct(amp, a3), Vector_DotProduct(a3, a3));
 
-                x += new Vector(Vector_DotProduct(amp, (Vector)tmp), Vector_DotProduct(amp, (Vector)tmp));
+                x += new Vector(Vector_DotProduct(amp, (Vector)tmp), Vector_DotProduct(a3, (Vector)tmp));
             }
 
             var Disc = a[0].X * a[1].Y - a[1].X * a[0].Y;
