@@ -1,10 +1,12 @@
 using System;
 using System.Colorimetry;
+using System.Text;
 using Xunit;
 
 namespace Program.Tests.Maths
 {
-    // ICC 'curv' tags: one entry is a u8Fixed8 gamma, more entries a table sampled over 0..1.
+    // ICC tags. 'curv': one entry is a u8Fixed8 gamma, more entries a table sampled over 0..1.
+    // 'mluc': text records, each at an offset from the start of its tag.
     public class IccCurveTests
     {
         private static byte[] Curve(params ushort[] entries)
@@ -48,6 +50,29 @@ namespace Program.Tests.Maths
             bytes[11] = 200;
 
             Assert.Throws<ArgumentOutOfRangeException>(() => IccTagCurve.Parse(bytes, 0, out _));
+        }
+
+        [Fact]
+        public void DescriptionWithSeveralLanguagesReadsTheFirstRecordsText()
+        {
+            // A v4 'mluc' tag (the profile name shown for a colour profile) with two language
+            // records; each record's offset counts from the start of the tag, here 4 bytes in.
+            byte[] en = Encoding.BigEndianUnicode.GetBytes("Display");
+            byte[] fr = Encoding.BigEndianUnicode.GetBytes("Affichage");
+            byte[] bytes = new byte[4 + 40 + en.Length + fr.Length];
+            Encoding.ASCII.GetBytes("mluc").CopyTo(bytes, 4);
+            bytes[4 + 11] = 2;
+            bytes[4 + 15] = 12;
+            Encoding.ASCII.GetBytes("enUS").CopyTo(bytes, 4 + 16);
+            bytes[4 + 16 + 7] = (byte)en.Length;
+            bytes[4 + 16 + 11] = 40;
+            Encoding.ASCII.GetBytes("frFR").CopyTo(bytes, 4 + 28);
+            bytes[4 + 28 + 7] = (byte)fr.Length;
+            bytes[4 + 28 + 11] = (byte)(40 + en.Length);
+            en.CopyTo(bytes, 4 + 40);
+            fr.CopyTo(bytes, 4 + 40 + en.Length);
+
+            Assert.Equal("Display", ICCProfile.ToString(bytes, 4, bytes.Length - 4));
         }
     }
 }

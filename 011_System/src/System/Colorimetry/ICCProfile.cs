@@ -773,12 +773,12 @@ namespace System.Colorimetry
 
             if (offsetA != 0)
             {
-                lut.AcurvesType = new bool[lut.inputChan];
-                lut.Acurves = new float[lut.inputChan][];
+                lut.AcurvesType = new bool[lut.outputChan];
+                lut.Acurves = new float[lut.outputChan][];
 
                 int curvesStartIndex = startIndex + (int)offsetA;
                 int curveBytesRead;
-                for (int i = 0; i < lut.inputChan; i++)
+                for (int i = 0; i < lut.outputChan; i++)
                 {
                     ProfileType curveType = ICCProfile.ToType(value, curvesStartIndex);
                     lut.AcurvesType[i] = curveType == ProfileType.ParametricCurve;
@@ -801,12 +801,12 @@ namespace System.Colorimetry
 
             if (offsetM != 0)
             {
-                lut.McurvesType = new bool[lut.outputChan];
-                lut.Mcurves = new float[lut.outputChan][];
+                lut.McurvesType = new bool[lut.inputChan];
+                lut.Mcurves = new float[lut.inputChan][];
 
                 int curvesStartIndex = startIndex + (int)offsetM;
                 int curveBytesRead;
-                for (int i = 0; i < lut.outputChan; i++)
+                for (int i = 0; i < lut.inputChan; i++)
                 {
                     ProfileType curveType = ICCProfile.ToType(value, curvesStartIndex);
                     lut.McurvesType[i] = curveType == ProfileType.ParametricCurve;
@@ -829,12 +829,12 @@ namespace System.Colorimetry
 
             if (offsetB != 0)
             {
-                lut.BcurvesType = new bool[lut.outputChan];
-                lut.Bcurves = new float[lut.outputChan][];
+                lut.BcurvesType = new bool[lut.inputChan];
+                lut.Bcurves = new float[lut.inputChan][];
 
                 int curvesStartIndex = startIndex + (int)offsetB;
                 int curveBytesRead;
-                for (int i = 0; i < lut.outputChan; i++)
+                for (int i = 0; i < lut.inputChan; i++)
                 {
                     ProfileType curveType = ICCProfile.ToType(value, curvesStartIndex);
                     lut.BcurvesType[i] = curveType == ProfileType.ParametricCurve;
@@ -1581,7 +1581,7 @@ namespace System.Colorimetry
             string country = Encoding.ASCII.GetString(value, startIndex + 6, 2);// ISO 3166-1
             uint length = BitConverterBE.ToUInt32(value, startIndex + 8);
             uint offset = BitConverterBE.ToUInt32(value, startIndex + 12);
-            return Encoding.BigEndianUnicode.GetString(value, startIndex + 16, (int)length).Trim('\0');
+            return Encoding.BigEndianUnicode.GetString(value, startIndex - 12 + (int)offset, (int)length).Trim('\0');
         }
 
         public Illuminant KnownIlluminant
