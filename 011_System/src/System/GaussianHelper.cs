@@ -250,6 +250,8 @@ namespace System
 			// An odd count gives Simpson's rule an even number of intervals, which it needs; it
 			// also puts a sample on each cell's midpoint.
 			if (integratedPointCount % 2 == 0) integratedPointCount++;
+			// Simpson's rule needs at least two intervals per cell.
+			if (integratedPointCount < 3) integratedPointCount = 3;
 			// variable to keep trak of the total
 			// this will will be used to normalize
 			var totalArea = 0.0;
