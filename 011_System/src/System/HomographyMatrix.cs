@@ -386,12 +386,11 @@ namespace System
 			skewX %= 360.0;
 			skewY %= 360.0;
 			HomographyMatrix h;
-            h = default(HomographyMatrix);
+            h = Identity;
 			h.Translate(-centerX, -centerY);
 			h.Skew(skewX, skewY);
 			h.Translate(centerX, centerY);
 			this = h * this;
-			Translate(centerX, centerY);
 		}
 
 		public void Translate(double offsetX, double offsetY)
@@ -1157,15 +1156,15 @@ namespace System
 			TokenizerHelper2 tokenizerHelper = new TokenizerHelper2(source, cultureInfo);
 			string ax = tokenizerHelper.NextTokenRequired();
 			HomographyMatrix result = new HomographyMatrix(
-				Convert.ToSingle(ax, cultureInfo),
-				Convert.ToSingle(tokenizerHelper.NextTokenRequired(), cultureInfo),
-				Convert.ToSingle(tokenizerHelper.NextTokenRequired(), cultureInfo),
-				Convert.ToSingle(tokenizerHelper.NextTokenRequired(), cultureInfo),
-				Convert.ToSingle(tokenizerHelper.NextTokenRequired(), cultureInfo),
-				Convert.ToSingle(tokenizerHelper.NextTokenRequired(), cultureInfo),
-				Convert.ToSingle(tokenizerHelper.NextTokenRequired(), cultureInfo),
-				Convert.ToSingle(tokenizerHelper.NextTokenRequired(), cultureInfo),
-				Convert.ToSingle(tokenizerHelper.NextTokenRequired(), cultureInfo));
+				Convert.ToDouble(ax, cultureInfo),
+				Convert.ToDouble(tokenizerHelper.NextTokenRequired(), cultureInfo),
+				Convert.ToDouble(tokenizerHelper.NextTokenRequired(), cultureInfo),
+				Convert.ToDouble(tokenizerHelper.NextTokenRequired(), cultureInfo),
+				Convert.ToDouble(tokenizerHelper.NextTokenRequired(), cultureInfo),
+				Convert.ToDouble(tokenizerHelper.NextTokenRequired(), cultureInfo),
+				Convert.ToDouble(tokenizerHelper.NextTokenRequired(), cultureInfo),
+				Convert.ToDouble(tokenizerHelper.NextTokenRequired(), cultureInfo),
+				Convert.ToDouble(tokenizerHelper.NextTokenRequired(), cultureInfo));
 			tokenizerHelper.LastTokenRequired();
 			return result;
 		}
