@@ -62,8 +62,8 @@ namespace System.Windows
         {
             left = Math.Max(0, rect.X - sourceRect.X);
             top = Math.Max(0, rect.Y - sourceRect.Y);
-            right = Math.Max(0, (sourceRect.X + sourceRect.Width) - rect.Width);
-            bottom = Math.Max(0, (sourceRect.Y + sourceRect.Height) - rect.Height);
+            right = Math.Max(0, (sourceRect.X + sourceRect.Width) - (rect.X + rect.Width));
+            bottom = Math.Max(0, (sourceRect.Y + sourceRect.Height) - (rect.Y + rect.Height));
             return sourceRect.Width > (left + right) && sourceRect.Height > (top + bottom);
         }
 
