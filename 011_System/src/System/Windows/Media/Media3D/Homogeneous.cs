@@ -85,7 +85,7 @@ namespace System.Windows.Media.Media3D
 
         public static double PointLineSignedDistance_N(this Vector3D point, Vector3D line) => Vector3D.DotProduct(point, line);
 
-        public static double LineAngleBetween(this Vector3D line1, Vector3D line2) => Vector3D.AngleBetween(line1, line2);
+        public static double LineAngleBetween(this Vector3D line1, Vector3D line2) => Vector3D.AngleBetween(new Vector3D(line1.X, line1.Y, 0.0), new Vector3D(line2.X, line2.Y, 0.0));
 
         public static Vector3D LineNormal(this Vector3D p1, Vector3D p2) => new Vector3D(p1.Y * p2.Z - p2.Y * p1.Z, p2.X * p1.Z - p1.X * p2.Z, 0.0);
 
@@ -98,8 +98,8 @@ namespace System.Windows.Media.Media3D
 
         public static double LineAngleBetweenRadians(this Vector3D line1, Vector3D line2)
         {
-            line1 = line1.NormalizeLine();
-            line2 = line2.NormalizeLine();
+            line1 = new Vector3D(line1.X, line1.Y, 0.0).NormalizeLine();
+            line2 = new Vector3D(line2.X, line2.Y, 0.0).NormalizeLine();
             // The half-chord formula keeps accuracy for near-parallel lines, where acos loses
             // precision; a negative dot product means the normals point apart and the angle is
             // measured against the flipped normal.
