@@ -296,9 +296,9 @@ namespace System.Windows.Media
             // CombineSkewScale works with tangents.
             appliedSkew.X = Math.Tan(appliedSkew.X.ToRadians());
             appliedSkew.Y = Math.Tan(appliedSkew.Y.ToRadians());
-            CombineSkewScale(transform, appliedSkew, appliedScale);
             var current = transform.Value;
-            Matrix applied = new Matrix(appliedScale.X, appliedSkew.X * appliedScale.Y, appliedSkew.Y * appliedScale.X, appliedScale.Y, 0.0, 0.0);
+            CombineSkewScale(transform, appliedSkew, appliedScale);
+            Matrix applied = new Matrix(appliedScale.X, appliedSkew.Y * appliedScale.X, appliedSkew.X * appliedScale.Y, appliedScale.Y, 0.0, 0.0);
             Vector offset = fixedPoint - origin;
             // Offset minus offset·applied is how far fixedPoint moves under the applied shear and
             // scale. Mapping that through the old matrix keeps fixedPoint in place after the
