@@ -158,9 +158,11 @@ public struct Plane2D : IFormattable
         // The point -D·Normal lies on the line only for a unit normal. It must be taken before
         // _normal is overwritten below.
         Point pt = transform.Transform((Point)(_normal * (-_d)));
-        // Transforming a Vector applies the matrix without its translation, so the normal turns
-        // and scales but does not move.
-        _normal = transform.Transform(_normal);
+        // The normal goes through the inverse transpose of the matrix without its translation,
+        // so it stays perpendicular to the moved line.
+        double det = transform.M11 * transform.M22 - transform.M12 * transform.M21;
+        _normal = new Vector((transform.M22 * _normal.X - transform.M12 * _normal.Y) / det,
+                             (transform.M11 * _normal.Y - transform.M21 * _normal.X) / det);
         _normal.Normalize();
         // D is recomputed from the moved point using the now unit normal, so the result is always
         // normalized.
