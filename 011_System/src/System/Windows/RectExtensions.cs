@@ -155,11 +155,11 @@ namespace System.Windows
           Stretch mode,
           out Media.Matrix matrix)
         {
-            GetScatchVariables(mode, 0.0, targetRect.Size, rect, out double scatchWidth, out _, out double scatchPositionX, out double scatchPositionY, out Size scatchedSize);
+            GetScatchVariables(mode, 0.0, targetRect.Size, rect, out double scatchWidth, out double scatchHeight, out double scatchPositionX, out double scatchPositionY, out Size scatchedSize);
             matrix = Media.Matrix.Identity;
-            // The scale uses the horizontal factor on both axes; under Uniform or UniformToFill
+            // The scale uses the horizontal and vertical factors; under Uniform or UniformToFill
             // the two factors are equal.
-            matrix.ScaleAt(scatchWidth, scatchWidth, rect.Location.X, rect.Location.Y);
+            matrix.ScaleAt(scatchWidth, scatchHeight, rect.Location.X, rect.Location.Y);
             matrix.Translate(scatchPositionX, scatchPositionY);
             return new Rect(targetRect.X + rect.X + scatchPositionX, targetRect.Y + rect.Y + scatchPositionY, scatchedSize.Width, scatchedSize.Height);
         }
