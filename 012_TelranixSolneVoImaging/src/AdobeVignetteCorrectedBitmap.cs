@@ -69,7 +69,7 @@ namespace Telranix.SolneVo.Imaging
                  FX, FY, CX, CY, K1, K2, K3, 0f);
 
 
-            if (!SourceIsLinear)
+            if (!IsLinear)
             {
                 // reconversion from linear to srgb
                 IPP.RGBToSRGB_32f_AC4IR(buffer, stride, actual);
