@@ -392,6 +392,27 @@ namespace Telranix.SolneVo.Imaging
             
         }
 
+        private static unsafe IppImage mulc(IppImage I, float value)
+        {
+            int channels = I.Format == IppFormat.ippFormat_32f_C3 ? 3 : 1;
+            IppImage O = new IppImage(I.Width, I.Height, I.Format, I.BorderInMem);
+
+            Int32Rect r = I.BoundsWithBorder;
+
+            for (int h = 0; h < r.Height; ++h)
+            {
+                float* pI = (float*)I.GetBuffer(r.X, r.Y + h);
+                float* pO = (float*)O.GetBuffer(r.X, r.Y + h);
+
+                for (int w = 0; w < r.Width * channels; ++w)
+                {
+                    *pO++ = *pI++ * value;
+                }
+            }
+
+            return O;
+        }
+
         private static float[] kernel = new float[5] { 0.05f, 0.25f, 0.4f, 0.25f, 0.05f };
 
         /// <summary>
@@ -652,7 +673,11 @@ namespace Telranix.SolneVo.Imaging
                         var rr = r_gray(I, g0, sigma_r, alpha, beta);
                         var rl = laplacian_pyramid(rr, kernel, k + 2);
 
+                        rr.Dispose();
+
                         *pC++ = *(float*)rl[k].GetBuffer(w, h);
+
+                        rl.ForEach(layer => layer.Dispose());
                     }
                 }
             }
@@ -687,6 +712,8 @@ namespace Telranix.SolneVo.Imaging
                 var rr = r_gray(I, g0, sigma_r, alpha, beta);
                 var rl = laplacian_pyramid(rr, kernel, levels);
 
+                rr.Dispose();
+
                 rlps.Add(rl);
             }
 
@@ -707,14 +734,14 @@ namespace Telranix.SolneVo.Imaging
                     for (int x = 0; x < r.Width; ++x)
                     {
                         float g0 = *pR++;
-                        // Only samples within about 2 * sigma_r / (samples - 1) of g0 contribute,
-                        // clamped to the sampled range; for example, with samples = 5, sigma_r =
-                        // 0.4 and g0 = 0.5 the window is (0.3, 0.7).
+                        // Only samples within one sample spacing of g0 contribute, clamped to the
+                        // sampled range; for example, with samples = 5 over 0..1 and g0 = 0.5 the
+                        // window is [0.25, 0.75].
                         float g0m = Math.Max(
-                            g0 - 2.0f * sigma_r / (samples - 1),
+                            g0 - (value[1] - value[0]),
                             value[0]);
                         float g0M = Math.Min(
-                            g0 + 2.0f * sigma_r / (samples - 1),
+                            g0 + (value[1] - value[0]),
                             value[samples-1]);
 
                         float sum = 0.0f;
@@ -723,9 +750,9 @@ namespace Telranix.SolneVo.Imaging
                         // Linear interpolation or direct interpolation (no weighting)
                         for (int n = 0; n < samples; ++n)
                         {
-                            // The bounds are strict, so a sample exactly on the window edge is
-                            // skipped even when its weight would be positive.
-                            if (value[n] > g0m && value[n] < g0M)
+                            // The bounds are inclusive; a sample exactly one spacing from g0 gets
+                            // weight 0.
+                            if (value[n] >= g0m && value[n] <= g0M)
                             {
                                 // This is a tent weight over the sample spacing; with spacing 0.25
                                 // a sample 0.1 from g0 gets weight 0.6, and a sample further than
@@ -741,7 +768,11 @@ namespace Telranix.SolneVo.Imaging
                 });
             }
 
-            return reconstruct_laplacian_pyramid(lp, kernel);
+            var result = reconstruct_laplacian_pyramid(lp, kernel);
+
+            rlps.ForEach(pyr => pyr.ForEach(layer => layer.Dispose()));
+
+            return result;
         }
 
 
@@ -783,15 +814,15 @@ namespace Telranix.SolneVo.Imaging
 
                 if (domain == Domain.Log)
                 {
-                    // minlog and maxlog set the sample range of the fast path in the luminance
-                    // branch; otherwise the default 0..1 range is used.
+                    // minlog and maxlog set the sample range of the fast path; outside the log
+                    // domain the default 0..1 range is used.
                     I = to_log(I, 0.000001f, out minlog, out maxlog);
                 }
 
                 if (colorRemapping == ColorRemapping.Std)
                 {
                     if (fastLLF >= 3)
-                        Ifinal = fast_lapfilter_core_gray(I, sigma_r, alpha, beta, fastLLF);
+                        Ifinal = fast_lapfilter_core_gray(I, sigma_r, alpha, beta, fastLLF, minlog, maxlog);
                     else
                         Ifinal = lapfilter_core_color(I, sigma_r, alpha, beta);
 
@@ -866,7 +897,7 @@ namespace Telranix.SolneVo.Imaging
                     // The percentile indices come from the sorted copy; an image with one pixel
                     // uses index 0 for both, which gives a ratio of 1 and a log of 0 in the
                     // divisor.
-                    float mini2 = luminance[(int)((size - 1) * mini)];
+                    float mini2 = Math.Max(luminance[(int)((size - 1) * mini)], 0.000001f);
                     float maxi2 = luminance[(int)((size - 1) * (1.0f - mini))];
 
                     float ratio = maxi2 / mini2;
@@ -875,7 +906,7 @@ namespace Telranix.SolneVo.Imaging
 
                     // Dividing by the upper percentile puts it at 1 before the power, so the
                     // result ends up clipped near the 0..1 range below.
-                    IPP.MulC_32f_C1IR(1.0f / maxi2, Ifinal, Ifinal.Stride, Ifinal.Bounds);
+                    Ifinal = mulc(Ifinal, 1.0f / maxi2);
 
                     // Negative values are raised to 0 first because Math.Pow of a negative base
                     // with a non-integer exponent returns NaN.
