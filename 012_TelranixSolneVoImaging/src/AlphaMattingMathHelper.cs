@@ -173,9 +173,9 @@ public static unsafe class AlphaMattingMathHelper
         if (num == 0)
         {
             alpha = 0.5f;
-            // Degenerate case returns a plain distance instead of a squared one, unlike the normal
+            // Degenerate case returns the squared distance to the background, like the normal
             // path.
-            return AlphaMattingMathHelper.ColorDist(I, B);
+            return AlphaMattingMathHelper.ColorDistSq(I, B);
         }
         float rI = *I - B[0];
         float gI = I[1] - B[1];

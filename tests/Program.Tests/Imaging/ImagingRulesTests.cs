@@ -84,5 +84,18 @@ namespace Program.Tests.Imaging
             ratio.Swap(true);
             Assert.Equal("9:16", ratio.Name);
         }
+
+        [Fact]
+        public unsafe void MattingCostOfEqualSamplesIsTheSquaredDistanceToTheBackground()
+        {
+            // Matting scores a foreground/background pair by the squared fitting error; when both
+            // samples are the same colour the error is the squared distance to that colour.
+            byte* image = stackalloc byte[] { 13, 14, 10 };
+            byte* sample = stackalloc byte[] { 10, 10, 10 };
+
+            Assert.Equal(25f, AlphaMattingMathHelper.ColorCostSq(image, sample, sample, out float alpha));
+            Assert.Equal(0.5f, alpha);
+            Assert.Equal(5f, AlphaMattingMathHelper.ColorCost(image, sample, sample, out _));
+        }
     }
 }
