@@ -17,6 +17,9 @@ namespace Telranix.SolneVo.Imaging
             // One byte per pixel; pixelWidth * pixelHeight is int arithmetic and can overflow for
             // very large masks.
             _bits = Marshal.AllocHGlobal(pixelWidth * pixelHeight);
+            byte fill = initialState ? (byte)1 : (byte)0;
+            for (int i = 0; i < pixelWidth * pixelHeight; i++)
+                Marshal.WriteByte(_bits, i, fill);
         }
 
         public BinaryMask(BitmapSource bitmapSource, int threshold, bool maskLowerValues)
