@@ -231,6 +231,11 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       _blacks = adjSourceBitmap._blacks;
       _whites = adjSourceBitmap._whites;
 
+      mIsLab = adjSourceBitmap.mIsLab;
+      _showMask = adjSourceBitmap._showMask;
+      _power = adjSourceBitmap._power;
+      _local = adjSourceBitmap._local;
+      _basic = adjSourceBitmap._basic;
     }
     #endregion
 
