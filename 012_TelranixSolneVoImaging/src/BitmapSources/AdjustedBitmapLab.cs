@@ -218,6 +218,25 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
 
       AdjustedBitmapLab adjSourceBitmap = (AdjustedBitmapLab)sourceBitmap;
+
+      _exposure = adjSourceBitmap._exposure;
+      _brightness = adjSourceBitmap._brightness;
+      _contrast = adjSourceBitmap._contrast;
+      _procontrast = adjSourceBitmap._procontrast;
+      _saturation = adjSourceBitmap._saturation;
+      _vibrance = adjSourceBitmap._vibrance;
+
+      _shadows = adjSourceBitmap._shadows;
+      _highlights = adjSourceBitmap._highlights;
+      _darks = adjSourceBitmap._darks;
+      _whites = adjSourceBitmap._whites;
+
+      _temperature = adjSourceBitmap._temperature;
+      _tint = adjSourceBitmap._tint;
+
+      _tintMat = adjSourceBitmap._tintMat;
+
+      _linear = adjSourceBitmap._linear;
     }
 
     #endregion
