@@ -11,6 +11,10 @@ public class BM3DDenoisedBitmap : ChainedBitmap
 
 	public override int DesiredBorder => 50;
 
+	protected BM3DDenoisedBitmap()
+	{
+	}
+
 	public BM3DDenoisedBitmap(BitmapSource source, double h)
 		: base(source)
 	{
@@ -46,19 +50,20 @@ public class BM3DDenoisedBitmap : ChainedBitmap
 		ippImage.Dispose();
 	}
 
-	public new DenoisedBitmap Clone()
+	public new BM3DDenoisedBitmap Clone()
 	{
-		return (DenoisedBitmap)base.Clone();
+		return (BM3DDenoisedBitmap)base.Clone();
 	}
 
-	public new DenoisedBitmap CloneCurrentValue()
+	public new BM3DDenoisedBitmap CloneCurrentValue()
 	{
-		return (DenoisedBitmap)base.CloneCurrentValue();
+		return (BM3DDenoisedBitmap)base.CloneCurrentValue();
 	}
 
 	protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
 	{
 		base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
-		DenoisedBitmap denoisedBitmap = (DenoisedBitmap)sourceBitmap;
+		BM3DDenoisedBitmap denoisedBitmap = (BM3DDenoisedBitmap)sourceBitmap;
+		_filterStrength = denoisedBitmap._filterStrength;
 	}
 }
