@@ -71,8 +71,15 @@ public class BilateralFilterBitmap : ChainedBitmap
     protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
     {
         base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
-        // Only the base state is copied; the filter settings of the source are not carried over.
+        // The base state and the filter settings of the source are copied.
         BilateralFilterBitmap ToBilateralSource = (BilateralFilterBitmap)sourceBitmap;
+        _sigmaS = ToBilateralSource._sigmaS;
+        _sigmaR = ToBilateralSource._sigmaR;
+        _contrast = ToBilateralSource._contrast;
+        _microcontrast = ToBilateralSource._microcontrast;
+        _shadows = ToBilateralSource._shadows;
+        _highlights = ToBilateralSource._highlights;
+        CodePath = ToBilateralSource.CodePath;
     }
 
     public CodePath CodePath { get; set; }
