@@ -39,12 +39,14 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         }
 
         /// <summary>
-        /// The sigma fields are not copied onto the clone here.
+        /// The sigma fields are copied onto the clone here.
         /// </summary>
         protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
         {
             base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
             var source = (BilateralFilterToAlphaBitmap)sourceBitmap;
+            m_posSigma = source.m_posSigma;
+            m_valSigma = source.m_valSigma;
         }
         #endregion
     }
