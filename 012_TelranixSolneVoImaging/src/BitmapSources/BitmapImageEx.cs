@@ -972,6 +972,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                                     }
                                 }
                             }
+                            if (lastErrorCode != LibRawErrors.LIBRAW_SUCCESS)
+                                throw new LibRawException(lastErrorCode);
                         }
                         else
                         {
