@@ -94,8 +94,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			// example, 1000 px with 256 px tiles gives 4 columns.
 			_columns = (_pixelWidth + _tileWidth - 1) / _tileWidth;
 			_rows = (_pixelHeight + _tileHeight - 1) / _tileHeight;
-			// Rounds bits up to whole bytes: 24 bpp gives 3 and 1 bpp gives 1. This value is used
-			// to step through the destination buffer.
+			// Rounds bits up to whole bytes: 24 bpp gives 3 and 1 bpp gives 1. Pixel copies step
+			// through the destination buffer by bits instead, so sub-byte formats stay in place.
 			_bytesPerPixel = (pixelFormat.BitsPerPixel + 7) / 8;
 		}
 
@@ -103,12 +103,12 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 		{
 			// A tile id that is already cached is returned before Add, so Add never meets a
 			// duplicate key through this path.
-			if (_cache.ContainsKey(tileId))
-			{
-				return _cache[tileId];
-			}
 			lock (cacheLock)
 			{
+				if (_cache.ContainsKey(tileId))
+				{
+					return _cache[tileId];
+				}
 				// First-in, first-out eviction. The oldest inserted tile is dropped once 100 are
 				// held, however recently it was read.
 				if (_indices.Count >= 100)
@@ -123,11 +123,14 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
 		private BitmapSource GetTile(int tileId)
 		{
-			if (_cache.ContainsKey(tileId))
+			lock (cacheLock)
 			{
-				return _cache[tileId];
+				if (_cache.ContainsKey(tileId))
+				{
+					return _cache[tileId];
+				}
+				return null;
 			}
-			return null;
 		}
 
 		public void EnsureTile(int tileX, int tileY)
@@ -195,7 +198,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 					tileRect.Y -= tileSourceRect.Y;
 					// Points the destination at the top-left of this piece, so each tile writes
 					// into its own window of the caller's buffer, which keeps the caller's stride.
-					IntPtr buffer2 = IntPtr.Add(buffer, x * _bytesPerPixel + y * stride);
+					IntPtr buffer2 = IntPtr.Add(buffer, x * _format.BitsPerPixel / 8 + y * stride);
 					BitmapSource tile = GetTile(key);
 					// Only OnDemand builds and caches missing tiles. Otherwise an uncached tile is
 					// read straight from Source.
@@ -295,7 +298,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
 		public override int PixelHeight => _pixelHeight;
 
-		public override BitmapPalette Palette => null;
+		public override BitmapPalette Palette => _palette;
 
 		protected override Freezable CreateInstanceCore()
 		{
@@ -316,6 +319,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 		{
 			base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
 			BlockBitmap blockBitmap = (BlockBitmap)sourceBitmap;
+			InitBitmap(blockBitmap._pixelWidth, blockBitmap._pixelHeight, blockBitmap._dpiX, blockBitmap._dpiY, blockBitmap._format, blockBitmap._palette, blockBitmap._tileWidth, blockBitmap._tileHeight, blockBitmap._tileOverlapX, blockBitmap._tileOverlapY);
+			CopyFromSourceIfMissing = blockBitmap.CopyFromSourceIfMissing;
 			CacheOption = blockBitmap.CacheOption;
 		}
 
