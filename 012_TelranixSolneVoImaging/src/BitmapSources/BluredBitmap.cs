@@ -166,14 +166,17 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			{
 				if (num3 == 1)
 				{
+					IPP.FilterBoxBorder_16u_C1R((IntPtr)ippImage, ippImage.Stride, (IntPtr)ippImage2, ippImage2.Stride, int32Rect, mask, IppiBorderType.ippBorderRepl, 0);
 					IPP.Copy_16u_C1R((IntPtr)ippImage2, ippImage2.Stride, buffer, stride, bounds);
 				}
 				else if (num3 == 3)
 				{
+					IPP.FilterBoxBorder_16u_C3R((IntPtr)ippImage, ippImage.Stride, (IntPtr)ippImage2, ippImage2.Stride, int32Rect, mask, IppiBorderType.ippBorderRepl, new ushort[3]);
 					IPP.Copy_16u_C3R((IntPtr)ippImage2, ippImage2.Stride, buffer, stride, bounds);
 				}
 				else if (num3 == 4)
 				{
+					IPP.FilterBoxBorder_16u_C4R((IntPtr)ippImage, ippImage.Stride, (IntPtr)ippImage2, ippImage2.Stride, int32Rect, mask, IppiBorderType.ippBorderRepl, new ushort[4]);
 					IPP.Copy_16u_C4R((IntPtr)ippImage2, ippImage2.Stride, buffer, stride, bounds);
 				}
 			}

@@ -673,6 +673,15 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus FilterBoxBorder_8u_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size roiSize, IppiBorderType borderType, byte[] values);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
+        public static extern IppStatus FilterBoxBorder_16u_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size roiSize, IppiBorderType borderType, ushort value);
+
+        [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
+        public static extern IppStatus FilterBoxBorder_16u_C3R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size roiSize, IppiBorderType borderType, ushort[] values);
+
+        [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
+        public static extern IppStatus FilterBoxBorder_16u_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size roiSize, IppiBorderType borderType, ushort[] values);
+
+        [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus FilterGaussianBorder_32f_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float value, int n, IppiBorderType borderType, float value2);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
