@@ -47,11 +47,12 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             HookUpEvents();
             m_format = format;
 
-            // A CLUT source profile sets only the flag and returns without building any pipeline,
-            // so m_ClutSource stays null on this path.
+            // A CLUT source profile goes through the profile-to-profile pipeline, with the final
+            // space expressed as an ICC profile.
             if (sourceICCProfile.IsClut)
             {
                 m_PerformClut = true;
+                m_ClutSource = new ColorSpaceConvertedBitmap(source, sourceICCProfile, new ICCProfile(finalSpace.ICCProfileBytes), format);
                 return;
             }
 
@@ -517,6 +518,13 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
 
             var source = (ColorSpaceConvertedBitmap)sourceBitmap;
+
+            m_format = source.m_format;
+            m_Table1 = source.m_Table1;
+            m_Table2 = source.m_Table2;
+            m_Matrix = source.m_Matrix;
+            m_PerformClut = source.m_PerformClut;
+            m_ClutSource = source.m_ClutSource;
         }
 
         #endregion
