@@ -58,7 +58,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
         /// <summary>
         /// Only the kernel array reference is shared with the source, so both instances use the
-        /// same array; the multiplier is not copied here.
+        /// same array; the multiplier is copied by value.
         /// </summary>
         protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
         {
@@ -67,6 +67,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             var s = (ConvolvedBitmap)sourceBitmap;
 
             _kernel = s._kernel;
+            _multiplier = s._multiplier;
         }
 
         #endregion	
