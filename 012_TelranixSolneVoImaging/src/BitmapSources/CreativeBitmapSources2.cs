@@ -549,9 +549,10 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         /// <returns></returns>
         public IEnumerable<Tile> VisibleTilesUntilFill(Rect rect, int startingLevel)
         {
-            // Levels beyond the last source are clamped to the coarsest one.
-            if (startingLevel > _sources.Count - 1)
-                startingLevel = _sources.Count - 1;
+            int lastLevel = _sources != null ? _sources.Count - 1 : ZoomLimitLevel;
+            // Levels beyond the last level are clamped to the coarsest one.
+            if (startingLevel > lastLevel)
+                startingLevel = lastLevel;
             
             if(CurrentLevelOnly)
             {
@@ -565,7 +566,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             IEnumerable<Tile> allTiles = Enumerable.Empty<Tile>();
             // Levels are yielded coarsest first, so coarse tiles come before the finer tiles that
             // cover them. The sequence is lazy, and each level is evaluated only when enumerated.
-            for (int level = _sources.Count - 1; level >= startingLevel; level--)
+            for (int level = lastLevel; level >= startingLevel; level--)
             {
                 double scale = ScaleAtLevel(level);
                 Rect switchedRect = new Rect(rect.X * scale, rect.Y * scale, rect.Width * scale, rect.Height * scale);
@@ -702,7 +703,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             Directory.CreateDirectory(folderPath);
 
             // Convert the base image into tiled pyramid representation.
-            IEnumerable<Tile> visibleTiles = VisibleTilesUntilFill(new Rect(0, 0, PixelWidth, PixelHeight), ZoomLimitLevel);
+            IEnumerable<Tile> visibleTiles = VisibleTilesUntilFill(new Rect(0, 0, PixelWidth, PixelHeight), 0);
 
             foreach (var tile in visibleTiles)
             {
