@@ -346,10 +346,10 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 int halfHeight = int32Rect.Height >> 1;
                 Int32Rect[] blocks = new Int32Rect[]
                 {
-                    new Int32Rect(0, 0, halfWidth, halfHeight),
-                    new Int32Rect(halfWidth, 0, int32Rect.Width - halfWidth, halfHeight),
-                    new Int32Rect(0, halfHeight, halfWidth, int32Rect.Height - halfHeight),
-                    new Int32Rect(halfWidth, halfHeight, int32Rect.Width - halfWidth, int32Rect.Height - halfHeight)
+                    new Int32Rect(int32Rect.X, int32Rect.Y, halfWidth, halfHeight),
+                    new Int32Rect(int32Rect.X + halfWidth, int32Rect.Y, int32Rect.Width - halfWidth, halfHeight),
+                    new Int32Rect(int32Rect.X, int32Rect.Y + halfHeight, halfWidth, int32Rect.Height - halfHeight),
+                    new Int32Rect(int32Rect.X + halfWidth, int32Rect.Y + halfHeight, int32Rect.Width - halfWidth, int32Rect.Height - halfHeight)
                 };
                 double[] scores = new double[]
                 {
