@@ -129,12 +129,24 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 		}
 
 		/// <summary>
-		/// The cast only checks the source type; no denoise field is copied here.
+		/// Copies the denoise settings from the source bitmap.
 		/// </summary>
 		protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
 		{
 			base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
 			DenoisedBitmap denoisedBitmap = (DenoisedBitmap)sourceBitmap;
+			m_lambda = denoisedBitmap.m_lambda;
+			m_lambdaColor = denoisedBitmap.m_lambdaColor;
+			m_sigma = denoisedBitmap.m_sigma;
+			m_sigmaColor = denoisedBitmap.m_sigmaColor;
+			m_denoise = denoisedBitmap.m_denoise;
+			m_iterations = denoisedBitmap.m_iterations;
+			m_blend = denoisedBitmap.m_blend;
+			m_blendColor = denoisedBitmap.m_blendColor;
+			m_bIsPhotoDenoise = denoisedBitmap.m_bIsPhotoDenoise;
+			m_bIsPhotoEditor = denoisedBitmap.m_bIsPhotoEditor;
+			m_bIsYUV = denoisedBitmap.m_bIsYUV;
+			m_dAddNoise = denoisedBitmap.m_dAddNoise;
 		}
 	}
 }
