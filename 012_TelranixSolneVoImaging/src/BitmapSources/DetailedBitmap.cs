@@ -68,5 +68,11 @@ public class DetailedBitmap : ChainedBitmap
 	{
 		base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
 		DetailedBitmap detailedBitmap = (DetailedBitmap)sourceBitmap;
+		_edgeThreshold = detailedBitmap._edgeThreshold;
+		_edgeBlurRadius = detailedBitmap._edgeBlurRadius;
+		_unsharpKernel = detailedBitmap._unsharpKernel;
+		_sigmaVal = detailedBitmap._sigmaVal;
+		_sigmaPos = detailedBitmap._sigmaPos;
+		_unsharpMaskSize = detailedBitmap._unsharpMaskSize;
 	}
 }
