@@ -64,12 +64,13 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         }
 
         /// <summary>
-        /// The counter only goes up when the lock is actually taken, but the caller is not told if
-        /// it failed. Calling Unlock after a failed TryLock would unbalance the counter.
+        /// The counter only goes up when the lock is actually taken. If the lock is not taken in
+        /// time a TimeoutException is thrown, and no Unlock must follow.
         /// </summary>
         public void TryLock(Duration timeout)
         {
-            if (this._source.TryLock(timeout)) this._backBufferCounter++;
+            if (!this._source.TryLock(timeout)) throw new TimeoutException("The bitmap could not be locked within the timeout.");
+            this._backBufferCounter++;
         }
 
         /// <summary>
