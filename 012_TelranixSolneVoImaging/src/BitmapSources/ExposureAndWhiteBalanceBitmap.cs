@@ -70,7 +70,7 @@ public class ExposureAndWhiteBalanceBitmap : MaskedBitmapEx
         // The table is built only when a point differs from the neutral black 0 or white 1.
         if (_blackPoint > 0f || _minBlackPoint > 0f || _whitePoint < 1.0f)
         {
-            dng_function_exposure_ramp func = new dng_function_exposure_ramp(_whitePoint, _blackPoint, _blackPoint);
+            dng_function_exposure_ramp func = new dng_function_exposure_ramp(_whitePoint, _blackPoint, _minBlackPoint);
             _blackWhiteTable = new dng_1d_table(4096);
             _blackWhiteTable.Initialize(func);
         }
@@ -80,7 +80,7 @@ public class ExposureAndWhiteBalanceBitmap : MaskedBitmapEx
         if (_exposure < 0f)
         {
             // Combine linearly with a black/white only if it exists
-            dng_function_exposure_ramp func = new dng_function_exposure_ramp(_whitePoint, _blackPoint, _blackPoint);
+            dng_function_exposure_ramp func = new dng_function_exposure_ramp(_whitePoint, _blackPoint, _minBlackPoint);
             dng_function_exposure_tone func2 = new dng_function_exposure_tone(_exposure);
             _exposureTable = new dng_1d_table(4096);
 
