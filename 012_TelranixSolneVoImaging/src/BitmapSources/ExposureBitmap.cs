@@ -60,7 +60,7 @@ public class ExposureBitmap : ChainedBitmap
     }
 
     /// <summary>
-    /// Only _exp and _shadow are copied; the curve tables are not.
+    /// Copies _exp and _shadow and shares the exposure curve table built from them.
     /// </summary>
     protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
     {
@@ -68,5 +68,6 @@ public class ExposureBitmap : ChainedBitmap
         ExposureBitmap exposureBitmap = (ExposureBitmap)sourceBitmap;
         _exp = exposureBitmap._exp;
         _shadow = exposureBitmap._shadow;
+        R_ExpCurve = exposureBitmap.R_ExpCurve;
     }
 }
