@@ -108,7 +108,11 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
 
         public static IppImage EnfuseImpl2(IppImage[] sources, double wellExposednessSigma = 0.2, double boostLocalContrast = 1.0, float beta = 0.0f, int maxLevels = 2147483647) {
             IppImage[] masks = QualityMeasure2(sources, wellExposednessSigma, beta);
-            return Blend2(sources, masks, boostLocalContrast, maxLevels);
+            IppImage result = Blend2(sources, masks, boostLocalContrast, maxLevels);
+            for (int s = 0; s < masks.Length; s++) {
+                masks[s].Dispose();
+            }
+            return result;
         }
 
         /// <summary>
@@ -267,7 +271,11 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
 
         public static IppImage EnfuseDebugImpl(IppImage[] sources, ExposureFusionOptions options) {
             IppImage[] masks = QualityMeasureDebug(sources, options);
-            return BlendDebug(sources, masks, options);
+            IppImage result = BlendDebug(sources, masks, options);
+            for (int s = 0; s < masks.Length; s++) {
+                masks[s].Dispose();
+            }
+            return result;
         }
 
         public static IppImage BlendDebug(IppImage[] sources, IppImage[] masks, ExposureFusionOptions options) {
@@ -434,7 +442,11 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
 
         public static IppImage EnfuseImpl(IppImage[] sources, double saturationFactor = 10.0, double wellExposednessSigma = 0.2, bool normalize = false, bool is_log = false) {
             IppImage[] masks = QualityMeasure(sources, saturationFactor, wellExposednessSigma);
-            return Blend(sources, masks, normalize, is_log);
+            IppImage result = Blend(sources, masks, normalize, is_log);
+            for (int s = 0; s < masks.Length; s++) {
+                masks[s].Dispose();
+            }
+            return result;
         }
 
         /// <summary>
