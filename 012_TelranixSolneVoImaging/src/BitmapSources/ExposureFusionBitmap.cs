@@ -49,6 +49,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
             // The fusion runs with saturation factor 1.0 and well-exposedness sigma 0.2, fixed
             // regardless of the constructor's sigma.
             IppImage I = ExposureFusion.EnfuseImpl(layers, 1.0, 0.2, true, is_log_);
+            foreach (IppImage layer in layers) {
+                layer.Dispose();
+            }
             if (detail_factor != 0.0) {
                 // Detail boost spans levels 0..1 in 10 steps with sigma 0.1; a detail of 0 skips
                 // it.
