@@ -72,24 +72,36 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			// the original through Lerp; zero or negative leave the plane as it is.
 			if (m_denoise == 1f)
 			{
-				ippImage2 = IppImage.FastGlobalSmootherFilter(ippImage2, m_radius, m_sigma);
+				IppImage ippImage5 = IppImage.FastGlobalSmootherFilter(ippImage2, m_radius, m_sigma);
+				ippImage2.Dispose();
+				ippImage2 = ippImage5;
 			}
 			else if (m_denoise > 0f)
 			{
 				// Lerp with 0.25 moves each value a quarter of the way toward the smoothed value.
-				ippImage2.Lerp(IppImage.FastGlobalSmootherFilter(ippImage2, m_radius, m_sigma), m_denoise);
+				IppImage ippImage5 = IppImage.FastGlobalSmootherFilter(ippImage2, m_radius, m_sigma);
+				ippImage2.Lerp(ippImage5, m_denoise);
+				ippImage5.Dispose();
 			}
 			// The a and b planes always share strength, radius and sigma so colour stays
 			// consistent.
 			if (m_denoiseColor == 1f)
 			{
-				ippImage3 = IppImage.FastGlobalSmootherFilter(ippImage3, m_radiusColor, m_sigmaColor);
-				ippImage4 = IppImage.FastGlobalSmootherFilter(ippImage4, m_radiusColor, m_sigmaColor);
+				IppImage ippImage5 = IppImage.FastGlobalSmootherFilter(ippImage3, m_radiusColor, m_sigmaColor);
+				ippImage3.Dispose();
+				ippImage3 = ippImage5;
+				IppImage ippImage6 = IppImage.FastGlobalSmootherFilter(ippImage4, m_radiusColor, m_sigmaColor);
+				ippImage4.Dispose();
+				ippImage4 = ippImage6;
 			}
 			else if (m_denoiseColor > 0f)
 			{
-				ippImage3.Lerp(IppImage.FastGlobalSmootherFilter(ippImage3, m_radiusColor, m_sigmaColor), m_denoiseColor);
-				ippImage4.Lerp(IppImage.FastGlobalSmootherFilter(ippImage4, m_radiusColor, m_sigmaColor), m_denoiseColor);
+				IppImage ippImage5 = IppImage.FastGlobalSmootherFilter(ippImage3, m_radiusColor, m_sigmaColor);
+				ippImage3.Lerp(ippImage5, m_denoiseColor);
+				ippImage5.Dispose();
+				IppImage ippImage6 = IppImage.FastGlobalSmootherFilter(ippImage4, m_radiusColor, m_sigmaColor);
+				ippImage4.Lerp(ippImage6, m_denoiseColor);
+				ippImage6.Dispose();
 			}
 			IPP.LabToSRGB_32f_P3AC4R(new nint[]
 			{
