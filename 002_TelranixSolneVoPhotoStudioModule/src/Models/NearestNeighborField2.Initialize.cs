@@ -16,7 +16,7 @@ public partial class NearestNeighborField2
     {
         IPP.Resize_16u(nnf._scaledDistances, nnf._scaledDistances.Size, nnf._scaledDistances.Stride,
             _scaledDistances, _scaledDistances.Size, _scaledDistances.Stride, new Int32Point(0, 0), _scaledDistances.Size,
-            4, IppiInterpolationType.Nearest,
+            2, IppiInterpolationType.Nearest,
             1.0f / 3.0f, 1.0f / 3.0f, 3, IppiBorderType.Replicate);
 
         for (int y = 0; y < _scaledDistances.Height; y++)
