@@ -21,6 +21,10 @@ namespace Telranix.SolneVo.Controls.Converters
 
         public override object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
+            if (value == null)
+            {
+                return FalseValue;
+            }
             var valueString = value.ToString();
             var parameterString = parameter != null ? parameter.ToString() : null;
             string[] collection;
