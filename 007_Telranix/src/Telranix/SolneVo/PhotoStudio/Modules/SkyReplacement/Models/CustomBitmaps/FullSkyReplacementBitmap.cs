@@ -34,8 +34,8 @@ public class FullSkyReplacementBitmap : ProgressChainedBitmap
         _settings      = settings;
         _invertedMask  = mask;
         _trimap        = trimap;
-        // First throws when no sky in the data source has the chosen SkyId.
-        _sky           = DataSource<SkyDataSource, SkyDataItem>.Items.First(e => e.UniqueId == _settings.Sky.SkyId);
+        // Null when no sky in the data source has the chosen SkyId; the sky area is then white.
+        _sky           = DataSource<SkyDataSource, SkyDataItem>.Items.FirstOrDefault(e => e.UniqueId == _settings.Sky.SkyId);
     }
 
 
@@ -191,6 +191,18 @@ public class FullSkyReplacementBitmap : ProgressChainedBitmap
             foreground.Dispose();
 
             // This disposes only a mask created in this method, never the one passed in.
+            if (_invertedMask != mask)
+            {
+                mask.Dispose();
+            }
+        }
+        else
+        {
+            // Without a sky the sky area is composed over white, as the live render does.
+            var blender = new CompositionBitmap(Source, mask, Colors.White, Token) { Decontaminate = _settings.Edge.Decontaminate };
+            blender.Freeze();
+            blender.CopyPixels(sourceRect, buffer, bufferSize, stride);
+
             if (_invertedMask != mask)
             {
                 mask.Dispose();
