@@ -13,8 +13,7 @@ namespace Telranix.SolneVo.Imaging
         #region Fields / Properties
 
         /// <summary>
-        /// The clone path below does not copy these three fields, so only instances built by the
-        /// public constructor hold them.
+        /// Set by the public constructor and carried over by the clone path below.
         /// </summary>
         BitmapChannel _channel;
         int _radius;
@@ -79,9 +78,11 @@ namespace Telranix.SolneVo.Imaging
         protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
         {
             base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
-            // The cast throws InvalidCastException if the source is not a ChannelBitmap. No fields
-            // are copied here, so a clone keeps its default channel, radius and factor.
-            _ = (ChannelBitmap)sourceBitmap;
+            // The cast throws InvalidCastException if the source is not a ChannelBitmap.
+            ChannelBitmap source = (ChannelBitmap)sourceBitmap;
+            _channel = source._channel;
+            _radius = source._radius;
+            _factor = source._factor;
         }
         #endregion
     }

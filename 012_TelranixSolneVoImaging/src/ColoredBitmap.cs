@@ -21,6 +21,10 @@ namespace Telranix.SolneVo.Imaging
 
         BitmapPalette _palette;
 
+        protected ColoredBitmap()
+        {
+        }
+
         public ColoredBitmap(int pixelWidth, int pixelHeight, Color color, PixelFormat destinationFormat)
         {
             _dpiX = 96d;
@@ -147,11 +151,19 @@ namespace Telranix.SolneVo.Imaging
         #region Freezable
 
         /// <summary>
-        /// All state is set at construction and nothing is copied here, so a clone keeps default
-        /// fields.
+        /// All state is set at construction and copied here, so a clone fills the same image.
         /// </summary>
         protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
         {
+            base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
+            ColoredBitmap source = (ColoredBitmap)sourceBitmap;
+            _pixelWidth = source._pixelWidth;
+            _pixelHeight = source._pixelHeight;
+            _dpiX = source._dpiX;
+            _dpiY = source._dpiY;
+            _pixelFormat = source._pixelFormat;
+            _color = source._color;
+            _palette = source._palette;
         }
 
         /// <summary>

@@ -53,8 +53,8 @@ namespace Telranix.SolneVo.Imaging
             // Conversion covers the buffer from its origin; the correction below uses the true
             // image position to compute radii.
             var actual = sourceRect.OffsetTo(0, 0);
-            // Darkening is corrected in linear light, so sRGB input is converted here and
-            // converted back after.
+            // Darkening is corrected in linear light, so sRGB input is converted here; the result
+            // is converted to sRGB after unless IsLinear asks for linear output.
             if (!SourceIsLinear)
             {
                 // Convert srgb to linear
@@ -66,7 +66,7 @@ namespace Telranix.SolneVo.Imaging
                  FFX, FFY, FCX, FCY, FK1, FK2, FK3, 0f);
 
 
-            if (!SourceIsLinear)
+            if (!IsLinear)
             {
                 // reconversion from linear to srgb
                 IPP.RGBToSRGB_32f_AC4IR(buffer, stride, actual);

@@ -196,12 +196,18 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
     }
 
     /// <summary>
-    /// Only the base state is copied here; the filter parameters are not copied by this override.
+    /// The base state and the filter parameters of the source are copied.
     /// </summary>
     protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
     {
       base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
       FGSFilteredBitmap source = (FGSFilteredBitmap)sourceBitmap;
+      m_Lambda = source.m_Lambda;
+      m_SigmaColor = source.m_SigmaColor;
+      m_SigmaSpace = source.m_SigmaSpace;
+      m_Mode = source.m_Mode;
+      m_DestinationFormat = source.m_DestinationFormat;
+      m_Coeffs = source.m_Coeffs;
     }
 
     #endregion

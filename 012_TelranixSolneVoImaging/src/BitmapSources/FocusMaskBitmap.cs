@@ -75,6 +75,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
 			// Throws InvalidCastException unless sourceBitmap is a FocusMaskBitmap.
 			FocusMaskBitmap focusMaskBitmap = (FocusMaskBitmap)sourceBitmap;
+			codePath = focusMaskBitmap.codePath;
 		}
 	}
 }

@@ -31,6 +31,7 @@ public class FusedShadowsHighlightsBitmap : MaskedBitmapEx
         // Copies three colour channels into the four-channel buffer; AC4 leaves the buffer's alpha
         // unchanged.
         IPP.Copy_32f_C3AC4R(src, src.Stride, buffer, stride, roi);
+        src.Dispose();
     }
 
     /// <summary>

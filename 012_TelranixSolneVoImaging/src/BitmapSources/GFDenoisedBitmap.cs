@@ -65,11 +65,17 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			// The RGB tile is released after conversion; only the three planes are used from here
 			// on.
 			ippImage.Dispose();
-			// Each plane variable is reassigned to the filter result; disposal at the end applies
-			// to the returned images.
-			ippImage2 = IppImage.FastGlobalSmootherFilter(ippImage2, m_radius, m_eps);
-			ippImage3 = IppImage.FastGlobalSmootherFilter(ippImage3, m_radius, m_sigmaColor);
-			ippImage4 = IppImage.FastGlobalSmootherFilter(ippImage4, m_radius, m_sigmaColor);
+			// Each plane is replaced by the filter result and the original plane is disposed;
+			// disposal at the end applies to the returned images.
+			IppImage ippImage5 = IppImage.FastGlobalSmootherFilter(ippImage2, m_radius, m_eps);
+			ippImage2.Dispose();
+			ippImage2 = ippImage5;
+			IppImage ippImage6 = IppImage.FastGlobalSmootherFilter(ippImage3, m_radius, m_sigmaColor);
+			ippImage3.Dispose();
+			ippImage3 = ippImage6;
+			IppImage ippImage7 = IppImage.FastGlobalSmootherFilter(ippImage4, m_radius, m_sigmaColor);
+			ippImage4.Dispose();
+			ippImage4 = ippImage7;
 			IPP.LabToSRGB_32f_P3AC4R(new nint[]
 			{
 				ippImage2.Buffer,

@@ -82,8 +82,11 @@ public partial class LinearBitmap : ChainedBitmap
     protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
     {
         base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
-        // Only the base state is copied; the table, matrix and format of the source are not taken
-        // over.
+        // The base state and the table, matrix and format of the source are copied.
         LinearBitmap sourceTypedBitmap = (LinearBitmap)sourceBitmap;
+        _gammaToLinear = sourceTypedBitmap._gammaToLinear;
+        _colorTransform = sourceTypedBitmap._colorTransform;
+        _formatRgba128Float = sourceTypedBitmap._formatRgba128Float;
+        CodePath = sourceTypedBitmap.CodePath;
     }
 }

@@ -70,6 +70,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         {
             base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
             MaskGeneratorBitmap luminositySourceBitmapSource = (MaskGeneratorBitmap)sourceBitmap;
+            _luminositySource = luminositySourceBitmapSource._luminositySource;
+            _scale = luminositySourceBitmapSource._scale;
+            MaskHelper = luminositySourceBitmapSource.MaskHelper;
         }
 
         public new MaskGeneratorBitmap Clone()

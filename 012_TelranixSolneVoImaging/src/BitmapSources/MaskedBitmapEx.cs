@@ -59,6 +59,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         {
             base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
             MaskedBitmapEx maskedBitmapSource = (MaskedBitmapEx)sourceBitmap;
+            MaskHelper = maskedBitmapSource.MaskHelper;
         }
 
         protected MaskedBitmapEx()

@@ -70,6 +70,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         {
             base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
             NoiseBitmap source = (NoiseBitmap)sourceBitmap;
+            _posSigma = source._posSigma;
+            _valSigma = source._valSigma;
         }
 
         #endregion

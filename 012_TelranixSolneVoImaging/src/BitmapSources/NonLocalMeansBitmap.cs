@@ -77,6 +77,10 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         {
             base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
             NonLocalMeansBitmap source = (NonLocalMeansBitmap)sourceBitmap;
+            _templeteWindowSize = source._templeteWindowSize;
+            _searchWindowSize = source._searchWindowSize;
+            _h = source._h;
+            _sigma = source._sigma;
         }
 
         #endregion

@@ -106,6 +106,15 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         {
             base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
             RedEyeCorrectedBitmapDebug newCrope = (RedEyeCorrectedBitmapDebug)sourceBitmap;
+            _eyes = newCrope._eyes;
+            _medianRadius = newCrope._medianRadius;
+            _closeRadius = newCrope._closeRadius;
+            _algo = newCrope._algo;
+            _threshold = newCrope._threshold;
+            _showRedness = newCrope._showRedness;
+            mRB = newCrope.mRB;
+            mBG = newCrope.mBG;
+            erg_threshold = newCrope.erg_threshold;
         }
     }
 }

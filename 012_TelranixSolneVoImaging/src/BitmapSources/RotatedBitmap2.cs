@@ -49,6 +49,10 @@ public class RotatedBitmap2 : ChainedBitmap
 		}
 	}
 
+	protected RotatedBitmap2()
+	{
+	}
+
 	public RotatedBitmap2(BitmapSource source, double angle, Int32Rect cropRect = default(Int32Rect))
 		: base(source)
 	{
@@ -123,6 +127,20 @@ public class RotatedBitmap2 : ChainedBitmap
 	protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
 	{
 		base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
-		_ = (RotatedBitmap2)sourceBitmap;
+		RotatedBitmap2 source = (RotatedBitmap2)sourceBitmap;
+		_angle = source._angle;
+		_m11 = source._m11;
+		_m12 = source._m12;
+		_m21 = source._m21;
+		_m22 = source._m22;
+		_offsetX = source._offsetX;
+		_offsetY = source._offsetY;
+		_width = source._width;
+		_height = source._height;
+		_matrix = source._matrix;
+		_cropRect = source._cropRect;
+		_byteToLinear = source._byteToLinear;
+		_interpolate = source._interpolate;
+		_codePath = source._codePath;
 	}
 }

@@ -81,6 +81,14 @@ public class SelectiveColorBitmap : ChainedBitmap
 	protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
 	{
 		base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
-		_ = (SelectiveColorBitmap)sourceBitmap;
+		SelectiveColorBitmap source = (SelectiveColorBitmap)sourceBitmap;
+		_hue = source._hue;
+		_radius = source._radius;
+		_smoothness = source._smoothness;
+		_hueRotation = source._hueRotation;
+		_saturation = source._saturation;
+		_desaturation = source._desaturation;
+		_smoothFunction = source._smoothFunction;
+		_codePath = source._codePath;
 	}
 }

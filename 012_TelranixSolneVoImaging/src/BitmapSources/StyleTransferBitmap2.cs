@@ -53,10 +53,18 @@ public class StyleTransferBitmap2 : ChainedBitmap
 	}
 
 	/// <summary>
-	/// Only base state is copied; the stored statistics are not carried over here.
+	/// The base state and the stored statistics and value are copied.
 	/// </summary>
 	protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
 	{
 		base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
+		StyleTransferBitmap2 source = (StyleTransferBitmap2)sourceBitmap;
+		_lStdScene = source._lStdScene;
+		_aStdScene = source._aStdScene;
+		_bStdScene = source._bStdScene;
+		_lMeanScene = source._lMeanScene;
+		_aMeanScene = source._aMeanScene;
+		_bMeanScene = source._bMeanScene;
+		_value = source._value;
 	}
 }

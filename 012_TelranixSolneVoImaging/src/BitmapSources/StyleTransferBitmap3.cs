@@ -35,10 +35,13 @@ public class StyleTransferBitmap3 : ChainedBitmap
 	}
 
 	/// <summary>
-	/// Only base state is copied; value and the kept bitmap are not carried over here.
+	/// The base state, value and the kept bitmap are copied.
 	/// </summary>
 	protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
 	{
 		base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
+		StyleTransferBitmap3 source = (StyleTransferBitmap3)sourceBitmap;
+		_value = source._value;
+		_dest = source._dest;
 	}
 }

@@ -73,6 +73,12 @@ public class UnsharpMaskBitmap : ChainedBitmap
 	protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
 	{
 		base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
-		_ = (UnsharpMaskBitmap)sourceBitmap;
+		UnsharpMaskBitmap source = (UnsharpMaskBitmap)sourceBitmap;
+		m_edgeThreshold = source.m_edgeThreshold;
+		m_edgeBlurRadius = source.m_edgeBlurRadius;
+		m_mask = source.m_mask;
+		m_maskDim = source.m_maskDim;
+		m_flag = source.m_flag;
+		m_isLAB = source.m_isLAB;
 	}
 }

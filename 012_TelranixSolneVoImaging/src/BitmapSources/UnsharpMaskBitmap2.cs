@@ -61,6 +61,12 @@ public class UnsharpMaskBitmap2 : ChainedBitmap
 	protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
 	{
 		base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
-		_ = (UnsharpMaskBitmap2)sourceBitmap;
+		UnsharpMaskBitmap2 source = (UnsharpMaskBitmap2)sourceBitmap;
+		m_edgeThreshold = source.m_edgeThreshold;
+		m_edgeBlurRadius = source.m_edgeBlurRadius;
+		m_mask = source.m_mask;
+		m_maskDim = source.m_maskDim;
+		m_flag = source.m_flag;
+		m_amount = source.m_amount;
 	}
 }

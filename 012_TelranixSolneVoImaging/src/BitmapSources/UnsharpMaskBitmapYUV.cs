@@ -154,10 +154,15 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         /// <param name="willBeFrozen">Is this new <see cref="T:System.Windows.Freezable">Freezable</see> will be frozen?</param>
         protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
         {
-            // The base copies the shared state. The fields of this class are not copied here.
+            // The base copies the shared state; the fields of this class are copied after it.
             base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
             UnsharpMaskBitmapYUV source = (UnsharpMaskBitmapYUV)sourceBitmap;
-
+            m_edgeThreshold = source.m_edgeThreshold;
+            m_edgeBlurRadius = source.m_edgeBlurRadius;
+            m_matrix = source.m_matrix;
+            m_khalf = source.m_khalf;
+            m_flag = source.m_flag;
+            m_fadeAmount = source.m_fadeAmount;
 
         }
         #endregion
