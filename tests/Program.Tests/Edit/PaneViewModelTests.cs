@@ -13,7 +13,7 @@ namespace Program.Tests.Edit
     // top-tabs region; a new photo brings back the Auto AI tab.
     public class PaneViewModelTests
     {
-        private sealed class RecordingRegionManager : IRegionManager
+        internal sealed class RecordingRegionManager : IRegionManager
         {
             public readonly List<string> Requests = new List<string>();
 
@@ -34,7 +34,7 @@ namespace Program.Tests.Edit
             public void RequestNavigate(string regionName, string target, INavigationParameters navigationParameters) => Requests.Add(regionName + "/" + target);
         }
 
-        private sealed class ViewService : IViewService
+        internal sealed class ViewService : IViewService
         {
             public event ViewChangedEventHandler ActiveViewChanged;
             public event ViewChangedEventHandler ActiveViewChanging;

@@ -88,17 +88,7 @@ namespace Telranix.SolneVo.Controls
                 _internalIndexUpdate = true;
                 try
                 {
-                    if (newValue != -1 &&
-                        ItemContainerGenerator.ContainerFromIndex(newValue) is MenuItem newContainer)
-                    {
-                        newContainer.IsChecked = true;
-                    }
-
-                    if (oldValue != -1 &&
-                        ItemContainerGenerator.ContainerFromIndex(oldValue) is MenuItem oldContainer)
-                    {
-                        oldContainer.IsChecked = false;
-                    }
+                    CheckContainers(newValue, oldValue);
                 }
                 finally
                 {
@@ -151,20 +141,7 @@ namespace Telranix.SolneVo.Controls
                 {
                     var oldIndex = SelectedIndex;
                     SelectedIndex = index;
-
-                    // ContainerFromIndex returns null for containers not yet generated, and those
-                    // are skipped. PrepareContainerForItemOverride syncs them later.
-                    if (SelectedIndex != -1 &&
-                        ItemContainerGenerator.ContainerFromIndex(SelectedIndex) is MenuItem newContainer)
-                    {
-                        newContainer.IsChecked = true;
-                    }
-
-                    if (oldIndex != -1 &&
-                        ItemContainerGenerator.ContainerFromIndex(oldIndex) is MenuItem oldContainer)
-                    {
-                        oldContainer.IsChecked = false;
-                    }
+                    CheckContainers(SelectedIndex, oldIndex);
                 }
                 finally
                 {
@@ -172,6 +149,26 @@ namespace Telranix.SolneVo.Controls
                     // handlers switched off.
                     _internalIndexUpdate = false;
                 }
+            }
+        }
+
+        /// <summary>
+        /// Checks the container at newIndex and unchecks the one at oldIndex. ContainerFromIndex
+        /// returns null for containers not yet generated, and those are skipped.
+        /// PrepareContainerForItemOverride syncs them later.
+        /// </summary>
+        private void CheckContainers(int newIndex, int oldIndex)
+        {
+            if (newIndex != -1 &&
+                ItemContainerGenerator.ContainerFromIndex(newIndex) is MenuItem newContainer)
+            {
+                newContainer.IsChecked = true;
+            }
+
+            if (oldIndex != -1 &&
+                ItemContainerGenerator.ContainerFromIndex(oldIndex) is MenuItem oldContainer)
+            {
+                oldContainer.IsChecked = false;
             }
         }
 
