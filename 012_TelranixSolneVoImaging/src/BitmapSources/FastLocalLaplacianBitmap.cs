@@ -242,6 +242,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             // Writes three channels into a four-channel destination and leaves the fourth channel
             // of the buffer as it was.
             IPP.Copy_32f_C3AC4R(image, image.Stride, buffer, stride, imageRect);
+            result.Dispose();
+            bitmap.Dispose();
+            image.Dispose();
 
 
         }
