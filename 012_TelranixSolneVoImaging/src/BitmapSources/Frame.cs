@@ -254,21 +254,28 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 if (!_bIsLoading)
                 {
                     _bIsLoading = true;
-                    _sideBitmaps = new List<MemoryBitmap>(4);
-                    string path = Path.Combine(DirectoryHelper.AppDirectory, "Resources");
-                    for (int i = 0; i < 4; i++)
+                    try
                     {
-                        if (_sidePaths[i] != null)
+                        List<MemoryBitmap> sideBitmaps = new List<MemoryBitmap>(4);
+                        string path = Path.Combine(DirectoryHelper.AppDirectory, "Resources");
+                        for (int i = 0; i < 4; i++)
                         {
-                            using (FileStream stream = File.OpenRead(Path.Combine(path, _sidePaths[i])))
+                            if (_sidePaths[i] != null)
                             {
-                                MemoryBitmap bitmap = new MemoryBitmap(new FormatConvertedBitmap((BitmapSource)BitmapDecoder.Create(stream, BitmapCreateOptions.PreservePixelFormat,
-                                    BitmapCacheOption.None).Frames[0], PixelFormats.Rgba128Float, null, 0), 16);
-                                _sideBitmaps.Add(bitmap);
+                                using (FileStream stream = File.OpenRead(Path.Combine(path, _sidePaths[i])))
+                                {
+                                    MemoryBitmap bitmap = new MemoryBitmap(new FormatConvertedBitmap((BitmapSource)BitmapDecoder.Create(stream, BitmapCreateOptions.PreservePixelFormat,
+                                        BitmapCacheOption.None).Frames[0], PixelFormats.Rgba128Float, null, 0), 16);
+                                    sideBitmaps.Add(bitmap);
+                                }
                             }
                         }
+                        _sideBitmaps = sideBitmaps;
                     }
-                    _bIsLoading = false;
+                    finally
+                    {
+                        _bIsLoading = false;
+                    }
                 }
                 else
                     MessageBox.Show("Is already loading");
