@@ -261,7 +261,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                         BitmapImage bitmap = new BitmapImage();
                         bitmap.BeginInit();
                         bitmap.CreateOptions = BitmapCreateOptions.PreservePixelFormat;
-                        bitmap.UriSource = new Uri(path, UriKind.Relative);
+                        bitmap.UriSource = new Uri(path, UriKind.Absolute);
                         // Decoding at the level width keeps memory proportional to the zoom level
                         // rather than the full artwork.
                         bitmap.DecodePixelWidth = maxWidth;
