@@ -93,7 +93,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         #region Change notification
 
         /// <summary>
-        /// Only _fitX is copied here beyond what the base copies.
+        /// Copies the frame fields beyond what the base copies.
         /// </summary>
         protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
         {
@@ -101,6 +101,16 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
             var source = (FramedBitmap2)sourceBitmap;
             _fitX = source._fitX;
+            _sizeX = source._sizeX;
+            _sizeY = source._sizeY;
+            _pattern = source._pattern;
+            _outside = source._outside;
+            _offsetX = source._offsetX;
+            _opaqueWidth = source._opaqueWidth;
+            _angle = source._angle;
+            _color = source._color;
+            _scaleFactor = source._scaleFactor;
+            _codePath = source._codePath;
         }
         #endregion
 
