@@ -88,6 +88,15 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
             var source = (FramedBitmap3)sourceBitmap;
             _fitX = source._fitX;
+            _sizeX = source._sizeX;
+            _sizeY = source._sizeY;
+            _pattern = source._pattern;
+            _outside = source._outside;
+            _offsetX = source._offsetX;
+            _opaqueWidth = source._opaqueWidth;
+            _angle = source._angle;
+            _color = source._color;
+            _scaleFactor = source._scaleFactor;
         }
         #endregion
 
