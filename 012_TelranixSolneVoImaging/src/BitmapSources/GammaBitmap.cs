@@ -32,8 +32,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
             lock (_cacheLock)
             {
-                // Cache key is gamma rounded to three decimals, so 2.2 and 2.2001 share one table.
-                string key = _gamma.ToString("F3");
+                // Cache key is gamma rounded to three decimals plus the channel byte widths, so 2.2 and
+                // 2.2001 share one table for the same bit depth.
+                string key = _gamma.ToString("F3") + "|" + base.Format.BytesPerChannel() + "|" + Format.BytesPerChannel();
                 // TryGetValue assigns the cached table to _table directly when found.
                 if (!_globalCache.TryGetValue(key, out _table))
                 {
