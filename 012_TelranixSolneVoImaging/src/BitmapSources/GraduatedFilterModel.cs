@@ -59,8 +59,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       _endPoint = endPoint;
       // Line lenght
       _lineLength = (float)_startPoint.Distance(_endPoint);
-      // Cached at construction only; setting the points or MidPoint later does not update these
-      // lengths. With a 100 pixel line, this gives 50.
+      // Cached at construction only; Evaluate recomputes both lengths from the current points and
+      // MidPoint. With a 100 pixel line, this gives 50.
       _correctedLineLength = (float)(_lineLength * _midPoint);
     }
 
@@ -135,8 +135,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       {
         case GraduatedFilterType.Classic:
           {
-            float midDistance = _lineLength;
-            float femi = _correctedLineLength;
+            float midDistance = (float)StartPoint.Distance(EndPoint);
+            float femi = (float)(midDistance * MidPoint);
 
             Plane2D plane = new Plane2D(normal, StartPoint);
             double distance = plane.GetSignedDistanceFromPoint(point);
@@ -232,7 +232,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         FastIntersectAxisAlignedBoxPlane(center, extents, plane, out outside, out inside);
 
         if (inside)
-          return ContainmentType.Inside;
+          return ContainmentType.Outside;
 
         endPlane = new Plane2D(normal, EndPoint);
         // Here the out arguments are passed swapped, so inside receives this call's outside
@@ -245,7 +245,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         // the box is inside the volume Frustum. Otherwise, if all the points in the box 
         // are on the outside side of any plane, then the box is clearly not in the volume.
         if (inside)
-          return ContainmentType.Outside;
+          return ContainmentType.Inside;
       }
       else
         if (this.FilterType == GraduatedFilterType.Dual)
