@@ -189,11 +189,11 @@ public partial class IppMemoryBitmap : CustomBitmap
             throw new InvalidOperationException("Formats mismatch");
         }
 
-        // Pixels land at the destination point inside the buffer, with the full buffer size and
-        // this image's stride passed as limits.
+        // Pixels land at the destination point inside the buffer, with the buffer size remaining
+        // from that point and this image's stride passed as limits.
         IntPtr buffer = BufferAt(destinationX, destinationY);
         int stride = Stride;
-        int bufferSize = BufferSize;
+        int bufferSize = InternalImage2.BufferSizeAtOrigin - (int)(buffer.ToInt64() - Buffer.ToInt64());
         bitmapSource.CopyPixels(sourceRect, buffer, bufferSize, stride);
 
         return true;
