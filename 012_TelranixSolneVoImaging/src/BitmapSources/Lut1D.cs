@@ -116,6 +116,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                throw;
             }
         }
         #endregion
