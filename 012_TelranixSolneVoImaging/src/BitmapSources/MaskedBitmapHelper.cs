@@ -487,12 +487,16 @@ public class MaskedBitmapHelper {
 
                 for (int i = 0; i < items.Count; i++) {
                     var m = items[i].Value;
+                    if (IsSingleValueMask(m)) {
+                        continue;
+                    }
 
                     IppImage resized = new IppImage(requestedRect.Width, requestedRect.Height, IppFormat.ippFormat_32f_C1, new Int32Thickness(0), true);
                     // This swaps entries in existingMasks. It iterates over a copy, because
                     // assigning to a Dictionary while enumerating it would throw.
                     IPP.Resize_32f(m[exactBorder.Left, exactBorder.Top], scaledFullSize, m.Stride, resized.Buffer, fullsizeImageSize, resized.Stride, requestedRect.TopLeft(), requestedRect.Size(), 1, interpolationType, 0.0f, 0.5f, 3, IppiBorderType.ippBorderRepl);
                     existingMasks[items[i].Key] = resized;
+                    m.Dispose();
                 }
 
             }
