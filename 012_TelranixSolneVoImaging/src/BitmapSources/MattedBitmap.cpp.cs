@@ -53,7 +53,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             var sum2 = SQR(v[i++] - v[j++]);
             return 
                 sum1 + SQR(v[i++] - v[j++]) + SQR(v[i++] - v[j++]) + SQR(v[i++] - v[j++])
-                + SQR(v[i++] - v[j++]) + SQR(v[i++] - v[j++]) + (sum2 >> 1);
+                + SQR(v[i++] - v[j++]) + SQR(v[i++] - v[j++]) + SQR(v[i++] - v[j++]) + (sum2 >> 1);
         }
     }
 }
