@@ -753,7 +753,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         // that range stay zero in the row.
         int val = Math.Max(-num2, num5 - num8);
         int val2 = Math.Min(num2, num6 - num8);
-        float num10 = ComputeScaleFactor(num7, num4);
+        float num10 = ((float)num7 + 0.5f) * num4;
         for (int j = val; j <= val2; j++)
         {
           // Source pixel centres sit at index + 0.5. The distance is measured from the destination
@@ -916,8 +916,12 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         {
           int num6 = (int)((float)((num4 << 4) + (k - (num2 >> 1)) + 8) * num3);
           // Each table sample is added into one of five slots relative to the mapped source pixel.
-          // A sample landing more than two pixels away would index outside the row.
+          // A sample landing more than two pixels away falls outside the row and is skipped.
           int num7 = 2 + num6 - num5;
+          if (num7 < 0 || num7 > 4)
+          {
+            continue;
+          }
           kerList[i][num7] += kerTab[k];
         }
         for (int l = 0; l < 5; l++)
@@ -939,7 +943,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
     }
 
     /// <summary>
-    /// Copies size and filter parameters from the source. Deltas, tables, Crop and the effect
+    /// Copies size, deltas, tables, Crop, Quick and filter parameters from the source. The effect
     /// settings are not copied.
     /// </summary>
     protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
@@ -948,6 +952,16 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       MaximizedBitmap maximizedBitmap = (MaximizedBitmap)sourceBitmap;
       _destWidth = maximizedBitmap._destWidth;
       _destHeight = maximizedBitmap._destHeight;
+      _deltaX = maximizedBitmap._deltaX;
+      _deltaY = maximizedBitmap._deltaY;
+      _dqListX = maximizedBitmap._dqListX;
+      _dqListY = maximizedBitmap._dqListY;
+      _kerI = maximizedBitmap._kerI;
+      _kerI2 = maximizedBitmap._kerI2;
+      _kerTab8 = maximizedBitmap._kerTab8;
+      _kerTab16 = maximizedBitmap._kerTab16;
+      _crop = maximizedBitmap._crop;
+      Quick = maximizedBitmap.Quick;
       ResizeMethod = maximizedBitmap.ResizeMethod;
       Radius = maximizedBitmap.Radius;
       B = maximizedBitmap.B;
