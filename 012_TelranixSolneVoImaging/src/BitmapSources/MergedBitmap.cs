@@ -9,6 +9,13 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         private BitmapSource? _source2;
         private PixelFormat _mergedFormat;
 
+        /// <summary>
+        /// Used by CreateInstanceCore when the bitmap is cloned; CopyCore fills the fields.
+        /// </summary>
+        protected MergedBitmap()
+        {
+        }
+
         public MergedBitmap(BitmapSource source1, BitmapSource source2)
         {
             _source1 = source1;
@@ -39,8 +46,18 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
         public override BitmapPalette Palette => null;
 
-        public new ChainedBitmap Clone() => (ChainedBitmap)base.Clone();
+        public new MergedBitmap Clone() => (MergedBitmap)base.Clone();
 
-        public new ChainedBitmap CloneCurrentValue() => (ChainedBitmap)base.CloneCurrentValue();
+        public new MergedBitmap CloneCurrentValue() => (MergedBitmap)base.CloneCurrentValue();
+
+        protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
+        {
+            base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
+
+            var source = (MergedBitmap)sourceBitmap;
+            _source1 = source._source1;
+            _source2 = source._source2;
+            _mergedFormat = source._mergedFormat;
+        }
     }
 }
