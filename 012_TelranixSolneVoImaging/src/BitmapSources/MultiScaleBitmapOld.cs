@@ -326,6 +326,20 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 		{
 			base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
 			MultiScaleBitmapOld source = (MultiScaleBitmapOld)sourceBitmap;
+			_tileWidth = source._tileWidth;
+			_tileHeight = source._tileHeight;
+			_tileOverlapX = source._tileOverlapX;
+			_tileOverlapY = source._tileOverlapY;
+			_tileOffsets = new List<int>(source._tileOffsets);
+			_rowOffsets = new List<int>(source._rowOffsets);
+			_columnOffsets = new List<int>(source._columnOffsets);
+			_levelScales = new List<double>(source._levelScales);
+			_totalTileCount = source._totalTileCount;
+			_zoomLimitLevel = source._zoomLimitLevel;
+			_dpiX = source._dpiX;
+			_dpiY = source._dpiY;
+			_imageLayers = (source._imageLayers != null) ? new List<BitmapSource>(source._imageLayers) : null;
+			_currentLevelOnly = source._currentLevelOnly;
 		}
 
 		#endregion
@@ -506,7 +520,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 		{
 			BitmapSource bm = GetTileBitmap(new Tile(level, tilePositionX, tilePositionY));
 			// Freezing makes the bitmap usable from threads other than the one that created it.
-			bm.Freeze();
+			if (bm != null)
+				bm.Freeze();
 			return bm;
 		}
 
