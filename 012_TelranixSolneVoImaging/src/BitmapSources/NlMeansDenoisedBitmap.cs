@@ -23,7 +23,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 		{
 		}
 
-		public NlMeansDenoisedBitmap(BitmapSource source, double hLuminance = 3.0, double hColor = 3.0, int templateWindowSize = 21, int searchWindowSize = 7)
+		public NlMeansDenoisedBitmap(BitmapSource source, double hLuminance = 3.0, double hColor = 3.0, int templateWindowSize = 7, int searchWindowSize = 21)
 			: base(source)
 		{
 			m_hLuminance = (float)hLuminance;
@@ -33,7 +33,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 		}
 
 		/// <summary>
-		/// Border is half of each window, integer division, e.g. 21 and 7 give 10 + 3 = 13.
+		/// Border is half of each window, integer division, e.g. 7 and 21 give 3 + 10 = 13.
 		/// </summary>
 		public override int DesiredBorder => m_templateWindowSize / 2 + m_searchWindowSize / 2;
 
