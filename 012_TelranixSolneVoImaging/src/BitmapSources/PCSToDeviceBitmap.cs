@@ -379,7 +379,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         {
           // When all three channels share one table object, one curve call handles every channel.
           // Otherwise each channel uses its own table, and a null table is passed as IntPtr.Zero.
-          if (this.table_r_linearize == this.table_g_linearize)
+          if (this.table_r_linearize != null && this.table_r_linearize == this.table_g_linearize && this.table_g_linearize == this.table_b_linearize)
             IPP.Curve_32f_AC4IR(buffer, stride, newRoi, this.table_r_linearize.Table, this.table_r_linearize.Count + 1, true, true);
           else
             IPP.Table_32f_AC4IR(buffer, stride, newRoi, new IntPtr[] { this.table_r_linearize == null ? IntPtr.Zero : this.table_r_linearize.Table, this.table_g_linearize == null ? IntPtr.Zero : this.table_g_linearize.Table, this.table_b_linearize == null ? IntPtr.Zero : this.table_b_linearize.Table }, 1024);
