@@ -181,7 +181,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         return ContainmentType.Intersects;
 
       // With no stroke reaching the tile the answer depends only on inversion.
-      return InvertMask ? ContainmentType.Outside : ContainmentType.Inside;
+      return InvertMask ? ContainmentType.Inside : ContainmentType.Outside;
     }
 
     public bool IntersectsWith( Rect bounds )
