@@ -130,7 +130,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             float pt33 = *((float*)(image.FastGetBuffer(p3x, p3y) + (channel * 4)));
 
             // Arrays are regrouped by column so the inner interpolation runs along y.
-            return BiCubicInterpolate(new float[4][] { new float[] { pt00, pt10, pt20, pt30 }, new float[] { pt01, pt11, pt21, pt31 }, new float[] { pt02, pt12, pt22, pt32 }, new float[] { pt03, pt13, pt23, pt33 } }, (x - x0), (y - y0));
+            return BiCubicInterpolate(new float[4][] { new float[] { pt00, pt10, pt20, pt30 }, new float[] { pt01, pt11, pt21, pt31 }, new float[] { pt02, pt12, pt22, pt32 }, new float[] { pt03, pt13, pt23, pt33 } }, dx * (x - x0), dy * (y - y0));
         }
     }
 
