@@ -153,27 +153,27 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         /// <summary>
         /// Gets or sets the center of the radial filter.
         /// </summary>
-        public Point Center { get { return _center; } set { _center = value; } }
+        public Point Center { get { return _center; } set { _center = value; _boundingBox = Rect.Empty; } }
         
         /// <summary>
         /// Gets or sets the length of the filter in the X axis.
         /// </summary>
-        public double RadiusX { get { return _radiusX; } set { _radiusX = value; } }
+        public double RadiusX { get { return _radiusX; } set { _radiusX = value; _boundingBox = Rect.Empty; } }
         
         /// <summary>
         /// Gets or sets the length of the filter in the Y axis.
         /// </summary>
-        public double RadiusY { get { return _radiusY; } set { _radiusY = value; } }
+        public double RadiusY { get { return _radiusY; } set { _radiusY = value; _boundingBox = Rect.Empty; } }
         
         /// <summary>
         /// Gets or sets the angle of rotation of the radial filter.
         /// </summary>
-        public double Angle { get { return _angle; } set { _angle = value; } }
+        public double Angle { get { return _angle; } set { _angle = value; _boundingBox = Rect.Empty; } }
         
         /// <summary>
         /// Gets or sets the feathering of the radial filter.
         /// </summary>
-        public double Feather { get { return _feather; } set { _feather = value; } }
+        public double Feather { get { return _feather; } set { _feather = value; _boundingBox = Rect.Empty; } }
         
         /// <summary>
         /// Gets or sets the smoothing of the radial filter.
