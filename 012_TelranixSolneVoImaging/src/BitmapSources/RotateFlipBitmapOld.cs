@@ -226,9 +226,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 				{
 					if (flipY)
 					{
-						// For 90 degrees, the output x range becomes a source y range counted from
-						// the bottom, and width and height swap.
-						roi = new System.Windows.Int32Rect(sourceRect.Y, Source.PixelHeight - roi.Right(), sourceRect.Height, sourceRect.Width);
+						// For 90 degrees, the output x range becomes a source y range and the output
+						// y range a source x range counted from the right, and width and height swap.
+						roi = new System.Windows.Int32Rect(Source.PixelWidth - roi.Bottom(), sourceRect.X, sourceRect.Height, sourceRect.Width);
 						img = new IppImage(Source, roi);
 						Transpose(img.Buffer, img.Stride, buffer, stride, img.Size);
 						// The transposed result is height × width, so the mirror size is swapped
@@ -237,14 +237,14 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 					}
 					else
 					{
-						roi = new System.Windows.Int32Rect(sourceRect.Y, Source.PixelHeight - roi.Right(), sourceRect.Height, sourceRect.Width);
+						roi = new System.Windows.Int32Rect(sourceRect.Y, sourceRect.X, sourceRect.Height, sourceRect.Width);
 						img = new IppImage(Source, roi);
 						Transpose(img.Buffer, img.Stride, buffer, stride, img.Size);
 					}
 				}
 				else if (flipY)
 				{
-					roi = new System.Windows.Int32Rect(sourceRect.Y, Source.PixelHeight - roi.Right(), sourceRect.Height, sourceRect.Width);
+					roi = new System.Windows.Int32Rect(Source.PixelWidth - roi.Bottom(), Source.PixelHeight - roi.Right(), sourceRect.Height, sourceRect.Width);
 					img = new IppImage(Source, roi);
 					Transpose(img.Buffer, img.Stride, buffer, stride, img.Size);
 					Mirror(buffer, stride, new System.Windows.Int32Size(img.Height, img.Width), IppiAxis.ippAxsBoth);
@@ -259,12 +259,28 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			}
 			else if (normalizedRotate == 180)
 			{
-				// At 180 and 270, flipped combinations write nothing into the buffer.
+				// At 180 and 270, each flip combination reads its own matching source rect.
 				if (!flipX && !flipY)
 				{
 					roi = new System.Windows.Int32Rect(Source.PixelWidth - roi.Right(), Source.PixelHeight - roi.Bottom(), sourceRect.Width, sourceRect.Height);
 					Source.CopyPixels(roi, buffer, bufferSize, stride);
 					Mirror(buffer, stride, roi.Size(), IppiAxis.ippAxsBoth);
+				}
+				else if (flipX && flipY)
+				{
+					base.CopyPixelsCore(roi, buffer, bufferSize, stride);
+				}
+				else if (flipX)
+				{
+					roi = new System.Windows.Int32Rect(sourceRect.X, Source.PixelHeight - roi.Bottom(), sourceRect.Width, sourceRect.Height);
+					img = new IppImage(Source, roi);
+					Mirror(img, img.Stride, buffer, stride, img.Size, IppiAxis.ippAxsHorizontal);
+				}
+				else
+				{
+					roi = new System.Windows.Int32Rect(Source.PixelWidth - roi.Right(), sourceRect.Y, sourceRect.Width, sourceRect.Height);
+					img = new IppImage(Source, roi);
+					Mirror(img, img.Stride, buffer, stride, img.Size, IppiAxis.ippAxsVertical);
 				}
 			}
 			else if (normalizedRotate == 270)
@@ -275,6 +291,26 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 					img = new IppImage(Source, roi);
 					Transpose(img.Buffer, img.Stride, buffer, stride, img.Size);
 					Mirror(buffer, stride, new System.Windows.Int32Size(img.Height, img.Width), IppiAxis.ippAxsHorizontal);
+				}
+				else if (flipX && flipY)
+				{
+					roi = new System.Windows.Int32Rect(sourceRect.Y, Source.PixelHeight - roi.Right(), sourceRect.Height, sourceRect.Width);
+					img = new IppImage(Source, roi);
+					Transpose(img.Buffer, img.Stride, buffer, stride, img.Size);
+					Mirror(buffer, stride, new System.Windows.Int32Size(img.Height, img.Width), IppiAxis.ippAxsVertical);
+				}
+				else if (flipX)
+				{
+					roi = new System.Windows.Int32Rect(Source.PixelWidth - roi.Bottom(), Source.PixelHeight - roi.Right(), sourceRect.Height, sourceRect.Width);
+					img = new IppImage(Source, roi);
+					Transpose(img.Buffer, img.Stride, buffer, stride, img.Size);
+					Mirror(buffer, stride, new System.Windows.Int32Size(img.Height, img.Width), IppiAxis.ippAxsBoth);
+				}
+				else
+				{
+					roi = new System.Windows.Int32Rect(sourceRect.Y, sourceRect.X, sourceRect.Height, sourceRect.Width);
+					img = new IppImage(Source, roi);
+					Transpose(img.Buffer, img.Stride, buffer, stride, img.Size);
 				}
 			}
 			else
