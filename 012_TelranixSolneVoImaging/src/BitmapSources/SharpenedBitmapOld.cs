@@ -162,6 +162,8 @@ public partial class SharpenedBitmapOld : MaskedBitmapEx
 		_sigma = sharpenedBitmapOld._sigma;
 		_amount = sharpenedBitmapOld._amount;
 		_mask = sharpenedBitmapOld._mask;
+		_morePrecise = sharpenedBitmapOld._morePrecise;
+		_luminosityOnly = sharpenedBitmapOld._luminosityOnly;
 		RefreshCache();
 	}
 }
