@@ -275,6 +275,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             // Writes the filtered luminance back into the tile plane, so the later copy back to
             // RGB picks it up.
             IPP.Copy_32f_C1R(result, result.Stride, bitmap, bitmap.Stride, bitmap.Bounds);
+            result.Dispose();
         }
 
         /// <summary>
@@ -321,6 +322,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             // Writes three channels into a four-channel destination and leaves the fourth channel
             // of the buffer as it was.
             IPP.Copy_32f_C3AC4R(tile, tile.Stride, buffer, stride, imageRect);
+            bitmap.Dispose();
+            tile.Dispose();
 
 
         }
