@@ -70,12 +70,12 @@ public class SimpleExposureBitmap : ChainedBitmap
                 break;
 
             case 4:
-                IppImage.Create(Source, sourceRect, (Int32Thickness)0, IppFormat.ippFormat_32f_C4, IppChannelOrder.Default, null, IppiBorderType.ippBorderDefault, null);
-
                 if (!_sourceIsLinear)
                 {
                     ToLinearRgba(buffer, stride, roi, bytesPerChannel);
                 }
+
+                IPP.MulC_32f_AC4IR(new[] { factor, factor, factor }, buffer, stride, roi);
 
                 if (!_destinationIsLinear)
                 {
