@@ -94,7 +94,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			int radius = (kernelSradius - 1) / 2;
 			// Splits the total sample budget across taps. For example, 50 samples over 5 taps
 			// gives 10, which is bumped to 11 so Simpson's rule gets an odd count.
-			int samples = (int)Math.Ceiling(sampleCount / (double)kernelSradius);
+			int samples = Math.Max((int)Math.Ceiling(sampleCount / (double)kernelSradius), 2);
 			if (samples % 2 == 0)
 				samples++;
 
@@ -277,9 +277,13 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			{
 				format = IppFormat.ippFormat_32f_C2;
 			}
-			else
+			else if (_componentCount == 2)
 			{
 				format = IppFormat.ippFormat_32f_C4;
+			}
+			else
+			{
+				throw new ArgumentOutOfRangeException("componentCount", "componentCount must be 1 or 2");
 			}
 			kernelData = new IppImage(kernelDataWidth, kernelDataHeight, format);
 			unsafe
