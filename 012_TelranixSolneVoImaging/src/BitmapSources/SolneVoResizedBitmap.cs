@@ -85,8 +85,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         }
 
         /// <summary>
-        /// The filter settings must be copied so clones resize identically; the size and scale
-        /// fields are not copied here.
+        /// The filter settings, size and scale fields must be copied so clones resize identically.
         /// </summary>
         protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
         {
@@ -94,6 +93,10 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
             SolneVoResizedBitmap source = (SolneVoResizedBitmap)sourceBitmap;
 
+            m_X = source.m_X;
+            m_Y = source.m_Y;
+            m_ScaleX = source.m_ScaleX;
+            m_ScaleY = source.m_ScaleY;
             this.Flatness = source.Flatness;
             this.FractalNoise = source.FractalNoise;
             this.Sharpness = source.Sharpness;
