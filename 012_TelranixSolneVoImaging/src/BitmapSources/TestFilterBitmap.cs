@@ -33,12 +33,18 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         public double L0Lambda { get; set; } = 0.2;
         public double L0Kappa { get; set; } = 2;
 
+        private static IppImage Replace(IppImage old, IppImage next)
+        {
+            old.Dispose();
+            return next;
+        }
+
 
         protected override void CopyPixelsCore(Int32Rect sourceRect, IntPtr buffer, int bufferSize, int stride)
         {
             // The tile is read with this margin so the filters have neighbours at the edges.
-            // GuidedSpecial reaches radius 64, so it gets 128.
-            int border = Filter == GuidedSpecial ? 128 : (int) Math.Ceiling(SigmaSpace);
+            // GuidedSpecial and GuidedSpecial2 reach radius 64, so they get 128.
+            int border = Filter == GuidedSpecial || Filter == GuidedSpecial2 ? 128 : (int) Math.Ceiling(SigmaSpace);
             // Integer radius of at least 1. For example, SigmaSpace 4 gives a 9x9 box.
             int sigma = Math.Max(1, (int)Math.Round(SigmaSpace));
 
@@ -96,37 +102,37 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                             CV.CV_32FC1, x.BoundsWithBorder, sigma, SigmaRange* SigmaRange);
                         break;
                     case Guided:
-                        x = IppImage.GuidedFilter(img, img, sigma, (float) (SigmaRange* SigmaRange), BorderType, 0);
+                        x = Replace(x, IppImage.GuidedFilter(img, img, sigma, (float) (SigmaRange* SigmaRange), BorderType, 0));
                         break;
                     case GuidedSpecial:
-                        x = IppImage.GuidedFilter(img, 1, 0.075f, BorderType, 0);
-                        x = IppImage.GuidedFilter(x, 4, 0.050f, BorderType, 0);
-                        x = IppImage.GuidedFilter(x, 16, 0.03333f, BorderType, 0);
-                        x = IppImage.GuidedFilter(x, 64, 0.02222f, BorderType, 0);
+                        x = Replace(x, IppImage.GuidedFilter(img, 1, 0.075f, BorderType, 0));
+                        x = Replace(x, IppImage.GuidedFilter(x, 4, 0.050f, BorderType, 0));
+                        x = Replace(x, IppImage.GuidedFilter(x, 16, 0.03333f, BorderType, 0));
+                        x = Replace(x, IppImage.GuidedFilter(x, 64, 0.02222f, BorderType, 0));
                         break;
                     case GuidedSpecial2:
                         // The epsilon shrinks by a factor of 1.5 per pass while the radius grows
                         // 1, 4, 16, 64. For example, SigmaRange 0.1 gives epsilon 0.01, then
                         // 0.00667, then 0.00444, then 0.00296.
                         float guideEps = (float) (SigmaRange * SigmaRange);
-                        x = IppImage.GuidedFilter(img, 1, guideEps, BorderType, 0);
+                        x = Replace(x, IppImage.GuidedFilter(img, 1, guideEps, BorderType, 0));
                         guideEps /= 1.5f;
-                        x = IppImage.GuidedFilter(x, 4, guideEps, BorderType, 0);
+                        x = Replace(x, IppImage.GuidedFilter(x, 4, guideEps, BorderType, 0));
                         guideEps /= 1.5f;
-                        x = IppImage.GuidedFilter(x, 16, guideEps, BorderType, 0);
+                        x = Replace(x, IppImage.GuidedFilter(x, 16, guideEps, BorderType, 0));
                         guideEps /= 1.5f;
-                        x = IppImage.GuidedFilter(x, 64, guideEps, BorderType, 0);
+                        x = Replace(x, IppImage.GuidedFilter(x, 64, guideEps, BorderType, 0));
                         break;
                     case GuidedNoGuide:
-                        x = IppImage.GuidedFilter(img, sigma, (float)(SigmaRange * SigmaRange), BorderType, 0);
+                        x = Replace(x, IppImage.GuidedFilter(img, sigma, (float)(SigmaRange * SigmaRange), BorderType, 0));
                         break;
                     case FilterType.RG_GF:
                         {
-                            x = IppImage.GuidedFilter(img, img, 3, 0.01f, IppiBorderType.ippBorderRepl);
+                            x = Replace(x, IppImage.GuidedFilter(img, img, 3, 0.01f, IppiBorderType.ippBorderRepl));
                             // The first pass already counts as one iteration, so the total is
                             // Iterations.
                             for (int i = 1; i < Iterations; ++i)
-                                x = IppImage.GuidedFilter(x, img, 3, 0.01f, IppiBorderType.ippBorderRepl);
+                                x = Replace(x, IppImage.GuidedFilter(x, img, 3, 0.01f, IppiBorderType.ippBorderRepl));
                         }
                         break;
                     case FilterType.RG_GF2:
@@ -135,14 +141,14 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                             // passes over it.
                             x.Set(0.5f);
                             for (int i = 1; i < Iterations; ++i)
-                                x = IppImage.GuidedFilter(x, img, sigma, (float) (SigmaRange * SigmaRange), BorderType, 0);
+                                x = Replace(x, IppImage.GuidedFilter(x, img, sigma, (float) (SigmaRange * SigmaRange), BorderType, 0));
                         }
                         break;
                     case FilterType.RG_GF3:
                         {
-                            x = IppImage.GuidedFilter(img, img, sigma, (float) (SigmaRange * SigmaRange), BorderType, 0);
+                            x = Replace(x, IppImage.GuidedFilter(img, img, sigma, (float) (SigmaRange * SigmaRange), BorderType, 0));
                             for (int i = 1; i < Iterations; ++i)
-                                x = IppImage.GuidedFilter(x, img, sigma, (float) (SigmaRange * SigmaRange), BorderType, 0);
+                                x = Replace(x, IppImage.GuidedFilter(x, img, sigma, (float) (SigmaRange * SigmaRange), BorderType, 0));
                         }
                         break;
                     case FilterType.RG_BF:
@@ -185,6 +191,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
                 x.Dispose();
                 img.Dispose();
+                imgHSV.Dispose();
             }
             
         }
