@@ -117,6 +117,11 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
             // The cast throws InvalidCastException when the source is not a TileCachedBitmap.
             TileCachedBitmap sourceTileCachedBitmap = (TileCachedBitmap)sourceBitmap;
+            _numTilesX = sourceTileCachedBitmap._numTilesX;
+            _numTilesY = sourceTileCachedBitmap._numTilesY;
+            _tileWidth = sourceTileCachedBitmap._tileWidth;
+            _tileHeight = sourceTileCachedBitmap._tileHeight;
+            _isParallel = sourceTileCachedBitmap._isParallel;
         }
     }
 }
