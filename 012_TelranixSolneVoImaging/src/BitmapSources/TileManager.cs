@@ -312,6 +312,8 @@ public class TileManager
             {
                 // X and Y are clamped before Width and Height are recomputed, so the recomputed
                 // extents use the clamped origin.
+                rect.Width += Math.Min(rect.X, 0);
+                rect.Height += Math.Min(rect.Y, 0);
                 rect.X = Math.Max(rect.X, 0);
                 rect.Y = Math.Max(rect.Y, 0);
                 rect.Width = Math.Min(rect.Width, current.Width - rect.X);
