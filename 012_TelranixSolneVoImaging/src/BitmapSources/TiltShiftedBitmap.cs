@@ -87,7 +87,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             int halfKernelSize = (k - 1) / 2;
             // Splits the requested samples over k taps and forces an odd count, e.g. 10 samples
             // over 5 taps gives 2, raised to 3.
-            int kp = (int)System.Math.Ceiling((double)sampleCount / k);
+            int kp = System.Math.Max((int)System.Math.Ceiling((double)sampleCount / k), 2);
             if (kp % 2 == 0)
             {
                 kp++;
@@ -236,6 +236,11 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             if (radius == 0)
             {
                 throw new ArgumentOutOfRangeException("radius must be greater than 0");
+            }
+
+            if (componentCount > 2)
+            {
+                throw new ArgumentOutOfRangeException(nameof(componentCount));
             }
 
             hdrBoost = (float)(hdr * 0.2);
