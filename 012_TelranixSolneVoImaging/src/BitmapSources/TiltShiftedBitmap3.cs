@@ -90,6 +90,7 @@ public class TiltShiftedBitmap3 : MaskedBitmapEx
 		{
 			IPP.Copy_32f_C4R((nint)ippImage, ippImage.Stride, buffer, stride, rect);
 			ippImage.Dispose();
+			return;
 		}
 		IPP.Sqrt_32f_C4IR(buffer, stride, sourceRect.OffsetTo(0, 0));
 	}
