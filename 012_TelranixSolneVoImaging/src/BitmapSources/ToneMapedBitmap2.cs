@@ -69,5 +69,7 @@ public class ToneMapedBitmap2 : ChainedBitmap
 		m_redTable = toneMapedBitmap.m_redTable;
 		m_greenTable = toneMapedBitmap.m_greenTable;
 		m_blueTable = toneMapedBitmap.m_blueTable;
+		m_alphaTable = toneMapedBitmap.m_alphaTable;
+		m_masterTable = toneMapedBitmap.m_masterTable;
 	}
 }
