@@ -355,8 +355,8 @@ public class WarpPerspectiveBitmap : ChainedBitmap
         }
 
         var fullDstRect = new Int32Rect(0, 0, base.PixelWidth, base.PixelHeight);
-        // Placeholder bound used when the whole image is requested; the full branch loads the
-        // complete source instead.
+        // Placeholder bound; the full branch replaces it with the complete source bounds and
+        // loads the complete source.
         var srcRect = new Int32Rect(-1 << 30, -1 << 30, int.MaxValue, int.MaxValue); //Bounding Rectangle in Src
         IppImage srcBuffer = null;
         var c = Format.ChannelCount();
@@ -366,6 +366,7 @@ public class WarpPerspectiveBitmap : ChainedBitmap
         if (sourceRect == fullDstRect)
         {
             srcBuffer = IppImage.Create(Source);
+            srcRect = fullDstRect;
 
             Rect BoundOnSrc;
             IPP.GetPerspectiveBound(sourceRect, out BoundOnSrc, _matInv.ToArray2D());
