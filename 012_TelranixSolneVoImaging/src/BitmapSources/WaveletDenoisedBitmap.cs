@@ -91,10 +91,10 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             float4[] row0 = new float4[2 * width];
             float4[] row1 = new float4[2 * width];
 
-            // Rows 0 and 1 of the sliding window both start from row 0, giving a clamped edge like
+            // Rows 0 and 1 of the sliding window both start from the last row, giving a clamped edge like
             // the horizontal padding.
-            VerticalFilter(data, width, 0, row0);
-            VerticalFilter(data, width, 0, row1);
+            VerticalFilter(data, width, length - 1, row0);
+            VerticalFilter(data, width, length - 1, row1);
 
             // Walks from the bottom row upward; the last row reuses itself as its lower neighbour
             // instead of reading past the end.
@@ -108,9 +108,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 row0 = row1;
                 row1 = swap;
 
-                if (i < length - 1)
+                if (i > 0)
                 {
-                    VerticalFilter(data, width, i + 1, row1);
+                    VerticalFilter(data, width, i - 1, row1);
                 }
                 else
                 {
