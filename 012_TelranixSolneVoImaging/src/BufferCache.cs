@@ -68,7 +68,7 @@ namespace Telranix.SolneVo.Imaging
                 // for earlier callers.
                 int last = priority.Last();
 
-                heightMap.Remove(last);
+                heightMap.Remove(heightMap.First(p => p.Value == last).Key);
                 priority.RemoveLast();
                 freeSlot.Push(last);
             }
