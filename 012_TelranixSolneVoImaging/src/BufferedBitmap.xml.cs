@@ -340,7 +340,7 @@ namespace Telranix.SolneVo.Imaging
             int offset = destinationX * _bytesPerPixel + destinationY * Stride;
             BufferUtil.CopyPixelBuffer(
                 Buffer, BufferSize, Stride, offset, 
-                sourceBuffer, sourceBufferSize, sourceBufferStride, 0, sourceRect.Height, sourceRect.Width * _bytesPerPixel);
+                sourceBuffer, sourceBufferSize, sourceBufferStride, sourceRect.X * _bytesPerPixel + sourceRect.Y * sourceBufferStride, sourceRect.Height, sourceRect.Width * _bytesPerPixel);
             
             // The dirty area is in destination coordinates, using the source rectangle's size.
             AddDirtyRect(new Int32Rect(destinationX, destinationY, sourceRect.Width, sourceRect.Height));
