@@ -56,6 +56,8 @@ namespace Telranix.SolneVo.Imaging
                 tmp2.Dispose();
                 tmp1.Dispose();
             }
+
+            src.Dispose();
         }
 
         #region Cloning
