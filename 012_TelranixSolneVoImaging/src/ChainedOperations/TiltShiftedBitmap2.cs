@@ -116,6 +116,10 @@ public partial class TiltShiftedBitmap2 : MaskedBitmapEx
         CreatePyramidIntegral(pyramid, pyramidIntegral, dstBuffer, dstStride, dstRoi);
 
         InterpolateOutput(pyramid, pyramidIntegral, dst, dstBuffer, dstStride, dstRoi);
+
+        pyramidIntegral.Dispose();
+
+        pyramid.Dispose();
     }
 
     public bool InsideHexagon(float x, float y)
@@ -321,7 +325,9 @@ public partial class TiltShiftedBitmap2 : MaskedBitmapEx
         // Add the two blurs
         IPP.Add_32f_C4IR((nint)blur0, blur0.Stride, (nint)blur30, blur30.Stride, dstRoi);
 
-        // Reads blur0, which at this point holds only the -90 degree blur; the sum was written
+        IPP.MulC_32f_C4IR(new float[4] { 0.5f, 0.5f, 0.5f, 0.5f }, (nint)blur30, blur30.Stride, dstRoi);
+
+        // Reads blur0, which at this point holds only the -90 degree blur; the mean was written
         // into blur30.
         IPP.BlurTexture_32f_C4R((nint)blur0, blur0.Stride, (nint)blur60, blur60.Stride, dstRoi, 0.0f + 30.0f, 5f, 5);
 
