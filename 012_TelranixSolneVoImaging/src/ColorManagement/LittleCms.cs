@@ -298,7 +298,7 @@ namespace ColorManagement
 			TYPE_ARGB_FLT = FloatShift(1u) | ColorspaceShift(4u) | ExtraShift(1u) | ChannelsShift(3u) | BytesShift(4u) | SwapFirstShift(1u);
 			TYPE_BGR_FLT = FloatShift(1u) | ColorspaceShift(4u) | ChannelsShift(3u) | BytesShift(4u) | DoSwapShift(1u);
 			TYPE_BGRA_FLT = FloatShift(1u) | ColorspaceShift(4u) | ExtraShift(1u) | ChannelsShift(3u) | BytesShift(4u) | DoSwapShift(1u) | SwapFirstShift(1u);
-			TYPE_ABGR_FLT = FloatShift(1u) | ColorspaceShift(4u) | ChannelsShift(3u) | BytesShift(4u) | DoSwapShift(1u);
+			TYPE_ABGR_FLT = FloatShift(1u) | ColorspaceShift(4u) | ExtraShift(1u) | ChannelsShift(3u) | BytesShift(4u) | DoSwapShift(1u);
 			TYPE_CMYK_FLT = FloatShift(1u) | ColorspaceShift(6u) | ChannelsShift(4u) | BytesShift(4u);
 			// A byte count of 0 is the library's marker for 8-byte doubles, because 8 does not fit
 			// in the three-bit bytes field. The double formats below all follow this rule.
