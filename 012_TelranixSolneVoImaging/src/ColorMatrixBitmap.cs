@@ -82,10 +82,10 @@ namespace Telranix.SolneVo.Imaging
             // The cast throws InvalidCastException if the types differ.
             ColorMatrixBitmap source = (ColorMatrixBitmap)sourceBitmap;
 
-            // The matrix reference is shared, not deep-copied. _saturate is not copied, so a clone
-            // holds the default false.
+            // The matrix reference is shared, not deep-copied. _saturate is copied as well.
             _transform = source._transform;
             _codePath = source._codePath;
+            _saturate = source._saturate;
         }
 
         #endregion
@@ -170,9 +170,10 @@ namespace Telranix.SolneVo.Imaging
             base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
             ColorMatrixBitmap2 source = (ColorMatrixBitmap2)sourceBitmap;
 
-            // As above, the matrix reference is shared and _saturate is not copied.
+            // As above, the matrix reference is shared and _saturate is copied.
             _transform = source._transform;
             _codePath = source._codePath;
+            _saturate = source._saturate;
         }
 
         #endregion
