@@ -178,9 +178,9 @@ namespace Telranix.SolneVo.Imaging
 						string text = Path.Combine(DirectoryHelper.ColorProfilesDirectory, name.Replace(" ", "") + ".icc");
 						if (!File.Exists(text))
 						{
-							// Uses the field and not ProfileBytes, so bytes that were never loaded
-							// are not fetched here.
-							File.WriteAllBytes(text, profileBytes);
+							// Uses ProfileBytes, so bytes that were never loaded are fetched from
+							// whichever source is present.
+							File.WriteAllBytes(text, ProfileBytes);
 						}
 						fileName = text;
 						if (!string.IsNullOrEmpty(fileName) && File.Exists(fileName))
