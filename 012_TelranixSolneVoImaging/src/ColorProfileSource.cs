@@ -219,6 +219,10 @@ namespace Telranix.SolneVo.Imaging
 			{
 				string text = DirectoryHelper.ColorProfilesDirectory;
 				string path = icc.Description.Replace(" ", "") + ".icc";
+				foreach (char c in Path.GetInvalidFileNameChars())
+				{
+					path = path.Replace(c, '_');
+				}
 				path = Path.Combine(text, path);
 				if (!File.Exists(path))
 				{
@@ -238,7 +242,6 @@ namespace Telranix.SolneVo.Imaging
 				{
 					return;
 				}
-			}
 			// The built-ins are added first, so a file whose bytes equal a built-in is skipped by
 			// the duplicate check below.
 			profiles.Add(sRGB);
@@ -260,6 +263,8 @@ namespace Telranix.SolneVo.Imaging
 				{
 					continue;
 				}
+				try
+				{
 				byte[] bytes = File.ReadAllBytes(text);
 				// Byte-identical duplicates are dropped, so each distinct profile content appears
 				// at most once.
@@ -298,6 +303,11 @@ namespace Telranix.SolneVo.Imaging
 						FileName = text
 					});
 				}
+				}
+				catch (Exception)
+				{
+				}
+			}
 			}
 		}
 	}
