@@ -223,8 +223,8 @@ namespace Telranix.SolneVo.Imaging
             _hueCenter = _startH + _gradient * 0.5f;
             _saturationCenter = _startS + _saturationRange * 0.5f;
 
-            // _hueCenter is already in turns, so dividing it by 360 again gives a hue near 0.
-            ColorUtility.HsbToRgb(new HSB(_hueCenter / 360f, _saturationCenter, srcHsb.Brightness), ref rgb);
+            // _hueCenter is already in turns, so it is passed on as is.
+            ColorUtility.HsbToRgb(new HSB(_hueCenter, _saturationCenter, srcHsb.Brightness), ref rgb);
 
             // Uses BT.601 full-range Cb and Cr of the centre colour, offset by +0.5 into 0..1.
             _addU =
