@@ -151,7 +151,7 @@ namespace Telranix.SolneVo.Imaging.ContentAware
                 else
                 {
                     temp = hierarchy[index];
-                    target = source.EnlargeBy2();
+                    target = source.Enlarge(temp.Width, temp.Height);
                     additional = false;
                 }
 
