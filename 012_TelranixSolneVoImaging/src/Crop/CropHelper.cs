@@ -156,6 +156,7 @@ namespace Telranix.SolneVo.Imaging.Crop
 			_isChanging = false;
 			if (_changePending)
 			{
+				UpdateGeometry();
 				RaisePropertyChanged("Angle");
 				RaisePropertyChanged("CropRect");
 				_changePending = false;
@@ -179,7 +180,7 @@ namespace Telranix.SolneVo.Imaging.Crop
 			double aspect = CropRect.Aspect();
 			// A degenerate crop falls back to a square aspect, because GetLargestCropSize throws
 			// on a zero aspect.
-			Aspect = (aspect.IsZero() ? 1.0 : aspect);
+			Aspect = ((aspect.IsZero() || double.IsNaN(aspect) || double.IsInfinity(aspect)) ? 1.0 : aspect);
 			Matrix transform = Matrix.Identity;
 			// WPF rotates in degrees, here about the image centre, so the rotated picture stays
 			// centred in Bounds.
@@ -1019,7 +1020,10 @@ namespace Telranix.SolneVo.Imaging.Crop
 		public Point RotationCenter => new Point(PixelWidth * 0.5, PixelHeight * 0.5);
 		public void Create(Point start, Point current)
 		{
-			CropRect = ValidateInputCropRect(new Rect(start, current), Angle, allowResize: true);
+			Rect rect = new Rect(start, current);
+			double aspect = rect.Aspect();
+			bool canResize = !aspect.IsZero() && !double.IsNaN(aspect) && !double.IsInfinity(aspect);
+			CropRect = ValidateInputCropRect(rect, Angle, allowResize: canResize);
 		}
 		public void Straighten(Point start, Point current)
 		{
