@@ -254,7 +254,7 @@ public class CropHelper2 : NotificationObject
             }
             num = GetAngle(new Point(vector.X, vector.Y), default(Point)) - 90.0;
         }
-        num = (num - _dragStartAngle).Clamp(-45.0, 45.0);
+        num = (num - _angle).Clamp(-45.0, 45.0);
         BeginDragging();
         Rotate(0.0 - num);
         EndDragging();
