@@ -63,8 +63,10 @@ namespace Telranix.SolneVo.Imaging
             // unchanged.
             double dstRadius = srcRadius * (_a * srcRadius3 + _b * srcRadius2 + _c * srcRadius + 1.0);
 
-            // At the exact center srcRadius is 0, which makes the ratio NaN, so the center point
-            // does not map back to itself.
+            // At the exact center srcRadius is 0, so the center is returned directly since the
+            // ratio would be NaN.
+            if (srcRadius == 0.0)
+                return _center;
             return _center + dir * ((dstRadius / srcRadius) * _unnormScale);
         }
     }
@@ -83,6 +85,8 @@ namespace Telranix.SolneVo.Imaging
             // Single-term model r' = r(1 + a r^2). At the corner, where r is 1, a = 0.1 gives r' =
             // 1.1 before rescaling.
             double dstRadius = srcRadius * (1.0 + _a * srcRadius2);
+            if (srcRadius == 0.0)
+                return _center;
             return _center + dir * ((dstRadius / srcRadius) * _unnormScale);
         }
     }
