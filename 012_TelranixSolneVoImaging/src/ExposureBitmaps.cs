@@ -148,10 +148,10 @@ namespace Telranix.SolneVo.Imaging
 
                 for (int y = 0; y < image.Height; y++)
                 {
-                    // The gray images are indexed by the same row as the requested rectangle, so
-                    // they must align with sourceRect and be at least its size.
-                    float* pSourceLine = (float*)_sourceGray[y];
-                    float* pFinalLine = (float*)_finalGray[y];
+                    // The gray images are indexed at the position of the requested rectangle, so
+                    // they must cover sourceRect.
+                    float* pSourceLine = (float*)_sourceGray[sourceRect.Y + y] + sourceRect.X;
+                    float* pFinalLine = (float*)_finalGray[sourceRect.Y + y] + sourceRect.X;
                     float* pRgbLine = (float*)image[y];
 
                     for (int x = 0; x < image.Width; x++)
