@@ -81,8 +81,8 @@ namespace Telranix.SolneVo.Imaging
 
         /// <summary>
         /// Builds Laplacian detail layers, each being a level minus its upsampled half-size
-        /// version. Only layerCount - 2 details are filled, so the slot before the last stays null
-        /// and the coarse residual goes last.
+        /// version. The first layerCount - 1 slots hold details and the coarse residual goes
+        /// last.
         /// </summary>
         IppImage[] PyramidLayerDown2(IppImage src, int layerCount, Int32Rect sourceRect)
         {
@@ -100,7 +100,7 @@ namespace Telranix.SolneVo.Imaging
 
             IppImage tmp = src;
 
-            for (int i = 0; i < layerCount - 2; ++i)
+            for (int i = 0; i < layerCount - 1; ++i)
             {
                 IppImage dst = new((tmp.Width + 1) / 2, (tmp.Height + 1) / 2, tmp.Format);
                 IPP.PyramidLayerDown_32f_C1R(tmp, tmp.Size, tmp.Stride, dst, dst.Size, dst.Stride, _kernel.Length, _kernel);
@@ -217,9 +217,9 @@ namespace Telranix.SolneVo.Imaging
         }
 
         /// <summary>
-        /// Every level except the last stores the upsampled next level minus this level, which is
-        /// the opposite sign of PyramidLayerDown2. The last level is a copy of the coarsest
-        /// Gaussian level.
+        /// Every level except the last stores this level minus the upsampled next level (IPP Sub
+        /// subtracts its first source from its second), the opposite sign of PyramidLayerDown2.
+        /// The last level is a copy of the coarsest Gaussian level.
         /// </summary>
         private static IppImage[] laplacian_pyramid(IppImage src, float[] kernel, int levels = int.MaxValue)
         {
@@ -250,30 +250,31 @@ namespace Telranix.SolneVo.Imaging
         }
 
         /// <summary>
-        /// Produces each level from pairs of adjacent input levels with the same up-minus-this step
-        /// as laplacian_pyramid. The levels argument is not consulted.
+        /// Produces each level, coarsest first, by adding its detail layer to the upsampled
+        /// reconstructed coarser level, undoing laplacian_pyramid. The levels argument is not
+        /// consulted.
         /// </summary>
         private static IppImage[] reconstruct_laplacian_pyramid(IppImage[] l_pyr, float[] kernel, int levels = int.MaxValue)
         {
             List<IppImage> r_pyr = new();
-            for (int k = 0; k < l_pyr.Length; ++k)
+            for (int k = l_pyr.Length - 1; k >= 0; --k)
             {
                 IppImage l_k = l_pyr[k];
                 if (k == l_pyr.Length - 1)
                 {
                     IppImage b_k = new(l_k.Width, l_k.Height, IppFormat.ippFormat_32f_C1);
                     IPP.Copy_32f_C1R(l_k, l_k.Stride, b_k, b_k.Stride, l_k.Bounds);
-                    r_pyr.Add(b_k);
+                    r_pyr.Insert(0, b_k);
                 }
                 else
                 {
-                    IppImage b_kp = l_pyr[k + 1];
+                    IppImage b_kp = r_pyr[0];
                     IppImage scaled_b_kp = new(l_k.Width, l_k.Height, IppFormat.ippFormat_32f_C1);
                     PyrUp(b_kp, scaled_b_kp, kernel);
                     IppImage b_k = new(l_k.Width, l_k.Height, IppFormat.ippFormat_32f_C1);
-                    IPP.Sub_32f_C1R(scaled_b_kp, scaled_b_kp.Stride, l_k, l_k.Stride, b_k, b_k.Stride, b_k.Bounds);
+                    IPP.Add_32f_C1R(scaled_b_kp, scaled_b_kp.Stride, l_k, l_k.Stride, b_k, b_k.Stride, b_k.Bounds);
                     scaled_b_kp.Dispose();
-                    r_pyr.Add(b_k);
+                    r_pyr.Insert(0, b_k);
                 }
             }
 
