@@ -275,22 +275,22 @@ namespace Telranix.SolneVo.Imaging
                                 ptrPBgdRow[k] = (axy * AA[0, k] + ayy * AA[1, k]).Saturate();
                             }
 
-                            // Alpha has one byte per pixel, while the image and the estimates
-                            // advance by three values per pixel.
+                            // Alpha has one byte per pixel and the image three values per pixel,
+                            // while the estimates advance by four floats per pixel.
                             ptrAlphaRow += 1;
 
                             ptrImageRow += numChannel;
-                            ptrFgdRow += numChannel;
-                            ptrBgdRow += numChannel;
-                            ptrPFgdRow += numChannel;
-                            ptrPBgdRow += numChannel;
+                            ptrFgdRow += 4;
+                            ptrBgdRow += 4;
+                            ptrPFgdRow += 4;
+                            ptrPBgdRow += 4;
                         }
                     }
 
                     // Makes this pass's result the input of the next pass. After the last pass it
                     // is also the result kept for the next level.
-                    IPP.Copy_32f_C3R(output_fgd, output_fgd.Stride, input_fgd_resized, input_fgd_resized.Stride, input_fgd_resized.Bounds);
-                    IPP.Copy_32f_C3R(output_bgd, output_bgd.Stride, input_bgd_resized, input_bgd_resized.Stride, input_bgd_resized.Bounds);
+                    IPP.Copy_32f_C4R(output_fgd, output_fgd.Stride, input_fgd_resized, input_fgd_resized.Stride, input_fgd_resized.Bounds);
+                    IPP.Copy_32f_C4R(output_bgd, output_bgd.Stride, input_bgd_resized, input_bgd_resized.Stride, input_bgd_resized.Bounds);
                 }
 
                 output_fgd.Dispose();
@@ -446,8 +446,8 @@ namespace Telranix.SolneVo.Imaging
                             ptrAlphaRow += 1;
 
                             ptrImageRow += numChannel;
-                            ptrFgdRow += numChannel;
-                            ptrBgdRow += numChannel;
+                            ptrFgdRow += 4;
+                            ptrBgdRow += 4;
                         }
                     }
                 }
