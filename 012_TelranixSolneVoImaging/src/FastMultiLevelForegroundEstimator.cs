@@ -230,7 +230,7 @@ namespace Telranix.SolneVo.Imaging
                 // Only big levels, with their iteration count, are tiled, and only when one
                 // 512x512 tile cannot hold the whole image. Smaller images go through the
                 // single-buffer path below.
-                if (nIters == 2)
+                if (nIters == n_big_iterations)
                 {
                     //Si Taille < Taille Minimum = 512x512, on ne fait pas le tile 2x2, on considère que l'image suffit à remplir la RAM
                     if (imageSize.Width > tileWidth || imageSize.Height > tileHeight)
@@ -518,7 +518,7 @@ namespace Telranix.SolneVo.Imaging
                 var tiled = false;
                 // Only big levels, with their iteration count, are tiled, and only when one tile
                 // cannot hold the whole image.
-                if (nIters == 2)
+                if (nIters == n_big_iterations)
                 {
                     //Si Taille < Taille Minimum = 512x512, on ne fait pas le tile 2x2, on considère que l'image suffit à remplir la RAM
                     if (imageSize.Width > tileWidth || imageSize.Height > tileHeight)
