@@ -40,7 +40,7 @@ namespace Telranix.SolneVo.Imaging.Filters.ResizeFiltering
                 sourcePixels[i] = new Pixel(source.Pixels[i]);
             }
 
-            var resizedPixels = new Pixel[targetHeight * targetWidth];
+            var resizedPixels = new Pixel[sourceHeight * targetWidth];
             var targetPixels = new Pixel[targetHeight * targetWidth];
 
             // Resize Horizontal.
