@@ -257,20 +257,19 @@ namespace Telranix.SolneVo.Imaging.Filters.ResizeFiltering
             private void BeginBlock(int x, int y)
             {
                 Console.WriteLine($"BlockBegin({x}, {y})");
-                blockX = 0;
-                blockY = 0;
+                blockX = x;
+                blockY = y;
                 // The origin sits 9 pixels before the source position of the block corner. That
                 // leaves room for the 5-tap kernels (reach 2), the 7x7 smoothness window (reach 3)
                 // and the 3x3 derivative stencils.
                 sourceOriginX = ToSourceX(x) - 9 - source.X;
                 sourceOriginY = ToSourceY(y) - 9 - source.Y;
                 blockLeft = 0;
-                // The block bounds span the whole target, not a 512 tile. Later loops over
-                // blockLeft..blockRight therefore use target-sized extents against 512-wide block
-                // buffers.
-                blockRight = targetWidth;
+                // The block bounds are local to one 512 tile and clipped to the remaining target
+                // extent, so later loops over blockLeft..blockRight stay inside the block buffers.
+                blockRight = Math.Min(blockSize, targetWidth - x);
                 blockTop = 0;
-                blockBottom = targetHeight;
+                blockBottom = Math.Min(blockSize, targetHeight - y);
             }
             private void EnlargeBlock()
             {
@@ -644,6 +643,12 @@ namespace Telranix.SolneVo.Imaging.Filters.ResizeFiltering
             internal void ProcessRegion(Int32Rect region)
             {
                 BeginBlock(region.X, region.Y);
+                // Result and the kernels cover only the region, so the block offsets are local to
+                // it; only the source origin uses the region's position.
+                blockX = 0;
+                blockY = 0;
+                blockRight = Math.Min(blockSize, targetWidth);
+                blockBottom = Math.Min(blockSize, targetHeight);
                 ReadSourceBlock();
                 EnlargeBlock();
                 EnlargeMask();
@@ -1263,15 +1268,14 @@ namespace Telranix.SolneVo.Imaging.Filters.ResizeFiltering
                 var originX = sourceOriginX;
                 var y = 0;
                 var sourceY = sourceOriginY;
-                // The loop runs over the full source size plus 18, not over the block dimensions.
-                // Rows and columns are written into sourceBlock, which is sourceBlockHeight by
-                // sourceBlockWidth.
-                while (y < height + 18)
+                // The loop runs over the block dimensions. Rows and columns are written into
+                // sourceBlock, which is sourceBlockHeight by sourceBlockWidth.
+                while (y < sourceBlockHeight)
                 {
                     sourceX = originX;
                     var row = sourceBlock[y];
                     x = 0;
-                    while (x < width + 18)
+                    while (x < sourceBlockWidth)
                     {
                         row[x] = ReadSourcePixel(sourceX, sourceY);
                         x++;
