@@ -102,7 +102,7 @@ namespace Telranix.SolneVo.Imaging.Filters.ResizeFiltering
             XConv(data, width, 0, c);
             XConv(data, width, 0, down);
 
-            for (int y = height - 1; y > -1; y--)
+            for (int y = 0; y < height; y++)
             {
                 Float3[] curUp = result[2 * y] = new Float3[width * 2];
                 Float3[] curDown = result[2 * y + 1] = new Float3[width * 2];
