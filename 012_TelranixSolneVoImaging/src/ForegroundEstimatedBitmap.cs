@@ -48,8 +48,8 @@ namespace Telranix.SolneVo.Imaging
                     int nHeight = input_image.Height;
                     int nWidth = input_image.Width;
 
-                    IppImage input_fgd = new IppImage(1, 1, IppFormat.ippFormat_32f_C4);
-                    IppImage input_bgd = new IppImage(1, 1, IppFormat.ippFormat_32f_C4);
+                    IppImage input_fgd = new IppImage(1, 1, IppFormat.ippFormat_32f_C3);
+                    IppImage input_bgd = new IppImage(1, 1, IppFormat.ippFormat_32f_C3);
 
                     // Levels from 1x1 up to the rectangle size. For a 256x256 rectangle there are
                     // 8 halvings, so 9 levels.
@@ -172,6 +172,9 @@ namespace Telranix.SolneVo.Imaging
                             }
                         }
 
+                        input_image_resized.Dispose();
+                        input_alpha_resized.Dispose();
+
                         // Last level: the foreground is written straight into the caller's buffer,
                         // and the loop ends instead of returning a bitmap.
                         if (ns == nScales)
@@ -189,6 +192,8 @@ namespace Telranix.SolneVo.Imaging
                             break;
                         }
 
+                        input_fgd.Dispose();
+                        input_bgd.Dispose();
                         input_fgd = input_fgd_resized;
                         input_bgd = input_bgd_resized;
                     }
@@ -211,8 +216,8 @@ namespace Telranix.SolneVo.Imaging
                     int nHeight = input_image.Height;
                     int nWidth = input_image.Width;
 
-                    IppImage input_fgd = new IppImage(1, 1, IppFormat.ippFormat_32f_C4);
-                    IppImage input_bgd = new IppImage(1, 1, IppFormat.ippFormat_32f_C4);
+                    IppImage input_fgd = new IppImage(1, 1, IppFormat.ippFormat_32f_C3);
+                    IppImage input_bgd = new IppImage(1, 1, IppFormat.ippFormat_32f_C3);
 
                     // Level count from the longer side of the rectangle.
                     int nScales = (int)Math.Ceiling(Math.Log(Math.Max(nWidth, nHeight), 2.0));
@@ -322,6 +327,9 @@ namespace Telranix.SolneVo.Imaging
                             }
                         }
 
+                        input_image_resized.Dispose();
+                        input_alpha_resized.Dispose();
+
                         // Final level: both estimates are converted into the caller's buffers,
                         // then the loop ends.
                         if (ns == nScales)
@@ -338,6 +346,8 @@ namespace Telranix.SolneVo.Imaging
                             break;
                         }
 
+                        input_fgd.Dispose();
+                        input_bgd.Dispose();
                         input_fgd = input_fgd_resized;
                         input_bgd = input_bgd_resized;
                     }
