@@ -21,7 +21,7 @@ namespace Telranix.SolneVo.Imaging
 
 			// Single-channel sources go straight to CopyPixels with no gray conversion.
 			if (channelCount == 1) {
-				CopyPixels(sourceRect, buffer, bufferSize, stride);
+				this.Source.CopyPixels(sourceRect, buffer, bufferSize, stride);
 				return;
 			}
 			
