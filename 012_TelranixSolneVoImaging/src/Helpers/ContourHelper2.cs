@@ -49,12 +49,12 @@ public class ContourHelper2
                 direction = (direction + 1) % 8;
                 continue;
             }
-            // This test reads single bytes, so it treats the mask as 8-bit even when
-            // GetAllContours took the 16-bit path.
+            // This test reads 8-bit or 16-bit samples to match the path GetAllContours took.
             byte* row = (byte*)IntPtr.Add(_mask.BackBuffer, candidate.Y * _mask.BackBufferStride).ToPointer();
+            bool isSet = _mask.Format.Is16Bit() ? ((ushort*)row)[candidate.X] > 32767 : row[candidate.X] > 127;
             // Background pixels next to the edge are marked 32767 so the row scan does not start a
             // new hole trace there.
-            if (row[candidate.X] <= 127)
+            if (!isSet)
             {
                 *(short*)labels.GetBuffer(candidate.X, candidate.Y).ToPointer() = 32767;
                 direction = (direction + 1) % 8;
