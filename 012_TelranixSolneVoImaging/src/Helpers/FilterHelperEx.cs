@@ -27,15 +27,15 @@ namespace Telranix.SolneVo.Imaging.Helpers
     public static bool IsRawFileType(string ext)
     {
       ext = ext.ToLowerInvariant();
-      // Entries are stored as "*.ext", so this matches by substring within each entry rather than
-      // by set lookup. For example, ".nef" is found inside "*.nef".
-      return asRawExtensionsPerType.SelectMany(t => t.Value).Any(v => v.Contains(ext));
+      // Entries are stored as "*.ext", so the extension is compared whole with "*" prepended.
+      // For example, ".nef" matches "*.nef".
+      return asRawExtensionsPerType.SelectMany(t => t.Value).Any(v => v == "*" + ext);
     }
 
     public static bool IsKnownFileType(string ext)
     {
       ext = ext.ToLowerInvariant();
-      return withPSDExtensionsPerType.SelectMany(t => t.Value).Any(v => v.Contains(ext));
+      return withPSDExtensionsPerType.SelectMany(t => t.Value).Any(v => v == "*" + ext);
     }
 
     public static bool IsObviouslyNotRaw(string ext)
