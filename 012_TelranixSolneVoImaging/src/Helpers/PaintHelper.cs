@@ -92,8 +92,8 @@ namespace Telranix.SolneVo.Imaging.Helpers
         destinationY = 0;
       }
 
-      int possibleEndX = destinationX + newRect.X + newRect.Width;
-      int possibbleEndY = destinationY + newRect.Y + newRect.Height;
+      int possibleEndX = destinationX + newRect.Width;
+      int possibbleEndY = destinationY + newRect.Height;
 
       if (possibleEndX > destinationPixelWidth)
       {
@@ -172,8 +172,8 @@ namespace Telranix.SolneVo.Imaging.Helpers
         var lutDodge = new Lut(BlendHelper.GetLut(BlendMode.LinearDodge));
         var lutMultiply = new Lut(BlendHelper.GetLut(BlendMode.Multiply));
         var lutLighten = new Lut(BlendHelper.GetLut(BlendMode.Lighten));
-        // The lock is taken only once. isLocked is passed back, so a later call that shares it
-        // skips Lock.
+        // isLocked is passed back, so a later call that shares it skips Lock while the bitmap is
+        // still locked (dontUnlock).
         if (!isLocked)
         {
           current.Lock();
@@ -261,6 +261,7 @@ namespace Telranix.SolneVo.Imaging.Helpers
         if (!dontUnlock)
         {
           current.Unlock();
+          isLocked = false;
         }
         return result;
       }
