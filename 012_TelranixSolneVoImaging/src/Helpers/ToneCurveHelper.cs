@@ -17,10 +17,13 @@ namespace Telranix.SolneVo.Imaging.Helpers
         #region Cache control
         public static Array GetFromCache(string cacheID)
         {
-            // Reads without taking the lock that the writers use.
+            // Reads under the same lock that the writers use.
             Array array;
-            if (s_Cache.TryGetValue(cacheID, out array))
-                return array;
+            lock (s_PadLock)
+            {
+                if (s_Cache.TryGetValue(cacheID, out array))
+                    return array;
+            }
             return null;
         }
 
