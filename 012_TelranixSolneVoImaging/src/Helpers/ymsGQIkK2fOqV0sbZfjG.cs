@@ -205,7 +205,7 @@ namespace Telranix.SolneVo.Imaging.Helpers
 			float num5;
 			if (s == 0f)
 			{
-				num7 = (num6 = (num5 = 1f));
+				num7 = (num6 = (num5 = l));
 			}
 			else
 			{
@@ -236,7 +236,7 @@ namespace Telranix.SolneVo.Imaging.Helpers
 				else if (h < 3f)
 				{
 					num7 = num2;
-					if (h < 3f)
+					if (h < 2f)
 					{
 						num5 = num4;
 						num6 = num5 - (h - 2f) * (num2 - num4);
@@ -276,7 +276,7 @@ namespace Telranix.SolneVo.Imaging.Helpers
 			float num5;
 			if (s == 0f)
 			{
-				num7 = (num6 = (num5 = 1f));
+				num7 = (num6 = (num5 = l));
 			}
 			else
 			{
@@ -307,7 +307,7 @@ namespace Telranix.SolneVo.Imaging.Helpers
 				else if (h < 3f)
 				{
 					num7 = num2;
-					if (h < 3f)
+					if (h < 2f)
 					{
 						num5 = num4;
 						num6 = num5 - (h - 2f) * (num2 - num4);
