@@ -494,7 +494,7 @@ namespace Telranix.SolneVo.Imaging {
                 // Ones are also written into the part of the border that the caller says holds
                 // real data, so those neighbours count as weight. The rest of the border remains
                 // outside the filled region.
-                var r = img.Bounds.Inflate(borderInMem);
+                var r = img.Bounds.Inflate(new Int32Thickness(Math.Min(borderInMem.Left, anchorX), Math.Min(borderInMem.Top, anchorY), Math.Min(borderInMem.Right, anchorX), Math.Min(borderInMem.Bottom, anchorY)));
                 var status = Set_32f_C1R(1, img, img.Stride, r);
                 if (status != IppStatus.ippStsNoErr) {
                     return status;
