@@ -1030,11 +1030,11 @@ namespace Telranix.SolneVo.Imaging
                                     imageProperties.CreatorUrl = val;
                             }
                         }
+                    }
 
-                        if (bitmapMetadata.TryGetQuery($"{metadataPath}/xmp:CreatorTool", out string creatorTool))
-                        {
-                            imageProperties.CreatorTool = creatorTool;
-                        }
+                    if (bitmapMetadata.TryGetQuery($"{metadataPath}/xmp:CreatorTool", out string creatorTool))
+                    {
+                        imageProperties.CreatorTool = creatorTool;
                     }
                 }
                 catch (Exception)
@@ -1103,10 +1103,10 @@ namespace Telranix.SolneVo.Imaging
                 imageProperties.BitDepth = libRaw.RawBps;
                 imageProperties.FocalLength = libRaw.FocalLength;
                 imageProperties.FocalLengthIn35mmFormat = libRaw.FocalLengthIn35mmFormat;
-                // The Unix timestamp is always converted. A timestamp of 0 gives 1970-01-01, not
-                // default(DateTime). In that case the XMP create dates further down will not
-                // replace it.
-                imageProperties.DateTaken = DateTimeOffset.FromUnixTimeSeconds(libRaw.Timestamp).DateTime;
+                // The Unix timestamp is always converted to local time. A timestamp of 0 gives a
+                // date around 1970-01-01, not default(DateTime). In that case the XMP create dates
+                // further down will not replace it.
+                imageProperties.DateTaken = DateTimeOffset.FromUnixTimeSeconds(libRaw.Timestamp).LocalDateTime;
   
                 imageProperties.LensManufacturer = NullIfNullOrWhiteSpace(libRaw.LensMake);
                 imageProperties.LensModel = NullIfNullOrWhiteSpace(libRaw.LensModel);
