@@ -137,7 +137,7 @@ namespace Telranix.SolneVo.Imaging.Internal
             [DllImport("mscms.dll", EntryPoint = "GetColorDirectory", CharSet = CharSet.Auto, BestFitMapping = false)]
             internal static extern int GetColorDirectory(IntPtr machineName, StringBuilder buffer, out uint size);
 
-            [DllImport("mscms.dll", EntryPoint = "GetStandardColorSpaceProfile", CharSet = CharSet.Auto, BestFitMapping = false)]
+            [DllImport("mscms.dll", EntryPoint = "GetStandardColorSpaceProfile", CharSet = CharSet.Auto, BestFitMapping = false, SetLastError = true)]
             internal static extern int GetStandardColorSpaceProfile(IntPtr machineName, uint profileId, StringBuilder profileName, out uint size);
 
             [DllImport("mscms.dll", EntryPoint = "GetColorProfileFromHandle", SetLastError = true)]
@@ -162,7 +162,10 @@ namespace Telranix.SolneVo.Imaging.Internal
                 uint profileId = (uint)colorSpace;
                 uint size = 260u;
                 StringBuilder stringBuilder = new StringBuilder(260);
-                HRESULT.Check(GetStandardColorSpaceProfile(IntPtr.Zero, profileId, stringBuilder, out size));
+                if (GetStandardColorSpaceProfile(IntPtr.Zero, profileId, stringBuilder, out size) == 0)
+                {
+                    HRESULT.Check(Marshal.GetHRForLastWin32Error());
+                }
                 return stringBuilder.ToString();
             }
         }
