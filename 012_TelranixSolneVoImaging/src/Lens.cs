@@ -179,8 +179,8 @@ namespace Telranix.SolneVo.Imaging
                         var index0 = name.IndexOf('(');
                         var index1 = name.LastIndexOf(')');
 
-                        // A ')' before the '(' gives a negative length and Substring throws.
-                        if (index0 != -1 && index1 != -1)
+                        // A ')' before the '(' would give a negative length, so the whole name is kept.
+                        if (index0 != -1 && index1 != -1 && index1 > index0)
                             name = name.Substring(index0 + 1, index1 - index0 - 1);
 
                         var lens = new Lens(name, file);
