@@ -808,7 +808,7 @@ namespace Telranix.SolneVo.Imaging
             }
 
             /* perform a spline interpolation */
-            var t = (focal - distortionsList[1].RealFocal) / (distortionsList[2].RealFocal - distortionsList[1].RealFocal);
+            var t = (focal - distortionsList[1].FocalLength) / (distortionsList[2].FocalLength - distortionsList[1].FocalLength);
 
             res.RealFocal = CatmullRomSpline(
                 distortionsList[0]?.RealFocal ?? double.MaxValue,
