@@ -76,10 +76,12 @@ public struct LensInfo : System.IEquatable<LensInfo>, System.IFormattable
     public static bool TryParseFromLensName2(string? originalLensName, out LensInfo lensInfo)
     {
         lensInfo = default;
+        if (originalLensName == null)
+            return false;
 
         // Normalizing spellings first lets "24 mm", "F/2.8", "ƒ2.8" and "f_2.8" all tokenize as
         // "24mm" and "f2.8".
-        string lensName = originalLensName!.ToLowerInvariant()
+        string lensName = originalLensName.ToLowerInvariant()
                                    .Replace("mm_", "mm ")
                                    .Replace(" mm", "mm")
                                    .Replace("mmf", "mm f")
@@ -256,7 +258,7 @@ public struct LensInfo : System.IEquatable<LensInfo>, System.IFormattable
         double e, f = e = default;
         // The first "f" or "f/" followed by a number or range is taken as the aperture; ranges are
         // tried before single values.
-        match = Regex.Match(lens, @"(f/|f)(((\d*\.\d*)-(\d*\.\d*))|((\d*\.\d*)-(\d*))|((\d*)-(\d*\.\d*))|((\d*)-(\d*))|(\d*\.\d*)|(\d*))");
+        match = Regex.Match(lens, @"(f/|f)(?=\.?\d)(((\d*\.\d*)-(\d*\.\d*))|((\d*\.\d*)-(\d*))|((\d*)-(\d*\.\d*))|((\d*)-(\d*))|(\d*\.\d*)|(\d*))");
         if (match.Success)
         {
             ap = match.Value;
@@ -272,14 +274,14 @@ public struct LensInfo : System.IEquatable<LensInfo>, System.IFormattable
                 {
                     var a1 = ap.Substring(0, match.Index);
                     var b1 = ap.Substring(match.Index + 1);
-                    // These parses use the current culture, unlike TryParseFromLensName2; values
+                    // These parses use the invariant culture, like TryParseFromLensName2; values
                     // that fail stay 0.
-                    if (double.TryParse(a1, out double x)) a = x;
-                    if (double.TryParse(b1, out x)) b = x;
+                    if (double.TryParse(a1, NumberStyles.Float, CultureInfo.InvariantCulture, out double x)) a = x;
+                    if (double.TryParse(b1, NumberStyles.Float, CultureInfo.InvariantCulture, out x)) b = x;
                 }
                 else
                 {
-                    if (double.TryParse(ap, out double x)) a = b = x;
+                    if (double.TryParse(ap, NumberStyles.Float, CultureInfo.InvariantCulture, out double x)) a = b = x;
                 }
             }
         }

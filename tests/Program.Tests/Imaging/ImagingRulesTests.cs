@@ -97,5 +97,13 @@ namespace Program.Tests.Imaging
             Assert.Equal(0.5f, alpha);
             Assert.Equal(5f, AlphaMattingMathHelper.ColorCost(image, sample, sample, out _));
         }
+
+        [Fact]
+        public void LensNameApertureIsReadAfterAnEarlierF()
+        {
+            // Photo info falls back to the lens model name; the "f" of "AF-S" is no aperture.
+            Assert.True(LensInfo.TryParseFromLensName("AF-S Nikkor 24-70mm f/2.8G", out LensInfo info));
+            Assert.Equal(2.8, info.MaxAp.ToDouble(), 2);
+        }
     }
 }
