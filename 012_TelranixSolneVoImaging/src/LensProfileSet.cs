@@ -46,7 +46,7 @@ public class LensProfileSet
 	/// </summary>
 	public void Lensfun_GetLensInfo(out ulong lensId, out LensInfo lensInfo, out string description, out string prettyName)
 	{
-		LensProfile profile = Profiles.Count > 0 ? Profiles[0] : null;
+		LensProfile profile = Profiles?.Count > 0 ? Profiles[0] : null;
 		lensId = profile?.LensID ?? 0;
 		lensInfo = profile?.LensInfo ?? default(LensInfo);
 		description = profile?.Lens;
@@ -192,6 +192,25 @@ public class LensProfileSet
 					else if (p.PropertyType == typeof(System.String))
 					{
 						p.SetValue(parent, node.InnerText);
+					}
+					else if (p.PropertyType == typeof(ulong))
+					{
+						ulong value;
+						if (ulong.TryParse(node.InnerText.Replace(" ", ""), out value))
+						{
+							p.SetValue(parent, value);
+						}
+					}
+					else if (p.PropertyType == typeof(LensInfo))
+					{
+						try
+						{
+							var value = LensInfo.Parse(node.InnerText);
+							p.SetValue(parent, value);
+						}
+						catch
+						{
+						}
 					}
 					else if (p.PropertyType == typeof(int) || p.PropertyType == typeof(int?))
 					{
@@ -350,6 +369,7 @@ public class LensProfileSet
 						{
 							i = "Lens=".Length + 1;
 							line = line.Substring(i, line.IndexOf('"', i) - i);
+							lens = line;
 						}
 						// Only three fields increase found, so this count is never reached and the
 						// loop runs until the attributes end.
@@ -390,6 +410,7 @@ public class LensProfileSet
 						{
 							i = "<Lens>".Length;
 							line = line.Substring(i, line.IndexOf("</", i) - i);
+							lens = line;
 						}
 						if (found == 4)
 							return true;
@@ -598,7 +619,7 @@ public class LensProfileSet
     /// </summary>
     public bool TryGetLensProfile(double cropFactor, double focalLength, double apertureValue, double focusDistance, out LensProfile result)
     {
-        if (Profiles.Count == 0)
+        if (Profiles == null || Profiles.Count == 0)
         {
             result = null;
             return false;
