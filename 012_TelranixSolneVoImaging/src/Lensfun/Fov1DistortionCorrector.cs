@@ -17,8 +17,12 @@ namespace Telranix.SolneVo.Imaging.Lensfun
       // Omega near zero means no distortion, so the input is left unchanged.
       if (this.omega <= 0.001f)
         return;
-      x = (float) Math.Tan((double) (x * this.omega)) * this.scale;
-      y = (float) Math.Tan((double) (y * this.omega)) * this.scale;
+      float r = (float) Math.Sqrt((double) (x * x + y * y));
+      if (r == 0f)
+        return;
+      float k = (float) Math.Tan((double) (r * this.omega)) * this.scale / r;
+      x *= k;
+      y *= k;
     }
 
     public override LfDistortionModel Model {
