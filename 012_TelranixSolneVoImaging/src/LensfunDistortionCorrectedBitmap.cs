@@ -42,8 +42,8 @@ namespace Telranix.SolneVo.Imaging
             switch (model)
             {
                 case LfDistortionModel.Poly3:
-                    // Poly3 depends on k2 only.
-                    modelData = IPP.GetScaleDistorsionPoly3(PixelWidth, PixelHeight, fCx, fCy, fk2, fNormScale, fNormUnScale);
+                    // Poly3 depends on k1 only.
+                    modelData = IPP.GetScaleDistorsionPoly3(PixelWidth, PixelHeight, fCx, fCy, fk1, fNormScale, fNormUnScale);
                     break;
                 case LfDistortionModel.Poly5:
                     // Poly5 receives k2 before k1, so the argument order differs from the
