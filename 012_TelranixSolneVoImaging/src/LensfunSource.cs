@@ -89,7 +89,7 @@ namespace Telranix.SolneVo.Imaging
 
             // After the maker is stripped, a profile model contained anywhere in the camera string
             // counts as a match, so "eos 5d" also matches "eos 5d mark ii".
-            if (camera.Contains(camname))
+            if (camname.Contains(camera))
             {
                 return true;
             }
@@ -279,7 +279,7 @@ namespace Telranix.SolneVo.Imaging
                         }
                         else
                         {
-                            if (exact && bestCorr == 0)
+                            if (exact && (bestCorr == 0 || (exactMatch && bestCorr == 0.75)))
                             {
                                 if (!exactMatch)
                                 {
