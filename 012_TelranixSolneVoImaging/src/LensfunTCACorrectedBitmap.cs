@@ -100,7 +100,7 @@ namespace Telranix.SolneVo.Imaging
                         float val1 = *(aux + m);
                         aux += 4;
                         float val2 = *(aux + m);
-                        aux += width / 4;
+                        aux += width / 4 - 4;
                         float val3 = *(aux + m);
                         aux += 4;
                         float val4 = *(aux + m);
