@@ -82,8 +82,7 @@ namespace Telranix.SolneVo.Imaging
 		/// <summary>
 		/// Counts leading zero bits by binary halving. Each step shifts i left so that its top bits
 		/// can be tested next. Zero gives 32, and a negative i gives 0, because the final line then
-		/// subtracts -1 from... no: i &gt;&gt; 31 is -1, so num ends at num + 1; callers should
-		/// pass non-negative values.
+		/// subtracts the top bit, read with an unsigned shift.
 		/// </summary>
 		public static int numberOfLeadingZeros(int i)
 		{
@@ -120,7 +119,7 @@ namespace Telranix.SolneVo.Imaging
 					num += 2;
 					i <<= 2;
 				}
-				num -= i >> 31;
+				num -= (int)((uint)i >> 31);
 				result = num;
 			}
 			return result;
