@@ -8,9 +8,9 @@ namespace Telranix.SolneVo.Imaging
 
         public override string ToString()
         {
-            // Strings are returned as they are; a null non-string value throws here.
+            // Strings are returned as they are; a null value yields an empty string.
             return Value is not string
-                ? Value.ToString()
+                ? Value?.ToString() ?? string.Empty
                 : (object)Value as string;
         }
 

@@ -105,5 +105,12 @@ namespace Program.Tests.Imaging
             Assert.True(LensInfo.TryParseFromLensName("AF-S Nikkor 24-70mm f/2.8G", out LensInfo info));
             Assert.Equal(2.8, info.MaxAp.ToDouble(), 2);
         }
+
+        [Fact]
+        public void MetadataWithoutAValueReadsAsEmptyText()
+        {
+            Assert.Equal("", new MetadataProperty<string>().ToString());
+            Assert.Equal("", new MetadataProperty<double?>().ToString());
+        }
     }
 }
