@@ -250,7 +250,7 @@ public partial class NNFTest2 : IppImage, INNF
 		int radius = patchSize >> 1;
 		x -= radius;
 		y -= radius;
-		accumulator -= radius * (1 + accumulatorStep);
+		accumulator -= radius * (4 + accumulatorStep);
 		for (int row = 0; row < patchSize; row++)
 		{
 			byte* mask = (byte*)(void*)image.Mask.FastGetBuffer(x, y + row);
@@ -330,7 +330,7 @@ public partial class NNFTest2 : IppImage, INNF
 						int dstY = y + dy;
 						// A vote is cast only when both the matched source pixel and the
 						// destination pixel lie inside their images.
-						if (srcX >= 0 && srcX < inputWidth && srcY >= 0 && srcY < inputHeight && dstX >= 0 && dstX < outputWidth && dstY >= 0 && dstY < outputHeight)
+						if (srcX >= 0 && srcX < outputWidth && srcY >= 0 && srcY < outputHeight && dstX >= 0 && dstX < inputWidth && dstY >= 0 && dstY < inputHeight)
 						{
 							// When upscaling, each low-resolution vote spreads over the matching
 							// 2x2 block of the larger source and accumulator.
