@@ -187,12 +187,15 @@ namespace Telranix.SolneVo.Imaging
                 var dxy = (int*)f.GetBuffer(0, yA);
                 var dn = (int*)d.GetBuffer(0, yA);
 
-                var yB = (yA * sy) >> 16;
+                var yO = Math.Min((yA * sy) >> 16, other.hA - 1);
                 for (var xA = 0; xA < wA; xA++)
                 {
-                    // Only coordinates are rescaled; the other field's stored matches are not
-                    // read, so the result is a scaled identity map that is then scored against B.
-                    var xB = (xA * sx) >> 16;
+                    // The other field's match at the scaled position is read and rescaled to this
+                    // B's size, then scored against B.
+                    var xO = Math.Min((xA * sx) >> 16, other.wA - 1);
+                    var po = (int*)other.f.GetBuffer(xO, yO);
+                    var xB = Math.Min((*po) * wB / other.wB, wB - 1);
+                    var yB = Math.Min((*(po + 1)) * hB / other.hB, hB - 1);
                     *dxy++ = xB; *dxy++ = yB;
                     *dn++ = Distance(xA, yA, xB, yB);
                 }
@@ -384,12 +387,15 @@ namespace Telranix.SolneVo.Imaging
                                     }
                                 }
                             }
-                            // If no neighbour contributed, w is 0 and the division gives NaN,
-                            // which then feeds the byte cast.
-                            r /= w; g /= w; b /= w;
-                            (*imgTgt) = (byte)(r + 0.5f);
-                            *(imgTgt + 1) = (byte)(g + 0.5f);
-                            *(imgTgt + 2) = (byte)(b + 0.5f);
+                            // If no neighbour contributed, w is 0 and the target pixel is left
+                            // as it is.
+                            if (w > 0)
+                            {
+                                r /= w; g /= w; b /= w;
+                                (*imgTgt) = (byte)(r + 0.5f);
+                                *(imgTgt + 1) = (byte)(g + 0.5f);
+                                *(imgTgt + 2) = (byte)(b + 0.5f);
+                            }
                         }
                         mskSrc++; mskTgt++;
                         imgSrc+= 3; imgTgt+= 3;
@@ -442,10 +448,13 @@ namespace Telranix.SolneVo.Imaging
                                     }
                                 }
                             }
-                            r /= w; g /= w; b /= w;
-                            (*imgTgt) = (byte)(r + 0.5f);
-                            *(imgTgt + 1) = (byte)(g + 0.5f);
-                            *(imgTgt + 2) = (byte)(b + 0.5f);
+                            if (w > 0)
+                            {
+                                r /= w; g /= w; b /= w;
+                                (*imgTgt) = (byte)(r + 0.5f);
+                                *(imgTgt + 1) = (byte)(g + 0.5f);
+                                *(imgTgt + 2) = (byte)(b + 0.5f);
+                            }
                         }
                         mskSrc++; mskTgt++;
                         imgSrc += 3; imgTgt += 3;
