@@ -594,7 +594,7 @@ namespace Telranix.SolneVo.Imaging
 				{
 					// For four channels, the format's alpha flag selects between the C4 and AC4
 					// variants.
-					if (Format.HasAlpha())
+					if (!Format.HasAlpha())
 					{
 						IPP.SRGBToRGB_32f_C4IR(buffer, stride, roiRect);
 						return;
@@ -604,7 +604,7 @@ namespace Telranix.SolneVo.Imaging
 				}
 				else
 				{
-					if (Format.HasAlpha())
+					if (!Format.HasAlpha())
 					{
 						IPP.SRGBToRGB_16u_C4IR(buffer, stride, roiRect);
 						return;
@@ -676,7 +676,7 @@ namespace Telranix.SolneVo.Imaging
 				}
 				else if (bytesPerChannel == 4)
 				{
-					if (Format.HasAlpha())
+					if (!Format.HasAlpha())
 					{
 						IPP.RGBToSRGB_32f_C4IR(buffer, stride, roiRect);
 						return;
@@ -686,7 +686,7 @@ namespace Telranix.SolneVo.Imaging
 				}
 				else
 				{
-					if (Format.HasAlpha())
+					if (!Format.HasAlpha())
 					{
 						IPP.RGBToSRGB_16u_C4IR(buffer, stride, roiRect);
 						return;
