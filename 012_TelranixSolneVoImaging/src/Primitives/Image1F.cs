@@ -579,8 +579,8 @@ namespace Telranix.SolneVo.Imaging.Primitives
         }
 
         /// <summary>
-        /// Reduces only the region sourceRect. Source coordinates are checked against the
-        /// destination size and halved when written, so destination must be at least half the
+        /// Reduces only the region sourceRect. Source coordinates are halved both when checked
+        /// against the destination size and when written, so destination must be at least half the
         /// source size.
         /// </summary>
         public static void PyramidDown(Image1F source, Image1F destination, Int32Rect sourceRect)
@@ -596,7 +596,7 @@ namespace Telranix.SolneVo.Imaging.Primitives
 
                 if (ty < 0)
                     continue;
-                if (ty >= destination.Height)
+                if (ty / 2 >= destination.Height)
                     break;
 
                 for (var x = sourceRect.X; x < sr; x += 2)
@@ -605,7 +605,7 @@ namespace Telranix.SolneVo.Imaging.Primitives
 
                     if (tx < 0)
                         continue;
-                    if (tx >= destination.Width)
+                    if (tx / 2 >= destination.Width)
                         break;
 
                     var value = 0.0f;
@@ -666,10 +666,9 @@ namespace Telranix.SolneVo.Imaging.Primitives
 
                         if (tky < 0)
                             continue;
-                        // Taps are bounded by the rectangle's width and height, not its right and
-                        // bottom edges, so this is equivalent to image bounds only when the
-                        // rectangle starts at the origin.
-                        if (tky >= destinationRect.Height)
+                        // Taps are bounded by the destination image size, matching the
+                        // zero-insertion upsample.
+                        if (tky >= destination.Height)
                             break;
 
                         var isEven = (tky % 2) == 0;
@@ -680,7 +679,7 @@ namespace Telranix.SolneVo.Imaging.Primitives
 
                             if (tkx < 0)
                                 continue;
-                            if (tkx >= destinationRect.Width)
+                            if (tkx >= destination.Width)
                                 break;
 
                             var kernelValue = kernel.GetPixel(kx + k, ky + k);
