@@ -48,7 +48,7 @@ namespace Telranix.SolneVo.Imaging.Primitives
             var buffer = bufferHandle.AddrOfPinnedObject();
             // BitmapSource.Create copies the buffer, which is why the pin only needs to last until
             // the converted copy is done.
-            var bitmap = BitmapSource.Create(Width, Height, 96, 96, PixelFormats.Rgb128Float, null, buffer, BufferSize, Stride);
+            var bitmap = BitmapSource.Create(Width, Height, 96, 96, PixelFormats.Rgba128Float, null, buffer, BufferSize, Stride);
             var convertedBitmap = new FormatConvertedBitmap(bitmap, bs.Format, null, 0.5);
             convertedBitmap.CopyPixels(new Int32Rect(0, 0, mWidth, mHeight), bs.Buffer, bs.BufferSize(), bs.BufferStride());
             bufferHandle.Free();
