@@ -338,6 +338,6 @@ namespace Telranix.SolneVo.Imaging.Primitives
 		}
 
 		private static readonly PixelRgba128i _black = new PixelRgba128i((0));
-		private static readonly PixelRgba128i _white = new PixelRgba128i(65536);
+		private static readonly PixelRgba128i _white = new PixelRgba128i(65535);
 	}
 }
