@@ -287,15 +287,15 @@ namespace Telranix.SolneVo.Imaging.Primitives
 
 		/// <summary>
 		/// Multiplies before dividing to keep precision: 40000 * 3 / 4 = 30000. The intermediate
-		/// product is int and wraps past int.MaxValue, for example 65535 * 65535. A zero
+		/// product is computed as long, so 65535 * 65535 does not wrap. A zero
 		/// denominator throws DivideByZeroException.
 		/// </summary>
 		public static PixelRgba128i MulDiv(PixelRgba64 pixel1, ushort numerator, ushort denominator)
 		{
 			return new PixelRgba128i(
-				pixel1._r * numerator / denominator,
-				pixel1._g * numerator / denominator,
-				pixel1._b * numerator / denominator
+				(int)((long)pixel1._r * numerator / denominator),
+				(int)((long)pixel1._g * numerator / denominator),
+				(int)((long)pixel1._b * numerator / denominator)
 				);
 		}
 
