@@ -809,7 +809,15 @@ namespace Telranix.SolneVo.Imaging
                     for (int row = 0; row < Header.Height; ++row)
                     {
                         var span = buffer.GetRowSpan(channel, row);
-                        inflateStream.Read(span);
+                        int filled = 0;
+                        while (filled < span.Length)
+                        {
+                            int n = inflateStream.Read(span.Slice(filled));
+                            if (n <= 0)
+                                break;
+                            filled += n;
+                        }
+                        ReverseEndianness(span, Header.Depth);
                     }
                 }
             }
@@ -832,7 +840,7 @@ namespace Telranix.SolneVo.Imaging
                     for (int row = 0; row < Header.Height; ++row)
                     {
                         var span = buffer.GetRowSpan(channel, row);
-                        inflateStream.Read(span);
+                        inflateStream.ReadAtLeast(span, span.Length, throwOnEndOfStream: false);
                     }
                 }
             }
@@ -867,6 +875,15 @@ namespace Telranix.SolneVo.Imaging
                         for (int i = 1; i < span.Length; ++i)
                         {
                             span[i] += span[i - 1];
+                        }
+                        var planes = span.ToArray();
+                        int width = (int)Header.Width;
+                        for (int i = 0; i < width; ++i)
+                        {
+                            for (int b = 0; b < 4; ++b)
+                            {
+                                span[i * 4 + b] = planes[b * width + i];
+                            }
                         }
                         ReverseEndianness(span, Header.Depth);
                     }
