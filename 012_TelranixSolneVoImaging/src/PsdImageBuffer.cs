@@ -82,8 +82,9 @@ namespace Telranix.SolneVo.Imaging
             if (_bufferSize == 0)
                 throw new ArgumentOutOfRangeException("_size", "size must be greater than zero");
 
-            // The alignment argument is padSIMDBytes, the same value used for row padding.
-            IntPtr p = AlignedMalloc(new IntPtr((long)this._bufferSize), new IntPtr(padSIMDBytes));
+            // The alignment argument is padSIMDBytes, the same value used for row padding, or 1
+            // when padding is disabled.
+            IntPtr p = AlignedMalloc(new IntPtr((long)this._bufferSize), new IntPtr(padSIMDBytes != 0 ? padSIMDBytes : 1));
 
             if (p == IntPtr.Zero)
             {
