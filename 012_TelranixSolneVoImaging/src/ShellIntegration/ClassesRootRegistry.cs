@@ -107,7 +107,7 @@ namespace ShellIntegration
 										{
 											// Little-endian byte order: 0x12345678 is stored as 78
 											// 56 34 12.
-											uint num = (uint)value;
+											uint num = unchecked((uint)Convert.ToInt64(value));
 											byte[] bytes = new byte[4];
 											bytes[0] = (byte)(num & 255U);
 											bytes[1] = (byte)((num & 65280U) >> 8);
@@ -122,7 +122,7 @@ namespace ShellIntegration
 											{
 												// A string value gets "x" plus eight uppercase hex
 												// digits, e.g. 255 becomes "x000000FF".
-												registryKey.SetValue(valueName, "x" + ((uint)value).ToString("X8"));
+												registryKey.SetValue(valueName, "x" + unchecked((uint)Convert.ToInt64(value)).ToString("X8"));
 											}
 										}
 									}
