@@ -90,7 +90,7 @@ namespace Telranix.SolneVo.Imaging
 
         /// <summary>
         /// Classifies a region of the base source as all 0 (disjoint), all 255 (contains) or mixed;
-        /// it reads Source pixels, not the resized mask.
+        /// it reads the mask resized to the base source size.
         /// </summary>
         public ContainmentType Contains(Int32Rect roi)
         {
@@ -103,7 +103,7 @@ namespace Telranix.SolneVo.Imaging
             m.Scale(s, t);
 
             var t_rect = m.Transform(roi.AsRect()).AsInt32RectRound();
-            using (var image = IppImage.Create(this.Source, t_rect))
+            using (var image = IppImage.Create(new ResizedBitmap(lazy.Value, base.PixelWidth, base.PixelHeight, interpolationType), t_rect))
             {
                 int[] histo = IPP.Histogram_8u_C1R(image, image.Stride, image.Bounds, 256);
 
