@@ -23,12 +23,11 @@ namespace Telranix.SolneVo.Imaging.SpacialFiltering
             Int32Rect roi = regionOfInterest ?? new Int32Rect(0, 0, sourceData.PixelWidth, sourceData.PixelHeight);
             // Points at the top-left pixel of the region within the full buffer.
             byte* pixel = buffer + roi.X * bytesPerPixel + roi.Y * stride;
-            // Skips the pixels outside the region on each row; this assumes the stride equals
-            // width times bytes per pixel.
-            int rowPadding = (sourceData.PixelWidth - roi.Width) * bytesPerPixel;
-            // Steps 4 bytes with alpha and 3 without, so only the first three bytes of each pixel
+            // Skips the bytes outside the region on each row, including any stride padding.
+            int rowPadding = stride - roi.Width * bytesPerPixel;
+            // Steps one whole pixel at a time, so only the first three bytes of each pixel
             // change.
-            int pixelStep = sourceData.Format.HasAlpha() ? 4 : 3;
+            int pixelStep = bytesPerPixel;
 
             if (binaryMask is not null)
             {
@@ -81,8 +80,8 @@ namespace Telranix.SolneVo.Imaging.SpacialFiltering
             int bytesPerPixel = sourceData.Format.BytesPerPixel();
             Int32Rect roi = regionOfInterest ?? new Int32Rect(0, 0, sourceData.PixelWidth, sourceData.PixelHeight);
             byte* pixel = buffer + roi.X * bytesPerPixel + roi.Y * stride;
-            int rowPadding = (sourceData.PixelWidth - roi.Width) * bytesPerPixel;
-            int pixelStep = sourceData.Format.HasAlpha() ? 4 : 3;
+            int rowPadding = stride - roi.Width * bytesPerPixel;
+            int pixelStep = bytesPerPixel;
 
             if (binaryMask != null)
             {
