@@ -34,9 +34,10 @@ namespace Telranix.SolneVo.Imaging.SpacialFiltering
             int bytesPerPixel = sourceData.Format.BytesPerPixel();
             Int32Rect roi = regionOfInterest ?? new Int32Rect(0, 0, sourceData.PixelWidth, sourceData.PixelHeight);
             byte* pixel = buffer + roi.X * bytesPerPixel + roi.Y * stride;
-            int rowPadding = (sourceData.PixelWidth - roi.Width) * bytesPerPixel;
-            // Only the first three bytes of a pixel are changed, so alpha is preserved.
-            int pixelStep = sourceData.Format.HasAlpha() ? 4 : 3;
+            int rowPadding = stride - roi.Width * bytesPerPixel;
+            // Steps one whole pixel at a time; only the first three bytes of a pixel are changed,
+            // so alpha is preserved.
+            int pixelStep = bytesPerPixel;
 
             if (binaryMask is not null)
             {
@@ -50,7 +51,7 @@ namespace Telranix.SolneVo.Imaging.SpacialFiltering
                         {
                             // Weighted luminance; the weights sum to 1, so the result fits in a
                             // byte.
-                            byte luminance = (byte)(pixel[0] * 0.3 + pixel[1] * 0.59 + pixel[2] * 0.11);
+                            byte luminance = (byte)(pixel[0] * 0.11 + pixel[1] * 0.59 + pixel[2] * 0.3);
                             // Clamped to 0..255 before the byte cast, otherwise it would wrap
                             // around. For example, a channel of 200 with luminance 100 and
                             // Intensity 0.25 gives 225.
@@ -78,7 +79,7 @@ namespace Telranix.SolneVo.Imaging.SpacialFiltering
             {
                 for (int x = 0; x < roi.Width; x++)
                 {
-                    byte luminance = (byte)(pixel[0] * 0.3 + pixel[1] * 0.59 + pixel[2] * 0.11);
+                    byte luminance = (byte)(pixel[0] * 0.11 + pixel[1] * 0.59 + pixel[2] * 0.3);
                     float first = Math.Min(255f, Math.Max(0f, luminance + (pixel[0] - luminance) * (1f + Intensity)));
                     float second = Math.Min(255f, Math.Max(0f, luminance + (pixel[1] - luminance) * (1f + Intensity)));
                     float third = Math.Min(255f, Math.Max(0f, luminance + (pixel[2] - luminance) * (1f + Intensity)));
@@ -103,8 +104,8 @@ namespace Telranix.SolneVo.Imaging.SpacialFiltering
             int bytesPerPixel = sourceData.Format.BytesPerPixel();
             Int32Rect roi = regionOfInterest ?? new Int32Rect(0, 0, sourceData.PixelWidth, sourceData.PixelHeight);
             byte* pixel = buffer + roi.X * bytesPerPixel + roi.Y * stride;
-            int rowPadding = (sourceData.PixelWidth - roi.Width) * bytesPerPixel;
-            int pixelStep = sourceData.Format.HasAlpha() ? 4 : 3;
+            int rowPadding = stride - roi.Width * bytesPerPixel;
+            int pixelStep = bytesPerPixel;
 
             if (binaryMask != null)
             {
@@ -116,7 +117,7 @@ namespace Telranix.SolneVo.Imaging.SpacialFiltering
                         byte weight = *mask++;
                         if (weight != 0)
                         {
-                            byte luminance = (byte)(pixel[0] * 0.3 + pixel[1] * 0.59 + pixel[2] * 0.11);
+                            byte luminance = (byte)(pixel[0] * 0.11 + pixel[1] * 0.59 + pixel[2] * 0.3);
                             float first = Math.Min(255f, Math.Max(0f, luminance + (pixel[0] - luminance) * (1f + Intensity)));
                             float second = Math.Min(255f, Math.Max(0f, luminance + (pixel[1] - luminance) * (1f + Intensity)));
                             float third = Math.Min(255f, Math.Max(0f, luminance + (pixel[2] - luminance) * (1f + Intensity)));
@@ -138,7 +139,7 @@ namespace Telranix.SolneVo.Imaging.SpacialFiltering
             {
                 for (int x = 0; x < roi.Width; x++)
                 {
-                    byte luminance = (byte)(pixel[0] * 0.3 + pixel[1] * 0.59 + pixel[2] * 0.11);
+                    byte luminance = (byte)(pixel[0] * 0.11 + pixel[1] * 0.59 + pixel[2] * 0.3);
                     float first = Math.Min(255f, Math.Max(0f, luminance + (pixel[0] - luminance) * (1f + Intensity)));
                     float second = Math.Min(255f, Math.Max(0f, luminance + (pixel[1] - luminance) * (1f + Intensity)));
                     float third = Math.Min(255f, Math.Max(0f, luminance + (pixel[2] - luminance) * (1f + Intensity)));
