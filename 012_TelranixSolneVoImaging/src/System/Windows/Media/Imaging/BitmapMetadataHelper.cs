@@ -190,9 +190,9 @@ namespace System.Windows.Media.Imaging
         {
             get
             {
-                // Only a boxed int matches here; a value stored as ushort fails the pattern and
+                // Only a boxed ushort matches here; a value of another type fails the pattern and
                 // reads as 0.
-                if (GetQuery("System.Photo.FocalLengthInFilm") is int val)
+                if (GetQuery("System.Photo.FocalLengthInFilm") is ushort val)
                 {
                     return Convert.ToInt32(val, CultureInfo.InvariantCulture);
                 }
