@@ -536,11 +536,11 @@ namespace System.Windows.Media.Imaging
 				converted.EndInit();
 				source = converted;
 			}
-			writeableBitmap.Lock();
-			int offset = OffsetTo(writeableBitmap, destinationX, destinationY);
-			source.CopyPixels(sourceRect, IntPtr.Add(writeableBitmap.BackBuffer, offset), BufferSize(writeableBitmap, 2) - offset, writeableBitmap.BackBufferStride);
-			writeableBitmap.AddDirtyRect(new Int32Rect(destinationX, destinationY, sourceRect.Width, sourceRect.Height));
-			writeableBitmap.Unlock();
+			// The source rectangle is read into a pinned buffer and blended with the chosen mode.
+			byte[] pixels = (byte[])GetPixels(source, sourceRect, out int sourceStride);
+			GCHandle pixelsHandle = GCHandle.Alloc(pixels, GCHandleType.Pinned);
+			WritePixels(writeableBitmap, new Int32Rect(0, 0, sourceRect.Width, sourceRect.Height), pixelsHandle.AddrOfPinnedObject(), pixels.Length, sourceStride, destinationX, destinationY, blendMode);
+			pixelsHandle.Free();
 		}
 
 		public static unsafe void Draw(this WriteableBitmap writeableBitmap, Int32Rect sourceRect, IntPtr sourceBuffer, int sourceBufferSize, int sourceBufferStride, int destinationX, int destinationY, byte value, int[] histogram)
@@ -1618,8 +1618,9 @@ namespace System.Windows.Media.Imaging
 			// When the formats differ, rows are read through a FormatConvertedBitmap in
 			// destinationFormat.
 			BitmapSource source = converted ? new FormatConvertedBitmap(bufferedBitmap, destinationFormat, null, 0.5) : (BitmapSource)bufferedBitmap;
-			// The row stride is padded to 32 bytes.
-			int stride = BufferStride(bufferedBitmap, 32);
+			// A converted row's stride is padded to 32 bytes; an unconverted row uses the bitmap's
+			// own stride.
+			int stride = converted ? destinationFormat.ComputeStride(bufferedBitmap.PixelWidth, 32) : BufferStride(bufferedBitmap, 32);
 			Array row;
 			// Float formats use a float row buffer, so the byte stride is divided by 4.
 			if (destinationFormat == PixelFormats.Rgba128Float || destinationFormat == PixelFormats.Gray32Float)
@@ -1669,7 +1670,8 @@ namespace System.Windows.Media.Imaging
 							// Unconverted rows are copied straight into its buffer.
 							MemoryUtil.CopyUnmanagedMemory(rowPointer, conversionBuffer, stride);
 							// The converter writes into the bitmap's row.
-							backConverter.CopyPixels(rowRect, target, bufferedBitmap.Stride, 0);
+							backConverter = new FormatConvertedBitmap(BitmapSource.Create(bufferedBitmap.PixelWidth, 1, 96d, 96d, destinationFormat, null, conversionBuffer, stride + 64, stride + 64), bufferedBitmap.Format, null, 0.5);
+							backConverter.CopyPixels(new Int32Rect(0, 0, bufferedBitmap.PixelWidth, 1), target, bufferedBitmap.Stride, bufferedBitmap.Stride);
 						}
 						else
 						{
@@ -1691,7 +1693,8 @@ namespace System.Windows.Media.Imaging
 						if (converted)
 						{
 							MemoryUtil.CopyUnmanagedMemory(rowPointer, conversionBuffer, stride);
-							backConverter.CopyPixels(rowRect, target, bufferedBitmap.Stride, 0);
+							backConverter = new FormatConvertedBitmap(BitmapSource.Create(bufferedBitmap.PixelWidth, 1, 96d, 96d, destinationFormat, null, conversionBuffer, stride + 64, stride + 64), bufferedBitmap.Format, null, 0.5);
+							backConverter.CopyPixels(new Int32Rect(0, 0, bufferedBitmap.PixelWidth, 1), target, bufferedBitmap.Stride, bufferedBitmap.Stride);
 						}
 						else
 						{
@@ -1716,6 +1719,7 @@ namespace System.Windows.Media.Imaging
 			}
 			// Releases the pin.
 			handle.Free();
+			Marshal.FreeHGlobal(conversionBuffer);
 		}
 
 		/// <summary>
@@ -1910,7 +1914,7 @@ namespace System.Windows.Media.Imaging
 				while (rowRect.Y < bitmapSource.PixelHeight)
 				{
 					action(new BitmapRowData(rowRect.Y, row));
-					MemoryUtil.FillMemory(IntPtr.Add(bitmapLock.DataPointer, rowRect.Y * stride), stride, 0);
+					Marshal.Copy((byte[])row, 0, IntPtr.Add(bitmapLock.DataPointer, rowRect.Y * stride), stride);
 					rowRect.Y++;
 				}
 			}
@@ -2405,9 +2409,9 @@ namespace System.Windows.Media.Imaging
 								}
 							}
 						}
-						else if (x > 0)
+						if (x > 0)
 						{
-							// Left neighbour, on the first row only.
+							// Left neighbour, on every row.
 							neighbours[count] = labels[x - 1, y];
 							if (neighbours[count] != -1)
 							{
