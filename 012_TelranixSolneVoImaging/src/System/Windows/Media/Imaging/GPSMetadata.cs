@@ -137,7 +137,7 @@ namespace System.Windows.Media.Imaging
                     var r1 = (Rational)uarr[0];
                     var r2 = (Rational)uarr[1];
                     var r3 = (Rational)uarr[2];
-                    var gps = Math.Sign(r1.ToDouble()) * (Math.Abs(r1.ToDouble()) + r2.ToDouble() / 60.0 + r3.ToDouble() / 3600.0);
+                    var gps = (r1.ToDouble() < 0 ? -1 : 1) * (Math.Abs(r1.ToDouble()) + r2.ToDouble() / 60.0 + r3.ToDouble() / 3600.0);
                     return new GPSCoordinates(gps);
                 }
             }
@@ -148,7 +148,7 @@ namespace System.Windows.Media.Imaging
                     var r1 = (Rational)larr[0];
                     var r2 = (Rational)larr[1];
                     var r3 = (Rational)larr[2];
-                    var gps = Math.Sign(r1.ToDouble()) * (Math.Abs(r1.ToDouble()) + r2.ToDouble() / 60.0 + r3.ToDouble() / 3600.0);
+                    var gps = (r1.ToDouble() < 0 ? -1 : 1) * (Math.Abs(r1.ToDouble()) + r2.ToDouble() / 60.0 + r3.ToDouble() / 3600.0);
                     return new GPSCoordinates(gps);
                 }
             }
@@ -213,8 +213,8 @@ namespace System.Windows.Media.Imaging
         public GPSLongitudeRef? DestLongitudeRef => GetQuery(GPSTagCodes.GPSDestLongitudeRef) is string svalue && svalue.Length >= 1 ? 
             (GPSLongitudeRef)Enum.ToObject(typeof(GPSLongitudeRef), (ushort)svalue[0]) : null;
 
-        public GPSDifferential? Differential => GetQuery(GPSTagCodes.GPSDifferential) is string svalue && svalue.Length >= 1 ?
-            (GPSDifferential)Enum.ToObject(typeof(GPSDifferential), (ushort)svalue[0]) : null;
+        public GPSDifferential? Differential => GetQuery(GPSTagCodes.GPSDifferential) is ushort usvalue ?
+            (GPSDifferential)Enum.ToObject(typeof(GPSDifferential), usvalue) : null;
         public double? DOP => GetRational(GPSTagCodes.GPSDOP);
         public double? ImgDirection => GetRational(GPSTagCodes.GPSImgDirection);
         public GPSDirectionRef ImgDirectionRef => GetQuery(GPSTagCodes.GPSImgDirectionRef) is string svalue && svalue.Length >= 1 ? 
