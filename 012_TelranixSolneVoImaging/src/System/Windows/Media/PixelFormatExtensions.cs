@@ -2093,7 +2093,7 @@ namespace System.Windows.Media
 			{
 				// Each 16-bit value is scaled to 8 bits by dividing by 256 and rounding. 0x8000
 				// gives 128, and 0x1234 (4660) gives 18.2, which rounds to 18.
-				byteValues[i] = (byte)Math.Round(values[i] / (double)0x100);
+				byteValues[i] = (byte)Math.Min(255.0, Math.Round(values[i] / (double)0x100));
 			}
 
 			return ColorFromValues(pixelFormat, byteValues);
