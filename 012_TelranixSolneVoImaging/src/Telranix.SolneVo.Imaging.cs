@@ -185,7 +185,7 @@ namespace Telranix.SolneVo.Imaging
 			_policies = new Dictionary<string, Policy>();
 			m_metadataInfos = new List<ExifItem>();
 			m_queryCache = new Dictionary<string, object>();
-			new BitmapMetadata("jpg");
+			m_metadata = metadata;
 		}
 
 		public IPTC(string containerFormat)
@@ -256,7 +256,7 @@ namespace Telranix.SolneVo.Imaging
 		{
 			get
 			{
-				return (string)GetQuery("/app13/irb/8bimiptc/iptc/copyright notice", string.Empty);
+				return (string)GetQuery("/app13/irb/8bimiptc/iptc/by-line", string.Empty);
 			}
 		}
 
