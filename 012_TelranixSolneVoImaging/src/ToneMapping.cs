@@ -237,7 +237,7 @@ namespace Telranix.SolneVo.Imaging
 
         public override bool IsIdentity()
         {
-            return fFunction.IsIdentity();
+            return false;
         }
 
         public override double Evaluate(double x)
