@@ -8,7 +8,7 @@ namespace Telranix.SolneVo.Imaging {
     public static class UnBlocker {
         /// <summary>
         /// With h set, the plane is transposed so rows become columns, processed, then transposed
-        /// back; otherwise block borders are smoothed down each column as stored.
+        /// back; otherwise block borders are smoothed along each row as stored.
         /// </summary>
         public static unsafe void UnBlock_8u_C3R(Byte* pSrcDst, Int32 srcDstStep, int width, int height, bool h) {
             if (h) {
@@ -18,7 +18,7 @@ namespace Telranix.SolneVo.Imaging {
                 IPP.Transpose_8u_C1R((IntPtr)buffer, buffer.Stride, (IntPtr)pSrcDst, srcDstStep, new Int32Rect(0, 0, height, width));
             }
             else {
-                Process(pSrcDst, srcDstStep, height, width);
+                Process(pSrcDst, srcDstStep, width, height);
             }
         }
         private static unsafe void Process(Byte* pSrcDst, Int32 srcDstStep, int height, int width) {
@@ -93,8 +93,8 @@ namespace Telranix.SolneVo.Imaging {
 
             /************ получаем таблицы преобразования для минимальных и максимальных выбросов ************/
             byte[] Table_Minus = BuildTransformTable(listp, serp);
-            // Both tables are matched against serp; serm is filled but not read here.
-            byte[] Table_Plus = BuildTransformTable(listm, serp);
+            // Each table is matched against its own reference histogram, serp or serm.
+            byte[] Table_Plus = BuildTransformTable(listm, serm);
 
             /************ векторный фильтр вдоль столбцов ************/
             Parallel.For(0, width,
