@@ -6,8 +6,8 @@ using System.Runtime.InteropServices.ComTypes;
 namespace Telranix.SolneVo.Imaging.WICInterop
 {
     /// <summary>
-    /// Derives from IStream, so IStream's methods occupy the first vtable slots. These four methods
-    /// must stay in this order after them to match the native layout.
+    /// Derives from IStream and redeclares IStream's methods first, so they occupy the first vtable
+    /// slots. These four methods must stay in this order after them to match the native layout.
     /// </summary>
     [SuppressMessage("ReSharper", "InconsistentNaming")]
     [ComImport]
@@ -15,6 +15,28 @@ namespace Telranix.SolneVo.Imaging.WICInterop
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IWICStream : IStream
     {
+        new void Read([Out, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] byte[] pv, int cb, IntPtr pcbRead);
+
+        new void Write([MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] byte[] pv, int cb, IntPtr pcbWritten);
+
+        new void Seek(long dlibMove, int dwOrigin, IntPtr plibNewPosition);
+
+        new void SetSize(long libNewSize);
+
+        new void CopyTo(IStream pstm, long cb, IntPtr pcbRead, IntPtr pcbWritten);
+
+        new void Commit(int grfCommitFlags);
+
+        new void Revert();
+
+        new void LockRegion(long libOffset, long cb, int dwLockType);
+
+        new void UnlockRegion(long libOffset, long cb, int dwLockType);
+
+        new void Stat(out STATSTG pstatstg, int grfStatFlag);
+
+        new void Clone(out IStream ppstm);
+
         void InitializeFromIStream(IStream pIStream);
 
         void InitializeFromFilename(
