@@ -6,9 +6,9 @@ namespace Telranix.SolneVo.Imaging.WICInterop
     public enum WIC8BIMIPTCProperties : uint
     {
         /// <summary>
-        /// Numbering starts at 1. The second member takes 2 implicitly.
+        /// Numbering starts at 0. The second member takes 1 implicitly.
         /// </summary>
-        WIC8BIMIPTCPString = 0x00000001,
+        WIC8BIMIPTCPString = 0x00000000,
         WIC8BIMIPTCEmbeddedIPTC
     }
 }
