@@ -846,9 +846,9 @@ namespace Telranix.SolneVo.Imaging.Xmp
                             int num2 = (int)num;
                             Rational value2 = new Rational(num2, (denominator != 0) ? denominator : 1);
                             property.SetValue(this, value2);
-                            // continue skips the allValues.Add at the end of the loop. Rationals
-                            // decoded here are stored on the property, but Save does not write
-                            // them.
+                            // continue skips the allValues.Add at the end of the loop, so the raw
+                            // value is recorded here for Save before moving on.
+                            allValues.Add(item, value);
                             continue;
                         }
                         else if (value.GetType() == typeof(long) && property.PropertyType == typeof(Rational?))
@@ -858,6 +858,7 @@ namespace Telranix.SolneVo.Imaging.Xmp
                             int nom = (int)num3;
                             Rational value3 = new Rational(nom, (denominator2 != 0) ? denominator2 : 1);
                             property.SetValue(this, value3);
+                            allValues.Add(item, value);
                             continue;
                         }
                         else
