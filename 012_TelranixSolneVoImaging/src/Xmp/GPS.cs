@@ -406,15 +406,15 @@ namespace Telranix.SolneVo.Imaging.Xmp
 							long[] tab = (long[])val;
 							match.SetValue(this, tab.Select(RationalFromSigned).ToArray(), null);
 						}
+						else if (val is ulong && match.PropertyType == typeof(Rational?))
+							match.SetValue(this, GetRational((ulong)val), null);
 						else
 							match.SetValue(this, val, null);
 					}
 					catch (Exception)
 					{
 						// When direct assignment throws, the value is retried through a
-						// constructor on the property type that takes the raw value's type. This
-						// is how a single packed number can become a nullable Rational, for
-						// example.
+						// constructor on the property type that takes the raw value's type.
 						try
 						{
 							ConstructorInfo ctor = match.PropertyType.GetConstructor(new Type[] { val.GetType() });
