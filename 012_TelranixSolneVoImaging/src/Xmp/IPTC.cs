@@ -155,14 +155,14 @@ namespace Telranix.SolneVo.Imaging.Xmp
                         propInfo.SetValue(this, val);
                     } catch(Exception)
                     {
-                        // Dictionary.Add throws on a repeated key, so a query name that appears
-                        // twice during enumeration ends the read with an exception.
-                        _otherProperties.Add(prop, val);
+                        // A query name that appears again replaces the earlier leftover value
+                        // instead of ending the read.
+                        _otherProperties[prop] = val;
                     }
                 }
                 else
                 {
-                    _otherProperties.Add(prop, val);
+                    _otherProperties[prop] = val;
                 }
             }
         }
