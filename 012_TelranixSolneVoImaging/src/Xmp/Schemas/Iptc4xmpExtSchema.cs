@@ -344,6 +344,7 @@ public class Iptc4xmpExtSchema : IXmpSchema
 		}
 	}
 
+	[XmpAttribute(PropertyId = "AddlModelInfo")]
 	public XmpText AddModelInfo
 	{
 		get
