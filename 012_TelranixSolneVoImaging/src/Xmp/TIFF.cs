@@ -171,14 +171,14 @@ namespace Telranix.SolneVo.Imaging.Xmp
                         propInfo.SetValue(this, val);
                     } catch(Exception)
                     {
-                        // Add throws on a key already present, so reading the same block twice
-                        // into one instance fails here or below.
-                        _otherProperties.Add(prop, val);
+                        // A key already present is overwritten, so reading the same block twice
+                        // into one instance keeps the latest value here or below.
+                        _otherProperties[prop] = val;
                     }
                 }
                 else
                 {
-                    _otherProperties.Add(prop, val);
+                    _otherProperties[prop] = val;
                 }
             }
         }
