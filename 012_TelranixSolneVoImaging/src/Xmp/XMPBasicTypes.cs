@@ -118,8 +118,8 @@ namespace Telranix.SolneVo.Imaging.Xmp
     public class XmpClosedChoiceOfSeqInteger : XmpSeq<XmpInteger>
     {
         /// <summary>
-        /// This field is separate from the list the class inherits, so items added here do not
-        /// appear when the object itself is enumerated or written by GetValue.
+        /// This field is separate from the list the class inherits. The constructors fill both, but
+        /// items added here later do not appear when the object is enumerated or written by GetValue.
         /// </summary>
         private XmpSeq<XmpInteger> value;
 
@@ -130,6 +130,10 @@ namespace Telranix.SolneVo.Imaging.Xmp
         public XmpClosedChoiceOfSeqInteger(XmpSeq<XmpInteger> value)
         {
             this.value = value;
+            if (value != null)
+            {
+                AddRange(value);
+            }
         }
 
         /// <summary>
@@ -141,7 +145,9 @@ namespace Telranix.SolneVo.Imaging.Xmp
             this.value = new XmpSeq<XmpInteger>();
             foreach (int i in collection)
             {
-                this.value.Add(new XmpInteger(i));
+                var item = new XmpInteger(i);
+                this.value.Add(item);
+                Add(item);
             }
         }
     }
