@@ -27,8 +27,10 @@ namespace Telranix.SolneVo.Imaging
 			const double toeSlope = 32.0;
 
 			// _srcX is twice the x at which x^(1/gamma - 1) equals 32. Gamma 2.2 gives 0.00348,
-			// the constant used in dng_function_GammaEncode_2_2.
-			_srcX = Math.Pow(toeSlope, 1.0 / (_gammaEncodeEx - 1.0)) * 2.0;
+			// the constant used in dng_function_GammaEncode_2_2. Gamma 1 has no toe.
+			_srcX = _gammaEncode.IsClose(1.0)
+				? double.NegativeInfinity
+				: Math.Pow(toeSlope, 1.0 / (_gammaEncodeEx - 1.0)) * 2.0;
 			// These are the power curve's value and slope at _srcX, passed as the toe's end so the
 			// spline meets the curve there.
 			_srcK = Math.Pow(_srcX, _gammaEncodeEx);

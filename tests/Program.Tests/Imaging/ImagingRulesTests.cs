@@ -112,5 +112,15 @@ namespace Program.Tests.Imaging
             Assert.Equal("", new MetadataProperty<string>().ToString());
             Assert.Equal("", new MetadataProperty<double?>().ToString());
         }
+
+        [Fact]
+        public void GammaOfOneIsTheIdentityBothWays()
+        {
+            // A linear ICC profile's tone curve is a single gamma of 1.
+            var gamma = new dng_function_GammaEncode(1.0);
+
+            Assert.Equal(0.25, gamma.Evaluate(0.25), 9);
+            Assert.Equal(0.25, gamma.EvaluateInverse(0.25), 9);
+        }
     }
 }
