@@ -386,7 +386,7 @@ namespace Telranix.SolneVo.Imaging
             _sigma = _falloffLength / (_isLinear ? 3.5 : 2.355);
             _sigma = -0.5 / (_sigma * _sigma);
 
-            _rounding = MathHelper.Lerp(_falloffStart, _falloffStart + _falloffLength, 0.9);
+            _rounding = MathHelper.Lerp(0.0, _falloffLength, 0.9);
         }
 
         public override double Evaluate(double d)
