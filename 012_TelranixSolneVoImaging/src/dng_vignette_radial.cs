@@ -99,10 +99,10 @@ namespace Telranix.SolneVo.Imaging
         {
             double y = 0.0;
             
-            // For example, with k = [a, b, c]: after j=0, y = a*x; after j=1, y = b*x + a*x^2;
-            // after j=2, y = c*x + b*x^2 + a*x^3. So the last coefficient multiplies the lowest
+            // For example, with k = [a, b, c]: after j=2, y = c*x; after j=1, y = b*x + c*x^2;
+            // after j=0, y = a*x + b*x^2 + c*x^3. So the first coefficient multiplies the lowest
             // power.
-            for (int j = 0; j < dng_vignette_radial_params.kNumTerms; j++)
+            for (int j = (int) dng_vignette_radial_params.kNumTerms - 1; j >= 0; j--)
             {
                 y = x * (fParams.fParams[j] + y);
             }
