@@ -67,7 +67,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
 				process.StartInfo.Arguments = $"-charset latin {string.Join(" ", args)} \"{fileName}\"";
 				process.StartInfo.UseShellExecute = false;
 				process.StartInfo.RedirectStandardOutput = true;
-				process.StartInfo.StandardOutputEncoding = Encoding.UTF8;
+				process.StartInfo.StandardOutputEncoding = Encoding.GetEncoding("ISO-8859-1");
 				process.StartInfo.CreateNoWindow = true;
 				process.Start();
 				LoadInformation = process.StandardOutput;
