@@ -173,10 +173,8 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
         /// </summary>
         private static void CreateNewSidecarFileInternal(Stream str, string imagePath, BitmapSource thumbnail, BitmapMetadata metadata, string settingsText, string metadataText)
         {
-            // With neither a thumbnail nor develop settings, a thumbnail is generated from the
-            // image; when settings are given without a thumbnail, thumbnail stays null and the
-            // size computation below would throw.
-            if (thumbnail == null && settingsText == null)
+            // Without a thumbnail, one is generated from the image.
+            if (thumbnail == null)
                 thumbnail = ThumbnailService.GetThumbnail(imagePath, ThumbSize, ThumbnailOptions.Orient);
 
             if (metadata == null)
@@ -411,15 +409,14 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
                 {
                     // An empty string tells EditMetadataICheck to leave the develop key untouched.
                     res = EditMetadataICheck(infoPath, "", infotxt); //try to update metadata only, if exists
-                    // Each pass rewrites the file with padding and retries; the loop ends on
-                    // success or when the rewrite fails.
-                    while (!res)
+                    // The file is rewritten once with padding and the edit retried; if that
+                    // still fails, a file is recreated from scratch below.
+                    if (!res)
                     {
                         //try to convert the file so the embedded metadata are padded
                         bool converted = EditableAddPaddingBug(infoPath);
-                        if (!converted)
-                            break; //give up and recreate a file from scratch
-                        res = EditMetadataICheck(infoPath, "", infotxt); //reuse the preexisting thumbnail here
+                        if (converted)
+                            res = EditMetadataICheck(infoPath, "", infotxt); //reuse the preexisting thumbnail here
                     }
 
                     if (!res)
@@ -617,7 +614,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
 
         /// <summary>
         /// Writes both values at once. Both null deletes the sidecar and rethrows a delete failure,
-        /// then goes on to the save logic with null values.
+        /// then returns true.
         /// </summary>
         public static bool SetSettings<TDevelop, TInfo>(string imagePath, TDevelop developSettings, TInfo infoSettings)
              where TDevelop : class
@@ -632,6 +629,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
             {
                 if (!TryDeleteSettings(imagePath, out Exception e))
                     throw e;
+                return true;
             }
 
             bool res = false;
@@ -661,14 +659,12 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
                 {
                     res = EditMetadataICheck(sidecarPath, developtxt, infotxt); //try to update metadata only, if exists
 
-                    while (!res)
+                    if (!res)
                     {
                         //try to convert the file so the embedded metadata are padded
                         bool converted = EditableAddPaddingBug(sidecarPath);
-                        if (!converted)
-                            break; //give up and recreate a file from scratch
-
-                        res = EditMetadataICheck(sidecarPath, developtxt, infotxt); //reuse the preexisting thumbnail here
+                        if (converted)
+                            res = EditMetadataICheck(sidecarPath, developtxt, infotxt); //reuse the preexisting thumbnail here
                     }
 
                     if (!res)
@@ -804,6 +800,11 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
                 {
                     if (exception == null)
                         exception = e;
+                    if (File.Exists(interimMedataFile))
+                    {
+                        saved = false;
+                        try { File.Delete(interimMedataFile); } catch (Exception) { }
+                    }
                 }
             }
 
