@@ -74,9 +74,9 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Models
 				double radiusSquared = PixelRadius / viewZoom;
 				radiusSquared *= radiusSquared;
 				Point lHandlePosition = new Point(elementRect.X + RelativePosition.X * elementRect.Width, elementRect.Y + RelativePosition.Y * elementRect.Height);
-				// The handle sits PixelDistance off its anchor along Direction, here without
-				// dividing by zoom.
-				lHandlePosition = lHandlePosition + PixelDistance * Direction.X * new Vector(1, 0) + PixelDistance * Direction.Y * new Vector(0, 1);
+				// The handle sits PixelDistance off its anchor along Direction, divided by zoom
+				// like the radius.
+				lHandlePosition = lHandlePosition + PixelDistance / viewZoom * Direction.X * new Vector(1, 0) + PixelDistance / viewZoom * Direction.Y * new Vector(0, 1);
 				return hitPoint.DistanceSquared(lHandlePosition) <= radiusSquared;
 			}
 
@@ -126,11 +126,10 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Models
 				Vector xVector = (matrix.BasisX()).Normalized();
 				Vector yVector = (matrix.BasisY()).Normalized();
 				Point p1 = matrix.Transform(bounds.RelativePoint(RelativePosition1)); 
-				// Unlike the point handle, this offset is not divided by zoom, while the radius
-				// is.
-				p1 = p1 + PixelDistance * Direction.X * xVector + PixelDistance * Direction.Y * yVector;
+				// Like the point handle, this offset is divided by zoom, as is the radius.
+				p1 = p1 + PixelDistance / zoom * Direction.X * xVector + PixelDistance / zoom * Direction.Y * yVector;
 				Point p2 = matrix.Transform(bounds.RelativePoint(RelativePosition2)); 
-				p2 = p2 + PixelDistance * Direction.X * xVector + PixelDistance * Direction.Y * yVector;
+				p2 = p2 + PixelDistance / zoom * Direction.X * xVector + PixelDistance / zoom * Direction.Y * yVector;
 				double radiusSquared = PixelRadius / zoom;
 				radiusSquared *= radiusSquared;
 				return CollisionHelper.ClosestPointDistanceSquaredOnLineSegment(hitPoint, p1, p2) <= radiusSquared;
