@@ -23,7 +23,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Models.Lister
 		private IListerDirectory m_Parent;
 		/// <summary>
 		/// Null means not yet listed; the Directories getter fills it on first read, and Refresh
-		/// resets it to null.
+		/// resets it to null except on roots without a path.
 		/// </summary>
 		private ListerDirectoryCollection m_Directories;
 		private ListerEntryCollection m_Files;
@@ -139,9 +139,11 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Models.Lister
 
 		public void Refresh()
 		{
-			// Dropping both caches makes the next read of Files or Directories list the disk
-			// again; the change notifications trigger that read from bindings.
-			m_Directories = null;
+			// Dropping the caches makes the next read of Files or Directories list the disk
+			// again; the change notifications trigger that read from bindings. Roots without a
+			// path keep their pre-filled child list.
+			if (!string.IsNullOrEmpty(FullName))
+				m_Directories = null;
 			m_Files = null;
 			RaisePropertyChanged(nameof(Files));
 			RaisePropertyChanged(nameof(Directories));
