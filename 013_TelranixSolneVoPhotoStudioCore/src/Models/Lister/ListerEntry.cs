@@ -334,6 +334,8 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Models.Lister
             catch (OperationCanceledException)
             {
                 Debug.WriteLine($"[thumbnail] [operation canceled] {this.FullName}");
+                if (thumbnailLoadingRank == version)
+                    thumbnailLoadingRank = 0;
             }
             catch (Exception)
             {
