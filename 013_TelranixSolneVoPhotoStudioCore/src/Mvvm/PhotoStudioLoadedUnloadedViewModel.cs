@@ -156,7 +156,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Mvvm
                 // Proxied names take precedence. Only properties with no proxy reach
                 // OnReceivePropertyChanged.
                 if (_propertyProxies.TryGetValue((INotifyPropertyChanged)sender, out var proxy) &&
-                    proxy.TryGetValue(propertyName!, out var proxyName))
+                    propertyName != null && proxy.TryGetValue(propertyName, out var proxyName))
                 {
                     OnPropertyChanged(proxyName);
                     return true;
@@ -177,6 +177,13 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Mvvm
         protected virtual void OnUninitialized()
         {
             _isInitialized = false;
+            foreach (var item in _propertyProxies)
+            {
+                foreach (var pair in item.Value)
+                {
+                    PropertyChangedEventManager.RemoveListener(item.Key, this, pair.Key);
+                }
+            }
         }
 
         protected virtual void OnInitialized()
@@ -189,6 +196,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Mvvm
                 foreach (var pair in item.Value)
                 {
                     OnPropertyChanged(pair.Value);
+                    PropertyChangedEventManager.RemoveListener(item.Key, this, pair.Key);
                     PropertyChangedEventManager.AddListener(item.Key, this, pair.Key);
                 }
             }
