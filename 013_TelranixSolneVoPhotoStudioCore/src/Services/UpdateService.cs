@@ -118,6 +118,10 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Services
                 try
 				{
 					var responseMessage = await httpClient.PostAsync(fullUrl, content);
+					if (!responseMessage.IsSuccessStatusCode)
+					{
+						return null;
+					}
 					var responseString = await responseMessage.Content.ReadAsStringAsync();
 					return responseString;
 				}
