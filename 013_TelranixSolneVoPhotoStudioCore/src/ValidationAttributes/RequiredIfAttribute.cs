@@ -35,7 +35,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.ValidationAttributes
 					return true;
 				}
 			}
-			else if (string.IsNullOrWhiteSpace(value as string))
+			else if (value == null || (value is string && string.IsNullOrWhiteSpace((string)value)))
 			{
 				return true;
 			}
