@@ -127,8 +127,8 @@ namespace OneFix.ViewModels
         }
 
         /// <summary>
-        /// Swaps in the shared placeholder and only continues when the entry already held it, so an
-        /// entry that already has a real icon keeps it.
+        /// Swaps in the shared placeholder when the entry has no icon and only continues when the entry
+        /// already held the placeholder, so an entry that already has a real icon keeps it.
         /// </summary>
         public async void LoadThumbnailAsync(CancellationToken cancellationToken)
         {
@@ -140,7 +140,8 @@ namespace OneFix.ViewModels
             {
                 icon = Icon as ImageSource;
 
-                Icon = s_defaultThumbnailImage;
+                if (icon == null)
+                    Icon = s_defaultThumbnailImage;
 
                 if (s_LoadThumbnailsCTS == null)
                 {
