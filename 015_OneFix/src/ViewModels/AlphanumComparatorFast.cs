@@ -11,16 +11,15 @@ namespace OneFix.ViewModels
         /// </summary>
         public int Compare(string s1, string s2)
         {
-            // A null first argument sorts after anything. A null second argument with a non-null
-            // first argument counts as equal.
+            // A null string sorts after any non-null string. Two nulls count as equal.
             if (s1 == null)
             {
-                return 1;
+                return s2 == null ? 0 : 1;
             }
 
             if (s2 == null)
             {
-                return 0;
+                return -1;
             }
 
             int len1 = s1.Length;

@@ -22,11 +22,12 @@ namespace Program.Tests.OneFix
         }
 
         [Fact]
-        public void NullFirstSortsAfterAndNullSecondCountsEqual()
+        public void NullSortsAfterANameAndTwoNullsAreEqual()
         {
             var comparer = new AlphanumComparatorFast();
             Assert.Equal(1, comparer.Compare(null, "a"));
-            Assert.Equal(0, comparer.Compare("a", null));
+            Assert.Equal(-1, comparer.Compare("a", null));
+            Assert.Equal(0, comparer.Compare(null, null));
         }
 
         [Fact]
