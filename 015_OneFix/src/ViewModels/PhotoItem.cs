@@ -81,9 +81,9 @@ namespace OneFix.ViewModels
 
         private BitmapSource LoadThumbnail()
         {
-            // ThumbnailImage here builds a throwaway control only to read its width,
+            // The width is the same one ThumbnailImage gives its control,
             // Defines.ItemThumbnailWidth.
-            BitmapSource thumbnailImage = ImageUtils.LoadImageThumbnail(this.Path, ThumbnailImage.Width, Defines.ThumbnailCacheOptions);
+            BitmapSource thumbnailImage = ImageUtils.LoadImageThumbnail(this.Path, (double)Defines.ItemThumbnailWidth, Defines.ThumbnailCacheOptions);
             if (thumbnailImage != null)
             {
                 // A frozen bitmap can be used from threads other than the one that created it;
