@@ -89,8 +89,8 @@ namespace OneFix.ViewModels
                 {
                     AppName = ApplicationInfo.AppName,
                     Recipients = ApplicationInfo.NewsletterMail,
-                    SenderEmail = Recipients,
-                    SenderName = Recipients,
+                    SenderEmail = SenderEmail,
+                    SenderName = SenderName,
                     Subject = "OneFix_Newslleter"
                 }.Send();
                 ApplicationInfo.NewsletterSent = true;
