@@ -56,7 +56,8 @@ namespace FlickrNet
 
         public string ApiKey { get; }
         public string ApiSecret { get; }
-        public string OAuthAccessToken { get; }
+        public string OAuthAccessToken { get; set; }
+        public string OAuthAccessTokenSecret { get; set; }
 
         public void UploadPictureAsync(Stream stream, string fileName, string title, string description, string tags,
             bool isPublic, bool isFamily, bool isFriend, ContentType contentType, SafetyLevel safetyLevel,

@@ -248,7 +248,7 @@ namespace OneFix.ViewModels
 				return;
 			}
 			FileStream file = File.OpenRead(_fileName);
-			Flickr flickr = new Flickr(_apiKey, _sharedSecret, _userToken);
+			Flickr flickr = new Flickr(_apiKey, _sharedSecret, _userToken) { OAuthAccessToken = _userToken, OAuthAccessTokenSecret = _userTokenSecret };
 			// Clears the busy flag and removes this action from the manager by its UID. Every
 			// failure path calls it.
 			Action done = delegate
