@@ -179,6 +179,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       // The single gray plane is then spread over the colour channels of the buffer, which makes
       // the colour part of the output gray.
       IPP.ConvertSingle(IppImageGray, IppImageGray.Stride, IppImageGray.Format, 0, buffer, stride, IPP.GetIppFormat(Format), 3, rect);
+      IppImageGray.Dispose();
     }
 
     #endregion
