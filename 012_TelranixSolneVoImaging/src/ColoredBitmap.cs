@@ -54,9 +54,8 @@ namespace Telranix.SolneVo.Imaging
 
             if (Format == PixelFormats.Indexed8)
             {
-                // This fills every pixel with palette index 0. Unlike the other branches, it
-                // passes the unshifted sourceRect.
-                IPP.Set_8u_C1R(0, buffer, stride, sourceRect);
+                // This fills every pixel with palette index 0.
+                IPP.Set_8u_C1R(0, buffer, stride, rect);
                 return;
             }
 
