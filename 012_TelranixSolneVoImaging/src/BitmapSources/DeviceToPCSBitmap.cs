@@ -312,7 +312,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 {
                     // The tables are the same instance only when all three curves matched, so one
                     // curve call can serve every colour channel.
-                    if (this.m_table == m_table_R)
+                    if (this.m_table != null && this.m_table == m_table_R)
                     {
                         IPP.Curve_32f_AC4IR(buffer, stride, tk_ipp_rect, m_table.Table, m_table.Count + 1, true, true);
                     }
