@@ -25,7 +25,7 @@ namespace Telranix.SolneVo.Imaging.SpacialFiltering
 
         private static unsafe void ToGray(byte* pixel)
         {
-            byte luminance = (byte)(pixel[0] * 0.3 + pixel[1] * 0.59 + pixel[2] * 0.11);
+            byte luminance = (byte)(pixel[0] * 0.11 + pixel[1] * 0.59 + pixel[2] * 0.3);
             pixel[0] = luminance;
             pixel[1] = luminance;
             pixel[2] = luminance;
