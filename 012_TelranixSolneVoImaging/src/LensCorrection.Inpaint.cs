@@ -313,10 +313,10 @@ namespace Telranix.SolneVo.Imaging
                                 yOrigin = yIn + dyIn;
                             }
 
-                            if (xOut < 0 || xOut >= wIn ||
-                                yOut < 0 || yOut >= hIn ||
-                                xOrigin < 0 || xOrigin >= wOut ||
-                                yOrigin < 0 || yOrigin >= hOut)
+                            if (xOut < 0 || xOut >= (reverse ? wIn : wOut) ||
+                                yOut < 0 || yOut >= (reverse ? hIn : hOut) ||
+                                xOrigin < 0 || xOrigin >= (reverse ? wOut : wIn) ||
+                                yOrigin < 0 || yOrigin >= (reverse ? hOut : hIn))
                                 continue;
 
                             if (upsampling)
@@ -376,10 +376,10 @@ namespace Telranix.SolneVo.Imaging
                                 yOrigin = yIn + dyIn;
                             }
 
-                            if (xOut < 0 || xOut >= wIn ||
-                                yOut < 0 || yOut >= hIn ||
-                                xOrigin < 0 || xOrigin >= wOut ||
-                                yOrigin < 0 || yOrigin >= hOut)
+                            if (xOut < 0 || xOut >= (reverse ? wIn : wOut) ||
+                                yOut < 0 || yOut >= (reverse ? hIn : hOut) ||
+                                xOrigin < 0 || xOrigin >= (reverse ? wOut : wIn) ||
+                                yOrigin < 0 || yOrigin >= (reverse ? hOut : hIn))
                                 continue;
 
                             if (upsampling)
