@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Program.Tests.OneFix
 {
-    // OneFix's natural sort of file names (the copy built, from 015_OneFix).
+    // OneFix's natural sort of file names (the copy built, ListerEntry.2.cs and its siblings).
     public class AlphanumComparatorFastTests
     {
         private static List<string> Sorted(params string[] names)
