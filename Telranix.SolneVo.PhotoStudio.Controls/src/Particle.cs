@@ -1,121 +1,32 @@
 namespace Telranix.SolneVo.PhotoStudio.Controls;
 
 /// <summary>
-/// One line particle stored by value. Copies must be written back into the array for changes to
-/// take effect. life and maxLife are in seconds, and startX and endX are in device-independent
-/// pixels.
+/// Represents a single particle
 /// </summary>
-internal struct LineParticle
+public struct Particle
 {
-	private double _startX;
+    /// <summary>
+    /// Last Position of this particle
+    /// </summary>
+    public Vector2f Position;
 
-	private double _endX;
+    /// <summary>
+    /// Movement velocity of this particle
+    /// </summary>
+    public Vector2f Velocity;
 
-	private double _length;
+    /// <summary>
+    /// Age in seconds of this particle
+    /// </summary>
+    public float Age;
 
-	private int color;
+    /// <summary>
+    /// Life time in seconds of this particle
+    /// </summary>
+    public float Lifetime;
 
-	private double _life;
-
-	private double _maxLife;
-
-	private double height;
-
-	private int layer;
-
-	public double startX
-	{
-		readonly get
-		{
-			return _startX;
-		}
-		set
-		{
-			_startX = value;
-		}
-	}
-
-	public double endX
-	{
-		readonly get
-		{
-			return _endX;
-		}
-		set
-		{
-			_endX = value;
-		}
-	}
-
-	public double length
-	{
-		readonly get
-		{
-			return _length;
-		}
-		set
-		{
-			_length = value;
-		}
-	}
-
-	public int Color
-	{
-		readonly get
-		{
-			return color;
-		}
-		set
-		{
-			color = value;
-		}
-	}
-
-	public double life
-	{
-		readonly get
-		{
-			return _life;
-		}
-		set
-		{
-			_life = value;
-		}
-	}
-
-	public double maxLife
-	{
-		readonly get
-		{
-			return _maxLife;
-		}
-		set
-		{
-			_maxLife = value;
-		}
-	}
-
-	public double Height
-	{
-		readonly get
-		{
-			return height;
-		}
-		set
-		{
-			height = value;
-		}
-	}
-
-	public int Layer
-	{
-		readonly get
-		{
-			return layer;
-		}
-		set
-		{
-			layer = value;
-		}
-	}
+    /// <summary>
+    /// Size of this particle
+    /// </summary>
+    public float Size;
 }
