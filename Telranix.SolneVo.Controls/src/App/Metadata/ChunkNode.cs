@@ -27,27 +27,27 @@ namespace App.Metadata
 			{
 				// The handler list is swapped with compare-and-exchange in a loop, so concurrent
 				// subscriptions are not lost.
-				PropertyChangedEventHandler propertyChangedEventHandler = _propertyChanged;
-				PropertyChangedEventHandler propertyChangedEventHandler2;
+				PropertyChangedEventHandler handler = _propertyChanged;
+				PropertyChangedEventHandler previous;
 				do
 				{
-					propertyChangedEventHandler2 = propertyChangedEventHandler;
-					PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)System.Delegate.Combine(propertyChangedEventHandler2, value);
-					propertyChangedEventHandler = Interlocked.CompareExchange(ref _propertyChanged, value2, propertyChangedEventHandler2);
+					previous = handler;
+					PropertyChangedEventHandler updated = (PropertyChangedEventHandler)System.Delegate.Combine(previous, value);
+					handler = Interlocked.CompareExchange(ref _propertyChanged, updated, previous);
 				}
-				while (propertyChangedEventHandler != propertyChangedEventHandler2);
+				while (handler != previous);
 			}
 			remove
 			{
-				PropertyChangedEventHandler propertyChangedEventHandler = _propertyChanged;
-				PropertyChangedEventHandler propertyChangedEventHandler2;
+				PropertyChangedEventHandler handler = _propertyChanged;
+				PropertyChangedEventHandler previous;
 				do
 				{
-					propertyChangedEventHandler2 = propertyChangedEventHandler;
-					PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)System.Delegate.Remove(propertyChangedEventHandler2, value);
-					propertyChangedEventHandler = Interlocked.CompareExchange(ref _propertyChanged, value2, propertyChangedEventHandler2);
+					previous = handler;
+					PropertyChangedEventHandler updated = (PropertyChangedEventHandler)System.Delegate.Remove(previous, value);
+					handler = Interlocked.CompareExchange(ref _propertyChanged, updated, previous);
 				}
-				while (propertyChangedEventHandler != propertyChangedEventHandler2);
+				while (handler != previous);
 			}
 		}
 
@@ -149,7 +149,7 @@ namespace App.Metadata
 			return System.Array.IndexOf(_items, item);
 		}
 
-		internal ChunkNode<T> FirstNode()
+		internal ChunkNode<T> GetSuccessor()
 		{
 			ChunkNode<T> node;
 			if (GetRightChild() == null)
@@ -172,7 +172,7 @@ namespace App.Metadata
 			return node;
 		}
 
-		internal ChunkNode<T> LastNode()
+		internal ChunkNode<T> GetPredecessor()
 		{
 			ChunkNode<T> node;
 			if (GetLeftChild() == null)
@@ -250,8 +250,8 @@ namespace App.Metadata
 		{
 			// A null item array compares as "less than everything", which sends the search into
 			// the left subtree.
-			int num = ((_items != null) ? comparison(key, GetItem(0)) : (-1));
-			if (num <= 0)
+			int firstComparison = ((_items != null) ? comparison(key, GetItem(0)) : (-1));
+			if (firstComparison <= 0)
 			{
 				Cursor2<T> result;
 				if (GetLeftChild() == null)
@@ -260,7 +260,7 @@ namespace App.Metadata
 					cursor.SetBlock(this);
 					cursor.Offset = 0;
 					cursor.SetPosition(0);
-					cursor.Found = num == 0;
+					cursor.Found = firstComparison == 0;
 					result = cursor;
 				}
 				else
@@ -268,7 +268,7 @@ namespace App.Metadata
 					result = GetLeftChild().FindByKey(key, comparison);
 					// The key equals this block's first item, but it is not in the left subtree,
 					// so this block's first item is the match.
-					if (num == 0 && !result.Found)
+					if (firstComparison == 0 && !result.Found)
 					{
 						Cursor2<T> cursor = default(Cursor2<T>);
 						cursor.SetBlock(this);
@@ -280,15 +280,15 @@ namespace App.Metadata
 				}
 				return result;
 			}
-			int num2 = comparison(key, GetItem(Size - 1));
-			if (num2 <= 0)
+			int lastComparison = comparison(key, GetItem(Size - 1));
+			if (lastComparison <= 0)
 			{
 				bool found;
-				int num3 = BinarySearch(key, 1, Size - 1, comparison, num2, out found);
+				int offset = BinarySearch(key, 1, Size - 1, comparison, lastComparison, out found);
 				Cursor2<T> cursor = default(Cursor2<T>);
 				cursor.SetBlock(this);
-				cursor.Offset = num3;
-				cursor.SetPosition(LeftSize + num3);
+				cursor.Offset = offset;
+				cursor.SetPosition(LeftSize + offset);
 				cursor.Found = found;
 				return cursor;
 			}
@@ -300,33 +300,33 @@ namespace App.Metadata
 				cursor.SetPosition(LeftSize + Size);
 				return cursor;
 			}
-			Cursor2<T> result2 = GetRightChild().FindByKey(key, comparison);
-			result2.SetPosition(result2.GetPosition() + (LeftSize + Size));
-			return result2;
+			Cursor2<T> rightResult = GetRightChild().FindByKey(key, comparison);
+			rightResult.SetPosition(rightResult.GetPosition() + (LeftSize + Size));
+			return rightResult;
 		}
 
 		protected Cursor2<T> FindRange(T key, int low, int high, System.Comparison<T> comparison)
 		{
 			ChunkNode<T> leftChild = GetLeftChild();
 			ChunkNode<T> rightChild = GetRightChild();
-			int max = 0;
-			int num = Size;
-			int num3;
+			int start = 0;
+			int end = Size;
+			int startComparison;
 			if (high <= LeftSize)
 			{
-				num3 = -1;
+				startComparison = -1;
 			}
 			else
 			{
 				if (low >= LeftSize)
 				{
 					leftChild = null;
-					max = low - LeftSize;
+					start = low - LeftSize;
 				}
-				num3 = ((max < Size) ? comparison(key, GetItem(max)) : 1);
+				startComparison = ((start < Size) ? comparison(key, GetItem(start)) : 1);
 			}
 			Cursor2<T> result;
-			if (num3 <= 0)
+			if (startComparison <= 0)
 			{
 				if (leftChild == null)
 				{
@@ -334,15 +334,15 @@ namespace App.Metadata
 					// offset 0 here or in the left subtree.
 					Cursor2<T> cursor = default(Cursor2<T>);
 					cursor.SetBlock(this);
-					cursor.Offset = max;
-					cursor.SetPosition(LeftSize + max);
-					cursor.Found = num3 == 0;
+					cursor.Offset = start;
+					cursor.SetPosition(LeftSize + start);
+					cursor.Found = startComparison == 0;
 					result = cursor;
 				}
 				else
 				{
 					result = leftChild.FindRange(key, low, high, comparison);
-					if (num3 == 0 && !result.Found)
+					if (startComparison == 0 && !result.Found)
 					{
 						Cursor2<T> cursor = default(Cursor2<T>);
 						cursor.SetBlock(this);
@@ -354,28 +354,28 @@ namespace App.Metadata
 				}
 				return result;
 			}
-			int num2;
+			int endComparison;
 			if (LeftSize + Size <= low)
 			{
-				num2 = 1;
+				endComparison = 1;
 			}
 			else
 			{
 				if (LeftSize + Size >= high)
 				{
 					rightChild = null;
-					num = high - LeftSize;
+					end = high - LeftSize;
 				}
-				num2 = comparison(key, GetItem(num - 1));
+				endComparison = comparison(key, GetItem(end - 1));
 			}
-			if (num2 > 0)
+			if (endComparison > 0)
 			{
 				if (rightChild == null)
 				{
 					Cursor2<T> cursor = default(Cursor2<T>);
 					cursor.SetBlock(this);
-					cursor.Offset = num;
-					cursor.SetPosition(LeftSize + num);
+					cursor.Offset = end;
+					cursor.SetPosition(LeftSize + end);
 					cursor.Found = false;
 					result = cursor;
 				}
@@ -388,13 +388,13 @@ namespace App.Metadata
 				return result;
 			}
 			bool found;
-			// Items max and num-1 have already been compared, so only the interior remains; num2
+			// Items start and end-1 have already been compared, so only the interior remains; endComparison
 			// is the known result at the high end.
-			int num4 = BinarySearch(key, max + 1, num - 1, comparison, num2, out found);
+			int offset = BinarySearch(key, start + 1, end - 1, comparison, endComparison, out found);
 			Cursor2<T> cursor2 = default(Cursor2<T>);
 			cursor2.SetBlock(this);
-			cursor2.Offset = num4;
-			cursor2.SetPosition(LeftSize + num4);
+			cursor2.Offset = offset;
+			cursor2.SetPosition(LeftSize + offset);
 			cursor2.Found = found;
 			return cursor2;
 		}
@@ -405,18 +405,18 @@ namespace App.Metadata
 			// search.
 			while (high - low > 3)
 			{
-				int num = (high + low) / 2;
-				int num2 = comparison(key, GetItem(num));
-				if (num2 > 0)
+				int mid = (high + low) / 2;
+				int midComparison = comparison(key, GetItem(mid));
+				if (midComparison > 0)
 				{
-					low = num + 1;
+					low = mid + 1;
 					continue;
 				}
-				highResult = num2;
-				high = num;
+				highResult = midComparison;
+				high = mid;
 			}
-			int num3 = 0;
-			while (low < high && (num3 = comparison(key, GetItem(low))) > 0)
+			int lowComparison = 0;
+			while (low < high && (lowComparison = comparison(key, GetItem(low))) > 0)
 			{
 				low++;
 			}
@@ -424,9 +424,9 @@ namespace App.Metadata
 			// for that slot is used.
 			if (low == high)
 			{
-				num3 = highResult;
+				lowComparison = highResult;
 			}
-			found = num3 == 0;
+			found = lowComparison == 0;
 			return low;
 		}
 
@@ -435,7 +435,7 @@ namespace App.Metadata
 			ChunkNode<T> node = finger.GetBlock();
 			// This is the position of the block's first item, used to turn offsets back into
 			// positions.
-			int num = finger.GetPosition() - finger.Offset;
+			int blockStart = finger.GetPosition() - finger.Offset;
 			T item = node.GetItem(finger.Offset);
 			int i;
 			// Items before the moved item are scanned backward for the first one not greater than
@@ -447,7 +447,7 @@ namespace App.Metadata
 					Cursor2<T> result = default(Cursor2<T>);
 					result.SetBlock(node);
 					result.Offset = i + 1;
-					result.SetPosition(num + i + 1);
+					result.SetPosition(blockStart + i + 1);
 					return result;
 				}
 			}
@@ -468,7 +468,7 @@ namespace App.Metadata
 				{
 					break;
 				}
-				num = num - node.LeftSize - parent.Size;
+				blockStart = blockStart - node.LeftSize - parent.Size;
 				if (comparison(item, parent.GetItem(0)) >= 0)
 				{
 					bool found;
@@ -476,7 +476,7 @@ namespace App.Metadata
 					Cursor2<T> result2 = default(Cursor2<T>);
 					result2.SetBlock(parent);
 					result2.Offset = offset;
-					result2.SetPosition(num + offset);
+					result2.SetPosition(blockStart + offset);
 					return result2;
 				}
 				node = current = parent;
@@ -490,7 +490,7 @@ namespace App.Metadata
 				if (cursor.Offset == cursor.GetBlock().Size)
 				{
 					Cursor2<T> result3 = default(Cursor2<T>);
-					result3.SetBlock(cursor.GetBlock().FirstNode());
+					result3.SetBlock(cursor.GetBlock().GetSuccessor());
 					result3.Offset = 0;
 					result3.SetPosition(cursor.GetPosition());
 					cursor = result3;
@@ -500,7 +500,7 @@ namespace App.Metadata
 			Cursor2<T> result4 = default(Cursor2<T>);
 			result4.SetBlock(node);
 			result4.Offset = 0;
-			result4.SetPosition(num);
+			result4.SetPosition(blockStart);
 			return result4;
 		}
 
@@ -513,15 +513,15 @@ namespace App.Metadata
 		{
 			ChunkNode<T> oldNode = oldFinger.GetBlock();
 			ChunkNode<T> newNode = newFinger.GetBlock();
-			int num = oldFinger.Offset;
+			int oldOffset = oldFinger.Offset;
 			int offset = newFinger.Offset;
 			T item = oldNode.GetItem(oldFinger.Offset);
 			if (oldNode == newNode)
 			{
-				int num2 = num - offset;
-				if (num2 != 0)
+				int shift = oldOffset - offset;
+				if (shift != 0)
 				{
-					Copy(oldNode, offset, oldNode, offset + 1, num2);
+					Copy(oldNode, offset, oldNode, offset + 1, shift);
 					oldNode.SetItem(offset, item);
 				}
 			}
@@ -536,7 +536,7 @@ namespace App.Metadata
 			{
 				// The target block is full, so the next block in order decides whether an item can
 				// overflow into it.
-				ChunkNode<T> nextNode = newNode.FirstNode();
+				ChunkNode<T> nextNode = newNode.GetSuccessor();
 				if (nextNode == oldNode)
 				{
 					// The old block directly follows the target: the target's last item shifts
@@ -545,7 +545,7 @@ namespace App.Metadata
 					T lastItem = newNode.GetItem(63);
 					Copy(newNode, offset, newNode, offset + 1, 64 - offset - 1);
 					newNode.SetItem(offset, item);
-					Copy(oldNode, 0, oldNode, 1, num);
+					Copy(oldNode, 0, oldNode, 1, oldOffset);
 					oldNode.SetItem(0, lastItem);
 				}
 				else
@@ -579,7 +579,7 @@ namespace App.Metadata
 			// the decrement below leaves its offset at -1, before that block's first item.
 			if (node.Size == 0)
 			{
-				finger.SetBlock(node.FirstNode());
+				finger.SetBlock(node.GetSuccessor());
 				finger.Offset = 0;
 				FindRootWithOffset(node, out var nodeStart).RemoveNodeAt(nodeStart);
 			}
@@ -645,49 +645,49 @@ namespace App.Metadata
 				}
 				// With an empty successor and a full next block, a third of each full block (21
 				// items) is moved into the new block, so all three end up about two-thirds full.
-				int num = 64 / 3;
-				Copy(successor, 0, successor, num, successor.Size);
-				Copy(this, 64 - num, successor, 0, num);
-				Copy(nextSuccessor, 0, successor, num + successor.Size, num);
-				Copy(nextSuccessor, num, nextSuccessor, 0, 64 - num);
+				int third = 64 / 3;
+				Copy(successor, 0, successor, third, successor.Size);
+				Copy(this, 64 - third, successor, 0, third);
+				Copy(nextSuccessor, 0, successor, third + successor.Size, third);
+				Copy(nextSuccessor, third, nextSuccessor, 0, 64 - third);
 				// The split point of this block is 64 - 21 = 43; the new item stays here if its
 				// offset is at or before that.
-				if (offset <= 64 - num)
+				if (offset <= 64 - third)
 				{
-					Copy(this, offset, this, offset + 1, 64 - num - offset);
+					Copy(this, offset, this, offset + 1, 64 - third - offset);
 					SetItem(offset, item);
-					ResizeBy(1 - num);
-					successor.ResizeBy(num + num);
+					ResizeBy(1 - third);
+					successor.ResizeBy(third + third);
 				}
 				else
 				{
-					Copy(successor, offset - (64 - num), successor, offset - (64 - num) + 1, successor.Size + num + num - (offset - (64 - num)));
-					successor.SetItem(offset - (64 - num), item);
-					ResizeBy(-num);
-					successor.ResizeBy(num + num + 1);
+					Copy(successor, offset - (64 - third), successor, offset - (64 - third) + 1, successor.Size + third + third - (offset - (64 - third)));
+					successor.SetItem(offset - (64 - third), item);
+					ResizeBy(-third);
+					successor.ResizeBy(third + third + 1);
 				}
-				nextSuccessor.ResizeBy(-num);
+				nextSuccessor.ResizeBy(-third);
 				return;
 			}
 			// The items of both blocks plus the new one are split evenly; for example, 64 here and
 			// 10 in the successor give 37 kept here.
-			int num2 = (Size + successor.Size + 1) / 2;
-			if (offset < num2)
+			int splitIndex = (Size + successor.Size + 1) / 2;
+			if (offset < splitIndex)
 			{
-				Copy(successor, 0, successor, 64 - num2 + 1, successor.Size);
-				Copy(this, num2 - 1, successor, 0, 64 - num2 + 1);
-				Copy(this, offset, this, offset + 1, num2 - 1 - offset);
+				Copy(successor, 0, successor, 64 - splitIndex + 1, successor.Size);
+				Copy(this, splitIndex - 1, successor, 0, 64 - splitIndex + 1);
+				Copy(this, offset, this, offset + 1, splitIndex - 1 - offset);
 				SetItem(offset, item);
 			}
 			else
 			{
-				Copy(successor, 0, successor, 64 - num2, successor.Size);
-				Copy(this, num2, successor, 0, 64 - num2);
-				Copy(successor, offset - num2, successor, offset - num2 + 1, successor.Size + 64 - offset);
-				successor.SetItem(offset - num2, item);
+				Copy(successor, 0, successor, 64 - splitIndex, successor.Size);
+				Copy(this, splitIndex, successor, 0, 64 - splitIndex);
+				Copy(successor, offset - splitIndex, successor, offset - splitIndex + 1, successor.Size + 64 - offset);
+				successor.SetItem(offset - splitIndex, item);
 			}
-			ResizeBy(num2 - 64);
-			successor.ResizeBy(64 - num2 + 1);
+			ResizeBy(splitIndex - 64);
+			successor.ResizeBy(64 - splitIndex + 1);
 		}
 
 		protected ChunkNode<T> InsertRecursive(ChunkRoot<T> root, ChunkNode<T> parent, ChunkNode<T> node, int offset, out ChunkNode<T> newNode)
@@ -769,13 +769,13 @@ namespace App.Metadata
 			}
 			else
 			{
-				bool flag = offset == node.LeftSize;
+				bool isTarget = offset == node.LeftSize;
 				if (IsNodeRed(node.GetLeftChild()))
 				{
 					node = node.RotateRight();
-					flag = false;
+					isTarget = false;
 				}
-				if (flag && node.GetRightChild() == null)
+				if (isTarget && node.GetRightChild() == null)
 				{
 					return null;
 				}
@@ -785,9 +785,9 @@ namespace App.Metadata
 					node = MoveRedRight(node);
 					// If the right-leaning move rotated a different node to the top, this node is
 					// no longer the target.
-					flag = flag && previous == node;
+					isTarget = isTarget && previous == node;
 				}
-				if (flag)
+				if (isTarget)
 				{
 					node.SetRightChild(RemoveLeftmost(node.GetRightChild(), out leftmost));
 					// The leftmost node of the right subtree takes the removed node's place, links

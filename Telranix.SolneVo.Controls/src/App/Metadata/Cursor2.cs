@@ -19,9 +19,9 @@ namespace App.Metadata
 		}
 
 		[SpecialName]
-		public void SetBlock(ChunkNode<T> a)
+		public void SetBlock(ChunkNode<T> value)
 		{
-			block = a;
+			block = value;
 		}
 
 		public int Offset
@@ -43,9 +43,9 @@ namespace App.Metadata
 		}
 
 		[SpecialName]
-		public void SetPosition(int a)
+		public void SetPosition(int value)
 		{
-			position = a;
+			position = value;
 		}
 
 		public bool Found
@@ -127,10 +127,10 @@ namespace App.Metadata
 			finger.Offset++;
 			finger.SetPosition(finger.GetPosition() + 1);
 			// Reaching Size means the offset ran past this chunk; it continues at offset 0 of the
-			// node FirstNode() returns.
+			// node GetSuccessor() returns.
 			if (finger.Offset == finger.GetBlock().Size)
 			{
-				finger.SetBlock(finger.GetBlock().FirstNode());
+				finger.SetBlock(finger.GetBlock().GetSuccessor());
 				finger.Offset = 0;
 			}
 			return finger;
@@ -142,7 +142,7 @@ namespace App.Metadata
 			finger.SetPosition(finger.GetPosition() - 1);
 			if (finger.Offset < 0)
 			{
-				finger.SetBlock(finger.GetBlock().LastNode());
+				finger.SetBlock(finger.GetBlock().GetPredecessor());
 				// The new block can be null here; the offset then stays at -1 and IsValid()
 				// reports false.
 				if (finger.GetBlock() != null)

@@ -7,7 +7,7 @@ namespace App.Metadata;
 /// </summary>
 internal struct DataBlob
 {
-    public ThreadKey ThreadId;
+    public ThreadKey Attribute;
     
     public IntPtr Data;
     

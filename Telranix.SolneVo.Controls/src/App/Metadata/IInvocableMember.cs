@@ -9,10 +9,10 @@ namespace App.Metadata;
 internal interface IInvocableMember
 {
 	[SpecialName]
-	Type GetDeclaringType();
+	Type GetMemberType();
 
 	[SpecialName]
-	Type GetReflectedType();
+	Type GetDeclaringType();
 
 	string Name { get; }
 
@@ -20,5 +20,5 @@ internal interface IInvocableMember
 
 	TAttribute GetCustomAttribute<TAttribute>() where TAttribute : Attribute;
 
-	object Invoke(object p0, object[] p1);
+	object Invoke(object target, object[] parameters);
 }

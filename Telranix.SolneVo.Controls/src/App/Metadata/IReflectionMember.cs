@@ -9,10 +9,10 @@ namespace App.Metadata;
 internal interface IReflectionMember
 {
 	[SpecialName]
-	Type GetDeclaringType();
+	Type GetMemberType();
 
 	[SpecialName]
-	Type GetReflectedType();
+	Type GetDeclaringType();
 
 	string Name { get; }
 
@@ -27,5 +27,5 @@ internal interface IReflectionMember
 
 	object GetValue(object obj);
 
-	void SetValue(object p0, object p1);
+	void SetValue(object obj, object value);
 }

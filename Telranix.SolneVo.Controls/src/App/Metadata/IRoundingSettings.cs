@@ -11,11 +11,11 @@ internal interface IRoundingSettings
 	double GetRadius();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	void SetRadius(double p0);
+	void SetRadius(double value);
 
 	[System.Runtime.CompilerServices.SpecialName]
 	RoundingAlgorithm GetAlgorithm();
 
 	[System.Runtime.CompilerServices.SpecialName]
-	void SetAlgorithm(RoundingAlgorithm p0);
+	void SetAlgorithm(RoundingAlgorithm value);
 }

@@ -7,5 +7,5 @@ internal interface IValueAccessor<TTarget> : IReflectionMember
 {
 	object GetValue(TTarget obj);
 
-	void SetValue(TTarget target, object p1);
+	void SetValue(TTarget target, object value);
 }

@@ -20,12 +20,12 @@ namespace App.Metadata
 
 		private readonly bool _isReadOnly;
 
-		public Type GetDeclaringType()
+		public Type GetMemberType()
 		{
 			return _property.PropertyType;
 		}
 
-		public Type GetReflectedType()
+		public Type GetDeclaringType()
 		{
 			return _property.DeclaringType;
 		}
@@ -109,7 +109,7 @@ namespace App.Metadata
 		{
 			// Only attributes declared on this property are returned, not those inherited from
 			// overridden members.
-			return (TAttribute[])(object)_property.GetCustomAttributes(typeof(TAttribute), inherit: false);
+			return (TAttribute[])_property.GetCustomAttributes(typeof(TAttribute), inherit: false);
 		}
 
 		public TAttribute GetCustomAttribute<TAttribute>() where TAttribute : Attribute

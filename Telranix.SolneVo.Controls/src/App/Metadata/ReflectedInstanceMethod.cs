@@ -9,12 +9,12 @@ namespace App.Metadata
 
 		private System.Reflection.MethodInfo methodInfo;
 
-		public System.Type GetDeclaringType()
+		public System.Type GetMemberType()
 		{
 			return methodInfo.ReturnType;
 		}
 
-		public System.Type GetReflectedType()
+		public System.Type GetDeclaringType()
 		{
 			return methodInfo.DeclaringType;
 		}
@@ -58,7 +58,7 @@ namespace App.Metadata
 		/// </summary>
 		public TAttribute[] GetCustomAttributes<TAttribute>() where TAttribute : System.Attribute
 		{
-			return (TAttribute[])(object)methodInfo.GetCustomAttributes(typeof(TAttribute), inherit: false);
+			return (TAttribute[])methodInfo.GetCustomAttributes(typeof(TAttribute), inherit: false);
 		}
 
 		public TAttribute GetCustomAttribute<TAttribute>() where TAttribute : System.Attribute

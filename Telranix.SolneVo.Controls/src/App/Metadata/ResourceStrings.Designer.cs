@@ -20,27 +20,27 @@ namespace App.Metadata
 
         internal static string GetString(string resourceName)
         {
-            string text = ResourceStrings.resourceManager.GetString(resourceName);
-            if (text == null)
+            string value = ResourceStrings.resourceManager.GetString(resourceName);
+            if (value == null)
             {
-                text = ResourceStrings.resourceManager.GetString("Unavailable");
+                value = ResourceStrings.resourceManager.GetString("Unavailable");
             }
-            return text;
+            return value;
         }
 
         internal static string GetFormattedString(string resourceName, params object[] args)
         {
-            string text = ResourceStrings.resourceManager.GetString(resourceName);
-            if (text == null)
+            string value = ResourceStrings.resourceManager.GetString(resourceName);
+            if (value == null)
             {
-                text = ResourceStrings.resourceManager.GetString("Unavailable");
-                return text;
+                value = ResourceStrings.resourceManager.GetString("Unavailable");
+                return value;
             }
             if (args != null && args.Length != 0)
             {
-                text = string.Format(CultureInfo.CurrentCulture, text, args);
+                value = string.Format(CultureInfo.CurrentCulture, value, args);
             }
-            return text;
+            return value;
         }
 
         private static ResourceManager resourceManager;

@@ -33,24 +33,24 @@ namespace App.Metadata
         /// </summary>
         public int Compare(object x, object y)
         {
-            int num = 0;
+            int result = 0;
             for (int i = 0; i < this.accessors.Length; i++)
             {
-                object value = this.accessors[i].GetValue(x);
-                object value2 = this.accessors[i].GetValue(y);
-                num = this.comparer.Compare(value, value2);
+                object xValue = this.accessors[i].GetValue(x);
+                object yValue = this.accessors[i].GetValue(y);
+                result = this.comparer.Compare(xValue, yValue);
                 // Descending is applied by negating the result, so equal values stay 0 and ties
                 // still fall through to the next description.
                 if (this.accessors[i].descending)
                 {
-                    num = -num;
+                    result = -result;
                 }
-                if (num != 0)
+                if (result != 0)
                 {
                     break;
                 }
             }
-            return num;
+            return result;
         }
 
         /// <summary>
@@ -66,23 +66,23 @@ namespace App.Metadata
                 return;
             }
             int count = list.Count;
-            int num = sortComparer.accessors.Length;
-            SortDescriptionComparer.SortItemHolder[] array = new SortDescriptionComparer.SortItemHolder[count];
+            int accessorCount = sortComparer.accessors.Length;
+            SortDescriptionComparer.SortItemHolder[] holders = new SortDescriptionComparer.SortItemHolder[count];
             for (int i = 0; i < count; i++)
             {
                 // Each holder gets one cache slot per sort description.
-                array[i].Initialize(list[i], num);
+                holders[i].Initialize(list[i], accessorCount);
             }
-            Array.Sort(array, sortComparer);
+            Array.Sort(holders, sortComparer);
             for (int j = 0; j < count; j++)
             {
-                list[j] = array[j].GetItem();
+                list[j] = holders[j].GetItem();
             }
         }
 
         private SortDescriptionComparer.PropertyValueAccessor[] CreateAccessors(SortDescriptionCollection descriptions)
         {
-            SortDescriptionComparer.PropertyValueAccessor[] array = new SortDescriptionComparer.PropertyValueAccessor[descriptions.Count];
+            SortDescriptionComparer.PropertyValueAccessor[] newAccessors = new SortDescriptionComparer.PropertyValueAccessor[descriptions.Count];
             for (int i = 0; i < descriptions.Count; i++)
             {
                 PropertyPath propertyPath;
@@ -95,11 +95,11 @@ namespace App.Metadata
                 {
                     propertyPath = new PropertyPath(descriptions[i].PropertyName, new object[0]);
                 }
-                array[i].sortIndex = i;
-                array[i].propertyPath = propertyPath;
-                array[i].descending = (descriptions[i].Direction == ListSortDirection.Descending);
+                newAccessors[i].sortIndex = i;
+                newAccessors[i].propertyPath = propertyPath;
+                newAccessors[i].descending = (descriptions[i].Direction == ListSortDirection.Descending);
             }
-            return array;
+            return newAccessors;
         }
 
         private SortDescriptionComparer.PropertyValueAccessor[] accessors;
@@ -130,22 +130,22 @@ namespace App.Metadata
             /// </summary>
             private object GetCachedValue(SortDescriptionComparer.SortItemHolder holder)
             {
-                object obj = holder.GetValueAt(this.sortIndex);
-                if (obj == DependencyProperty.UnsetValue)
+                object value = holder.GetValueAt(this.sortIndex);
+                if (value == DependencyProperty.UnsetValue)
                 {
-                    object obj2 = this.EvaluatePath(holder.GetItem());
-                    holder.SetValueAt(this.sortIndex, obj2);
-                    obj = obj2;
+                    object evaluated = this.EvaluatePath(holder.GetItem());
+                    holder.SetValueAt(this.sortIndex, evaluated);
+                    value = evaluated;
                 }
-                return obj;
+                return value;
             }
 
             private object EvaluatePath(object item)
             {
-                object obj;
+                object value;
                 if (this.propertyPath == null)
                 {
-                    obj = item;
+                    value = item;
                 }
                 else
                 {
@@ -157,16 +157,16 @@ namespace App.Metadata
                         item
                     }))
                     {
-                        obj = ReflectionHelper.InvokeInstanceMethod<object>(this.propertyPath, "GetValue", new object[0]);
+                        value = ReflectionHelper.InvokeInstanceMethod<object>(this.propertyPath, "GetValue", new object[0]);
                     }
                 }
                 // Unset and binding-null values become plain null, and Comparer orders null before
                 // any other value.
-                if (obj == DependencyProperty.UnsetValue || ReflectionHelper.InvokeTypedMethod<BindingExpressionBase, bool>(null, "IsNullValue", new object[] { obj }))
+                if (value == DependencyProperty.UnsetValue || ReflectionHelper.InvokeTypedMethod<BindingExpressionBase, bool>(null, "IsNullValue", new object[] { value }))
                 {
-                    obj = null;
+                    value = null;
                 }
-                return obj;
+                return value;
             }
 
             internal int sortIndex;

@@ -7,11 +7,11 @@ namespace App.Metadata;
 /// </summary>
 internal struct ViewportInfo
 {
-    public DataHeader Header;
+    public DataHeader State;
 
     public int Width;
 
-    public uint Flags;
+    public uint GradientColor;
 
     public int Offset;
 }

@@ -123,17 +123,17 @@ namespace Telranix.SolneVo.Controls
 			// label state and LabelCollapsed.
 			SelectionBoxItemLabelPropertyKey = DependencyProperty.RegisterReadOnly("SelectionBoxItemLabel", typeof(string), typeof(AppBarComboButton), new PropertyMetadata((object?)null, OnUpdateVisualState));
 			SelectionBoxItemLabelProperty = SelectionBoxItemLabelPropertyKey.DependencyProperty;
-			LabelPositionProperty = DependencyProperty.Register("LabelPosition", typeof(CommandBarLabelPosition), typeof(AppBarComboButton), new PropertyMetadata((object)CommandBarLabelPosition.Default, OnUpdateVisualState));
+			LabelPositionProperty = DependencyProperty.Register("LabelPosition", typeof(CommandBarLabelPosition), typeof(AppBarComboButton), new PropertyMetadata(CommandBarLabelPosition.Default, OnUpdateVisualState));
 			KeyboardAcceleratorTextOverrideProperty = DependencyProperty.Register("KeyboardAcceleratorTextOverride", typeof(string), typeof(AppBarComboButton), new PropertyMetadata((object?)null));
 			TemplateSettingsPropertyKey = DependencyProperty.RegisterReadOnly("TemplateSettings", typeof(AppBarButtonTemplateSettings), typeof(AppBarComboButton), new PropertyMetadata((object?)null));
 			TemplateSettingsProperty = TemplateSettingsPropertyKey.DependencyProperty;
 			// IsCompact has no change callback, so a new value is only read at the next
 			// visual-state update.
-			IsCompactProperty = DependencyProperty.Register("IsCompact", typeof(bool), typeof(AppBarComboButton), new PropertyMetadata((object)false));
-			DynamicOverflowOrderProperty = DependencyProperty.Register("DynamicOverflowOrder", typeof(int), typeof(AppBarComboButton), new PropertyMetadata((object)0));
-			IsInOverflowPropertyKey = DependencyProperty.RegisterReadOnly("IsInOverflow", typeof(bool), typeof(AppBarComboButton), new PropertyMetadata((object)false, OnUpdateVisualState));
+			IsCompactProperty = DependencyProperty.Register("IsCompact", typeof(bool), typeof(AppBarComboButton), new PropertyMetadata(false));
+			DynamicOverflowOrderProperty = DependencyProperty.Register("DynamicOverflowOrder", typeof(int), typeof(AppBarComboButton), new PropertyMetadata(0));
+			IsInOverflowPropertyKey = DependencyProperty.RegisterReadOnly("IsInOverflow", typeof(bool), typeof(AppBarComboButton), new PropertyMetadata(false, OnUpdateVisualState));
 			IsInOverflowProperty = IsInOverflowPropertyKey.DependencyProperty;
-			FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(AppBarComboButton), new FrameworkPropertyMetadata((object)typeof(AppBarComboButton)));
+			FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(AppBarComboButton), new FrameworkPropertyMetadata(typeof(AppBarComboButton)));
 		}
 
 		/// <summary>
@@ -155,7 +155,7 @@ namespace Telranix.SolneVo.Controls
 			base.SelectItem(item);
 			// The label is copied at selection time. The item's Label has no callback that feeds
 			// this property afterwards.
-			SelectionBoxItemLabel = ((AppBarComboButtonItem)(object)item).Label;
+			SelectionBoxItemLabel = ((AppBarComboButtonItem)item).Label;
 		}
 
 		protected override void DeselectItem()

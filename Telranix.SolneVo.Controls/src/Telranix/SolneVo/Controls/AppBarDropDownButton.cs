@@ -119,16 +119,16 @@ namespace Telranix.SolneVo.Controls
 			// Label changes re-run the visual state, switching between a label state and
 			// LabelCollapsed.
 			LabelProperty = DependencyProperty.Register("Label", typeof(string), typeof(AppBarDropDownButton), new PropertyMetadata((object?)null, OnUpdateVisualState));
-			LabelPositionProperty = DependencyProperty.Register("LabelPosition", typeof(CommandBarLabelPosition), typeof(AppBarDropDownButton), new PropertyMetadata((object)CommandBarLabelPosition.Default, OnUpdateVisualState));
+			LabelPositionProperty = DependencyProperty.Register("LabelPosition", typeof(CommandBarLabelPosition), typeof(AppBarDropDownButton), new PropertyMetadata(CommandBarLabelPosition.Default, OnUpdateVisualState));
 			KeyboardAcceleratorTextOverrideProperty = DependencyProperty.Register("KeyboardAcceleratorTextOverride", typeof(string), typeof(AppBarDropDownButton), new PropertyMetadata((object?)null));
 			TemplateSettingsPropertyKey = DependencyProperty.RegisterReadOnly("TemplateSettings", typeof(AppBarButtonTemplateSettings), typeof(AppBarDropDownButton), new PropertyMetadata((object?)null));
 			TemplateSettingsProperty = TemplateSettingsPropertyKey.DependencyProperty;
 			// IsCompact has no change callback, so a new value is only read at the next update.
-			IsCompactProperty = DependencyProperty.Register("IsCompact", typeof(bool), typeof(AppBarDropDownButton), new PropertyMetadata((object)false));
-			DynamicOverflowOrderProperty = DependencyProperty.Register("DynamicOverflowOrder", typeof(int), typeof(AppBarDropDownButton), new PropertyMetadata((object)0));
-			IsInOverflowPropertyKey = DependencyProperty.RegisterReadOnly("IsInOverflow", typeof(bool), typeof(AppBarDropDownButton), new PropertyMetadata((object)false, OnUpdateVisualState));
+			IsCompactProperty = DependencyProperty.Register("IsCompact", typeof(bool), typeof(AppBarDropDownButton), new PropertyMetadata(false));
+			DynamicOverflowOrderProperty = DependencyProperty.Register("DynamicOverflowOrder", typeof(int), typeof(AppBarDropDownButton), new PropertyMetadata(0));
+			IsInOverflowPropertyKey = DependencyProperty.RegisterReadOnly("IsInOverflow", typeof(bool), typeof(AppBarDropDownButton), new PropertyMetadata(false, OnUpdateVisualState));
 			IsInOverflowProperty = IsInOverflowPropertyKey.DependencyProperty;
-			FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(AppBarDropDownButton), new FrameworkPropertyMetadata((object)typeof(AppBarDropDownButton)));
+			FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(AppBarDropDownButton), new FrameworkPropertyMetadata(typeof(AppBarDropDownButton)));
 		}
 
 		public AppBarDropDownButton()

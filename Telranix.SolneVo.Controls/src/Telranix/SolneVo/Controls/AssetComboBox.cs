@@ -24,13 +24,13 @@ namespace Telranix.SolneVo.Controls
     /// Defaults to true, so a picked item does not go through the base mouse-up path unless this is
     /// turned off.
     /// </summary>
-    public static readonly DependencyProperty StaysOpenProperty = DependencyProperty.Register("StaysOpen", typeof (bool), typeof (AssetComboBox), new PropertyMetadata((object) true));
-    public static readonly DependencyProperty DropDownWidthProperty = DependencyProperty.Register("DropDownWidth", typeof (double), typeof (AssetComboBox), new PropertyMetadata((object) 260.0));
-    public static readonly DependencyProperty ColumnsProperty = DependencyProperty.Register("Columns", typeof (int), typeof (AssetComboBox), new PropertyMetadata((object) 2));
-    public static readonly DependencyProperty ColumnSpacingProperty = DependencyProperty.Register("ColumnSpacing", typeof (double), typeof (AssetComboBox), new PropertyMetadata((object) 0.0));
-    public static readonly DependencyProperty RowSpacingProperty = DependencyProperty.Register("RowSpacing", typeof (double), typeof (AssetComboBox), new PropertyMetadata((object) 0.0));
-    public static readonly DependencyProperty CanChangeViewsProperty = DependencyProperty.Register("CanChangeViews", typeof (bool), typeof (AssetComboBox), new PropertyMetadata((object) true));
-    public static readonly DependencyProperty IsZoomedInProperty = DependencyProperty.Register("IsZoomedIn", typeof (bool), typeof (AssetComboBox), new PropertyMetadata((object) true));
+    public static readonly DependencyProperty StaysOpenProperty = DependencyProperty.Register("StaysOpen", typeof (bool), typeof (AssetComboBox), new PropertyMetadata(true));
+    public static readonly DependencyProperty DropDownWidthProperty = DependencyProperty.Register("DropDownWidth", typeof (double), typeof (AssetComboBox), new PropertyMetadata(260.0));
+    public static readonly DependencyProperty ColumnsProperty = DependencyProperty.Register("Columns", typeof (int), typeof (AssetComboBox), new PropertyMetadata(2));
+    public static readonly DependencyProperty ColumnSpacingProperty = DependencyProperty.Register("ColumnSpacing", typeof (double), typeof (AssetComboBox), new PropertyMetadata(0.0));
+    public static readonly DependencyProperty RowSpacingProperty = DependencyProperty.Register("RowSpacing", typeof (double), typeof (AssetComboBox), new PropertyMetadata(0.0));
+    public static readonly DependencyProperty CanChangeViewsProperty = DependencyProperty.Register("CanChangeViews", typeof (bool), typeof (AssetComboBox), new PropertyMetadata(true));
+    public static readonly DependencyProperty IsZoomedInProperty = DependencyProperty.Register("IsZoomedIn", typeof (bool), typeof (AssetComboBox), new PropertyMetadata(true));
     public static readonly DependencyProperty FooterProperty = DependencyProperty.Register("Footer", typeof (object), typeof (AssetComboBox), new PropertyMetadata((object) null));
     public static readonly DependencyProperty IsAddButtonVisibleProperty = DependencyProperty.Register("IsAddButtonVisible", typeof (bool), typeof (AssetComboBox), new PropertyMetadata(false));
     public static readonly DependencyProperty AddButtonIconProperty = DependencyProperty.Register("AddButtonIcon", typeof (IconElement), typeof (AssetComboBox), new PropertyMetadata((object) null));
@@ -48,33 +48,33 @@ namespace Telranix.SolneVo.Controls
     {
       if (this.StaysOpen)
       {
-        object obj1 = this.ItemContainerGenerator.ItemFromContainer((DependencyObject) comboBoxItem);
+        object item = this.ItemContainerGenerator.ItemFromContainer(comboBoxItem);
         // Nothing is selected when the container does not map back to an item.
-        if (obj1 == null)
+        if (item == null)
           return;
         // If any of these private members is not found, GetProperty or GetMethod returns null and
         // the following call throws NullReferenceException.
-        object obj2 = typeof (ComboBox).GetProperty("SelectionChange", BindingFlags.Instance | BindingFlags.NonPublic).GetValue((object) this);
-        MethodInfo method1 = typeof (ComboBox).GetMethod("NewItemInfo", BindingFlags.Instance | BindingFlags.NonPublic);
-        int num = -1;
-        object obj3 = method1.Invoke((object) this, new object[3]
+        object selectionChange = typeof (ComboBox).GetProperty("SelectionChange", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this);
+        MethodInfo newItemInfoMethod = typeof (ComboBox).GetMethod("NewItemInfo", BindingFlags.Instance | BindingFlags.NonPublic);
+        int index = -1;
+        object itemInfo = newItemInfoMethod.Invoke(this, new object[3]
         {
-          obj1,
-          (object) comboBoxItem,
-          (object) num
+          item,
+          comboBoxItem,
+          index
         });
-        MethodInfo method2 = obj2.GetType().GetMethod("SelectJustThisItem", BindingFlags.Instance | BindingFlags.NonPublic);
-        bool flag = true;
-        method2.Invoke(obj2, new object[2]
+        MethodInfo selectJustThisItemMethod = selectionChange.GetType().GetMethod("SelectJustThisItem", BindingFlags.Instance | BindingFlags.NonPublic);
+        bool assumeInItemsCollection = true;
+        selectJustThisItemMethod.Invoke(selectionChange, new object[2]
         {
-          obj3,
-          (object) flag
+          itemInfo,
+          assumeInItemsCollection
         });
       }
       else
-        typeof (ComboBox).GetMethod("NotifyComboBoxItemMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke((object) this, new object[1]
+        typeof (ComboBox).GetMethod("NotifyComboBoxItemMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, new object[1]
         {
-          (object) comboBoxItem
+          comboBoxItem
         });
     }
 
@@ -86,7 +86,7 @@ namespace Telranix.SolneVo.Controls
       }
       set
       {
-        this.SetValue(AssetComboBox.StaysOpenProperty, (object) value);
+        this.SetValue(AssetComboBox.StaysOpenProperty, value);
       }
     }
 
@@ -95,7 +95,7 @@ namespace Telranix.SolneVo.Controls
     /// </summary>
     static AssetComboBox()
     {
-      FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof (AssetComboBox), (PropertyMetadata) new FrameworkPropertyMetadata((object) typeof (AssetComboBox)));
+      FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof (AssetComboBox), new FrameworkPropertyMetadata(typeof (AssetComboBox)));
     }
 
     /// <summary>
@@ -109,7 +109,7 @@ namespace Telranix.SolneVo.Controls
 
     protected override DependencyObject GetContainerForItemOverride()
     {
-      return (DependencyObject) new AssetComboBoxItem();
+      return new AssetComboBoxItem();
     }
 
     /// <summary>
@@ -123,7 +123,7 @@ namespace Telranix.SolneVo.Controls
       if (this.addButton != null)
         this.addButton.Click -= new RoutedEventHandler(this.OnAddButtonClick);
       if (this.gridView != null)
-        BindingOperations.ClearAllBindings((DependencyObject) this.gridView);
+        BindingOperations.ClearAllBindings(this.gridView);
       this.gridView = this.GetTemplateChild("PART_GridView") as GridView;
       this.listView = this.GetTemplateChild("PART_ListView") as ListView;
       this.addButton = this.GetTemplateChild("PART_AddBtn") as ButtonBase;
@@ -133,34 +133,34 @@ namespace Telranix.SolneVo.Controls
         // Source to this makes Columns, ColumnSpacing and RowSpacing follow the combo box's own
         // values.
         FrameworkElementFactory panelFactory = new FrameworkElementFactory(typeof (ItemsWrapGrid));
-        panelFactory.SetValue(ItemsWrapGrid.AreItemsSquareProperty, (object) true);
-        panelFactory.SetValue(ItemsWrapGrid.OrientationProperty, (object) Orientation.Vertical);
+        panelFactory.SetValue(ItemsWrapGrid.AreItemsSquareProperty, true);
+        panelFactory.SetValue(ItemsWrapGrid.OrientationProperty, Orientation.Vertical);
         panelFactory.SetBinding(ItemsWrapGrid.MaximumRowsOrColumnsProperty, (BindingBase) new Binding("Columns")
         {
-          Source = (object) this
+          Source = this
         });
         panelFactory.SetBinding(ItemsWrapGrid.ColumnSpacingProperty, (BindingBase) new Binding("ColumnSpacing")
         {
-          Source = (object) this
+          Source = this
         });
         panelFactory.SetBinding(ItemsWrapGrid.RowSpacingProperty, (BindingBase) new Binding("RowSpacing")
         {
-          Source = (object) this
+          Source = this
         });
         this.gridView.ItemsPanel = new ItemsPanelTemplate(panelFactory);
         this.gridView.SetBinding(ItemsControl.ItemsSourceProperty, (BindingBase) new Binding("ItemsSource")
         {
-          Source = (object) this
+          Source = this
         });
         // Selector's SelectedIndex and SelectedItem bind two-way by default, so a pick in the grid
         // flows back to the combo box.
         this.gridView.SetBinding(Selector.SelectedIndexProperty, (BindingBase) new Binding("SelectedIndex")
         {
-          Source = (object) this
+          Source = this
         });
         this.gridView.SetBinding(Selector.SelectedItemProperty, (BindingBase) new Binding("SelectedItem")
         {
-          Source = (object) this
+          Source = this
         });
       }
       if (this.addButton != null)
@@ -188,7 +188,7 @@ namespace Telranix.SolneVo.Controls
       {
         this.IsZoomedIn = true;
         this.CanChangeViews = false;
-        this.listView.ItemsSource = (IEnumerable) null;
+        this.listView.ItemsSource = null;
       }
     }
 
@@ -198,11 +198,11 @@ namespace Telranix.SolneVo.Controls
     /// </summary>
     protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
     {
-      Type type1 = typeof (ComboBox);
+      Type comboBoxType = typeof (ComboBox);
       BindingFlags bindingFlags = BindingFlags.Instance | BindingFlags.NonPublic;
-      bool flag1 = (bool) type1.GetProperty("HasMouseEnteredItemsHost", bindingFlags).GetValue((object) this);
-      bool flag2 = (bool) type1.GetProperty("IsMouseOverItemsHost", bindingFlags).GetValue((object) this);
-      if (!flag1 || flag2 || !this.IsDropDownOpen)
+      bool hasMouseEnteredItemsHost = (bool) comboBoxType.GetProperty("HasMouseEnteredItemsHost", bindingFlags).GetValue(this);
+      bool isMouseOverItemsHost = (bool) comboBoxType.GetProperty("IsMouseOverItemsHost", bindingFlags).GetValue(this);
+      if (!hasMouseEnteredItemsHost || isMouseOverItemsHost || !this.IsDropDownOpen)
         return;
       e.Handled = true;
     }
@@ -222,7 +222,7 @@ namespace Telranix.SolneVo.Controls
       }
       set
       {
-        this.SetValue(AssetComboBox.DropDownWidthProperty, (object) value);
+        this.SetValue(AssetComboBox.DropDownWidthProperty, value);
       }
     }
 
@@ -234,7 +234,7 @@ namespace Telranix.SolneVo.Controls
       }
       set
       {
-        this.SetValue(AssetComboBox.ColumnsProperty, (object) value);
+        this.SetValue(AssetComboBox.ColumnsProperty, value);
       }
     }
 
@@ -246,7 +246,7 @@ namespace Telranix.SolneVo.Controls
       }
       set
       {
-        this.SetValue(AssetComboBox.ColumnSpacingProperty, (object) value);
+        this.SetValue(AssetComboBox.ColumnSpacingProperty, value);
       }
     }
 
@@ -258,7 +258,7 @@ namespace Telranix.SolneVo.Controls
       }
       set
       {
-        this.SetValue(AssetComboBox.RowSpacingProperty, (object) value);
+        this.SetValue(AssetComboBox.RowSpacingProperty, value);
       }
     }
 
@@ -270,7 +270,7 @@ namespace Telranix.SolneVo.Controls
       }
       set
       {
-        this.SetValue(AssetComboBox.CanChangeViewsProperty, (object) value);
+        this.SetValue(AssetComboBox.CanChangeViewsProperty, value);
       }
     }
 
@@ -282,7 +282,7 @@ namespace Telranix.SolneVo.Controls
       }
       set
       {
-        this.SetValue(AssetComboBox.IsZoomedInProperty, (object) value);
+        this.SetValue(AssetComboBox.IsZoomedInProperty, value);
       }
     }
 
@@ -306,7 +306,7 @@ namespace Telranix.SolneVo.Controls
       }
       set
       {
-        this.SetValue(AssetComboBox.IsAddButtonVisibleProperty, (object) value);
+        this.SetValue(AssetComboBox.IsAddButtonVisibleProperty, value);
       }
     }
 
@@ -318,7 +318,7 @@ namespace Telranix.SolneVo.Controls
       }
       set
       {
-        this.SetValue(AssetComboBox.AddButtonIconProperty, (object) value);
+        this.SetValue(AssetComboBox.AddButtonIconProperty, value);
       }
     }
 
@@ -330,7 +330,7 @@ namespace Telranix.SolneVo.Controls
       }
       set
       {
-        this.SetValue(AssetComboBox.AddButtonTextProperty, (object) value);
+        this.SetValue(AssetComboBox.AddButtonTextProperty, value);
       }
     }
 

@@ -12,7 +12,7 @@ namespace Telranix.SolneVo.Controls
     /// Attached flag, false unless set, that any element can carry. Nothing in this class reads it,
     /// so its effect depends on whatever style or template checks it.
     /// </summary>
-    public static readonly DependencyProperty KeepInteriorCornersSquareProperty = DependencyProperty.RegisterAttached("KeepInteriorCornersSquare", typeof (bool), typeof (AutoSuggestBoxHelper), (PropertyMetadata) new UIPropertyMetadata((object) false));
+    public static readonly DependencyProperty KeepInteriorCornersSquareProperty = DependencyProperty.RegisterAttached("KeepInteriorCornersSquare", typeof (bool), typeof (AutoSuggestBoxHelper), new UIPropertyMetadata(false));
 
     public static bool GetKeepInteriorCornersSquare(DependencyObject element)
     {
@@ -21,7 +21,7 @@ namespace Telranix.SolneVo.Controls
 
     public static void SetKeepInteriorCornersSquare(DependencyObject element, bool value)
     {
-      element.SetValue(AutoSuggestBoxHelper.KeepInteriorCornersSquareProperty, (object) value);
+      element.SetValue(AutoSuggestBoxHelper.KeepInteriorCornersSquareProperty, value);
     }
   }
 }

@@ -119,7 +119,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (double)(object)GetValue(DepthProperty);
+                return (double)GetValue(DepthProperty);
             }
             set
             {
@@ -131,7 +131,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (bool)(object)GetValue(HasDropShadowProperty);
+                return (bool)GetValue(HasDropShadowProperty);
             }
             set
             {
@@ -442,7 +442,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (bool)(object)GetValue(IsBackButtonVisibleProperty);
+                return (bool)GetValue(IsBackButtonVisibleProperty);
             }
             set
             {
@@ -454,7 +454,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (bool)(object)GetValue(IsBackButtonEnabledProperty);
+                return (bool)GetValue(IsBackButtonEnabledProperty);
             }
             set
             {
@@ -466,7 +466,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (string)(object)GetValue(BackButtonTextProperty);
+                return (string)GetValue(BackButtonTextProperty);
             }
             set
             {
@@ -478,7 +478,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (IconElement)(object)GetValue(BackButtonIconProperty);
+                return (IconElement)GetValue(BackButtonIconProperty);
             }
             set
             {
@@ -490,7 +490,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (Style)(object)GetValue(BackButtonStyleProperty);
+                return (Style)GetValue(BackButtonStyleProperty);
             }
             set
             {
@@ -502,7 +502,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (bool)(object)GetValue(IsAlternateCloseButtonVisibleProperty);
+                return (bool)GetValue(IsAlternateCloseButtonVisibleProperty);
             }
             set
             {
@@ -514,7 +514,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (Style)(object)GetValue(AlternateCloseButtonStyleProperty);
+                return (Style)GetValue(AlternateCloseButtonStyleProperty);
             }
             set
             {
@@ -526,7 +526,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (IconElement)(object)GetValue(AlternateCloseButtonIconProperty);
+                return (IconElement)GetValue(AlternateCloseButtonIconProperty);
             }
             set
             {
@@ -538,7 +538,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (string)(object)GetValue(AlternateCloseButtonTextProperty);
+                return (string)GetValue(AlternateCloseButtonTextProperty);
             }
             set
             {
@@ -652,7 +652,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (DataTemplate)(object)GetValue(TitleTemplateProperty);
+                return (DataTemplate)GetValue(TitleTemplateProperty);
             }
             set
             {
@@ -664,7 +664,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (ContentDialogResult)(object)GetValue(ResultProperty);
+                return (ContentDialogResult)GetValue(ResultProperty);
             }
             protected set
             {
@@ -676,7 +676,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (object)GetValue(HeaderProperty);
+                return GetValue(HeaderProperty);
             }
             set
             {
@@ -688,7 +688,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (DataTemplate)(object)GetValue(HeaderTemplateProperty);
+                return (DataTemplate)GetValue(HeaderTemplateProperty);
             }
             set
             {
@@ -712,14 +712,14 @@ namespace Telranix.SolneVo.Controls
 
         private static void OnTitlePropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
         {
-            ((ContentDialog)(object)dependencyObject).UpdateVisualStateTitleAndHeaderVisiblity();
+            ((ContentDialog)dependencyObject).UpdateVisualStateTitleAndHeaderVisiblity();
         }
 
         public string PrimaryButtonText
         {
             get
             {
-                return (string)(object)GetValue(PrimaryButtonTextProperty);
+                return (string)GetValue(PrimaryButtonTextProperty);
             }
             set
             {
@@ -731,7 +731,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (object)GetValue(PrimaryButtonCommandParameterProperty);
+                return GetValue(PrimaryButtonCommandParameterProperty);
             }
             set
             {
@@ -743,7 +743,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (ICommand)(object)GetValue(PrimaryButtonCommandProperty);
+                return (ICommand)GetValue(PrimaryButtonCommandProperty);
             }
             set
             {
@@ -755,7 +755,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (bool)(object)GetValue(IsPrimaryButtonEnabledProperty);
+                return (bool)GetValue(IsPrimaryButtonEnabledProperty);
             }
             set
             {
@@ -767,7 +767,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (Style)(object)GetValue(PrimaryButtonStyleProperty);
+                return (Style)GetValue(PrimaryButtonStyleProperty);
             }
             set
             {
@@ -779,7 +779,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (string)(object)GetValue(SecondaryButtonTextProperty);
+                return (string)GetValue(SecondaryButtonTextProperty);
             }
             set
             {
@@ -791,7 +791,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (object)GetValue(SecondaryButtonCommandParameterProperty);
+                return GetValue(SecondaryButtonCommandParameterProperty);
             }
             set
             {
@@ -803,7 +803,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (ICommand)(object)GetValue(SecondaryButtonCommandProperty);
+                return (ICommand)GetValue(SecondaryButtonCommandProperty);
             }
             set
             {
@@ -815,7 +815,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (bool)(object)GetValue(IsSecondaryButtonEnabledProperty);
+                return (bool)GetValue(IsSecondaryButtonEnabledProperty);
             }
             set
             {
@@ -827,7 +827,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (Style)(object)GetValue(SecondaryButtonStyleProperty);
+                return (Style)GetValue(SecondaryButtonStyleProperty);
             }
             set
             {
@@ -839,7 +839,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (string)(object)GetValue(TertiaryButtonTextProperty);
+                return (string)GetValue(TertiaryButtonTextProperty);
             }
             set
             {
@@ -851,7 +851,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (object)GetValue(TertiaryButtonCommandParameterProperty);
+                return GetValue(TertiaryButtonCommandParameterProperty);
             }
             set
             {
@@ -863,7 +863,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (ICommand)(object)GetValue(TertiaryButtonCommandProperty);
+                return (ICommand)GetValue(TertiaryButtonCommandProperty);
             }
             set
             {
@@ -875,7 +875,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (bool)(object)GetValue(IsTertiaryButtonEnabledProperty);
+                return (bool)GetValue(IsTertiaryButtonEnabledProperty);
             }
             set
             {
@@ -887,7 +887,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (Style)(object)GetValue(TertiaryButtonStyleProperty);
+                return (Style)GetValue(TertiaryButtonStyleProperty);
             }
             set
             {
@@ -899,7 +899,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (string)(object)GetValue(CloseButtonTextProperty);
+                return (string)GetValue(CloseButtonTextProperty);
             }
             set
             {
@@ -911,7 +911,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (Style)(object)GetValue(CloseButtonStyleProperty);
+                return (Style)GetValue(CloseButtonStyleProperty);
             }
             set
             {
@@ -923,7 +923,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (object)GetValue(CloseButtonCommandParameterProperty);
+                return GetValue(CloseButtonCommandParameterProperty);
             }
             set
             {
@@ -935,7 +935,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (ICommand)(object)GetValue(CloseButtonCommandProperty);
+                return (ICommand)GetValue(CloseButtonCommandProperty);
             }
             set
             {
@@ -947,7 +947,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (ContentDialogButton)(object)GetValue(DefaultButtonProperty);
+                return (ContentDialogButton)GetValue(DefaultButtonProperty);
             }
             set
             {
@@ -1030,7 +1030,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (LightDismissOverlayMode)(object)GetValue(LightDismissOverlayModeProperty);
+                return (LightDismissOverlayMode)GetValue(LightDismissOverlayModeProperty);
             }
             set
             {
@@ -1042,7 +1042,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (CornerRadius)(object)GetValue(CornerRadiusProperty);
+                return (CornerRadius)GetValue(CornerRadiusProperty);
             }
             set
             {
@@ -1060,7 +1060,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (TransitionCollection)(object)GetValue(ContentTransitionsProperty);
+                return (TransitionCollection)GetValue(ContentTransitionsProperty);
             }
             set
             {
@@ -1072,7 +1072,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (bool)(object)GetValue(FullSizeDesiredProperty);
+                return (bool)GetValue(FullSizeDesiredProperty);
             }
             set
             {
@@ -1080,7 +1080,7 @@ namespace Telranix.SolneVo.Controls
             }
         }
 
-        private static void OnFullSizeDesiredChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) => ((ContentDialog)d).OnFullSizeDesiredChanged((bool)(object)e.OldValue, (bool)(object)e.NewValue);
+        private static void OnFullSizeDesiredChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) => ((ContentDialog)d).OnFullSizeDesiredChanged((bool)e.OldValue, (bool)e.NewValue);
 
         /// <summary>
         /// Only turning full size on takes effect. Setting it back to false leaves the maximized,
@@ -1138,7 +1138,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (IconElement)(object)GetValue(PrimaryButtonIconProperty);
+                return (IconElement)GetValue(PrimaryButtonIconProperty);
             }
             set
             {
@@ -1150,7 +1150,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (IconElement)(object)GetValue(SecondaryButtonIconProperty);
+                return (IconElement)GetValue(SecondaryButtonIconProperty);
             }
             set
             {
@@ -1162,7 +1162,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (IconElement)(object)GetValue(TertiaryButtonIconProperty);
+                return (IconElement)GetValue(TertiaryButtonIconProperty);
             }
             set
             {
@@ -1174,7 +1174,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (IconElement)(object)GetValue(CloseButtonIconProperty);
+                return (IconElement)GetValue(CloseButtonIconProperty);
             }
             set
             {

@@ -100,7 +100,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
     // Returns:
     //     The identifier for the System.Windows.Controls.ContentPresenter.HorizontalContentAlignment
     //     dependency property.
-    public static readonly System.Windows.DependencyProperty HorizontalContentAlignmentProperty = System.Windows.DependencyProperty.Register("HorizontalContentAlignment", typeof(System.Windows.HorizontalAlignment), typeof(ContentPresenter), new System.Windows.FrameworkPropertyMetadata((object)System.Windows.HorizontalAlignment.Stretch, System.Windows.FrameworkPropertyMetadataOptions.AffectsArrange));
+    public static readonly System.Windows.DependencyProperty HorizontalContentAlignmentProperty = System.Windows.DependencyProperty.Register("HorizontalContentAlignment", typeof(System.Windows.HorizontalAlignment), typeof(ContentPresenter), new System.Windows.FrameworkPropertyMetadata(System.Windows.HorizontalAlignment.Stretch, System.Windows.FrameworkPropertyMetadataOptions.AffectsArrange));
     //
     // Summary:
     //     Identifies the System.Windows.Controls.ContentPresenter.VerticalContentAlignment
@@ -109,7 +109,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
     // Returns:
     //     The identifier for the System.Windows.Controls.ContentPresenter.VerticalContentAlignment
     //     dependency property.
-    public static readonly System.Windows.DependencyProperty VerticalContentAlignmentProperty = System.Windows.DependencyProperty.Register("VerticalContentAlignment", typeof(System.Windows.VerticalAlignment), typeof(ContentPresenter), new System.Windows.FrameworkPropertyMetadata((object)System.Windows.VerticalAlignment.Top, System.Windows.FrameworkPropertyMetadataOptions.AffectsArrange));
+    public static readonly System.Windows.DependencyProperty VerticalContentAlignmentProperty = System.Windows.DependencyProperty.Register("VerticalContentAlignment", typeof(System.Windows.VerticalAlignment), typeof(ContentPresenter), new System.Windows.FrameworkPropertyMetadata(System.Windows.VerticalAlignment.Top, System.Windows.FrameworkPropertyMetadataOptions.AffectsArrange));
     //
     // Summary:
     //     Identifies the System.Windows.Controls.ContentPresenter.Foreground dependency
@@ -145,7 +145,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
     // Returns:
     //     The identifier for the System.Windows.Controls.ContentPresenter.BackgroundSizing
     //     dependency property.
-    public static readonly System.Windows.DependencyProperty BackgroundSizingProperty = System.Windows.DependencyProperty.Register("BackgroundSizing", typeof(Telranix.SolneVo.Controls.BackgroundSizing), typeof(ContentPresenter), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)Telranix.SolneVo.Controls.BackgroundSizing.InnerBorderEdge, System.Windows.FrameworkPropertyMetadataOptions.AffectsRender));
+    public static readonly System.Windows.DependencyProperty BackgroundSizingProperty = System.Windows.DependencyProperty.Register("BackgroundSizing", typeof(Telranix.SolneVo.Controls.BackgroundSizing), typeof(ContentPresenter), new System.Windows.FrameworkPropertyMetadata(Telranix.SolneVo.Controls.BackgroundSizing.InnerBorderEdge, System.Windows.FrameworkPropertyMetadataOptions.AffectsRender));
     //
     // Summary:
     //     Identifies the System.Windows.Controls.ContentPresenter.BackgroundTransition dependency
@@ -172,7 +172,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
     // Returns:
     //     The identifier for the System.Windows.Controls.ContentPresenter.BorderThickness
     //     dependency property.
-    public static readonly System.Windows.DependencyProperty BorderThicknessProperty = System.Windows.DependencyProperty.Register("BorderThickness", typeof(System.Windows.Thickness), typeof(ContentPresenter), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)default(System.Windows.Thickness), System.Windows.FrameworkPropertyMetadataOptions.AffectsMeasure | System.Windows.FrameworkPropertyMetadataOptions.AffectsRender, new System.Windows.PropertyChangedCallback(OnClearPenCache)), new System.Windows.ValidateValueCallback(IsThicknessValid));
+    public static readonly System.Windows.DependencyProperty BorderThicknessProperty = System.Windows.DependencyProperty.Register("BorderThickness", typeof(System.Windows.Thickness), typeof(ContentPresenter), new System.Windows.FrameworkPropertyMetadata(default(System.Windows.Thickness), System.Windows.FrameworkPropertyMetadataOptions.AffectsMeasure | System.Windows.FrameworkPropertyMetadataOptions.AffectsRender, new System.Windows.PropertyChangedCallback(OnClearPenCache)), new System.Windows.ValidateValueCallback(IsThicknessValid));
     //
     // Summary:
     //     Identifies the System.Windows.Controls.ContentPresenter.CornerRadius dependency
@@ -181,7 +181,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
     // Returns:
     //     The identifier for the System.Windows.Controls.ContentPresenter.CornerRadius dependency
     //     property.
-    public static readonly System.Windows.DependencyProperty CornerRadiusProperty = System.Windows.DependencyProperty.Register("CornerRadius", typeof(System.Windows.CornerRadius), typeof(ContentPresenter), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)default(System.Windows.CornerRadius), System.Windows.FrameworkPropertyMetadataOptions.AffectsMeasure | System.Windows.FrameworkPropertyMetadataOptions.AffectsRender), new System.Windows.ValidateValueCallback(IsCornerRadiusValid));
+    public static readonly System.Windows.DependencyProperty CornerRadiusProperty = System.Windows.DependencyProperty.Register("CornerRadius", typeof(System.Windows.CornerRadius), typeof(ContentPresenter), new System.Windows.FrameworkPropertyMetadata(default(System.Windows.CornerRadius), System.Windows.FrameworkPropertyMetadataOptions.AffectsMeasure | System.Windows.FrameworkPropertyMetadataOptions.AffectsRender), new System.Windows.ValidateValueCallback(IsCornerRadiusValid));
     //
     // Summary:
     //     Identifies the System.Windows.Controls.ContentPresenter.Padding dependency property.
@@ -189,7 +189,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
     // Returns:
     //     The identifier for the System.Windows.Controls.ContentPresenter.Padding dependency
     //     property.
-    public static readonly System.Windows.DependencyProperty PaddingProperty = System.Windows.DependencyProperty.Register("Padding", typeof(System.Windows.Thickness), typeof(ContentPresenter), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)default(System.Windows.Thickness), System.Windows.FrameworkPropertyMetadataOptions.AffectsMeasure | System.Windows.FrameworkPropertyMetadataOptions.AffectsRender), new System.Windows.ValidateValueCallback(IsThicknessValid));
+    public static readonly System.Windows.DependencyProperty PaddingProperty = System.Windows.DependencyProperty.Register("Padding", typeof(System.Windows.Thickness), typeof(ContentPresenter), new System.Windows.FrameworkPropertyMetadata(default(System.Windows.Thickness), System.Windows.FrameworkPropertyMetadataOptions.AffectsMeasure | System.Windows.FrameworkPropertyMetadataOptions.AffectsRender), new System.Windows.ValidateValueCallback(IsThicknessValid));
     //
     // Summary:
     //     Identifies the System.Windows.Controls.ContentPresenter.BorderBrush dependency
@@ -198,7 +198,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
     // Returns:
     //     The identifier for the System.Windows.Controls.ContentPresenter.BorderBrush dependency
     //     property.
-    public static readonly System.Windows.DependencyProperty BorderBrushProperty = System.Windows.DependencyProperty.Register("BorderBrush", typeof(System.Windows.Media.Brush), typeof(ContentPresenter), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)null, System.Windows.FrameworkPropertyMetadataOptions.SubPropertiesDoNotAffectRender | System.Windows.FrameworkPropertyMetadataOptions.AffectsRender, new System.Windows.PropertyChangedCallback(OnClearPenCache)));
+    public static readonly System.Windows.DependencyProperty BorderBrushProperty = System.Windows.DependencyProperty.Register("BorderBrush", typeof(System.Windows.Media.Brush), typeof(ContentPresenter), new System.Windows.FrameworkPropertyMetadata((object)null, System.Windows.FrameworkPropertyMetadataOptions.SubPropertiesDoNotAffectRender | System.Windows.FrameworkPropertyMetadataOptions.AffectsRender, new System.Windows.PropertyChangedCallback(OnClearPenCache)));
     //
     // Summary:
     //     Identifies the System.Windows.Controls.ContentPresenter.ClipTo dependency property.
@@ -206,7 +206,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
     // Returns:
     //     The identifier for the System.Windows.Controls.ContentPresenter.ClipTo dependency
     //     property.
-    public static readonly System.Windows.DependencyProperty ClipToProperty = System.Windows.DependencyProperty.Register("ClipTo", typeof(Telranix.SolneVo.Controls.ClipMode), typeof(ContentPresenter), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)Telranix.SolneVo.Controls.ClipMode.Default, System.Windows.FrameworkPropertyMetadataOptions.AffectsArrange));
+    public static readonly System.Windows.DependencyProperty ClipToProperty = System.Windows.DependencyProperty.Register("ClipTo", typeof(Telranix.SolneVo.Controls.ClipMode), typeof(ContentPresenter), new System.Windows.FrameworkPropertyMetadata(Telranix.SolneVo.Controls.ClipMode.Default, System.Windows.FrameworkPropertyMetadataOptions.AffectsArrange));
     //
     // Replaces the default template used for string content by a rich text block
     // bound to the text properties of this presenter.

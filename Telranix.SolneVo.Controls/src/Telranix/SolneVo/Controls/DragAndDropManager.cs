@@ -241,21 +241,21 @@ public static class DragAndDropManager
 
     public static T FindParent<T>(DependencyObject from) where T : class
     {
-        T val = null;
+        T result = null;
         DependencyObject parent = VisualTreeHelper.GetParent(from);
         switch (parent)
         {
             case T t:
-                val = t as T;
+                result = t as T;
                 break;
             default:
                 if (parent != null)
                 {
-                    val = FindParent<T>(parent);
+                    result = FindParent<T>(parent);
                 }
                 break;
         }
-        return val;
+        return result;
     }
 
     private static void FindDropTargets(out IList<FrameworkElement> dropTargets, out IList<ScrollViewer> scrollViewers, out IList<ScrollView> scrollViews)
@@ -424,7 +424,7 @@ public static class DragAndDropManager
         Options.CurrentDragPoint = e.GetPosition(RootVisual);
         UpdateDragCuePosition();
         FindDropTargets(out var dropTargets, out var _, out var _);
-        bool flag = false;
+        bool dropAccepted = false;
         // Targets are tried front to back. The first one that both accepts the drop and whose
         // source still allows the drag becomes the destination, and the rest are skipped.
         foreach (FrameworkElement item in dropTargets)
@@ -442,7 +442,7 @@ public static class DragAndDropManager
                     RaiseDropInfo();
                     RaiseDragInfo();
                     UpdateLastDropTarget();
-                    flag = true;
+                    dropAccepted = true;
                     break;
                 }
             }
@@ -453,7 +453,7 @@ public static class DragAndDropManager
             }
         }
         // No target accepted, so the previous target is told the cursor has left it.
-        if (!flag)
+        if (!dropAccepted)
         {
             ClearDropTarget();
         }

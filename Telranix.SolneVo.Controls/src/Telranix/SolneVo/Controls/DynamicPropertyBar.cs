@@ -758,10 +758,10 @@ namespace Telranix.SolneVo.Controls
       var separator1 = new FormSeparator();
       var separator2 = new FormSeparator();
       // Throws if the RobotoMedium resource cannot be found from this bar.
-      var text = new TextBlock() { Text = GetLocalizedString(attribute.Header, attribute.StringTable), Margin = new Thickness(8, 0, 8, 0), FontSize = 13, FontFamily = (FontFamily)FindResource("RobotoMedium") };
+      var headerText = new TextBlock() { Text = GetLocalizedString(attribute.Header, attribute.StringTable), Margin = new Thickness(8, 0, 8, 0), FontSize = 13, FontFamily = (FontFamily)FindResource("RobotoMedium") };
 
       Grid.SetColumn(separator1, 0);
-      Grid.SetColumn(text, 1);
+      Grid.SetColumn(headerText, 1);
       Grid.SetColumn(separator2, 2);
 
       formSection.Items.Add(new Grid
@@ -775,7 +775,7 @@ namespace Telranix.SolneVo.Controls
         Children =
                 {
                     separator1,
-                    text,
+                    headerText,
                     separator2,
                 },
       });
@@ -860,10 +860,10 @@ namespace Telranix.SolneVo.Controls
       formSection.Items.Add(CreateColorPickerCore(null, color, type.GetProperty("BorderBrush")!, true));
       var separator1 = new FormSeparator();
       var separator2 = new FormSeparator();
-      var text = new TextBlock() { Text = GetLocalizedString(attribute.Header, attribute.StringTable), Margin = new Thickness(8, 0, 8, 0), FontSize = 13, FontFamily = (FontFamily)FindResource("RobotoMedium") };
+      var headerText = new TextBlock() { Text = GetLocalizedString(attribute.Header, attribute.StringTable), Margin = new Thickness(8, 0, 8, 0), FontSize = 13, FontFamily = (FontFamily)FindResource("RobotoMedium") };
 
       Grid.SetColumn(separator1, 0);
-      Grid.SetColumn(text, 1);
+      Grid.SetColumn(headerText, 1);
       Grid.SetColumn(separator2, 2);
 
       formSection.Items.Add(new Grid
@@ -877,7 +877,7 @@ namespace Telranix.SolneVo.Controls
         Children =
                 {
                     separator1,
-                    text,
+                    headerText,
                     separator2,
                 },
       });

@@ -32,7 +32,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (bool)(object)GetValue(UseSystemFocusVisualsProperty);
+                return (bool)GetValue(UseSystemFocusVisualsProperty);
             }
             set
             {
@@ -40,31 +40,31 @@ namespace Telranix.SolneVo.Controls
             }
         }
 
-        public static readonly DependencyProperty UseSystemFocusVisualsProperty = DependencyProperty.Register("UseSystemFocusVisuals", typeof(bool), typeof(FlipView), new PropertyMetadata((object)false));
+        public static readonly DependencyProperty UseSystemFocusVisualsProperty = DependencyProperty.Register("UseSystemFocusVisuals", typeof(bool), typeof(FlipView), new PropertyMetadata(false));
 
         public CornerRadius CornerRadius
         {
             get
             {
-                return (CornerRadius)(object)GetValue(CornerRadiusProperty);
+                return (CornerRadius)GetValue(CornerRadiusProperty);
             }
             set
             {
-                SetValue(CornerRadiusProperty, (object)value);
+                SetValue(CornerRadiusProperty, value);
             }
         }
 
-        public static readonly DependencyProperty CornerRadiusProperty = DependencyProperty.Register("CornerRadius", typeof(CornerRadius), typeof(FlipView), new PropertyMetadata((object)default(CornerRadius)));
+        public static readonly DependencyProperty CornerRadiusProperty = DependencyProperty.Register("CornerRadius", typeof(CornerRadius), typeof(FlipView), new PropertyMetadata(default(CornerRadius)));
 
         public Orientation Orientation
         {
             get
             {
-                return (Orientation)(object)GetValue(OrientationProperty);
+                return (Orientation)GetValue(OrientationProperty);
             }
             set
             {
-                SetValue(OrientationProperty, (object)value);
+                SetValue(OrientationProperty, value);
             }
         }
 
@@ -72,11 +72,11 @@ namespace Telranix.SolneVo.Controls
         /// Decides which pair of commands is enabled: Left and Right for Horizontal, Up and Down
         /// for Vertical.
         /// </summary>
-        public static readonly DependencyProperty OrientationProperty = DependencyProperty.Register("Orientation", typeof(Orientation), typeof(FlipView), new PropertyMetadata((object)Orientation.Horizontal, new PropertyChangedCallback(OnOrientationPropertyChanged)));
+        public static readonly DependencyProperty OrientationProperty = DependencyProperty.Register("Orientation", typeof(Orientation), typeof(FlipView), new PropertyMetadata(Orientation.Horizontal, new PropertyChangedCallback(OnOrientationPropertyChanged)));
 
         private static void OnOrientationPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((FlipView)(object)d).OnOrientationChanged((Orientation)(object)e.OldValue, (Orientation)(object)e.NewValue);
+            ((FlipView)d).OnOrientationChanged((Orientation)e.OldValue, (Orientation)e.NewValue);
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace Telranix.SolneVo.Controls
         static FlipView()
         {
             // Class handlers are set up once per type here, before any instance exists.
-            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(FlipView), (PropertyMetadata)new FrameworkPropertyMetadata((object)typeof(FlipView)));
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(FlipView), new FrameworkPropertyMetadata(typeof(FlipView)));
             CommandHelpers.RegisterCommandHandler(typeof(FlipView), Left, new ExecutedRoutedEventHandler(LeftExecuted), new CanExecuteRoutedEventHandler(LeftCanExecute));
             CommandHelpers.RegisterCommandHandler(typeof(FlipView), Up, new ExecutedRoutedEventHandler(UpExecuted), new CanExecuteRoutedEventHandler(UpCanExecute));
             CommandHelpers.RegisterCommandHandler(typeof(FlipView), Right, new ExecutedRoutedEventHandler(RightExecuted), new CanExecuteRoutedEventHandler(RightCanExecute));
@@ -120,12 +120,12 @@ namespace Telranix.SolneVo.Controls
         /// </summary>
         protected virtual void OnLeft()
         {
-            int num = base.SelectedIndex - 1;
-            if (num < 0)
+            int previousIndex = base.SelectedIndex - 1;
+            if (previousIndex < 0)
             {
-                num = base.Items!.Count - 1;
+                previousIndex = base.Items!.Count - 1;
             }
-            base.SelectedIndex = num;
+            base.SelectedIndex = previousIndex;
         }
 
         private static void LeftCanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -166,12 +166,12 @@ namespace Telranix.SolneVo.Controls
         /// </summary>
         protected virtual void OnUp()
         {
-            int num = base.SelectedIndex - 1;
-            if (num < 0)
+            int previousIndex = base.SelectedIndex - 1;
+            if (previousIndex < 0)
             {
-                num = base.Items!.Count - 1;
+                previousIndex = base.Items!.Count - 1;
             }
-            base.SelectedIndex = num;
+            base.SelectedIndex = previousIndex;
         }
 
         private static void UpCanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -209,12 +209,12 @@ namespace Telranix.SolneVo.Controls
         /// </summary>
         protected virtual void OnRight()
         {
-            int num = base.SelectedIndex + 1;
-            if (num >= base.Items!.Count)
+            int nextIndex = base.SelectedIndex + 1;
+            if (nextIndex >= base.Items!.Count)
             {
-                num = 0;
+                nextIndex = 0;
             }
-            base.SelectedIndex = num;
+            base.SelectedIndex = nextIndex;
         }
 
         private static void RightCanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -251,12 +251,12 @@ namespace Telranix.SolneVo.Controls
 
         protected virtual void OnDown()
         {
-            int num = base.SelectedIndex + 1;
-            if (num >= base.Items!.Count)
+            int nextIndex = base.SelectedIndex + 1;
+            if (nextIndex >= base.Items!.Count)
             {
-                num = 0;
+                nextIndex = 0;
             }
-            base.SelectedIndex = num;
+            base.SelectedIndex = nextIndex;
         }
 
         private static void DownCanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -304,7 +304,7 @@ namespace Telranix.SolneVo.Controls
             {
                 // Any GoToState failure, such as the state being missing, is ignored and does not
                 // throw.
-                VisualStateManager.GoToState((FrameworkElement)this, _pivot.ToString(), animate);
+                VisualStateManager.GoToState(this, _pivot.ToString(), animate);
             }
         }
 
@@ -319,23 +319,23 @@ namespace Telranix.SolneVo.Controls
             // changes reset to Center.
             if (e.RemovedItems.Count == 1 && e.AddedItems.Count == 1)
             {
-                int num = base.Items!.IndexOf(e.RemovedItems[0]);
-                int num2 = base.Items!.IndexOf(e.AddedItems[0]);
+                int oldIndex = base.Items!.IndexOf(e.RemovedItems[0]);
+                int newIndex = base.Items!.IndexOf(e.AddedItems[0]);
                 if (_isApplied)
                 {
                     // Entering Updating first without animation makes the later GoToState run its
                     // transition again even when the direction state is the same as before.
-                    VisualStateManager.GoToState((FrameworkElement)this, "Updating", false);
+                    VisualStateManager.GoToState(this, "Updating", false);
                 }
                 if (Orientation == Orientation.Horizontal)
                 {
                     // Moving to a higher index uses Right, a lower one Left, e.g. 2 to 3 gives
                     // Right.
-                    _pivot = ((num < num2) ? PivotPosition.Right : PivotPosition.Left);
+                    _pivot = ((oldIndex < newIndex) ? PivotPosition.Right : PivotPosition.Left);
                 }
                 else
                 {
-                    _pivot = ((num < num2) ? PivotPosition.Bottom : PivotPosition.Top);
+                    _pivot = ((oldIndex < newIndex) ? PivotPosition.Bottom : PivotPosition.Top);
                 }
                 UpdateVisualState(animate: true);
             }

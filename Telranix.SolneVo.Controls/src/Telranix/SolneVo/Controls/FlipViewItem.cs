@@ -12,7 +12,7 @@ namespace Telranix.SolneVo.Controls
     {
         static FlipViewItem()
         {
-            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(FlipViewItem), (PropertyMetadata)new FrameworkPropertyMetadata((object)typeof(FlipViewItem)));
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(FlipViewItem), new FrameworkPropertyMetadata(typeof(FlipViewItem)));
         }
     }
 }

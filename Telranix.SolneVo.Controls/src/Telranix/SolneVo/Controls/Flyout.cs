@@ -27,11 +27,11 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (Style)(object)GetValue(FlyoutPresenterStyleProperty);
+                return (Style)GetValue(FlyoutPresenterStyleProperty);
             }
             set
             {
-                SetValue(FlyoutPresenterStyleProperty, (object)value);
+                SetValue(FlyoutPresenterStyleProperty, value);
             }
         }
 
@@ -39,11 +39,11 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (UIElement)(object)GetValue(ContentProperty);
+                return (UIElement)GetValue(ContentProperty);
             }
             set
             {
-                SetValue(ContentProperty, (object)value);
+                SetValue(ContentProperty, value);
             }
         }
 
@@ -52,7 +52,7 @@ namespace Telranix.SolneVo.Controls
         /// </summary>
         static Flyout()
         {
-            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(Flyout), (PropertyMetadata)new FrameworkPropertyMetadata((object)typeof(Flyout)));
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(Flyout), new FrameworkPropertyMetadata(typeof(Flyout)));
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Telranix.SolneVo.Controls
         static FlyoutCommandBar()
         {
             // Needs a style keyed by this type in the theme, or it has no template.
-            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(FlyoutCommandBar), (PropertyMetadata)new FrameworkPropertyMetadata((object)typeof(FlyoutCommandBar)));
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(FlyoutCommandBar), new FrameworkPropertyMetadata(typeof(FlyoutCommandBar)));
         }
     }
 }

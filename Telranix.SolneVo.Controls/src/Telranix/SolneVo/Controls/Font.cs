@@ -67,17 +67,17 @@ public class Font : IComparable<Font>
         {
             // Family names are compared with the culture-sensitive string comparison, which is
             // case-aware. Null Family or Source throws.
-            int num = Family.Source.CompareTo(other.Family.Source);
-            if (num == 0)
+            int result = Family.Source.CompareTo(other.Family.Source);
+            if (result == 0)
             {
-                num = FontWeight.Compare(Weight, other.Weight);
-                if (num == 0)
+                result = FontWeight.Compare(Weight, other.Weight);
+                if (result == 0)
                 {
-                    num = FontStretch.Compare(Stretch, other.Stretch);
+                    result = FontStretch.Compare(Stretch, other.Stretch);
                 }
             }
 
-            return num;
+            return result;
         }
 
         // Null sorts before any Font.
@@ -90,18 +90,18 @@ public class Font : IComparable<Font>
         {
             // Normal weight and width are left out of the name. For example, Arial at Bold and
             // Normal width gives "Arial Bold".
-            string text = Family.Source;
+            string name = Family.Source;
             if (Weight != FontWeights.Normal)
             {
-                text += $" {Weight}";
+                name += $" {Weight}";
             }
 
             if (Stretch != FontStretches.Normal)
             {
-                text += $" {Stretch}";
+                name += $" {Stretch}";
             }
 
-            return text;
+            return name;
         }
     }
 

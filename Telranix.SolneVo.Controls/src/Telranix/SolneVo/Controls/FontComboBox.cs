@@ -65,42 +65,42 @@ namespace Telranix.SolneVo.Controls
         {
             if (m_fontFamilies == null)
             {
-                List<FontFamily> list = new List<FontFamily>();
-                FontFamily fontFamily = null;
-                FontFamily fontFamily2 = null;
+                List<FontFamily> families = new List<FontFamily>();
+                FontFamily defaultFamily = null;
+                FontFamily arial = null;
                 foreach (FontFamily systemFontFamily in Fonts.SystemFontFamilies)
                 {
                     // A family goes into the list only when IsAcceptable returns false.
                     if (!IsAcceptable(systemFontFamily))
                     {
-                        list.Add(systemFontFamily);
+                        families.Add(systemFontFamily);
                     }
 
                     // Arial and Calibri are looked up across all families, including ones left out
                     // of the list.
-                    if (fontFamily2 == null && systemFontFamily.ToString() == "Arial")
+                    if (arial == null && systemFontFamily.ToString() == "Arial")
                     {
-                        fontFamily2 = systemFontFamily;
+                        arial = systemFontFamily;
                     }
 
-                    if (fontFamily == null && systemFontFamily.ToString() == "Calibri")
+                    if (defaultFamily == null && systemFontFamily.ToString() == "Calibri")
                     {
-                        fontFamily = systemFontFamily;
+                        defaultFamily = systemFontFamily;
                     }
                 }
 
                 // Calibri is preferred as the default and Arial is the fallback. If neither is
                 // installed, DefaultFontFamily stays null.
-                if (fontFamily == null)
+                if (defaultFamily == null)
                 {
-                    fontFamily = fontFamily2;
+                    defaultFamily = arial;
                 }
 
-                list.Sort(new FontFamilyComparer());
+                families.Sort(new FontFamilyComparer());
                 // Must be set before the static constructor registers ValueProperty, which takes
                 // this value as the property default.
-                DefaultFontFamily = fontFamily;
-                m_fontFamilies = new ObservableCollection<object>(list);
+                DefaultFontFamily = defaultFamily;
+                m_fontFamilies = new ObservableCollection<object>(families);
             }
         }
 

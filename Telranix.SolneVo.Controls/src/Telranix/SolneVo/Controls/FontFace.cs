@@ -200,53 +200,53 @@ public struct FontFace : IFormattable, IComparable
 
     private static string JoinString(FontStyle fontStyle, FontWeight fontWeight, FontStretch fontStretch)
     {
-        string text = null;
-        string text2 = null;
-        string text3 = null;
+        string styleName = null;
+        string weightName = null;
+        string stretchName = null;
         // Used only when weight, stretch and style are all Normal, giving the Regular string.
         string result = StringTable.FontWeights_Regular;
         if (fontWeight != FontWeights.Normal)
         {
-            text2 = FontWeightToString(fontWeight);
+            weightName = FontWeightToString(fontWeight);
         }
 
         if (fontStretch != FontStretches.Normal)
         {
             // Stretch and style use the invariant WPF names, while weight uses the localized name.
             // For example, a condensed bold italic face prints as "Condensed <Bold> Italic".
-            text3 = ((IFormattable)fontStretch).ToString(null, CultureInfo.InvariantCulture);
+            stretchName = ((IFormattable)fontStretch).ToString(null, CultureInfo.InvariantCulture);
         }
 
         if (fontStyle != FontStyles.Normal)
         {
-            text = ((IFormattable)fontStyle).ToString(null, CultureInfo.InvariantCulture);
+            styleName = ((IFormattable)fontStyle).ToString(null, CultureInfo.InvariantCulture);
         }
 
         // The parts come out in the order stretch, weight, style, separated by single spaces.
         System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(7);
-        if (text3 != null)
+        if (stretchName != null)
         {
-            stringBuilder.Append(text3);
+            stringBuilder.Append(stretchName);
         }
 
-        if (text2 != null)
+        if (weightName != null)
         {
             if (stringBuilder.Length > 0)
             {
                 stringBuilder.Append(" ");
             }
 
-            stringBuilder.Append(text2);
+            stringBuilder.Append(weightName);
         }
 
-        if (text != null)
+        if (styleName != null)
         {
             if (stringBuilder.Length > 0)
             {
                 stringBuilder.Append(" ");
             }
 
-            stringBuilder.Append(text);
+            stringBuilder.Append(styleName);
         }
 
         if (stringBuilder.Length == 0)
@@ -265,22 +265,22 @@ public struct FontFace : IFormattable, IComparable
             return left.m_isInvalid.CompareTo(right.m_isInvalid);
         }
 
-        int num = FontStretch.Compare(left.Stretch, right.Stretch);
-        if (num == 0)
+        int result = FontStretch.Compare(left.Stretch, right.Stretch);
+        if (result == 0)
         {
-            num = FontWeight.Compare(left.Weight, right.Weight);
+            result = FontWeight.Compare(left.Weight, right.Weight);
         }
 
-        if (num == 0)
+        if (result == 0)
         {
             // Style ranks Normal as 0, Italic as 1 and any other style as 2. Constructor-built
             // faces never hold Oblique.
-            int num2 = (left.Style == FontStyles.Normal) ? 0 : ((left.Style == FontStyles.Italic) ? 1 : 2);
-            int num3 = (right.Style == FontStyles.Normal) ? 0 : ((right.Style == FontStyles.Italic) ? 1 : 2);
-            num = num2 - num3;
+            int leftStyleRank = (left.Style == FontStyles.Normal) ? 0 : ((left.Style == FontStyles.Italic) ? 1 : 2);
+            int rightStyleRank = (right.Style == FontStyles.Normal) ? 0 : ((right.Style == FontStyles.Italic) ? 1 : 2);
+            result = leftStyleRank - rightStyleRank;
         }
 
-        return num;
+        return result;
     }
 
     public static bool operator <(FontFace left, FontFace right)

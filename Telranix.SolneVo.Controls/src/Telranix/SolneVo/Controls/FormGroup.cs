@@ -121,7 +121,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (object)GetValue(TitleProperty);
+                return GetValue(TitleProperty);
             }
             set
             {
@@ -391,10 +391,10 @@ namespace Telranix.SolneVo.Controls
 
                 // An int parameter scales both sides. The grid passes -1 to get the negative
                 // offset, and items pass no parameter.
-                if (parameter is int flag)
+                if (parameter is int factor)
                 {
-                    left *= flag;
-                    right *= flag;
+                    left *= factor;
+                    right *= factor;
                 }
                 return new Thickness(left, 0, right, 0);
             }

@@ -401,7 +401,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (object)GetValue(RightHeaderProperty);
+                return GetValue(RightHeaderProperty);
             }
             set
             {
@@ -464,7 +464,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (object)GetValue(TitleProperty);
+                return GetValue(TitleProperty);
             }
             set
             {
@@ -506,7 +506,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (object)GetValue(RightTitleProperty);
+                return GetValue(RightTitleProperty);
             }
             set
             {

@@ -36,11 +36,11 @@ namespace Telranix.SolneVo.Controls
 		/// </summary>
 		private static void OnBorderInfoChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			Grid obj = (Grid)d;
-			obj.penLeft = null;
-			obj.penRight = null;
-			obj.penTop = null;
-			obj.penBottom = null;
+			Grid grid = (Grid)d;
+			grid.penLeft = null;
+			grid.penRight = null;
+			grid.penTop = null;
+			grid.penBottom = null;
 		}
 
 		public string Rows
@@ -80,13 +80,13 @@ namespace Telranix.SolneVo.Controls
 			// Each entry is parsed with the invariant culture, e.g. "Auto,2*,40" gives an Auto
 			// row, a 2-star row and a 40-pixel row. An entry the converter can't parse throws, and
 			// rows added before it stay in place.
-			foreach (string text in (string.IsNullOrEmpty(this.Rows) ? new string[]
+			foreach (string rowHeight in (string.IsNullOrEmpty(this.Rows) ? new string[]
 			{
 			} : this.Rows.Split(separator, StringSplitOptions.RemoveEmptyEntries)))
 			{
 				base.RowDefinitions.Add(new System.Windows.Controls.RowDefinition
 				{
-					Height = (GridLength)this.gridLengthConverters.ConvertFromInvariantString(text)
+					Height = (GridLength)this.gridLengthConverters.ConvertFromInvariantString(rowHeight)
 				});
 			}
 		}
@@ -122,13 +122,13 @@ namespace Telranix.SolneVo.Controls
 			{
 				','
 			};
-			foreach (string text in (string.IsNullOrEmpty(this.Columns) ? new string[]
+			foreach (string columnWidth in (string.IsNullOrEmpty(this.Columns) ? new string[]
 			{
 			} : this.Columns.Split(separator, StringSplitOptions.RemoveEmptyEntries)))
 			{
 				base.ColumnDefinitions.Add(new System.Windows.Controls.ColumnDefinition
 				{
-					Width = (GridLength)this.gridLengthConverters.ConvertFromInvariantString(text)
+					Width = (GridLength)this.gridLengthConverters.ConvertFromInvariantString(columnWidth)
 				});
 			}
 		}
@@ -278,54 +278,51 @@ namespace Telranix.SolneVo.Controls
 		protected override Size MeasureOverride(Size constraint)
 		{
 			Thickness thickness = this.BorderThickness;
-			bool flag = base.UseLayoutRounding && !Border.DoNotApplyLayoutRoundingToMarginsAndBorderThickness;
-			if (flag)
+			if (base.UseLayoutRounding && !Border.DoNotApplyLayoutRoundingToMarginsAndBorderThickness)
 			{
 				DpiScale dpiScale = VisualExtensions.GetDpi(this);
 				thickness = new Thickness(Border.RoundBorderLayout(thickness.Left, dpiScale.DpiScaleX), Border.RoundBorderLayout(thickness.Top, dpiScale.DpiScaleY), Border.RoundBorderLayout(thickness.Right, dpiScale.DpiScaleX), Border.RoundBorderLayout(thickness.Bottom, dpiScale.DpiScaleY));
 			}
-			Size size = Grid.ThicknessToSize(thickness);
-			Size size2 = Grid.ThicknessToSize(this.Padding);
-			Size size3 = new Size(size.Width + size2.Width, size.Height + size2.Height);
-			Size size4 = new Size(Math.Max(0.0, constraint.Width - size3.Width), Math.Max(0.0, constraint.Height - size3.Height));
-			Size result = base.MeasureOverride(size4);
-			result.Width += size3.Width;
-			result.Height += size3.Height;
+			Size borderSize = Grid.ThicknessToSize(thickness);
+			Size paddingSize = Grid.ThicknessToSize(this.Padding);
+			Size insetSize = new Size(borderSize.Width + paddingSize.Width, borderSize.Height + paddingSize.Height);
+			Size childConstraint = new Size(Math.Max(0.0, constraint.Width - insetSize.Width), Math.Max(0.0, constraint.Height - insetSize.Height));
+			Size result = base.MeasureOverride(childConstraint);
+			result.Width += insetSize.Width;
+			result.Height += insetSize.Height;
 			return result;
 		}
 
 		protected override Size ArrangeOverride(Size arrangeSize)
 		{
 			Thickness thickness = this.BorderThickness;
-			bool flag = base.UseLayoutRounding && !Border.DoNotApplyLayoutRoundingToMarginsAndBorderThickness;
-			if (flag)
+			if (base.UseLayoutRounding && !Border.DoNotApplyLayoutRoundingToMarginsAndBorderThickness)
 			{
 				DpiScale dpiScale = VisualExtensions.GetDpi(this);
 				thickness = new Thickness(Border.RoundBorderLayout(thickness.Left, dpiScale.DpiScaleX), Border.RoundBorderLayout(thickness.Top, dpiScale.DpiScaleY), Border.RoundBorderLayout(thickness.Right, dpiScale.DpiScaleX), Border.RoundBorderLayout(thickness.Bottom, dpiScale.DpiScaleY));
 			}
-			// Three nested rects: rectangle is the full bounds, rect is inside the border, and
-			// rect2 is inside border and padding, where content goes.
-			Rect rectangle = new Rect(arrangeSize);
-			Rect rect = Grid.DeflateRect(rectangle, thickness);
-			Rect rect2 = Grid.DeflateRect(rect, this.Padding);
+			// Three nested rects: outerRect is the full bounds, boundRect is inside the border, and
+			// contentRect is inside border and padding, where content goes.
+			Rect outerRect = new Rect(arrangeSize);
+			Rect boundRect = Grid.DeflateRect(outerRect, thickness);
+			Rect contentRect = Grid.DeflateRect(boundRect, this.Padding);
 			CornerRadius cornerRadius = this.CornerRadius;
 			Brush borderBrush = this.BorderBrush;
 			// Decides whether OnRender draws from cached geometry. A non-uniform radius always
 			// needs it. With a uniform radius and a brush, it is needed for any non-solid brush,
 			// for a translucent solid brush on uneven sides, and for a nonzero radius on uneven
 			// sides. With no brush and a uniform radius it is not needed.
-			bool flag2 = Grid.IsUniformCornerRadius(cornerRadius);
-			this.useComplexRenderCodePath = !flag2;
+			this.useComplexRenderCodePath = !Grid.IsUniformCornerRadius(cornerRadius);
 			if (!this.useComplexRenderCodePath && borderBrush != null)
 			{
-				bool flag3 = ThicknessExtensions.IsUniform(thickness);
+				bool isUniformThickness = ThicknessExtensions.IsUniform(thickness);
 				SolidColorBrush solidColorBrush = borderBrush as SolidColorBrush;
 				if (solidColorBrush != null)
 				{
 					Color color = solidColorBrush.Color;
-					if (color.A >= byte.MaxValue || flag3)
+					if (color.A >= byte.MaxValue || isUniformThickness)
 					{
-						this.useComplexRenderCodePath = !DoubleUtil.IsZero(cornerRadius.TopLeft) && !flag3;
+						this.useComplexRenderCodePath = !DoubleUtil.IsZero(cornerRadius.TopLeft) && !isUniformThickness;
 					}
 					else
 					{
@@ -342,40 +339,39 @@ namespace Telranix.SolneVo.Controls
 				// roundedBackgroundRect is the area inside the border. It stays null when that
 				// area has zero width or height, and OnRender then skips the fill.
 				Border.InnerCornerRadius borderRectRadius = new Border.InnerCornerRadius(cornerRadius, thickness, false);
-				StreamGeometry streamGeometry = null;
-				if (!DoubleUtil.IsZero(rect.Width) && !DoubleUtil.IsZero(rect.Height))
+				StreamGeometry backgroundGeometry = null;
+				if (!DoubleUtil.IsZero(boundRect.Width) && !DoubleUtil.IsZero(boundRect.Height))
 				{
-					streamGeometry = new StreamGeometry();
-					using (StreamGeometryContext streamGeometryContext = streamGeometry.Open())
+					backgroundGeometry = new StreamGeometry();
+					using (StreamGeometryContext backgroundGeometryContext = backgroundGeometry.Open())
 					{
-						Border.GenerateGeometry(streamGeometryContext, rect, borderRectRadius);
+						Border.GenerateGeometry(backgroundGeometryContext, boundRect, borderRectRadius);
 					}
-					streamGeometry.Freeze();
-					this.roundedBackgroundRect = streamGeometry;
+					backgroundGeometry.Freeze();
+					this.roundedBackgroundRect = backgroundGeometry;
 				}
 				else
 				{
 					this.roundedBackgroundRect = null;
 				}
-				if (!DoubleUtil.IsZero(rectangle.Width) && !DoubleUtil.IsZero(rectangle.Height))
+				if (!DoubleUtil.IsZero(outerRect.Width) && !DoubleUtil.IsZero(outerRect.Height))
 				{
 					// roundedClipBorder holds the outer outline, plus the inner outline when one
 					// exists. StreamGeometry fills with the even-odd rule, so filling both gives
 					// the border ring alone. The geometries are frozen because they are only read
 					// from then on.
 					Border.InnerCornerRadius borderRectRadius2 = new Border.InnerCornerRadius(cornerRadius, thickness, true);
-					StreamGeometry streamGeometry2 = new StreamGeometry();
-					using (StreamGeometryContext streamGeometryContext2 = streamGeometry2.Open())
+					StreamGeometry borderGeometry = new StreamGeometry();
+					using (StreamGeometryContext borderGeometryContext = borderGeometry.Open())
 					{
-						Border.GenerateGeometry(streamGeometryContext2, rectangle, borderRectRadius2);
-						bool flag4 = streamGeometry != null;
-						if (flag4)
+						Border.GenerateGeometry(borderGeometryContext, outerRect, borderRectRadius2);
+						if (backgroundGeometry != null)
 						{
-							Border.GenerateGeometry(streamGeometryContext2, rect, borderRectRadius);
+							Border.GenerateGeometry(borderGeometryContext, boundRect, borderRectRadius);
 						}
 					}
-					streamGeometry2.Freeze();
-					this.roundedClipBorder = streamGeometry2;
+					borderGeometry.Freeze();
+					this.roundedClipBorder = borderGeometry;
 				}
 				else
 				{
@@ -387,76 +383,74 @@ namespace Telranix.SolneVo.Controls
 				this.roundedBackgroundRect = null;
 				this.roundedClipBorder = null;
 			}
-			Border.UpdateClipToBorder(this, this.ClipTo, thickness, rectangle, rect, cornerRadius);
+			Border.UpdateClipToBorder(this, this.ClipTo, thickness, outerRect, boundRect, cornerRadius);
 			try
 			{
-				// This block repeats the base grid's arrange pass but places cells inside rect2,
+				// This block repeats the base grid's arrange pass but places cells inside contentRect,
 				// so children keep clear of the border and padding. The finally block always
 				// clears ArrangeOverrideInProgress, even if an arrange throws.
 				ReflectionHelper.SetPropertyValue(base.GetType(), this, "ArrangeOverrideInProgress", true);
 				// With no cell data, as when there are no definitions, every child gets the whole
 				// padded rect, as the loop after this block does.
-				bool flag5 = ReflectionHelper.GetBaseFieldValue(this, "_data") != null;
-				if (flag5)
+				if (ReflectionHelper.GetBaseFieldValue(this, "_data") != null)
 				{
-					Array array = ReflectionHelper.GetBasePropertyValue(this, "DefinitionsU") as Array;
-					Array array2 = ReflectionHelper.GetBasePropertyValue(this, "DefinitionsV") as Array;
+					Array columnDefinitions = ReflectionHelper.GetBasePropertyValue(this, "DefinitionsU") as Array;
+					Array rowDefinitions = ReflectionHelper.GetBasePropertyValue(this, "DefinitionsV") as Array;
 					ReflectionHelper.InvokeBaseMethod(this, "SetFinalSize", new object[]
 					{
-						array,
-						rect2.Width,
+						columnDefinitions,
+						contentRect.Width,
 						true
 					});
 					ReflectionHelper.InvokeBaseMethod(this, "SetFinalSize", new object[]
 					{
-						array2,
-						rect2.Height,
+						rowDefinitions,
+						contentRect.Height,
 						false
 					});
-					Array array3 = ReflectionHelper.GetBasePropertyValue(this, "PrivateCells") as Array;
+					Array cells = ReflectionHelper.GetBasePropertyValue(this, "PrivateCells") as Array;
 					UIElementCollection internalChildren = base.InternalChildren;
 					int i = 0;
 					// Cells are matched to children by index.
-					while (i < array3.Length)
+					while (i < cells.Length)
 					{
-						UIElement uielement = internalChildren[i];
-						bool flag6 = uielement != null;
-						if (flag6)
+						UIElement child = internalChildren[i];
+						if (child != null)
 						{
-							Grid.CellSpan cell = ReflectionHelper.ToStructure<Grid.CellSpan>(array3.GetValue(i));
+							Grid.CellSpan cell = ReflectionHelper.ToStructure<Grid.CellSpan>(cells.GetValue(i));
 							int columnIndex = cell.ColumnIndex;
 							int rowIndex = cell.RowIndex;
 							int columnSpan = cell.ColumnSpan;
 							int rowSpan = cell.RowSpan;
-							ColumnDefinition columnDefinition = array.GetValue(columnIndex) as ColumnDefinition;
-							RowDefinition rowDefinition = array2.GetValue(rowIndex) as RowDefinition;
-							double value = ReflectionHelper.GetBasePropertyValueAs<double>(columnDefinition, "FinalOffset");
-							double value2 = ReflectionHelper.GetBasePropertyValueAs<double>(rowDefinition, "FinalOffset");
-							double num = ReflectionHelper.InvokeBaseMethodAs<double>(this, "GetFinalSizeForRange", new object[]
+							ColumnDefinition columnDefinition = columnDefinitions.GetValue(columnIndex) as ColumnDefinition;
+							RowDefinition rowDefinition = rowDefinitions.GetValue(rowIndex) as RowDefinition;
+							double columnOffset = ReflectionHelper.GetBasePropertyValueAs<double>(columnDefinition, "FinalOffset");
+							double rowOffset = ReflectionHelper.GetBasePropertyValueAs<double>(rowDefinition, "FinalOffset");
+							double cellWidth = ReflectionHelper.InvokeBaseMethodAs<double>(this, "GetFinalSizeForRange", new object[]
 							{
-								array,
+								columnDefinitions,
 								columnIndex,
 								columnSpan
 							});
-							double num2 = ReflectionHelper.InvokeBaseMethodAs<double>(this, "GetFinalSizeForRange", new object[]
+							double cellHeight = ReflectionHelper.InvokeBaseMethodAs<double>(this, "GetFinalSizeForRange", new object[]
 							{
-								array2,
+								rowDefinitions,
 								rowIndex,
 								rowSpan
 							});
 							// The first column and row start at zero. Others use the offset the
-							// base grid computed, shifted by rect2's origin so cells start past
+							// base grid computed, shifted by contentRect's origin so cells start past
 							// the border and padding.
-							Rect rect3 = new Rect((columnIndex == 0) ? 0.0 : value, (rowIndex == 0) ? 0.0 : value2, num, num2);
-							rect3.Offset(rect2.X, rect2.Y);
-							uielement.Arrange(rect3);
+							Rect cellRect = new Rect((columnIndex == 0) ? 0.0 : columnOffset, (rowIndex == 0) ? 0.0 : rowOffset, cellWidth, cellHeight);
+							cellRect.Offset(contentRect.X, contentRect.Y);
+							child.Arrange(cellRect);
 						}
 						i++;
 					}
-					object obj = ReflectionHelper.InvokeBaseMethod(this, "EnsureGridLinesRenderer", null);
-					if (obj != null)
+					object gridLinesRenderer = ReflectionHelper.InvokeBaseMethod(this, "EnsureGridLinesRenderer", null);
+					if (gridLinesRenderer != null)
 					{
-						ReflectionHelper.InvokeMethod(obj, "UpdateRenderBounds", new object[]
+						ReflectionHelper.InvokeMethod(gridLinesRenderer, "UpdateRenderBounds", new object[]
 						{
 							arrangeSize
 						});
@@ -467,10 +461,10 @@ namespace Telranix.SolneVo.Controls
 				int count = children.Count;
 				for (int j = 0; j < count; j++)
 				{
-					UIElement uielement2 = children[j];
-					if (uielement2 != null)
+					UIElement child = children[j];
+					if (child != null)
 					{
-						uielement2.Arrange(rect2);
+						child.Arrange(contentRect);
 					}
 				}
 				return arrangeSize;
@@ -488,63 +482,58 @@ namespace Telranix.SolneVo.Controls
 			DpiScale dpi = VisualExtensions.GetDpi(this);
 			Thickness borderThickness;
 			CornerRadius cornerRadius;
-			double value;
-			bool flag;
+			double cornerRadiusTopLeft;
+			bool hasRoundedCorners;
 			Brush background;
-			Brush value2;
+			Brush strokeBrush;
 			// Geometry path. With InnerBorderEdge the ring and the inner fill do not overlap. With
 			// OuterBorderEdge the background fills the outer shape only, by removing the second
 			// (inner) figure, and the ring is then drawn on top of it.
 			if (this.useComplexRenderCodePath)
 			{
-				StreamGeometry streamGeometry = this.roundedClipBorder;
+				StreamGeometry borderGeometry = this.roundedClipBorder;
 				if (this.BackgroundSizing == BackgroundSizing.InnerBorderEdge)
 				{
-					if (streamGeometry != null)
+					if (borderGeometry != null)
 					{
 						Brush borderBrush = this.BorderBrush;
-						Brush brush = borderBrush;
-						if (brush != null)
+						if (borderBrush != null)
 						{
-							dc.DrawGeometry(brush, null, streamGeometry);
+							dc.DrawGeometry(borderBrush, null, borderGeometry);
 						}
 					}
-					StreamGeometry streamGeometry2 = this.roundedBackgroundRect;
-					if (streamGeometry2 != null)
+					StreamGeometry backgroundGeometry = this.roundedBackgroundRect;
+					if (backgroundGeometry != null)
 					{
 						background = base.Background;
-						Brush brush2 = background;
-						if (brush2 != null)
+						if (background != null)
 						{
-							dc.DrawGeometry(brush2, null, streamGeometry2);
+							dc.DrawGeometry(background, null, backgroundGeometry);
 						}
 					}
 				}
 				else
 				{
-					if (streamGeometry != null)
+					if (borderGeometry != null)
 					{
 						background = base.Background;
-						Brush brush3 = background;
-						if (brush3 != null)
+						if (background != null)
 						{
 							PathGeometry pathGeometry = new PathGeometry();
-							pathGeometry.AddGeometry(streamGeometry);
-							bool flag2 = pathGeometry.Figures.Count > 1;
-							if (flag2)
+							pathGeometry.AddGeometry(borderGeometry);
+							if (pathGeometry.Figures.Count > 1)
 							{
 								pathGeometry.Figures.RemoveAt(1);
 							}
-							dc.DrawGeometry(brush3, null, pathGeometry);
+							dc.DrawGeometry(background, null, pathGeometry);
 						}
 					}
-					if (streamGeometry != null)
+					if (borderGeometry != null)
 					{
 						Brush borderBrush = this.BorderBrush;
-						Brush brush4 = borderBrush;
-						if (brush4 != null)
+						if (borderBrush != null)
 						{
-							dc.DrawGeometry(brush4, null, streamGeometry);
+							dc.DrawGeometry(borderBrush, null, borderGeometry);
 						}
 					}
 				}
@@ -552,23 +541,20 @@ namespace Telranix.SolneVo.Controls
 			}
 			borderThickness = this.BorderThickness;
 			cornerRadius = this.CornerRadius;
-			value = cornerRadius.TopLeft;
-			flag = !DoubleUtil.IsZero(value);
+			cornerRadiusTopLeft = cornerRadius.TopLeft;
+			hasRoundedCorners = !DoubleUtil.IsZero(cornerRadiusTopLeft);
 			background = base.Background;
 			// OuterBorderEdge: the background lies under the border across the whole RenderSize,
 			// so it is drawn before the border.
 			if (this.BackgroundSizing == BackgroundSizing.OuterBorderEdge)
 			{
-				bool flag3 = background != null;
-				if (flag3)
+				if (background != null)
 				{
-					bool flag4 = base.RenderSize.Width > 0.0;
-					if (flag4)
+					if (base.RenderSize.Width > 0.0)
 					{
-						bool flag5 = base.RenderSize.Height > 0.0;
-						if (flag5)
+						if (base.RenderSize.Height > 0.0)
 						{
-							if (flag)
+							if (hasRoundedCorners)
 							{
 								Border.InnerCornerRadius innerBorderRadius = new Border.InnerCornerRadius(cornerRadius, borderThickness, true);
 								double topLeft = innerBorderRadius.TopLeft;
@@ -584,17 +570,14 @@ namespace Telranix.SolneVo.Controls
 			}
 			if (!ThicknessExtensions.IsZero(borderThickness))
 			{
-				bool flag6 = (value2 = this.BorderBrush) != null;
-				if (flag6)
+				if ((strokeBrush = this.BorderBrush) != null)
 				{
 					Pen pen = this.penLeft;
-					bool flag7 = pen == null;
-					if (flag7)
+					if (pen == null)
 					{
 						pen = new Pen();
-						pen.Brush = value2;
-						bool flag8 = useLayoutRounding;
-						if (flag8)
+						pen.Brush = strokeBrush;
+						if (useLayoutRounding)
 						{
 							pen.Thickness = Border.RoundBorderLayout(borderThickness.Left, dpi.DpiScaleX);
 						}
@@ -602,8 +585,7 @@ namespace Telranix.SolneVo.Controls
 						{
 							pen.Thickness = borderThickness.Left;
 						}
-						bool isFrozen = value2.IsFrozen;
-						if (isFrozen)
+						if (strokeBrush.IsFrozen)
 						{
 							pen.Freeze();
 						}
@@ -611,15 +593,13 @@ namespace Telranix.SolneVo.Controls
 					}
 					// A stroke is centred on its path, so the outline is inset by half the pen
 					// width. Thickness 2 on a 100x40 element gives the rect (1,1)-(99,39).
-					bool flag9 = ThicknessExtensions.IsUniform(borderThickness);
-					if (flag9)
+					if (ThicknessExtensions.IsUniform(borderThickness))
 					{
-						double num = pen.Thickness * 0.5;
-						Rect rectangle = new Rect(new Point(num, num), new Point(base.RenderSize.Width - num, base.RenderSize.Height - num));
-						bool flag10 = flag;
-						if (flag10)
+						double halfPenWidth = pen.Thickness * 0.5;
+						Rect rectangle = new Rect(new Point(halfPenWidth, halfPenWidth), new Point(base.RenderSize.Width - halfPenWidth, base.RenderSize.Height - halfPenWidth));
+						if (hasRoundedCorners)
 						{
-							dc.DrawRoundedRectangle(null, pen, rectangle, value, value);
+							dc.DrawRoundedRectangle(null, pen, rectangle, cornerRadiusTopLeft, cornerRadiusTopLeft);
 						}
 						else
 						{
@@ -628,23 +608,19 @@ namespace Telranix.SolneVo.Controls
 					}
 					else
 					{
-						bool flag11 = DoubleUtil.GreaterThan(borderThickness.Left, 0.0);
-						if (flag11)
+						if (DoubleUtil.GreaterThan(borderThickness.Left, 0.0))
 						{
-							double num2 = pen.Thickness * 0.5;
-							dc.DrawLine(pen, new Point(num2, 0.0), new Point(num2, base.RenderSize.Height));
+							double halfPenWidth = pen.Thickness * 0.5;
+							dc.DrawLine(pen, new Point(halfPenWidth, 0.0), new Point(halfPenWidth, base.RenderSize.Height));
 						}
-						bool flag12 = DoubleUtil.GreaterThan(borderThickness.Right, 0.0);
-						if (flag12)
+						if (DoubleUtil.GreaterThan(borderThickness.Right, 0.0))
 						{
 							pen = this.penRight;
-							bool flag13 = pen == null;
-							if (flag13)
+							if (pen == null)
 							{
 								pen = new Pen();
-								pen.Brush = value2;
-								bool flag14 = useLayoutRounding;
-								if (flag14)
+								pen.Brush = strokeBrush;
+								if (useLayoutRounding)
 								{
 									pen.Thickness = Border.RoundBorderLayout(borderThickness.Right, dpi.DpiScaleX);
 								}
@@ -652,27 +628,23 @@ namespace Telranix.SolneVo.Controls
 								{
 									pen.Thickness = borderThickness.Right;
 								}
-								bool isFrozen2 = value2.IsFrozen;
-								if (isFrozen2)
+								if (strokeBrush.IsFrozen)
 								{
 									pen.Freeze();
 								}
 								this.penRight = pen;
 							}
-							double num3 = pen.Thickness * 0.5;
-							dc.DrawLine(pen, new Point(base.RenderSize.Width - num3, 0.0), new Point(base.RenderSize.Width - num3, base.RenderSize.Height));
+							double halfPenWidth = pen.Thickness * 0.5;
+							dc.DrawLine(pen, new Point(base.RenderSize.Width - halfPenWidth, 0.0), new Point(base.RenderSize.Width - halfPenWidth, base.RenderSize.Height));
 						}
-						bool flag15 = DoubleUtil.GreaterThan(borderThickness.Top, 0.0);
-						if (flag15)
+						if (DoubleUtil.GreaterThan(borderThickness.Top, 0.0))
 						{
 							pen = this.penTop;
-							bool flag16 = pen == null;
-							if (flag16)
+							if (pen == null)
 							{
 								pen = new Pen();
-								pen.Brush = value2;
-								bool flag17 = useLayoutRounding;
-								if (flag17)
+								pen.Brush = strokeBrush;
+								if (useLayoutRounding)
 								{
 									pen.Thickness = Border.RoundBorderLayout(borderThickness.Top, dpi.DpiScaleY);
 								}
@@ -680,27 +652,23 @@ namespace Telranix.SolneVo.Controls
 								{
 									pen.Thickness = borderThickness.Top;
 								}
-								bool isFrozen3 = value2.IsFrozen;
-								if (isFrozen3)
+								if (strokeBrush.IsFrozen)
 								{
 									pen.Freeze();
 								}
 								this.penTop = pen;
 							}
-							double num4 = pen.Thickness * 0.5;
-							dc.DrawLine(pen, new Point(0.0, num4), new Point(base.RenderSize.Width, num4));
+							double halfPenWidth = pen.Thickness * 0.5;
+							dc.DrawLine(pen, new Point(0.0, halfPenWidth), new Point(base.RenderSize.Width, halfPenWidth));
 						}
-						bool flag18 = DoubleUtil.GreaterThan(borderThickness.Bottom, 0.0);
-						if (flag18)
+						if (DoubleUtil.GreaterThan(borderThickness.Bottom, 0.0))
 						{
 							pen = this.penBottom;
-							bool flag19 = pen == null;
-							if (flag19)
+							if (pen == null)
 							{
 								pen = new Pen();
-								pen.Brush = value2;
-								bool flag20 = useLayoutRounding;
-								if (flag20)
+								pen.Brush = strokeBrush;
+								if (useLayoutRounding)
 								{
 									pen.Thickness = Border.RoundBorderLayout(borderThickness.Bottom, dpi.DpiScaleY);
 								}
@@ -708,15 +676,14 @@ namespace Telranix.SolneVo.Controls
 								{
 									pen.Thickness = borderThickness.Bottom;
 								}
-								bool isFrozen4 = value2.IsFrozen;
-								if (isFrozen4)
+								if (strokeBrush.IsFrozen)
 								{
 									pen.Freeze();
 								}
 								this.penBottom = pen;
 							}
-							double num5 = pen.Thickness * 0.5;
-							dc.DrawLine(pen, new Point(0.0, base.RenderSize.Height - num5), new Point(base.RenderSize.Width, base.RenderSize.Height - num5));
+							double halfPenWidth = pen.Thickness * 0.5;
+							dc.DrawLine(pen, new Point(0.0, base.RenderSize.Height - halfPenWidth), new Point(base.RenderSize.Width, base.RenderSize.Height - halfPenWidth));
 						}
 					}
 				}
@@ -724,47 +691,42 @@ namespace Telranix.SolneVo.Controls
 			// InnerBorderEdge: the background covers only the area inside the border. With
 			// rounding on, the far corner is computed one of two ways depending on the Border
 			// flag, to match how the border itself was rounded.
-			bool flag21 = this.BackgroundSizing == BackgroundSizing.InnerBorderEdge;
-			if (flag21)
+			if (this.BackgroundSizing == BackgroundSizing.InnerBorderEdge)
 			{
-				bool flag22 = background == null;
-				if (!flag22)
+				if (background != null)
 				{
-					Point point;
-					Point point2;
+					Point innerTopLeft;
+					Point innerBottomRight;
 					if (!useLayoutRounding)
 					{
-						point = new Point(borderThickness.Left, borderThickness.Top);
-						point2 = new Point(base.RenderSize.Width - borderThickness.Right, base.RenderSize.Height - borderThickness.Bottom);
+						innerTopLeft = new Point(borderThickness.Left, borderThickness.Top);
+						innerBottomRight = new Point(base.RenderSize.Width - borderThickness.Right, base.RenderSize.Height - borderThickness.Bottom);
 					}
 					else
 					{
-						point = new Point(Border.RoundBorderLayout(borderThickness.Left, dpi.DpiScaleX), Border.RoundBorderLayout(borderThickness.Top, dpi.DpiScaleY));
-						bool doNotApplyLayoutRoundingToMarginsAndBorderThickness = Border.DoNotApplyLayoutRoundingToMarginsAndBorderThickness;
-						if (doNotApplyLayoutRoundingToMarginsAndBorderThickness)
+						innerTopLeft = new Point(Border.RoundBorderLayout(borderThickness.Left, dpi.DpiScaleX), Border.RoundBorderLayout(borderThickness.Top, dpi.DpiScaleY));
+						if (Border.DoNotApplyLayoutRoundingToMarginsAndBorderThickness)
 						{
-							point2 = new Point(Border.RoundBorderLayout(base.RenderSize.Width - borderThickness.Right, dpi.DpiScaleX), Border.RoundBorderLayout(base.RenderSize.Height - borderThickness.Bottom, dpi.DpiScaleY));
+							innerBottomRight = new Point(Border.RoundBorderLayout(base.RenderSize.Width - borderThickness.Right, dpi.DpiScaleX), Border.RoundBorderLayout(base.RenderSize.Height - borderThickness.Bottom, dpi.DpiScaleY));
 						}
 						else
 						{
-							point2 = new Point(base.RenderSize.Width - Border.RoundBorderLayout(borderThickness.Right, dpi.DpiScaleX), base.RenderSize.Height - Border.RoundBorderLayout(borderThickness.Bottom, dpi.DpiScaleY));
+							innerBottomRight = new Point(base.RenderSize.Width - Border.RoundBorderLayout(borderThickness.Right, dpi.DpiScaleX), base.RenderSize.Height - Border.RoundBorderLayout(borderThickness.Bottom, dpi.DpiScaleY));
 						}
 					}
 					// Skipped when the borders meet or cross, e.g. sides of 60 and 60 on a
 					// 100-wide element.
-					bool flag23 = point2.X > point.X && point2.Y > point.Y;
-					if (flag23)
+					if (innerBottomRight.X > innerTopLeft.X && innerBottomRight.Y > innerTopLeft.Y)
 					{
-						bool flag24 = flag;
-						if (flag24)
+						if (hasRoundedCorners)
 						{
 							Border.InnerCornerRadius outerBorderRadius = new Border.InnerCornerRadius(cornerRadius, borderThickness, false);
 							double topLeft2 = outerBorderRadius.TopLeft;
-							dc.DrawRoundedRectangle(background, null, new Rect(point, point2), topLeft2, topLeft2);
+							dc.DrawRoundedRectangle(background, null, new Rect(innerTopLeft, innerBottomRight), topLeft2, topLeft2);
 						}
 						else
 						{
-							dc.DrawRectangle(background, null, new Rect(point, point2));
+							dc.DrawRectangle(background, null, new Rect(innerTopLeft, innerBottomRight));
 						}
 					}
 				}

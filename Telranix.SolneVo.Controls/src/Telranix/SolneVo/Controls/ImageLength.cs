@@ -6,7 +6,7 @@ using System.Windows;
 namespace Telranix.SolneVo.Controls
 {
     /// <summary>
-    /// Specification for specific lengths, like ImageLengthType, value, and Issue #310
+    /// Specification for specific lengths, like ImageLengthType and value.
     /// The struct specifies a "length", a dimension of an image, a desired length, etc.
     // There are several ways to represent length, and some people do specify scales instead of sizes.
     // So we need a simple flexible way to specify those.

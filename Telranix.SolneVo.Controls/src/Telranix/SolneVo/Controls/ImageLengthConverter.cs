@@ -156,8 +156,8 @@ namespace Telranix.SolneVo.Controls
                 return new ImageLength(ImageLengthType.Dimensions, width, height, enlarge);
             }
             // Plain numbers such as "1200" are treated as the long edge.
-            var value2 = Convert.ToDouble(str, cultureInfo);
-            return new ImageLength(ImageLengthType.LongEdge, value2, enlarge);
+            var longEdge = Convert.ToDouble(str, cultureInfo);
+            return new ImageLength(ImageLengthType.LongEdge, longEdge, enlarge);
         }
 
     }

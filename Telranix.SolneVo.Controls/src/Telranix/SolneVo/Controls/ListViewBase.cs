@@ -284,13 +284,11 @@ public partial class ListViewBase : ListBox, ISemanticZoomInformation
                 // original relative order.
                 var tempInfos = SelectedItems.Cast<object>().ToList();
 
-                // This local hides the newItemInfo field, so within this method the cached
-                // MethodInfo is reachable only through the NewItemInfo helper.
-                var newItemInfo = NewItemInfo(newValue, null, -1);
+                var promotedItemInfo = NewItemInfo(newValue, null, -1);
                 // Example: A, B and C are selected and A is SelectedItem; setting MostSelectedItem
                 // to C selects C alone, then A and B are added back in that order, so C becomes
                 // primary and A and B stay selected.
-                SelectJustThisItem(newItemInfo, true);
+                SelectJustThisItem(promotedItemInfo, true);
                 Begin();
                 CleanupDeferSelection();
                 try
@@ -299,7 +297,7 @@ public partial class ListViewBase : ListBox, ISemanticZoomInformation
                     {
                         var itemInfo = NewItemInfo(item, null, -1);
                         // The promoted item is skipped so it is not selected a second time.
-                        if (!object.Equals(newItemInfo, itemInfo))
+                        if (!object.Equals(promotedItemInfo, itemInfo))
                         {
                             Select(itemInfo, true);
                         }
@@ -379,7 +377,7 @@ public partial class ListViewBase : ListBox, ISemanticZoomInformation
         {
             var tempInfos = SelectedItems.Cast<object>().ToList();
 
-            var item2 = ItemInfoFromContainer(i);
+            var clickedItemInfo = ItemInfoFromContainer(i);
             // The click handler is found by name on the runtime type and invoked only when
             // present; if the lookup finds nothing, the click changes no selection.
             GetType().GetMethod("NotifyListItemClicked", BindingFlags.NonPublic | BindingFlags.Instance)?.Invoke(this, new object[] { i, button });
@@ -389,12 +387,10 @@ public partial class ListViewBase : ListBox, ISemanticZoomInformation
             {
                 foreach (var info in tempInfos)
                 {
-                    // this. is required here because the local variable is named like the method
-                    // and hides it inside this statement.
-                    var NewItemInfo = this.NewItemInfo(info, null, -1);
-                    if (!object.Equals(item2, NewItemInfo))
+                    var itemInfo = NewItemInfo(info, null, -1);
+                    if (!object.Equals(clickedItemInfo, itemInfo))
                     {
-                        Select(NewItemInfo, true);
+                        Select(itemInfo, true);
                     }
                 }
             }

@@ -130,20 +130,20 @@ namespace Telranix.SolneVo.Controls
 			{
 				return;
 			}
-			string text = null;
+			string clipboardText = null;
 			try
 			{
-				text = Clipboard.GetText(TextDataFormat.Text);
+				clipboardText = Clipboard.GetText(TextDataFormat.Text);
 			}
 			catch (Exception)
 			{
 			}
-			if (!string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(clipboardText))
 			{
-				text = text.Trim();
+				clipboardText = clipboardText.Trim();
 				// Only text the mask accepts in full enables Paste; a failed clipboard read counts
 				// as empty.
-				if (maskedTextBox.MaskProvider.VerifyString(text, out var _, out var testHint) && testHint == MaskedTextResultHint.Success)
+				if (maskedTextBox.MaskProvider.VerifyString(clipboardText, out var _, out var testHint) && testHint == MaskedTextResultHint.Success)
 				{
 					e.CanExecute = true;
 					e.Handled = true;
@@ -163,22 +163,22 @@ namespace Telranix.SolneVo.Controls
 
 		private static void OnExecutedPaste(object s, RoutedEventArgs e)
 		{
-			string text = Clipboard.GetText(TextDataFormat.Text);
+			string clipboardText = Clipboard.GetText(TextDataFormat.Text);
 			MaskedTextBox maskedTextBox = (MaskedTextBox)s;
-			if (string.IsNullOrEmpty(text))
+			if (string.IsNullOrEmpty(clipboardText))
 			{
 				e.Handled = true;
 				return;
 			}
-			text = text.Trim();
+			clipboardText = clipboardText.Trim();
 			MaskedTextProvider maskProvider = maskedTextBox.MaskProvider;
-			if (!maskProvider.VerifyString(text, out var _, out var testHint) || testHint != MaskedTextResultHint.Success)
+			if (!maskProvider.VerifyString(clipboardText, out var _, out var testHint) || testHint != MaskedTextResultHint.Success)
 			{
 				e.Handled = true;
 				return;
 			}
 			// Pasted text always replaces from position 0, not from the caret.
-			maskProvider.Replace(text, 0);
+			maskProvider.Replace(clipboardText, 0);
 			maskedTextBox.Text = maskProvider.ToDisplayString();
 			e.Handled = true;
 		}
@@ -195,31 +195,31 @@ namespace Telranix.SolneVo.Controls
 				base.OnPreviewTextInput(e);
 				return;
 			}
-			int num = base.SelectionStart;
+			int caretIndex = base.SelectionStart;
 			MaskedTextProvider maskProvider = MaskProvider;
 			// At or past the end of the text nothing is inserted, so the provider is written back
 			// unchanged.
-			if (num < base.Text.Length)
+			if (caretIndex < base.Text.Length)
 			{
-				num = GetNextCharacterPosition(num);
+				caretIndex = GetNextCharacterPosition(caretIndex);
 				// With Insert toggled on, input overwrites the slot; otherwise it shifts the
 				// following characters right, and fails if that would push one out of the mask.
 				if (Keyboard.IsKeyToggled(Key.Insert))
 				{
-					if (maskProvider.Replace(e.Text, num))
+					if (maskProvider.Replace(e.Text, caretIndex))
 					{
-						num++;
+						caretIndex++;
 					}
 				}
-				else if (maskProvider.InsertAt(e.Text, num))
+				else if (maskProvider.InsertAt(e.Text, caretIndex))
 				{
-					num++;
+					caretIndex++;
 				}
-				num = GetNextCharacterPosition(num);
+				caretIndex = GetNextCharacterPosition(caretIndex);
 			}
 			// The event is marked handled so the base box does not also insert the raw characters.
 			e.Handled = true;
-			SetText(maskProvider, num);
+			SetText(maskProvider, caretIndex);
 			base.OnPreviewTextInput(e);
 		}
 
@@ -231,24 +231,24 @@ namespace Telranix.SolneVo.Controls
 			{
 				return;
 			}
-			int num = base.SelectionStart;
+			int selectionStart = base.SelectionStart;
 			int selectionLength = base.SelectionLength;
 			// With a selection, the end index is inclusive for RemoveAt: start 3, length 2 removes
 			// positions 3 and 4.
-			int num2 = ((selectionLength == 0) ? num : (num + selectionLength - 1));
-			if (e.Key == Key.Delete && num < base.Text.Length)
+			int selectionEnd = ((selectionLength == 0) ? selectionStart : (selectionStart + selectionLength - 1));
+			if (e.Key == Key.Delete && selectionStart < base.Text.Length)
 			{
-				if (maskProvider.RemoveAt(num, num2))
+				if (maskProvider.RemoveAt(selectionStart, selectionEnd))
 				{
-					SetText(maskProvider, num);
+					SetText(maskProvider, selectionStart);
 				}
 				e.Handled = true;
 			}
 			else if (e.Key == Key.Space)
 			{
-				if (maskProvider.InsertAt(" ", num))
+				if (maskProvider.InsertAt(" ", selectionStart))
 				{
-					SetText(maskProvider, num);
+					SetText(maskProvider, selectionStart);
 				}
 				e.Handled = true;
 			}
@@ -256,42 +256,42 @@ namespace Telranix.SolneVo.Controls
 			{
 				// Backspace without a selection removes the character before the caret and moves
 				// the caret onto it.
-				if (num > 0 && selectionLength == 0)
+				if (selectionStart > 0 && selectionLength == 0)
 				{
-					num--;
-					if (maskProvider.RemoveAt(num))
+					selectionStart--;
+					if (maskProvider.RemoveAt(selectionStart))
 					{
-						SetText(maskProvider, num);
+						SetText(maskProvider, selectionStart);
 					}
 				}
-				if (selectionLength != 0 && maskProvider.RemoveAt(num, num2))
+				if (selectionLength != 0 && maskProvider.RemoveAt(selectionStart, selectionEnd))
 				{
-					if (num > 0)
+					if (selectionStart > 0)
 					{
-						num--;
+						selectionStart--;
 					}
-					SetText(maskProvider, num);
+					SetText(maskProvider, selectionStart);
 				}
 				e.Handled = true;
 			}
 		}
 
-		private void SetText(MaskedTextProvider? maskProvider, int selectintStart)
+		private void SetText(MaskedTextProvider? maskProvider, int selectionStart)
 		{
 			base.Text = maskProvider?.ToDisplayString();
-			base.SelectionStart = selectintStart;
+			base.SelectionStart = selectionStart;
 		}
 
 		private int GetNextCharacterPosition(int startPosition)
 		{
 			// Skips literal characters in the mask so typed input lands on the next editable slot;
 			// if none is left after startPosition, the caret stays where it was.
-			int num = MaskProvider.FindEditPositionFrom(startPosition, direction: true);
-			if (num == -1)
+			int editPosition = MaskProvider.FindEditPositionFrom(startPosition, direction: true);
+			if (editPosition == -1)
 			{
 				return startPosition;
 			}
-			return num;
+			return editPosition;
 		}
 	}
 }

@@ -93,7 +93,7 @@ namespace Telranix.SolneVo.Controls
         public bool UseSystemFocusVisuals
         {
             get { return (bool)GetValue(UseSystemFocusVisualsProperty); }
-            set { SetValue(UseSystemFocusVisualsProperty, (object)value); }
+            set { SetValue(UseSystemFocusVisualsProperty, value); }
         }
 
 		/// <summary>

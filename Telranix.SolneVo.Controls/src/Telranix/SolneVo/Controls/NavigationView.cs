@@ -717,15 +717,15 @@ public partial class NavigationView : ContentControl
     {
         if (paneTitleHolder != null)
         {
-            bool flag = IsPaneToggleButtonVisible;
-            bool flag2 = IsTopNavigationView;
+            bool isPaneToggleButtonVisible = IsPaneToggleButtonVisible;
+            bool isTopNavigationView = IsTopNavigationView;
             // A null PaneTitle counts as length 0, so it hides the title in the same way as an
             // empty string.
             int length = PaneTitle?.Length ?? 0;
             // The title is hidden whenever the toggle button is visible, the pane is in top mode,
             // the title is null or empty, or the pane is LeftMinimal and closed; only a
             // visible-button-free left pane with a non-empty title shows the holder.
-            isPaneTitleHidden = flag || flag2 || length == 0 || this.PaneDisplayMode == NavigationViewPaneDisplayMode.LeftMinimal && !this.IsPaneOpen;
+            isPaneTitleHidden = isPaneToggleButtonVisible || isTopNavigationView || length == 0 || this.PaneDisplayMode == NavigationViewPaneDisplayMode.LeftMinimal && !this.IsPaneOpen;
             paneTitleHolder.Visibility = (isPaneTitleHidden ? Visibility.Collapsed : Visibility.Visible);
             if (paneTitleTextBlock != null)
             {
@@ -735,12 +735,12 @@ public partial class NavigationView : ContentControl
                 // nor button applies; otherwise the top-pane host takes it in top mode without a
                 // button. Each call detaches first where remove is true, so the element is free
                 // before another host claims it.
-                if (!UpdateButtonContent(togglePaneButton, paneTitleTextBlock, flag2 || !flag) && !UpdateHostContent(paneTitlePresenter, paneTitleTextBlock, flag2 || flag))
+                if (!UpdateButtonContent(togglePaneButton, paneTitleTextBlock, isTopNavigationView || !isPaneToggleButtonVisible) && !UpdateHostContent(paneTitlePresenter, paneTitleTextBlock, isTopNavigationView || isPaneToggleButtonVisible))
                 {
                     // Reached only when neither the button nor the presenter just took the
                     // element, so a host never receives it while another one still holds it from
                     // this pass.
-                    UpdateHostContent(paneTitleOnTopPane, paneTitleTextBlock, !flag2 || flag);
+                    UpdateHostContent(paneTitleOnTopPane, paneTitleTextBlock, !isTopNavigationView || isPaneToggleButtonVisible);
                 }
             }
         }

@@ -296,27 +296,27 @@ public class PivotHeaderItem : ContentControl
 		// it in between, otherwise the loop retries.
 		add
 		{
-			EventHandler? eventHandler = _eventHandlerClicked;
-			EventHandler? eventHandler2;
+			EventHandler? handler = _eventHandlerClicked;
+			EventHandler? previous;
 			do
 			{
-				eventHandler2 = eventHandler;
-				EventHandler? value2 = (EventHandler?)Delegate.Combine(eventHandler2, value);
-				eventHandler = System.Threading.Interlocked.CompareExchange(ref _eventHandlerClicked, value2, eventHandler2);
+				previous = handler;
+				EventHandler? updated = (EventHandler?)Delegate.Combine(previous, value);
+				handler = System.Threading.Interlocked.CompareExchange(ref _eventHandlerClicked, updated, previous);
 			}
-			while (eventHandler != eventHandler2);
+			while (handler != previous);
 		}
 		remove
 		{
-			EventHandler? eventHandler = _eventHandlerClicked;
-			EventHandler? eventHandler2;
+			EventHandler? handler = _eventHandlerClicked;
+			EventHandler? previous;
 			do
 			{
-				eventHandler2 = eventHandler;
-				EventHandler? value2 = (EventHandler?)Delegate.Remove(eventHandler2, value);
-				eventHandler = System.Threading.Interlocked.CompareExchange(ref _eventHandlerClicked, value2, eventHandler2);
+				previous = handler;
+				EventHandler? updated = (EventHandler?)Delegate.Remove(previous, value);
+				handler = System.Threading.Interlocked.CompareExchange(ref _eventHandlerClicked, updated, previous);
 			}
-			while (eventHandler != eventHandler2);
+			while (handler != previous);
 		}
 	}
 

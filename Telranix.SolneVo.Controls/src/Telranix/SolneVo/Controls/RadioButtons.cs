@@ -317,8 +317,7 @@ namespace Telranix.SolneVo.Controls
             double luminance = 0.2126 * R + 0.7152 * G + 0.0722 * B;
 
             // The threshold is inclusive, so a color at exactly 0.5 counts as dark.
-            bool isDark = (luminance <= 0.5);
-            return isDark;
+            return luminance <= 0.5;
         }
     }
 }

@@ -39,22 +39,22 @@ namespace Telranix.SolneVo.Controls
         private void UpdateInlines()
         {
             Inlines.Clear();
-            string text = RichText;
-            if (string.IsNullOrEmpty(text))
+            string richText = RichText;
+            if (string.IsNullOrEmpty(richText))
             {
                 return;
             }
             if (!RecognizesMarkdown)
             {
-                Inlines.Add(new Run(text));
+                Inlines.Add(new Run(richText));
                 return;
             }
             int index = 0;
-            foreach (Match match in MarkdownSpan.Matches(text))
+            foreach (Match match in MarkdownSpan.Matches(richText))
             {
                 if (match.Index > index)
                 {
-                    Inlines.Add(new Run(text.Substring(index, match.Index - index)));
+                    Inlines.Add(new Run(richText.Substring(index, match.Index - index)));
                 }
                 if (match.Groups[1].Success)
                 {
@@ -66,9 +66,9 @@ namespace Telranix.SolneVo.Controls
                 }
                 index = match.Index + match.Length;
             }
-            if (index < text.Length)
+            if (index < richText.Length)
             {
-                Inlines.Add(new Run(text.Substring(index)));
+                Inlines.Add(new Run(richText.Substring(index)));
             }
         }
     }

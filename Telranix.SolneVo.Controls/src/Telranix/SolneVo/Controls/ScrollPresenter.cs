@@ -147,7 +147,7 @@ namespace Telranix.SolneVo.Controls
         /// </summary>
         public void ZoomToFill()
         {
-            var a = false;
+            var carryOutAdjust = false;
             if (ViewportWidth > 0.0 && ViewportHeight > 0.0)
             {
                 var extentZoomFactor = scrollInfoState.RequestedZoomFactor;
@@ -163,7 +163,7 @@ namespace Telranix.SolneVo.Controls
                 var centerOffset = new Vector(
                     midPoint.X * zoom - ViewportWidth * 0.5,
                     midPoint.Y * zoom - ViewportHeight * 0.5);
-                a = ApplyView(centerOffset.X, centerOffset.Y, zoom) != 0;
+                carryOutAdjust = ApplyView(centerOffset.X, centerOffset.Y, zoom) != 0;
             }
 
             if (IsScrollOwner)
@@ -173,7 +173,7 @@ namespace Telranix.SolneVo.Controls
                 scrollInfoState.State = ZoomState.Fill;
             }
 
-            if (a)
+            if (carryOutAdjust)
             {
                 InvalidateArrange();
             }
@@ -1309,14 +1309,14 @@ namespace Telranix.SolneVo.Controls
             // The rectangle was moved into extent coordinates by adding the current offsets, so
             // ComputeOffset returns absolute offsets. The same offsets are subtracted again below
             // to give the result in viewport-relative coordinates.
-            var a = ComputeOffset(front.Left, front.Right, rectangle.Left, rectangle.Right);
-            var b = ComputeOffset(front.Top, front.Bottom, rectangle.Top, rectangle.Bottom);
+            var horizontalOffset = ComputeOffset(front.Left, front.Right, rectangle.Left, rectangle.Right);
+            var verticalOffset = ComputeOffset(front.Top, front.Bottom, rectangle.Top, rectangle.Bottom);
             // SetHorizontalOffset and SetVerticalOffset validate the offsets and set the state to
             // Normal, so bringing an item into view leaves Fit or Fill mode.
-            SetHorizontalOffset(a);
-            SetVerticalOffset(b);
-            front.X = a;
-            front.Y = b;
+            SetHorizontalOffset(horizontalOffset);
+            SetVerticalOffset(verticalOffset);
+            front.X = horizontalOffset;
+            front.Y = verticalOffset;
             // The returned rectangle is only the part that lies inside the new viewport. If the
             // target is larger than the viewport, the result is smaller than the requested
             // rectangle.
@@ -1444,7 +1444,7 @@ namespace Telranix.SolneVo.Controls
                                 // When the content is not an ItemsPresenter, the ItemsPresenter
                                 // named in the template of the ScrollView's templated parent is
                                 // used, found through the non-public GetTemplateChild method.
-                                if (((FrameworkElement)scrollOwner).TemplatedParent is FrameworkElement scrollPanel)
+                                if (scrollOwner.TemplatedParent is FrameworkElement scrollPanel)
                                 {
                                     itemsPresenter = typeof(FrameworkElement)
                                         .GetMethod("GetTemplateChild",
@@ -1456,7 +1456,7 @@ namespace Telranix.SolneVo.Controls
 
                             if (itemsPresenter != null)
                             {
-                                ((FrameworkElement)itemsPresenter).ApplyTemplate();
+                                itemsPresenter.ApplyTemplate();
                                 if (VisualTreeHelper.GetChildrenCount(itemsPresenter) > 0)
                                 {
                                     newElement = VisualTreeHelper.GetChild(itemsPresenter, 0)
@@ -1517,11 +1517,11 @@ namespace Telranix.SolneVo.Controls
         /// </summary>
         private void VerifyScrollData(Size viewport, ref Size extent)
         {
-            var flag = true;
+            var zoomUnchanged = true;
             // The zoom factor is coerced before the extent is scaled, so a change of Min/Max
             // limits or of ZoomMode during this measure pass is already reflected in the stored
             // extent.
-            flag &= CoerceZoomFactor();
+            zoomUnchanged &= CoerceZoomFactor();
             extent.Width *= scrollInfoState.ZoomFactorValue;
             extent.Height *= scrollInfoState.ZoomFactorValue;
             if (double.IsInfinity(viewport.Width))
@@ -1534,14 +1534,14 @@ namespace Telranix.SolneVo.Controls
                 viewport.Height = extent.Height;
             }
 
-            var newValues = flag && DoubleUtil.AreClose(viewport, scrollInfoState.ViewportSize) &&
+            var unchanged = zoomUnchanged && DoubleUtil.AreClose(viewport, scrollInfoState.ViewportSize) &&
                             DoubleUtil.AreClose(extent, scrollInfoState.ExtentSize);
             scrollInfoState.ViewportSize = viewport;
             scrollInfoState.ExtentSize = extent;
             // Offsets are coerced on every call, even when size and extent are unchanged, because
             // the non-short-circuit '&' always evaluates CoerceOffsets; the owner is told to
             // refresh its scroll bars when either the sizes or the clamped offsets moved.
-            if (!(newValues & CoerceOffsets()))
+            if (!(unchanged & CoerceOffsets()))
             {
                 ScrollOwner.InvalidateScrollInfo();
             }
@@ -1549,7 +1549,6 @@ namespace Telranix.SolneVo.Controls
 
         private void UpdateArrangeScrollData(Size size, Size extent)
         {
-            var flag = true;
             if (double.IsInfinity(size.Width))
             {
                 size.Width = extent.Width;
@@ -1560,11 +1559,11 @@ namespace Telranix.SolneVo.Controls
                 size.Height = extent.Height;
             }
 
-            var newValues =
-                flag && DoubleUtil.AreClose(size, scrollInfoState.ViewportSize) && DoubleUtil.AreClose(extent, scrollInfoState.ExtentSize);
+            var unchanged =
+                DoubleUtil.AreClose(size, scrollInfoState.ViewportSize) && DoubleUtil.AreClose(extent, scrollInfoState.ExtentSize);
             scrollInfoState.ViewportSize = size;
             scrollInfoState.ExtentSize = extent;
-            if (!(newValues & CoerceOffsets()))
+            if (!(unchanged & CoerceOffsets()))
             {
                 ScrollOwner.InvalidateScrollInfo();
             }
@@ -1640,9 +1639,9 @@ namespace Telranix.SolneVo.Controls
                         scrollInfoState.FitMaxZoom)
                     : ClampZoom(scrollInfoState.RequestedZoomFactor, scrollInfoState.MinZoom,
                         scrollInfoState.MaxZoom);
-            var flag = DoubleUtil.AreClose(scrollInfoState.ZoomFactorValue, zoom);
+            var zoomUnchanged = DoubleUtil.AreClose(scrollInfoState.ZoomFactorValue, zoom);
             scrollInfoState.ZoomFactorValue = zoom;
-            return flag;
+            return zoomUnchanged;
         }
 
         /// <summary>
@@ -1657,9 +1656,9 @@ namespace Telranix.SolneVo.Controls
                     scrollInfoState.ViewportSize.Width, scrollInfoState.CanScrollOutsideBounds2),
                 ClampOffset(scrollInfoState.RequestedOffset.Y, scrollInfoState.ExtentSize.Height,
                     scrollInfoState.ViewportSize.Height, scrollInfoState.CanScrollOutsideBounds2));
-            var flag = DoubleUtil.AreClose(scrollInfoState.ScrollOffset, vector);
+            var offsetUnchanged = DoubleUtil.AreClose(scrollInfoState.ScrollOffset, vector);
             scrollInfoState.ScrollOffset = vector;
-            return flag;
+            return offsetUnchanged;
         }
 
         private static void OnCanContentScrollChanged(DependencyObject dependencyObject,

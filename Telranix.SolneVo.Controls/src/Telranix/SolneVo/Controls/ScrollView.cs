@@ -1946,14 +1946,14 @@ namespace Telranix.SolneVo.Controls
                     else
                     {
                         RectConverter converter = new RectConverter();
-                        object o = e.Parameter is Rect ? e.Parameter : converter.ConvertFrom(e.Parameter);
-                        if (o == null)
+                        object rectValue = e.Parameter is Rect ? e.Parameter : converter.ConvertFrom(e.Parameter);
+                        if (rectValue == null)
                         {
                             e.CanExecute = false;
                         }
                         else
                         {
-                            e.CanExecute = scrollView.CanZoomToFitRectangle((Rect)o);
+                            e.CanExecute = scrollView.CanZoomToFitRectangle((Rect)rectValue);
                         }
                     }
 

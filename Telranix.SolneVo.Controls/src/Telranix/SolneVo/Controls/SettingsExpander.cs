@@ -20,7 +20,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (string)(object)GetValue(DescriptionProperty);
+                return (string)GetValue(DescriptionProperty);
             }
             set
             {
@@ -51,7 +51,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (string)(object)GetValue(BadgeTextProperty);
+                return (string)GetValue(BadgeTextProperty);
             }
             set
             {
@@ -65,7 +65,7 @@ namespace Telranix.SolneVo.Controls
         /// </summary>
         static SettingsExpander()
         {
-            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(SettingsExpander), (PropertyMetadata)new FrameworkPropertyMetadata((object)typeof(SettingsExpander)));
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(SettingsExpander), new FrameworkPropertyMetadata(typeof(SettingsExpander)));
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (string)(object)GetValue(DescriptionProperty);
+                return (string)GetValue(DescriptionProperty);
             }
             set
             {
@@ -50,7 +50,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (DataTemplate)(object)GetValue(HeaderTemplateProperty);
+                return (DataTemplate)GetValue(HeaderTemplateProperty);
             }
             set
             {
@@ -64,7 +64,7 @@ namespace Telranix.SolneVo.Controls
         {
             get
             {
-                return (DataTemplateSelector)(object)GetValue(HeaderTemplateSelectorProperty);
+                return (DataTemplateSelector)GetValue(HeaderTemplateSelectorProperty);
             }
             set
             {
@@ -93,17 +93,17 @@ namespace Telranix.SolneVo.Controls
         /// Defaults to Down; the value is only stored here and has effect only through the
         /// template.
         /// </summary>
-        public static readonly DependencyProperty ExpandDirectionProperty = DependencyProperty.Register("ExpandDirection", typeof(ExpandDirection), typeof(SettingsExpanderButton), new PropertyMetadata((object)ExpandDirection.Down));
+        public static readonly DependencyProperty ExpandDirectionProperty = DependencyProperty.Register("ExpandDirection", typeof(ExpandDirection), typeof(SettingsExpanderButton), new PropertyMetadata(ExpandDirection.Down));
 
         public ExpandDirection ExpandDirection
         {
             get
             {
-                return (ExpandDirection)(object)GetValue(ExpandDirectionProperty);
+                return (ExpandDirection)GetValue(ExpandDirectionProperty);
             }
             set
             {
-                SetValue(ExpandDirectionProperty, (object)value);
+                SetValue(ExpandDirectionProperty, value);
             }
         }
 
@@ -111,17 +111,17 @@ namespace Telranix.SolneVo.Controls
         /// True by default; nothing in this class reads it, so any hiding of the expand glyph or
         /// blocking of toggling must come from the template.
         /// </summary>
-        public static readonly DependencyProperty IsExpandableProperty = DependencyProperty.Register("IsExpandable", typeof(bool), typeof(SettingsExpanderButton), new PropertyMetadata((object)true));
+        public static readonly DependencyProperty IsExpandableProperty = DependencyProperty.Register("IsExpandable", typeof(bool), typeof(SettingsExpanderButton), new PropertyMetadata(true));
 
         public bool IsExpandable
         {
             get
             {
-                return (bool)(object)GetValue(IsExpandableProperty);
+                return (bool)GetValue(IsExpandableProperty);
             }
             set
             {
-                SetValue(IsExpandableProperty, (object)value);
+                SetValue(IsExpandableProperty, value);
             }
         }
 
@@ -131,7 +131,7 @@ namespace Telranix.SolneVo.Controls
         /// </summary>
         static SettingsExpanderButton()
         {
-            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(SettingsExpanderButton), (PropertyMetadata)new FrameworkPropertyMetadata((object)typeof(SettingsExpanderButton)));
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(SettingsExpanderButton), new FrameworkPropertyMetadata(typeof(SettingsExpanderButton)));
         }
     }
 }

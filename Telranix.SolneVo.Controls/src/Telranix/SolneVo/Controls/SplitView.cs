@@ -181,28 +181,28 @@ public class SplitView : ContentControl
 		{
 			// Lock-free add: if another thread swapped the handler between the read and the
 			// exchange, the loop retries with the new value so no subscription is lost.
-			TypedEventHandler<SplitView, object> val = PaneClosedEventSource;
-			TypedEventHandler<SplitView, object> val2;
+			TypedEventHandler<SplitView, object> handler = PaneClosedEventSource;
+			TypedEventHandler<SplitView, object> previous;
 			do
 			{
-				val2 = val;
-				TypedEventHandler<SplitView, object> value2 = (TypedEventHandler<SplitView, object>)(object)Delegate.Combine((Delegate?)(object)val2, (Delegate?)(object)value);
-				val = Interlocked.CompareExchange(ref PaneClosedEventSource, value2, val2);
+				previous = handler;
+				TypedEventHandler<SplitView, object> updated = (TypedEventHandler<SplitView, object>)Delegate.Combine(previous, value);
+				handler = Interlocked.CompareExchange(ref PaneClosedEventSource, updated, previous);
 			}
-			while (val != val2);
+			while (handler != previous);
 		}
 		remove
 		{
 			// Same retry loop as add, so concurrent removals aren't lost.
-			TypedEventHandler<SplitView, object> val = PaneClosedEventSource;
-			TypedEventHandler<SplitView, object> val2;
+			TypedEventHandler<SplitView, object> handler = PaneClosedEventSource;
+			TypedEventHandler<SplitView, object> previous;
 			do
 			{
-				val2 = val;
-				TypedEventHandler<SplitView, object> value2 = (TypedEventHandler<SplitView, object>)(object)Delegate.Remove((Delegate?)(object)val2, (Delegate?)(object)value);
-				val = Interlocked.CompareExchange(ref PaneClosedEventSource, value2, val2);
+				previous = handler;
+				TypedEventHandler<SplitView, object> updated = (TypedEventHandler<SplitView, object>)Delegate.Remove(previous, value);
+				handler = Interlocked.CompareExchange(ref PaneClosedEventSource, updated, previous);
 			}
-			while (val != val2);
+			while (handler != previous);
 		}
 	}
 
@@ -210,27 +210,27 @@ public class SplitView : ContentControl
 	{
 		add
 		{
-			TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs> val = PaneClosingEventSource;
-			TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs> val2;
+			TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs> handler = PaneClosingEventSource;
+			TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs> previous;
 			do
 			{
-				val2 = val;
-				TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs> value2 = (TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs>)(object)Delegate.Combine((Delegate?)(object)val2, (Delegate?)(object)value);
-				val = Interlocked.CompareExchange(ref PaneClosingEventSource, value2, val2);
+				previous = handler;
+				TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs> updated = (TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs>)Delegate.Combine(previous, value);
+				handler = Interlocked.CompareExchange(ref PaneClosingEventSource, updated, previous);
 			}
-			while (val != val2);
+			while (handler != previous);
 		}
 		remove
 		{
-			TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs> val = PaneClosingEventSource;
-			TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs> val2;
+			TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs> handler = PaneClosingEventSource;
+			TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs> previous;
 			do
 			{
-				val2 = val;
-				TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs> value2 = (TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs>)(object)Delegate.Remove((Delegate?)(object)val2, (Delegate?)(object)value);
-				val = Interlocked.CompareExchange(ref PaneClosingEventSource, value2, val2);
+				previous = handler;
+				TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs> updated = (TypedEventHandler<SplitView, SplitViewPaneClosingEventArgs>)Delegate.Remove(previous, value);
+				handler = Interlocked.CompareExchange(ref PaneClosingEventSource, updated, previous);
 			}
-			while (val != val2);
+			while (handler != previous);
 		}
 	}
 
@@ -238,27 +238,27 @@ public class SplitView : ContentControl
 	{
 		add
 		{
-			TypedEventHandler<SplitView, object> val = PaneOpenedEventSource;
-			TypedEventHandler<SplitView, object> val2;
+			TypedEventHandler<SplitView, object> handler = PaneOpenedEventSource;
+			TypedEventHandler<SplitView, object> previous;
 			do
 			{
-				val2 = val;
-				TypedEventHandler<SplitView, object> value2 = (TypedEventHandler<SplitView, object>)(object)Delegate.Combine((Delegate?)(object)val2, (Delegate?)(object)value);
-				val = Interlocked.CompareExchange(ref PaneOpenedEventSource, value2, val2);
+				previous = handler;
+				TypedEventHandler<SplitView, object> updated = (TypedEventHandler<SplitView, object>)Delegate.Combine(previous, value);
+				handler = Interlocked.CompareExchange(ref PaneOpenedEventSource, updated, previous);
 			}
-			while (val != val2);
+			while (handler != previous);
 		}
 		remove
 		{
-			TypedEventHandler<SplitView, object> val = PaneOpenedEventSource;
-			TypedEventHandler<SplitView, object> val2;
+			TypedEventHandler<SplitView, object> handler = PaneOpenedEventSource;
+			TypedEventHandler<SplitView, object> previous;
 			do
 			{
-				val2 = val;
-				TypedEventHandler<SplitView, object> value2 = (TypedEventHandler<SplitView, object>)(object)Delegate.Remove((Delegate?)(object)val2, (Delegate?)(object)value);
-				val = Interlocked.CompareExchange(ref PaneOpenedEventSource, value2, val2);
+				previous = handler;
+				TypedEventHandler<SplitView, object> updated = (TypedEventHandler<SplitView, object>)Delegate.Remove(previous, value);
+				handler = Interlocked.CompareExchange(ref PaneOpenedEventSource, updated, previous);
 			}
-			while (val != val2);
+			while (handler != previous);
 		}
 	}
 
@@ -267,7 +267,7 @@ public class SplitView : ContentControl
 	/// </summary>
 	static SplitView()
 	{
-		FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(SplitView), (PropertyMetadata)new FrameworkPropertyMetadata(typeof(SplitView)));
+		FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(SplitView), new FrameworkPropertyMetadata(typeof(SplitView)));
 	}
 
 	public SplitView()
@@ -338,14 +338,14 @@ public class SplitView : ContentControl
 		base.OnApplyTemplate();
 		if (m_lightDismissLayer != null)
 		{
-			((UIElement)m_lightDismissLayer).MouseDown -= OnLightDismissLayerMouseDown;
-			((UIElement)m_lightDismissLayer).MouseUp -= OnLightDismissLayerMouseUp;
+			m_lightDismissLayer.MouseDown -= OnLightDismissLayerMouseDown;
+			m_lightDismissLayer.MouseUp -= OnLightDismissLayerMouseUp;
 		}
 		m_lightDismissLayer = GetTemplateChild("LightDismissLayer") as Rectangle;
 		if (m_lightDismissLayer != null)
 		{
-			((UIElement)m_lightDismissLayer).MouseDown += OnLightDismissLayerMouseDown;
-			((UIElement)m_lightDismissLayer).MouseUp += OnLightDismissLayerMouseUp;
+			m_lightDismissLayer.MouseDown += OnLightDismissLayerMouseDown;
+			m_lightDismissLayer.MouseUp += OnLightDismissLayerMouseUp;
 		}
 		// Cleared before the final update, or UpdateVisualState would skip it.
 		m_fIsInloadingPhase = false;

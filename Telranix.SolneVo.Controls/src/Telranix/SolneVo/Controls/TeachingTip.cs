@@ -17,7 +17,7 @@ public class TeachingTip : ContentControl
     public string Title
     {
         get => (string)GetValue(TitleProperty);
-        set => SetValue(TitleProperty, (object)value);
+        set => SetValue(TitleProperty, value);
     }
     
     public object ActionButtonContent
@@ -29,7 +29,7 @@ public class TeachingTip : ContentControl
     public ICommand ActionButtonCommand
     {
         get => (ICommand)GetValue(ActionButtonCommandProperty);
-        set => SetValue(ActionButtonCommandProperty, (object)value);
+        set => SetValue(ActionButtonCommandProperty, value);
     }
     
     public object ActionButtonCommandParameter
@@ -41,7 +41,7 @@ public class TeachingTip : ContentControl
     public Style ActionButtonStyle
     {
         get => (Style)GetValue(ActionButtonStyleProperty);
-        set => SetValue(ActionButtonStyleProperty, (object)value);
+        set => SetValue(ActionButtonStyleProperty, value);
     }
     
     public object CloseButtonContent
@@ -53,7 +53,7 @@ public class TeachingTip : ContentControl
     public ICommand CloseButtonCommand
     {
         get => (ICommand)GetValue(CloseButtonCommandProperty);
-        set => SetValue(CloseButtonCommandProperty, (object)value);
+        set => SetValue(CloseButtonCommandProperty, value);
     }
     
     public object CloseButtonCommandParameter
@@ -65,31 +65,31 @@ public class TeachingTip : ContentControl
     public Style CloseButtonStyle
     {
         get => (Style)GetValue(CloseButtonStyleProperty);
-        set => SetValue(CloseButtonStyleProperty, (object)value);
+        set => SetValue(CloseButtonStyleProperty, value);
     }
     
     public UIElement HeroContent
     {
         get => (UIElement)GetValue(HeroContentProperty);
-        set => SetValue(HeroContentProperty, (object)value);
+        set => SetValue(HeroContentProperty, value);
     }
 
     public TeachingTipHeroContentPlacementMode HeroContentPlacementMode
     {
         get => (TeachingTipHeroContentPlacementMode)GetValue(HeroContentPlacementModeProperty);
-        set => SetValue(HeroContentPlacementModeProperty, (object)value);
+        set => SetValue(HeroContentPlacementModeProperty, value);
     }
 
     public bool IsLightDismissEnabled
     {
         get => (bool)GetValue(IsLightDismissEnabledProperty);
-        set => SetValue(IsLightDismissEnabledProperty, (object)value);
+        set => SetValue(IsLightDismissEnabledProperty, value);
     }
 
     public bool IsOpen
     {
         get => (bool)GetValue(IsOpenProperty);
-        set => SetValue(IsOpenProperty, (object)value);
+        set => SetValue(IsOpenProperty, value);
     }
     
     // Using a DependencyProperty as the backing store for Title.  This enables animation, styling, binding, etc...
@@ -113,33 +113,33 @@ public class TeachingTip : ContentControl
     // Using a DependencyProperty as the backing store for HeroContent.  This enables animation, styling, binding, etc...
     public static readonly DependencyProperty HeroContentProperty = DependencyProperty.Register("HeroContent", typeof (UIElement), typeof (TeachingTip), new PropertyMetadata((object) null, new PropertyChangedCallback(UpdateVisualState)));
     // Using a DependencyProperty as the backing store for HeroContentPlacementMode.  This enables animation, styling, binding, etc...
-    public static readonly DependencyProperty HeroContentPlacementModeProperty = DependencyProperty.Register("HeroContentPlacementMode", typeof (TeachingTipHeroContentPlacementMode), typeof (TeachingTip), new PropertyMetadata((object) TeachingTipHeroContentPlacementMode.Auto, new PropertyChangedCallback(UpdateVisualState)));
+    public static readonly DependencyProperty HeroContentPlacementModeProperty = DependencyProperty.Register("HeroContentPlacementMode", typeof (TeachingTipHeroContentPlacementMode), typeof (TeachingTip), new PropertyMetadata(TeachingTipHeroContentPlacementMode.Auto, new PropertyChangedCallback(UpdateVisualState)));
     // Using a DependencyProperty as the backing store for IsLightDismissEnabled.  This enables animation, styling, binding, etc...
-    public static readonly DependencyProperty IsLightDismissEnabledProperty = DependencyProperty.Register("IsLightDismissEnabled", typeof (bool), typeof (TeachingTip), new PropertyMetadata((object) false));
+    public static readonly DependencyProperty IsLightDismissEnabledProperty = DependencyProperty.Register("IsLightDismissEnabled", typeof (bool), typeof (TeachingTip), new PropertyMetadata(false));
     private Adorner _dropShadowAdorner;
     private AdornerLayer _dropShadowAdornerLayer;
     
     // Using a DependencyProperty as the backing store for IsOpen.  This enables animation, styling, binding, etc...
-    public static readonly DependencyProperty IsOpenProperty = DependencyProperty.Register("IsOpen", typeof (bool), typeof (TeachingTip), new PropertyMetadata((object) false, new PropertyChangedCallback(OnIsOpenPropertyChanged)));
+    public static readonly DependencyProperty IsOpenProperty = DependencyProperty.Register("IsOpen", typeof (bool), typeof (TeachingTip), new PropertyMetadata(false, new PropertyChangedCallback(OnIsOpenPropertyChanged)));
     private SmokeAdorner _smokeAdorner;
     // Using a DependencyProperty as the backing store for IconSource.  This enables animation, styling, binding, etc...
     public static readonly DependencyProperty IconSourceProperty = DependencyProperty.Register("IconSource", typeof (IconSource), typeof (TeachingTip), new PropertyMetadata((object) null, new PropertyChangedCallback(UpdateVisualState)));
     // Using a DependencyProperty as the backing store for PlacementMargin.  This enables animation, styling, binding, etc...
-    public static readonly DependencyProperty PlacementMarginProperty = DependencyProperty.Register("PlacementMargin", typeof (Thickness), typeof (TeachingTip), new PropertyMetadata((object) new Thickness()));
+    public static readonly DependencyProperty PlacementMarginProperty = DependencyProperty.Register("PlacementMargin", typeof (Thickness), typeof (TeachingTip), new PropertyMetadata(new Thickness()));
     // Using a DependencyProperty as the backing store for PreferredPlacement.  This enables animation, styling, binding, etc...
-    public static readonly DependencyProperty PreferredPlacementProperty = DependencyProperty.Register("PreferredPlacement", typeof (TeachingTipPlacementMode), typeof (TeachingTip), new PropertyMetadata((object) TeachingTipPlacementMode.Auto, new PropertyChangedCallback(UpdateVisualState)));
+    public static readonly DependencyProperty PreferredPlacementProperty = DependencyProperty.Register("PreferredPlacement", typeof (TeachingTipPlacementMode), typeof (TeachingTip), new PropertyMetadata(TeachingTipPlacementMode.Auto, new PropertyChangedCallback(UpdateVisualState)));
     // Using a DependencyProperty as the backing store for ShouldConstrainToRootBounds.  This enables animation, styling, binding, etc...
-    public static readonly DependencyProperty ShouldConstrainToRootBoundsProperty = DependencyProperty.Register("ShouldConstrainToRootBounds", typeof (bool), typeof (TeachingTip), new PropertyMetadata((object) true));
+    public static readonly DependencyProperty ShouldConstrainToRootBoundsProperty = DependencyProperty.Register("ShouldConstrainToRootBounds", typeof (bool), typeof (TeachingTip), new PropertyMetadata(true));
     // Using a DependencyProperty as the backing store for Subtitle.  This enables animation, styling, binding, etc...
     public static readonly DependencyProperty SubtitleProperty = DependencyProperty.Register("Subtitle", typeof (string), typeof (TeachingTip), new PropertyMetadata((object) null, new PropertyChangedCallback(UpdateVisualState)));
     // Using a DependencyProperty as the backing store for TailVisibility.  This enables animation, styling, binding, etc...
-    public static readonly DependencyProperty TailVisibilityProperty = DependencyProperty.Register("TailVisibility", typeof (TeachingTipTailVisibility), typeof (TeachingTip), new PropertyMetadata((object) TeachingTipTailVisibility.Auto));
+    public static readonly DependencyProperty TailVisibilityProperty = DependencyProperty.Register("TailVisibility", typeof (TeachingTipTailVisibility), typeof (TeachingTip), new PropertyMetadata(TeachingTipTailVisibility.Auto));
     // Using a DependencyProperty as the backing store for Target.  This enables animation, styling, binding, etc...
     public static readonly DependencyProperty TargetProperty = DependencyProperty.Register("Target", typeof (FrameworkElement), typeof (TeachingTip), new PropertyMetadata((object) null, new PropertyChangedCallback(UpdateVisualState)));
     // Using a DependencyProperty as the backing store for TemplateSettings.  This enables animation, styling, binding, etc...
     public static readonly DependencyProperty TemplateSettingsProperty = DependencyProperty.Register("TemplateSettings", typeof (TeachingTipTemplateSettings), typeof (TeachingTip), new PropertyMetadata((object) null));
     // Using a DependencyProperty as the backing store for LightDismissOverlayMode.  This enables animation, styling, binding, etc...
-    public static readonly DependencyProperty LightDismissOverlayModeProperty = DependencyProperty.Register("LightDismissOverlayMode", typeof (LightDismissOverlayMode), typeof (TeachingTip), new PropertyMetadata((object) Telranix.SolneVo.Controls.LightDismissOverlayMode.Off));
+    public static readonly DependencyProperty LightDismissOverlayModeProperty = DependencyProperty.Register("LightDismissOverlayMode", typeof (LightDismissOverlayMode), typeof (TeachingTip), new PropertyMetadata(Telranix.SolneVo.Controls.LightDismissOverlayMode.Off));
     private Popup _popup;
     private Button _closeButton;
     private Button _alternateCloseButton;
@@ -149,7 +149,7 @@ public class TeachingTip : ContentControl
     static TeachingTip()
     {
         FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof (TeachingTip), 
-            (PropertyMetadata) new FrameworkPropertyMetadata((object) typeof (TeachingTip)));
+            new FrameworkPropertyMetadata(typeof (TeachingTip)));
     }
 
     /// <summary>
@@ -206,7 +206,7 @@ public class TeachingTip : ContentControl
         if (this._smokeAdorner != null)
         {
             // Lets get the dialog
-            DependencyObject dialog = VisualTreeHelper.GetParent((DependencyObject)this);
+            DependencyObject dialog = VisualTreeHelper.GetParent(this);
             // Walks up the visual tree to the nearest Window. A null result means the tip is not
             // in a window, and nothing is removed.
             while (dialog != null && !(dialog is Window))
@@ -396,7 +396,7 @@ public class TeachingTip : ContentControl
             {
                 // Check for dialog context
                 bool dimOverlay = true;
-                DependencyObject dialog = VisualTreeHelper.GetParent((DependencyObject)this);
+                DependencyObject dialog = VisualTreeHelper.GetParent(this);
                 while (dialog != null && !(dialog is Window))
                     dialog = VisualTreeHelper.GetParent(dialog);
                 // In Auto mode no dimming is added inside a ContentDialog.
@@ -489,7 +489,7 @@ public class TeachingTip : ContentControl
     public string Subtitle
     {
         get => (string)GetValue(SubtitleProperty);
-        set => SetValue(SubtitleProperty, (object)value);
+        set => SetValue(SubtitleProperty, value);
     }
 
     /// <summary>Gets the visibilty of the TeachingTip tail.</summary>
@@ -497,25 +497,25 @@ public class TeachingTip : ContentControl
     public TeachingTipTailVisibility TailVisibility
     {
         get => (TeachingTipTailVisibility)this.GetValue(TailVisibilityProperty);
-        set => this.SetValue(TailVisibilityProperty, (object)value);
+        set => this.SetValue(TailVisibilityProperty, value);
     }
 
     public FrameworkElement Target
     {
         get => (FrameworkElement)this.GetValue(TargetProperty);
-        set => this.SetValue(TargetProperty, (object)value);
+        set => this.SetValue(TargetProperty, value);
     }
 
     public TeachingTipTemplateSettings TemplateSettings
     {
         get => (TeachingTipTemplateSettings)GetValue(TemplateSettingsProperty);
-        set => SetValue(TemplateSettingsProperty, (object)value);
+        set => SetValue(TemplateSettingsProperty, value);
     }
 
     public LightDismissOverlayMode LightDismissOverlayMode
     {
         get => (LightDismissOverlayMode)GetValue(LightDismissOverlayModeProperty);
-        set => SetValue(LightDismissOverlayModeProperty, (object)value);
+        set => SetValue(LightDismissOverlayModeProperty, value);
     }
 
     /// <summary>

@@ -353,18 +353,18 @@ namespace Telranix.SolneVo.Controls
 
             // Test from smallest to biggest
 
-            const double size = 22.5;
+            const double halfSector = 22.5;
 
             // The angle is already in [0, 360), so this test only catches [0, 22.5); the
             // wrap-around sector from 337.5 up to 360 falls through to the final SizeNS.
-            if (angle >= -size && angle < size) return Cursors.SizeNS;
-            if (angle >= size && angle < 3*size) return Cursors.SizeNESW;
-            if (angle >= 3*size && angle < 5*size) return Cursors.SizeWE;
-            if (angle >= 5*size && angle < 7*size) return Cursors.SizeNWSE;
-            if (angle >= 7*size && angle < 9*size) return Cursors.SizeNS;
-            if (angle >= 9*size && angle < 11*size) return Cursors.SizeNESW;
-            if (angle >= 11*size && angle < 13*size) return Cursors.SizeWE;
-            if (angle >= 13*size && angle < 15*size) return Cursors.SizeNWSE;
+            if (angle >= -halfSector && angle < halfSector) return Cursors.SizeNS;
+            if (angle >= halfSector && angle < 3*halfSector) return Cursors.SizeNESW;
+            if (angle >= 3*halfSector && angle < 5*halfSector) return Cursors.SizeWE;
+            if (angle >= 5*halfSector && angle < 7*halfSector) return Cursors.SizeNWSE;
+            if (angle >= 7*halfSector && angle < 9*halfSector) return Cursors.SizeNS;
+            if (angle >= 9*halfSector && angle < 11*halfSector) return Cursors.SizeNESW;
+            if (angle >= 11*halfSector && angle < 13*halfSector) return Cursors.SizeWE;
+            if (angle >= 13*halfSector && angle < 15*halfSector) return Cursors.SizeNWSE;
 
             // Covers [337.5, 360), the upper half of the vertical sector.
             return Cursors.SizeNS;

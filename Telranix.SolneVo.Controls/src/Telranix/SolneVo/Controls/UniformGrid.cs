@@ -154,43 +154,43 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 			DpiScale dpi = this.GetDpi();
 			borderThickness = new Thickness(Controls.Border.RoundLayoutValue(borderThickness.Left, dpi.DpiScaleX), Controls.Border.RoundLayoutValue(borderThickness.Top, dpi.DpiScaleY), Controls.Border.RoundLayoutValue(borderThickness.Right, dpi.DpiScaleX), Controls.Border.RoundLayoutValue(borderThickness.Bottom, dpi.DpiScaleY));
 		}
-		Size size = borderThickness.Collapse();
-		Size size2 = Padding.Collapse();
-		Size size3 = new Size(size.Width + size2.Width, size.Height + size2.Height);
+		Size borderSize = borderThickness.Collapse();
+		Size paddingSize = Padding.Collapse();
+		Size insetSize = new Size(borderSize.Width + paddingSize.Width, borderSize.Height + paddingSize.Height);
 		Type typeFromHandle = typeof(System.Windows.Controls.Primitives.UniformGrid);
 		// The base class's private row and column counts are read by reflection, so
 		// UpdateComputedValues has to run first to bring them up to date for the current children
 		// and FirstColumn.
 		ReflectionHelper.InvokeCachedMethod(typeFromHandle, this, "UpdateComputedValues", null);
-		int num = ReflectionHelper.GetFieldValueAs<int>(typeFromHandle, this, "_columns");
-		int num2 = ReflectionHelper.GetFieldValueAs<int>(typeFromHandle, this, "_rows");
+		int columns = ReflectionHelper.GetFieldValueAs<int>(typeFromHandle, this, "_columns");
+		int rows = ReflectionHelper.GetFieldValueAs<int>(typeFromHandle, this, "_rows");
 		// Spacing only falls between cells, so n columns add n-1 gaps; Math.Max keeps a zero count
 		// from going negative. Example: 4 columns with ColumnSpacing 8 give 24.
-		double num3 = (double)Math.Max(0, num - 1) * ColumnSpacing;
-		double num4 = (double)Math.Max(0, num2 - 1) * RowSpacing;
-		Size availableSize = new Size(Math.Max(0.0, constraint.Width - size3.Width - num3), Math.Max(0.0, constraint.Height - size3.Height - num4));
+		double columnGaps = (double)Math.Max(0, columns - 1) * ColumnSpacing;
+		double rowGaps = (double)Math.Max(0, rows - 1) * RowSpacing;
+		Size availableSize = new Size(Math.Max(0.0, constraint.Width - insetSize.Width - columnGaps), Math.Max(0.0, constraint.Height - insetSize.Height - rowGaps));
 		// Each cell gets an equal share of what remains after border, padding and gaps. Example:
 		// width 400, border plus padding 20, 3 columns with spacing 10 gives (400-20-20)/3 = 120.
-		availableSize = new Size(availableSize.Width / (double)num, availableSize.Height / (double)num2);
-		double a = 0.0;
-		double a2 = 0.0;
+		availableSize = new Size(availableSize.Width / (double)columns, availableSize.Height / (double)rows);
+		double maxChildWidth = 0.0;
+		double maxChildHeight = 0.0;
 		for (int i = 0; i < base.InternalChildren.Count; i++)
 		{
 			UIElement uIElement = base.InternalChildren[i];
 			uIElement.Measure(availableSize);
 			Size desiredSize = uIElement.DesiredSize;
-			if (a < desiredSize.Width)
+			if (maxChildWidth < desiredSize.Width)
 			{
-				a = desiredSize.Width;
+				maxChildWidth = desiredSize.Width;
 			}
-			if (a2 < desiredSize.Height)
+			if (maxChildHeight < desiredSize.Height)
 			{
-				a2 = desiredSize.Height;
+				maxChildHeight = desiredSize.Height;
 			}
 		}
 		// The desired size is the largest child multiplied by the cell count, plus the gaps and
 		// the border and padding, so every cell is as big as the biggest child.
-		return new Size(a * (double)num + num3 + size3.Width, a2 * (double)num2 + num4 + size3.Height);
+		return new Size(maxChildWidth * (double)columns + columnGaps + insetSize.Width, maxChildHeight * (double)rows + rowGaps + insetSize.Height);
 	}
 
 	protected override Size ArrangeOverride(Size arrangeSize)
@@ -203,7 +203,7 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 		}
 		Rect outerRect = new Rect(arrangeSize);
 		Rect boundRect = outerRect.Deflate(borderThickness);
-		Rect rect = boundRect.Deflate(Padding);
+		Rect contentRect = boundRect.Deflate(Padding);
 		CornerRadius cornerRadius = CornerRadius;
 		Brush borderBrush = BorderBrush;
 		// Non-uniform corners always need stroked geometry. With uniform corners, a solid brush
@@ -226,7 +226,7 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 		{
 			// The inner radius follows the inside edge of the border, and the outer radius passed
 			// true below follows the outside edge.
-			Controls.Border.InnerCornerRadius element = new Controls.Border.InnerCornerRadius(cornerRadius, borderThickness, false);
+			Controls.Border.InnerCornerRadius innerRadius = new Controls.Border.InnerCornerRadius(cornerRadius, borderThickness, false);
 			StreamGeometry backgroundGeometry = null;
 			// A zero-sized area gets no geometry. Leaving the cache null makes OnRender skip that
 			// fill.
@@ -235,7 +235,7 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 				backgroundGeometry = new StreamGeometry();
 				using (StreamGeometryContext streamGeometryContext = backgroundGeometry.Open())
 				{
-					Controls.Border.GenerateGeometry(streamGeometryContext, boundRect, element);
+					Controls.Border.GenerateGeometry(streamGeometryContext, boundRect, innerRadius);
 				}
 				backgroundGeometry.Freeze();
 				_backgroundGeometryCache = backgroundGeometry;
@@ -246,16 +246,16 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 			}
 			if (!DoubleUtil.IsZero(outerRect.Width) && !DoubleUtil.IsZero(outerRect.Height))
 			{
-				Controls.Border.InnerCornerRadius element2 = new Controls.Border.InnerCornerRadius(cornerRadius, borderThickness, true);
+				Controls.Border.InnerCornerRadius outerRadius = new Controls.Border.InnerCornerRadius(cornerRadius, borderThickness, true);
 				StreamGeometry geometry = new StreamGeometry();
 				using (StreamGeometryContext streamGeometryContext = geometry.Open())
 				{
-					Controls.Border.GenerateGeometry(streamGeometryContext, outerRect, element2);
+					Controls.Border.GenerateGeometry(streamGeometryContext, outerRect, outerRadius);
 					if (backgroundGeometry != null)
 					{
 						// Adding the inner outline to the outer figure leaves a ring, so filling
 						// this geometry paints only the border band.
-						Controls.Border.GenerateGeometry(streamGeometryContext, boundRect, element);
+						Controls.Border.GenerateGeometry(streamGeometryContext, boundRect, innerRadius);
 					}
 				}
 				geometry.Freeze();
@@ -275,32 +275,32 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 		// along the visible edge.
 		Controls.Border.ApplyClip(this, ClipTo, borderThickness, outerRect, boundRect, cornerRadius);
 		Type typeFromHandle = typeof(System.Windows.Controls.Primitives.UniformGrid);
-		int num = ReflectionHelper.GetFieldValueAs<int>(typeFromHandle, this, "_columns");
-		int num2 = ReflectionHelper.GetFieldValueAs<int>(typeFromHandle, this, "_rows");
-		double num3 = (double)Math.Max(0, num - 1) * ColumnSpacing;
-		double num4 = (double)Math.Max(0, num2 - 1) * RowSpacing;
+		int columns = ReflectionHelper.GetFieldValueAs<int>(typeFromHandle, this, "_columns");
+		int rows = ReflectionHelper.GetFieldValueAs<int>(typeFromHandle, this, "_rows");
+		double columnGaps = (double)Math.Max(0, columns - 1) * ColumnSpacing;
+		double rowGaps = (double)Math.Max(0, rows - 1) * RowSpacing;
 		// The arrange cell size comes from the padded inner rect, not from the measured child
 		// size, so the cells fill whatever space is given.
-		Rect rect2 = new Rect(rect.X, rect.Y, Math.Max(0.0, rect.Width - num3) / (double)num, Math.Max(0.0, rect.Height - num4) / (double)num2);
-		double width = rect2.Width;
+		Rect cellRect = new Rect(contentRect.X, contentRect.Y, Math.Max(0.0, contentRect.Width - columnGaps) / (double)columns, Math.Max(0.0, contentRect.Height - rowGaps) / (double)rows);
+		double cellWidth = cellRect.Width;
 		// When the next X reaches within one unit of the right edge, layout wraps to a new row.
 		// The margin allows for rounding drift in the summed widths.
-		double num5 = rect.Right - 1.0;
+		double wrapLimit = contentRect.Right - 1.0;
 		// Leading empty cells are skipped by shifting the first child over FirstColumn cells, each
 		// including its gap.
-		rect2.X += (rect2.Width + ColumnSpacing) * (double)FirstColumn;
+		cellRect.X += (cellRect.Width + ColumnSpacing) * (double)FirstColumn;
 		foreach (UIElement internalChild in base.InternalChildren)
 		{
-			internalChild.Arrange(rect2);
+			internalChild.Arrange(cellRect);
 			// A collapsed child is still arranged but takes no cell, so the children after it
 			// close the gap.
 			if (internalChild.Visibility != Visibility.Collapsed)
 			{
-				rect2.X += width + ColumnSpacing;
-				if (rect2.X >= num5)
+				cellRect.X += cellWidth + ColumnSpacing;
+				if (cellRect.X >= wrapLimit)
 				{
-					rect2.Y += rect2.Height + RowSpacing;
-					rect2.X = rect.X;
+					cellRect.Y += cellRect.Height + RowSpacing;
+					cellRect.X = contentRect.X;
 				}
 			}
 		}
@@ -309,7 +309,7 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 
 	protected override void OnRender(DrawingContext dc)
 	{
-		bool flag = base.UseLayoutRounding;
+		bool useLayoutRounding = base.UseLayoutRounding;
 		DpiScale dpi = this.GetDpi();
 		if (_useComplexRenderCodePath)
 		{
@@ -318,18 +318,18 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 			{
 				// For InnerBorderEdge the border ring and the inner background shape do not
 				// overlap, so the drawing order only matters along their shared edge.
-				if (streamGeometry != null && BorderBrush is Brush brush)
+				if (streamGeometry != null && BorderBrush is Brush borderBrush)
 				{
-					dc.DrawGeometry(brush, null, streamGeometry);
+					dc.DrawGeometry(borderBrush, null, streamGeometry);
 				}
-				if (_backgroundGeometryCache is StreamGeometry geometry && base.Background is Brush brush3)
+				if (_backgroundGeometryCache is StreamGeometry geometry && base.Background is Brush background)
 				{
-					dc.DrawGeometry(brush3, null, geometry);
+					dc.DrawGeometry(background, null, geometry);
 				}
 			}
 			else
 			{
-				if (streamGeometry != null && base.Background is Brush brush5)
+				if (streamGeometry != null && base.Background is Brush background)
 				{
 					PathGeometry pathGeometry = new PathGeometry();
 					pathGeometry.AddGeometry(streamGeometry);
@@ -340,11 +340,11 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 					{
 						pathGeometry.Figures.RemoveAt(1);
 					}
-					dc.DrawGeometry(brush5, null, pathGeometry);
+					dc.DrawGeometry(background, null, pathGeometry);
 				}
-				if (streamGeometry != null && BorderBrush is Brush brush6)
+				if (streamGeometry != null && BorderBrush is Brush borderBrush)
 				{
-					dc.DrawGeometry(brush6, null, streamGeometry);
+					dc.DrawGeometry(borderBrush, null, streamGeometry);
 				}
 			}
 		}
@@ -352,8 +352,8 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 		{
 			Thickness borderThickness = BorderThickness;
 			CornerRadius cornerRadius = CornerRadius;
-			double num = cornerRadius.TopLeft;
-			bool isRounded = !DoubleUtil.IsZero(num);
+			double radius = cornerRadius.TopLeft;
+			bool isRounded = !DoubleUtil.IsZero(radius);
 			Brush background = base.Background;
 			// For OuterBorderEdge the background spans the whole render size and the border is
 			// drawn over it.
@@ -369,7 +369,7 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 					dc.DrawRectangle(background, null, new Rect(base.RenderSize));
 				}
 			}
-			if (!borderThickness.IsZero() && BorderBrush is Brush brush7)
+			if (!borderThickness.IsZero() && BorderBrush is Brush borderBrush)
 			{
 				// Pens are built lazily and cached per side. Changing BorderThickness or
 				// BorderBrush clears them through OnClearPenCache.
@@ -377,11 +377,11 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 				if (pen == null)
 				{
 					pen = new Pen();
-					pen.Brush = brush7;
-					pen.Thickness = ((!flag) ? borderThickness.Left : Controls.Border.RoundLayoutValue(borderThickness.Left, dpi.DpiScaleX));
+					pen.Brush = borderBrush;
+					pen.Thickness = ((!useLayoutRounding) ? borderThickness.Left : Controls.Border.RoundLayoutValue(borderThickness.Left, dpi.DpiScaleX));
 					// A pen is only frozen when its brush is already frozen, so a brush that can
 					// change is not locked inside a frozen pen.
-					if (brush7.IsFrozen)
+					if (borderBrush.IsFrozen)
 					{
 						pen.Freeze();
 					}
@@ -391,13 +391,13 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 				{
 					// A stroke is centred on its path, so insetting by half the pen width keeps
 					// the whole line inside the render bounds.
-					double num2 = pen.Thickness * 0.5;
-					Rect rectangle = new Rect(new Point(num2, num2), new Point(base.RenderSize.Width - num2, base.RenderSize.Height - num2));
+					double halfPenWidth = pen.Thickness * 0.5;
+					Rect rectangle = new Rect(new Point(halfPenWidth, halfPenWidth), new Point(base.RenderSize.Width - halfPenWidth, base.RenderSize.Height - halfPenWidth));
 					if (isRounded)
 					{
 						// This path is reached only when all corners are equal, so the TopLeft
 						// radius stands for every corner.
-						dc.DrawRoundedRectangle(null, pen, rectangle, num, num);
+						dc.DrawRoundedRectangle(null, pen, rectangle, radius, radius);
 					}
 					else
 					{
@@ -408,8 +408,8 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 				{
 					if (DoubleUtil.GreaterThan(borderThickness.Left, 0.0))
 					{
-						double num3 = pen.Thickness * 0.5;
-						dc.DrawLine(pen, new Point(num3, 0.0), new Point(num3, base.RenderSize.Height));
+						double halfPenWidth = pen.Thickness * 0.5;
+						dc.DrawLine(pen, new Point(halfPenWidth, 0.0), new Point(halfPenWidth, base.RenderSize.Height));
 					}
 					if (DoubleUtil.GreaterThan(borderThickness.Right, 0.0))
 					{
@@ -419,16 +419,16 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 						if (pen == null)
 						{
 							pen = new Pen();
-							pen.Brush = brush7;
-							pen.Thickness = ((!flag) ? borderThickness.Right : Controls.Border.RoundLayoutValue(borderThickness.Right, dpi.DpiScaleX));
-							if (brush7.IsFrozen)
+							pen.Brush = borderBrush;
+							pen.Thickness = ((!useLayoutRounding) ? borderThickness.Right : Controls.Border.RoundLayoutValue(borderThickness.Right, dpi.DpiScaleX));
+							if (borderBrush.IsFrozen)
 							{
 								pen.Freeze();
 							}
 							_rightPenCache = pen;
 						}
-						double num4 = pen.Thickness * 0.5;
-						dc.DrawLine(pen, new Point(base.RenderSize.Width - num4, 0.0), new Point(base.RenderSize.Width - num4, base.RenderSize.Height));
+						double halfPenWidth = pen.Thickness * 0.5;
+						dc.DrawLine(pen, new Point(base.RenderSize.Width - halfPenWidth, 0.0), new Point(base.RenderSize.Width - halfPenWidth, base.RenderSize.Height));
 					}
 					if (DoubleUtil.GreaterThan(borderThickness.Top, 0.0))
 					{
@@ -436,16 +436,16 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 						if (pen == null)
 						{
 							pen = new Pen();
-							pen.Brush = brush7;
-							pen.Thickness = ((!flag) ? borderThickness.Top : Controls.Border.RoundLayoutValue(borderThickness.Top, dpi.DpiScaleY));
-							if (brush7.IsFrozen)
+							pen.Brush = borderBrush;
+							pen.Thickness = ((!useLayoutRounding) ? borderThickness.Top : Controls.Border.RoundLayoutValue(borderThickness.Top, dpi.DpiScaleY));
+							if (borderBrush.IsFrozen)
 							{
 								pen.Freeze();
 							}
 							_topPenCache = pen;
 						}
-						double num5 = pen.Thickness * 0.5;
-						dc.DrawLine(pen, new Point(0.0, num5), new Point(base.RenderSize.Width, num5));
+						double halfPenWidth = pen.Thickness * 0.5;
+						dc.DrawLine(pen, new Point(0.0, halfPenWidth), new Point(base.RenderSize.Width, halfPenWidth));
 					}
 					if (DoubleUtil.GreaterThan(borderThickness.Bottom, 0.0))
 					{
@@ -453,16 +453,16 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 						if (pen == null)
 						{
 							pen = new Pen();
-							pen.Brush = brush7;
-							pen.Thickness = ((!flag) ? borderThickness.Bottom : Controls.Border.RoundLayoutValue(borderThickness.Bottom, dpi.DpiScaleY));
-							if (brush7.IsFrozen)
+							pen.Brush = borderBrush;
+							pen.Thickness = ((!useLayoutRounding) ? borderThickness.Bottom : Controls.Border.RoundLayoutValue(borderThickness.Bottom, dpi.DpiScaleY));
+							if (borderBrush.IsFrozen)
 							{
 								pen.Freeze();
 							}
 							_bottomPenCache = pen;
 						}
-						double num6 = pen.Thickness * 0.5;
-						dc.DrawLine(pen, new Point(0.0, base.RenderSize.Height - num6), new Point(base.RenderSize.Width, base.RenderSize.Height - num6));
+						double halfPenWidth = pen.Thickness * 0.5;
+						dc.DrawLine(pen, new Point(0.0, base.RenderSize.Height - halfPenWidth), new Point(base.RenderSize.Width, base.RenderSize.Height - halfPenWidth));
 					}
 				}
 			}
@@ -470,32 +470,32 @@ public class UniformGrid : System.Windows.Controls.Primitives.UniformGrid
 			{
 				return;
 			}
-			Point point;
-			Point point2;
-			if (!flag)
+			Point innerTopLeft;
+			Point innerBottomRight;
+			if (!useLayoutRounding)
 			{
-				point = new Point(borderThickness.Left, borderThickness.Top);
-				point2 = new Point(base.RenderSize.Width - borderThickness.Right, base.RenderSize.Height - borderThickness.Bottom);
+				innerTopLeft = new Point(borderThickness.Left, borderThickness.Top);
+				innerBottomRight = new Point(base.RenderSize.Width - borderThickness.Right, base.RenderSize.Height - borderThickness.Bottom);
 			}
 			else
 			{
-				point = new Point(Controls.Border.RoundLayoutValue(borderThickness.Left, dpi.DpiScaleX), Controls.Border.RoundLayoutValue(borderThickness.Top, dpi.DpiScaleY));
+				innerTopLeft = new Point(Controls.Border.RoundLayoutValue(borderThickness.Left, dpi.DpiScaleX), Controls.Border.RoundLayoutValue(borderThickness.Top, dpi.DpiScaleY));
 				// When margins and thickness are not rounded, the far corner is rounded as a whole
 				// position instead of subtracting a rounded thickness.
-				point2 = ((!Controls.Border.DoNotApplyLayoutRoundingToMarginsAndBorderThickness) ? new Point(base.RenderSize.Width - Controls.Border.RoundLayoutValue(borderThickness.Right, dpi.DpiScaleX), base.RenderSize.Height - Controls.Border.RoundLayoutValue(borderThickness.Bottom, dpi.DpiScaleY)) : new Point(Controls.Border.RoundLayoutValue(base.RenderSize.Width - borderThickness.Right, dpi.DpiScaleX), Controls.Border.RoundLayoutValue(base.RenderSize.Height - borderThickness.Bottom, dpi.DpiScaleY)));
+				innerBottomRight = ((!Controls.Border.DoNotApplyLayoutRoundingToMarginsAndBorderThickness) ? new Point(base.RenderSize.Width - Controls.Border.RoundLayoutValue(borderThickness.Right, dpi.DpiScaleX), base.RenderSize.Height - Controls.Border.RoundLayoutValue(borderThickness.Bottom, dpi.DpiScaleY)) : new Point(Controls.Border.RoundLayoutValue(base.RenderSize.Width - borderThickness.Right, dpi.DpiScaleX), Controls.Border.RoundLayoutValue(base.RenderSize.Height - borderThickness.Bottom, dpi.DpiScaleY)));
 			}
 			// A border thicker than the element leaves no inner area, and then no background is
 			// drawn.
-			if (point2.X > point.X && point2.Y > point.Y)
+			if (innerBottomRight.X > innerTopLeft.X && innerBottomRight.Y > innerTopLeft.Y)
 			{
 				if (isRounded)
 				{
-					num = new Controls.Border.InnerCornerRadius(cornerRadius, borderThickness, false).TopLeft;
-					dc.DrawRoundedRectangle(background, null, new Rect(point, point2), num, num);
+					radius = new Controls.Border.InnerCornerRadius(cornerRadius, borderThickness, false).TopLeft;
+					dc.DrawRoundedRectangle(background, null, new Rect(innerTopLeft, innerBottomRight), radius, radius);
 				}
 				else
 				{
-					dc.DrawRectangle(background, null, new Rect(point, point2));
+					dc.DrawRectangle(background, null, new Rect(innerTopLeft, innerBottomRight));
 				}
 			}
 		}

@@ -92,26 +92,26 @@ public sealed class WindowTitleBar : ContentControl
 	{
 		// The defaults are a 32-pixel caption, chrome handling on, a 330 by 330 minimum window
 		// size, the Light theme, chrome buttons visible and the system menu opened on right-click.
-		CaptionHeightProperty = DependencyProperty.Register("CaptionHeight", typeof(double), typeof(WindowTitleBar), new PropertyMetadata((object)32.0));
-		HandlesChromeProperty = DependencyProperty.Register("HandlesChrome", typeof(bool), typeof(WindowTitleBar), new PropertyMetadata((object)true));
-		WindowMinWidthProperty = DependencyProperty.Register("WindowMinWidth", typeof(int), typeof(WindowTitleBar), new PropertyMetadata((object)330));
-		WindowMinHeightProperty = DependencyProperty.Register("WindowMinHeight", typeof(int), typeof(WindowTitleBar), new PropertyMetadata((object)330));
+		CaptionHeightProperty = DependencyProperty.Register("CaptionHeight", typeof(double), typeof(WindowTitleBar), new PropertyMetadata(32.0));
+		HandlesChromeProperty = DependencyProperty.Register("HandlesChrome", typeof(bool), typeof(WindowTitleBar), new PropertyMetadata(true));
+		WindowMinWidthProperty = DependencyProperty.Register("WindowMinWidth", typeof(int), typeof(WindowTitleBar), new PropertyMetadata(330));
+		WindowMinHeightProperty = DependencyProperty.Register("WindowMinHeight", typeof(int), typeof(WindowTitleBar), new PropertyMetadata(330));
 		TitleProperty = DependencyProperty.Register("Title", typeof(object), typeof(WindowTitleBar), new PropertyMetadata((object)null));
 		TitleTemplateProperty = DependencyProperty.Register("TitleTemplate", typeof(DataTemplate), typeof(WindowTitleBar), new PropertyMetadata((object)null));
-		IsActiveProperty = DependencyProperty.Register("IsActive", typeof(bool), typeof(WindowTitleBar), new PropertyMetadata((object)false));
-		IsBackButtonVisibleProperty = DependencyProperty.Register("IsBackButtonVisible", typeof(bool), typeof(WindowTitleBar), new PropertyMetadata((object)false));
+		IsActiveProperty = DependencyProperty.Register("IsActive", typeof(bool), typeof(WindowTitleBar), new PropertyMetadata(false));
+		IsBackButtonVisibleProperty = DependencyProperty.Register("IsBackButtonVisible", typeof(bool), typeof(WindowTitleBar), new PropertyMetadata(false));
 		InactiveForegroundProperty = DependencyProperty.Register("InactiveForeground", typeof(Brush), typeof(WindowTitleBar), new PropertyMetadata((object)null));
 		InactiveBackgroundProperty = DependencyProperty.Register("InactiveBackground", typeof(Brush), typeof(WindowTitleBar), new PropertyMetadata((object)null));
-		IsToggleThemeButtonVisibleProperty = DependencyProperty.Register("IsToggleThemeButtonVisible", typeof(bool), typeof(WindowTitleBar), new PropertyMetadata((object)false));
-		CurrentThemeProperty = DependencyProperty.Register("CurrentTheme", typeof(ApplicationTheme), typeof(WindowTitleBar), new PropertyMetadata((object)ApplicationTheme.Light));
+		IsToggleThemeButtonVisibleProperty = DependencyProperty.Register("IsToggleThemeButtonVisible", typeof(bool), typeof(WindowTitleBar), new PropertyMetadata(false));
+		CurrentThemeProperty = DependencyProperty.Register("CurrentTheme", typeof(ApplicationTheme), typeof(WindowTitleBar), new PropertyMetadata(ApplicationTheme.Light));
 		LeftContentProperty = DependencyProperty.Register("LeftContent", typeof(object), typeof(WindowTitleBar), new PropertyMetadata((object)null));
 		RightContentProperty = DependencyProperty.Register("RightContent", typeof(object), typeof(WindowTitleBar), new PropertyMetadata((object)null));
 		IconProperty = DependencyProperty.Register("Icon", typeof(IconElement), typeof(WindowTitleBar), new PropertyMetadata((object)null));
-		AreChromeButtonsVisibleProperty = DependencyProperty.Register("AreChromeButtonsVisible", typeof(bool), typeof(WindowTitleBar), new PropertyMetadata((object)true));
-		ShowSystemMenuOnRightClickProperty = DependencyProperty.Register("ShowSystemMenuOnRightClick", typeof(bool), typeof(WindowTitleBar), new PropertyMetadata((object)true));
+		AreChromeButtonsVisibleProperty = DependencyProperty.Register("AreChromeButtonsVisible", typeof(bool), typeof(WindowTitleBar), new PropertyMetadata(true));
+		ShowSystemMenuOnRightClickProperty = DependencyProperty.Register("ShowSystemMenuOnRightClick", typeof(bool), typeof(WindowTitleBar), new PropertyMetadata(true));
 		// Points the default style at WindowTitleBar so the theme's template supplies the
 		// PART_Thumb and named buttons.
-		FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(WindowTitleBar), new FrameworkPropertyMetadata((object)typeof(WindowTitleBar)));
+		FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(WindowTitleBar), new FrameworkPropertyMetadata(typeof(WindowTitleBar)));
 	}
 
 	public override void OnApplyTemplate()
@@ -455,21 +455,21 @@ public sealed class WindowTitleBar : ContentControl
 		}
 		// The point is taken relative to the window and then converted to screen pixels, because
 		// TrackPopupMenuEx expects screen coordinates.
-		Point position = ((MouseEventArgs)e).GetPosition((IInputElement)window);
-		HwndSource hwndSource = (HwndSource)PresentationSource.FromVisual((Visual)window);
-		Point point = ((Visual)window).PointToScreen(position);
+		Point position = e.GetPosition(window);
+		HwndSource hwndSource = (HwndSource)PresentationSource.FromVisual(window);
+		Point point = window.PointToScreen(position);
 		IntPtr handle = hwndSource.Handle;
 		// Passing false returns the window's current system menu without resetting it.
 		IntPtr systemMenu = Win32Methods.GetSystemMenu(handle, false);
 		// 0x100 asks TrackPopupMenuEx to return the chosen command instead of sending it.
 		// SM_MENUDROPALIGNMENT adds right-alignment when the system uses right-aligned menus. A
 		// return of 0 means the menu was dismissed.
-		uint num = Win32Methods.TrackPopupMenuEx(systemMenu, (uint)(0x100u | (uint)Win32Methods.GetSystemMetrics(SystemMetric.SM_MENUDROPALIGNMENT)), (int)point.X, (int)point.Y, handle, IntPtr.Zero);
-		if (num != 0)
+		uint command = Win32Methods.TrackPopupMenuEx(systemMenu, 0x100u | (uint)Win32Methods.GetSystemMetrics(SystemMetric.SM_MENUDROPALIGNMENT), (int)point.X, (int)point.Y, handle, IntPtr.Zero);
+		if (command != 0)
 		{
 			// The chosen command is posted as WM_SYSCOMMAND so the window handles move, size or
 			// close the same way the real system menu would.
-			Win32Methods.PostMessage(handle, WindowMessage.WM_SYSCOMMAND, new IntPtr(num), IntPtr.Zero);
+			Win32Methods.PostMessage(handle, WindowMessage.WM_SYSCOMMAND, new IntPtr(command), IntPtr.Zero);
 		}
 	}
 
@@ -477,7 +477,7 @@ public sealed class WindowTitleBar : ContentControl
 	{
 		// Capture is released only when the button-up came from the thumb itself, not from a child
 		// element, so the thumb does not keep the mouse after a click.
-		if (((RoutedEventArgs)e).Source == ((RoutedEventArgs)e).OriginalSource)
+		if (e.Source == e.OriginalSource)
 		{
 			Mouse.Capture(null);
 		}
@@ -494,14 +494,14 @@ public sealed class WindowTitleBar : ContentControl
 		// Smaller jitter leaves the click to the thumb, so a double-click can still be detected.
 		if (Math.Abs(e.HorizontalChange) > 2.0 || Math.Abs(e.VerticalChange) > 2.0)
 		{
-			((DispatcherObject)dragContext.window).VerifyAccess();
-			bool flag = dragContext.window.WindowState == WindowState.Maximized;
+			dragContext.window.VerifyAccess();
+			bool isMaximized = dragContext.window.WindowState == WindowState.Maximized;
 			// Capture must be released before the synthetic non-client press, or the OS move loop
 			// does not start while WPF still holds the mouse.
 			Win32Methods.ReleaseCapture();
 			// Dragging a maximized window makes the OS restore it first. The handler below waits
 			// for that state change so it can re-capture the mouse on the thumb.
-			if (flag)
+			if (isMaximized)
 			{
 				dragContext.stateChangedHandler = null;
 				dragContext.stateChangedHandler = dragContext.OnWindowStateChanged;
@@ -511,13 +511,13 @@ public sealed class WindowTitleBar : ContentControl
 				dragContext.window.StateChanged -= dragContext.stateChangedHandler;
 				dragContext.window.StateChanged += dragContext.stateChangedHandler;
 			}
-			Point point = ((Visual)dragContext.window).PointToScreen(Mouse.GetPosition((IInputElement)dragContext.window));
-			int num = (int)point.X;
-			int num2 = (int)point.Y;
+			Point point = dragContext.window.PointToScreen(Mouse.GetPosition(dragContext.window));
+			int x = (int)point.X;
+			int y = (int)point.Y;
 			// Hands the drag to the OS as a caption-area press (HTCAPTION = 2), so Windows runs
 			// its own move loop. The lParam packs screen coordinates as x in the low 16 bits and y
 			// in the high 16 bits; for example (300, 40) becomes 0x0028012C.
-			Win32Methods.SendMessage(CriticalHandle, WindowMessage.WM_NCLBUTTONDOWN, (IntPtr)2, new IntPtr((num & 0xFFFF) | (num2 << 16)));
+			Win32Methods.SendMessage(CriticalHandle, WindowMessage.WM_NCLBUTTONDOWN, (IntPtr)2, new IntPtr((x & 0xFFFF) | (y << 16)));
 		}
 	}
 
@@ -538,7 +538,7 @@ public sealed class WindowTitleBar : ContentControl
 				{
 					SystemCommands.RestoreWindow(window);
 				}
-				((RoutedEventArgs)e).Handled = true;
+				e.Handled = true;
 			}
 		}
 	}

@@ -27,8 +27,8 @@ namespace Telranix.SolneVo.Controls.Converters
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var val = System.Convert.ToDouble(value) * Scale;
-            return new Thickness(val, val, val, val);
+            var uniformLength = System.Convert.ToDouble(value) * Scale;
+            return new Thickness(uniformLength, uniformLength, uniformLength, uniformLength);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

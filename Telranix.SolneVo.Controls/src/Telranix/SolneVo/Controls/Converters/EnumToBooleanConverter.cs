@@ -46,7 +46,7 @@ namespace Telranix.SolneVo.Controls.Converters
             // values. A null value goes on to the null checks below.
             if (value is Nullable<bool>)
             {
-                Nullable<bool> val = null;
+                Nullable<bool> parameterValue = null;
 
                 // A parameter that is not a bool string maps to null. So "null" or an absent
                 // parameter matches the indeterminate state.
@@ -56,11 +56,11 @@ namespace Telranix.SolneVo.Controls.Converters
                     bool b;
                     if (Boolean.TryParse(s, out b))
                     {
-                        val = b;
+                        parameterValue = b;
                     }
                 }
 
-                return ((Nullable<bool>)value == val);
+                return ((Nullable<bool>)value == parameterValue);
             }
             if (value == null && (parameter == null || string.Equals(parameter as string, "null",
                 StringComparison.OrdinalIgnoreCase)))
@@ -123,7 +123,7 @@ namespace Telranix.SolneVo.Controls.Converters
                 // radio button just checked sets the value.
                 if ((bool)value)
                 {
-                    Nullable<bool> val = null;
+                    Nullable<bool> parameterValue = null;
 
                     var s = parameter as string;
                     if (s != null)
@@ -131,11 +131,11 @@ namespace Telranix.SolneVo.Controls.Converters
                         bool b;
                         if (Boolean.TryParse(s, out b))
                         {
-                            val = b;
+                            parameterValue = b;
                         }
                     }
 
-                    return val;
+                    return parameterValue;
                 }
                 return Binding.DoNothing;
             }

@@ -17,17 +17,17 @@ namespace Telranix.SolneVo.Controls.Converters
             {
                 return false;
             }
-            string val = value.ToString();
+            string valueText = value.ToString();
             string parameterStr = parameter.ToString();
             // A comma or pipe list matches if the value equals any entry, ignoring case. Commas
             // are checked first, so a parameter with both splits only on commas.
             if (parameterStr.Contains(','))
             {
-                return parameterStr.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Any(p => string.Equals(val, p, StringComparison.OrdinalIgnoreCase));
+                return parameterStr.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Any(p => string.Equals(valueText, p, StringComparison.OrdinalIgnoreCase));
             }
             else if (parameterStr.Contains('|'))
             {
-                return parameterStr.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Any(p => string.Equals(val, p, StringComparison.OrdinalIgnoreCase));
+                return parameterStr.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries).Any(p => string.Equals(valueText, p, StringComparison.OrdinalIgnoreCase));
             }
 
             var enumType = value.GetType();
@@ -44,7 +44,7 @@ namespace Telranix.SolneVo.Controls.Converters
 
                 return hasValue;
             }
-            return string.Equals(val, parameterStr, StringComparison.OrdinalIgnoreCase);
+            return string.Equals(valueText, parameterStr, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <param name="value">true if the button is pressed</param>

@@ -11,17 +11,17 @@ namespace Telranix.SolneVo.Controls.Converters
         public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Non-string values are passed through unchanged.
-            string val = value as string;
+            string stringValue = value as string;
 
-            if (val != null)
+            if (stringValue != null)
             {
-                if (!string.IsNullOrEmpty(val))
+                if (!string.IsNullOrEmpty(stringValue))
                 {
                     // Invariant casing gives the same result in every culture.
-                    val = val.ToUpperInvariant();
+                    stringValue = stringValue.ToUpperInvariant();
                 }
 
-                return val;
+                return stringValue;
             }
 
             return value;

@@ -20,21 +20,21 @@ namespace Telranix.SolneVo.Controls.Effects
 		/// Goes to constant register c2. The default of 0.25 is pushed in the constructor, because
 		/// the callback only runs when the value changes.
 		/// </summary>
-		public static readonly DependencyProperty OpacityProperty = DependencyProperty.Register("Opacity", typeof(double), typeof(AdvancedColorWheelEffect), (PropertyMetadata)new UIPropertyMetadata((object)0.25, ShaderEffect.PixelShaderConstantCallback(2)));
+		public static readonly DependencyProperty OpacityProperty = DependencyProperty.Register("Opacity", typeof(double), typeof(AdvancedColorWheelEffect), new UIPropertyMetadata(0.25, ShaderEffect.PixelShaderConstantCallback(2)));
 
-		public static readonly DependencyProperty InvertProperty = DependencyProperty.Register("Invert", typeof(double), typeof(AdvancedColorWheelEffect), (PropertyMetadata)new UIPropertyMetadata((object)0.0, ShaderEffect.PixelShaderConstantCallback(3)));
+		public static readonly DependencyProperty InvertProperty = DependencyProperty.Register("Invert", typeof(double), typeof(AdvancedColorWheelEffect), new UIPropertyMetadata(0.0, ShaderEffect.PixelShaderConstantCallback(3)));
 
 		/// <summary>
 		/// Four edge points around the chosen hue, in constant register c0. The defaults are -1/12,
 		/// -1/18, 1/18 and 1/12, so they are symmetric around zero.
 		/// </summary>
-		public static readonly DependencyProperty HueFalloffProperty = DependencyProperty.Register("HueFalloff", typeof(Point4D), typeof(AdvancedColorWheelEffect), (PropertyMetadata)new UIPropertyMetadata((object)new Point4D(-0.083333333333333329, -0.055555555555555552, 0.055555555555555552, 0.083333333333333329), ShaderEffect.PixelShaderConstantCallback(0)));
+		public static readonly DependencyProperty HueFalloffProperty = DependencyProperty.Register("HueFalloff", typeof(Point4D), typeof(AdvancedColorWheelEffect), new UIPropertyMetadata(new Point4D(-0.083333333333333329, -0.055555555555555552, 0.055555555555555552, 0.083333333333333329), ShaderEffect.PixelShaderConstantCallback(0)));
 
 		/// <summary>
 		/// Four edge points for saturation, in constant register c1. The defaults 0, 0.2, 0.8 and 1
 		/// are in ascending order, like the hue points.
 		/// </summary>
-		public static readonly DependencyProperty SaturationFalloffProperty = DependencyProperty.Register("SaturationFalloff", typeof(Point4D), typeof(AdvancedColorWheelEffect), (PropertyMetadata)new UIPropertyMetadata((object)new Point4D(0.0, 0.2, 0.8, 1.0), ShaderEffect.PixelShaderConstantCallback(1)));
+		public static readonly DependencyProperty SaturationFalloffProperty = DependencyProperty.Register("SaturationFalloff", typeof(Point4D), typeof(AdvancedColorWheelEffect), new UIPropertyMetadata(new Point4D(0.0, 0.2, 0.8, 1.0), ShaderEffect.PixelShaderConstantCallback(1)));
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public Brush Input

@@ -15,13 +15,13 @@ namespace Telranix.SolneVo.Controls.Effects
 	{
 		public static readonly DependencyProperty InputProperty = RegisterPixelShaderSamplerProperty("Input", typeof(BasicColorWheelEffect), 0);
 
-		public static readonly DependencyProperty OpacityProperty = DependencyProperty.Register("Opacity", typeof(double), typeof(BasicColorWheelEffect), (PropertyMetadata)new UIPropertyMetadata((object)0.25, ShaderEffect.PixelShaderConstantCallback(1)));
+		public static readonly DependencyProperty OpacityProperty = DependencyProperty.Register("Opacity", typeof(double), typeof(BasicColorWheelEffect), new UIPropertyMetadata(0.25, ShaderEffect.PixelShaderConstantCallback(1)));
 
 		/// <summary>
 		/// Hue edge points in constant register c0. The defaults are -1/12, -1/18, 1/18 and 1/12,
 		/// the same as the advanced effect's hue falloff.
 		/// </summary>
-		public static readonly DependencyProperty FalloffProperty = DependencyProperty.Register("Falloff", typeof(Point4D), typeof(BasicColorWheelEffect), (PropertyMetadata)new UIPropertyMetadata((object)new Point4D(-0.083333333333333329, -0.055555555555555552, 0.055555555555555552, 0.083333333333333329), ShaderEffect.PixelShaderConstantCallback(0)));
+		public static readonly DependencyProperty FalloffProperty = DependencyProperty.Register("Falloff", typeof(Point4D), typeof(BasicColorWheelEffect), new UIPropertyMetadata(new Point4D(-0.083333333333333329, -0.055555555555555552, 0.055555555555555552, 0.083333333333333329), ShaderEffect.PixelShaderConstantCallback(0)));
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public Brush Input

@@ -23,13 +23,13 @@ namespace Telranix.SolneVo.Controls.Effects
 		/// <summary>
 		/// Goes to constant register c0. The default is 1.0.
 		/// </summary>
-		public static readonly DependencyProperty AmountProperty = DependencyProperty.Register("Amount", typeof(double), typeof(ColorGradingEffect), (PropertyMetadata)new UIPropertyMetadata((object)1.0, ShaderEffect.PixelShaderConstantCallback(0)));
+		public static readonly DependencyProperty AmountProperty = DependencyProperty.Register("Amount", typeof(double), typeof(ColorGradingEffect), new UIPropertyMetadata(1.0, ShaderEffect.PixelShaderConstantCallback(0)));
 
 		/// <summary>
 		/// Goes to constant register c1. The default of 16 must agree with the dimensions of the
 		/// lookup-table image supplied through Lut.
 		/// </summary>
-		public static readonly DependencyProperty SizeProperty = DependencyProperty.Register("Size", typeof(double), typeof(ColorGradingEffect), (PropertyMetadata)new UIPropertyMetadata((object)16.0, ShaderEffect.PixelShaderConstantCallback(1)));
+		public static readonly DependencyProperty SizeProperty = DependencyProperty.Register("Size", typeof(double), typeof(ColorGradingEffect), new UIPropertyMetadata(16.0, ShaderEffect.PixelShaderConstantCallback(1)));
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public Brush Input

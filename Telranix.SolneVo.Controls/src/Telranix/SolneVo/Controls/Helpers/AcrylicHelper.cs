@@ -32,22 +32,20 @@ namespace Telranix.SolneVo.Controls.Helpers
                 return;
             }
             ViewportInfo viewportInfo = default(ViewportInfo);
-            viewportInfo.Header = DataHeader.EnableAcrylicBlurBehind;
+            viewportInfo.State = DataHeader.EnableAcrylicBlurBehind;
             // Near-white tint at alpha 204 of 255, about 80% opaque, passed in ABGR order.
-            viewportInfo.Flags = AcrylicHelper.ToAbgr(Color.FromArgb(204, 252, 252, 252));
-            ViewportInfo obj = viewportInfo;
+            viewportInfo.GradientColor = AcrylicHelper.ToAbgr(Color.FromArgb(204, 252, 252, 252));
             // The structure is copied to unmanaged memory so its address can be passed in the
             // DataBlob; that memory is released after the call.
-            int cb = Marshal.SizeOf<ViewportInfo>(obj);
-            IntPtr intPtr = Marshal.AllocHGlobal(cb);
-            Marshal.StructureToPtr<ViewportInfo>(obj, intPtr, false);
+            int size = Marshal.SizeOf<ViewportInfo>(viewportInfo);
+            IntPtr buffer = Marshal.AllocHGlobal(size);
+            Marshal.StructureToPtr<ViewportInfo>(viewportInfo, buffer, false);
             DataBlob dataBlob = default(DataBlob);
-            dataBlob.ThreadId = ThreadKey.AccentPolicy;
-            dataBlob.Length = cb;
-            dataBlob.Data = intPtr;
-            DataBlob data = dataBlob;
-            AcrylicHelper.SetWindowCompositionAttribute(handle, ref data);
-            Marshal.FreeHGlobal(intPtr);
+            dataBlob.Attribute = ThreadKey.AccentPolicy;
+            dataBlob.Length = size;
+            dataBlob.Data = buffer;
+            AcrylicHelper.SetWindowCompositionAttribute(handle, ref dataBlob);
+            Marshal.FreeHGlobal(buffer);
         }
 
         public static void EnableBlur(this Window window)
@@ -118,8 +116,8 @@ namespace Telranix.SolneVo.Controls.Helpers
             // The popup gets its HWND when it opens, which is when the blur is applied.
             popup.Opened += delegate (object sender, EventArgs e)
             {
-                Popup popup2 = (Popup)sender;
-                DependencyObject child = popup2.Child;
+                Popup openedPopup = (Popup)sender;
+                DependencyObject child = openedPopup.Child;
                 ThemeShadowChrome themeShadowChrome = VisualTreeHelper.GetChild(child, 0) as ThemeShadowChrome;
                 if (themeShadowChrome != null)
                 {
@@ -152,7 +150,7 @@ namespace Telranix.SolneVo.Controls.Helpers
                         grid.CornerRadius = default(CornerRadius);
                     }
                 }
-                IntPtr handle = ((HwndSource)PresentationSource.FromVisual(popup2.Child)).Handle;
+                IntPtr handle = ((HwndSource)PresentationSource.FromVisual(openedPopup.Child)).Handle;
                 AcrylicHelper.EnableBlur(new HandleRef(null, handle));
             };
         }

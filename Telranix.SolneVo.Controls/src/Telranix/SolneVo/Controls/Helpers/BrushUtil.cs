@@ -181,8 +181,7 @@ namespace Telranix.SolneVo.Controls.Helpers
 							}
 							else // radial
 							{
-								var br = new RadialGradientBrush(gstops);
-								return br;
+								return new RadialGradientBrush(gstops);
 							}
 						}
 					}

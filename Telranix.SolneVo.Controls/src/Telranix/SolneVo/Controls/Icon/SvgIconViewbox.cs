@@ -84,8 +84,8 @@ namespace Telranix.SolneVo.Controls.Icon
                 {
                     while (enumerator.MoveNext())
                     {
-                        Drawing item2 = enumerator.Current;
-                        SvgIconViewbox.SetBrushSetBrush(item2, brush);
+                        Drawing childDrawing = enumerator.Current;
+                        SvgIconViewbox.SetBrushSetBrush(childDrawing, brush);
                     }
                     // A group is handled entirely by its children and is never itself treated as a
                     // GeometryDrawing.

@@ -16,14 +16,14 @@ namespace Telranix.SolneVo.Controls.Icon
             Type type = iconType.GetType();
             Assembly assembly = type.Assembly;
             FieldInfo field = type.GetField(iconType.ToString());
-            string text = (field != null) ? field.GetCustomAttribute<SvgFileAttribute>()?.PackPath : null;
-            if (text == null)
+            string packPath = (field != null) ? field.GetCustomAttribute<SvgFileAttribute>()?.PackPath : null;
+            if (packPath == null)
             {
                 return null;
             }
             // The attribute's path is resolved under Resources/SvgIcons in the assembly that
             // defines the enum.
-            return new Uri(string.Format("pack://application:,,,/{0};component/Resources/SvgIcons/{1}", assembly.GetName().Name, text));
+            return new Uri(string.Format("pack://application:,,,/{0};component/Resources/SvgIcons/{1}", assembly.GetName().Name, packPath));
         }
     }
 }
