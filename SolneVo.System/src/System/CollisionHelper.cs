@@ -526,10 +526,10 @@ namespace System
 			Point prime = new Point(point.X - center.X, point.Y - center.Y);
 			angle = -angle;
 			angle = angle.ToRadians();
-			double cosAng = (double)Math.Cos(angle);
-			double sinAng = (double)Math.Sin(angle);
-			double x = (double)(prime.X * cosAng + prime.Y * -sinAng);
-			double y = (double)(prime.X * sinAng + prime.Y * cosAng);
+			double cosAng = Math.Cos(angle);
+			double sinAng = Math.Sin(angle);
+			double x = prime.X * cosAng + prime.Y * -sinAng;
+			double y = prime.X * sinAng + prime.Y * cosAng;
 
 			double[] res;
 			double result = DistancePointEllipse(new[] { radiusX, radiusY }, new[] { x, y }, out res);

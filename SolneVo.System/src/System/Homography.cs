@@ -123,49 +123,49 @@ namespace System
 		public static Point ClosestPointOnLine(Point point, Point lineStart, Point lineEnd)
 		{
 			double d = DotProduct(lineStart - point, lineEnd - lineStart);
-			double num = (lineEnd - lineStart).LengthSquared;
-			double num2 = DoubleExtensions.Saturate(-d / num);
-			return lineStart + num2 * (lineEnd - lineStart);
+			double lengthSquared = (lineEnd - lineStart).LengthSquared;
+			double t = DoubleExtensions.Saturate(-d / lengthSquared);
+			return lineStart + t * (lineEnd - lineStart);
 		}
 
 		public static Point ClosestPointOnInfiniteLine(Point point, Point lineStart, Point lineEnd)
 		{
-			double num = (lineEnd - lineStart).LengthSquared;
+			double lengthSquared = (lineEnd - lineStart).LengthSquared;
 			// For a degenerate line shorter than about 0.001, there is no direction to project
 			// onto.
-			if (num < 1E-06)
+			if (lengthSquared < 1E-06)
 			{
 				return lineStart;
 			}
-			double d = DotProduct(point - lineStart, lineEnd - lineStart) / num;
+			double d = DotProduct(point - lineStart, lineEnd - lineStart) / lengthSquared;
 			return lineStart + d * (lineEnd - lineStart);
 		}
 
 		public static bool SegmentIntersect(Point l1Start, Point l1End, Point l2Start, Point l2End, out Point intersect, float tolerance = 0.0001f)
 		{
-			double scalar = Vector.CrossProduct(l2End - l2Start, l2Start - l1Start);
-			double scalar2 = Vector.CrossProduct(l1End - l1Start, l2Start - l1Start);
-			double scalar3 = Vector.CrossProduct(l2End - l2Start, l1End - l1Start);
+			double t1 = Vector.CrossProduct(l2End - l2Start, l2Start - l1Start);
+			double t2 = Vector.CrossProduct(l1End - l1Start, l2Start - l1Start);
+			double denominator = Vector.CrossProduct(l2End - l2Start, l1End - l1Start);
 			// When the segments are collinear, the result counts as a hit and is placed at the
 			// middle of the second segment.
-			if (DoubleExtensions.IsNearlyZero(scalar) && DoubleExtensions.IsNearlyZero(scalar2))
+			if (DoubleExtensions.IsNearlyZero(t1) && DoubleExtensions.IsNearlyZero(t2))
 			{
 				intersect = PointExtensions.Midpoint(l2Start, l2End);
 				return true;
 			}
 			// Parallel, non-collinear segments never meet. The midpoint is only a placeholder
 			// output.
-			if (DoubleExtensions.IsNearlyZero(scalar3))
+			if (DoubleExtensions.IsNearlyZero(denominator))
 			{
 				intersect = PointExtensions.Midpoint(l2Start, l2End);
 				return false;
 			}
-			scalar /= scalar3;
-			scalar2 /= scalar3;
-			intersect = l1Start + scalar * (l1End - l1Start);
+			t1 /= denominator;
+			t2 /= denominator;
+			intersect = l1Start + t1 * (l1End - l1Start);
 			// Both parameters must lie within [0, 1], widened by the tolerance, so the
 			// intersection is on both segments and not just on their extended lines.
-			if (scalar >= 0f - tolerance && scalar <= 1f + tolerance && scalar2 >= 0f - tolerance && scalar2 <= 1f + tolerance)
+			if (t1 >= 0f - tolerance && t1 <= 1f + tolerance && t2 >= 0f - tolerance && t2 <= 1f + tolerance)
 			{
 				return true;
 			}
@@ -181,13 +181,13 @@ namespace System
 			{
 				throw new ArgumentException("Vanishing points must be finite.");
 			}
-			var point = v1.ToPoint();
-			var point2 = v2.ToPoint();
-			var point3 = v3.ToPoint();
-			var point4 = ClosestPointOnInfiniteLine(point, point2, point3);
-			var point5 = ClosestPointOnInfiniteLine(point2, point3, point);
+			var vp1 = v1.ToPoint();
+			var vp2 = v2.ToPoint();
+			var vp3 = v3.ToPoint();
+			var altitudeFoot1 = ClosestPointOnInfiniteLine(vp1, vp2, vp3);
+			var altitudeFoot2 = ClosestPointOnInfiniteLine(vp2, vp3, vp1);
 			Point intersect;
-			if (SegmentIntersect(point, point4, point2, point5,out intersect, 0f))
+			if (SegmentIntersect(vp1, altitudeFoot1, vp2, altitudeFoot2,out intersect, 0f))
 			{
 				return new Vector3D(intersect.X, intersect.Y, 1.0);
 			}
@@ -198,29 +198,29 @@ namespace System
 		/// </summary>
 		public static Vector3D GetZenithVanishingPoint(Vector3D pp, params Vector3D[] vlist)
 		{
-			var point = pp.ToPoint();
-			var vector = new Vector(0.0, -1.0);
-			double num = 0.0;
+			var principalPoint = pp.ToPoint();
+			var up = new Vector(0.0, -1.0);
+			double bestAlignment = 0.0;
 			var result = new Vector3D(0.0, 0.0, 0.0);
 			for (int i = 0; i < vlist.Length; i++)
 			{
-				var vector3D = vlist[i];
-				if (vector3D.IsFinite())
+				var candidate = vlist[i];
+				if (candidate.IsFinite())
 				{
-					double num2 = Math.Abs(DotProduct(vector, vector3D.ToPoint() - point));
-					if (num2 > num)
+					double alignment = Math.Abs(DotProduct(up, candidate.ToPoint() - principalPoint));
+					if (alignment > bestAlignment)
 					{
-						num = num2;
-						result = vector3D;
+						bestAlignment = alignment;
+						result = candidate;
 					}
 				}
 				else
 				{
-					double num3 = Math.Abs(DotProduct(vector, vector3D.ToVector()));
-					if (num3 > num)
+					double alignment = Math.Abs(DotProduct(up, candidate.ToVector()));
+					if (alignment > bestAlignment)
 					{
-						num = num3;
-						result = vector3D;
+						bestAlignment = alignment;
+						result = candidate;
 					}
 				}
 			}
@@ -231,15 +231,15 @@ namespace System
 		/// </summary>
 		public static Point PrincipalPoint(Point a, Point b, Point c)
 		{
-			var p = CollisionHelper.ClosestPointOnLine(a, b, c);
-			var point = CollisionHelper.ClosestPointOnLine(b, c, a);
-			var point2 = CollisionHelper.ClosestPointOnLine(c, a, b);
-			var value = CollisionHelper.LineLineIntersect(a, p, b, point);
-			var value2 = CollisionHelper.LineLineIntersect(b, point, c, point2);
-			var value3 = CollisionHelper.LineLineIntersect(c, point2, a, p);
+			var altitudeFootA = CollisionHelper.ClosestPointOnLine(a, b, c);
+			var altitudeFootB = CollisionHelper.ClosestPointOnLine(b, c, a);
+			var altitudeFootC = CollisionHelper.ClosestPointOnLine(c, a, b);
+			var intersectionA = CollisionHelper.LineLineIntersect(a, altitudeFootA, b, altitudeFootB);
+			var intersectionB = CollisionHelper.LineLineIntersect(b, altitudeFootB, c, altitudeFootC);
+			var intersectionC = CollisionHelper.LineLineIntersect(c, altitudeFootC, a, altitudeFootA);
 			return new Point(
-				(value.Value.X + value2.Value.X + value3.Value.X) / 3.0,
-				(value.Value.Y + value2.Value.Y + value3.Value.Y) / 3.0);
+				(intersectionA.Value.X + intersectionB.Value.X + intersectionC.Value.X) / 3.0,
+				(intersectionA.Value.Y + intersectionB.Value.Y + intersectionC.Value.Y) / 3.0);
 		}
 		/// <summary>
 		/// 点v 与宽高的消失点, 的实际偏移量, 与中点间的距离
@@ -261,18 +261,18 @@ namespace System
 		/// </summary>
 		public static double FocalLength(Segment[] segments)
 		{
-			var vector3D = Vector3D.CrossProduct(segments[0].ToVector3D(), segments[1].ToVector3D());
-			var v = Vector3D.CrossProduct(segments[2].ToVector3D(), segments[3].ToVector3D());
-			return FocalLength(vector3D, v);
+			var firstVanishingPoint = Vector3D.CrossProduct(segments[0].ToVector3D(), segments[1].ToVector3D());
+			var secondVanishingPoint = Vector3D.CrossProduct(segments[2].ToVector3D(), segments[3].ToVector3D());
+			return FocalLength(firstVanishingPoint, secondVanishingPoint);
 		}
 
 		public static double FocalLength(Vector3D v1, Vector3D v2, Vector3D p)
 		{
 			// Both vanishing points are shifted so that p becomes the origin before the f^2 =
 			// -v·v' relation is applied.
-			var vector3D = new Vector3D(p.X / p.Z, p.Y / p.Z, 0.0);
-			v1 = v1 / v1.Z - vector3D;
-			v2 = v2 / v2.Z - vector3D;
+			var principalPoint = new Vector3D(p.X / p.Z, p.Y / p.Z, 0.0);
+			v1 = v1 / v1.Z - principalPoint;
+			v2 = v2 / v2.Z - principalPoint;
 			return Math.Sqrt((v1.X * v2.X + v1.Y * v2.Y) / -(v1.Z * v2.Z));
 		}
 
@@ -301,38 +301,38 @@ namespace System
 
 		public static Vector3D FindThirdVanishingPoint(Vector3D v1, Vector3D v2, Vector3D p)
 		{
-			var vector3D = new Vector3D(p.X / p.Z, p.Y / p.Z, 0.0);
-			v1 = v1 / v1.Z - vector3D;
-			v2 = v2 / v2.Z - vector3D;
+			var principalPoint = new Vector3D(p.X / p.Z, p.Y / p.Z, 0.0);
+			v1 = v1 / v1.Z - principalPoint;
+			v2 = v2 / v2.Z - principalPoint;
 			// Scaling x and y by 1/f gives camera-space directions. Their cross product is the
 			// direction orthogonal to both, which is the third vanishing point. It is then
 			// rescaled by f and shifted back by p.
-			double num = FocalLength(v1, v2);
-			v1.X /= num;
-			v1.Y /= num;
-			v2.X /= num;
-			v2.Y /= num;
-			var vector3D2 = Vector3D.CrossProduct(v1, v2);
-			vector3D2 /= vector3D2.Z;
-			vector3D2.X *= num;
-			vector3D2.Y *= num;
-			return vector3D2 + vector3D;
+			double focalLength = FocalLength(v1, v2);
+			v1.X /= focalLength;
+			v1.Y /= focalLength;
+			v2.X /= focalLength;
+			v2.Y /= focalLength;
+			var thirdVanishingPoint = Vector3D.CrossProduct(v1, v2);
+			thirdVanishingPoint /= thirdVanishingPoint.Z;
+			thirdVanishingPoint.X *= focalLength;
+			thirdVanishingPoint.Y *= focalLength;
+			return thirdVanishingPoint + principalPoint;
 		}
 
 		public static Vector3D FindThirdVanishingPoint(Vector3D v1, Vector3D v2, Vector3D p, double f)
 		{
-			var vector3D = new Vector3D(p.X / p.Z, p.Y / p.Z, 0.0);
-			v1 = v1 / v1.Z - vector3D;
-			v2 = v2 / v2.Z - vector3D;
+			var principalPoint = new Vector3D(p.X / p.Z, p.Y / p.Z, 0.0);
+			v1 = v1 / v1.Z - principalPoint;
+			v2 = v2 / v2.Z - principalPoint;
 			v1.X /= f;
 			v1.Y /= f;
 			v2.X /= f;
 			v2.Y /= f;
-			var vector3D2 = Vector3D.CrossProduct(v1, v2);
-			vector3D2 /= vector3D2.Z;
-			vector3D2.X *= f;
-			vector3D2.Y *= f;
-			return vector3D2 + vector3D;
+			var thirdVanishingPoint = Vector3D.CrossProduct(v1, v2);
+			thirdVanishingPoint /= thirdVanishingPoint.Z;
+			thirdVanishingPoint.X *= f;
+			thirdVanishingPoint.Y *= f;
+			return thirdVanishingPoint + principalPoint;
 		}
 
 		/// <summary>

@@ -120,7 +120,7 @@ namespace System
 		/// </summary>
 		public static HomographyMatrix CreateWarp(Point[] srcPoints, Point[] dstPoints)
 		{
-			double[,] double1 = new double[,]
+			double[,] equations = new double[,]
 			{
 				{ -srcPoints[0].X, -srcPoints[0].Y, -1, 0, 0, 0, srcPoints[0].X * dstPoints[0].X, srcPoints[0].Y * dstPoints[0].X, -dstPoints[0].X },
 				{ 0, 0, 0, -srcPoints[0].X, -srcPoints[0].Y, -1, srcPoints[0].X * dstPoints[0].Y, srcPoints[0].Y * dstPoints[0].Y, -dstPoints[0].Y },
@@ -132,17 +132,17 @@ namespace System
 				{ 0, 0, 0, -srcPoints[3].X, -srcPoints[3].Y, -1, srcPoints[3].X * dstPoints[3].Y, srcPoints[3].Y * dstPoints[3].Y, -dstPoints[3].Y }
 			};
 			// Nine columns: eight unknowns plus the right-hand side.
-			SolveGaussian(ref double1, 9);
+			SolveGaussian(ref equations, 9);
 			return new HomographyMatrix
 			{
-				H11 = double1[0, 8],
-				H12 = double1[1, 8],
-				H13 = double1[2, 8],
-				H21 = double1[3, 8],
-				H22 = double1[4, 8],
-				H23 = double1[5, 8],
-				H31 = double1[6, 8],
-				H32 = double1[7, 8],
+				H11 = equations[0, 8],
+				H12 = equations[1, 8],
+				H13 = equations[2, 8],
+				H21 = equations[3, 8],
+				H22 = equations[4, 8],
+				H23 = equations[5, 8],
+				H31 = equations[6, 8],
+				H32 = equations[7, 8],
 				H33 = 1
 			};
 		}
@@ -462,7 +462,7 @@ namespace System
 			// A = v1p12 x linf
 			Homography.Project(Vector3D.CrossProduct(v1p12, linf));
 
-			// Distance from p to Po before the warp; line 430 restores it.
+			// Distance from p to Po before the warp; the final ScaleAt restores it.
 			double d = Homography.DistancePointPoint(p, Po);
 			Vector3D midpoint = Homogeneous.Midpoint(Po, p);
 
@@ -624,16 +624,16 @@ namespace System
 
 		public static HomographyMatrix CreateRotationRadians(double angle, double centerX, double centerY)
 		{
-			double num = Math.Sin(angle);
-			double num2 = Math.Cos(angle);
+			double sin = Math.Sin(angle);
+			double cos = Math.Cos(angle);
 			// Chosen so the center maps to itself. For 90 degrees about (10, 0), the offset is
 			// (10, -10), and (20, 0) maps to (10, 10). Positive angles turn +x toward +y.
-			double offsetX = centerX * (1 - num2) + centerY * num;
-			double offsetY = centerY * (1 - num2) - centerX * num;
+			double offsetX = centerX * (1 - cos) + centerY * sin;
+			double offsetY = centerY * (1 - cos) - centerX * sin;
 
 			HomographyMatrix result;
             result = default(HomographyMatrix);
-			result.SetMatrix(num2, num, -num, num2, offsetX, offsetY);
+			result.SetMatrix(cos, sin, -sin, cos, offsetX, offsetY);
 			return result;
 		}
 
@@ -895,12 +895,12 @@ namespace System
 
 		internal void MultiplyVector(ref double x, ref double y, ref double z)
 		{
-			double num = x;
-			double num2 = y;
-			double num3 = z;
-			x = num * _m11 + num2 * _m21 + num3 * _offsetX;
-			y = num * _m12 + num2 * _m22 + num3 * _offsetY;
-			z = num * _m13 + num2 * _m23 + num3 * _m33;
+			double tx = x;
+			double ty = y;
+			double tz = z;
+			x = tx * _m11 + ty * _m21 + tz * _offsetX;
+			y = tx * _m12 + ty * _m22 + tz * _offsetY;
+			z = tx * _m13 + ty * _m23 + tz * _m33;
 		}
 
 		public void SetIdentity()
@@ -1215,9 +1215,9 @@ namespace System
 			double a = _m12 * _m23 - _m22 * _m13;
 			double b = _offsetY * _m13 - _m12 * _m33;
 			double c = _m22 * _m33 - _offsetY * _m23;
-			double determinate = _offsetX * a + _m21 * b + _m11 * c;
+			double determinant = _offsetX * a + _m21 * b + _m11 * c;
 			// On failure the fields are left untouched.
-			if (IsZero(determinate))
+			if (IsZero(determinant))
 			{
 				return false;
 			}
@@ -1232,32 +1232,32 @@ namespace System
 			double oo3 = num12;
 			// All cofactors are computed from the original fields before the first write below, so
 			// reordering these lines would mix old and new values.
-			double oo4 = 1 / determinate;
-			_m11 = c * oo4;
-			_m12 = b * oo4;
-			_m13 = a * oo4;
-			_m21 = num7 * oo4;
-			_m22 = num6 * oo4;
-			_m23 = num5 * oo4;
-			_offsetX = oo3 * oo4;
-			_offsetY = oo2 * oo4;
-			_m33 = co * oo4;
+			double inverseDeterminant = 1 / determinant;
+			_m11 = c * inverseDeterminant;
+			_m12 = b * inverseDeterminant;
+			_m13 = a * inverseDeterminant;
+			_m21 = num7 * inverseDeterminant;
+			_m22 = num6 * inverseDeterminant;
+			_m23 = num5 * inverseDeterminant;
+			_offsetX = oo3 * inverseDeterminant;
+			_offsetY = oo2 * inverseDeterminant;
+			_m33 = co * inverseDeterminant;
 			return true;
 		}
 
 		internal bool TryInvertAffine()
 		{
-			double determinate = Determinant;
-			if (IsZero(determinate))
+			double determinant = Determinant;
+			if (IsZero(determinant))
 			{
 				return false;
 			}
-			double oo0 = 1 / determinate;
+			double inverseDeterminant = 1 / determinant;
 			// The arguments are evaluated from the old fields before SetMatrix overwrites them,
 			// and the result stays affine.
-			SetMatrix(_m22 * oo0, -_m12 * oo0, -_m21 * oo0, _m11 * oo0,
-				(_m21 * _offsetY - _offsetX * _m22) * oo0,
-				(_offsetX * _m12 - _m11 * _offsetY) * oo0);
+			SetMatrix(_m22 * inverseDeterminant, -_m12 * inverseDeterminant, -_m21 * inverseDeterminant, _m11 * inverseDeterminant,
+				(_m21 * _offsetY - _offsetX * _m22) * inverseDeterminant,
+				(_offsetX * _m12 - _m11 * _offsetY) * inverseDeterminant);
 			return true;
 		}
 

@@ -23,32 +23,32 @@ public static class MathHelper
 
 	public static float[] Replicate(this float x, int count)
 	{
-		float[] array = new float[count];
+		float[] values = new float[count];
 		for (int i = 0; i < count; i++)
 		{
-			array[i] = x;
+			values[i] = x;
 		}
-		return array;
+		return values;
 	}
 
 	public static ushort[] Replicate(this ushort x, int count)
 	{
-		ushort[] array = new ushort[count];
+		ushort[] values = new ushort[count];
 		for (int i = 0; i < count; i++)
 		{
-			array[i] = x;
+			values[i] = x;
 		}
-		return array;
+		return values;
 	}
 
 	public static byte[] Replicate(this byte x, int count)
 	{
-		byte[] array = new byte[count];
+		byte[] values = new byte[count];
 		for (int i = 0; i < count; i++)
 		{
-			array[i] = x;
+			values[i] = x;
 		}
-		return array;
+		return values;
 	}
 
 	public static long Square(long x) => x * x;
@@ -64,16 +64,16 @@ public static class MathHelper
 		// Shifts by 180 so the range is reduced around zero, then shifted back; 190 becomes 370,
 		// reduces to 10 and returns -170.
 		Angle += 180f;
-		float num = Math.Abs(Angle);
-		num -= 360f * (int)(num / 360f);
-		num -= 180f;
+		float result = Math.Abs(Angle);
+		result -= 360f * (int)(result / 360f);
+		result -= 180f;
 		// The reduction ran on the absolute value, so the sign of the shifted angle is restored
 		// here.
 		if (Angle < 0.0)
 		{
-			num = -num;
+			result = -result;
 		}
-		return num;
+		return result;
 	}
 
 	/// <summary>
@@ -82,71 +82,71 @@ public static class MathHelper
 	/// </summary>
 	public static float AddAngle(this float V1, float V2)
 	{
-		float num = V1 + V2;
-		if (num < -180f)
+		float result = V1 + V2;
+		if (result < -180f)
 		{
-			num += 360f;
+			result += 360f;
 		}
-		else if (num >= 180f)
+		else if (result >= 180f)
 		{
-			num -= 360f;
+			result -= 360f;
 		}
-		return num;
+		return result;
 	}
 
 	public static float SubtractAngle(this float V1, float V2)
 	{
-		float num = V1 - V2;
-		if (num < -180f)
+		float result = V1 - V2;
+		if (result < -180f)
 		{
-			num += 360f;
+			result += 360f;
 		}
-		else if (num >= 180f)
+		else if (result >= 180f)
 		{
-			num -= 360f;
+			result -= 360f;
 		}
-		return num;
+		return result;
 	}
 
 	public static double ModAngle(this double Angle)
 	{
 		Angle += 180.0;
-		double num = Math.Abs(Angle);
-		num -= 360.0 * (int)(num / 360.0);
-		num -= 180.0;
+		double result = Math.Abs(Angle);
+		result -= 360.0 * (int)(result / 360.0);
+		result -= 180.0;
 		if (Angle < 0.0)
 		{
-			num = -(double)num;
+			result = -result;
 		}
-		return num;
+		return result;
 	}
 
 	public static double AddAngle(this double V1, double V2)
 	{
-		double num = V1 + V2;
-		if (num < -180.0)
+		double result = V1 + V2;
+		if (result < -180.0)
 		{
-			num += 360.0;
+			result += 360.0;
 		}
-		else if (num >= 180.0)
+		else if (result >= 180.0)
 		{
-			num -= 360.0;
+			result -= 360.0;
 		}
-		return num;
+		return result;
 	}
 
 	public static double SubtractAngle(this double V1, double V2)
 	{
-		double num = V1 - V2;
-		if (num < -180.0)
+		double result = V1 - V2;
+		if (result < -180.0)
 		{
-			num += 360.0;
+			result += 360.0;
 		}
-		else if (num >= 180.0)
+		else if (result >= 180.0)
 		{
-			num -= 360.0;
+			result -= 360.0;
 		}
-		return num;
+		return result;
 	}
 
 	public static double GetAngle(Point point, Point center) => Math.Atan2(point.Y - center.Y, point.X - center.X).ToDegrees();
@@ -189,10 +189,10 @@ public static class MathHelper
 		{
 			return 1f;
 		}
-		float num = 1f - g0;
+		float upperSpan = 1f - g0;
 		if (x >= g0)
 		{
-			return g0 + (Smoothstep(0.5f + (x - g0) / num * 0.5f) - 0.5f) * (num / 0.5f);
+			return g0 + (Smoothstep(0.5f + (x - g0) / upperSpan * 0.5f) - 0.5f) * (upperSpan / 0.5f);
 		}
 		return Smoothstep(x / g0 * 0.5f) * (g0 / 0.5f);
 	}
@@ -203,14 +203,14 @@ public static class MathHelper
 	/// </summary>
 	public static int PyramidLevelCount(Int32Size sourceSize)
 	{
-		int num = Math.Max(sourceSize.Width, sourceSize.Height);
-		int num2 = 1;
-		while (num > 1)
+		int size = Math.Max(sourceSize.Width, sourceSize.Height);
+		int levelCount = 1;
+		while (size > 1)
 		{
-			num2++;
-			num = (num + 1) / 2;
+			levelCount++;
+			size = (size + 1) / 2;
 		}
-		return num2;
+		return levelCount;
 	}
 
 	/// <summary>
@@ -222,14 +222,14 @@ public static class MathHelper
 	public static Int32Size PyramidLevelSize(Int32Size sourceSize, int level)
 	{
 		Int32Size result = sourceSize;
-		int num = Math.Min(sourceSize.Width, sourceSize.Height);
-		int num2 = 1;
+		int size = Math.Min(sourceSize.Width, sourceSize.Height);
+		int currentLevel = 1;
 		// Stops halving once the shorter side reaches one pixel, so a level past the top returns
 		// the smallest size.
-		while (num > 1 && num2 <= level)
+		while (size > 1 && currentLevel <= level)
 		{
-			num2++;
-			num = (num + 1) / 2;
+			currentLevel++;
+			size = (size + 1) / 2;
 			// Rounds odd sizes up, so 5 x 3 becomes 3 x 2 at level 1.
 			result = new Int32Size((result.Width + 1) / 2, (result.Height + 1) / 2);
 		}
@@ -243,13 +243,13 @@ public static class MathHelper
 	public static Int32Rect PyramidSourceRect(Int32Size sourceSize, Int32Rect rect, int level, int kernelRadius = 0, bool clipToBounds = false)
 	{
 		// The recursive call never clips; clipping is applied once on the final level-0 rectangle.
-		Int32Rect rect2 = ((level != 0) ? PyramidSourceRect(sourceSize, new Int32Rect(rect.X * 2, rect.Y * 2, rect.Width * 2, rect.Height * 2), level - 1, kernelRadius) : new Int32Rect(rect.X, rect.Y, rect.Width, rect.Height));
-		rect2 = rect2.Inflate(kernelRadius, kernelRadius, kernelRadius, kernelRadius);
+		Int32Rect sourceRect = ((level != 0) ? PyramidSourceRect(sourceSize, new Int32Rect(rect.X * 2, rect.Y * 2, rect.Width * 2, rect.Height * 2), level - 1, kernelRadius) : new Int32Rect(rect.X, rect.Y, rect.Width, rect.Height));
+		sourceRect = sourceRect.Inflate(kernelRadius, kernelRadius, kernelRadius, kernelRadius);
 		if (!clipToBounds)
 		{
-			return rect2;
+			return sourceRect;
 		}
-		return rect2.Intersect(new Int32Rect(0, 0, sourceSize.Width, sourceSize.Height));
+		return sourceRect.Intersect(new Int32Rect(0, 0, sourceSize.Width, sourceSize.Height));
 	}
 
 	public static Int32Rect PyramidSourceRect(Int32Size sourceSize, int x, int y, int level, int kernelRadius = 0, bool clipToBounds = false) => PyramidSourceRect(sourceSize, new Int32Rect(x, y, 1, 1), level, kernelRadius, clipToBounds);
@@ -291,19 +291,19 @@ public static class MathHelper
 		}
 		if (b > a)
 		{
-			int num = a;
+			int swap = a;
 			a = b;
-			b = num;
+			b = swap;
 		}
 		while (true)
 		{
-			int num = a % b;
-			if (num == 0)
+			int remainder = a % b;
+			if (remainder == 0)
 			{
 				break;
 			}
 			a = b;
-			b = num;
+			b = remainder;
 		}
 		return b;
 	}
@@ -320,13 +320,13 @@ public static class MathHelper
 
 	public static void Bezier(double t, out double a, out double b, out double c, out double d)
 	{
-		double num = 1.0 - t;
-		double num2 = t * t;
-		a = num * num;
+		double oneMinusT = 1.0 - t;
+		double tSquared = t * t;
+		a = oneMinusT * oneMinusT;
 		b = a * t * 3.0;
-		a *= num;
-		c = num * num2 * 3.0;
-		d = num2 * t;
+		a *= oneMinusT;
+		c = oneMinusT * tSquared * 3.0;
+		d = tSquared * t;
 	}
 
 	/// <summary>
@@ -378,25 +378,25 @@ public static class MathHelper
 	/// </summary>
 	public static float ContrastPow(this float x, float g0, float alpha)
 	{
-		float num = Math.Abs(x - g0);
+		float distance = Math.Abs(x - g0);
 		if (x < g0)
 		{
-			return g0 - g0 * (float)Math.Pow(num / g0, alpha);
+			return g0 - g0 * (float)Math.Pow(distance / g0, alpha);
 		}
-		return g0 + (1f - g0) * (float)Math.Pow(num / (1f - g0), alpha);
+		return g0 + (1f - g0) * (float)Math.Pow(distance / (1f - g0), alpha);
 	}
 
 	public static float LocalLaplacianRemap(float x, float g0, float sigmaR, float alpha, float beta)
 	{
-		float num = x - g0;
-		float num2 = Math.Abs(num);
+		float offset = x - g0;
+		float distance = Math.Abs(offset);
 		// Inside sigmaR the detail is reshaped by alpha; beyond it the excess is scaled linearly
 		// by beta, and both pieces meet at sigmaR.
-		if (num2 <= sigmaR)
+		if (distance <= sigmaR)
 		{
-			return g0 + (float)Math.Sign(num) * sigmaR * (float)Math.Pow(num2 / sigmaR, alpha);
+			return g0 + (float)Math.Sign(offset) * sigmaR * (float)Math.Pow(distance / sigmaR, alpha);
 		}
-		return g0 + (float)Math.Sign(num) * (beta * (num2 - sigmaR) + sigmaR);
+		return g0 + (float)Math.Sign(offset) * (beta * (distance - sigmaR) + sigmaR);
 	}
 
 	public static double Smoothstep(this double x)
@@ -409,9 +409,9 @@ public static class MathHelper
 		{
 			return 1.0;
 		}
-		double num = x * x;
-		double num2 = x * num;
-		return -2.0 * num2 + 3.0 * num;
+		double xSquared = x * x;
+		double xCubed = x * xSquared;
+		return -2.0 * xCubed + 3.0 * xSquared;
 	}
 
 	public static float Smoothstep(this float x)
@@ -424,9 +424,9 @@ public static class MathHelper
 		{
 			return 1f;
 		}
-		float num = x * x;
-		float num2 = x * num;
-		return -2f * num2 + 3f * num;
+		float xSquared = x * x;
+		float xCubed = x * xSquared;
+		return -2f * xCubed + 3f * xSquared;
 	}
 
 	public static double Frac(double x) => x - Math.Floor(x);
@@ -529,19 +529,19 @@ public static class MathHelper
 	/// </summary>
 	public static double Bezier2Time(double x0, double x1, double x2, double x3, double time, ref double t0, ref double t1)
 	{
-		double num = t0 + (t1 - t0) * 0.5;
-		double num2 = Bezier(x0, x1, x2, x3, num);
-		if (!(Math.Abs(time - num2) > 0.0001))
+		double tMid = t0 + (t1 - t0) * 0.5;
+		double value = Bezier(x0, x1, x2, x3, tMid);
+		if (!(Math.Abs(time - value) > 0.0001))
 		{
-			return num;
+			return tMid;
 		}
-		if (num2 > time)
+		if (value > time)
 		{
-			t1 = num;
+			t1 = tMid;
 		}
 		else
 		{
-			t0 = num;
+			t0 = tMid;
 		}
 		return Bezier2Time(x0, x1, x2, x3, time, ref t0, ref t1);
 	}
@@ -595,54 +595,54 @@ public static class MathHelper
 
 	public static double Range(double x, double min, double max)
 	{
-		double num = max - min;
-		if (num <= 0.0)
+		double period = max - min;
+		if (period <= 0.0)
 		{
 			throw new ArgumentException("Invalid range.");
 		}
 		// Wraps x into [min, max); e.g. Range(370, -180, 180) gives 10.
-		return x - num * Math.Floor((x - min) / num);
+		return x - period * Math.Floor((x - min) / period);
 	}
 
 	public static double Range(double x, double min, double max, out int i)
 	{
-		double num = max - min;
-		if (num <= 0.0)
+		double period = max - min;
+		if (period <= 0.0)
 		{
 			throw new ArgumentException("Invalid range.");
 		}
-		double num2 = x - num * Math.Floor((x - min) / num);
+		double wrapped = x - period * Math.Floor((x - min) / period);
 		// i is the number of whole periods removed, e.g. 370 in [-180, 180) gives i = 1.
-		i = Round((x - num2) / num);
-		return num2;
+		i = Round((x - wrapped) / period);
+		return wrapped;
 	}
 
 	public static void Hermite(double t, out double h1, out double h2, out double h3, out double h4)
 	{
-		double num = t * t;
-		double num2 = t * num;
+		double tSquared = t * t;
+		double tCubed = t * tSquared;
 		// Cubic Hermite basis: h1, h2 weight the end points and h3, h4 the end tangents.
-		h2 = 3.0 * num - num2 - num2;
+		h2 = 3.0 * tSquared - tCubed - tCubed;
 		h1 = 1.0 - h2;
-		h4 = num2 - num;
-		h3 = h4 - num + t;
+		h4 = tCubed - tSquared;
+		h3 = h4 - tSquared + t;
 	}
 
 	public static double Bezier(double x0, double x1, double x2, double x3, double t)
 	{
-		double num = t * t;
-		double num2 = t * num;
+		double tSquared = t * t;
+		double tCubed = t * tSquared;
 		// Power-basis form of the cubic Bézier, giving x0 at t = 0 and x3 at t = 1.
-		double num3 = 3.0 * (x1 - x0);
-		double num4 = 3.0 * (x2 - x1) - num3;
-		return (x3 - x0 - num3 - num4) * num2 + num4 * num + num3 * t + x0;
+		double c1 = 3.0 * (x1 - x0);
+		double c2 = 3.0 * (x2 - x1) - c1;
+		return (x3 - x0 - c1 - c2) * tCubed + c2 * tSquared + c1 * t + x0;
 	}
 
 	public static double NearestMultiple(double x, double divisor)
 	{
 		// Adds half a divisor toward the sign of x, so truncation rounds half away from zero.
-		double num = ((x < 0.0) ? (0.0 - divisor) : divisor) * 0.5;
-		return (int)((x + num) / divisor) * divisor;
+		double halfStep = ((x < 0.0) ? (0.0 - divisor) : divisor) * 0.5;
+		return (int)((x + halfStep) / divisor) * divisor;
 	}
 
 	/// <summary>
@@ -656,18 +656,18 @@ public static class MathHelper
 	public static void Bezier(double fractionLength, double Ax, double Ay, double Bx, double By, double Dx, double Dy, double Ex, double Ey, out double Cx, out double Cy)
 	{
 		double inverse = 1.0 - fractionLength;
-		double num = inverse * inverse;
-		double num2 = num * inverse;
-		Cx = Ax * num2 + Dx * 3.0 * fractionLength * num + Ex * 3.0 * Math.Pow(fractionLength, 2.0) * inverse + Bx * Math.Pow(fractionLength, 3.0);
-		Cy = Ay * num2 + Dy * 3.0 * fractionLength * num + Ey * 3.0 * Math.Pow(fractionLength, 2.0) * inverse + By * Math.Pow(fractionLength, 3.0);
+		double inverseSquared = inverse * inverse;
+		double inverseCubed = inverseSquared * inverse;
+		Cx = Ax * inverseCubed + Dx * 3.0 * fractionLength * inverseSquared + Ex * 3.0 * Math.Pow(fractionLength, 2.0) * inverse + Bx * Math.Pow(fractionLength, 3.0);
+		Cy = Ay * inverseCubed + Dy * 3.0 * fractionLength * inverseSquared + Ey * 3.0 * Math.Pow(fractionLength, 2.0) * inverse + By * Math.Pow(fractionLength, 3.0);
 	}
 
 	public static void BezierQuadratic(double fractionLength, double Ax, double Ay, double Bx, double By, double Dx, double Dy, out double Cx, out double Cy)
 	{
 		double inverse = 1.0 - fractionLength;
-		double num = inverse * inverse;
-		Cx = num * Ax + 2.0 * fractionLength * inverse * Dx + Math.Pow(fractionLength, 2.0) * Bx;
-		Cy = num * Ay + 2.0 * fractionLength * inverse * Dy + Math.Pow(fractionLength, 2.0) * By;
+		double inverseSquared = inverse * inverse;
+		Cx = inverseSquared * Ax + 2.0 * fractionLength * inverse * Dx + Math.Pow(fractionLength, 2.0) * Bx;
+		Cy = inverseSquared * Ay + 2.0 * fractionLength * inverse * Dy + Math.Pow(fractionLength, 2.0) * By;
 	}
 
 	/// <summary>
@@ -675,30 +675,30 @@ public static class MathHelper
 	/// </summary>
 	public static void BezierGetLeftPart(double pos, double Ax, double Ay, double Bx, double By, double Dx, double Dy, double Ex, double Ey, out double Xx, out double Xy, out double Rx, out double Ry, out double Cx, out double Cy)
 	{
-		double num = 1.0 - pos;
-		Xx = Ax * num + Dx * pos;
-		Xy = Ay * num + Dy * pos;
-		double num2 = Dx * num + Ex * pos;
-		double num3 = Dy * num + Ey * pos;
-		Rx = Xx * num + num2 * pos;
-		Ry = Xy * num + num3 * pos;
-		double num4 = num * num;
-		double num5 = num4 * num;
-		Cx = Ax * num5 + Dx * 3.0 * pos * num4 + Ex * 3.0 * Math.Pow(pos, 2.0) * num + Bx * Math.Pow(pos, 3.0);
-		Cy = Ay * num5 + Dy * 3.0 * pos * num4 + Ey * 3.0 * Math.Pow(pos, 2.0) * num + By * Math.Pow(pos, 3.0);
+		double inverse = 1.0 - pos;
+		Xx = Ax * inverse + Dx * pos;
+		Xy = Ay * inverse + Dy * pos;
+		double midX = Dx * inverse + Ex * pos;
+		double midY = Dy * inverse + Ey * pos;
+		Rx = Xx * inverse + midX * pos;
+		Ry = Xy * inverse + midY * pos;
+		double inverseSquared = inverse * inverse;
+		double inverseCubed = inverseSquared * inverse;
+		Cx = Ax * inverseCubed + Dx * 3.0 * pos * inverseSquared + Ex * 3.0 * Math.Pow(pos, 2.0) * inverse + Bx * Math.Pow(pos, 3.0);
+		Cy = Ay * inverseCubed + Dy * 3.0 * pos * inverseSquared + Ey * 3.0 * Math.Pow(pos, 2.0) * inverse + By * Math.Pow(pos, 3.0);
 	}
 
 	public static void BezierGetRightPart(double pos, double Ax, double Ay, double Bx, double By, double Dx, double Dy, double Ex, double Ey, out double Yx, out double Yy, out double Sx, out double Sy, out double Cx, out double Cy)
 	{
-		double num = 1.0 - pos;
-		Yx = Ex * num + Bx * pos;
-		Yy = Ey * num + By * pos;
-		double num2 = Dx * num + Ex * pos;
-		double num3 = Dy * num + Ey * pos;
-		Sx = num2 * num + Yx * pos;
-		Sy = num3 * num + Yy * pos;
-		Cx = Ax * Math.Pow(num, 3.0) + Dx * 3.0 * pos * Math.Pow(num, 2.0) + Ex * 3.0 * Math.Pow(pos, 2.0) * num + Bx * Math.Pow(pos, 3.0);
-		Cy = Ay * Math.Pow(num, 3.0) + Dy * 3.0 * pos * Math.Pow(num, 2.0) + Ey * 3.0 * Math.Pow(pos, 2.0) * num + By * Math.Pow(pos, 3.0);
+		double inverse = 1.0 - pos;
+		Yx = Ex * inverse + Bx * pos;
+		Yy = Ey * inverse + By * pos;
+		double midX = Dx * inverse + Ex * pos;
+		double midY = Dy * inverse + Ey * pos;
+		Sx = midX * inverse + Yx * pos;
+		Sy = midY * inverse + Yy * pos;
+		Cx = Ax * Math.Pow(inverse, 3.0) + Dx * 3.0 * pos * Math.Pow(inverse, 2.0) + Ex * 3.0 * Math.Pow(pos, 2.0) * inverse + Bx * Math.Pow(pos, 3.0);
+		Cy = Ay * Math.Pow(inverse, 3.0) + Dy * 3.0 * pos * Math.Pow(inverse, 2.0) + Ey * 3.0 * Math.Pow(pos, 2.0) * inverse + By * Math.Pow(pos, 3.0);
 	}
 
 	public static void BezierQuadraticToCubic(double P0x, double P0y, double ctrlX, double ctrlY, double lastPtX, double lastPtY, out double P1x, out double P1y, out double P2x, out double P2y, out double P3x, out double P3y)
@@ -715,46 +715,46 @@ public static class MathHelper
 
 	public static Size Constrain(this Rational Aspect, Size size)
 	{
-		double num = Aspect.ToDouble();
+		double ratio = Aspect.ToDouble();
 		// The ratio is forced to be at least 1 and the longer edge follows the longer side of
 		// size, so portrait and landscape both fit.
-		if (num < 1.0)
+		if (ratio < 1.0)
 		{
-			num = 1.0 / num;
+			ratio = 1.0 / ratio;
 		}
 		if (size.Width >= size.Height)
 		{
 			// Largest size of this ratio that fits inside size.
-			double num2 = Math.Min(size.Width / num, size.Height);
-			return new Size(num2 * num, num2);
+			double height = Math.Min(size.Width / ratio, size.Height);
+			return new Size(height * ratio, height);
 		}
-		double num3 = Math.Min(size.Width, size.Height / num);
-		return new Size(num3, num3 * num);
+		double width = Math.Min(size.Width, size.Height / ratio);
+		return new Size(width, width * ratio);
 	}
 
 	public static Size ConstrainUniformToFill(this Rational Aspect, Size size)
 	{
-		double num = Aspect.ToDouble();
-		if (num < 1.0)
+		double ratio = Aspect.ToDouble();
+		if (ratio < 1.0)
 		{
-			num = 1.0 / num;
+			ratio = 1.0 / ratio;
 		}
 		if (size.Width >= size.Height)
 		{
 			// Smallest size of this ratio that covers size.
-			double num2 = Math.Max(size.Width / num, size.Height);
-			return new Size(num2 * num, num2);
+			double height = Math.Max(size.Width / ratio, size.Height);
+			return new Size(height * ratio, height);
 		}
-		double num3 = Math.Max(size.Width, size.Height / num);
-		return new Size(num3, num3 * num);
+		double width = Math.Max(size.Width, size.Height / ratio);
+		return new Size(width, width * ratio);
 	}
 
 	public static Frustum GetCropFrustum(int pixelWidth, int pixelHeight, double angle)
 	{
 		Frustum frustum = new Frustum(new Rect(0.0, 0.0, pixelWidth, pixelHeight));
-		Matrix identity = Matrix.Identity;
-		identity.RotateAt(angle, (double)pixelWidth * 0.5, (double)pixelHeight * 0.5);
-		frustum.Transform(identity);
+		Matrix rotation = Matrix.Identity;
+		rotation.RotateAt(angle, (double)pixelWidth * 0.5, (double)pixelHeight * 0.5);
+		frustum.Transform(rotation);
 		return frustum;
 	}
 
@@ -763,60 +763,60 @@ public static class MathHelper
 	public static Rect GetCropCoordinates(double angle, int pixelWidth, int pixelHeight, Rational aspect)
 	{
 		Size size = aspect.Constrain(new Size(pixelWidth, pixelHeight));
-		Rect rect = new Rect(0.0, 0.0, pixelWidth, pixelHeight);
+		Rect imageRect = new Rect(0.0, 0.0, pixelWidth, pixelHeight);
 		// The unrotated crop, centred, returned as is for zero angle or when intersections are not
 		// found.
-		Rect rect2 = new Rect(((double)pixelWidth - size.Width) * 0.5, ((double)pixelHeight - size.Height) * 0.5, size.Width, size.Height);
+		Rect centeredCrop = new Rect(((double)pixelWidth - size.Width) * 0.5, ((double)pixelHeight - size.Height) * 0.5, size.Width, size.Height);
 		if (angle == 0.0)
 		{
-			return rect2;
+			return centeredCrop;
 		}
 		RotateTransform rotateTransform = new RotateTransform(angle, (double)pixelWidth * 0.5, (double)pixelHeight * 0.5);
-		Rect rect3 = rotateTransform.TransformBounds(rect);
-		Size size2 = aspect.ConstrainUniformToFill(rect3.Size);
+		Rect rotatedBounds = rotateTransform.TransformBounds(imageRect);
+		Size fillSize = aspect.ConstrainUniformToFill(rotatedBounds.Size);
 		// Crop of the aspect ratio covering the rotated bounds; its diagonal runs from the centre
 		// through the corners that limit the crop.
-		rect3 = new Rect(rect3.Center().X - size2.Width * 0.5, rect3.Center().Y - size2.Height * 0.5, size2.Width, size2.Height);
-		Segment segment;
-		Segment segment2;
-		Segment segment3;
+		rotatedBounds = new Rect(rotatedBounds.Center().X - fillSize.Width * 0.5, rotatedBounds.Center().Y - fillSize.Height * 0.5, fillSize.Width, fillSize.Height);
+		Segment diagonal;
+		Segment firstEdge;
+		Segment secondEdge;
 		// The diagonal and image edges are chosen by orientation and sign of the angle so the
 		// diagonal meets the edges that bound the crop.
 		if (pixelWidth > pixelHeight)
 		{
 			if (angle > 0.0)
 			{
-				segment = new Segment(rect3.TopRight, rect3.BottomLeft);
-				segment2 = new Segment(rotateTransform.Transform(rect2.TopLeft), rotateTransform.Transform(rect2.TopRight));
-				segment3 = new Segment(rotateTransform.Transform(rect2.BottomLeft), rotateTransform.Transform(rect2.BottomRight));
+				diagonal = new Segment(rotatedBounds.TopRight, rotatedBounds.BottomLeft);
+				firstEdge = new Segment(rotateTransform.Transform(centeredCrop.TopLeft), rotateTransform.Transform(centeredCrop.TopRight));
+				secondEdge = new Segment(rotateTransform.Transform(centeredCrop.BottomLeft), rotateTransform.Transform(centeredCrop.BottomRight));
 			}
 			else
 			{
-				segment = new Segment(rect3.TopLeft, rect3.BottomRight);
-				segment2 = new Segment(rotateTransform.Transform(rect2.TopLeft), rotateTransform.Transform(rect2.TopRight));
-				segment3 = new Segment(rotateTransform.Transform(rect2.BottomLeft), rotateTransform.Transform(rect2.BottomRight));
+				diagonal = new Segment(rotatedBounds.TopLeft, rotatedBounds.BottomRight);
+				firstEdge = new Segment(rotateTransform.Transform(centeredCrop.TopLeft), rotateTransform.Transform(centeredCrop.TopRight));
+				secondEdge = new Segment(rotateTransform.Transform(centeredCrop.BottomLeft), rotateTransform.Transform(centeredCrop.BottomRight));
 			}
 		}
 		else if (angle > 0.0)
 		{
-			segment = new Segment(rect3.TopLeft, rect3.BottomRight);
-			segment2 = new Segment(rotateTransform.Transform(rect2.TopLeft), rotateTransform.Transform(rect2.BottomLeft));
-			segment3 = new Segment(rotateTransform.Transform(rect2.TopRight), rotateTransform.Transform(rect2.BottomRight));
+			diagonal = new Segment(rotatedBounds.TopLeft, rotatedBounds.BottomRight);
+			firstEdge = new Segment(rotateTransform.Transform(centeredCrop.TopLeft), rotateTransform.Transform(centeredCrop.BottomLeft));
+			secondEdge = new Segment(rotateTransform.Transform(centeredCrop.TopRight), rotateTransform.Transform(centeredCrop.BottomRight));
 		}
 		else
 		{
-			segment = new Segment(rect3.TopRight, rect3.BottomLeft);
-			segment2 = new Segment(rotateTransform.Transform(rect2.TopLeft), rotateTransform.Transform(rect2.BottomLeft));
-			segment3 = new Segment(rotateTransform.Transform(rect2.TopRight), rotateTransform.Transform(rect2.BottomRight));
+			diagonal = new Segment(rotatedBounds.TopRight, rotatedBounds.BottomLeft);
+			firstEdge = new Segment(rotateTransform.Transform(centeredCrop.TopLeft), rotateTransform.Transform(centeredCrop.BottomLeft));
+			secondEdge = new Segment(rotateTransform.Transform(centeredCrop.TopRight), rotateTransform.Transform(centeredCrop.BottomRight));
 		}
-		Point? point = segment.IntersectWithSegment(segment2);
-		Point? point2 = segment.IntersectWithSegment(segment3);
-		if (point.HasValue && point2.HasValue)
+		Point? firstCorner = diagonal.IntersectWithSegment(firstEdge);
+		Point? secondCorner = diagonal.IntersectWithSegment(secondEdge);
+		if (firstCorner.HasValue && secondCorner.HasValue)
 		{
 			// The two intersections are opposite corners of the largest centred crop inside the
 			// rotated image.
-			return new Rect(point.Value, point2.Value);
+			return new Rect(firstCorner.Value, secondCorner.Value);
 		}
-		return rect2;
+		return centeredCrop;
 	}
 }

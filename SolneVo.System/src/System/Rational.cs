@@ -103,9 +103,9 @@ namespace System
 			// Cross-multiplying in long avoids int overflow: 2147483647/2 against 1/3 needs
 			// products near 6.4e9. This ordering is only right when both denominators are
 			// positive.
-			long value = (long)Numerator * (long)other.Denominator;
-			long value2 = (long)Denominator * (long)other.Numerator;
-			return value.CompareTo(value2);
+			long leftProduct = (long)Numerator * (long)other.Denominator;
+			long rightProduct = (long)Denominator * (long)other.Numerator;
+			return leftProduct.CompareTo(rightProduct);
 		}
 
 		/// <summary>
@@ -363,16 +363,16 @@ namespace System
 				{
 					return null;
 				}
-				double num = ToDouble();
-				if (num >= 1.0)
+				double seconds = ToDouble();
+				if (seconds >= 1.0)
 				{
 					// Uses the current culture, since no provider is passed here.
-					return num.ToString("0.#");
+					return seconds.ToString("0.#");
 				}
 				// Values below 1 show as 1 over the rounded reciprocal, so 3/1000 shows as
 				// "1/333". Zero or negative values make this reciprocal infinite or negative.
-				int value = (int)Math.Round(1.0 / num);
-				return $"1/{value}";
+				int reciprocal = (int)Math.Round(1.0 / seconds);
+				return $"1/{reciprocal}";
 			}
 			// The separator returned here is discarded; '/' is always used in the output.
 			TokenizerHelper2.GetNumericListSeparator(provider);
@@ -489,12 +489,12 @@ namespace System
 			// 32768, and 2^30 below 1, which keeps x*dd under about 2^30 in each band.
 			if (dd == 0)
 			{
-				double num = Math.Abs(x);
-				if (num >= 32768.0)
+				double magnitude = Math.Abs(x);
+				if (magnitude >= 32768.0)
 				{
 					dd = 1;
 				}
-				else if (num >= 1.0)
+				else if (magnitude >= 1.0)
 				{
 					// 1.5 becomes 49152/32768.
 					dd = 32768;
@@ -579,10 +579,10 @@ namespace System
 			{
 				return b;
 			}
-			int num = CommonDenominator(a, b);
+			int commonDenominator = CommonDenominator(a, b);
 			// 1/4 + 1/6: the common denominator 12 gives 3 + 2 = 5/12. Each numerator times the
 			// common denominator is computed in int, and can overflow.
-			return new Rational(a.Numerator * num / a.Denominator + b.Numerator * num / b.Denominator, num);
+			return new Rational(a.Numerator * commonDenominator / a.Denominator + b.Numerator * commonDenominator / b.Denominator, commonDenominator);
 		}
 
 		/// <summary>
@@ -613,8 +613,8 @@ namespace System
 				// Negating b here flips its sign through the constructor.
 				return -b;
 			}
-			int num = CommonDenominator(a, b);
-			return new Rational(a.Numerator * num / a.Denominator - b.Numerator * num / b.Denominator, num);
+			int commonDenominator = CommonDenominator(a, b);
+			return new Rational(a.Numerator * commonDenominator / a.Denominator - b.Numerator * commonDenominator / b.Denominator, commonDenominator);
 		}
 
 		/// <summary>
@@ -693,18 +693,18 @@ namespace System
 		{
 			// Multiplying by the sign of the denominator makes it positive after division, so 3/-6
 			// becomes -1/2, assuming the helper returns a non-negative divisor.
-			int num = Math.Sign(_denominator) * MathHelper.GreatestCommonDivisor(_numerator, _denominator);
+			int divisor = Math.Sign(_denominator) * MathHelper.GreatestCommonDivisor(_numerator, _denominator);
 			// A zero divisor arises from a zero denominator, which turns every special value,
 			// including the infinities, into 0/1.
-			if (num == 0)
+			if (divisor == 0)
 			{
 				_numerator = 0;
 				_denominator = 1;
 			}
 			else
 			{
-				_numerator /= num;
-				_denominator /= num;
+				_numerator /= divisor;
+				_denominator /= divisor;
 			}
 		}
 

@@ -872,9 +872,9 @@ namespace System
 			// null, which string.Format resolves to the current culture; output in a comma-decimal
 			// culture may not read back in.
 			TokenizerHelper2 tokenizerHelper = new TokenizerHelper2(source, invariantCulture);
-			string text = tokenizerHelper.NextTokenRequired();
+			string firstToken = tokenizerHelper.NextTokenRequired();
 			// Exactly two numbers are required; a missing one or an extra trailing token throws.
-			float2 result = new float2(Convert.ToSingle(text, invariantCulture), Convert.ToSingle(tokenizerHelper.NextTokenRequired(), invariantCulture));
+			float2 result = new float2(Convert.ToSingle(firstToken, invariantCulture), Convert.ToSingle(tokenizerHelper.NextTokenRequired(), invariantCulture));
 			tokenizerHelper.LastTokenRequired();
 			return result;
 		}

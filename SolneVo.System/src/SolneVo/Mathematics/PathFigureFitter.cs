@@ -132,20 +132,20 @@ namespace SolneVo.Mathematics
         {
             var currentPoints = _points;
 
-            var num = _points.Count;
+            var pointCount = _points.Count;
             var pf = new PathFigure { IsClosed = _isClosed, IsFilled = _isFilled };
 
-            if (num > 0)
+            if (pointCount > 0)
             {
                 pf.StartPoint = _points[0];
 
-                if (num > 1)
+                if (pointCount > 1)
                 {
                     var seg = new PolyBezierSegment();
                     pf.Segments.Add(seg);
                     // The start tangent points toward the second point and the end tangent back
                     // toward the next-to-last one; FitCubic expects this orientation.
-                    FitCubic(seg, error, 0, num - 1, currentPoints[1] - currentPoints[0], currentPoints[num - 2] - currentPoints[num - 1]);
+                    FitCubic(seg, error, 0, pointCount - 1, currentPoints[1] - currentPoints[0], currentPoints[pointCount - 2] - currentPoints[pointCount - 1]);
 
                     if (_isClosed)
                     {

@@ -262,11 +262,10 @@ public struct XYCoord : IFormattable
 	/// </summary>
 	public static XYCoord FromXYZ(Point3D coord)
 	{
-		double num = coord.X + coord.Y + coord.Z;
-		bool num2 = num > 0.0;
-		if (num2)
+		double sum = coord.X + coord.Y + coord.Z;
+		if (sum > 0.0)
 		{
-			return new XYCoord(coord.X / num, coord.Y / num);
+			return new XYCoord(coord.X / sum, coord.Y / sum);
 		}
 		return D50;
 	}
@@ -276,20 +275,19 @@ public struct XYCoord : IFormattable
 	/// </summary>
 	public Point3D ToXYZ()
 	{
-		XYCoord xYCoord = this;
-		xYCoord.X = xYCoord.X.Clamp(1E-06, 0.999999);
-		xYCoord.Y = xYCoord.Y.Clamp(1E-06, 0.999999);
+		XYCoord clamped = this;
+		clamped.X = clamped.X.Clamp(1E-06, 0.999999);
+		clamped.Y = clamped.Y.Clamp(1E-06, 0.999999);
 		// If x + y exceeds 0.999999, both are scaled down together so z = 1 - x - y stays at least
 		// 1e-6; e.g. (0.6, 0.6) becomes about (0.4999995, 0.4999995).
-		bool num = xYCoord.X + xYCoord.Y > 0.999999;
-		if (num)
+		if (clamped.X + clamped.Y > 0.999999)
 		{
-			double num2 = 0.999999 / (xYCoord.X + xYCoord.Y);
-			xYCoord.X *= num2;
-			xYCoord.Y *= num2;
+			double scale = 0.999999 / (clamped.X + clamped.Y);
+			clamped.X *= scale;
+			clamped.Y *= scale;
 		}
 		// For D50 (0.3457, 0.3585) this gives about (0.9643, 1, 0.8251).
-		return new Point3D(xYCoord.X / xYCoord.Y, 1.0, (1.0 - xYCoord.X - xYCoord.Y) / xYCoord.Y);
+		return new Point3D(clamped.X / clamped.Y, 1.0, (1.0 - clamped.X - clamped.Y) / clamped.Y);
 	}
 
 	/// <summary>

@@ -205,9 +205,9 @@ namespace System.Windows
                 }
 
                 // Swapping makes this pass's output the input for the next side, with no copying.
-                var array = _intersection;
+                var swap = _intersection;
                 _intersection = _intersection2;
-                _intersection2 = array;
+                _intersection2 = swap;
                 vertexesNumber = _resultCount;
             }
 

@@ -21,26 +21,26 @@ public static class PointExtensions
     {
         // Capacity is preset to the input count because exactly one output is added per input
         // point.
-        var list = new List<Int32Point>(points.Count);
+        var converted = new List<Int32Point>(points.Count);
         foreach (Point point in points)
-            list.Add(point.AsInt32Point());
-        return list;
+            converted.Add(point.AsInt32Point());
+        return converted;
     }
 
     public static List<Int32Point> AsInt32PointsTruncate(this IList<Point> points)
     {
-        var list = new List<Int32Point>(points.Count);
+        var converted = new List<Int32Point>(points.Count);
         foreach (Point point in points)
-            list.Add(point.AsInt32PointTruncate());
-        return list;
+            converted.Add(point.AsInt32PointTruncate());
+        return converted;
     }
 
     public static List<Int32Point> AsInt32PointsCeiling(this IList<Point> points)
     {
-        var list = new List<Int32Point>(points.Count);
+        var converted = new List<Int32Point>(points.Count);
         foreach (Point point in points)
-            list.Add(point.AsInt32PointCeiling());
-        return list;
+            converted.Add(point.AsInt32PointCeiling());
+        return converted;
     }
 
     public static bool IsClose(this Point point1, double x, double y) => point1.X.IsClose(x) && point1.Y.IsClose(y);
@@ -55,9 +55,9 @@ public static class PointExtensions
     /// </summary>
     public static double DistanceSquared(this Point point1, Point point2)
     {
-        double num1 = point1.X - point2.X;
-        double num2 = point1.Y - point2.Y;
-        return num1 * num1 + num2 * num2;
+        double dx = point1.X - point2.X;
+        double dy = point1.Y - point2.Y;
+        return dx * dx + dy * dy;
     }
 
     public static Point Add(this Point point, Vector vector) => new Point(point.X + vector.X, point.Y + vector.Y);
@@ -70,16 +70,16 @@ public static class PointExtensions
 
     public static double Distance(this Point point1, Point point2)
     {
-        double num1 = point1.X - point2.X;
-        double num2 = point1.Y - point2.Y;
-        return Math.Sqrt(num1 * num1 + num2 * num2);
+        double dx = point1.X - point2.X;
+        double dy = point1.Y - point2.Y;
+        return Math.Sqrt(dx * dx + dy * dy);
     }
 
     public static Point RotateAt(this Point point, double angle, double centerX, double centerY)
     {
-        var matrix = new Media.Matrix();
-        matrix.RotateAt(angle, centerX, centerY);
-        return matrix.Transform(point);
+        var rotation = new Media.Matrix();
+        rotation.RotateAt(angle, centerX, centerY);
+        return rotation.Transform(point);
     }
 
     public static Point Scale(this Point point, double scaleX, double scaleY) => new Point(point.X * scaleX, point.Y * scaleY);
@@ -92,8 +92,8 @@ public static class PointExtensions
     /// </summary>
     public static Point Lerp(this Point point1, Point point2, double t)
     {
-        double num = 1.0 - t;
-        return new Point(num * point1.X + t * point2.X, num * point1.Y + t * point2.Y);
+        double oneMinusT = 1.0 - t;
+        return new Point(oneMinusT * point1.X + t * point2.X, oneMinusT * point1.Y + t * point2.Y);
     }
 
     public static Point Midpoint(this Point a, Point b) => new Point((a.X + b.X) * 0.5, (a.Y + b.Y) * 0.5);
@@ -115,13 +115,13 @@ public static class PointExtensions
 
     public static Point ClosestPointOnLineSegment(Point point, Point lineStart, Point lineEnd)
     {
-        double num = ClosestPointFractionLengthOnLineSegment(point, lineStart, lineEnd);
+        double fraction = ClosestPointFractionLengthOnLineSegment(point, lineStart, lineEnd);
         // A degenerate segment collapses to its start point.
-        if (double.IsNaN(num))
+        if (double.IsNaN(fraction))
             return lineStart;
-        if (num <= 0.0)
+        if (fraction <= 0.0)
             return lineStart;
-        return num >= 1.0 ? lineEnd : lineStart.Lerp(lineEnd, num);
+        return fraction >= 1.0 ? lineEnd : lineStart.Lerp(lineEnd, fraction);
     }
 
     /// <summary>

@@ -222,12 +222,12 @@ namespace System.Windows
         {
             if (!rect.IsEmpty)
             {
-                double num = strokeThickness / 2.0;
-                bool flag = false;
+                double halfStroke = strokeThickness / 2.0;
+                bool hasZeroDimension = false;
                 scatchWidth = Math.Max(size.Width - strokeThickness, 0.0);
                 scatchHeight = Math.Max(size.Height - strokeThickness, 0.0);
-                scatchPositionX = num - rect.Left;
-                scatchPositionY = num - rect.Top;
+                scatchPositionX = halfStroke - rect.Left;
+                scatchPositionY = halfStroke - rect.Top;
                 // Falls back to a factor of 1 when the rect is too thin to divide by, which avoids
                 // infinity.
                 if (rect.Width > scatchWidth * double.Epsilon)
@@ -238,7 +238,7 @@ namespace System.Windows
                 {
                     scatchWidth = 1.0;
                     if (rect.Width == 0.0)
-                        flag = true;
+                        hasZeroDimension = true;
                 }
                 if (rect.Height > scatchHeight * double.Epsilon)
                 {
@@ -248,11 +248,11 @@ namespace System.Windows
                 {
                     scatchHeight = 1.0;
                     if (rect.Height == 0.0)
-                        flag = true;
+                        hasZeroDimension = true;
                 }
                 // A zero-size dimension keeps the factors independent, since uniform scaling of a
                 // line would be undefined.
-                if (mode != Stretch.Fill && !flag)
+                if (mode != Stretch.Fill && !hasZeroDimension)
                 {
                     if (mode == Stretch.Uniform)
                     {

@@ -145,52 +145,52 @@ public partial struct Segment : IFormattable
 
     private bool GetIntersection(Point pt1, Point pt2, out double r, out double s)
     {
-        var denominator = End.Y - Start.Y;
-        var num = pt2.Y - pt1.Y;
-        var num2 = Start.X - End.X;
-        var num3 = pt1.X - pt2.X;
+        var deltaY = End.Y - Start.Y;
+        var otherDeltaY = pt2.Y - pt1.Y;
+        var minusDeltaX = Start.X - End.X;
+        var otherMinusDeltaX = pt1.X - pt2.X;
         // The cross product of the two directions. A value near zero means the segments are
         // parallel or collinear.
-        var num4 = denominator * num3 - num * num2;
+        var cross = deltaY * otherMinusDeltaX - otherDeltaY * minusDeltaX;
         r = 0;
         s = 0;
-        if (DoubleExtensions.IsClose(num4, 0.0))
+        if (DoubleExtensions.IsClose(cross, 0.0))
         {
             return false;
         }
 
-        var vector = pt2.Subtract(pt1);
-        var vector2 = End.Subtract(Start);
-        var vector3 = Start.Subtract(pt1);
-        // num5 / num6 is the fraction r along this segment, and num7 / num6 is the fraction s
+        var otherDirection = pt2.Subtract(pt1);
+        var direction = End.Subtract(Start);
+        var startOffset = Start.Subtract(pt1);
+        // rNumerator / denominator is the fraction r along this segment, and sNumerator / denominator is the fraction s
         // along the other. The sign-split tests keep both within 0 to 1 before any division.
-        var num5 = vector3.PerpDot(vector);
-        var num6 = vector.PerpDot(vector2);
-        if (num6 > 0.0)
+        var rNumerator = startOffset.PerpDot(otherDirection);
+        var denominator = otherDirection.PerpDot(direction);
+        if (denominator > 0.0)
         {
-            if (num5 < 0.0 || num5 > num6)
+            if (rNumerator < 0.0 || rNumerator > denominator)
             {
                 return false;
             }
         }
-        else if (num5 > 0.0 || num5 < num6)
+        else if (rNumerator > 0.0 || rNumerator < denominator)
         {
             return false;
         }
-        var num7 = vector3.PerpDot(vector2);
-        if (num6 > 0.0)
+        var sNumerator = startOffset.PerpDot(direction);
+        if (denominator > 0.0)
         {
-            if (num7 < 0.0 || num7 > num6)
+            if (sNumerator < 0.0 || sNumerator > denominator)
             {
                 return false;
             }
         }
-        else if (num7 > 0.0 || num7 < num6)
+        else if (sNumerator > 0.0 || sNumerator < denominator)
         {
             return false;
         }
-        r = num5 / num6;
-        s = num7 / num6;
+        r = rNumerator / denominator;
+        s = sNumerator / denominator;
         return true;
     }
 

@@ -23,12 +23,12 @@ public static class SizeExtensions
         if (rotateToFit && size.Width < size.Height)
         {
             // Example: size 100x200, aspect 1.5: min(100, 133.3) = 100, so the result is 100x150.
-            double num1 = zoomToFill ? Math.Max(size.Width, size.Height / aspect) : Math.Min(size.Width, size.Height / aspect);
-            return new Size(num1, num1 * aspect);
+            double width = zoomToFill ? Math.Max(size.Width, size.Height / aspect) : Math.Min(size.Width, size.Height / aspect);
+            return new Size(width, width * aspect);
         }
         // Example: size 200x100, aspect 1.5: min(133.3, 100) = 100, so the result is 150x100;
         // zoomToFill gives 200x133.3.
-        double num2 = zoomToFill ? Math.Max(size.Width / aspect, size.Height) : Math.Min(size.Width / aspect, size.Height);
-        return new Size(num2 * aspect, num2);
+        double height = zoomToFill ? Math.Max(size.Width / aspect, size.Height) : Math.Min(size.Width / aspect, size.Height);
+        return new Size(height * aspect, height);
     }
 }

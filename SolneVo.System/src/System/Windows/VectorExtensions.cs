@@ -30,20 +30,20 @@ public static class VectorExtensions
 
     public static Vector Normalized(this Vector vector)
     {
-        var vector1 = new Vector(vector.X, vector.Y);
-        double length = vector1.Length;
+        var copy = new Vector(vector.X, vector.Y);
+        double length = copy.Length;
         // A near-zero vector returns (0,1) instead of dividing by zero.
-        return length <= Tolerances.DistanceTolerance ? new Vector(0.0, 1.0) : vector1 / length;
+        return length <= Tolerances.DistanceTolerance ? new Vector(0.0, 1.0) : copy / length;
     }
 
     public static Vector Rotated(this Vector vector, double angle)
     {
         angle = angle.ToRadians();
-        double num1 = Math.Cos(angle);
-        double num2 = Math.Sin(angle);
+        double cos = Math.Cos(angle);
+        double sin = Math.Sin(angle);
         // This is a standard rotation matrix; the angle is in degrees and is converted to radians
         // first.
-        return new Vector(vector.X * num1 + vector.Y * -num2, vector.X * num2 + vector.Y * num1);
+        return new Vector(vector.X * cos + vector.Y * -sin, vector.X * sin + vector.Y * cos);
     }
 
     public static Vector GetCorrespondingVector(
@@ -51,53 +51,53 @@ public static class VectorExtensions
       Media.Matrix transform,
       int axisConstraint)
     {
-        Vector vector1 = axisConstraint != 0 ? vector.Snap(axisConstraint) : vector;
-        Media.Matrix matrix = transform;
+        Vector constrained = axisConstraint != 0 ? vector.Snap(axisConstraint) : vector;
+        Media.Matrix inverse = transform;
         // Invert throws for a singular matrix.
-        matrix.Invert();
-        return vector1 * matrix;
+        inverse.Invert();
+        return constrained * inverse;
     }
 
     public static Vector Snap(this Vector vector, int axisCount)
     {
-        double num1 = 0.0;
-        Vector vector1 = vector;
+        double bestProjection = 0.0;
+        Vector snapped = vector;
         for (int index = 0; index < axisCount; ++index)
         {
             // The axes are spread evenly from +X; an axisCount of 4 tests 0°, 90°, 180° and 270°.
-            double num2 = Math.PI * 2.0 * index / axisCount;
-            var vector2 = new Vector(Math.Cos(num2), Math.Sin(num2));
-            double num3 = vector * vector2;
+            double axisAngle = Math.PI * 2.0 * index / axisCount;
+            var axis = new Vector(Math.Cos(axisAngle), Math.Sin(axisAngle));
+            double projection = vector * axis;
             // Only a positive projection counts, so a vector that projects onto no axis, or an
             // axisCount of 0, returns the input unchanged.
-            if (num3 > num1)
+            if (projection > bestProjection)
             {
-                num1 = num3;
-                vector1 = vector2 * num3;
+                bestProjection = projection;
+                snapped = axis * projection;
             }
         }
-        return vector1;
+        return snapped;
     }
 
     public static Vector Snap(this Vector vector, int axisCount, out int axisIndex)
     {
-        double num1 = 0.0;
-        Vector vector1 = vector;
+        double bestProjection = 0.0;
+        Vector snapped = vector;
         // Stays -1 when no axis was chosen.
         axisIndex = -1;
         for (int index = 0; index < axisCount; ++index)
         {
-            double num2 = Math.PI * 2.0 * index / axisCount;
-            var vector2 = new Vector(Math.Cos(num2), Math.Sin(num2));
-            double num3 = vector * vector2;
-            if (num3 > num1)
+            double axisAngle = Math.PI * 2.0 * index / axisCount;
+            var axis = new Vector(Math.Cos(axisAngle), Math.Sin(axisAngle));
+            double projection = vector * axis;
+            if (projection > bestProjection)
             {
-                num1 = num3;
-                vector1 = vector2 * num3;
+                bestProjection = projection;
+                snapped = axis * projection;
                 axisIndex = index;
             }
         }
-        return vector1;
+        return snapped;
     }
 
     public static Vector FromAngle(double angle)
@@ -151,13 +151,13 @@ public static class VectorExtensions
     /// </summary>
     public static Vector Normal(Point point1, Point point2, Point point3)
     {
-        Vector vector1 = point2.Subtract(point1);
-        Vector vector2 = point3.Subtract(point2);
-        vector1.Normalize();
-        vector2.Normalize();
-        Vector vector = vector1 + vector2;
-        vector.Normalize();
-        return new Vector(-vector.Y, vector.X);
+        Vector incoming = point2.Subtract(point1);
+        Vector outgoing = point3.Subtract(point2);
+        incoming.Normalize();
+        outgoing.Normalize();
+        Vector tangent = incoming + outgoing;
+        tangent.Normalize();
+        return new Vector(-tangent.Y, tangent.X);
     }
 }
 #pragma warning restore 1591

@@ -402,7 +402,7 @@ namespace Telranix.SolneVo.Core.Definitions
 		///
 		public object PrimarySelection
 		{
-			get { return (object)GetValue(PrimarySelectionProperty); }
+			get { return GetValue(PrimarySelectionProperty); }
 			set { SetValue(PrimarySelectionProperty, value); }
 		}
 

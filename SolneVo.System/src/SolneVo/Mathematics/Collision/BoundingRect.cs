@@ -47,7 +47,7 @@ namespace SolneVo.Mathematics.Collision
             Vector2 max = corner;
 
             // Starts at 1 because corner 0 already set min and max.
-            for (int i = 1; i < 4; i++)
+            for (int i = 1; i < CORNER_COUNT; i++)
             {
                 corner = Vector2.Transform(Extents * BoxOffset[i] + Center, matrix);
                 min = Vector2.Min(min, corner);
@@ -64,7 +64,7 @@ namespace SolneVo.Mathematics.Collision
             Vector2 min = corner;
             Vector2 max = corner;
 
-            for (int i = 1; i < 4; i++)
+            for (int i = 1; i < CORNER_COUNT; i++)
             {
                 corner = VectorHelper.Transform(Extents * BoxOffset[i] + Center, scale, rotation, translation);
                 min = Vector2.Min(min, corner);

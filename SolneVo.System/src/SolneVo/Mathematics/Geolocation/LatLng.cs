@@ -301,11 +301,10 @@ namespace SolneVo.Mathematics.Geolocation
         public static LatLng Parse(string source)
         {
             TokenizerHelper2 th = new TokenizerHelper2(source, CultureInfo.InvariantCulture);
-            string item = th.NextTokenRequired();
-            LatLng value = new LatLng(
-                            Convert.ToDouble(item, CultureInfo.InvariantCulture),
+            string firstToken = th.NextTokenRequired();
+            return new LatLng(
+                            Convert.ToDouble(firstToken, CultureInfo.InvariantCulture),
                             Convert.ToDouble(th.NextTokenRequired(), CultureInfo.InvariantCulture));
-            return value;
         }
 
         public override string ToString()

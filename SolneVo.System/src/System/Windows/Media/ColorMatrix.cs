@@ -15,9 +15,9 @@ public struct ColorMatrix : IFormattable
 {
     /// <summary>
     /// Luminance weights for saturation, luminance and hue rotation. They sum to exactly 1.0
-    /// (0.3086 + 0.6094 + 0.082), which is what keeps grays gray in SetSaturationMatrix. Saturate,
-    /// SaturatePrepend and SetLuminanceMatrix repeat these numbers as literals, so changing them
-    /// here does not change those.
+    /// (0.3086 + 0.6094 + 0.082), which is what keeps grays gray in SetSaturationMatrix. Saturate
+    /// and SaturatePrepend take them as default weights, and SetLuminanceMatrix writes them
+    /// directly.
     /// </summary>
     public const float c_RLum = 0.3086f;
     public const float c_GLum = 0.6094f;
@@ -121,17 +121,17 @@ public struct ColorMatrix : IFormattable
     /// </summary>
     public void ChromaticAdaptation(XYZ illuFrom, XYZ illuTo, AdaptationMethod method)
     {
-        ColorMatrix identity = Identity;
+        ColorMatrix adaptation = Identity;
         if (method == AdaptationMethod.Bradford)
         {
             s_Bradford.TransformVector(ref illuFrom.X, ref illuFrom.Y, ref illuFrom.Z);
             s_Bradford.TransformVector(ref illuTo.X, ref illuTo.Y, ref illuTo.Z);
-            identity = s_Bradford;
+            adaptation = s_Bradford;
             // Scale on a non-identity matrix multiplies columns, which equals appending diag(sx,
             // sy, sz). Example: source (2, 1, 4) and target (1, 1, 2) give factors (0.5, 1, 0.5).
-            identity.Scale(illuTo.X / illuFrom.X, illuTo.Y / illuFrom.Y,
+            adaptation.Scale(illuTo.X / illuFrom.X, illuTo.Y / illuFrom.Y,
                 illuTo.Z / illuFrom.Z);
-            identity.Append(s_InvBradford);
+            adaptation.Append(s_InvBradford);
         }
         else if (method == AdaptationMethod.VonKries)
         {
@@ -139,78 +139,78 @@ public struct ColorMatrix : IFormattable
             // same numbers TransformVector would.
             s_VonKries.TransformPoint(ref illuFrom.X, ref illuFrom.Y, ref illuFrom.Z);
             s_VonKries.TransformPoint(ref illuTo.X, ref illuTo.Y, ref illuTo.Z);
-            identity = s_VonKries;
-            identity.Scale(illuTo.X / illuFrom.X, illuTo.Y / illuFrom.Y,
+            adaptation = s_VonKries;
+            adaptation.Scale(illuTo.X / illuFrom.X, illuTo.Y / illuFrom.Y,
                 illuTo.Z / illuFrom.Z);
-            identity.Append(s_InvVonSkies);
+            adaptation.Append(s_InvVonSkies);
         }
         else
         {
-            // identity is still the known identity here, so Scale just builds the diagonal matrix
+            // adaptation is still the known identity here, so Scale just builds the diagonal matrix
             // in XYZ.
-            identity.Scale(illuTo.X / illuFrom.X, illuTo.Y / illuFrom.Y,
+            adaptation.Scale(illuTo.X / illuFrom.X, illuTo.Y / illuFrom.Y,
                 illuTo.Z / illuFrom.Z);
         }
 
-        Append(identity);
+        Append(adaptation);
     }
 
     public void Adaptation(Illuminant source, Illuminant destination, AdaptationMethod method)
     {
-        XYZ refWhite = ColorUtility.GetRefWhite(source);
-        XYZ refWhite2 = ColorUtility.GetRefWhite(destination);
-        ColorMatrix identity = Identity;
+        XYZ sourceWhite = ColorUtility.GetRefWhite(source);
+        XYZ destinationWhite = ColorUtility.GetRefWhite(destination);
+        ColorMatrix adaptation = Identity;
         if (method == AdaptationMethod.Bradford)
         {
-            s_Bradford.TransformVector(ref refWhite.X, ref refWhite.Y, ref refWhite.Z);
-            s_Bradford.TransformVector(ref refWhite2.X, ref refWhite2.Y, ref refWhite2.Z);
-            identity = s_Bradford;
-            identity.Scale(refWhite2.X / refWhite.X, refWhite2.Y / refWhite.Y, refWhite2.Z / refWhite.Z);
-            identity.Append(s_InvBradford);
+            s_Bradford.TransformVector(ref sourceWhite.X, ref sourceWhite.Y, ref sourceWhite.Z);
+            s_Bradford.TransformVector(ref destinationWhite.X, ref destinationWhite.Y, ref destinationWhite.Z);
+            adaptation = s_Bradford;
+            adaptation.Scale(destinationWhite.X / sourceWhite.X, destinationWhite.Y / sourceWhite.Y, destinationWhite.Z / sourceWhite.Z);
+            adaptation.Append(s_InvBradford);
         }
         else if (method == AdaptationMethod.VonKries)
         {
-            s_VonKries.TransformPoint(ref refWhite.X, ref refWhite.Y, ref refWhite.Z);
-            s_VonKries.TransformPoint(ref refWhite2.X, ref refWhite2.Y, ref refWhite2.Z);
-            identity = s_VonKries;
-            identity.Scale(refWhite2.X / refWhite.X, refWhite2.Y / refWhite.Y, refWhite2.Z / refWhite.Z);
-            identity.Append(s_InvVonSkies);
+            s_VonKries.TransformPoint(ref sourceWhite.X, ref sourceWhite.Y, ref sourceWhite.Z);
+            s_VonKries.TransformPoint(ref destinationWhite.X, ref destinationWhite.Y, ref destinationWhite.Z);
+            adaptation = s_VonKries;
+            adaptation.Scale(destinationWhite.X / sourceWhite.X, destinationWhite.Y / sourceWhite.Y, destinationWhite.Z / sourceWhite.Z);
+            adaptation.Append(s_InvVonSkies);
         }
         else
         {
-            identity.Scale(refWhite2.X / refWhite.X, refWhite2.Y / refWhite.Y, refWhite2.Z / refWhite.Z);
+            adaptation.Scale(destinationWhite.X / sourceWhite.X, destinationWhite.Y / sourceWhite.Y, destinationWhite.Z / sourceWhite.Z);
         }
 
-        Append(identity);
+        Append(adaptation);
     }
 
     public void Adaptation(XYZ refWhite, XYZ targetWhite, AdaptationMethod method)
     {
-        XYZ refWhite2 = refWhite;
-        XYZ refWhite3 = targetWhite;
-        ColorMatrix identity = Identity;
+        XYZ sourceWhite = refWhite;
+        XYZ destinationWhite = targetWhite;
+        ColorMatrix adaptation = Identity;
         if (method == AdaptationMethod.Bradford)
         {
-            s_Bradford.TransformVector(ref refWhite2.X, ref refWhite2.Y, ref refWhite2.Z);
-            s_Bradford.TransformVector(ref refWhite3.X, ref refWhite3.Y, ref refWhite3.Z);
-            identity = s_Bradford;
-            identity.Scale(refWhite3.X / refWhite2.X, refWhite3.Y / refWhite2.Y, refWhite3.Z / refWhite2.Z);
-            identity.Append(s_InvBradford);
+            s_Bradford.TransformVector(ref sourceWhite.X, ref sourceWhite.Y, ref sourceWhite.Z);
+            s_Bradford.TransformVector(ref destinationWhite.X, ref destinationWhite.Y, ref destinationWhite.Z);
+            adaptation = s_Bradford;
+            adaptation.Scale(destinationWhite.X / sourceWhite.X, destinationWhite.Y / sourceWhite.Y, destinationWhite.Z / sourceWhite.Z);
+            adaptation.Append(s_InvBradford);
         }
         else if (method == AdaptationMethod.VonKries)
         {
-            s_VonKries.TransformPoint(ref refWhite2.X, ref refWhite2.Y, ref refWhite2.Z);
-            s_VonKries.TransformPoint(ref refWhite3.X, ref refWhite3.Y, ref refWhite3.Z);
-            identity = s_VonKries;
-            identity.Scale(refWhite3.X / refWhite2.X, refWhite3.Y / refWhite2.Y, refWhite3.Z / refWhite2.Z);
-            identity.Append(s_InvVonSkies);
+            s_VonKries.TransformPoint(ref sourceWhite.X, ref sourceWhite.Y, ref sourceWhite.Z);
+            s_VonKries.TransformPoint(ref destinationWhite.X, ref destinationWhite.Y, ref destinationWhite.Z);
+            adaptation = s_VonKries;
+            adaptation.Scale(destinationWhite.X / sourceWhite.X, destinationWhite.Y / sourceWhite.Y, destinationWhite.Z / sourceWhite.Z);
+            adaptation.Append(s_InvVonSkies);
         }
         else
         {
-            identity.Scale(refWhite3.X / refWhite2.X, refWhite3.Y / refWhite2.Y, refWhite3.Z / refWhite2.Z);
+            adaptation.Scale(destinationWhite.X / sourceWhite.X, destinationWhite.Y / sourceWhite.Y, destinationWhite.Z / sourceWhite.Z);
         }
 
-        Append(identity);
+        Append(adaptation);
     }
 
     /// <summary>
@@ -221,14 +221,14 @@ public struct ColorMatrix : IFormattable
     public void ColorConvertion(ColorSpace sourceModel, ColorSpace destinationModel,
         AdaptationMethod method = AdaptationMethod.Bradford)
     {
-        ColorMatrix rGB2XYZ = sourceModel.RGB2XYZ;
+        ColorMatrix conversion = sourceModel.RGB2XYZ;
         if (sourceModel.Illuminant != destinationModel.Illuminant)
         {
-            rGB2XYZ.Adaptation(sourceModel.Illuminant, destinationModel.Illuminant, method);
+            conversion.Adaptation(sourceModel.Illuminant, destinationModel.Illuminant, method);
         }
 
-        rGB2XYZ.Append(destinationModel.XYZ2RGB);
-        Append(rGB2XYZ);
+        conversion.Append(destinationModel.XYZ2RGB);
+        Append(conversion);
     }
 
     /// <summary>
@@ -238,14 +238,14 @@ public struct ColorMatrix : IFormattable
     public void ColorConvertion(ColorSpaceEnum sourceModel, Illuminant sourceIlluminant,
         ColorSpaceEnum destinationModel, Illuminant destinationIlluminant, AdaptationMethod method)
     {
-        ColorMatrix rGB2XYZ = new ColorSpace(sourceModel).RGB2XYZ;
+        ColorMatrix conversion = new ColorSpace(sourceModel).RGB2XYZ;
         if (sourceIlluminant != destinationIlluminant)
         {
-            rGB2XYZ.Adaptation(sourceIlluminant, destinationIlluminant, method);
+            conversion.Adaptation(sourceIlluminant, destinationIlluminant, method);
         }
 
-        rGB2XYZ.Append(new ColorSpace(destinationModel).XYZ2RGB);
-        Append(rGB2XYZ);
+        conversion.Append(new ColorSpace(destinationModel).XYZ2RGB);
+        Append(conversion);
     }
 
     public void RgbToXyz(ref ColorSpace space)
@@ -775,17 +775,17 @@ public struct ColorMatrix : IFormattable
     /// </summary>
     public ColorMatrix Inverse()
     {
-        ColorMatrix identity = this;
-        identity.Invert();
-        return identity;
+        ColorMatrix inverse = this;
+        inverse.Invert();
+        return inverse;
     }
 
     internal float GetAffineDeterminant()
     {
-        float num = _m12 * _m23 - _m22 * _m13;
-        float num2 = _m32 * _m13 - _m12 * _m33;
-        float num3 = _m22 * _m33 - _m32 * _m23;
-        return _m31 * num + _m21 * num2 + _m11 * num3;
+        float cofactor31 = _m12 * _m23 - _m22 * _m13;
+        float cofactor21 = _m32 * _m13 - _m12 * _m33;
+        float cofactor11 = _m22 * _m33 - _m32 * _m23;
+        return _m31 * cofactor31 + _m21 * cofactor21 + _m11 * cofactor11;
     }
 
     /// <summary>
@@ -795,11 +795,11 @@ public struct ColorMatrix : IFormattable
     /// </summary>
     internal bool TryInvertAffine()
     {
-        float num = _m12 * _m23 - _m22 * _m13;
-        float num2 = _m32 * _m13 - _m12 * _m33;
-        float num3 = _m22 * _m33 - _m32 * _m23;
-        float num4 = _m31 * num + _m21 * num2 + _m11 * num3;
-        if (FloatExtensions.IsZero(num4))
+        float cofactor31 = _m12 * _m23 - _m22 * _m13;
+        float cofactor21 = _m32 * _m13 - _m12 * _m33;
+        float cofactor11 = _m22 * _m33 - _m32 * _m23;
+        float determinant = _m31 * cofactor31 + _m21 * cofactor21 + _m11 * cofactor11;
+        if (FloatExtensions.IsZero(determinant))
         {
             return false;
         }
@@ -819,19 +819,19 @@ public struct ColorMatrix : IFormattable
         float num17 = num8;
         float num18 = -num9;
         float num19 = num11;
-        float num20 = 1f / num4;
-        _m11 = num3 * num20;
-        _m12 = num2 * num20;
-        _m13 = num * num20;
-        _m21 = num7 * num20;
-        _m22 = num6 * num20;
-        _m23 = num5 * num20;
-        _m31 = num19 * num20;
-        _m32 = num18 * num20;
-        _m33 = num17 * num20;
-        _offsetX = num16 * num20;
-        _offsetY = num15 * num20;
-        _offsetZ = num14 * num20;
+        float inverseDeterminant = 1f / determinant;
+        _m11 = cofactor11 * inverseDeterminant;
+        _m12 = cofactor21 * inverseDeterminant;
+        _m13 = cofactor31 * inverseDeterminant;
+        _m21 = num7 * inverseDeterminant;
+        _m22 = num6 * inverseDeterminant;
+        _m23 = num5 * inverseDeterminant;
+        _m31 = num19 * inverseDeterminant;
+        _m32 = num18 * inverseDeterminant;
+        _m33 = num17 * inverseDeterminant;
+        _offsetX = num16 * inverseDeterminant;
+        _offsetY = num15 * inverseDeterminant;
+        _offsetZ = num14 * inverseDeterminant;
         return true;
     }
 
@@ -861,8 +861,8 @@ public struct ColorMatrix : IFormattable
         float num8 = _m12 * num5 - _m22 * num3 + _offsetY * num;
         float num9 = _m32 * num3 - _offsetY * num2 - _m12 * num6;
         float num10 = _m22 * num6 - _m32 * num5 + _offsetY * num4;
-        float num11 = _offsetX * num7 + _m31 * num8 + _m21 * num9 + _m11 * num10;
-        if (FloatExtensions.IsZero(num11))
+        float determinant = _offsetX * num7 + _m31 * num8 + _m21 * num9 + _m11 * num10;
+        if (FloatExtensions.IsZero(determinant))
         {
             return false;
         }
@@ -887,23 +887,23 @@ public struct ColorMatrix : IFormattable
         float num21 = _m14 * num5 - _m24 * num3 + _m44 * num;
         float num22 = _m34 * num3 - _m44 * num2 - _m14 * num6;
         float num23 = _m24 * num6 - _m34 * num5 + _m44 * num4;
-        float num24 = 1f / num11;
-        _m11 = num10 * num24;
-        _m12 = num9 * num24;
-        _m13 = num8 * num24;
-        _m14 = num7 * num24;
-        _m21 = num15 * num24;
-        _m22 = num14 * num24;
-        _m23 = num13 * num24;
-        _m24 = num12 * num24;
-        _m31 = num23 * num24;
-        _m32 = num22 * num24;
-        _m33 = num21 * num24;
-        _m34 = num20 * num24;
-        _offsetX = num19 * num24;
-        _offsetY = num18 * num24;
-        _offsetZ = num17 * num24;
-        _m44 = num16 * num24;
+        float inverseDeterminant = 1f / determinant;
+        _m11 = num10 * inverseDeterminant;
+        _m12 = num9 * inverseDeterminant;
+        _m13 = num8 * inverseDeterminant;
+        _m14 = num7 * inverseDeterminant;
+        _m21 = num15 * inverseDeterminant;
+        _m22 = num14 * inverseDeterminant;
+        _m23 = num13 * inverseDeterminant;
+        _m24 = num12 * inverseDeterminant;
+        _m31 = num23 * inverseDeterminant;
+        _m32 = num22 * inverseDeterminant;
+        _m33 = num21 * inverseDeterminant;
+        _m34 = num20 * inverseDeterminant;
+        _offsetX = num19 * inverseDeterminant;
+        _offsetY = num18 * inverseDeterminant;
+        _offsetZ = num17 * inverseDeterminant;
+        _m44 = num16 * inverseDeterminant;
         return true;
     }
 
@@ -994,10 +994,10 @@ public struct ColorMatrix : IFormattable
     {
         IFormatProvider invariantCulture = CultureInfo.InvariantCulture;
         TokenizerHelper2 tokenizerHelper = new TokenizerHelper2(source, invariantCulture);
-        string text = tokenizerHelper.NextTokenRequired();
-        ColorMatrix result = ((text == "Identity")
+        string firstToken = tokenizerHelper.NextTokenRequired();
+        ColorMatrix result = ((firstToken == "Identity")
             ? Identity
-            : new ColorMatrix(Convert.ToSingle(text, invariantCulture),
+            : new ColorMatrix(Convert.ToSingle(firstToken, invariantCulture),
                 Convert.ToSingle(tokenizerHelper.NextTokenRequired(), invariantCulture),
                 Convert.ToSingle(tokenizerHelper.NextTokenRequired(), invariantCulture),
                 Convert.ToSingle(tokenizerHelper.NextTokenRequired(), invariantCulture),
@@ -1265,9 +1265,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetProPhotoRgbD50ToXyzMatrix();
-        Append(identity);
+        ColorMatrix conversion = Identity;
+        conversion.SetProPhotoRgbD50ToXyzMatrix();
+        Append(conversion);
     }
 
     public void sRgbD65ToXyz()
@@ -1278,9 +1278,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetSRgbD65ToXyzMatrix();
-        Append(identity);
+        ColorMatrix conversion = Identity;
+        conversion.SetSRgbD65ToXyzMatrix();
+        Append(conversion);
     }
 
     public void sRgbD50ToXyz()
@@ -1291,9 +1291,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetSRgbD50ToXyzMatrix();
-        Append(identity);
+        ColorMatrix conversion = Identity;
+        conversion.SetSRgbD50ToXyzMatrix();
+        Append(conversion);
     }
 
     public void XyzToProPhotoRgbD50()
@@ -1304,9 +1304,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetXyzToProPhotoRgbD50Matrix();
-        Append(identity);
+        ColorMatrix conversion = Identity;
+        conversion.SetXyzToProPhotoRgbD50Matrix();
+        Append(conversion);
     }
 
     public void XyzTosRgbD65()
@@ -1317,9 +1317,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetXyzToSRgbD65Matrix();
-        Append(identity);
+        ColorMatrix conversion = Identity;
+        conversion.SetXyzToSRgbD65Matrix();
+        Append(conversion);
     }
 
     public void XyzTosRgbD50()
@@ -1330,9 +1330,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetXyzToSRgbD50Matrix();
-        Append(identity);
+        ColorMatrix conversion = Identity;
+        conversion.SetXyzToSRgbD50Matrix();
+        Append(conversion);
     }
 
     public void Bradford()
@@ -1343,9 +1343,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetBradfordMatrix();
-        Append(identity);
+        ColorMatrix adaptation = Identity;
+        adaptation.SetBradfordMatrix();
+        Append(adaptation);
     }
 
     public void VonKries()
@@ -1356,9 +1356,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetVonKriesMatrix();
-        Append(identity);
+        ColorMatrix adaptation = Identity;
+        adaptation.SetVonKriesMatrix();
+        Append(adaptation);
     }
 
     /// <summary>
@@ -1424,15 +1424,15 @@ public struct ColorMatrix : IFormattable
     /// </summary>
     internal void SetLuminanceMatrix()
     {
-        _m11 = 0.3086f;
-        _m12 = 0.3086f;
-        _m13 = 0.3086f;
-        _m21 = 0.6094f;
-        _m22 = 0.6094f;
-        _m23 = 0.6094f;
-        _m31 = 0.082f;
-        _m32 = 0.082f;
-        _m33 = 0.082f;
+        _m11 = c_RLum;
+        _m12 = c_RLum;
+        _m13 = c_RLum;
+        _m21 = c_GLum;
+        _m22 = c_GLum;
+        _m23 = c_GLum;
+        _m31 = c_BLum;
+        _m32 = c_BLum;
+        _m33 = c_BLum;
         _m44 = 1f;
         SetKnownIdentity(false);
     }
@@ -1445,9 +1445,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetLuminanceMatrix();
-        Append(identity);
+        ColorMatrix luminance = Identity;
+        luminance.SetLuminanceMatrix();
+        Append(luminance);
     }
 
     public void LuminancePrepend()
@@ -1458,9 +1458,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetLuminanceMatrix();
-        Prepend(identity);
+        ColorMatrix luminance = Identity;
+        luminance.SetLuminanceMatrix();
+        Prepend(luminance);
     }
 
     /// <summary>
@@ -1484,7 +1484,7 @@ public struct ColorMatrix : IFormattable
         SetKnownIdentity(false);
     }
 
-    public void Saturate(float saturation, float RLum = 0.3086f, float GLum = 0.6094f, float BLum = 0.082f)
+    public void Saturate(float saturation, float RLum = c_RLum, float GLum = c_GLum, float BLum = c_BLum)
     {
         if (IsKnownIdentity())
         {
@@ -1492,12 +1492,12 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetSaturationMatrix(saturation, RLum, GLum, BLum);
-        Append(identity);
+        ColorMatrix saturationMatrix = Identity;
+        saturationMatrix.SetSaturationMatrix(saturation, RLum, GLum, BLum);
+        Append(saturationMatrix);
     }
 
-    public void SaturatePrepend(float saturation, float RLum = 0.3086f, float GLum = 0.6094f, float BLum = 0.082f)
+    public void SaturatePrepend(float saturation, float RLum = c_RLum, float GLum = c_GLum, float BLum = c_BLum)
     {
         if (IsKnownIdentity())
         {
@@ -1505,9 +1505,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetSaturationMatrix(saturation, RLum, GLum, BLum);
-        Prepend(identity);
+        ColorMatrix saturationMatrix = Identity;
+        saturationMatrix.SetSaturationMatrix(saturation, RLum, GLum, BLum);
+        Prepend(saturationMatrix);
     }
 
     /// <summary>
@@ -1603,30 +1603,30 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        float num = _m14 * centerX;
-        _m11 = num + scaleX * (_m11 - num);
-        num = _m14 * centerY;
-        _m12 = num + scaleY * (_m12 - num);
-        num = _m14 * centerZ;
-        _m13 = num + scaleZ * (_m13 - num);
-        num = _m24 * centerX;
-        _m21 = num + scaleX * (_m21 - num);
-        num = _m24 * centerY;
-        _m22 = num + scaleY * (_m22 - num);
-        num = _m24 * centerZ;
-        _m23 = num + scaleZ * (_m23 - num);
-        num = _m34 * centerX;
-        _m31 = num + scaleX * (_m31 - num);
-        num = _m34 * centerY;
-        _m32 = num + scaleY * (_m32 - num);
-        num = _m34 * centerZ;
-        _m33 = num + scaleZ * (_m33 - num);
-        num = _m44 * centerX;
-        _offsetX = num + scaleX * (_offsetX - num);
-        num = _m44 * centerY;
-        _offsetY = num + scaleY * (_offsetY - num);
-        num = _m44 * centerZ;
-        _offsetZ = num + scaleZ * (_offsetZ - num);
+        float pivot = _m14 * centerX;
+        _m11 = pivot + scaleX * (_m11 - pivot);
+        pivot = _m14 * centerY;
+        _m12 = pivot + scaleY * (_m12 - pivot);
+        pivot = _m14 * centerZ;
+        _m13 = pivot + scaleZ * (_m13 - pivot);
+        pivot = _m24 * centerX;
+        _m21 = pivot + scaleX * (_m21 - pivot);
+        pivot = _m24 * centerY;
+        _m22 = pivot + scaleY * (_m22 - pivot);
+        pivot = _m24 * centerZ;
+        _m23 = pivot + scaleZ * (_m23 - pivot);
+        pivot = _m34 * centerX;
+        _m31 = pivot + scaleX * (_m31 - pivot);
+        pivot = _m34 * centerY;
+        _m32 = pivot + scaleY * (_m32 - pivot);
+        pivot = _m34 * centerZ;
+        _m33 = pivot + scaleZ * (_m33 - pivot);
+        pivot = _m44 * centerX;
+        _offsetX = pivot + scaleX * (_offsetX - pivot);
+        pivot = _m44 * centerY;
+        _offsetY = pivot + scaleY * (_offsetY - pivot);
+        pivot = _m44 * centerZ;
+        _offsetZ = pivot + scaleZ * (_offsetZ - pivot);
     }
 
     public void ScaleAtPrepend(float scaleX, float scaleY, float scaleZ, float centerX, float centerY, float centerZ)
@@ -1639,13 +1639,13 @@ public struct ColorMatrix : IFormattable
 
         // The center shift is pushed through the rows before they are scaled. Swapping these two
         // blocks would run the shift through already scaled rows and give a different result.
-        float num = centerX - centerX * scaleX;
-        float num2 = centerY - centerY * scaleY;
-        float num3 = centerZ - centerZ * scaleZ;
-        _offsetX += _m11 * num + _m21 * num2 + _m31 * num3;
-        _offsetY += _m12 * num + _m22 * num2 + _m32 * num3;
-        _offsetZ += _m13 * num + _m23 * num2 + _m33 * num3;
-        _m44 += _m14 * num + _m24 * num2 + _m34 * num3;
+        float shiftX = centerX - centerX * scaleX;
+        float shiftY = centerY - centerY * scaleY;
+        float shiftZ = centerZ - centerZ * scaleZ;
+        _offsetX += _m11 * shiftX + _m21 * shiftY + _m31 * shiftZ;
+        _offsetY += _m12 * shiftX + _m22 * shiftY + _m32 * shiftZ;
+        _offsetZ += _m13 * shiftX + _m23 * shiftY + _m33 * shiftZ;
+        _m44 += _m14 * shiftX + _m24 * shiftY + _m34 * shiftZ;
         _m11 *= scaleX;
         _m12 *= scaleX;
         _m13 *= scaleX;
@@ -1682,9 +1682,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetShearZMatrix(shearX, shearY);
-        Append(identity);
+        ColorMatrix shear = Identity;
+        shear.SetShearZMatrix(shearX, shearY);
+        Append(shear);
     }
 
     public void ShearZPrepend(float shearX, float shearY)
@@ -1695,9 +1695,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetShearZMatrix(shearX, shearY);
-        Prepend(identity);
+        ColorMatrix shear = Identity;
+        shear.SetShearZMatrix(shearX, shearY);
+        Prepend(shear);
     }
 
     internal void SetRotationXMatrix(double radians)
@@ -1771,102 +1771,102 @@ public struct ColorMatrix : IFormattable
     {
         angle %= 360.0;
         angle *= 1.7453292519943295E-2;
-        var num = (float)Math.Cos(angle);
-        float num2 = (float)Math.Sin(angle);
+        var cosine = (float)Math.Cos(angle);
+        float sine = (float)Math.Sin(angle);
         if (IsKnownIdentity())
         {
-            SetRotationXMatrix(num, num2);
+            SetRotationXMatrix(cosine, sine);
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetRotationXMatrix(num, num2);
-        Append(identity);
+        ColorMatrix rotation = Identity;
+        rotation.SetRotationXMatrix(cosine, sine);
+        Append(rotation);
     }
 
     public void RotateXPrepend(double angle)
     {
         angle %= 360.0;
         angle *= 1.7453292519943295E-2;
-        var num = (float)Math.Cos(angle);
-        float num2 = (float)Math.Sin(angle);
+        var cosine = (float)Math.Cos(angle);
+        float sine = (float)Math.Sin(angle);
         if (IsKnownIdentity())
         {
-            SetRotationXMatrix(num, num2);
+            SetRotationXMatrix(cosine, sine);
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetRotationXMatrix(num, num2);
-        Prepend(identity);
+        ColorMatrix rotation = Identity;
+        rotation.SetRotationXMatrix(cosine, sine);
+        Prepend(rotation);
     }
 
     public void RotateY(double angle)
     {
         angle %= 360.0;
         angle *= 1.7453292519943295E-2;
-        var num = (float)Math.Cos(angle);
-        float num2 = (float)Math.Sin(angle);
+        var cosine = (float)Math.Cos(angle);
+        float sine = (float)Math.Sin(angle);
         if (IsKnownIdentity())
         {
-            SetRotationYMatrix(num, num2);
+            SetRotationYMatrix(cosine, sine);
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetRotationYMatrix(num, num2);
-        Append(identity);
+        ColorMatrix rotation = Identity;
+        rotation.SetRotationYMatrix(cosine, sine);
+        Append(rotation);
     }
 
     public void RotateYPrepend(double angle)
     {
         angle %= 360.0;
         angle *= 1.7453292519943295E-2;
-        var num = (float)Math.Cos(angle);
-        float num2 = (float)Math.Sin(angle);
+        var cosine = (float)Math.Cos(angle);
+        float sine = (float)Math.Sin(angle);
         if (IsKnownIdentity())
         {
-            SetRotationYMatrix(num, num2);
+            SetRotationYMatrix(cosine, sine);
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetRotationYMatrix(num, num2);
-        Prepend(identity);
+        ColorMatrix rotation = Identity;
+        rotation.SetRotationYMatrix(cosine, sine);
+        Prepend(rotation);
     }
 
     public void RotateZ(double angle)
     {
         angle %= 360.0;
         angle *= 1.7453292519943295E-2;
-        var num = (float)Math.Cos(angle);
-        float num2 = (float)Math.Sin(angle);
+        var cosine = (float)Math.Cos(angle);
+        float sine = (float)Math.Sin(angle);
         if (IsKnownIdentity())
         {
-            SetRotationZMatrix(num, num2);
+            SetRotationZMatrix(cosine, sine);
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetRotationZMatrix(num, num2);
-        Append(identity);
+        ColorMatrix rotation = Identity;
+        rotation.SetRotationZMatrix(cosine, sine);
+        Append(rotation);
     }
 
     public void RotateZPrepend(double angle)
     {
         angle %= 360.0;
         angle *= 1.7453292519943295E-2;
-        var num = (float)Math.Cos(angle);
-        float num2 = (float)Math.Sin(angle);
+        var cosine = (float)Math.Cos(angle);
+        float sine = (float)Math.Sin(angle);
         if (IsKnownIdentity())
         {
-            SetRotationZMatrix(num, num2);
+            SetRotationZMatrix(cosine, sine);
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetRotationZMatrix(num, num2);
-        Prepend(identity);
+        ColorMatrix rotation = Identity;
+        rotation.SetRotationZMatrix(cosine, sine);
+        Prepend(rotation);
     }
 
     internal void RotateXCosSin(float cosine, float sine)
@@ -1877,9 +1877,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetRotationXMatrix(cosine, sine);
-        Append(identity);
+        ColorMatrix rotation = Identity;
+        rotation.SetRotationXMatrix(cosine, sine);
+        Append(rotation);
     }
 
     internal void RotateXCosSinPrepend(float cosine, float sine)
@@ -1890,9 +1890,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetRotationXMatrix(cosine, sine);
-        Prepend(identity);
+        ColorMatrix rotation = Identity;
+        rotation.SetRotationXMatrix(cosine, sine);
+        Prepend(rotation);
     }
 
     internal void RotateYCosSin(float cosine, float sine)
@@ -1903,9 +1903,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetRotationYMatrix(cosine, sine);
-        Append(identity);
+        ColorMatrix rotation = Identity;
+        rotation.SetRotationYMatrix(cosine, sine);
+        Append(rotation);
     }
 
     internal void RotateYCosSinPrepend(float cosine, float sine)
@@ -1916,9 +1916,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetRotationYMatrix(cosine, sine);
-        Prepend(identity);
+        ColorMatrix rotation = Identity;
+        rotation.SetRotationYMatrix(cosine, sine);
+        Prepend(rotation);
     }
 
     internal void RotateZCosSin(float cosine, float sine)
@@ -1929,9 +1929,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetRotationZMatrix(cosine, sine);
-        Append(identity);
+        ColorMatrix rotation = Identity;
+        rotation.SetRotationZMatrix(cosine, sine);
+        Append(rotation);
     }
 
     internal void RotateZCosSinPrepend(float cosine, float sine)
@@ -1942,9 +1942,9 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        ColorMatrix identity = Identity;
-        identity.SetRotationZMatrix(cosine, sine);
-        Prepend(identity);
+        ColorMatrix rotation = Identity;
+        rotation.SetRotationZMatrix(cosine, sine);
+        Prepend(rotation);
     }
 
     /// <summary>
@@ -1954,25 +1954,25 @@ public struct ColorMatrix : IFormattable
     /// </summary>
     public void SimpleHueRotation(float angle)
     {
-        ColorMatrix identity = Identity;
-        var num = (float)Math.Sqrt(2.0);
-        float num2 = num;
-        float num3 = 1f / num2;
-        var cosine = 1f / num2;
+        ColorMatrix hueRotation = Identity;
+        var sqrt2 = (float)Math.Sqrt(2.0);
+        float axisLength = sqrt2;
+        float sineX = 1f / axisLength;
+        var cosine = 1f / axisLength;
         // 45° about the first axis: (1, 1, 1) becomes (1, 0, √2).
-        identity.RotateXCosSin(cosine, num3);
-        num2 = (float)Math.Sqrt(3.0);
-        float num4 = -1f / num2;
-        float num5 = num / num2;
+        hueRotation.RotateXCosSin(cosine, sineX);
+        axisLength = (float)Math.Sqrt(3.0);
+        float sineY = -1f / axisLength;
+        float cosineY = sqrt2 / axisLength;
         // cos = √2/√3, sin = −1/√3 about the second axis: (1, 0, √2) becomes (0, 0, √3), putting
         // the gray axis along Z.
-        identity.RotateYCosSin(num5, num4);
-        identity.RotateZ(angle);
+        hueRotation.RotateYCosSin(cosineY, sineY);
+        hueRotation.RotateZ(angle);
         // The reverse order matters: a negated sine gives the inverse rotation, and the inverses
         // must unwind the last rotation first.
-        identity.RotateYCosSin(num5, -num4);
-        identity.RotateXCosSin(cosine, -num3);
-        Append(identity);
+        hueRotation.RotateYCosSin(cosineY, -sineY);
+        hueRotation.RotateXCosSin(cosine, -sineX);
+        Append(hueRotation);
     }
 
     /// <summary>
@@ -1980,9 +1980,9 @@ public struct ColorMatrix : IFormattable
     /// </summary>
     public void SimpleHueRotationPrepend(float angle)
     {
-        ColorMatrix identity = Identity;
-        identity.SimpleHueRotation(angle);
-        Prepend(identity);
+        ColorMatrix hueRotation = Identity;
+        hueRotation.SimpleHueRotation(angle);
+        Prepend(hueRotation);
     }
 
     /// <summary>
@@ -1991,41 +1991,41 @@ public struct ColorMatrix : IFormattable
     /// </summary>
     public void HueRotation(float angle)
     {
-        ColorMatrix identity = Identity;
-        var num = (float)Math.Sqrt(2.0);
-        float num2 = num;
-        float num3 = 1f / num2;
-        var cosine = 1f / num2;
-        identity.RotateXCosSin(cosine, num3);
-        num2 = (float)Math.Sqrt(3.0);
-        float num4 = -1f / num2;
-        float num5 = num / num2;
-        identity.RotateYCosSin(num5, num4);
-        float num6 = c_RLum;
-        float num7 = c_GLum;
-        float num10 = c_BLum;
+        ColorMatrix hueRotation = Identity;
+        var sqrt2 = (float)Math.Sqrt(2.0);
+        float axisLength = sqrt2;
+        float sineX = 1f / axisLength;
+        var cosine = 1f / axisLength;
+        hueRotation.RotateXCosSin(cosine, sineX);
+        axisLength = (float)Math.Sqrt(3.0);
+        float sineY = -1f / axisLength;
+        float cosineY = sqrt2 / axisLength;
+        hueRotation.RotateYCosSin(cosineY, sineY);
+        float lumX = c_RLum;
+        float lumY = c_GLum;
+        float lumZ = c_BLum;
         // Carries the weight vector w through the two rotations to give l. Because the rotations
         // are orthogonal, the luminance of a rotated color u equals l·u. Here lz = (0.3086 +
         // 0.6094 + 0.082) / √3 = 1/√3 ≈ 0.577, so the divisions below never see zero with these
         // weights.
-        identity.TransformPoint(ref num6, ref num7, ref num10);
-        float num8 = num6 / num10;
-        float num9 = num7 / num10;
+        hueRotation.TransformPoint(ref lumX, ref lumY, ref lumZ);
+        float shearX = lumX / lumZ;
+        float shearY = lumY / lumZ;
         // Shearing by lx/lz and ly/lz makes z equal luminance / lz, so the Z rotation that follows
         // leaves luminance unchanged. The opposite shear afterwards undoes it.
-        identity.ShearZ(num8, num9);
-        identity.RotateZ(angle);
-        identity.ShearZ(-num8, -num9);
-        identity.RotateYCosSin(num5, -num4);
-        identity.RotateXCosSin(cosine, -num3);
-        Append(identity);
+        hueRotation.ShearZ(shearX, shearY);
+        hueRotation.RotateZ(angle);
+        hueRotation.ShearZ(-shearX, -shearY);
+        hueRotation.RotateYCosSin(cosineY, -sineY);
+        hueRotation.RotateXCosSin(cosine, -sineX);
+        Append(hueRotation);
     }
 
     public void HueRotationPrepend(float angle)
     {
-        ColorMatrix identity = Identity;
-        identity.HueRotation(angle);
-        Prepend(identity);
+        ColorMatrix hueRotation = Identity;
+        hueRotation.HueRotation(angle);
+        Prepend(hueRotation);
     }
 
     /// <summary>
@@ -2040,18 +2040,18 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        float num = r;
-        float num2 = g;
-        float num3 = b;
-        r = num * _m11 + num2 * _m21 + num3 * _m31 + _offsetX;
-        g = num * _m12 + num2 * _m22 + num3 * _m32 + _offsetY;
-        b = num * _m13 + num2 * _m23 + num3 * _m33 + _offsetZ;
+        float red = r;
+        float green = g;
+        float blue = b;
+        r = red * _m11 + green * _m21 + blue * _m31 + _offsetX;
+        g = red * _m12 + green * _m22 + blue * _m32 + _offsetY;
+        b = red * _m13 + green * _m23 + blue * _m33 + _offsetZ;
         if (!IsAffine)
         {
-            float num4 = num * _m14 + num2 * _m24 + num3 * _m34 + _m44;
-            r /= num4;
-            g /= num4;
-            b /= num4;
+            float w = red * _m14 + green * _m24 + blue * _m34 + _m44;
+            r /= w;
+            g /= w;
+            b /= w;
         }
     }
 
@@ -2066,14 +2066,14 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        float num = r;
-        float num2 = g;
-        float num3 = b;
-        float num4 = a;
-        r = num * _m11 + num2 * _m21 + num3 * _m31 + num4 * _offsetX;
-        g = num * _m12 + num2 * _m22 + num3 * _m32 + num4 * _offsetY;
-        b = num * _m13 + num2 * _m23 + num3 * _m33 + num4 * _offsetZ;
-        a = num * _m14 + num2 * _m24 + num3 * _m34 + num4 * _m44;
+        float red = r;
+        float green = g;
+        float blue = b;
+        float alpha = a;
+        r = red * _m11 + green * _m21 + blue * _m31 + alpha * _offsetX;
+        g = red * _m12 + green * _m22 + blue * _m32 + alpha * _offsetY;
+        b = red * _m13 + green * _m23 + blue * _m33 + alpha * _offsetZ;
+        a = red * _m14 + green * _m24 + blue * _m34 + alpha * _m44;
     }
 
     /// <summary>
@@ -2108,12 +2108,12 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        float num = r;
-        float num2 = g;
-        float num3 = b;
-        r = num * _m11 + num2 * _m21 + num3 * _m31;
-        g = num * _m12 + num2 * _m22 + num3 * _m32;
-        b = num * _m13 + num2 * _m23 + num3 * _m33;
+        float red = r;
+        float green = g;
+        float blue = b;
+        r = red * _m11 + green * _m21 + blue * _m31;
+        g = red * _m12 + green * _m22 + blue * _m32;
+        b = red * _m13 + green * _m23 + blue * _m33;
     }
 
     public void TransformVector(ref double r, ref double g, ref double b)
@@ -2123,12 +2123,12 @@ public struct ColorMatrix : IFormattable
             return;
         }
 
-        var num = r;
-        var num2 = g;
-        var num3 = b;
-        r = num * _m11 + num2 * _m21 + num3 * _m31;
-        g = num * _m12 + num2 * _m22 + num3 * _m32;
-        b = num * _m13 + num2 * _m23 + num3 * _m33;
+        var red = r;
+        var green = g;
+        var blue = b;
+        r = red * _m11 + green * _m21 + blue * _m31;
+        g = red * _m12 + green * _m22 + blue * _m32;
+        b = red * _m13 + green * _m23 + blue * _m33;
     }
 
     /// <summary>

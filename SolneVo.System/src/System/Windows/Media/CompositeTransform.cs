@@ -188,23 +188,23 @@ namespace System.Windows.Media
         static CompositeTransform()
         {
             CenterXProperty = DependencyProperty.Register(nameof(CenterX), typeof(double), typeof(CompositeTransform),
-                new PropertyMetadata((object)0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
+                new PropertyMetadata(0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
             CenterYProperty = DependencyProperty.Register(nameof(CenterY), typeof(double), typeof(CompositeTransform),
-                new PropertyMetadata((object)0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
+                new PropertyMetadata(0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
             ScaleXProperty = DependencyProperty.Register(nameof(ScaleX), typeof(double), typeof(CompositeTransform),
-                new PropertyMetadata((object)1.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
+                new PropertyMetadata(1.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
             ScaleYProperty = DependencyProperty.Register(nameof(ScaleY), typeof(double), typeof(CompositeTransform),
-                new PropertyMetadata((object)1.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
+                new PropertyMetadata(1.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
             TranslationXProperty = DependencyProperty.Register(nameof(TranslationX), typeof(double), typeof(CompositeTransform),
-                new PropertyMetadata((object)0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
+                new PropertyMetadata(0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
             TranslationYProperty = DependencyProperty.Register(nameof(TranslationY), typeof(double), typeof(CompositeTransform),
-                new PropertyMetadata((object)0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
+                new PropertyMetadata(0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
             SkewXProperty = DependencyProperty.Register(nameof(SkewX), typeof(double), typeof(CompositeTransform),
-                new PropertyMetadata((object)0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
+                new PropertyMetadata(0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
             SkewYProperty = DependencyProperty.Register(nameof(SkewY), typeof(double), typeof(CompositeTransform),
-                new PropertyMetadata((object)0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
+                new PropertyMetadata(0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
             RotationAngleProperty = DependencyProperty.Register(nameof(RotationAngle), typeof(double), typeof(CompositeTransform),
-                new PropertyMetadata((object)0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
+                new PropertyMetadata(0.0, new PropertyChangedCallback(OnTransformPropertyChanged)));
         }
     }
 }

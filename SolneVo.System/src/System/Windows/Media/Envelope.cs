@@ -420,12 +420,12 @@ namespace System.Windows.Media
                         double incoming = this.Incoming(index0, index1);
                         double outgoing = this.Outgoing(index0, index1);
                         double scalar = (t - start.Time) / (end.Time - start.Time);
-                        double result1;
-                        double result2;
-                        double result3;
-                        double result4;
-                        MathHelper.Hermite(scalar, out result1, out result2, out result3, out result4);
-                        res += result1 * start.Value + result2 * end.Value + result3 * outgoing + result4 * incoming + offset;
+                        double h1;
+                        double h2;
+                        double h3;
+                        double h4;
+                        MathHelper.Hermite(scalar, out h1, out h2, out h3, out h4);
+                        res += h1 * start.Value + h2 * end.Value + h3 * outgoing + h4 * incoming + offset;
                         break;
                 }
             }

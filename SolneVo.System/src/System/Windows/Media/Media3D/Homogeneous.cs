@@ -57,14 +57,14 @@ namespace System.Windows.Media.Media3D
             v = v.NormalizePoint();
             // Gives the polar line of a vanishing point with respect to the image circle of radius
             // focalLength around the origin.
-            double num = 1.0 / (focalLength * focalLength);
-            return new Vector3D(v.X * num, v.Y * num, 1.0);
+            double inverseFocalSquared = 1.0 / (focalLength * focalLength);
+            return new Vector3D(v.X * inverseFocalSquared, v.Y * inverseFocalSquared, 1.0);
         }
 
         public static Vector3D PolarLine(this Vector3D v, Vector3D p, double focalLength)
         {
-            double num = 1.0 / (focalLength * focalLength);
-            return v.Z != 0.0 ? new Vector3D((v.X / v.Z - p.X / p.Z) * num, (v.Y / v.Z - p.Y / p.Z) * num, 1.0) : new Vector3D(v.X * num, v.Y * num, v.Z);
+            double inverseFocalSquared = 1.0 / (focalLength * focalLength);
+            return v.Z != 0.0 ? new Vector3D((v.X / v.Z - p.X / p.Z) * inverseFocalSquared, (v.Y / v.Z - p.Y / p.Z) * inverseFocalSquared, 1.0) : new Vector3D(v.X * inverseFocalSquared, v.Y * inverseFocalSquared, v.Z);
         }
 
         public static double LineAngle(this Vector3D line) => Math.Atan2(-line.Y, line.X) * 57.29577951308232;
