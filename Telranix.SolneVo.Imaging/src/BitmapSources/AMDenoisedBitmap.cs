@@ -51,22 +51,22 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
 		protected override void CopyPixelsCore(Int32Rect sourceRect, IntPtr buffer, int bufferSize, int stride)
 		{
-			int num = DesiredBorder;
+			int border = DesiredBorder;
 			// Pass-through is taken only when there is no denoise mask and sigma_r is zero; since
 			// the constructor forbids zero, the filter runs on every tile.
-			if (!TryGetMaskBorder(sourceRect, MaskSemantic.Denoise, num, out IppImage maskBorder, out float feather) && m_dbSigma_r == 0.0)
+			if (!TryGetMaskBorder(sourceRect, MaskSemantic.Denoise, border, out IppImage maskBorder, out float feather) && m_dbSigma_r == 0.0)
 			{
 				base.CopyPixelsCore(sourceRect, buffer, bufferSize, stride);
 				return;
 			}
 			// The tile is cloned with the border so the output buffer never aliases the source.
-			using (IppImage ippImage = IppImage.Create(Source, sourceRect, num, IppFormat.IppFormat_Invalid, IppChannelOrder.Default, copyPixels: true))
+			using (IppImage ippImage = IppImage.Create(Source, sourceRect, border, IppFormat.IppFormat_Invalid, IppChannelOrder.Default, copyPixels: true))
 			{
-				using (IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, isRGB: true))
+				using (IppImage filteredImage = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, isRGB: true))
 				{
-					CV.AMFilter(IntPtr.Zero, 0, CV.CV_32FC4, ippImage, ippImage.Stride, CV.CV_32FC4, ippImage2, ippImage2.Stride, CV.CV_32FC4, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r, adjust_outliers);
+					CV.AMFilter(IntPtr.Zero, 0, CV.CV_32FC4, ippImage, ippImage.Stride, CV.CV_32FC4, filteredImage, filteredImage.Stride, CV.CV_32FC4, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r, adjust_outliers);
 					// Only the inner Bounds go to the caller; the border served as filter context.
-					IPP.Copy_32f_C4R(ippImage2, ippImage2.Stride, buffer, stride, ippImage2.Bounds);
+					IPP.Copy_32f_C4R(filteredImage, filteredImage.Stride, buffer, stride, filteredImage.Bounds);
 				}
 			}
 		}
@@ -75,8 +75,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 		{
 			List<LocalAdjustment> list = new List<LocalAdjustment>();
 			// A missing MaskHelper yields null, which is not false, so no adjustment is reported.
-			bool? flag = MaskHelper?.IsIdentity(sourceRect, MaskSemantic.Denoise);
-			if (flag == false)
+			bool? isIdentity = MaskHelper?.IsIdentity(sourceRect, MaskSemantic.Denoise);
+			if (isIdentity == false)
 			{
 				list.Add(new LocalAdjustment
 				{

@@ -117,7 +117,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         float exp = (float)Math.Pow(2.0, (double)_brightness);
         // The same gain goes to all three colour channels, so the hue stays the same. The AC4 call
         // leaves alpha untouched.
-        float[] gains = { (float)exp, (float)exp, (float)exp };
+        float[] gains = { exp, exp, exp };
 
         IPP.MulC_32f_AC4IR(gains, buffer, stride, rc);
         return;

@@ -156,7 +156,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         }
 
         float exp = (float)Math.Pow(2.0, (double)_exposure);
-        float[] exposures = { (float)exp, (float)exp, (float)exp, (float)exp };
+        float[] exposures = { exp, exp, exp, exp };
 
         IPP.MulC_32f_C4IR(exposures, buf, step, roi);
       }

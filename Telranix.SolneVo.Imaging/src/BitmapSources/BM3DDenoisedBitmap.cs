@@ -29,21 +29,21 @@ public class BM3DDenoisedBitmap : ChainedBitmap
 	{
 		int desiredBorder = DesiredBorder;
 		IppImage ippImage = IppImage.Create(Source, sourceRect, desiredBorder, IppFormat.ippFormat_8u_C3, IppChannelOrder.RGB);
-		IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, isRGB: true, "1");
-		IppImage ippImage3 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, isRGB: true, "1");
-		IppImage ippImage4 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, isRGB: true, "1");
-		IPP.RGBToYUV_8u_C3P3R(ippImage, ippImage.Stride, new nint[3] { ippImage2, ippImage3, ippImage4 }, ippImage2.Stride, ippImage.BoundsWithBorder);
-		IppImage ippImage5 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, isRGB: true, "1");
+		IppImage yPlane = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, isRGB: true, "1");
+		IppImage uPlane = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, isRGB: true, "1");
+		IppImage vPlane = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, isRGB: true, "1");
+		IPP.RGBToYUV_8u_C3P3R(ippImage, ippImage.Stride, new nint[3] { yPlane, uPlane, vPlane }, yPlane.Stride, ippImage.BoundsWithBorder);
+		IppImage denoisedY = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C1, ippImage.BorderInMem, isRGB: true, "1");
 		// BM3D writes into a separate plane, because the original Y plane is freed immediately
 		// after this call.
-		CV.BM3D(ippImage2, ippImage2.Stride, ippImage5, ippImage5.Stride, CV.CV_8UC1, ippImage2.BoundsWithBorder, _filterStrength);
-		ippImage2.Dispose();
+		CV.BM3D(yPlane, yPlane.Stride, denoisedY, denoisedY.Stride, CV.CV_8UC1, yPlane.BoundsWithBorder, _filterStrength);
+		yPlane.Dispose();
 		// This reads only the Bounds of the already disposed plane, which share the size and
 		// border of the other planes. Its pixel data is not touched.
-		IPP.YUVToRGB_8u_P3C3R(new nint[3] { ippImage5, ippImage3, ippImage4 }, ippImage5.Stride, ippImage, ippImage.Stride, ippImage2.Bounds);
-		ippImage5.Dispose();
-		ippImage3.Dispose();
-		ippImage4.Dispose();
+		IPP.YUVToRGB_8u_P3C3R(new nint[3] { denoisedY, uPlane, vPlane }, denoisedY.Stride, ippImage, ippImage.Stride, yPlane.Bounds);
+		denoisedY.Dispose();
+		uPlane.Dispose();
+		vPlane.Dispose();
 		// The RGB image is rewritten in place, and only its inner area, without the border, is
 		// copied to the caller's buffer.
 		ippImage.ConvertPixels(ippImage.Bounds, buffer, bufferSize, stride, IPP.GetIppFormat(Format), Format.IsRGB());

@@ -136,12 +136,12 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 		public void EnsureTile(int tileX, int tileY)
 		{
 			// Row-major index, which must match GetTileIndex and TileFromIndex.
-			int num = tileY * Columns + tileX;
-			BitmapSource tile = GetTile(num);
+			int tileIndex = tileY * Columns + tileX;
+			BitmapSource tile = GetTile(tileIndex);
 			if (tile == null)
 			{
 				tile = GetTileLayers(tileX, tileY);
-				CacheTile(num, tile);
+				CacheTile(tileIndex, tile);
 			}
 		}
 
@@ -178,45 +178,45 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			// The grid uses TileWidth and TileHeight without overlap, so every pixel belongs to
 			// exactly one grid cell. For example, X=300 and width 300 with 256 px tiles spans
 			// columns 1 to 2.
-			int num = sourceRect.X / TileWidth;
-			int num2 = (sourceRect.Right() - 1) / TileWidth;
-			int num3 = sourceRect.Y / TileHeight;
-			while (num3 <= (sourceRect.Bottom() - 1) / TileHeight)
+			int firstColumn = sourceRect.X / TileWidth;
+			int lastColumn = (sourceRect.Right() - 1) / TileWidth;
+			int row = sourceRect.Y / TileHeight;
+			while (row <= (sourceRect.Bottom() - 1) / TileHeight)
 			{
-				for (int i = num; i <= num2; i++)
+				for (int i = firstColumn; i <= lastColumn; i++)
 				{
-					int key = num3 * Columns + i;
-					Int32Rect tileSourceRect = GetTileSourceRect(i, num3);
+					int key = row * Columns + i;
+					Int32Rect tileSourceRect = GetTileSourceRect(i, row);
 					// The part of the request inside this tile is first made relative to the
 					// request, to find the destination offset, and then relative to the tile's own
 					// origin.
-					Int32Rect sourceRect2 = sourceRect.Intersect(tileSourceRect);
-					Int32Rect tileRect = sourceRect2;
+					Int32Rect pieceRect = sourceRect.Intersect(tileSourceRect);
+					Int32Rect tileRect = pieceRect;
 					int x = tileRect.X - sourceRect.X;
 					int y = tileRect.Y - sourceRect.Y;
 					tileRect.X -= tileSourceRect.X;
 					tileRect.Y -= tileSourceRect.Y;
 					// Points the destination at the top-left of this piece, so each tile writes
 					// into its own window of the caller's buffer, which keeps the caller's stride.
-					IntPtr buffer2 = IntPtr.Add(buffer, x * _format.BitsPerPixel / 8 + y * stride);
+					IntPtr pieceBuffer = IntPtr.Add(buffer, x * _format.BitsPerPixel / 8 + y * stride);
 					BitmapSource tile = GetTile(key);
 					// Only OnDemand builds and caches missing tiles. Otherwise an uncached tile is
 					// read straight from Source.
 					if (tile == null && CacheOption == BitmapCacheOption.OnDemand)
 					{
-						tile = GetTileLayers(i, num3);
+						tile = GetTileLayers(i, row);
 						CacheTile(key, tile);
 					}
 					if (tile == null)
 					{
-						Source.CopyPixels(sourceRect2, buffer2, bufferSize, stride);
+						Source.CopyPixels(pieceRect, pieceBuffer, bufferSize, stride);
 					}
 					else
 					{
-						tile.CopyPixels(tileRect, buffer2, bufferSize, stride);
+						tile.CopyPixels(tileRect, pieceBuffer, bufferSize, stride);
 					}
 				}
-				num3++;
+				row++;
 			}
 		}
 
@@ -247,21 +247,21 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 		{
 			// Every tile except those in the first column or row starts overlap pixels earlier.
 			// With 256 px tiles and overlap 8, column 2 starts at 504.
-			int num = ((column == 0) ? 0 : TileOverlapX);
-			int num2 = ((row == 0) ? 0 : TileOverlapY);
-			return new Point(column * TileWidth - num, row * TileHeight - num2);
+			int overlapX = ((column == 0) ? 0 : TileOverlapX);
+			int overlapY = ((row == 0) ? 0 : TileOverlapY);
+			return new Point(column * TileWidth - overlapX, row * TileHeight - overlapY);
 		}
 
 		public Rect GetTileRect(int column, int row)
 		{
-			int num = ((column == 0) ? 0 : TileOverlapX);
-			int num2 = ((row == 0) ? 0 : TileOverlapY);
-			int num3 = column * TileWidth - num;
-			int num4 = row * TileHeight - num2;
+			int overlapX = ((column == 0) ? 0 : TileOverlapX);
+			int overlapY = ((row == 0) ? 0 : TileOverlapY);
+			int left = column * TileWidth - overlapX;
+			int top = row * TileHeight - overlapY;
 			// Clamped so the last column or row does not run past the image.
-			int width = Math.Min(PixelWidth - num3, TileWidth + TileOverlapX);
-			int height = Math.Min(PixelHeight - num4, TileHeight + TileOverlapY);
-			return new Rect(num3, num4, width, height);
+			int width = Math.Min(PixelWidth - left, TileWidth + TileOverlapX);
+			int height = Math.Min(PixelHeight - top, TileHeight + TileOverlapY);
+			return new Rect(left, top, width, height);
 		}
 
 		public int TileWidth => _tileWidth;
@@ -326,13 +326,13 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
 		public Int32Rect GetTileSourceRect(int column, int row)
 		{
-			int num = ((column == 0) ? 0 : TileOverlapX);
-			int num2 = ((row == 0) ? 0 : TileOverlapY);
-			int xRem = column * TileWidth - num;
-			int yRem = row * TileHeight - num2;
-			int width = Math.Min(PixelWidth - xRem, TileWidth + TileOverlapX);
-			int height = Math.Min(PixelHeight - yRem, TileHeight + TileOverlapY);
-			return new Int32Rect(xRem, yRem, width, height);
+			int overlapX = ((column == 0) ? 0 : TileOverlapX);
+			int overlapY = ((row == 0) ? 0 : TileOverlapY);
+			int left = column * TileWidth - overlapX;
+			int top = row * TileHeight - overlapY;
+			int width = Math.Min(PixelWidth - left, TileWidth + TileOverlapX);
+			int height = Math.Min(PixelHeight - top, TileHeight + TileOverlapY);
+			return new Int32Rect(left, top, width, height);
 		}
 
 		public IEnumerable<Tile2> VisibleTiles(Rect rectangle)
@@ -341,16 +341,16 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			rectangle.Intersect(new Rect(0.0, 0.0, PixelWidth, PixelHeight));
 			// Floor on the start and ceiling on the end include partly covered tiles. For example,
 			// Left 300 and Right 520 with 256 px tiles give columns 1 to 2.
-			double num = Math.Floor((double)rectangle.Top / (double)TileHeight);
-			double num2 = Math.Floor((double)rectangle.Left / (double)TileWidth);
-			double num3 = Math.Ceiling((double)rectangle.Right / (double)TileWidth);
-			double num4 = Math.Ceiling((double)rectangle.Bottom / (double)TileHeight);
-			num3 = Math.Min(num3, Columns);
-			num4 = Math.Min(num4, Rows);
+			double firstRow = Math.Floor(rectangle.Top / (double)TileHeight);
+			double firstColumn = Math.Floor(rectangle.Left / (double)TileWidth);
+			double endColumn = Math.Ceiling(rectangle.Right / (double)TileWidth);
+			double endRow = Math.Ceiling(rectangle.Bottom / (double)TileHeight);
+			endColumn = Math.Min(endColumn, Columns);
+			endRow = Math.Min(endRow, Rows);
 			// An empty or disjoint rectangle yields zero width or height, and so no tiles.
-			double num5 = Math.Max(0.0, num3 - num2);
-			double num6 = Math.Max(0.0, num4 - num);
-			foreach (Point point in RunOnSubRegions(new Rect(num2, num, num5, num6)))
+			double columnCount = Math.Max(0.0, endColumn - firstColumn);
+			double rowCount = Math.Max(0.0, endRow - firstRow);
+			foreach (Point point in RunOnSubRegions(new Rect(firstColumn, firstRow, columnCount, rowCount)))
 			{
 				yield return new Tile2((int)point.X, (int)point.Y);
 			}
@@ -362,22 +362,22 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			// at a time, so cells near the centre come out before the corners.
 			if (area.Width > 0.0 && area.Height > 0.0)
 			{
-				Point value = new Point(area.X + area.Width * 0.5, area.Y + area.Height * 0.5);
-				double x = Math.Floor(value.X);
-				double y = Math.Floor(value.Y);
+				Point center = new Point(area.X + area.Width * 0.5, area.Y + area.Height * 0.5);
+				double x = Math.Floor(center.X);
+				double y = Math.Floor(center.Y);
 				yield return new Point(x, y);
 				// These four rectangles cover every cell except the centre exactly once: left part
 				// including the centre row, upper-right part, lower-left part including the centre
 				// column, and lower-right part. Rect normalises the corners given in either order.
-				Rect rect = new Rect(area.TopLeft, new Point(x, y + 1.0));
-				Rect rect2 = new Rect(area.TopRight, new Point(x, y));
-				Rect rect3 = new Rect(area.BottomLeft, new Point(x + 1.0, y + 1.0));
-				Rect rect4 = new Rect(area.BottomRight, new Point(x + 1.0, y));
+				Rect upperLeft = new Rect(area.TopLeft, new Point(x, y + 1.0));
+				Rect upperRight = new Rect(area.TopRight, new Point(x, y));
+				Rect lowerLeft = new Rect(area.BottomLeft, new Point(x + 1.0, y + 1.0));
+				Rect lowerRight = new Rect(area.BottomRight, new Point(x + 1.0, y));
 				Queue<IEnumerator<Point>> queue = new Queue<IEnumerator<Point>>();
-				queue.Enqueue(RunOnSubRegions(rect).GetEnumerator());
-				queue.Enqueue(RunOnSubRegions(rect2).GetEnumerator());
-				queue.Enqueue(RunOnSubRegions(rect3).GetEnumerator());
-				queue.Enqueue(RunOnSubRegions(rect4).GetEnumerator());
+				queue.Enqueue(RunOnSubRegions(upperLeft).GetEnumerator());
+				queue.Enqueue(RunOnSubRegions(upperRight).GetEnumerator());
+				queue.Enqueue(RunOnSubRegions(lowerLeft).GetEnumerator());
+				queue.Enqueue(RunOnSubRegions(lowerRight).GetEnumerator());
 				while (queue.Count > 0)
 				{
 					IEnumerator<Point> enumerator = queue.Dequeue();

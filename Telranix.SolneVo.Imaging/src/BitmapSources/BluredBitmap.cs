@@ -73,8 +73,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 				Gaussian gaussian = new Gaussian(_sigma);
 				// Radius is three sigma, but at least 1. For example, sigma 1.5 gives radius 5 and
 				// 11 weights.
-				int num = (int)Math.Max(Math.Ceiling(_sigma * 3.0), 1.0);
-				int weightCount = 1 + num * 2;
+				int radius = (int)Math.Max(Math.Ceiling(_sigma * 3.0), 1.0);
+				int weightCount = 1 + radius * 2;
 				// The weights come from the Gaussian class; the true argument is passed to
 				// KernelFloat as shown.
 				_weights = gaussian.KernelFloat(weightCount, true);
@@ -114,74 +114,74 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 		{
 			// The box size is rounded up, and half of it becomes the border read around the
 			// request. Size 4.2 gives a box of 5 and a border of 2.
-			int val = (int)Math.Ceiling(_maskSize);
-			int num = val / 2;
+			int boxSize = (int)Math.Ceiling(_maskSize);
+			int border = boxSize / 2;
 			// Reading the border from Source means the pixels at the edge of sourceRect are
 			// filtered with real neighbours rather than replicated ones.
-			IppImage ippImage = new IppImage(Source, sourceRect, num);
+			IppImage sourceImage = new IppImage(Source, sourceRect, border);
 			// Output image with the same size, format and border as the input.
-			IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, ippImage.IsRGB, "1");
-			Int32Rect bounds = ippImage.Bounds;
+			IppImage filteredImage = new IppImage(sourceImage.Width, sourceImage.Height, sourceImage.Format, sourceImage.BorderInMem, sourceImage.IsRGB, "1");
+			Int32Rect bounds = sourceImage.Bounds;
 			// Filtering covers the bounds plus the border. Replicated edges are used only beyond
 			// the memory that was read.
-			Int32Rect int32Rect = bounds.Inflate(ippImage.BorderInMem);
+			Int32Rect filterRect = bounds.Inflate(sourceImage.BorderInMem);
 			// Dispatches on bytes per channel and channel count. Combinations not listed here
 			// leave the caller's buffer untouched.
-			int num2 = Format.BytesPerChannel();
-			int num3 = Format.ChannelCount();
-			Int32Size mask = new Int32Size(val, val);
-			if (num2 == 1)
+			int bytesPerChannel = Format.BytesPerChannel();
+			int channelCount = Format.ChannelCount();
+			Int32Size mask = new Int32Size(boxSize, boxSize);
+			if (bytesPerChannel == 1)
 			{
-				if (num3 == 1)
+				if (channelCount == 1)
 				{
-					IPP.FilterBoxBorder_8u_C1R((IntPtr)ippImage, ippImage.Stride, (IntPtr)ippImage2, ippImage2.Stride, int32Rect, mask, IppiBorderType.ippBorderRepl, 0);
+					IPP.FilterBoxBorder_8u_C1R((IntPtr)sourceImage, sourceImage.Stride, (IntPtr)filteredImage, filteredImage.Stride, filterRect, mask, IppiBorderType.ippBorderRepl, 0);
 					// Only the bounds, without the border, are copied into the caller's buffer.
-					IPP.Copy_8u_C1R((IntPtr)ippImage2, ippImage2.Stride, buffer, stride, bounds);
+					IPP.Copy_8u_C1R((IntPtr)filteredImage, filteredImage.Stride, buffer, stride, bounds);
 				}
-				else if (num3 == 3)
+				else if (channelCount == 3)
 				{
-					IPP.FilterBoxBorder_8u_C3R((IntPtr)ippImage, ippImage.Stride, (IntPtr)ippImage2, ippImage2.Stride, int32Rect, mask, IppiBorderType.ippBorderRepl, new byte[3]);
-					IPP.Copy_8u_C3R((IntPtr)ippImage2, ippImage2.Stride, buffer, stride, bounds);
+					IPP.FilterBoxBorder_8u_C3R((IntPtr)sourceImage, sourceImage.Stride, (IntPtr)filteredImage, filteredImage.Stride, filterRect, mask, IppiBorderType.ippBorderRepl, new byte[3]);
+					IPP.Copy_8u_C3R((IntPtr)filteredImage, filteredImage.Stride, buffer, stride, bounds);
 				}
-				else if (num3 == 4)
+				else if (channelCount == 4)
 				{
-					IPP.FilterBoxBorder_8u_C4R((IntPtr)ippImage, ippImage.Stride, (IntPtr)ippImage2, ippImage2.Stride, int32Rect, mask, IppiBorderType.ippBorderRepl, new byte[4]);
-					IPP.Copy_8u_C4R((IntPtr)ippImage2, ippImage2.Stride, buffer, stride, bounds);
+					IPP.FilterBoxBorder_8u_C4R((IntPtr)sourceImage, sourceImage.Stride, (IntPtr)filteredImage, filteredImage.Stride, filterRect, mask, IppiBorderType.ippBorderRepl, new byte[4]);
+					IPP.Copy_8u_C4R((IntPtr)filteredImage, filteredImage.Stride, buffer, stride, bounds);
 				}
 			}
-			else if (num2 == 4)
+			else if (bytesPerChannel == 4)
 			{
-				if (num3 == 1)
+				if (channelCount == 1)
 				{
-					IPP.FilterBoxBorder_32f_C1R((IntPtr)ippImage, ippImage.Stride, (IntPtr)ippImage2, ippImage2.Stride, int32Rect, mask, IppiBorderType.ippBorderRepl, 0f);
-					IPP.Copy_32f_C1R((IntPtr)ippImage2, ippImage2.Stride, buffer, stride, bounds);
+					IPP.FilterBoxBorder_32f_C1R((IntPtr)sourceImage, sourceImage.Stride, (IntPtr)filteredImage, filteredImage.Stride, filterRect, mask, IppiBorderType.ippBorderRepl, 0f);
+					IPP.Copy_32f_C1R((IntPtr)filteredImage, filteredImage.Stride, buffer, stride, bounds);
 				}
-				else if (num3 == 4)
+				else if (channelCount == 4)
 				{
-					IPP.FilterBoxBorder_32f_C4R((IntPtr)ippImage, ippImage.Stride, (IntPtr)ippImage2, ippImage2.Stride, int32Rect, mask, IppiBorderType.ippBorderRepl, new float[4]);
-					IPP.Copy_32f_C4R((IntPtr)ippImage2, ippImage2.Stride, buffer, stride, bounds);
+					IPP.FilterBoxBorder_32f_C4R((IntPtr)sourceImage, sourceImage.Stride, (IntPtr)filteredImage, filteredImage.Stride, filterRect, mask, IppiBorderType.ippBorderRepl, new float[4]);
+					IPP.Copy_32f_C4R((IntPtr)filteredImage, filteredImage.Stride, buffer, stride, bounds);
 				}
 			}
-			else if (num2 == 2)
+			else if (bytesPerChannel == 2)
 			{
-				if (num3 == 1)
+				if (channelCount == 1)
 				{
-					IPP.FilterBoxBorder_16u_C1R((IntPtr)ippImage, ippImage.Stride, (IntPtr)ippImage2, ippImage2.Stride, int32Rect, mask, IppiBorderType.ippBorderRepl, 0);
-					IPP.Copy_16u_C1R((IntPtr)ippImage2, ippImage2.Stride, buffer, stride, bounds);
+					IPP.FilterBoxBorder_16u_C1R((IntPtr)sourceImage, sourceImage.Stride, (IntPtr)filteredImage, filteredImage.Stride, filterRect, mask, IppiBorderType.ippBorderRepl, 0);
+					IPP.Copy_16u_C1R((IntPtr)filteredImage, filteredImage.Stride, buffer, stride, bounds);
 				}
-				else if (num3 == 3)
+				else if (channelCount == 3)
 				{
-					IPP.FilterBoxBorder_16u_C3R((IntPtr)ippImage, ippImage.Stride, (IntPtr)ippImage2, ippImage2.Stride, int32Rect, mask, IppiBorderType.ippBorderRepl, new ushort[3]);
-					IPP.Copy_16u_C3R((IntPtr)ippImage2, ippImage2.Stride, buffer, stride, bounds);
+					IPP.FilterBoxBorder_16u_C3R((IntPtr)sourceImage, sourceImage.Stride, (IntPtr)filteredImage, filteredImage.Stride, filterRect, mask, IppiBorderType.ippBorderRepl, new ushort[3]);
+					IPP.Copy_16u_C3R((IntPtr)filteredImage, filteredImage.Stride, buffer, stride, bounds);
 				}
-				else if (num3 == 4)
+				else if (channelCount == 4)
 				{
-					IPP.FilterBoxBorder_16u_C4R((IntPtr)ippImage, ippImage.Stride, (IntPtr)ippImage2, ippImage2.Stride, int32Rect, mask, IppiBorderType.ippBorderRepl, new ushort[4]);
-					IPP.Copy_16u_C4R((IntPtr)ippImage2, ippImage2.Stride, buffer, stride, bounds);
+					IPP.FilterBoxBorder_16u_C4R((IntPtr)sourceImage, sourceImage.Stride, (IntPtr)filteredImage, filteredImage.Stride, filterRect, mask, IppiBorderType.ippBorderRepl, new ushort[4]);
+					IPP.Copy_16u_C4R((IntPtr)filteredImage, filteredImage.Stride, buffer, stride, bounds);
 				}
 			}
-			ippImage.Dispose();
-			ippImage2.Dispose();
+			sourceImage.Dispose();
+			filteredImage.Dispose();
 		}
 	}
 }

@@ -101,15 +101,15 @@ namespace Telranix.SolneVo.Imaging.BitmapSources {
         /// </summary>
         protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen) {
             base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
-            CABitmap obj = (CABitmap)sourceBitmap;
-            m_Intensity = obj.m_Intensity;
-            m_PurpleMinHue = obj.m_PurpleMinHue;
-            m_PurpleMaxHue = obj.m_PurpleMaxHue;
-            m_GreenMinHue = obj.m_GreenMinHue;
-            m_GreenMaxHue = obj.m_GreenMaxHue;
-            m_NSR = obj.m_NSR;
-            m_Grad = obj.m_Grad;
-            m_CAMaskFlag = obj.m_CAMaskFlag;
+            CABitmap caBitmap = (CABitmap)sourceBitmap;
+            m_Intensity = caBitmap.m_Intensity;
+            m_PurpleMinHue = caBitmap.m_PurpleMinHue;
+            m_PurpleMaxHue = caBitmap.m_PurpleMaxHue;
+            m_GreenMinHue = caBitmap.m_GreenMinHue;
+            m_GreenMaxHue = caBitmap.m_GreenMaxHue;
+            m_NSR = caBitmap.m_NSR;
+            m_Grad = caBitmap.m_Grad;
+            m_CAMaskFlag = caBitmap.m_CAMaskFlag;
         }
     }
 }

@@ -115,12 +115,12 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
         {
             base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
-            CastedBitmap obj = (CastedBitmap)sourceBitmap;
-            m_DpiX = obj.m_DpiX;
-            m_DpiY = obj.m_DpiY;
-            m_Format = obj.m_Format;
-            m_Palette = obj.m_Palette;
-            m_Metadata = obj.m_Metadata;
+            CastedBitmap castedBitmap = (CastedBitmap)sourceBitmap;
+            m_DpiX = castedBitmap.m_DpiX;
+            m_DpiY = castedBitmap.m_DpiY;
+            m_Format = castedBitmap.m_Format;
+            m_Palette = castedBitmap.m_Palette;
+            m_Metadata = castedBitmap.m_Metadata;
         }
 
         private double m_DpiX;

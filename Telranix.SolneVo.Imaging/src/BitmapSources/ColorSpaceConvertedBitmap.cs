@@ -452,8 +452,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 {
                     try
                     {
-                        var iccProfile = new ICCProfile(colorContext.GetProfileBytes());
-                        return iccProfile;
+                        return new ICCProfile(colorContext.GetProfileBytes());
                     }
                     catch (Exception)
                     {

@@ -75,7 +75,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             float Y = 1.0f;
             float Z = (1.0f - x - y) / y;
 
-            float val = 0.0f;
+            float maxChannel = 0.0f;
 
             var rgb = new RGB();
 
@@ -83,11 +83,11 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
             // Each channel is divided by the largest one, so the strongest channel becomes 1 and
             // the others become factors of 1 or less.
-            val = (float)Math.Max(rgb.Red, Math.Max(rgb.Green, rgb.Blue));
+            maxChannel = (float)Math.Max(rgb.Red, Math.Max(rgb.Green, rgb.Blue));
 
-            clrR = (float)(rgb.Red / val);
-            clrG = (float)(rgb.Green / val);
-            clrB = (float)(rgb.Blue / val);
+            clrR = (float)(rgb.Red / maxChannel);
+            clrG = (float)(rgb.Green / maxChannel);
+            clrB = (float)(rgb.Blue / maxChannel);
         }
 
         #endregion

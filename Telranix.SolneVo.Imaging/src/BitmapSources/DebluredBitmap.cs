@@ -337,19 +337,19 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         /// </summary>
         public static Color EstimateAirlight(BitmapSource source, int blockSize = 1024)
         {
-            Int32Rect int32Rect = new Int32Rect(0, 0, source.PixelWidth, source.PixelHeight);
-            while (int32Rect.Width * int32Rect.Height > blockSize)
+            Int32Rect region = new Int32Rect(0, 0, source.PixelWidth, source.PixelHeight);
+            while (region.Width * region.Height > blockSize)
             {
                 // Odd sizes put the extra row or column in the right and bottom quadrants, so the
                 // four blocks always cover the whole rectangle.
-                int halfWidth = int32Rect.Width >> 1;
-                int halfHeight = int32Rect.Height >> 1;
+                int halfWidth = region.Width >> 1;
+                int halfHeight = region.Height >> 1;
                 Int32Rect[] blocks = new Int32Rect[]
                 {
-                    new Int32Rect(int32Rect.X, int32Rect.Y, halfWidth, halfHeight),
-                    new Int32Rect(int32Rect.X + halfWidth, int32Rect.Y, int32Rect.Width - halfWidth, halfHeight),
-                    new Int32Rect(int32Rect.X, int32Rect.Y + halfHeight, halfWidth, int32Rect.Height - halfHeight),
-                    new Int32Rect(int32Rect.X + halfWidth, int32Rect.Y + halfHeight, int32Rect.Width - halfWidth, int32Rect.Height - halfHeight)
+                    new Int32Rect(region.X, region.Y, halfWidth, halfHeight),
+                    new Int32Rect(region.X + halfWidth, region.Y, region.Width - halfWidth, halfHeight),
+                    new Int32Rect(region.X, region.Y + halfHeight, halfWidth, region.Height - halfHeight),
+                    new Int32Rect(region.X + halfWidth, region.Y + halfHeight, region.Width - halfWidth, region.Height - halfHeight)
                 };
                 double[] scores = new double[]
                 {
@@ -367,9 +367,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                         best = i;
                     }
                 }
-                int32Rect = blocks[best];
+                region = blocks[best];
             }
-            return DehazedBitmap.GetBrightestColor(source, int32Rect);
+            return DehazedBitmap.GetBrightestColor(source, region);
         }
 
         /// <summary>

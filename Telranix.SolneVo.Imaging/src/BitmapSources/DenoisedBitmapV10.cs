@@ -49,12 +49,12 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			}
 			// The channel count picks the branch and bytes per channel picks the depth; other
 			// channel counts skip filtering and leave the buffer unwritten.
-			int num = Format.ChannelCount();
-			int num2 = Format.BytesPerChannel();
+			int channelCount = Format.ChannelCount();
+			int bytesPerChannel = Format.BytesPerChannel();
 			IppImage ippImage = IppImage.Create(Source, sourceRect, desiredBorder, IppFormat.IppFormat_Invalid, IppChannelOrder.Default, copyPixels: true);
-			if (num == 1)
+			if (channelCount == 1)
 			{
-				switch (num2)
+				switch (bytesPerChannel)
 				{
 				case 1:
 					// Source, guide and destination are the same image, so filtering happens in
@@ -66,25 +66,25 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 				{
 					// For 16-bit data an 8-bit guide is derived from the tile, because the guide
 					// is always CV_8U.
-					IppImage ippImage3 = IppImage.Create(ippImage, default(Int32Rect), ippImage.BorderInMem, IppFormat.ippFormat_8u_C1, IppChannelOrder.Default);
-					CV.FastGlobalSmootherFilter(ippImage3, ippImage3.Stride, CV.CV_8UC1, ippImage, ippImage.Stride, CV.CV_16UC1, ippImage, ippImage.Stride, CV.CV_16UC1, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
-					ippImage3.Dispose();
+					IppImage guide = IppImage.Create(ippImage, default(Int32Rect), ippImage.BorderInMem, IppFormat.ippFormat_8u_C1, IppChannelOrder.Default);
+					CV.FastGlobalSmootherFilter(guide, guide.Stride, CV.CV_8UC1, ippImage, ippImage.Stride, CV.CV_16UC1, ippImage, ippImage.Stride, CV.CV_16UC1, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
+					guide.Dispose();
 					IPP.Copy_16u_C1R(ippImage, ippImage.Stride, buffer, stride, ippImage.Bounds);
 					break;
 				}
 				default:
 				{
-					IppImage ippImage2 = IppImage.Create(ippImage, default(Int32Rect), ippImage.BorderInMem, IppFormat.ippFormat_8u_C1, IppChannelOrder.Default);
-					CV.FastGlobalSmootherFilter(ippImage2, ippImage2.Stride, CV.CV_8UC1, ippImage, ippImage.Stride, CV.CV_32FC1, ippImage, ippImage.Stride, CV.CV_32FC1, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
-					ippImage2.Dispose();
+					IppImage guide = IppImage.Create(ippImage, default(Int32Rect), ippImage.BorderInMem, IppFormat.ippFormat_8u_C1, IppChannelOrder.Default);
+					CV.FastGlobalSmootherFilter(guide, guide.Stride, CV.CV_8UC1, ippImage, ippImage.Stride, CV.CV_32FC1, ippImage, ippImage.Stride, CV.CV_32FC1, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
+					guide.Dispose();
 					IPP.Copy_32f_C1R(ippImage, ippImage.Stride, buffer, stride, ippImage.Bounds);
 					break;
 				}
 				}
 			}
-			else if (num == 3)
+			else if (channelCount == 3)
 			{
-				switch (num2)
+				switch (bytesPerChannel)
 				{
 				case 1:
 					CV.FastGlobalSmootherFilter(ippImage, ippImage.Stride, CV.CV_8UC3, ippImage, ippImage.Stride, CV.CV_8UC3, ippImage, ippImage.Stride, CV.CV_8UC3, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
@@ -92,9 +92,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 					break;
 				case 2:
 				{
-					IppImage ippImage5 = IppImage.Create(ippImage, default(Int32Rect), ippImage.BorderInMem, IppFormat.ippFormat_8u_C3, IppChannelOrder.Default);
-					CV.FastGlobalSmootherFilter(ippImage5, ippImage5.Stride, CV.CV_8UC3, ippImage, ippImage.Stride, CV.CV_16UC3, ippImage, ippImage.Stride, CV.CV_16UC3, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
-					ippImage5.Dispose();
+					IppImage guide = IppImage.Create(ippImage, default(Int32Rect), ippImage.BorderInMem, IppFormat.ippFormat_8u_C3, IppChannelOrder.Default);
+					CV.FastGlobalSmootherFilter(guide, guide.Stride, CV.CV_8UC3, ippImage, ippImage.Stride, CV.CV_16UC3, ippImage, ippImage.Stride, CV.CV_16UC3, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
+					guide.Dispose();
 					IPP.Copy_16u_C3R(ippImage, ippImage.Stride, buffer, stride, ippImage.Bounds);
 					break;
 				}
@@ -102,30 +102,30 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 				{
 					// For float RGB the guide is built by scaling to 8-bit over the bordered
 					// bounds rather than with IppImage.Create.
-					IppImage ippImage4 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C3, ippImage.BorderInMem, isRGB: true);
-					IPP.Scale_32f8u_C3R(ippImage, ippImage.Stride, ippImage4, ippImage4.Stride, ippImage.BoundsWithBorder);
-					CV.FastGlobalSmootherFilter(ippImage4, ippImage4.Stride, CV.CV_8UC3, ippImage, ippImage.Stride, CV.CV_32FC3, ippImage, ippImage.Stride, CV.CV_32FC3, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
-					ippImage4.Dispose();
+					IppImage guide = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_8u_C3, ippImage.BorderInMem, isRGB: true);
+					IPP.Scale_32f8u_C3R(ippImage, ippImage.Stride, guide, guide.Stride, ippImage.BoundsWithBorder);
+					CV.FastGlobalSmootherFilter(guide, guide.Stride, CV.CV_8UC3, ippImage, ippImage.Stride, CV.CV_32FC3, ippImage, ippImage.Stride, CV.CV_32FC3, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
+					guide.Dispose();
 					IPP.Copy_32f_C3R(ippImage, ippImage.Stride, buffer, stride, ippImage.Bounds);
 					break;
 				}
 				}
 			}
-			else if (num == 4)
+			else if (channelCount == 4)
 			{
 				// Without alpha the AC4 copy leaves the fourth channel of the destination
 				// untouched.
-				bool flag = Format.HasAlpha();
-				switch (num2)
+				bool hasAlpha = Format.HasAlpha();
+				switch (bytesPerChannel)
 				{
 				case 1:
 				{
 					// Four-channel input uses a three-channel guide, so alpha does not steer the
 					// smoothing.
-					IppImage ippImage8 = IppImage.Create(ippImage, default(Int32Rect), ippImage.BorderInMem, IppFormat.ippFormat_8u_C3, IppChannelOrder.Default);
-					CV.FastGlobalSmootherFilter(ippImage8, ippImage8.Stride, CV.CV_8UC3, ippImage, ippImage.Stride, CV.CV_8UC4, ippImage, ippImage.Stride, CV.CV_8UC4, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
-					ippImage8.Dispose();
-					if (flag)
+					IppImage guide = IppImage.Create(ippImage, default(Int32Rect), ippImage.BorderInMem, IppFormat.ippFormat_8u_C3, IppChannelOrder.Default);
+					CV.FastGlobalSmootherFilter(guide, guide.Stride, CV.CV_8UC3, ippImage, ippImage.Stride, CV.CV_8UC4, ippImage, ippImage.Stride, CV.CV_8UC4, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
+					guide.Dispose();
+					if (hasAlpha)
 					{
 						IPP.Copy_8u_C4R(ippImage, ippImage.Stride, buffer, stride, ippImage.Bounds);
 					}
@@ -137,10 +137,10 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 				}
 				case 2:
 				{
-					IppImage ippImage7 = IppImage.Create(ippImage, default(Int32Rect), ippImage.BorderInMem, IppFormat.ippFormat_8u_C3, IppChannelOrder.Default);
-					CV.FastGlobalSmootherFilter(ippImage7, ippImage7.Stride, CV.CV_8UC3, ippImage, ippImage.Stride, CV.CV_16UC4, ippImage, ippImage.Stride, CV.CV_16UC4, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
-					ippImage7.Dispose();
-					if (flag)
+					IppImage guide = IppImage.Create(ippImage, default(Int32Rect), ippImage.BorderInMem, IppFormat.ippFormat_8u_C3, IppChannelOrder.Default);
+					CV.FastGlobalSmootherFilter(guide, guide.Stride, CV.CV_8UC3, ippImage, ippImage.Stride, CV.CV_16UC4, ippImage, ippImage.Stride, CV.CV_16UC4, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
+					guide.Dispose();
+					if (hasAlpha)
 					{
 						IPP.Copy_16u_C4R(ippImage, ippImage.Stride, buffer, stride, ippImage.Bounds);
 					}
@@ -152,10 +152,10 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 				}
 				default:
 				{
-					IppImage ippImage6 = IppImage.Create(ippImage, default(Int32Rect), ippImage.BorderInMem, IppFormat.ippFormat_8u_C3, IppChannelOrder.Default);
-					CV.FastGlobalSmootherFilter(ippImage6, ippImage6.Stride, CV.CV_8UC3, ippImage, ippImage.Stride, CV.CV_32FC4, ippImage, ippImage.Stride, CV.CV_32FC4, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
-					ippImage6.Dispose();
-					if (flag)
+					IppImage guide = IppImage.Create(ippImage, default(Int32Rect), ippImage.BorderInMem, IppFormat.ippFormat_8u_C3, IppChannelOrder.Default);
+					CV.FastGlobalSmootherFilter(guide, guide.Stride, CV.CV_8UC3, ippImage, ippImage.Stride, CV.CV_32FC4, ippImage, ippImage.Stride, CV.CV_32FC4, ippImage.BoundsWithBorder, m_dbSigma_s, m_dbSigma_r * 255.0);
+					guide.Dispose();
+					if (hasAlpha)
 					{
 						IPP.Copy_32f_C4R(ippImage, ippImage.Stride, buffer, stride, ippImage.Bounds);
 					}
@@ -175,8 +175,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 		public override List<LocalAdjustment> GetLocalAdjustments(Int32Rect sourceRect)
 		{
 			List<LocalAdjustment> list = new List<LocalAdjustment>();
-			bool? flag = MaskHelper?.IsIdentity(sourceRect, MaskSemantic.Denoise);
-			if (flag == false)
+			bool? isIdentity = MaskHelper?.IsIdentity(sourceRect, MaskSemantic.Denoise);
+			if (isIdentity == false)
 			{
 				list.Add(new LocalAdjustment
 				{

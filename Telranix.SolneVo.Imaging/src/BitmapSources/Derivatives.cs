@@ -211,46 +211,46 @@ public class Derivatives : IDisposable
 		}
 		// Sharpness 0.25 gives 4.5, so index 4, next index 5, weight 0.5. Sharpness 0 gives index
 		// 6, and Min keeps the next index at 6, inside the array.
-		float num = (1f - sharpness) * 6f;
-		int num2 = (int)num;
-		num -= (float)num2;
-		int num3 = Math.Min(num2 + 1, 6);
+		float fraction = (1f - sharpness) * 6f;
+		int index = (int)fraction;
+		fraction -= (float)index;
+		int nextIndex = Math.Min(index + 1, 6);
 		_flatnessComplement = 1f - flatness;
 		// The low threshold is kept here only long enough to blend with the high one. At flatness
 		// 1 the result is purely the High table, and at 0 purely the Low table.
-		float num4 = ThresholdLow[num2] * (1f - num) + ThresholdLow[num3] * num;
-		_noiseThreshold = ThresholdHigh[num2] * (1f - num) + ThresholdHigh[num3] * num;
-		_noiseThreshold = _noiseThreshold * flatness + num4 * (1f - flatness);
-		num4 = GainLow[num2] * (1f - num) + GainLow[num3] * num;
-		float num5 = GainHigh[num2] * (1f - num) + GainHigh[num3] * num;
-		num5 = num5 * flatness + num4 * (1f - flatness);
-		num4 = GainExponentLow[num2] * (1f - num) + GainExponentLow[num3] * num;
-		float num6 = GainExponentHigh[num2] * (1f - num) + GainExponentHigh[num3] * num;
-		num6 = num6 * flatness + num4 * (1f - flatness);
-		num4 = FalloffExponentLow[num2] * (1f - num) + FalloffExponentLow[num3] * num;
-		float num7 = FalloffExponentHigh[num2] * (1f - num) + FalloffExponentHigh[num3] * num;
-		num7 = num7 * flatness + num4 * (1f - flatness);
+		float lowValue = ThresholdLow[index] * (1f - fraction) + ThresholdLow[nextIndex] * fraction;
+		_noiseThreshold = ThresholdHigh[index] * (1f - fraction) + ThresholdHigh[nextIndex] * fraction;
+		_noiseThreshold = _noiseThreshold * flatness + lowValue * (1f - flatness);
+		lowValue = GainLow[index] * (1f - fraction) + GainLow[nextIndex] * fraction;
+		float gain = GainHigh[index] * (1f - fraction) + GainHigh[nextIndex] * fraction;
+		gain = gain * flatness + lowValue * (1f - flatness);
+		lowValue = GainExponentLow[index] * (1f - fraction) + GainExponentLow[nextIndex] * fraction;
+		float gainExponent = GainExponentHigh[index] * (1f - fraction) + GainExponentHigh[nextIndex] * fraction;
+		gainExponent = gainExponent * flatness + lowValue * (1f - flatness);
+		lowValue = FalloffExponentLow[index] * (1f - fraction) + FalloffExponentLow[nextIndex] * fraction;
+		float falloffExponent = FalloffExponentHigh[index] * (1f - fraction) + FalloffExponentHigh[nextIndex] * fraction;
+		falloffExponent = falloffExponent * flatness + lowValue * (1f - flatness);
 		int i;
 		// Both tables have 1000 entries sampled at i / 1000, so the last entry is at 0.999, not 1.
 		for (i = 0; i < 1000; i++)
 		{
-			float num8 = (float)i / 1000f;
-			float num9 = 1f - num8;
-			if (num9 < 0f)
+			float x = (float)i / 1000f;
+			float sample = 1f - x;
+			if (sample < 0f)
 			{
-				num9 = 0f;
+				sample = 0f;
 			}
 			// Smoothstep of 1 - x, so the falloff runs from 1 at x = 0 down toward 0, and the
 			// exponent makes it steeper.
-			num9 = num9 * num9 * (3f - 2f * num9);
-			num9 = (float)Math.Pow(num9, num7);
-			_falloffTable[i] = num9;
-			num9 = num8;
-			num9 = (float)Math.Pow(num9, num6);
+			sample = sample * sample * (3f - 2f * sample);
+			sample = (float)Math.Pow(sample, falloffExponent);
+			_falloffTable[i] = sample;
+			sample = x;
+			sample = (float)Math.Pow(sample, gainExponent);
 			// Gain starts at 1 and rises with x to the blended exponent. With gain 8 and x 0.5 at
 			// exponent 6, that is 1 + 8 / 64 = 1.125.
-			num9 = 1f + num5 * num9;
-			_gainTable[i] = num9;
+			sample = 1f + gain * sample;
+			_gainTable[i] = sample;
 		}
 	}
 
@@ -289,9 +289,9 @@ public class Derivatives : IDisposable
 		BigBufferStride = _bigBuffer1.Stride;
 		// Each border side is packed into one byte, so every side must be 0 to 255 or it spills
 		// into the next side's bits.
-		uint num = (uint)(borderInMem.Left | (borderInMem.Top << 8) | (borderInMem.Right << 16) | (borderInMem.Bottom << 24));
-		Int32Size int32Size = new Int32Size(SizeX, SizeY);
-		SSE.XMImageCalcBuffers_Rgb128F_SSE2(SourceBuffer, SourceBufferStride, ref int32Size, num, _bigBuffer1.Buffer, _bigBuffer2.Buffer, _bigBuffer3.Buffer, _bigBuffer4.Buffer, _bigBuffer5.Buffer, _bigBuffer6.Buffer, BigBufferStride, _smallBuffer1.Buffer, _smallBuffer2.Buffer, _workMask.Buffer, SmallBufferStride, _noiseThreshold);
+		uint packedBorder = (uint)(borderInMem.Left | (borderInMem.Top << 8) | (borderInMem.Right << 16) | (borderInMem.Bottom << 24));
+		Int32Size blockSize = new Int32Size(SizeX, SizeY);
+		SSE.XMImageCalcBuffers_Rgb128F_SSE2(SourceBuffer, SourceBufferStride, ref blockSize, packedBorder, _bigBuffer1.Buffer, _bigBuffer2.Buffer, _bigBuffer3.Buffer, _bigBuffer4.Buffer, _bigBuffer5.Buffer, _bigBuffer6.Buffer, BigBufferStride, _smallBuffer1.Buffer, _smallBuffer2.Buffer, _workMask.Buffer, SmallBufferStride, _noiseThreshold);
 	}
 
 	public void Dispose()

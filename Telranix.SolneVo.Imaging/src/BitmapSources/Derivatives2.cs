@@ -203,42 +203,42 @@ public class Derivatives2 : IDisposable
 		}
 		// Sharpness 0.25 gives 4.5, so index 4, next index 5, weight 0.5. Sharpness 0 gives index
 		// 6, and Min keeps the next index at 6.
-		float num = (1f - sharpness) * 6f;
-		int num2 = (int)num;
-		num -= (float)num2;
-		int num3 = Math.Min(num2 + 1, 6);
+		float fraction = (1f - sharpness) * 6f;
+		int index = (int)fraction;
+		fraction -= (float)index;
+		int nextIndex = Math.Min(index + 1, 6);
 		_flatnessComplement = 1f - flatness;
 		// The result is purely the High table at flatness 1 and purely the Low table at 0.
-		float num4 = ThresholdLow[num2] * (1f - num) + ThresholdLow[num3] * num;
-		_noiseThreshold = ThresholdHigh[num2] * (1f - num) + ThresholdHigh[num3] * num;
-		_noiseThreshold = _noiseThreshold * flatness + num4 * (1f - flatness);
-		num4 = GainLow[num2] * (1f - num) + GainLow[num3] * num;
-		float num5 = GainHigh[num2] * (1f - num) + GainHigh[num3] * num;
-		num5 = num5 * flatness + num4 * (1f - flatness);
-		num4 = GainExponentLow[num2] * (1f - num) + GainExponentLow[num3] * num;
-		float num6 = GainExponentHigh[num2] * (1f - num) + GainExponentHigh[num3] * num;
-		num6 = num6 * flatness + num4 * (1f - flatness);
-		num4 = FalloffExponentLow[num2] * (1f - num) + FalloffExponentLow[num3] * num;
-		float num7 = FalloffExponentHigh[num2] * (1f - num) + FalloffExponentHigh[num3] * num;
-		num7 = num7 * flatness + num4 * (1f - flatness);
+		float lowValue = ThresholdLow[index] * (1f - fraction) + ThresholdLow[nextIndex] * fraction;
+		_noiseThreshold = ThresholdHigh[index] * (1f - fraction) + ThresholdHigh[nextIndex] * fraction;
+		_noiseThreshold = _noiseThreshold * flatness + lowValue * (1f - flatness);
+		lowValue = GainLow[index] * (1f - fraction) + GainLow[nextIndex] * fraction;
+		float gain = GainHigh[index] * (1f - fraction) + GainHigh[nextIndex] * fraction;
+		gain = gain * flatness + lowValue * (1f - flatness);
+		lowValue = GainExponentLow[index] * (1f - fraction) + GainExponentLow[nextIndex] * fraction;
+		float gainExponent = GainExponentHigh[index] * (1f - fraction) + GainExponentHigh[nextIndex] * fraction;
+		gainExponent = gainExponent * flatness + lowValue * (1f - flatness);
+		lowValue = FalloffExponentLow[index] * (1f - fraction) + FalloffExponentLow[nextIndex] * fraction;
+		float falloffExponent = FalloffExponentHigh[index] * (1f - fraction) + FalloffExponentHigh[nextIndex] * fraction;
+		falloffExponent = falloffExponent * flatness + lowValue * (1f - flatness);
 		int i;
 		// The 1000 samples run from x = 0 to 0.999. The falloff is a smoothstep of 1 - x raised to
 		// the falloff exponent, and the gain is 1 + gain * x raised to the gain exponent.
 		for (i = 0; i < 1000; i++)
 		{
-			float num8 = (float)i / 1000f;
-			float num9 = 1f - num8;
-			if (num9 < 0f)
+			float x = (float)i / 1000f;
+			float sample = 1f - x;
+			if (sample < 0f)
 			{
-				num9 = 0f;
+				sample = 0f;
 			}
-			num9 = num9 * num9 * (3f - 2f * num9);
-			num9 = (float)Math.Pow(num9, num7);
-			_falloffTable[i] = num9;
-			num9 = num8;
-			num9 = (float)Math.Pow(num9, num6);
-			num9 = 1f + num5 * num9;
-			_gainTable[i] = num9;
+			sample = sample * sample * (3f - 2f * sample);
+			sample = (float)Math.Pow(sample, falloffExponent);
+			_falloffTable[i] = sample;
+			sample = x;
+			sample = (float)Math.Pow(sample, gainExponent);
+			sample = 1f + gain * sample;
+			_gainTable[i] = sample;
 		}
 	}
 
@@ -278,9 +278,9 @@ public class Derivatives2 : IDisposable
 		BigBufferStride = _bigBuffer1.Stride;
 		// Each border side takes one byte of the packed value, so every side must lie between 0
 		// and 255.
-		uint num = (uint)(borderInMem.Left | (borderInMem.Top << 8) | (borderInMem.Right << 16) | (borderInMem.Bottom << 24));
-		Int32Size int32Size = new Int32Size(SizeX, SizeY);
-		IPP.XMImageCalcBuffers_32f_C4R(SourceBuffer, SourceBufferStride, ref int32Size, num, _bigBuffer1.Buffer, _bigBuffer2.Buffer, _bigBuffer3.Buffer, _bigBuffer4.Buffer, _bigBuffer5.Buffer, _bigBuffer6.Buffer, BigBufferStride, _smallBuffer1.Buffer, _smallBuffer2.Buffer, _workMask.Buffer, SmallBufferStride, _noiseThreshold);
+		uint packedBorder = (uint)(borderInMem.Left | (borderInMem.Top << 8) | (borderInMem.Right << 16) | (borderInMem.Bottom << 24));
+		Int32Size blockSize = new Int32Size(SizeX, SizeY);
+		IPP.XMImageCalcBuffers_32f_C4R(SourceBuffer, SourceBufferStride, ref blockSize, packedBorder, _bigBuffer1.Buffer, _bigBuffer2.Buffer, _bigBuffer3.Buffer, _bigBuffer4.Buffer, _bigBuffer5.Buffer, _bigBuffer6.Buffer, BigBufferStride, _smallBuffer1.Buffer, _smallBuffer2.Buffer, _workMask.Buffer, SmallBufferStride, _noiseThreshold);
 	}
 
 	public void Dispose()

@@ -39,18 +39,18 @@ public class DetailedBitmap : ChainedBitmap
 		}
 		_unsharpMaskSize = unsharpMask.Length;
 		_unsharpKernel = new float[unsharpMask.Length * unsharpMask.Length];
-		int num = 0;
-		int num2 = 0;
-		while (num < unsharpMask.Length)
+		int row = 0;
+		int index = 0;
+		while (row < unsharpMask.Length)
 		{
 			for (int i = 0; i < unsharpMask.Length; i++)
 			{
-				// Row num, column i holds mask[num] * mask[i]. A mask of {1, 2} gives {1, 2, 2,
+				// Entry (row, i) holds mask[row] * mask[i]. A mask of {1, 2} gives {1, 2, 2,
 				// 4}.
-				_unsharpKernel[num2] = unsharpMask[i] * unsharpMask[num];
-				num2++;
+				_unsharpKernel[index] = unsharpMask[i] * unsharpMask[row];
+				index++;
 			}
-			num++;
+			row++;
 		}
 	}
 

@@ -80,17 +80,17 @@ public class ExposureAndWhiteBalanceBitmap : MaskedBitmapEx
         if (_exposure < 0f)
         {
             // Combine linearly with a black/white only if it exists
-            dng_function_exposure_ramp func = new dng_function_exposure_ramp(_whitePoint, _blackPoint, _minBlackPoint);
-            dng_function_exposure_tone func2 = new dng_function_exposure_tone(_exposure);
+            dng_function_exposure_ramp ramp = new dng_function_exposure_ramp(_whitePoint, _blackPoint, _minBlackPoint);
+            dng_function_exposure_tone tone = new dng_function_exposure_tone(_exposure);
             _exposureTable = new dng_1d_table(4096);
 
             if (_blackPoint > 0f || _minBlackPoint > 0f || _whitePoint < 1.0f)
             {
-                _exposureTable.Initialize(new dng_1d_concatenate(func, func2), false);
+                _exposureTable.Initialize(new dng_1d_concatenate(ramp, tone), false);
             }
             else
             {
-                _exposureTable.Initialize(func2);
+                _exposureTable.Initialize(tone);
             }
         }
     }

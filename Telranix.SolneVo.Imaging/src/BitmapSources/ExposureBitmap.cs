@@ -40,13 +40,13 @@ public class ExposureBitmap : ChainedBitmap
             double white = 1.0 / Math.Pow(2.0, Math.Max(0.0, s));
             double black = _shadow * rgbWhiteXYZG_0 * amount * 0.001;
             black = Math.Min(black, 0.99 * white);
-            dng_function_exposure_ramp func = new dng_function_exposure_ramp(white, black, black);
-            R_ExpCurve.Initialize(func);
+            dng_function_exposure_ramp ramp = new dng_function_exposure_ramp(white, black, black);
+            R_ExpCurve.Initialize(ramp);
             return;
         }
         // Exposure of zero or below uses the tone function instead of the ramp.
-        dng_function_exposure_tone func2 = new dng_function_exposure_tone(s);
-        R_ExpCurve.Initialize(func2);
+        dng_function_exposure_tone tone = new dng_function_exposure_tone(s);
+        R_ExpCurve.Initialize(tone);
     }
 
     public new ExposureBitmap Clone()

@@ -53,77 +53,77 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 				return;
 			}
 			IppImage ippImage = IppImage.Create(Source, sourceRect, desiredBorder, IppFormat.ippFormat_32f_C4, IppChannelOrder.Default);
-			IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
-			IppImage ippImage3 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
-			IppImage ippImage4 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
+			IppImage lPlane = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
+			IppImage aPlane = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
+			IppImage bPlane = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
 			IPP.SRGBToLab_32f_AC4P3R(ippImage, ippImage.Stride, new nint[]
 			{
-				ippImage2.Buffer,
-				ippImage3.Buffer,
-				ippImage4.Buffer
+				lPlane.Buffer,
+				aPlane.Buffer,
+				bPlane.Buffer
 			}, new[]
 			{
-				ippImage2.Stride,
-				ippImage3.Stride,
-				ippImage4.Stride
+				lPlane.Stride,
+				aPlane.Stride,
+				bPlane.Stride
 			}, ippImage.BoundsWithBorder);
 			ippImage.Dispose();
 			// A strength of exactly 1 swaps in the smoothed plane; values in (0, 1) blend it with
 			// the original through Lerp; zero or negative leave the plane as it is.
 			if (m_denoise == 1f)
 			{
-				IppImage ippImage5 = IppImage.FastGlobalSmootherFilter(ippImage2, m_radius, m_sigma);
-				ippImage2.Dispose();
-				ippImage2 = ippImage5;
+				IppImage smoothedL = IppImage.FastGlobalSmootherFilter(lPlane, m_radius, m_sigma);
+				lPlane.Dispose();
+				lPlane = smoothedL;
 			}
 			else if (m_denoise > 0f)
 			{
 				// Lerp with 0.25 moves each value a quarter of the way toward the smoothed value.
-				IppImage ippImage5 = IppImage.FastGlobalSmootherFilter(ippImage2, m_radius, m_sigma);
-				ippImage2.Lerp(ippImage5, m_denoise);
-				ippImage5.Dispose();
+				IppImage smoothedL = IppImage.FastGlobalSmootherFilter(lPlane, m_radius, m_sigma);
+				lPlane.Lerp(smoothedL, m_denoise);
+				smoothedL.Dispose();
 			}
 			// The a and b planes always share strength, radius and sigma so colour stays
 			// consistent.
 			if (m_denoiseColor == 1f)
 			{
-				IppImage ippImage5 = IppImage.FastGlobalSmootherFilter(ippImage3, m_radiusColor, m_sigmaColor);
-				ippImage3.Dispose();
-				ippImage3 = ippImage5;
-				IppImage ippImage6 = IppImage.FastGlobalSmootherFilter(ippImage4, m_radiusColor, m_sigmaColor);
-				ippImage4.Dispose();
-				ippImage4 = ippImage6;
+				IppImage smoothedA = IppImage.FastGlobalSmootherFilter(aPlane, m_radiusColor, m_sigmaColor);
+				aPlane.Dispose();
+				aPlane = smoothedA;
+				IppImage smoothedB = IppImage.FastGlobalSmootherFilter(bPlane, m_radiusColor, m_sigmaColor);
+				bPlane.Dispose();
+				bPlane = smoothedB;
 			}
 			else if (m_denoiseColor > 0f)
 			{
-				IppImage ippImage5 = IppImage.FastGlobalSmootherFilter(ippImage3, m_radiusColor, m_sigmaColor);
-				ippImage3.Lerp(ippImage5, m_denoiseColor);
-				ippImage5.Dispose();
-				IppImage ippImage6 = IppImage.FastGlobalSmootherFilter(ippImage4, m_radiusColor, m_sigmaColor);
-				ippImage4.Lerp(ippImage6, m_denoiseColor);
-				ippImage6.Dispose();
+				IppImage smoothedA = IppImage.FastGlobalSmootherFilter(aPlane, m_radiusColor, m_sigmaColor);
+				aPlane.Lerp(smoothedA, m_denoiseColor);
+				smoothedA.Dispose();
+				IppImage smoothedB = IppImage.FastGlobalSmootherFilter(bPlane, m_radiusColor, m_sigmaColor);
+				bPlane.Lerp(smoothedB, m_denoiseColor);
+				smoothedB.Dispose();
 			}
 			IPP.LabToSRGB_32f_P3AC4R(new nint[]
 			{
-				ippImage2.Buffer,
-				ippImage3.Buffer,
-				ippImage4.Buffer
+				lPlane.Buffer,
+				aPlane.Buffer,
+				bPlane.Buffer
 			}, new[]
 			{
-				ippImage2.Stride,
-				ippImage3.Stride,
-				ippImage4.Stride
-			}, buffer, stride, ippImage2.Bounds);
-			ippImage2.Dispose();
-			ippImage3.Dispose();
-			ippImage4.Dispose();
+				lPlane.Stride,
+				aPlane.Stride,
+				bPlane.Stride
+			}, buffer, stride, lPlane.Bounds);
+			lPlane.Dispose();
+			aPlane.Dispose();
+			bPlane.Dispose();
 		}
 
 		public override List<LocalAdjustment> GetLocalAdjustments(Int32Rect sourceRect)
 		{
 			List<LocalAdjustment> list = new List<LocalAdjustment>();
-			bool? flag = MaskHelper?.IsIdentity(sourceRect, MaskSemantic.Denoise);
-			if (flag == false)
+			bool? isIdentity = MaskHelper?.IsIdentity(sourceRect, MaskSemantic.Denoise);
+			if (isIdentity == false)
 			{
 				list.Add(new LocalAdjustment
 				{

@@ -46,57 +46,57 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			}
 			// The output rectangle is moved to the origin because the Lab planes hold only this
 			// tile.
-			Int32Rect sourceRect2 = sourceRect.OffsetTo(0, 0);
+			Int32Rect outputRect = sourceRect.OffsetTo(0, 0);
 			IppImage ippImage = IppImage.Create(Source, sourceRect, desiredBorder, IppFormat.ippFormat_32f_C4, IppChannelOrder.Default);
-			IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
-			IppImage ippImage3 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
-			IppImage ippImage4 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
+			IppImage lPlane = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
+			IppImage aPlane = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
+			IppImage bPlane = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true);
 			IPP.SRGBToLab_32f_AC4P3R(ippImage, ippImage.Stride, new nint[]
 			{
-				ippImage2.Buffer,
-				ippImage3.Buffer,
-				ippImage4.Buffer
+				lPlane.Buffer,
+				aPlane.Buffer,
+				bPlane.Buffer
 			}, new[]
 			{
-				ippImage2.Stride,
-				ippImage3.Stride,
-				ippImage4.Stride
+				lPlane.Stride,
+				aPlane.Stride,
+				bPlane.Stride
 			}, ippImage.BoundsWithBorder);
 			// The RGB tile is released after conversion; only the three planes are used from here
 			// on.
 			ippImage.Dispose();
 			// Each plane is replaced by the filter result and the original plane is disposed;
 			// disposal at the end applies to the returned images.
-			IppImage ippImage5 = IppImage.FastGlobalSmootherFilter(ippImage2, m_radius, m_eps);
-			ippImage2.Dispose();
-			ippImage2 = ippImage5;
-			IppImage ippImage6 = IppImage.FastGlobalSmootherFilter(ippImage3, m_radius, m_sigmaColor);
-			ippImage3.Dispose();
-			ippImage3 = ippImage6;
-			IppImage ippImage7 = IppImage.FastGlobalSmootherFilter(ippImage4, m_radius, m_sigmaColor);
-			ippImage4.Dispose();
-			ippImage4 = ippImage7;
+			IppImage smoothedL = IppImage.FastGlobalSmootherFilter(lPlane, m_radius, m_eps);
+			lPlane.Dispose();
+			lPlane = smoothedL;
+			IppImage smoothedA = IppImage.FastGlobalSmootherFilter(aPlane, m_radius, m_sigmaColor);
+			aPlane.Dispose();
+			aPlane = smoothedA;
+			IppImage smoothedB = IppImage.FastGlobalSmootherFilter(bPlane, m_radius, m_sigmaColor);
+			bPlane.Dispose();
+			bPlane = smoothedB;
 			IPP.LabToSRGB_32f_P3AC4R(new nint[]
 			{
-				ippImage2.Buffer,
-				ippImage3.Buffer,
-				ippImage4.Buffer
+				lPlane.Buffer,
+				aPlane.Buffer,
+				bPlane.Buffer
 			}, new[]
 			{
-				ippImage2.Stride,
-				ippImage3.Stride,
-				ippImage4.Stride
-			}, buffer, stride, sourceRect2);
-			ippImage2.Dispose();
-			ippImage3.Dispose();
-			ippImage4.Dispose();
+				lPlane.Stride,
+				aPlane.Stride,
+				bPlane.Stride
+			}, buffer, stride, outputRect);
+			lPlane.Dispose();
+			aPlane.Dispose();
+			bPlane.Dispose();
 		}
 
 		public override List<LocalAdjustment> GetLocalAdjustments(Int32Rect sourceRect)
 		{
 			List<LocalAdjustment> list = new List<LocalAdjustment>();
-			bool? flag = MaskHelper?.IsIdentity(sourceRect, MaskSemantic.Denoise);
-			if (flag == false)
+			bool? isIdentity = MaskHelper?.IsIdentity(sourceRect, MaskSemantic.Denoise);
+			if (isIdentity == false)
 			{
 				list.Add(new LocalAdjustment
 				{

@@ -37,7 +37,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 bg[i] = (byte)((i & 1) != 0 ? 255 : 0);
                 // Example: 255 becomes 1 (sure foreground), 200 becomes 3, 0 stays 0, and 50
                 // becomes 2.
-                fg[i] = (byte)(i >= 128 ? (i == 255 ? 1 : 3) : (i == 0 ? 0 : 2));
+                fg[i] = i >= 128 ? (i == 255 ? GC_FGD : GC_PR_FGD) : (i == 0 ? GC_BGD : GC_PR_BGD);
                 foreground[i] = (byte)(i < 4 ? i : 2);
                 background[i] = (byte)(i < 4 ? i : 3);
             }
@@ -220,7 +220,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             for (int i = 0; i < 256; ++i)
             {
                 bg[i] = (byte)((i & 1) != 0 ? 255 : 0);
-                fg[i] = (byte)(i >= 128 ? (i == 255 ? 1 : 3) : (i == 0 ? 0 : 2));
+                fg[i] = i >= 128 ? (i == 255 ? GC_FGD : GC_PR_FGD) : (i == 0 ? GC_BGD : GC_PR_BGD);
                 foreground[i] = (byte)(i < 4 ? i : 2);
                 background[i] = (byte)(i < 4 ? i : 3);
             }

@@ -50,7 +50,7 @@ public class GrabCutCache
             s_toAlpha[i] = (byte)((i & 1) != 0 ? 255 : 0);
             
             // 2 bits for state
-            s_toGrabCut[i] = (byte)(i >= 128 ? (i == 255 ? 1 : 3) : (i == 0 ? 0 : 2));
+            s_toGrabCut[i] = i >= 128 ? (i == 255 ? GC_FGD : GC_PR_FGD) : (i == 0 ? GC_BGD : GC_PR_BGD);
             
             // Temporary filters for repaint drawings that don't require to save full super trimap, we can use less bits.
             s_toAlphaTemp[i] = (byte)(i < 4 ? i : 3);

@@ -387,8 +387,8 @@ public class MaskedBitmapHelper {
         IppImage tempMask = null;
 
         foreach (var filter in PaintFilters) {
-            var containment2 = filter.Contains(requestedRect, out var intersectingStrokes);
-            if (containment2 == ContainmentType.Disjoint) {
+            var containment = filter.Contains(requestedRect, out var intersectingStrokes);
+            if (containment == ContainmentType.Disjoint) {
                 continue;
             }
 
@@ -396,7 +396,7 @@ public class MaskedBitmapHelper {
                 return (hasFilters && filter.Semantics == MaskSemantic.None) || ((filter.Semantics & m) != 0);
             });
 
-            if (containment2 == ContainmentType.Contains) {
+            if (containment == ContainmentType.Contains) {
                 foreach (var type in usedTypes) {
                     SetMaskC_With_Constant(existingMasks, sourceOffset, type, filter.GetValue(type));
                 }

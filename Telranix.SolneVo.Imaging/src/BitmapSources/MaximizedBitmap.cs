@@ -51,15 +51,15 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
     private double _fractalNoise;
 
-    private double _f;
+    private double _denoise;
 
     private bool _quick;
 
     /// <summary>
     /// Delta is destination over source size, so a value below one on either axis means that axis
-    /// shrinks. Despite the name, this is true when reducing.
+    /// shrinks.
     /// </summary>
-    private bool IsScalingUp => _deltaX < 1f || _deltaY < 1f;
+    private bool IsScalingDown => _deltaX < 1f || _deltaY < 1f;
 
     public MaximizedBitmap(System.Windows.Media.Imaging.BitmapSource source, int targetWidth, int targetHeight, ResizeMethod method, double radius = 0.0, double b = 0.333, double c = 0.333, double r = 1.0)
       : base(source)
@@ -138,17 +138,17 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
     {
       // Inverse deltas map a destination index back to a source coordinate. Truncating gives the
       // source pixel each destination pixel starts in, e.g. delta 2.5 maps dest 7 to source 2.
-      float num = 1f / _deltaX;
-      float num2 = 1f / _deltaY;
+      float inverseDeltaX = 1f / _deltaX;
+      float inverseDeltaY = 1f / _deltaY;
       _dqListX = new int[_destWidth];
       for (int i = 0; i < _destWidth; i++)
       {
-        _dqListX[i] = (int)ComputeScaleFactor(i, num);
+        _dqListX[i] = (int)ComputeScaleFactor(i, inverseDeltaX);
       }
       _dqListY = new int[_destHeight];
       for (int j = 0; j < _destHeight; j++)
       {
-        _dqListY[j] = (int)ComputeScaleFactor(j, num2);
+        _dqListY[j] = (int)ComputeScaleFactor(j, inverseDeltaY);
       }
       // Only the SolneVo method uses the precomputed integral tables. Every other method marks the
       // bitmap Quick and leaves the table fields null.
@@ -159,19 +159,19 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       }
       // Table lengths scale with delta and are forced odd (2n+1) so the tables have a centre
       // entry. For example, delta 2 gives n = 57 and a length of 115.
-      int num3 = (int)(28.8f * _deltaX);
-      int num4 = (int)(28.8f * _deltaY);
-      int num5 = 2 * num3 + 1;
-      int num6 = 2 * num4 + 1;
+      int halfLengthX = (int)(28.8f * _deltaX);
+      int halfLengthY = (int)(28.8f * _deltaY);
+      int lengthX = 2 * halfLengthX + 1;
+      int lengthY = 2 * halfLengthY + 1;
       // The 8 and 16 tables are built from the X and Y lengths respectively.
-      _kerTab8 = SolneVoResizeFilter.Enlarger.CreateSmoothEnlargeKernelIntegralTab(num5);
-      _kerTab16 = SolneVoResizeFilter.Enlarger.CreateSmoothEnlargeKernelIntegralTab(num6);
-      num3 = (int)(30.4f * _deltaX);
-      num4 = (int)(30.4f * _deltaY);
-      num5 = 2 * num3 + 1;
-      num6 = 2 * num4 + 1;
-      _kerI = SolneVoResizeFilter.Enlarger.CreateSelectKernelIntegralTab(num5);
-      _kerI2 = SolneVoResizeFilter.Enlarger.CreateSelectKernelIntegralTab(num6);
+      _kerTab8 = SolneVoResizeFilter.Enlarger.CreateSmoothEnlargeKernelIntegralTab(lengthX);
+      _kerTab16 = SolneVoResizeFilter.Enlarger.CreateSmoothEnlargeKernelIntegralTab(lengthY);
+      halfLengthX = (int)(30.4f * _deltaX);
+      halfLengthY = (int)(30.4f * _deltaY);
+      lengthX = 2 * halfLengthX + 1;
+      lengthY = 2 * halfLengthY + 1;
+      _kerI = SolneVoResizeFilter.Enlarger.CreateSelectKernelIntegralTab(lengthX);
+      _kerI2 = SolneVoResizeFilter.Enlarger.CreateSelectKernelIntegralTab(lengthY);
     }
 
     private double DefaultRadiusByMethod(ResizeMethod method)
@@ -331,11 +331,11 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
     {
       get
       {
-        return _f;
+        return _denoise;
       }
       set
       {
-        _f = value;
+        _denoise = value;
       }
     }
 
@@ -442,20 +442,20 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
     /// </summary>
     private double SolneVoFilm(double a)
     {
-      double num = a * a;
+      double squared = a * a;
       if (a < 0.0)
       {
         a = 0.0 - a;
       }
       if (a <= 1.0)
       {
-        return 1.5 * num * a - 2.5 * num + 1.0;
+        return 1.5 * squared * a - 2.5 * squared + 1.0;
       }
       if (!(a <= 2.0))
       {
         return 0.0;
       }
-      return -0.5 * num * a + 2.5 * num - 4.0 * a + 2.0;
+      return -0.5 * squared * a + 2.5 * squared - 4.0 * a + 2.0;
     }
 
     private double Triangle(double a)
@@ -475,8 +475,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       }
       if (a < 1.0)
       {
-        double num = a * a;
-        return 0.5 * num * a - num + 0.6666666666666666;
+        double squared = a * a;
+        return 0.5 * squared * a - squared + 0.6666666666666666;
       }
       if (a < 2.0)
       {
@@ -494,8 +494,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       }
       if (a < 1.0)
       {
-        double num = a * a;
-        return 0.5 * num * a - num + 0.6666666666666666;
+        double squared = a * a;
+        return 0.5 * squared * a - squared + 0.6666666666666666;
       }
       if (!(a < 2.0))
       {
@@ -510,25 +510,25 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       {
         a = 0.0 - a;
       }
-      double num = a * a;
+      double squared = a * a;
       if (a <= 1.0)
       {
-        return 1.3333333333333333 * num * a - 2.3333333333333335 * num + 1.0;
+        return 1.3333333333333333 * squared * a - 2.3333333333333335 * squared + 1.0;
       }
       if (a <= 2.0)
       {
-        return -0.5833333333333334 * num * a + 3.0 * num - 4.916666666666667 * a + 2.5;
+        return -0.5833333333333334 * squared * a + 3.0 * squared - 4.916666666666667 * a + 2.5;
       }
       if (!(a <= 3.0))
       {
         return 0.0;
       }
-      return 0.08333333333333333 * num * a - 0.6666666666666666 * num + 1.75 * a - 1.5;
+      return 0.08333333333333333 * squared * a - 0.6666666666666666 * squared + 1.75 * a - 1.5;
     }
 
     private double JinCatmull(double a)
     {
-      double num = Math.Sqrt(1.0 / Math.PI);
+      double invSqrtPi = Math.Sqrt(1.0 / Math.PI);
       if (a < 0.0)
       {
         a = 0.0 - a;
@@ -537,7 +537,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       {
         return 0.0;
       }
-      return RemoveNearZero(Math.Exp(2.0 * a * a) * num * Hanning(a / Radius));
+      return RemoveNearZero(Math.Exp(2.0 * a * a) * invSqrtPi * Hanning(a / Radius));
     }
 
     private double CubicArtless(double x)
@@ -555,16 +555,16 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
     private double B8Sharp(double x)
     {
-      double num = 40.0;
-      double num2 = Math.Exp(Math.Log(0.58417 * (num - 20.96)) * 0.4) + 0.07886 * (num - 20.96);
+      double attenuation = 40.0;
+      double beta = Math.Exp(Math.Log(0.58417 * (attenuation - 20.96)) * 0.4) + 0.07886 * (attenuation - 20.96);
       if (x < 0.0)
       {
         x = 0.0 - x;
       }
       if (x < Radius)
       {
-        double num3 = x / Radius;
-        return RemoveNearZero(Sinc(x) * (BesselJ0(num2 * Math.Sqrt(1.0 - num3 * num3)) / BesselJ0(num2)));
+        double normalizedX = x / Radius;
+        return RemoveNearZero(Sinc(x) * (BesselI0(beta * Math.Sqrt(1.0 - normalizedX * normalizedX)) / BesselI0(beta)));
       }
       return 0.0;
     }
@@ -584,18 +584,18 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
     private double KeysSmoothingSave(double a)
     {
-      double num = a * a;
+      double squared = a * a;
       if (a < 0.0)
       {
         a = 0.0 - a;
       }
       if (a < 1.0)
       {
-        return ((12.0 - 9.0 * B - 6.0 * C) * a * num + (-18.0 + 12.0 * B + 6.0 * C) * num + (6.0 - 2.0 * B)) / 6.0;
+        return ((12.0 - 9.0 * B - 6.0 * C) * a * squared + (-18.0 + 12.0 * B + 6.0 * C) * squared + (6.0 - 2.0 * B)) / 6.0;
       }
       if (a < 2.0)
       {
-        return ((0.0 - B - 6.0 * C) * a * num + (6.0 * B + 30.0 * C) * num + (-12.0 * B - 48.0 * C) * a + (8.0 * B + 24.0 * C)) / 6.0;
+        return ((0.0 - B - 6.0 * C) * a * squared + (6.0 * B + 30.0 * C) * squared + (-12.0 * B - 48.0 * C) * a + (8.0 * B + 24.0 * C)) / 6.0;
       }
       return 0.0;
     }
@@ -608,12 +608,12 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       }
       if (a < 1.5)
       {
-        double num = a * a;
+        double squared = a * a;
         if (!(a <= 0.5))
         {
-          return R * num + (-2.0 * R + -0.5) * a + 0.75 * (R + 1.0);
+          return R * squared + (-2.0 * R + -0.5) * a + 0.75 * (R + 1.0);
         }
-        return -2.0 * R * num + 0.5 * (R + 1.0);
+        return -2.0 * R * squared + 0.5 * (R + 1.0);
       }
       return 0.0;
     }
@@ -662,22 +662,22 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       return (1.25 * a - 2.25) * a * a + 1.0;
     }
 
-    private double BesselJ0(double x)
+    private double BesselI0(double x)
     {
-      double num = 0.5 * x;
-      double num2 = 1.0;
-      double num3 = 1.0;
-      int num4 = 0;
+      double halfX = 0.5 * x;
+      double sum = 1.0;
+      double term = 1.0;
+      int k = 0;
       // Power series for the modified Bessel I0 (sum of ((x/2)^k / k!)^2). It stops when a term
       // falls below 1e-16 of the running sum, so every term is positive and the value is at least
       // 1.
-      for (double num5 = 1.0; num5 > num2 * 1E-16; num2 += num5)
+      for (double termSquared = 1.0; termSquared > sum * 1E-16; sum += termSquared)
       {
-        num4++;
-        num3 *= num / (double)num4;
-        num5 = num3 * num3;
+        k++;
+        term *= halfX / (double)k;
+        termSquared = term * term;
       }
-      return num2;
+      return sum;
     }
 
     private double Hanning(double x)
@@ -691,12 +691,12 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
     /// </summary>
     private double RemoveNearZero(double f)
     {
-      double num = f;
-      if (num < 0.0)
+      double magnitude = f;
+      if (magnitude < 0.0)
       {
-        num = 0.0 - f;
+        magnitude = 0.0 - f;
       }
-      if (!(num < 1.25E-05))
+      if (!(magnitude < 1.25E-05))
       {
         return f;
       }
@@ -728,69 +728,69 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
     public float[] CreateKernels(int srcX, int srcWidth, int dstX, int dstWidth, int borderInMemLeft, int borderInMemRight, float scale, int[] remap)
     {
       double radiusByMethod = DefaultRadiusByMethod(ResizeMethod);
-      double num = 1.0;
+      double distanceScale = 1.0;
       // When reducing, the filter is widened by 1/scale and its input is compressed by scale, so
       // each output pixel covers more source pixels. For example, scale 0.5 with radius 2 gives 4.
       if (scale < 1f)
       {
         radiusByMethod /= scale;
-        num = scale;
+        distanceScale = scale;
       }
-      Func<double, double> func = GetKernelFunction(ResizeMethod);
-      int num2 = (int)Math.Ceiling(radiusByMethod);
-      int num3 = num2 * 2 + 1;
-      float[] array = new float[num3 * dstWidth];
-      float num4 = 1f / scale;
-      int num5 = srcX - borderInMemLeft;
-      int num6 = srcX + srcWidth + borderInMemRight - 1;
+      Func<double, double> kernelFunction = GetKernelFunction(ResizeMethod);
+      int halfTaps = (int)Math.Ceiling(radiusByMethod);
+      int taps = halfTaps * 2 + 1;
+      float[] weights = new float[taps * dstWidth];
+      float inverseScale = 1f / scale;
+      int minSrc = srcX - borderInMemLeft;
+      int maxSrc = srcX + srcWidth + borderInMemRight - 1;
       int i = 0;
-      int num7 = dstX;
+      int dstIndex = dstX;
       for (; i < dstWidth; i++)
       {
-        int num8 = remap[num7];
-        float num9 = 0f;
+        int srcIndex = remap[dstIndex];
+        float weightSum = 0f;
         // Taps are clipped to the source range, including the in-memory borders. Slots outside
         // that range stay zero in the row.
-        int val = Math.Max(-num2, num5 - num8);
-        int val2 = Math.Min(num2, num6 - num8);
-        float num10 = ((float)num7 + 0.5f) * num4;
-        for (int j = val; j <= val2; j++)
+        int firstTap = Math.Max(-halfTaps, minSrc - srcIndex);
+        int lastTap = Math.Min(halfTaps, maxSrc - srcIndex);
+        float dstCenterInSrc = ((float)dstIndex + 0.5f) * inverseScale;
+        for (int j = firstTap; j <= lastTap; j++)
         {
           // Source pixel centres sit at index + 0.5. The distance is measured from the destination
           // position mapped to source space.
-          float num11 = (float)func((num10 - ((double)(num8 + j) + 0.5)) * num);
-          num9 += num11;
-          array[i * num3 + num2 + j] = num11;
+          float weight = (float)kernelFunction((dstCenterInSrc - ((double)(srcIndex + j) + 0.5)) * distanceScale);
+          weightSum += weight;
+          weights[i * taps + halfTaps + j] = weight;
         }
         // If every tap weighs zero, this division produces infinity or NaN.
-        num9 = 1f / num9;
-        for (int k = val; k <= val2; k++)
+        weightSum = 1f / weightSum;
+        for (int k = firstTap; k <= lastTap; k++)
         {
-          array[i * num3 + num2 + k] *= num9;
+          weights[i * taps + halfTaps + k] *= weightSum;
         }
-        num7++;
+        dstIndex++;
       }
-      return array;
+      return weights;
     }
 
-    private Func<double, double> GetKernelFunction(ResizeMethod a)
+    private Func<double, double> GetKernelFunction(ResizeMethod method)
     {
-      Func<double, double> func = null;
-      switch (a)
+      Func<double, double> kernelFunction = null;
+      switch (method)
       {
         case ResizeMethod.Box:
-          func = Box;
+          kernelFunction = Box;
           break;
         case ResizeMethod.Lanczos:
-          func = Lanczos8;
+          kernelFunction = Lanczos8;
           break;
         case ResizeMethod.Robidoux:
         case ResizeMethod.RobidouxSharp:
         case ResizeMethod.RobidouxSoft:
-          func = KeysSmoothingSave;
+          kernelFunction = KeysSmoothingSave;
           break;
         case ResizeMethod.Triangle:
-          func = Triangle2;
+          kernelFunction = Triangle2;
           break;
         case ResizeMethod.SolneVo:
           {
@@ -798,22 +798,22 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             // variants, and any other value uses SolneVoLocal.
             if (Radius.IsClose(1.0))
             {
-              func = SolneVoLocal2;
+              kernelFunction = SolneVoLocal2;
               break;
             }
             if (Radius.IsClose(1.8))
             {
-              func = SolneVo_Old;
+              kernelFunction = SolneVo_Old;
               break;
             }
-            func = SolneVoLocal;
+            kernelFunction = SolneVoLocal;
             break;
           }
         default:
-          func = Box;
+          kernelFunction = Box;
           break;
       }
-      return func;
+      return kernelFunction;
     }
 
     /// <summary>
@@ -822,50 +822,50 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
     /// </summary>
     public float[] CreateSolneVoKernels(float[] kerITab, int srcX, int srcWidth, int dstX, int dstWidth, int borderInMemLeft, int borderInMemRight, float scale, int[] remap)
     {
-      int num = kerITab.Length;
-      int num2 = 2;
-      int num3 = num2 * 2 + 1;
-      float[] array = new float[num3 * dstWidth];
-      float num4 = 1f / scale;
-      int num5 = srcX - borderInMemLeft;
-      int num6 = srcX + srcWidth + borderInMemRight - 1;
+      int tableLength = kerITab.Length;
+      int halfTaps = 2;
+      int taps = halfTaps * 2 + 1;
+      float[] weights = new float[taps * dstWidth];
+      float inverseScale = 1f / scale;
+      int minSrc = srcX - borderInMemLeft;
+      int maxSrc = srcX + srcWidth + borderInMemRight - 1;
       int i = 0;
-      int num7 = dstX;
+      int dstIndex = dstX;
       for (; i < dstWidth; i++)
       {
-        int num8 = remap[num7];
+        int srcIndex = remap[dstIndex];
         // Offset into the table, in sixteenths: the destination pixel centre (index*16 + 8) minus
         // half the table length.
-        int num9 = (num7 << 4) + 8 - (num >> 1);
-        float num10 = 0f;
-        int val = Math.Max(-num2, num5 - num8);
-        int val2 = Math.Min(num2, num6 - num8);
-        ComputeScaleFactor(num7, num4);
-        for (int j = val; j <= val2; j++)
+        int tableOffset = (dstIndex << 4) + 8 - (tableLength >> 1);
+        float weightSum = 0f;
+        int firstTap = Math.Max(-halfTaps, minSrc - srcIndex);
+        int lastTap = Math.Min(halfTaps, maxSrc - srcIndex);
+        ComputeScaleFactor(dstIndex, inverseScale);
+        for (int j = firstTap; j <= lastTap; j++)
         {
-          int num11 = num8 + j;
+          int srcPixel = srcIndex + j;
           // Source pixel edges are scaled into the destination's 1/16 grid, then clamped so
           // lookups stay inside the table.
-          int num12 = (int)((float)(num11 << 4) * scale) - num9;
-          int num13 = (int)((float)(num11 + 1 << 4) * scale) - num9;
-          num12 = IntHelper.Clamp(num12, 0, num - 1);
-          num13 = IntHelper.Clamp(num13, 0, num - 1);
-          float num14 = kerITab[num13] - kerITab[num12];
-          num10 += num14;
-          array[i * num3 + num2 + j] = num14;
+          int lowerEdge = (int)((float)(srcPixel << 4) * scale) - tableOffset;
+          int upperEdge = (int)((float)(srcPixel + 1 << 4) * scale) - tableOffset;
+          lowerEdge = IntHelper.Clamp(lowerEdge, 0, tableLength - 1);
+          upperEdge = IntHelper.Clamp(upperEdge, 0, tableLength - 1);
+          float weight = kerITab[upperEdge] - kerITab[lowerEdge];
+          weightSum += weight;
+          weights[i * taps + halfTaps + j] = weight;
         }
         // Rows whose weights sum to zero are left unnormalised, which avoids dividing by zero.
-        if (num10 > 0f)
+        if (weightSum > 0f)
         {
-          num10 = 1f / num10;
-          for (int k = val; k <= val2; k++)
+          weightSum = 1f / weightSum;
+          for (int k = firstTap; k <= lastTap; k++)
           {
-            array[i * num3 + num2 + k] *= num10;
+            weights[i * taps + halfTaps + k] *= weightSum;
           }
         }
-        num7++;
+        dstIndex++;
       }
-      return array;
+      return weights;
     }
 
     /// <summary>
@@ -874,61 +874,61 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
     /// </summary>
     public void CreateKernelsFromIntegralTab(float[][] kerList, float[] kerList2, float[] kerITab, float scaleF, int destX, int[] dstToSrc)
     {
-      int num = kerList.Length;
-      int num2 = kerITab.Length;
-      int num3 = destX;
-      for (int i = 0; i < num; i++)
+      int rowCount = kerList.Length;
+      int tableLength = kerITab.Length;
+      int dstIndex = destX;
+      for (int i = 0; i < rowCount; i++)
       {
         kerList[i] = new float[5];
-        int num4 = dstToSrc[num3];
-        int num5 = (num3 << 4) + 8 - (num2 >> 1);
+        int srcIndex = dstToSrc[dstIndex];
+        int tableOffset = (dstIndex << 4) + 8 - (tableLength >> 1);
         for (int j = 0; j < 5; j++)
         {
-          int num6 = num4 - 2 + j;
-          int num7 = (int)((float)(num6 << 4) * scaleF) - num5;
-          int num8 = (int)((float)(num6 + 1 << 4) * scaleF) - num5;
-          num7 = IntHelper.Clamp(num7, 0, num2 - 1);
-          num8 = IntHelper.Clamp(num8, 0, num2 - 1);
-          float num9 = kerITab[num8] - kerITab[num7];
-          kerList[i][j] = num9;
-          kerList2[i * 5 + j] = num9;
+          int srcPixel = srcIndex - 2 + j;
+          int lowerEdge = (int)((float)(srcPixel << 4) * scaleF) - tableOffset;
+          int upperEdge = (int)((float)(srcPixel + 1 << 4) * scaleF) - tableOffset;
+          lowerEdge = IntHelper.Clamp(lowerEdge, 0, tableLength - 1);
+          upperEdge = IntHelper.Clamp(upperEdge, 0, tableLength - 1);
+          float weight = kerITab[upperEdge] - kerITab[lowerEdge];
+          kerList[i][j] = weight;
+          kerList2[i * 5 + j] = weight;
         }
-        num3++;
+        dstIndex++;
       }
     }
 
     public void CreateKernelsFromTab(float[][] kerList, float[] kerList2, float[] kerTab, float scaleF, int destX, int[] dstToSrc)
     {
-      int num = kerList.Length;
-      int num2 = kerTab.Length;
+      int rowCount = kerList.Length;
+      int tableLength = kerTab.Length;
       // The 1/16 factor converts a sub-pixel table position back into whole source pixels.
-      float num3 = 1f / scaleF * 0.0625f;
-      int num4 = destX;
-      for (int i = 0; i < num; i++)
+      float srcPerTableStep = 1f / scaleF * 0.0625f;
+      int dstIndex = destX;
+      for (int i = 0; i < rowCount; i++)
       {
         kerList[i] = new float[5];
         for (int j = 0; j < 5; j++)
         {
           kerList[i][j] = 0f;
         }
-        int num5 = dstToSrc[num4];
-        for (int k = 0; k < num2; k++)
+        int srcIndex = dstToSrc[dstIndex];
+        for (int k = 0; k < tableLength; k++)
         {
-          int num6 = (int)((float)((num4 << 4) + (k - (num2 >> 1)) + 8) * num3);
+          int srcPixel = (int)((float)((dstIndex << 4) + (k - (tableLength >> 1)) + 8) * srcPerTableStep);
           // Each table sample is added into one of five slots relative to the mapped source pixel.
           // A sample landing more than two pixels away falls outside the row and is skipped.
-          int num7 = 2 + num6 - num5;
-          if (num7 < 0 || num7 > 4)
+          int slot = 2 + srcPixel - srcIndex;
+          if (slot < 0 || slot > 4)
           {
             continue;
           }
-          kerList[i][num7] += kerTab[k];
+          kerList[i][slot] += kerTab[k];
         }
         for (int l = 0; l < 5; l++)
         {
           kerList2[i * 5 + l] = kerList[i][l];
         }
-        num4++;
+        dstIndex++;
       }
     }
 

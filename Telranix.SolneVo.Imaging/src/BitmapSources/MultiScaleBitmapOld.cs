@@ -118,8 +118,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			}
 
 			// A partial tile at the right edge still counts as a column, e.g. 750 / 256 gives 3.
-			var tilesPerRow = (int)Math.Ceiling(ImageSizeAtLevel(level).Width / TileWidth);
-			return tilesPerRow;
+			return (int)Math.Ceiling(ImageSizeAtLevel(level).Width / TileWidth);
 		}
 
 		public int RowsAtLevel(int level)
@@ -129,8 +128,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 				return _rowOffsets[level];
 			}
 
-			var tilesPerColumn = (int)Math.Ceiling(ImageSizeAtLevel(level).Height / TileHeight);
-			return tilesPerColumn;
+			return (int)Math.Ceiling(ImageSizeAtLevel(level).Height / TileHeight);
 
 		}
 
@@ -356,8 +354,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			// Offset into the set of images for that level
 			int levelOffset = LevelOffset(tile.Level);
 
-			int index = levelOffset + tilesPerRow * tile.Row + tile.Column;
-			return index;
+			return levelOffset + tilesPerRow * tile.Row + tile.Column;
 		}
 
 		public Int32Rect GetTileRect(int tileLevel, int tilePositionX, int tilePositionY, bool ignoreOverlap = false)
@@ -368,7 +365,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
 			// Crop the tile at the right and/or bottom edge of the image
 			// Avoids data access bugs when GetValue is called on boundary tiles
-			var tileRect = new Int32Rect(tilePositionX * _tileWidth, tilePositionY * _tileHeight, (int)_tileWidth, (int)_tileHeight);
+			var tileRect = new Int32Rect(tilePositionX * _tileWidth, tilePositionY * _tileHeight, _tileWidth, _tileHeight);
 			if (!ignoreOverlap)
 			{
 				tileRect = tileRect.Inflate(_tileOverlapX, _tileOverlapY, _tileOverlapX, _tileOverlapY);
@@ -386,7 +383,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
 			// Crop the tile at the right and/or bottom edge of the image
 			// Avoids data access bugs when GetValue is called on boundary tiles
-			var tileRect = new Int32Rect(tilePositionX * _tileWidth, tilePositionY * _tileHeight, (int)_tileWidth, (int)_tileHeight);
+			var tileRect = new Int32Rect(tilePositionX * _tileWidth, tilePositionY * _tileHeight, _tileWidth, _tileHeight);
 			if (!ignoreOverlap)
 			{
 				tileRect = tileRect.Inflate(_tileOverlapX, _tileOverlapY, _tileOverlapX, _tileOverlapY);

@@ -42,16 +42,16 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 			// There is no pass-through branch, so every tile is filtered even without a mask.
 			int desiredBorder = DesiredBorder;
 			using IppImage ippImage = IppImage.Create(Source, sourceRect, desiredBorder, IppFormat.ippFormat_8u_C3, IppChannelOrder.Default);
-			using IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, isRGB: true);
-			CV.FastNlMeansDenoisingColored_8u_C3R(ippImage, ippImage.Stride, ippImage2, ippImage2.Stride, ippImage.BoundsWithBorder, m_hLuminance, m_hColor, m_templateWindowSize, m_searchWindowSize);
-			IPP.Scale_8u32f_C3AC4R(ippImage2, ippImage2.Stride, buffer, stride, ippImage2.Bounds);
+			using IppImage denoised = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, isRGB: true);
+			CV.FastNlMeansDenoisingColored_8u_C3R(ippImage, ippImage.Stride, denoised, denoised.Stride, ippImage.BoundsWithBorder, m_hLuminance, m_hColor, m_templateWindowSize, m_searchWindowSize);
+			IPP.Scale_8u32f_C3AC4R(denoised, denoised.Stride, buffer, stride, denoised.Bounds);
 		}
 
 		public override List<LocalAdjustment> GetLocalAdjustments(Int32Rect sourceRect)
 		{
 			List<LocalAdjustment> list = new List<LocalAdjustment>();
-			bool? flag = MaskHelper?.IsIdentity(sourceRect, MaskSemantic.Denoise);
-			if (flag == false)
+			bool? isIdentity = MaskHelper?.IsIdentity(sourceRect, MaskSemantic.Denoise);
+			if (isIdentity == false)
 			{
 				list.Add(new LocalAdjustment
 				{

@@ -154,9 +154,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             double r1 = 1 - _feather;
             // Full weight inside 1 - feather, zero beyond 1, linear in between; with feather 0.5,
             // r=0.75 gives 0.5.
-            double val = (r <= r1) ? 1.0 : 
+            double weight = (r <= r1) ? 1.0 : 
                                      (r >= 1.0 ? 0.0 : 1 - (r - r1) / _feather);
-            return InvertMask ? 1 - val : val;
+            return InvertMask ? 1 - weight : weight;
         }
 
         public Int32Rect Bounds

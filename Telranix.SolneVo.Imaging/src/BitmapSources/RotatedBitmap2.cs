@@ -65,18 +65,18 @@ public class RotatedBitmap2 : ChainedBitmap
 		// Rotation is about the image centre, so the rotated bounds extend equally on both sides;
 		// a 100x50 image turned 90 degrees gives a 50x100 box around the same centre.
 		matrix.RotateAt(angle, (double)base.PixelWidth * 0.5, (double)base.PixelHeight * 0.5);
-		Int32Rect int32Rect = RectExtensions.AsInt32RectRoundOut(MatrixExtensions.Transform(matrix, new Rect(0.0, 0.0, base.PixelWidth, base.PixelHeight)));
+		Int32Rect rotatedBounds = RectExtensions.AsInt32RectRoundOut(MatrixExtensions.Transform(matrix, new Rect(0.0, 0.0, base.PixelWidth, base.PixelHeight)));
 		// With no crop rectangle, the output keeps the whole rounded-out rotated box.
 		if (cropRect == default(Int32Rect))
 		{
-			cropRect = new Int32Rect(0, 0, int32Rect.Width, int32Rect.Height);
+			cropRect = new Int32Rect(0, 0, rotatedBounds.Width, rotatedBounds.Height);
 		}
 		_cropRect = cropRect;
 		_width = _cropRect.Width;
 		_height = _cropRect.Height;
 		// Shifting by the box origin puts the rotated box at (0,0) before inverting, so the stored
 		// matrix maps output pixels back to source coordinates.
-		matrix.Translate(-int32Rect.X, -int32Rect.Y);
+		matrix.Translate(-rotatedBounds.X, -rotatedBounds.Y);
 		matrix.Invert();
 		_matrix = matrix;
 		_angle = (float)angle;

@@ -58,19 +58,19 @@ public class SaveReportProgressBitmap : ChainedBitmap
 			base.CopyPixelsCore(sourceRect, buffer, bufferSize, stride);
 			// The fraction runs from 0 at the first row to 1 at the last. A single-row image
 			// divides by zero here.
-			double num = (double)sourceRect.Y / (double)(PixelHeight - 1);
+			double fraction = (double)sourceRect.Y / (double)(PixelHeight - 1);
 			// For example, row 450 of 1001 with 10 steps gives 0.45, which falls in band 4.
-			int num2 = (int)Math.Floor(num * (double)m_steps);
-			if (m_lastProgress != num2)
+			int band = (int)Math.Floor(fraction * (double)m_steps);
+			if (m_lastProgress != band)
 			{
-				m_lastProgress = num2;
-				SaveReportProgressBitmapProgressEventArgs saveReportProgressBitmapProgressEventArgs = new SaveReportProgressBitmapProgressEventArgs
+				m_lastProgress = band;
+				SaveReportProgressBitmapProgressEventArgs eventArgs = new SaveReportProgressBitmapProgressEventArgs
 				{
-					Progress = (int)Math.Round(num * 100.0)
+					Progress = (int)Math.Round(fraction * 100.0)
 				};
-				this.ProgressPercentageChanged?.Invoke(this, saveReportProgressBitmapProgressEventArgs);
+				this.ProgressPercentageChanged?.Invoke(this, eventArgs);
 				// Cancel is OR-ed in, so a later handler cannot clear an earlier cancel.
-				m_hasError |= saveReportProgressBitmapProgressEventArgs.Cancel;
+				m_hasError |= eventArgs.Cancel;
 			}
 		}
 	}

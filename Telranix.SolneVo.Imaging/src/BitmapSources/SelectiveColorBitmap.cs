@@ -43,16 +43,16 @@ public class SelectiveColorBitmap : ChainedBitmap
 		// Inside radius*(1-smoothness) the factor is full; beyond radius*(1+smoothness) it is
 		// fully the desaturation side. With radius 30 and smoothness 0.5 the ramp runs from 15 to
 		// 45 degrees.
-		float num = _radius * (1f - _smoothness);
-		float num2 = _radius * (1f + _smoothness);
-		float num3 = 1f / (num2 - num);
+		float rampStart = _radius * (1f - _smoothness);
+		float rampEnd = _radius * (1f + _smoothness);
+		float inverseRampWidth = 1f / (rampEnd - rampStart);
 		// One saturation factor per whole degree, 0 through 360 inclusive, so both ends of the
 		// circle have an entry.
 		for (int i = 0; i <= 360; i++)
 		{
-			float num4 = (System.Math.Abs(MathHelper.SubtractAngle(MathHelper.ModAngle(i), hue)) - num) * num3;
-			num4 = System.FloatExtensions.Clamp(num4, 0f, 1f);
-			_smoothFunction[i] = MathHelper.Lerp(1f + saturation, 1f - desaturation, num4);
+			float ramp = (System.Math.Abs(MathHelper.SubtractAngle(MathHelper.ModAngle(i), hue)) - rampStart) * inverseRampWidth;
+			ramp = System.FloatExtensions.Clamp(ramp, 0f, 1f);
+			_smoothFunction[i] = MathHelper.Lerp(1f + saturation, 1f - desaturation, ramp);
 		}
 	}
 

@@ -24,13 +24,13 @@ public class SharpenedBitmapEx : ChainedBitmap
 		_kernelDim = unsharpMask.Length;
 		_kernel = new float[unsharpMask.Length * unsharpMask.Length];
 		int i = 0;
-		int num = 0;
+		int index = 0;
 		for (; i < unsharpMask.Length; i++)
 		{
 			for (int j = 0; j < unsharpMask.Length; j++)
 			{
-				_kernel[num] = unsharpMask[j] * unsharpMask[i];
-				num++;
+				_kernel[index] = unsharpMask[j] * unsharpMask[i];
+				index++;
 			}
 		}
 		_amount = (float)amount;

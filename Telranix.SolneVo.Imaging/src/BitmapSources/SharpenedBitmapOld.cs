@@ -108,13 +108,13 @@ public partial class SharpenedBitmapOld : MaskedBitmapEx
 			if (CodePath == CodePath.SSE)
 			{
 				// One pixel beyond the kernel radius is read around the region.
-				int num = (_kernel.Length - 1) / 2 + 1;
-				MemoryBitmap memoryBitmap = new MemoryBitmap(Source, sourceRect, 64, new Int32Size(4, 1), new Int32Size(num, num));
-				Int32Rect inflated = Int32RectExtensions.Inflate(sourceRect, num);
+				int border = (_kernel.Length - 1) / 2 + 1;
+				MemoryBitmap memoryBitmap = new MemoryBitmap(Source, sourceRect, 64, new Int32Size(4, 1), new Int32Size(border, border));
+				Int32Rect inflated = Int32RectExtensions.Inflate(sourceRect, border);
 				Int32RectExtensions.IntersectDetail(inflated, new Int32Rect(0, 0, PixelWidth, PixelHeight), out var x, out var y, out var right, out var bottom);
 				// How far the padded region runs past the image on each side, so the native
 				// routine can treat those edges apart.
-				XMThickness overBorder = new XMThickness(num - x, num - y, num - right, num - bottom);
+				XMThickness overBorder = new XMThickness(border - x, border - y, border - right, border - bottom);
 				AdjustParameter parameter = default(AdjustParameter);
 				if (base.MaskHelper != null)
 				{

@@ -26,25 +26,25 @@ public class SmoothColorBitmap : MaskedBitmapEx
 	protected override void CopyPixelsCore(Int32Rect sourceRect, nint buffer, int bufferSize, int stride)
 	{
 		// The border must hold both blurs, three sigmas each; sigmas 1 and 2 need 9 pixels.
-		int num = (int)System.Math.Ceiling((_sigma1 + _sigma2) * 3f);
-		IppImage ippImage = new IppImage(Source, sourceRect, num);
-		IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, true, "1");
-		IppImage ippImage3 = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, true, "1");
+		int border = (int)System.Math.Ceiling((_sigma1 + _sigma2) * 3f);
+		IppImage ippImage = new IppImage(Source, sourceRect, border);
+		IppImage lowPass = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, true, "1");
+		IppImage blurredLowPass = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, true, "1");
 		// Buffers start at the padded origin, so the region is moved to (0,0) and widened by the
 		// border for the blurs.
-		Int32Rect sourceRect2 = Int32RectExtensions.OffsetTo(sourceRect, 0, 0);
-		Int32Rect srcRectROI = Int32RectExtensions.Inflate(sourceRect2, ippImage.BorderInMem);
+		Int32Rect outputRect = Int32RectExtensions.OffsetTo(sourceRect, 0, 0);
+		Int32Rect srcRectROI = Int32RectExtensions.Inflate(outputRect, ippImage.BorderInMem);
 		// The first blur gives the low-pass image; subtracting it in place leaves only the fine
 		// detail in the source copy.
-		IPP.GaussianBlurEst_32f_C4R((nint)ippImage, ippImage.Stride, (nint)ippImage2, ippImage2.Stride, srcRectROI, _sigma1);
-		IPP.Sub_32f_C4IR((nint)ippImage2, ippImage2.Stride, (nint)ippImage, ippImage.Stride, srcRectROI);
+		IPP.GaussianBlurEst_32f_C4R((nint)ippImage, ippImage.Stride, (nint)lowPass, lowPass.Stride, srcRectROI, _sigma1);
+		IPP.Sub_32f_C4IR((nint)lowPass, lowPass.Stride, (nint)ippImage, ippImage.Stride, srcRectROI);
 		// The low-pass image is blurred again with the second sigma, then the detail is added back
 		// and written to the output.
-		IPP.GaussianBlurEst_32f_C4R((nint)ippImage2, ippImage2.Stride, (nint)ippImage3, ippImage3.Stride, srcRectROI, _sigma2);
-		IPP.Add_32f_C4R((nint)ippImage3, ippImage3.Stride, (nint)ippImage, ippImage.Stride, buffer, stride, sourceRect2);
+		IPP.GaussianBlurEst_32f_C4R((nint)lowPass, lowPass.Stride, (nint)blurredLowPass, blurredLowPass.Stride, srcRectROI, _sigma2);
+		IPP.Add_32f_C4R((nint)blurredLowPass, blurredLowPass.Stride, (nint)ippImage, ippImage.Stride, buffer, stride, outputRect);
 		ippImage.Dispose();
-		ippImage2.Dispose();
-		ippImage3.Dispose();
+		lowPass.Dispose();
+		blurredLowPass.Dispose();
 	}
 
 	/// <summary>
@@ -55,8 +55,8 @@ public class SmoothColorBitmap : MaskedBitmapEx
 		List<LocalAdjustment> list = new List<LocalAdjustment>();
 		if (base.MaskHelper != null)
 		{
-			MaskSemantic[] array = new MaskSemantic[1] { MaskSemantic.SmoothColor };
-			foreach (MaskSemantic maskSemantic in array)
+			MaskSemantic[] semantics = new MaskSemantic[1] { MaskSemantic.SmoothColor };
+			foreach (MaskSemantic maskSemantic in semantics)
 			{
 				if (!base.MaskHelper.IsIdentity(sourceRect, maskSemantic))
 				{

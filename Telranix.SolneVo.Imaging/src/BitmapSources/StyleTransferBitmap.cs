@@ -78,20 +78,20 @@ public class StyleTransferBitmap : ChainedBitmap
 			}
 		}
 		// Cumulative counts are divided by pixel count to give shares from 0 to 1.
-		int num2 = source.PixelWidth * source.PixelHeight;
-		int num3 = model.PixelWidth * model.PixelHeight;
-		int num4 = 0;
+		int srcPixelCount = source.PixelWidth * source.PixelHeight;
+		int modelPixelCount = model.PixelWidth * model.PixelHeight;
+		int searchStart = 0;
 		for (int j = 0; j < 256; j++)
 		{
-			float num5 = _cumuSrc[j] / (float)num2;
+			float srcShare = _cumuSrc[j] / (float)srcPixelCount;
 			// The search resumes from the last match, so the table never decreases.
-			for (int k = num4; k < 256; k++)
+			for (int k = searchStart; k < 256; k++)
 			{
-				float num6 = _cumuModel[k] / (float)num3;
-				if (num6 > num5 || System.FloatExtensions.IsClose(num6, num5))
+				float modelShare = _cumuModel[k] / (float)modelPixelCount;
+				if (modelShare > srcShare || System.FloatExtensions.IsClose(modelShare, srcShare))
 				{
 					_lutSrcModel[j] = (float)k / 255f;
-					num4 = k;
+					searchStart = k;
 					break;
 				}
 			}

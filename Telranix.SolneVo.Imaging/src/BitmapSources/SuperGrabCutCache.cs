@@ -122,9 +122,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 { (double)mainTileLevelSize.Width/m_Mask.Width,0,0 },
                 { 0,(double)mainTileLevelSize.Height/m_Mask.Height,0 }
             };
-            Int32Size locationMaskSize1 = locationMask.Size();
-            Int32Rect rectDst = new Int32Rect(0, 0, locationMaskSize1.Width, locationMaskSize1.Height);
-            IPP.WarpAffineLinear_8u_C1R((IntPtr)m_Mask, m_Mask.Size, m_Mask.Stride, maskBuffer, mainTileLevelSize, maskStride, locationMask.TopLeft(), locationMaskSize1, transMat,
+            Int32Size locationMaskSize = locationMask.Size();
+            Int32Rect rectDst = new Int32Rect(0, 0, locationMaskSize.Width, locationMaskSize.Height);
+            IPP.WarpAffineLinear_8u_C1R((IntPtr)m_Mask, m_Mask.Size, m_Mask.Stride, maskBuffer, mainTileLevelSize, maskStride, locationMask.TopLeft(), locationMaskSize, transMat,
                 IppiWarpDirection.ippWarpForward, IppiBorderType.ippBorderRepl, new double[1], false);
 
             // Levels coarser than the mask's own level only get the resampled mask, with no
@@ -132,10 +132,10 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             if (levelAtLocationMask < m_MinLevelForExtraction)
                 return true;
 
-            int[] histo = ComputeMaskHistogram(maskBuffer, maskStride, locationMaskSize1, 256);
+            int[] histo = ComputeMaskHistogram(maskBuffer, maskStride, locationMaskSize, 256);
 
             // no extraction when the mask is already binary or almost entirely on one side
-            int surface = locationMaskSize1.Width * locationMaskSize1.Height;
+            int surface = locationMaskSize.Width * locationMaskSize.Height;
             bool extractionIsRequired = true;
             // Only 0 and 255 present: the mask is already binary.
             if (histo[0] + histo[255] == surface)
@@ -163,7 +163,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             if (extractionIsRequired)
             {
                 // convert the 0..255 mask to grabcut labels
-                ComputeMaskLastStep(maskBuffer, maskStride, locationMaskSize1, GC_FGD_TO_PRBGD_TABLE);
+                ComputeMaskLastStep(maskBuffer, maskStride, locationMaskSize, GC_FGD_TO_PRBGD_TABLE);
                 // Checked before cloning so a disposed level returns false rather than reading
                 // freed pixels.
                 if (sourceBitmapPyr[levelAtLocationMask].IsDisposed)
@@ -177,7 +177,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                     }
 
                     // convert grabcut labels back to a 0/255 mask
-                    ComputeMaskLastStep(maskBuffer, maskStride, locationMaskSize1, GC_BGD_TO_PRFGD_TABLE);
+                    ComputeMaskLastStep(maskBuffer, maskStride, locationMaskSize, GC_BGD_TO_PRFGD_TABLE);
                 }
                 catch (Exception)
                 {

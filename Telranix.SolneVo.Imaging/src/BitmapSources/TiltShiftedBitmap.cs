@@ -254,14 +254,14 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             // floats); kernelImage has no room for 3 to 5 components.
             IppFormat format = ((componentCountValue == 1) ? IppFormat.ippFormat_32f_C2 : IppFormat.ippFormat_32f_C4);
             kernelImage = new IppImage(kernelSize.Width, kernelSize.Height, format, default(Int32Thickness), true, "1");
-            float2* ptr = (float2*)(void*)kernelImage.Buffer;
+            float2* tapPointer = (float2*)(void*)kernelImage.Buffer;
             // Stores only the centre and right half; kernels are symmetric so the native code
             // mirrors them.
             for (int i = 0; i <= kernelRadius; i++)
             {
                 for (int j = 0; j < componentCount; j++)
                 {
-                    *(ptr++) = kernels[j][kernelRadius + i];
+                    *(tapPointer++) = kernels[j][kernelRadius + i];
                 }
             }
 
@@ -293,31 +293,27 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 return;
             }
 
-            BitmapSource source = Source;
-            Int32Rect sourceRect2 = sourceRect;
-            Int32Thickness border2 = (Int32Thickness)border;
-
-            IppImage image = IppImage.Create(source, sourceRect2, border2);
+            IppImage image = IppImage.Create(Source, sourceRect, (Int32Thickness)border);
             if (mask != null)
             {
                 if (hdrBoost > 0f)
                 {
                     for (int i = 0 - border; i < sourceRect.Height + border; i++)
                     {
-                        float* ptr = (float*)(void*)image[0 - border, i];
-                        float* ptr2 = (float*)(void*)mask[0 - border, i];
+                        float* pixel = (float*)(void*)image[0 - border, i];
+                        float* maskPixel = (float*)(void*)mask[0 - border, i];
                         for (int j = 0 - border; j < sourceRect.Width + border; j++)
                         {
                             // Rec. 709 luma, scaled by 1.8; the cubic gain boosts bright pixels
                             // far more than dark ones, so blurred highlights bloom.
-                            float luminance = (*ptr * 0.2126f + ptr[1] * 0.7152f + ptr[2] * 0.0722f) * 1.8f;
+                            float luminance = (*pixel * 0.2126f + pixel[1] * 0.7152f + pixel[2] * 0.0722f) * 1.8f;
                             // Mask value scales the boost, so unmasked pixels stay unchanged.
-                            float gain = (1f + *(ptr2++) * hdrBoost * luminance * luminance * luminance);
-                            *ptr *= gain;
-                            ptr[1] *= gain;
-                            ptr[2] *= gain;
+                            float gain = (1f + *(maskPixel++) * hdrBoost * luminance * luminance * luminance);
+                            *pixel *= gain;
+                            pixel[1] *= gain;
+                            pixel[2] *= gain;
                             // Pixels are four floats; the mask pointer steps by one float.
-                            ptr += 4;
+                            pixel += 4;
                         }
                     }
                 }
@@ -326,15 +322,15 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             {
                 for (int k = 0 - border; k < sourceRect.Height + border; k++)
                 {
-                    float* ptr3 = (float*)(void*)image[0 - border, k];
+                    float* pixel = (float*)(void*)image[0 - border, k];
                     for (int l = 0 - border; l < sourceRect.Width + border; l++)
                     {
-                        float luminance = (*ptr3 * 0.2126f + ptr3[1] * 0.7152f + ptr3[2] * 0.0722f) * 1.8f;
+                        float luminance = (*pixel * 0.2126f + pixel[1] * 0.7152f + pixel[2] * 0.0722f) * 1.8f;
                         float gain = (1f + hdrBoost * luminance * luminance * luminance);
-                        *ptr3 *= gain;
-                        ptr3[1] *= gain;
-                        ptr3[2] *= gain;
-                        ptr3 += 4;
+                        *pixel *= gain;
+                        pixel[1] *= gain;
+                        pixel[2] *= gain;
+                        pixel += 4;
                     }
                 }
             }

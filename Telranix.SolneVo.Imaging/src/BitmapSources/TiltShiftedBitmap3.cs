@@ -49,12 +49,12 @@ public class TiltShiftedBitmap3 : MaskedBitmapEx
 		IppImage ippImage = new IppImage(Source, sourceRect, desiredBorder);
 		Int32Thickness borderInMem = ippImage.BorderInMem;
 		Int32Rect rect = sourceRect.OffsetTo(0, 0);
-		Int32Rect int32Rect = rect.Inflate(borderInMem);
+		Int32Rect paddedRect = rect.Inflate(borderInMem);
 		// A null mask with zero flags means there is nothing to blur, so the padded pixels are
 		// copied straight out.
 		if (image != null || flags != 0f)
 		{
-			IppImage ippImage2 = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, isRGB: true, "1");
+			IppImage blurred = new IppImage(ippImage.Width, ippImage.Height, ippImage.Format, ippImage.BorderInMem, isRGB: true, "1");
 			// The pixels are squared first, so the blur averages in the squared domain. The final
 			// square root brings the result back to the original scale.
 			IPP.Sqr_32f_C4IR((nint)ippImage, ippImage.Stride, ippImage.BoundsWithBorder);
@@ -66,25 +66,25 @@ public class TiltShiftedBitmap3 : MaskedBitmapEx
 			}
 			if (image != null)
 			{
-				IPP.LensBlur_32f_AC4MR(ippImage.Buffer, ippImage.Stride, (nint)ippImage2, ippImage2.Stride, (nint)image, image.Stride, int32Rect, desiredBorder);
+				IPP.LensBlur_32f_AC4MR(ippImage.Buffer, ippImage.Stride, (nint)blurred, blurred.Stride, (nint)image, image.Stride, paddedRect, desiredBorder);
 			}
 			else
 			{
-				using IppImage ippImage3 = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true, "1");
-				ippImage3.Set(1f, 1f, 1f, 1f);
-				IPP.LensBlur_32f_AC4MR(ippImage.Buffer, ippImage.Stride, (nint)ippImage2, ippImage2.Stride, (nint)ippImage3, ippImage3.Stride, int32Rect, desiredBorder);
+				using IppImage fullMask = new IppImage(ippImage.Width, ippImage.Height, IppFormat.ippFormat_32f_C1, ippImage.BorderInMem, isRGB: true, "1");
+				fullMask.Set(1f, 1f, 1f, 1f);
+				IPP.LensBlur_32f_AC4MR(ippImage.Buffer, ippImage.Stride, (nint)blurred, blurred.Stride, (nint)fullMask, fullMask.Stride, paddedRect, desiredBorder);
 			}
 			ippImage.Dispose();
 			if (!bokehPower.IsOne())
 			{
 				// Raising to 1/bokehPower inverts the earlier power. It must run after the blur
 				// and before the square root.
-				float num = 1f / bokehPower;
-				ippImage2.Pow(num, num, num, num);
+				float inversePower = 1f / bokehPower;
+				blurred.Pow(inversePower, inversePower, inversePower, inversePower);
 			}
 			// Only the unpadded rect is copied out. The border pixels exist only to feed the blur.
-			IPP.Copy_32f_C4R((nint)ippImage2, ippImage2.Stride, buffer, stride, rect);
-			ippImage2.Dispose();
+			IPP.Copy_32f_C4R((nint)blurred, blurred.Stride, buffer, stride, rect);
+			blurred.Dispose();
 		}
 		else
 		{

@@ -39,22 +39,22 @@ public class ToneMapedBitmapV10 : ChainedBitmap
 		base.CopyPixelsCore(sourceRect, buffer, bufferSize, stride);
 		Int32Rect rect = sourceRect.OffsetTo(0, 0);
 		// Reading .Value here forces each table to be built on the first pixel request.
-		dng_1d_table value = m_redTable.Value;
-		dng_1d_table value2 = m_greenTable.Value;
-		dng_1d_table value3 = m_blueTable.Value;
+		dng_1d_table redTable = m_redTable.Value;
+		dng_1d_table greenTable = m_greenTable.Value;
+		dng_1d_table blueTable = m_blueTable.Value;
 		// The table size is taken from the first non-null table, so all present tables are assumed
 		// to have equal length. When all three are null the size is 0 and the lookup is skipped.
-		int num = value?.Count ?? value2?.Count ?? value3?.Count ?? 0;
-		if (num != 0)
+		int tableSize = redTable?.Count ?? greenTable?.Count ?? blueTable?.Count ?? 0;
+		if (tableSize != 0)
 		{
 			nint[] tables = new nint[3]
 			{
-				value?.Table ?? nint.Zero,
-				value2?.Table ?? nint.Zero,
-				value3?.Table ?? nint.Zero
+				redTable?.Table ?? nint.Zero,
+				greenTable?.Table ?? nint.Zero,
+				blueTable?.Table ?? nint.Zero
 			};
 			// AC4 means the lookup covers the three color channels only, leaving alpha untouched.
-			IPP.Table_32f_AC4IR(buffer, stride, rect, tables, num);
+			IPP.Table_32f_AC4IR(buffer, stride, rect, tables, tableSize);
 		}
 	}
 

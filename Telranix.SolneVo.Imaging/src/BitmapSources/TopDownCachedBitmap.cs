@@ -56,8 +56,8 @@ public class TopDownCachedBitmap : ChainedBitmap
 		m_tileWidth = tileWidth;
 		// The buffer never holds more rows than the image has. For example, 1024 rows requested
 		// for a 600-row image gives 600.
-		int num = Math.Min(bufferSizeInRows, source.PixelHeight);
-		m_bitmapBuffer = new IppMemoryBitmap(source.PixelWidth, num, source.Format, 0);
+		int bufferRows = Math.Min(bufferSizeInRows, source.PixelHeight);
+		m_bitmapBuffer = new IppMemoryBitmap(source.PixelWidth, bufferRows, source.Format, 0);
 		// Starting one full buffer height above row 0 marks the buffer as holding no rows yet.
 		m_readMinY = -m_bitmapBuffer.PixelHeight;
 		// The buffer is frozen after it is created, before any rows are read into it.

@@ -45,18 +45,18 @@ public class UnsharpMaskBitmap : ChainedBitmap
 		// m_maskDim is the kernel length, and the mask holds m_maskDim * m_maskDim entries.
 		m_maskDim = unsharpMask.Length;
 		m_mask = new float[unsharpMask.Length * unsharpMask.Length];
-		int num = 0;
-		int num2 = 0;
-		while (num < unsharpMask.Length)
+		int row = 0;
+		int index = 0;
+		while (row < unsharpMask.Length)
 		{
 			for (int i = 0; i < unsharpMask.Length; i++)
 			{
 				// Each entry is the outer product k[row] * k[col]. For example, the kernel [1,2,1]
 				// gives the rows [1,2,1], [2,4,2] and [1,2,1].
-				m_mask[num2] = unsharpMask[i] * unsharpMask[num];
-				num2++;
+				m_mask[index] = unsharpMask[i] * unsharpMask[row];
+				index++;
 			}
-			num++;
+			row++;
 		}
 	}
 

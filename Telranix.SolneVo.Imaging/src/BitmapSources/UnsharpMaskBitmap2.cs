@@ -33,18 +33,18 @@ public class UnsharpMaskBitmap2 : ChainedBitmap
 		m_edgeBlurRadius = (float)edgeBlurRadius;
 		m_maskDim = unsharpMask.Length;
 		m_mask = new float[unsharpMask.Length * unsharpMask.Length];
-		int num = 0;
-		int num2 = 0;
-		while (num < unsharpMask.Length)
+		int row = 0;
+		int index = 0;
+		while (row < unsharpMask.Length)
 		{
 			for (int i = 0; i < unsharpMask.Length; i++)
 			{
 				// The 2D mask is the outer product of the 1D kernel with itself, stored row by
 				// row.
-				m_mask[num2] = unsharpMask[i] * unsharpMask[num];
-				num2++;
+				m_mask[index] = unsharpMask[i] * unsharpMask[row];
+				index++;
 			}
-			num++;
+			row++;
 		}
 	}
 

@@ -52,8 +52,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             var X = Y * x / y;
             var Z = Y * (1.0f - x - y) / y;
             var coord = new dng_vector_3(X, Y, Z);
-            var res = dng_vector.Multiply(coord, colormatrix);
-            return res;
+            return dng_vector.Multiply(coord, colormatrix);
         }
 
         private dng_vector uniWhiteBalance(float temperature, float tint, dng_matrix_3by3 colormatrix)
@@ -66,8 +65,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             var coeff = dng_vector.Multiply(colormatrix, dng_xy_coord.XYtoXYZ(new dng_xy_coord(x, y)));
             // Dividing the neutral response by the shifted one, channel by channel, gives
             // per-channel gains. A zero channel in coeff yields infinity.
-            var white = new dng_vector_3(neutral.X / coeff.X, neutral.Y / coeff.Y, neutral.Z / coeff.Z);
-            return white;
+            return new dng_vector_3(neutral.X / coeff.X, neutral.Y / coeff.Y, neutral.Z / coeff.Z);
         }
 
         #region BitmapSource Overrides

@@ -70,9 +70,9 @@ public partial class TiltShiftedBitmap2 : MaskedBitmapEx
 
                 // The table holds sqrt((sigma * (1 - X))^2 + Y^2). At x = 0 and y = 0 that is
                 // sigma; at x = 255 it is Y.
-                double val = mSigma * (1 - X);
+                double scaledSigma = mSigma * (1 - X);
 
-                *p++ = (float)Math.Sqrt(val * val + Y * Y);
+                *p++ = (float)Math.Sqrt(scaledSigma * scaledSigma + Y * Y);
             }
         }
     }
