@@ -92,7 +92,7 @@ public static unsafe class AlphaMattingMathHelper
         int kMinY = Math.Max(0, p.Y - radius);
         int kMaxY = Math.Min(p.Y + radius, imgSize.Height - 1);
 
-        int sum = 0, num = 0;
+        int sum = 0, count = 0;
 
         // O(NM) but only accesses adjacent & contiguous values
         for (int kY = kMinY; kY <= kMaxY; kY++)
@@ -105,11 +105,11 @@ public static unsafe class AlphaMattingMathHelper
                 int b = pI1[0] - pI2[0];
 
                 sum += (r * r) + (g * g) + (b * b);
-                num++;
+                count++;
                 pI2 += 3;
             }
         }
-        return (float)sum / num;
+        return (float)sum / count;
     }
 
     /// <summary>
@@ -125,16 +125,16 @@ public static unsafe class AlphaMattingMathHelper
         var r = F[2] - B[2];
         var g = F[1] - B[1];
         var b = F[0] - B[0];
-        int num = r * r + g * g + b * b;
+        int lengthSquared = r * r + g * g + b * b;
         // Identical foreground and background give no direction to project onto, so the midpoint
         // is used.
-        if (num == 0) return 0.5f;
+        if (lengthSquared == 0) return 0.5f;
 
         var rI = I[2] - B[2];
         var gI = I[1] - B[1];
         var bI = I[0] - B[0];
         // Projection of I−B onto F−B; for example F−B=(100,0,0) and I−B=(50,0,0) gives 0.5.
-        var alpha = (rI * r + gI * g + bI * b) / (float)num;
+        var alpha = (rI * r + gI * g + bI * b) / (float)lengthSquared;
 
         // number has to lie within range
         return MathF.Min(1, MathF.Max(0, alpha));
@@ -169,8 +169,8 @@ public static unsafe class AlphaMattingMathHelper
         // the result matches the per-channel naming either way.
         var gF = F[1] - B[1];
         var bF = F[2] - B[2];
-        int num = rF * rF + gF * gF + bF * bF;
-        if (num == 0)
+        int lengthSquared = rF * rF + gF * gF + bF * bF;
+        if (lengthSquared == 0)
         {
             alpha = 0.5f;
             // Degenerate case returns the squared distance to the background, like the normal
@@ -181,7 +181,7 @@ public static unsafe class AlphaMattingMathHelper
         float gI = I[1] - B[1];
         float bI = I[2] - B[2];
 
-        alpha = (rI * rF + gI * gF + bI * bF) / (float)num;
+        alpha = (rI * rF + gI * gF + bI * bF) / (float)lengthSquared;
         alpha = MathF.Min(1, MathF.Max(0, alpha));
         // What is left after removing the part explained by the clamped alpha is the fitting
         // error.

@@ -32,17 +32,17 @@ namespace Telranix.SolneVo.Imaging
 				{
 					// Spaces are stripped from the name to build the file name, so "Adobe RGB
 					// (1998)" maps to "AdobeRGB(1998).icc" in the profiles directory.
-					string text = Path.Combine(DirectoryHelper.ColorProfilesDirectory, name.Replace(" ", "") + ".icc");
-					if (!File.Exists(text))
+					string filePath = Path.Combine(DirectoryHelper.ColorProfilesDirectory, name.Replace(" ", "") + ".icc");
+					if (!File.Exists(filePath))
 					{
 						// An existing file with that name is kept and never overwritten, even if
 						// its contents differ from these bytes.
-						File.WriteAllBytes(text, ProfileBytes);
+						File.WriteAllBytes(filePath, ProfileBytes);
 					}
-					fileName = text;
+					fileName = filePath;
 					if (icc != null)
 					{
-						icc.FileName = text;
+						icc.FileName = filePath;
 					}
 				}
 				return fileName;
@@ -94,21 +94,21 @@ namespace Telranix.SolneVo.Imaging
 						{
 							// Offset 128 holds the tag count, and each 12-byte entry that follows
 							// holds a signature, a data offset and a length.
-							int num = 128;
-							int num2 = (int)BitConverterBE.ToUInt32(profileBytes, num);
-							num += 4;
-							for (int i = 0; i < num2; i++)
+							int offset = 128;
+							int tagCount = (int)BitConverterBE.ToUInt32(profileBytes, offset);
+							offset += 4;
+							for (int i = 0; i < tagCount; i++)
 							{
-								if (BitConverterBE.ToUInt32(profileBytes, num) == 1684370275)
+								if (BitConverterBE.ToUInt32(profileBytes, offset) == (uint)ProfileTag.ProfileDescription)
 								{
-									int index = (int)BitConverterBE.ToUInt32(profileBytes, num + 4);
-									int len = (int)BitConverterBE.ToUInt32(profileBytes, num + 8);
+									int index = (int)BitConverterBE.ToUInt32(profileBytes, offset + 4);
+									int len = (int)BitConverterBE.ToUInt32(profileBytes, offset + 8);
 									name = ICCProfile.ToString(profileBytes, index, len);
 									break;
 								}
 								// Advances to the next 12-byte tag entry; the loop stops at the
 								// first matching signature.
-								num += 12;
+								offset += 12;
 							}
 						}
 					}
@@ -141,11 +141,11 @@ namespace Telranix.SolneVo.Imaging
 					}
 					else if (!string.IsNullOrEmpty(name))
 					{
-						string text = Path.Combine(DirectoryHelper.ColorProfilesDirectory, name.Replace(" ", "") + ".icc");
-						if (File.Exists(text))
+						string filePath = Path.Combine(DirectoryHelper.ColorProfilesDirectory, name.Replace(" ", "") + ".icc");
+						if (File.Exists(filePath))
 						{
-							profileBytes = File.ReadAllBytes(text);
-							fileName = text;
+							profileBytes = File.ReadAllBytes(filePath);
+							fileName = filePath;
 						}
 					}
 					else
@@ -175,14 +175,14 @@ namespace Telranix.SolneVo.Imaging
 					}
 					else if (!string.IsNullOrEmpty(Name))
 					{
-						string text = Path.Combine(DirectoryHelper.ColorProfilesDirectory, name.Replace(" ", "") + ".icc");
-						if (!File.Exists(text))
+						string filePath = Path.Combine(DirectoryHelper.ColorProfilesDirectory, name.Replace(" ", "") + ".icc");
+						if (!File.Exists(filePath))
 						{
 							// Uses ProfileBytes, so bytes that were never loaded are fetched from
 							// whichever source is present.
-							File.WriteAllBytes(text, ProfileBytes);
+							File.WriteAllBytes(filePath, ProfileBytes);
 						}
-						fileName = text;
+						fileName = filePath;
 						if (!string.IsNullOrEmpty(fileName) && File.Exists(fileName))
 						{
 							colorContext = new ColorContext(new Uri(fileName));

@@ -70,30 +70,30 @@ namespace Telranix.SolneVo.Imaging
 			}
 			unsafe
 			{
-				fixed (byte* ptr = data1)
+				fixed (byte* pinned1 = data1)
 				{
-					fixed (byte* ptr4 = data2)
+					fixed (byte* pinned2 = data2)
 					{
-						byte* ptr2 = ptr;
-						byte* ptr5 = ptr4;
-						int num = data1.Length;
+						byte* start1 = pinned1;
+						byte* start2 = pinned2;
+						int length = data1.Length;
 						// For a 300-byte array, 256 bytes go through the unrolled loop and the
 						// last 44 are compared byte by byte.
-						int num2 = num % 128;
-						long* ptr3 = (long*)ptr2;
-						long* ptr6 = (long*)ptr5;
-						for (long* ptr8 = (long*)(ptr2 + num - num2); (ulong)ptr3 < (ulong)ptr8; ptr3 += 16L, ptr6 += 16L)
+						int tailLength = length % 128;
+						long* longs1 = (long*)start1;
+						long* longs2 = (long*)start2;
+						for (long* unrolledEnd = (long*)(start1 + length - tailLength); (ulong)longs1 < (ulong)unrolledEnd; longs1 += 16L, longs2 += 16L)
 						{
-							if (*ptr3 != *ptr6 || ptr3[1L] != ptr6[1L] || ptr3[2L] != ptr6[2L] || ptr3[3L] != ptr6[3L] || ptr3[4L] != ptr6[4L] || ptr3[5L] != ptr6[5L] || ptr3[6L] != ptr6[6L] || ptr3[7L] != ptr6[7L] || ptr3[8L] != ptr6[8L] || ptr3[9L] != ptr6[9L] || ptr3[10L] != ptr6[10L] || ptr3[11L] != ptr6[11L] || ptr3[12L] != ptr6[12L] || ptr3[13L] != ptr6[13L] || ptr3[14L] != ptr6[14L] || ptr3[15L] != ptr6[15L])
+							if (*longs1 != *longs2 || longs1[1L] != longs2[1L] || longs1[2L] != longs2[2L] || longs1[3L] != longs2[3L] || longs1[4L] != longs2[4L] || longs1[5L] != longs2[5L] || longs1[6L] != longs2[6L] || longs1[7L] != longs2[7L] || longs1[8L] != longs2[8L] || longs1[9L] != longs2[9L] || longs1[10L] != longs2[10L] || longs1[11L] != longs2[11L] || longs1[12L] != longs2[12L] || longs1[13L] != longs2[13L] || longs1[14L] != longs2[14L] || longs1[15L] != longs2[15L])
 							{
 								return false;
 							}
 						}
-						// Indexes back from the end of the array, so it covers exactly the num2
-						// tail bytes past the unrolled part.
-						for (int i = 0; i < num2; i++)
+						// Indexes back from the end of the array, so it covers exactly the
+						// tailLength bytes past the unrolled part.
+						for (int i = 0; i < tailLength; i++)
 						{
-							if (ptr[num - 1 - i] != ptr4[num - 1 - i])
+							if (pinned1[length - 1 - i] != pinned2[length - 1 - i])
 							{
 								return false;
 							}
@@ -217,13 +217,13 @@ namespace Telranix.SolneVo.Imaging
 			}
 			if (icc.ProfileBytes != null)
 			{
-				string text = DirectoryHelper.ColorProfilesDirectory;
+				string directory = DirectoryHelper.ColorProfilesDirectory;
 				string path = icc.Description.Replace(" ", "") + ".icc";
 				foreach (char c in Path.GetInvalidFileNameChars())
 				{
 					path = path.Replace(c, '_');
 				}
-				path = Path.Combine(text, path);
+				path = Path.Combine(directory, path);
 				if (!File.Exists(path))
 				{
 					File.WriteAllBytes(path, icc.ProfileBytes);
@@ -257,15 +257,15 @@ namespace Telranix.SolneVo.Imaging
 			// that matches.
 			Regex regex = new Regex("([^\\s]+(\\.(?i)(icc|icm))$)");
 			string[] files = Directory.GetFiles(ColorDirectory);
-			foreach (string text in files)
+			foreach (string file in files)
 			{
-				if (!regex.IsMatch(text))
+				if (!regex.IsMatch(file))
 				{
 					continue;
 				}
 				try
 				{
-				byte[] bytes = File.ReadAllBytes(text);
+				byte[] bytes = File.ReadAllBytes(file);
 				// Byte-identical duplicates are dropped, so each distinct profile content appears
 				// at most once.
 				if (profiles.Any((ColorProfile p) => EqualBytesLongUnrolled(p.ProfileBytes, bytes)))
@@ -279,28 +279,28 @@ namespace Telranix.SolneVo.Imaging
 				}
 				if (flag)
 				{
-					ICCProfile iCCProfile = new ICCProfile(text);
+					ICCProfile iccProfile = new ICCProfile(file);
 					// Only display-class RGB profiles are kept on this path; all other parsed
 					// profiles are ignored.
-					if (iCCProfile.DeviceClass == DeviceClassEnum.DisplayDevice && iCCProfile.ColorSpace == ColorSpaceSignature.rgbData)
+					if (iccProfile.DeviceClass == DeviceClassEnum.DisplayDevice && iccProfile.ColorSpace == ColorSpaceSignature.rgbData)
 					{
 						profiles.Add(new ColorProfile
 						{
-							Name = iCCProfile.Description,
-							ICCProfile = iCCProfile,
+							Name = iccProfile.Description,
+							ICCProfile = iccProfile,
 							ProfileBytes = bytes,
-							FileName = text
+							FileName = file
 						});
 					}
 				}
-				else if (BitConverterBE.ToUInt32(bytes, 12) == 1835955314 && BitConverterBE.ToUInt32(bytes, 16) == 1380401696)
+				else if (BitConverterBE.ToUInt32(bytes, 12) == (uint)DeviceClassEnum.DisplayDevice && BitConverterBE.ToUInt32(bytes, 16) == (uint)ColorSpaceSignature.rgbData)
 				{
 					// No name is given here; the Name getter derives it later from the bytes' tag
 					// table.
 					profiles.Add(new ColorProfile
 					{
 						ProfileBytes = bytes,
-						FileName = text
+						FileName = file
 					});
 				}
 				}

@@ -71,16 +71,16 @@ namespace Telranix.SolneVo.Imaging
 				{
 					unsafe
 					{
-						byte* ptr = (byte*)image.BufferAt(0, y);
-						ptr += 3;
+						byte* alpha = (byte*)image.BufferAt(0, y);
+						alpha += 3;
 						for (int x = 0; x < image.PixelWidth; ++x)
 						{
-							if (*ptr != 255)
+							if (*alpha != 255)
 							{
 								ret = true;
 								break;
 							}
-							ptr += 4;
+							alpha += 4;
 						}
 						if (ret == true)
 							break;
@@ -285,11 +285,11 @@ namespace Telranix.SolneVo.Imaging
 			int left = int.MaxValue, top = int.MaxValue, right = int.MinValue, bottom = int.MinValue;
 			for (int y = 0; y < mask.PixelHeight; ++y)
 			{
-				byte* ptr = (byte*)(mask.BufferAt(0, y));
+				byte* row = (byte*)(mask.BufferAt(0, y));
 				bool isStrip = false;
 				for (int x = 0; x < mask.PixelWidth; ++x)
 				{
-					if (*(ptr + x) == 0)
+					if (*(row + x) == 0)
 					{
 						continue;
 					}
@@ -338,8 +338,7 @@ namespace Telranix.SolneVo.Imaging
 				truncateH = true;
 			}
 
-			// x0 holds the current row's Y offset despite its name.
-			int x0 = rect.Y;
+			int y0 = rect.Y;
 			int height = rect.Height;
 			Int32Rect[] ret = new Int32Rect[wc * hc];
 			for (int y = 0, index = 0; y < hc; ++y)
@@ -360,13 +359,13 @@ namespace Telranix.SolneVo.Imaging
 						w = rect.Width - (wc - 1) * horzSubdivisions;
 					}
 
-					var bounds = new Int32Rect(x, x0, w, h);
+					var bounds = new Int32Rect(x, y0, w, h);
 					ret[index] = bounds;
 					x += horzSubdivisions;
 					width -= horzSubdivisions;
 				}
 
-				x0 += vertSubdivisions;
+				y0 += vertSubdivisions;
 				height -= vertSubdivisions;
 			}
 

@@ -40,13 +40,13 @@ namespace Telranix.SolneVo.Imaging
 			// Halving rounds up so no edge pixel is dropped: 5 becomes 3 and 4 becomes 2.
 			int pixelWidth = (image.PixelWidth + 1) / 2;
 			int pixelHeight = (image.PixelHeight + 1) / 2;
-			IppMemoryBitmap ippMemoryBitmap = new IppMemoryBitmap(new ResizedBitmap(image, pixelWidth, pixelHeight, IppiInterpolationType.ippSuper));
-			ippMemoryBitmap.Freeze();
+			IppMemoryBitmap image_small = new IppMemoryBitmap(new ResizedBitmap(image, pixelWidth, pixelHeight, IppiInterpolationType.ippSuper));
+			image_small.Freeze();
 			IppMemoryBitmap alpha_small = new IppMemoryBitmap(new ResizedBitmap(alpha, pixelWidth, pixelHeight, IppiInterpolationType.ippSuper));
 			alpha_small.Freeze();
 			// The whole pyramid is built and frozen here, each level making its own smaller level.
 			// Estimate walks this chain without rebuilding it.
-			smallBitmap = new FMLFEBitmap(ippMemoryBitmap, alpha_small, omega, reg);
+			smallBitmap = new FMLFEBitmap(image_small, alpha_small, omega, reg);
 			smallBitmap.Freeze();
 		}
 
@@ -67,39 +67,39 @@ namespace Telranix.SolneVo.Imaging
 			Int32Thickness padding = default(Int32Thickness);
 			// Half of innerIterations because each loop does two passes that swap the source and
 			// target buffers. The final result therefore always lands back in F and B.
-			int num = innerIterations / 2;
-			int padding2 = 0;
+			int loopCount = innerIterations / 2;
+			int margin = 0;
 			if (smallBitmap != null)
 			{
 				// The thickness is zero, so no margin beyond the requested rectangle is asked for
 				// at this level.
-				Int32Rect sourceRect2 = sourceRect.SafeInflate((Int32Thickness)padding2, this.Size(), out padding);
-				Int32Thickness padding4;
+				Int32Rect inflatedRect = sourceRect.SafeInflate((Int32Thickness)margin, this.Size(), out padding);
+				Int32Thickness smallPadding;
 				// Maps the region at this level to the matching region of the next smaller level.
 				// Only that part of the coarse level is then estimated.
-				IPP.ResizeGetSrcRoi_32f(smallBitmap.Size(), this.Size(), sourceRect2, IppiInterpolationType.ippNearest, out Int32Rect srcRoi2, out padding4);
-				IppImage ippImage = new IppImage(srcRoi2.Width, srcRoi2.Height, IppFormat.ippFormat_32f_C4, default(Int32Thickness));
-				IppImage ippImage2 = new IppImage(srcRoi2.Width, srcRoi2.Height, IppFormat.ippFormat_32f_C4, default(Int32Thickness));
-				smallBitmap.Estimate(srcRoi2, ippImage, ippImage2);
+				IPP.ResizeGetSrcRoi_32f(smallBitmap.Size(), this.Size(), inflatedRect, IppiInterpolationType.ippNearest, out Int32Rect smallRoi, out smallPadding);
+				IppImage smallF = new IppImage(smallRoi.Width, smallRoi.Height, IppFormat.ippFormat_32f_C4, default(Int32Thickness));
+				IppImage smallB = new IppImage(smallRoi.Width, smallRoi.Height, IppFormat.ippFormat_32f_C4, default(Int32Thickness));
+				smallBitmap.Estimate(smallRoi, smallF, smallB);
 				// Upsamples the coarse estimate into F, and into B below, as the starting guess
 				// that the passes at this level refine.
-				IPP.Resize_32f(ippImage, smallBitmap.Size(), ippImage.Stride, F, this.Size(), F.Stride, sourceRect2.TopLeft(), sourceRect2.Size(), 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
-				ippImage.Dispose();
-				IPP.Resize_32f(ippImage2, smallBitmap.Size(), ippImage2.Stride, B, this.Size(), B.Stride, sourceRect2.TopLeft(), sourceRect2.Size(), 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
-				ippImage2.Dispose();
+				IPP.Resize_32f(smallF, smallBitmap.Size(), smallF.Stride, F, this.Size(), F.Stride, inflatedRect.TopLeft(), inflatedRect.Size(), 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
+				smallF.Dispose();
+				IPP.Resize_32f(smallB, smallBitmap.Size(), smallB.Stride, B, this.Size(), B.Stride, inflatedRect.TopLeft(), inflatedRect.Size(), 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
+				smallB.Dispose();
 				// The clones are the second buffer of the ping-pong. The first pass reads F and B
 				// and writes the clones; the second pass writes back.
-				IppImage ippImage3 = F.Clone(false);
-				IppImage ippImage4 = B.Clone(false);
-				using IppImage I = IppImage.Create(Source, sourceRect, padding2, IppFormat.ippFormat_32f_C4);
-				using IppImage A = IppImage.Create(alpha, sourceRect, padding2, IppFormat.ippFormat_32f_C1);
-				for (int i = 0; i < num; i++)
+				IppImage tempF = F.Clone(false);
+				IppImage tempB = B.Clone(false);
+				using IppImage I = IppImage.Create(Source, sourceRect, margin, IppFormat.ippFormat_32f_C4);
+				using IppImage A = IppImage.Create(alpha, sourceRect, margin, IppFormat.ippFormat_32f_C1);
+				for (int i = 0; i < loopCount; i++)
 				{
-					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, ippImage3, ippImage3.Stride, ippImage4, ippImage4.Stride, I.BoundsWithBorder, omega, reg, UseOpenMP);
-					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, ippImage3, ippImage3.Stride, ippImage4, ippImage4.Stride, F, F.Stride, B, B.Stride, I.BoundsWithBorder, omega, reg, UseOpenMP);
+					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, tempF, tempF.Stride, tempB, tempB.Stride, I.BoundsWithBorder, omega, reg, UseOpenMP);
+					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, tempF, tempF.Stride, tempB, tempB.Stride, F, F.Stride, B, B.Stride, I.BoundsWithBorder, omega, reg, UseOpenMP);
 				}
-				ippImage3.Dispose();
-				ippImage4.Dispose();
+				tempF.Dispose();
+				tempB.Dispose();
 				return;
 			}
 			// The coarsest level has no coarser guess, so it starts from zero foreground and
@@ -109,9 +109,9 @@ namespace Telranix.SolneVo.Imaging
 			using (IppImage oF = F.Clone(false))
 			{
 				using IppImage oB = B.Clone(false);
-				using IppImage I2 = IppImage.Create(Source, sourceRect, padding2, IppFormat.ippFormat_32f_C4);
-				using IppImage A2 = IppImage.Create(alpha, sourceRect, padding2, IppFormat.ippFormat_32f_C1);
-				for (int j = 0; j < num; j++)
+				using IppImage I2 = IppImage.Create(Source, sourceRect, margin, IppFormat.ippFormat_32f_C4);
+				using IppImage A2 = IppImage.Create(alpha, sourceRect, margin, IppFormat.ippFormat_32f_C1);
+				for (int j = 0; j < loopCount; j++)
 				{
 					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I2, I2.Stride, A2, A2.Stride, F, F.Stride, B, B.Stride, oF, oF.Stride, oB, oB.Stride, I2.BoundsWithBorder, omega, reg, UseOpenMP);
 					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I2, I2.Stride, A2, A2.Stride, oF, oF.Stride, oB, oB.Stride, F, F.Stride, B, B.Stride, I2.BoundsWithBorder, omega, reg, UseOpenMP);
@@ -122,36 +122,36 @@ namespace Telranix.SolneVo.Imaging
 		public void Estimate(Int32Rect sourceRect, out IppImage F, out IppImage B)
 		{
 			Int32Thickness padding = default(Int32Thickness);
-			int num = innerIterations / 2;
+			int loopCount = innerIterations / 2;
 			// Margin of innerIterations + 1 pixels around the region: 3 for large levels and 11
 			// for levels up to 32x32. It is used when asking the smaller level for its region.
-			int num2 = innerIterations + 1;
+			int margin = innerIterations + 1;
 			if (smallBitmap != null)
 			{
-				Int32Rect sourceRect2 = sourceRect.SafeInflate((Int32Thickness)num2, this.Size(), out padding);
-				IPP.ResizeGetSrcRoi_32f(smallBitmap.Size(), this.Size(), sourceRect2, IppiInterpolationType.ippNearest, out var srcRoi2, out var _);
-				smallBitmap.Estimate(srcRoi2, out var F2, out var B2);
+				Int32Rect inflatedRect = sourceRect.SafeInflate((Int32Thickness)margin, this.Size(), out padding);
+				IPP.ResizeGetSrcRoi_32f(smallBitmap.Size(), this.Size(), inflatedRect, IppiInterpolationType.ippNearest, out var smallRoi, out var _);
+				smallBitmap.Estimate(smallRoi, out var smallF, out var smallB);
 				// The padding reported by SafeInflate becomes the border of F and B. The border is
 				// therefore only as wide as the image allows around sourceRect.
 				F = new IppImage(sourceRect.Width, sourceRect.Height, IppFormat.ippFormat_32f_C4, padding);
 				B = new IppImage(sourceRect.Width, sourceRect.Height, IppFormat.ippFormat_32f_C4, padding);
 				// Writing at the -padding offset lets the upsampled guess fill the border as well
 				// as the inner rectangle.
-				IPP.Resize_32f(F2, smallBitmap.Size(), F2.Stride, F[-padding.Left, -padding.Top], this.Size(), F.Stride, sourceRect2.TopLeft(), sourceRect2.Size(), 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
-				F2.Dispose();
-				IPP.Resize_32f(B2, smallBitmap.Size(), B2.Stride, B[-padding.Left, -padding.Top], this.Size(), B.Stride, sourceRect2.TopLeft(), sourceRect2.Size(), 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
-				B2.Dispose();
-				IppImage ippImage3 = F.Clone(false);
-				IppImage ippImage4 = B.Clone(false);
+				IPP.Resize_32f(smallF, smallBitmap.Size(), smallF.Stride, F[-padding.Left, -padding.Top], this.Size(), F.Stride, inflatedRect.TopLeft(), inflatedRect.Size(), 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
+				smallF.Dispose();
+				IPP.Resize_32f(smallB, smallBitmap.Size(), smallB.Stride, B[-padding.Left, -padding.Top], this.Size(), B.Stride, inflatedRect.TopLeft(), inflatedRect.Size(), 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
+				smallB.Dispose();
+				IppImage tempF = F.Clone(false);
+				IppImage tempB = B.Clone(false);
 				using IppImage I = IppImage.Create(Source, sourceRect, padding, IppFormat.ippFormat_32f_C4);
 				using IppImage A = IppImage.Create(alpha, sourceRect, padding, IppFormat.ippFormat_32f_C1);
-				for (int i = 0; i < num; i++)
+				for (int i = 0; i < loopCount; i++)
 				{
-					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, ippImage3, ippImage3.Stride, ippImage4, ippImage4.Stride, I.BoundsWithBorder, omega, reg, UseOpenMP);
-					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, ippImage3, ippImage3.Stride, ippImage4, ippImage4.Stride, F, F.Stride, B, B.Stride, I.BoundsWithBorder, omega, reg, UseOpenMP);
+					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, tempF, tempF.Stride, tempB, tempB.Stride, I.BoundsWithBorder, omega, reg, UseOpenMP);
+					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, tempF, tempF.Stride, tempB, tempB.Stride, F, F.Stride, B, B.Stride, I.BoundsWithBorder, omega, reg, UseOpenMP);
 				}
-				ippImage3.Dispose();
-				ippImage4.Dispose();
+				tempF.Dispose();
+				tempB.Dispose();
 				return;
 			}
 			// At the 1x1 level the outputs are single pixels, and the passes run on Bounds only
@@ -162,7 +162,7 @@ namespace Telranix.SolneVo.Imaging
 			using IppImage oB = B.Clone(false);
 			using IppImage I2 = IppImage.Create(Source, sourceRect, 0, IppFormat.ippFormat_32f_C4);
 			using IppImage A2 = IppImage.Create(alpha, sourceRect, 0, IppFormat.ippFormat_32f_C1);
-			for (int j = 0; j < num; j++)
+			for (int j = 0; j < loopCount; j++)
 			{
 				IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I2, I2.Stride, A2, A2.Stride, F, F.Stride, B, B.Stride, oF, oF.Stride, oB, oB.Stride, I2.Bounds, omega, reg, UseOpenMP);
 				IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I2, I2.Stride, A2, A2.Stride, oF, oF.Stride, oB, oB.Stride, F, F.Stride, B, B.Stride, I2.Bounds, omega, reg, UseOpenMP);
@@ -171,7 +171,7 @@ namespace Telranix.SolneVo.Imaging
 
 		public void Estimate(Int32Rect sourceRect, out IppImage I, out IppImage A, out IppImage F, out IppImage B, int radius)
 		{
-			int num = innerIterations / 2;
+			int loopCount = innerIterations / 2;
 			radius += innerIterations + 1;
 			// All four outputs start null. When this level has no smaller level, none of them is
 			// assigned, so the caller receives nulls.
@@ -179,26 +179,26 @@ namespace Telranix.SolneVo.Imaging
 			Int32Thickness padding = default(Int32Thickness);
 			if (smallBitmap != null)
 			{
-				Int32Rect sourceRect2 = sourceRect.SafeInflate((Int32Thickness)radius, this.Size(), out padding);
-				IPP.ResizeGetSrcRoi_32f(smallBitmap.Size(), this.Size(), sourceRect2, IppiInterpolationType.ippNearest, out var srcRoi2, out var _);
-				smallBitmap.Estimate(srcRoi2, out var F2, out var B2);
+				Int32Rect inflatedRect = sourceRect.SafeInflate((Int32Thickness)radius, this.Size(), out padding);
+				IPP.ResizeGetSrcRoi_32f(smallBitmap.Size(), this.Size(), inflatedRect, IppiInterpolationType.ippNearest, out var smallRoi, out var _);
+				smallBitmap.Estimate(smallRoi, out var smallF, out var smallB);
 				F = new IppImage(sourceRect.Width, sourceRect.Height, IppFormat.ippFormat_32f_C4, padding);
-				IPP.Resize_32f(F2, smallBitmap.Size(), F2.Stride, F[-padding.Left, -padding.Top], this.Size(), F.Stride, sourceRect2.TopLeft(), sourceRect2.Size(), 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
-				F2.Dispose();
+				IPP.Resize_32f(smallF, smallBitmap.Size(), smallF.Stride, F[-padding.Left, -padding.Top], this.Size(), F.Stride, inflatedRect.TopLeft(), inflatedRect.Size(), 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
+				smallF.Dispose();
 				B = new IppImage(sourceRect.Width, sourceRect.Height, IppFormat.ippFormat_32f_C4, padding);
-				IPP.Resize_32f(B2, smallBitmap.Size(), B2.Stride, B[-padding.Left, -padding.Top], this.Size(), B.Stride, sourceRect2.TopLeft(), sourceRect2.Size(), 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
-				B2.Dispose();
+				IPP.Resize_32f(smallB, smallBitmap.Size(), smallB.Stride, B[-padding.Left, -padding.Top], this.Size(), B.Stride, inflatedRect.TopLeft(), inflatedRect.Size(), 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
+				smallB.Dispose();
 				I = IppImage.Create(Source, sourceRect, radius, IppFormat.ippFormat_32f_C4);
 				A = IppImage.Create(alpha, sourceRect, radius, IppFormat.ippFormat_32f_C1);
-				IppImage F3 = F.Clone(false);
-				IppImage B3 = B.Clone(false);
-				for (int i = 0; i < num; i++)
+				IppImage tempF = F.Clone(false);
+				IppImage tempB = B.Clone(false);
+				for (int i = 0; i < loopCount; i++)
 				{
-					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, F3, F3.Stride, B3, B3.Stride, I.BoundsWithBorder, omega, reg, UseOpenMP);
-					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, F3, F3.Stride, B3, B3.Stride, F, F.Stride, B, B.Stride, I.BoundsWithBorder, omega, reg, UseOpenMP);
+					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, tempF, tempF.Stride, tempB, tempB.Stride, I.BoundsWithBorder, omega, reg, UseOpenMP);
+					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, tempF, tempF.Stride, tempB, tempB.Stride, F, F.Stride, B, B.Stride, I.BoundsWithBorder, omega, reg, UseOpenMP);
 				}
-				F3.Dispose();
-				B3.Dispose();
+				tempF.Dispose();
+				tempB.Dispose();
 			}
 		}
 
@@ -217,51 +217,51 @@ namespace Telranix.SolneVo.Imaging
 
 		public static void Estimate(IppImage I, IppImage A, IppImage F, IppImage B, float omega = 0.1f, float reg = 0.005f, bool useOpenMP = false)
 		{
-			int num = GetIterations(I.Size) / 2;
+			int loopCount = GetIterations(I.Size) / 2;
 			if (I.Width > 1 || I.Height > 1)
 			{
 				// A shift by one equals halving for the non-negative sizes here, rounded up: 7
 				// becomes 4.
 				int width = I.Width + 1 >> 1;
 				int height = I.Height + 1 >> 1;
-				IppImage I2 = IppImage.ResizeNearest(I, new Int32Size(width, height));
-				IppImage A2 = IppImage.ResizeNearest(A, new Int32Size(width, height));
-				IppImage ippImage = new IppImage(width, height, IppFormat.ippFormat_32f_C4);
-				IppImage ippImage2 = new IppImage(width, height, IppFormat.ippFormat_32f_C4);
+				IppImage smallI = IppImage.ResizeNearest(I, new Int32Size(width, height));
+				IppImage smallA = IppImage.ResizeNearest(A, new Int32Size(width, height));
+				IppImage smallF = new IppImage(width, height, IppFormat.ippFormat_32f_C4);
+				IppImage smallB = new IppImage(width, height, IppFormat.ippFormat_32f_C4);
 				// The recursive call passes fixed 0.005f and useOpenMP false, so coarser levels do
 				// not use the caller's reg or threading choice.
-				Estimate(I2, A2, ippImage, ippImage2, omega, 0.005f, useOpenMP: false);
-				I2.Dispose();
-				A2.Dispose();
+				Estimate(smallI, smallA, smallF, smallB, omega, 0.005f, useOpenMP: false);
+				smallI.Dispose();
+				smallA.Dispose();
 				// Upsamples the coarse result over the whole F as the starting guess for this
 				// level.
-				IPP.Resize_32f(ippImage, ippImage.Size, ippImage.Stride, F, F.Size, F.Stride, new Int32Point(0, 0), F.Size, 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
-				ippImage.Dispose();
-				IPP.Resize_32f(ippImage2, ippImage2.Size, ippImage2.Stride, B, B.Size, B.Stride, new Int32Point(0, 0), B.Size, 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
-				ippImage2.Dispose();
-				IppImage ippImage3 = F.Clone(false);
-				IppImage ippImage4 = B.Clone(false);
-				for (int i = 0; i < num; i++)
+				IPP.Resize_32f(smallF, smallF.Size, smallF.Stride, F, F.Size, F.Stride, new Int32Point(0, 0), F.Size, 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
+				smallF.Dispose();
+				IPP.Resize_32f(smallB, smallB.Size, smallB.Stride, B, B.Size, B.Stride, new Int32Point(0, 0), B.Size, 4, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
+				smallB.Dispose();
+				IppImage tempF = F.Clone(false);
+				IppImage tempB = B.Clone(false);
+				for (int i = 0; i < loopCount; i++)
 				{
-					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, ippImage3, ippImage3.Stride, ippImage4, ippImage4.Stride, I.Bounds, omega, reg, useOpenMP);
-					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, ippImage3, ippImage3.Stride, ippImage4, ippImage4.Stride, F, F.Stride, B, B.Stride, I.Bounds, omega, reg, useOpenMP);
+					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, tempF, tempF.Stride, tempB, tempB.Stride, I.Bounds, omega, reg, useOpenMP);
+					IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, tempF, tempF.Stride, tempB, tempB.Stride, F, F.Stride, B, B.Stride, I.Bounds, omega, reg, useOpenMP);
 				}
-				ippImage3.Dispose();
-				ippImage4.Dispose();
+				tempF.Dispose();
+				tempB.Dispose();
 				return;
 			}
 			// At 1x1 the estimate starts from zeros, as in the instance version.
 			IPP.Set_32f_C4R(new float[4], F, F.Stride, F.Bounds);
 			IPP.Set_32f_C4R(new float[4], B, B.Stride, B.Bounds);
-			IppImage ippImage5 = F.Clone(false);
-			IppImage ippImage6 = B.Clone(false);
-			for (int j = 0; j < num; j++)
+			IppImage oF = F.Clone(false);
+			IppImage oB = B.Clone(false);
+			for (int j = 0; j < loopCount; j++)
 			{
-				IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, ippImage5, ippImage5.Stride, ippImage6, ippImage6.Stride, I.Bounds, omega, reg, useOpenMP: false);
-				IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, ippImage5, ippImage5.Stride, ippImage6, ippImage6.Stride, F, F.Stride, B, B.Stride, I.Bounds, omega, reg, useOpenMP: false);
+				IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, oF, oF.Stride, oB, oB.Stride, I.Bounds, omega, reg, useOpenMP: false);
+				IPP.FastMultiLevelForegroundEstimationComputeLevel_32f_C4R(I, I.Stride, A, A.Stride, oF, oF.Stride, oB, oB.Stride, F, F.Stride, B, B.Stride, I.Bounds, omega, reg, useOpenMP: false);
 			}
-			ippImage5.Dispose();
-			ippImage6.Dispose();
+			oF.Dispose();
+			oB.Dispose();
 		}
 
 		/// <summary>
@@ -270,46 +270,46 @@ namespace Telranix.SolneVo.Imaging
 		/// </summary>
 		public static void Estimate_8u_C3R(IppImage I, IppImage A, IppImage F, IppImage B, float omega = 0.1f, float reg = 0.005f, bool useOpenMP = false)
 		{
-			int num = GetIterations(I.Size) / 2;
+			int loopCount = GetIterations(I.Size) / 2;
 			if (I.Width > 1 || I.Height > 1)
 			{
 				int width = I.Width + 1 >> 1;
 				int height = I.Height + 1 >> 1;
-				IppImage I2 = IppImage.ResizeNearest(I, new Int32Size(width, height));
-				IppImage A2 = IppImage.ResizeNearest(A, new Int32Size(width, height));
-				IppImage ippImage = new IppImage(width, height, IppFormat.ippFormat_8u_C3);
-				IppImage ippImage2 = new IppImage(width, height, IppFormat.ippFormat_8u_C3);
+				IppImage smallI = IppImage.ResizeNearest(I, new Int32Size(width, height));
+				IppImage smallA = IppImage.ResizeNearest(A, new Int32Size(width, height));
+				IppImage smallF = new IppImage(width, height, IppFormat.ippFormat_8u_C3);
+				IppImage smallB = new IppImage(width, height, IppFormat.ippFormat_8u_C3);
 				// As in the float version, the coarser levels always get reg 0.005f and run
 				// without OpenMP.
-				Estimate_8u_C3R(I2, A2, ippImage, ippImage2, omega, 0.005f, useOpenMP: false);
-				I2.Dispose();
-				A2.Dispose();
-				IPP.Resize_8u(ippImage, ippImage.Size, ippImage.Stride, F, F.Size, F.Stride, new Int32Point(0, 0), F.Size, 3, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
-				ippImage.Dispose();
-				IPP.Resize_8u(ippImage2, ippImage2.Size, ippImage2.Stride, B, B.Size, B.Stride, new Int32Point(0, 0), B.Size, 3, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
-				ippImage2.Dispose();
-				IppImage ippImage3 = F.Clone(false);
-				IppImage ippImage4 = B.Clone(false);
-				for (int i = 0; i < num; i++)
+				Estimate_8u_C3R(smallI, smallA, smallF, smallB, omega, 0.005f, useOpenMP: false);
+				smallI.Dispose();
+				smallA.Dispose();
+				IPP.Resize_8u(smallF, smallF.Size, smallF.Stride, F, F.Size, F.Stride, new Int32Point(0, 0), F.Size, 3, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
+				smallF.Dispose();
+				IPP.Resize_8u(smallB, smallB.Size, smallB.Stride, B, B.Size, B.Stride, new Int32Point(0, 0), B.Size, 3, IppiInterpolationType.ippNearest, 1f / 3f, 1f / 3f, 3, IppiBorderType.ippBorderRepl);
+				smallB.Dispose();
+				IppImage tempF = F.Clone(false);
+				IppImage tempB = B.Clone(false);
+				for (int i = 0; i < loopCount; i++)
 				{
-					IPP.FastMultiLevelForegroundEstimationComputeLevel_8u_C3R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, ippImage3, ippImage3.Stride, ippImage4, ippImage4.Stride, I.Bounds, omega, reg, useOpenMP);
-					IPP.FastMultiLevelForegroundEstimationComputeLevel_8u_C3R(I, I.Stride, A, A.Stride, ippImage3, ippImage3.Stride, ippImage4, ippImage4.Stride, F, F.Stride, B, B.Stride, I.Bounds, omega, reg, useOpenMP);
+					IPP.FastMultiLevelForegroundEstimationComputeLevel_8u_C3R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, tempF, tempF.Stride, tempB, tempB.Stride, I.Bounds, omega, reg, useOpenMP);
+					IPP.FastMultiLevelForegroundEstimationComputeLevel_8u_C3R(I, I.Stride, A, A.Stride, tempF, tempF.Stride, tempB, tempB.Stride, F, F.Stride, B, B.Stride, I.Bounds, omega, reg, useOpenMP);
 				}
-				ippImage3.Dispose();
-				ippImage4.Dispose();
+				tempF.Dispose();
+				tempB.Dispose();
 				return;
 			}
 			IPP.Set_8u_C3R(new byte[3], F, F.Stride, F.Bounds);
 			IPP.Set_8u_C3R(new byte[3], B, B.Stride, B.Bounds);
-			IppImage ippImage5 = F.Clone(false);
-			IppImage ippImage6 = B.Clone(false);
-			for (int j = 0; j < num; j++)
+			IppImage oF = F.Clone(false);
+			IppImage oB = B.Clone(false);
+			for (int j = 0; j < loopCount; j++)
 			{
-				IPP.FastMultiLevelForegroundEstimationComputeLevel_8u_C3R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, ippImage5, ippImage5.Stride, ippImage6, ippImage6.Stride, I.Bounds, omega, reg, useOpenMP: false);
-				IPP.FastMultiLevelForegroundEstimationComputeLevel_8u_C3R(I, I.Stride, A, A.Stride, ippImage5, ippImage5.Stride, ippImage6, ippImage6.Stride, F, F.Stride, B, B.Stride, I.Bounds, omega, reg, useOpenMP: false);
+				IPP.FastMultiLevelForegroundEstimationComputeLevel_8u_C3R(I, I.Stride, A, A.Stride, F, F.Stride, B, B.Stride, oF, oF.Stride, oB, oB.Stride, I.Bounds, omega, reg, useOpenMP: false);
+				IPP.FastMultiLevelForegroundEstimationComputeLevel_8u_C3R(I, I.Stride, A, A.Stride, oF, oF.Stride, oB, oB.Stride, F, F.Stride, B, B.Stride, I.Bounds, omega, reg, useOpenMP: false);
 			}
-			ippImage5.Dispose();
-			ippImage6.Dispose();
+			oF.Dispose();
+			oB.Dispose();
 		}
 
 		/// <summary>

@@ -33,7 +33,7 @@ namespace Telranix.SolneVo.Imaging
         private void BuildPyramid()
         {
             IppMemoryBitmap bitmap = this._levels[0];
-            IppMemoryBitmap bitmap2 = this._levelAlphas[0];
+            IppMemoryBitmap alphaBitmap = this._levelAlphas[0];
             // Continues while either side exceeds 1, so thin images keep halving the long side
             // while the short side stays at 1.
             while (bitmap.PixelWidth > 1 || bitmap.PixelHeight > 1)
@@ -42,9 +42,9 @@ namespace Telranix.SolneVo.Imaging
                 var newHeight = (bitmap.PixelHeight + 1) / 2;
                 //C'est du super sampling: le ippiInterpolationType.ippSuper supposedly
                 bitmap = new IppMemoryBitmap(new ResizedBitmap(bitmap, newWidth, newHeight, IppiInterpolationType.ippSuper));
-                bitmap2 = new IppMemoryBitmap(new ResizedBitmap(bitmap2, newWidth, newHeight, IppiInterpolationType.ippSuper));
+                alphaBitmap = new IppMemoryBitmap(new ResizedBitmap(alphaBitmap, newWidth, newHeight, IppiInterpolationType.ippSuper));
                 this._levels.Add(bitmap);
-                this._levelAlphas.Add(bitmap2);
+                this._levelAlphas.Add(alphaBitmap);
             }
         }
 

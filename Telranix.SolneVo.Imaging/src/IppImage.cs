@@ -171,7 +171,7 @@ namespace Telranix.SolneVo.Imaging
             // at what the caller asked for.
             var maxRequestedBorder = new Int32Thickness(source.BorderInMem.Left + sourceRect.X, source.BorderInMem.Top + sourceRect.Y, source.BorderInMem.Right + (source.Width - sourceRect.Right()) , source.BorderInMem.Bottom + (source.Height - sourceRect.Bottom()));
             maxRequestedBorder = maxRequestedBorder.Min(requestedBorder);
-            var changing = (ChangeChannelsType)0;
+            var changing = ChangeChannelsType.None;
 
             if (requestedFormat == IppFormat.IppFormat_Invalid)
                 requestedFormat = srcFormat;
@@ -283,7 +283,7 @@ namespace Telranix.SolneVo.Imaging
             // side at the requested border in the next step.
             var maxRequestedBorder = source.BorderInMem(sourceRect);
             maxRequestedBorder = maxRequestedBorder.Min(requestedBorder);
-            var changing = (ChangeChannelsType)0;
+            var changing = ChangeChannelsType.None;
 
             if (requestedFormat != srcFormat)
                 changing |= ChangeChannelsType.Datatype;

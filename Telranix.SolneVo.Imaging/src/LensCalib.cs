@@ -102,11 +102,11 @@ namespace Telranix.SolneVo.Imaging
             {
                 if (attribute.Name == "model")
                 {
-                    var text = attribute.Value;
+                    var modelName = attribute.Value;
                     // Capitalises the first letter before parsing; the parse itself ignores case.
                     // An empty model attribute throws here.
-                    text = text[0].ToString().ToUpperInvariant() + text.Substring(1);
-                    if (Enum.TryParse<LfDistortionModel>(text, true, out var model))
+                    modelName = modelName[0].ToString().ToUpperInvariant() + modelName.Substring(1);
+                    if (Enum.TryParse<LfDistortionModel>(modelName, true, out var model))
                     {
                         Model = model;
                     }
@@ -331,9 +331,9 @@ namespace Telranix.SolneVo.Imaging
             {
                 if (attribute.Name == "model")
                 {
-                    var text = attribute.Value;
-                    text = text[0].ToString().ToUpperInvariant() + text.Substring(1);
-                    if (Enum.TryParse<TCAModel>(text, true, out var model))
+                    var modelName = attribute.Value;
+                    modelName = modelName[0].ToString().ToUpperInvariant() + modelName.Substring(1);
+                    if (Enum.TryParse<TCAModel>(modelName, true, out var model))
                     {
                         Model = model;
                     }

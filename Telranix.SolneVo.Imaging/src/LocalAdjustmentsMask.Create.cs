@@ -31,12 +31,12 @@ namespace Telranix.SolneVo.Imaging
 		/// Samples at or below this value count as background when contours are traced (half of
 		/// Max: 127 or 32767).
 		/// </summary>
-		internal int D7Ckd43eKcM => (int)(this.Max / 2);
+		internal int BackgroundThreshold => (int)(this.Max / 2);
 
 		/// <summary>
 		/// Label written by the contour tracer on background pixels next to an edge (half of Max,
 		/// as ContourHelper2 marks them).
 		/// </summary>
-		internal uint aJLkd6Ecnii => this.Max / 2;
+		internal uint TracedBackgroundLabel => this.Max / 2;
 	}
 }

@@ -14,9 +14,8 @@ namespace Telranix.SolneVo.Imaging
 		/// </summary>
 		public unsafe int Get(int x, int y)
 		{
-			bool flag = this.BitDepth == GrayBitDepth.EightBit;
 			int result;
-			if (flag)
+			if (this.BitDepth == GrayBitDepth.EightBit)
 			{
 				result = (int)(*((byte*)IntPtr.Add(this.Buffer, (int)((uint)y * this.Stride)).ToPointer() + x));
 			}
@@ -33,8 +32,7 @@ namespace Telranix.SolneVo.Imaging
 		/// </summary>
 		public unsafe void Set(int x, int y, uint value)
 		{
-			bool flag = this.BitDepth == GrayBitDepth.EightBit;
-			if (flag)
+			if (this.BitDepth == GrayBitDepth.EightBit)
 			{
 				*((byte*)IntPtr.Add(this.Buffer, (int)((uint)y * this.Stride)).ToPointer() + x) = (byte)value;
 			}
@@ -92,16 +90,15 @@ namespace Telranix.SolneVo.Imaging
 		/// </summary>
 		public void Fill(float value)
 		{
-			bool flag = this.Format.Is16Bit();
-			if (flag)
+			if (this.Format.Is16Bit())
 			{
 				ushort color = (ushort)FloatExtensions.Clamp(value * 65535f, 0f, 65535f);
 				this.ForEachRow(delegate(BitmapRowData row)
 				{
-					ushort[] array = (ushort[])row.Pixels;
+					ushort[] pixels = (ushort[])row.Pixels;
 					for (int i = 0; i < this.PixelWidth; i++)
 					{
-						array[i] = color;
+						pixels[i] = color;
 					}
 				}, BitmapRowAccess.Write);
 				// The flags are recomputed from the stored value after the write, because every
@@ -121,20 +118,20 @@ namespace Telranix.SolneVo.Imaging
 			}
 			else
 			{
-				byte color2 = (byte)FloatExtensions.Clamp(value * 255f, 0f, 255f);
+				byte color = (byte)FloatExtensions.Clamp(value * 255f, 0f, 255f);
 				this.ForEachRow(delegate(BitmapRowData row)
 				{
-					byte[] array = (byte[])row.Pixels;
+					byte[] pixels = (byte[])row.Pixels;
 					for (int i = 0; i < this.PixelWidth; i++)
 					{
-						array[i] = color2;
+						pixels[i] = color;
 					}
 				}, BitmapRowAccess.Write);
-				if (color2 == 0)
+				if (color == 0)
 				{
 					this._flags = (BitmapFlags.IsAllUnmasked | BitmapFlags.IsConstant);
 				}
-				else if (color2 == this.Max)
+				else if (color == this.Max)
 				{
 					this._flags = (BitmapFlags.IsAllMasked | BitmapFlags.IsConstant);
 				}
@@ -158,43 +155,39 @@ namespace Telranix.SolneVo.Imaging
 		/// </summary>
 		public unsafe void Invert()
 		{
-			bool flag = this.BitDepth == GrayBitDepth.EightBit;
-			if (flag)
+			if (this.BitDepth == GrayBitDepth.EightBit)
 			{
 				for (int i = 0; i < this.PixelHeight; i++)
 				{
-					byte* ptr = (byte*)this.GetPtrFromRow(i).ToPointer();
+					byte* row = (byte*)this.GetPtrFromRow(i).ToPointer();
 					for (int j = 0; j < this.PixelWidth; j++)
 					{
-						ptr[j] = (byte)(this.Max - ptr[j]);
+						row[j] = (byte)(this.Max - row[j]);
 					}
 				}
 			}
 			else
 			{
-				bool flag2 = this.BitDepth == GrayBitDepth.SixteenBit;
-				if (flag2)
+				if (this.BitDepth == GrayBitDepth.SixteenBit)
 				{
 					for (int k = 0; k < this.PixelHeight; k++)
 					{
-						ushort* ptr2 = (ushort*)this.GetPtrFromRow(k).ToPointer();
+						ushort* row = (ushort*)this.GetPtrFromRow(k).ToPointer();
 						for (int l = 0; l < this.PixelWidth; l++)
 						{
-							ptr2[l] = (ushort)(this.Max - ptr2[l]);
+							row[l] = (ushort)(this.Max - row[l]);
 						}
 					}
 				}
 			}
-			bool isAllMasked = this.IsAllMasked;
-			if (isAllMasked)
+			if (this.IsAllMasked)
 			{
 				this.IsAllMasked = false;
 				this.IsAllUnmasked = true;
 			}
 			else
 			{
-				bool isAllUnmasked = this.IsAllUnmasked;
-				if (isAllUnmasked)
+				if (this.IsAllUnmasked)
 				{
 					this.IsAllUnmasked = false;
 					this.IsAllMasked = true;
@@ -214,8 +207,7 @@ namespace Telranix.SolneVo.Imaging
 			{
 				for (int l = 0; l < mask.PixelWidth; l++)
 				{
-					bool flag = k + j >= 0 && k + j < this.PixelHeight && l + i >= 0 && l + i < this.PixelWidth && mask.Get(l, k) >= 128;
-					if (flag)
+					if (k + j >= 0 && k + j < this.PixelHeight && l + i >= 0 && l + i < this.PixelWidth && mask.Get(l, k) >= 128)
 					{
 						this.Set(l + i, k + j, value);
 					}
@@ -231,15 +223,13 @@ namespace Telranix.SolneVo.Imaging
 		public void Fill(int value)
 		{
 			Telranix.SolneVo.Imaging.Memory.MemoryUtil.FillMemory(this.Buffer, this.BufferSize(2), (byte)value);
-			bool flag = value == 0;
-			if (flag)
+			if (value == 0)
 			{
 				this._flags = (BitmapFlags.IsAllUnmasked | BitmapFlags.IsConstant);
 			}
 			else
 			{
-				bool flag2 = (long)value == (long)((ulong)this.Max);
-				if (flag2)
+				if ((long)value == (long)((ulong)this.Max))
 				{
 					this._flags = (BitmapFlags.IsAllMasked | BitmapFlags.IsConstant);
 				}
@@ -258,8 +248,7 @@ namespace Telranix.SolneVo.Imaging
 		/// </summary>
 		public void Fill(BitmapSource bitmapSource, Channel channel)
 		{
-			bool flag = this._bitDepth != bitmapSource.Format.BitDepth();
-			if (flag)
+			if (this._bitDepth != bitmapSource.Format.BitDepth())
 			{
 				bitmapSource = new FormatConvertedBitmap(bitmapSource, (this._bitDepth == GrayBitDepth.SixteenBit) ? PixelFormats.Rgba64 : PixelFormats.Bgra32, null, 0.5);
 			}
@@ -279,22 +268,22 @@ namespace Telranix.SolneVo.Imaging
 		/// </summary>
 		public unsafe void FillUnion(BitmapSource bitmapSource, Channel channel)
 		{
-			LocalAdjustmentsMask localAdjustmentsMask = this.Clone() as LocalAdjustmentsMask;
-			localAdjustmentsMask.Lock();
+			LocalAdjustmentsMask sourceMask = this.Clone() as LocalAdjustmentsMask;
+			sourceMask.Lock();
 			this.Lock();
-			bitmapSource.CopyChannelPixels(channel, localAdjustmentsMask.Buffer, this.BufferSize(2), this.BufferStride());
-			byte* ptr = (byte*)this.Buffer.ToPointer();
-			byte* ptr2 = (byte*)localAdjustmentsMask.Buffer.ToPointer();
-			int num = this.PixelWidth * this.PixelHeight;
-			while (num-- > 0)
+			bitmapSource.CopyChannelPixels(channel, sourceMask.Buffer, this.BufferSize(2), this.BufferStride());
+			byte* dst = (byte*)this.Buffer.ToPointer();
+			byte* src = (byte*)sourceMask.Buffer.ToPointer();
+			int remaining = this.PixelWidth * this.PixelHeight;
+			while (remaining-- > 0)
 			{
-				*ptr = (byte)Math.Min(255, (int)(*ptr + *ptr2));
-				ptr++;
-				ptr2++;
+				*dst = (byte)Math.Min(255, *dst + *src);
+				dst++;
+				src++;
 			}
 			this._flags = BitmapFlags.None;
 			this.AddDirtyRect(new Int32Rect(0, 0, this.PixelWidth, this.PixelHeight));
-			localAdjustmentsMask.Unlock();
+			sourceMask.Unlock();
 			this.Unlock();
 			this.RaiseMaskContentChanged();
 		}
@@ -305,21 +294,21 @@ namespace Telranix.SolneVo.Imaging
 		/// </summary>
 		public unsafe void FillExclude(BitmapSource bitmapSource, Channel channel)
 		{
-			LocalAdjustmentsMask localAdjustmentsMask = this.Clone() as LocalAdjustmentsMask;
-			localAdjustmentsMask.Lock();
+			LocalAdjustmentsMask sourceMask = this.Clone() as LocalAdjustmentsMask;
+			sourceMask.Lock();
 			this.Lock();
-			bitmapSource.CopyChannelPixels(channel, localAdjustmentsMask.Buffer, this.BufferSize(2), this.BufferStride());
-			byte* ptr = (byte*)this.Buffer.ToPointer();
-			byte* ptr2 = (byte*)localAdjustmentsMask.Buffer.ToPointer();
-			int num = this.PixelWidth * this.PixelHeight;
-			while (num-- > 0)
+			bitmapSource.CopyChannelPixels(channel, sourceMask.Buffer, this.BufferSize(2), this.BufferStride());
+			byte* dst = (byte*)this.Buffer.ToPointer();
+			byte* src = (byte*)sourceMask.Buffer.ToPointer();
+			int remaining = this.PixelWidth * this.PixelHeight;
+			while (remaining-- > 0)
 			{
-				*ptr = (byte)Math.Max(0, (int)(*ptr - *ptr2));
-				ptr++;
-				ptr2++;
+				*dst = (byte)Math.Max(0, *dst - *src);
+				dst++;
+				src++;
 			}
 			this.AddDirtyRect(new Int32Rect(0, 0, this.PixelWidth, this.PixelHeight));
-			localAdjustmentsMask.Unlock();
+			sourceMask.Unlock();
 			this.Unlock();
 			this._flags = BitmapFlags.None;
 			this.RaiseMaskContentChanged();
@@ -331,21 +320,21 @@ namespace Telranix.SolneVo.Imaging
 		/// </summary>
 		public unsafe void FillIntersect(BitmapSource bitmapSource, Channel channel)
 		{
-			LocalAdjustmentsMask localAdjustmentsMask = this.Clone() as LocalAdjustmentsMask;
-			localAdjustmentsMask.Lock();
+			LocalAdjustmentsMask sourceMask = this.Clone() as LocalAdjustmentsMask;
+			sourceMask.Lock();
 			this.Lock();
-			bitmapSource.CopyChannelPixels(channel, localAdjustmentsMask.Buffer, this.BufferSize(2), this.BufferStride());
-			byte* ptr = (byte*)this.Buffer.ToPointer();
-			byte* ptr2 = (byte*)localAdjustmentsMask.Buffer.ToPointer();
-			int num = this.PixelWidth * this.PixelHeight;
-			while (num-- > 0)
+			bitmapSource.CopyChannelPixels(channel, sourceMask.Buffer, this.BufferSize(2), this.BufferStride());
+			byte* dst = (byte*)this.Buffer.ToPointer();
+			byte* src = (byte*)sourceMask.Buffer.ToPointer();
+			int remaining = this.PixelWidth * this.PixelHeight;
+			while (remaining-- > 0)
 			{
-				*ptr = (byte)Math.Max(0.0, (double)(*ptr) * (double)(*ptr2) / 255.0);
-				ptr++;
-				ptr2++;
+				*dst = (byte)Math.Max(0.0, (double)(*dst) * (double)(*src) / 255.0);
+				dst++;
+				src++;
 			}
 			this.AddDirtyRect(new Int32Rect(0, 0, this.PixelWidth, this.PixelHeight));
-			localAdjustmentsMask.Unlock();
+			sourceMask.Unlock();
 			this.Unlock();
 			this._flags = BitmapFlags.None;
 			this.RaiseMaskContentChanged();

@@ -46,37 +46,37 @@ namespace Telranix.SolneVo.Imaging
 		/// </summary>
 		private unsafe float fast_local_laplacian(float value, float y0_uchar, float sigma, float fine, float coarse, float strength)
 		{
-			float num = value - y0_uchar;
+			float diff = value - y0_uchar;
 			float result;
-			if (num > 2f * sigma)
+			if (diff > 2f * sigma)
 			{
-				result = y0_uchar + sigma + fine * (num - sigma);
+				result = y0_uchar + sigma + fine * (diff - sigma);
 			}
 			else
 			{
-				if (num < -2f * sigma)
+				if (diff < -2f * sigma)
 				{
-					result = y0_uchar - sigma + coarse * (num + sigma);
+					result = y0_uchar - sigma + coarse * (diff + sigma);
 				}
 				else
 				{
-					if (num > 0f)
+					if (diff > 0f)
 					{
-						float num2 = FloatExtensions.Clamp(num / (2f * sigma), 0f, 1f);
-						float num3 = num2 * num2;
-						float num4 = 1f - num2;
-						result = y0_uchar + sigma * 2f * num4 * num2 + num3 * (sigma + sigma * fine);
+						float t = FloatExtensions.Clamp(diff / (2f * sigma), 0f, 1f);
+						float tSquared = t * t;
+						float oneMinusT = 1f - t;
+						result = y0_uchar + sigma * 2f * oneMinusT * t + tSquared * (sigma + sigma * fine);
 					}
 					else
 					{
-						float num5 = FloatExtensions.Clamp(-num / (2f * sigma), 0f, 1f);
-						float num6 = num5 * num5;
-						float num7 = 1f - num5;
-						result = y0_uchar - sigma * 2f * num7 * num5 + num6 * (-sigma - sigma * coarse);
+						float t = FloatExtensions.Clamp(-diff / (2f * sigma), 0f, 1f);
+						float tSquared = t * t;
+						float oneMinusT = 1f - t;
+						result = y0_uchar - sigma * 2f * oneMinusT * t + tSquared * (-sigma - sigma * coarse);
 					}
 				}
 			}
-			return result + strength * num * (float)Math.Exp((double)(-num * num / (2.0 * (double)sigma * (double)sigma / 3.0)));
+			return result + strength * diff * (float)Math.Exp(-diff * diff / (2.0 * sigma * sigma / 3.0));
 		}
 
 		/// <summary>
@@ -86,41 +86,36 @@ namespace Telranix.SolneVo.Imaging
 		/// </summary>
 		public static int numberOfLeadingZeros(int i)
 		{
-			bool flag = i == 0;
 			int result;
-			if (flag)
+			if (i == 0)
 			{
 				result = 32;
 			}
 			else
 			{
-				int num = 1;
-				bool flag2 = i >> 16 == 0;
-				if (flag2)
+				int count = 1;
+				if (i >> 16 == 0)
 				{
-					num += 16;
+					count += 16;
 					i <<= 16;
 				}
-				bool flag3 = i >> 24 == 0;
-				if (flag3)
+				if (i >> 24 == 0)
 				{
-					num += 8;
+					count += 8;
 					i <<= 8;
 				}
-				bool flag4 = i >> 28 == 0;
-				if (flag4)
+				if (i >> 28 == 0)
 				{
-					num += 4;
+					count += 4;
 					i <<= 4;
 				}
-				bool flag5 = i >> 30 == 0;
-				if (flag5)
+				if (i >> 30 == 0)
 				{
-					num += 2;
+					count += 2;
 					i <<= 2;
 				}
-				num -= (int)((uint)i >> 31);
-				result = num;
+				count -= (int)((uint)i >> 31);
+				result = count;
 			}
 			return result;
 		}
@@ -157,8 +152,7 @@ namespace Telranix.SolneVo.Imaging
 			/// </summary>
 			public virtual void Dispose()
 			{
-				bool transformFirst = this.TransformFirst;
-				if (transformFirst)
+				if (this.TransformFirst)
 				{
 					for (int i = 1; i < this.Level; i++)
 					{

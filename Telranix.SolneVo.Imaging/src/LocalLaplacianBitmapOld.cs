@@ -23,11 +23,11 @@ namespace Telranix.SolneVo.Imaging
 			this.fxwide = new float[257 * this.nbLevel];
 			for (int i = 0; i < this.nbLevel; i++)
 			{
-				float num = (float)i / ((float)this.nbLevel - 1f);
+				float level = (float)i / ((float)this.nbLevel - 1f);
 				for (int j = 0; j < 256; j++)
 				{
-					float num2 = (float)j / 255f - num;
-					this.fxwide[i * 257 + j] = num2 * (float)Math.Exp((double)(-num2 * num2 * 30f));
+					float diff = (float)j / 255f - level;
+					this.fxwide[i * 257 + j] = diff * (float)Math.Exp((double)(-diff * diff * 30f));
 				}
 			}
 		}

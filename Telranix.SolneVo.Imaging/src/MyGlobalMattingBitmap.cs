@@ -60,27 +60,27 @@ namespace Telranix.SolneVo.Imaging
         {
             add
             {
-                GlobalMattingProgressEventHandler handler2;
+                GlobalMattingProgressEventHandler expected;
                 GlobalMattingProgressEventHandler originalProgressHandler = ProgressEvent;
                 do
                 {
-                    handler2 = originalProgressHandler;
-                    GlobalMattingProgressEventHandler value2 = (GlobalMattingProgressEventHandler)Delegate.Combine(handler2, value);
-                    originalProgressHandler = Interlocked.CompareExchange(ref ProgressEvent, value2, handler2);
+                    expected = originalProgressHandler;
+                    GlobalMattingProgressEventHandler updated = (GlobalMattingProgressEventHandler)Delegate.Combine(expected, value);
+                    originalProgressHandler = Interlocked.CompareExchange(ref ProgressEvent, updated, expected);
                 }
-                while (originalProgressHandler != handler2);
+                while (originalProgressHandler != expected);
             }
             remove
             {
-                GlobalMattingProgressEventHandler handler2;
+                GlobalMattingProgressEventHandler expected;
                 GlobalMattingProgressEventHandler originalProgressHandler = ProgressEvent;
                 do
                 {
-                    handler2 = originalProgressHandler;
-                    GlobalMattingProgressEventHandler value2 = (GlobalMattingProgressEventHandler)Delegate.Remove(handler2, value);
-                    originalProgressHandler = Interlocked.CompareExchange(ref ProgressEvent, value2, handler2);
+                    expected = originalProgressHandler;
+                    GlobalMattingProgressEventHandler updated = (GlobalMattingProgressEventHandler)Delegate.Remove(expected, value);
+                    originalProgressHandler = Interlocked.CompareExchange(ref ProgressEvent, updated, expected);
                 }
-                while (originalProgressHandler != handler2);
+                while (originalProgressHandler != expected);
             }
         }
 

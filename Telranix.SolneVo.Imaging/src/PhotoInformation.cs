@@ -305,14 +305,14 @@ namespace Telranix.SolneVo.Imaging
 				// by 2 to ≈ 10.97.
 				if (FNumber.HasValue && ExposureTime.HasValue)
 				{
-					double num = FNumber.Value * FNumber.Value / ExposureTime.Value;
-					num = Math.Log(num) / Math.Log(2.0);
+					double ev = FNumber.Value * FNumber.Value / ExposureTime.Value;
+					ev = Math.Log(ev) / Math.Log(2.0);
 					if (ISOSpeed.HasValue)
 					{
-						num -= Math.Log(ISOSpeed.Value / 100.0) / Math.Log(2.0);
+						ev -= Math.Log(ISOSpeed.Value / 100.0) / Math.Log(2.0);
 					}
 
-					return num;
+					return ev;
 				}
 
 				// Both aperture and shutter time are required; without either there is no value.
@@ -326,15 +326,15 @@ namespace Telranix.SolneVo.Imaging
 		/// </summary>
 		public override string ToString()
 		{
-			var text = new System.Text.StringBuilder();
+			var builder = new System.Text.StringBuilder();
 			if (!string.IsNullOrEmpty(Camera))
 			{
-				text.AppendLine(Camera);
+				builder.AppendLine(Camera);
 			}
 
 			if (!string.IsNullOrEmpty(Lens))
 			{
-				text.AppendLine(Lens);
+				builder.AppendLine(Lens);
 			}
 
 			var list = new System.Collections.Generic.List<string>();
@@ -367,13 +367,13 @@ namespace Telranix.SolneVo.Imaging
 				list.Add($"ISO {ISOSpeed}");
 			}
 
-			var text2 = string.Join(" · ", list);
-			if (!string.IsNullOrEmpty(text2))
+			var settingsLine = string.Join(" · ", list);
+			if (!string.IsNullOrEmpty(settingsLine))
 			{
-				text.Append(text2);
+				builder.Append(settingsLine);
 			}
 
-			return text.ToString();
+			return builder.ToString();
 		}
 	}
 }

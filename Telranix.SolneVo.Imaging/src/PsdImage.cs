@@ -458,7 +458,6 @@ namespace Telranix.SolneVo.Imaging
         {
             long start = stream.Position;
             int length = stream.ReadByte();
-            string text = string.Empty;
             int read;
 
             if (length > 0)

@@ -237,9 +237,9 @@ namespace Telranix.SolneVo.Imaging
 			}
 			try
 			{
-				object obj = m_metadata.GetQuery(query) ?? defaultValue;
-				m_queryCache.Add(query, obj);
-				return obj;
+				object value = m_metadata.GetQuery(query) ?? defaultValue;
+				m_queryCache.Add(query, value);
+				return value;
 			}
 			catch (Exception)
 			{

@@ -600,16 +600,16 @@ namespace Telranix.SolneVo.Imaging
         /// <returns></returns>
         public double[] ToRowMajorArray()
         {
-            double[] array = new double[Rows * Cols];
+            double[] values = new double[Rows * Cols];
 
             int index = 0;
             for (int r = 0; r < Rows; r++)
             {
                 for (int c = 0; c < Cols; c++)
-                    array[index++] = this[c][r];
+                    values[index++] = this[c][r];
             }
 
-            return array;
+            return values;
         }
 
         /// <summary>
@@ -618,16 +618,16 @@ namespace Telranix.SolneVo.Imaging
         /// <returns></returns>
         public double[] ToColumnMajorArray()
         {
-            double[] array = new double[Rows * Cols];
+            double[] values = new double[Rows * Cols];
 
             int index = 0;
             for (int r = 0; r < Rows; r++)
             {
                 for (int c = 0; c < Cols; c++)
-                    array[index++] = this[r][c];
+                    values[index++] = this[r][c];
             }
 
-            return array;
+            return values;
         }
 
         /// <summary>
@@ -636,16 +636,16 @@ namespace Telranix.SolneVo.Imaging
         /// <returns></returns>
         public float[] ToRowMajorArray32()
         {
-            float[] array = new float[Rows * Cols];
+            float[] values = new float[Rows * Cols];
 
             int index = 0;
             for (int r = 0; r < Rows; r++)
             {
                 for (int c = 0; c < Cols; c++)
-                    array[index++] = (float)this[c][r];
+                    values[index++] = (float)this[c][r];
             }
 
-            return array;
+            return values;
         }
 
         /// <summary>
@@ -654,16 +654,16 @@ namespace Telranix.SolneVo.Imaging
         /// <returns></returns>
         public float[] ToColumnMajorArray32()
         {
-            float[] array = new float[Rows * Cols];
+            float[] values = new float[Rows * Cols];
 
             int index = 0;
             for (int r = 0; r < Rows; r++)
             {
                 for (int c = 0; c < Cols; c++)
-                    array[index++] = (float)this[r][c];
+                    values[index++] = (float)this[r][c];
             }
 
-            return array;
+            return values;
         }
 
         /// <summary>

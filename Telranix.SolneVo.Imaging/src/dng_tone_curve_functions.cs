@@ -496,9 +496,9 @@ namespace Telranix.SolneVo.Imaging
             // Two extra floats: one is the entry at index fCount, and one is the padding read by
             // interpolation at the top end.
             int size = (this.fCount + 2) * sizeof(float);
-            var ptr = LibRaw.Windows.windows.calloc(new IntPtr(size), new IntPtr(64));
-            LibRaw.Windows.windows.memset(ptr, new UIntPtr((uint)size));
-            this.SetHandle(ptr);
+            var memory = LibRaw.Windows.windows.calloc(new IntPtr(size), new IntPtr(64));
+            LibRaw.Windows.windows.memset(memory, new UIntPtr((uint)size));
+            this.SetHandle(memory);
         }
 
         public dng_1d_table(float[] table)
@@ -519,9 +519,9 @@ namespace Telranix.SolneVo.Imaging
             }
 
             int size = (this.fCount + 2) * sizeof(float);
-            IntPtr ptr = LibRaw.Windows.windows.calloc(new IntPtr(size), new IntPtr(64));
-            LibRaw.Windows.windows.memset(ptr, new UIntPtr((uint)size));
-            this.SetHandle(ptr);
+            IntPtr memory = LibRaw.Windows.windows.calloc(new IntPtr(size), new IntPtr(64));
+            LibRaw.Windows.windows.memset(memory, new UIntPtr((uint)size));
+            this.SetHandle(memory);
 
             for (int index = 0; index <= this.fCount; index++)
             {
@@ -541,7 +541,7 @@ namespace Telranix.SolneVo.Imaging
 
         public unsafe void Initialize(dng_1d_function function, bool subSample = false)
         {
-            var ptr = (float*)this.handle;
+            var entries = (float*)this.handle;
             if (subSample)
             {
                 float v0 = (float)function.Evaluate(0.0);
@@ -551,8 +551,8 @@ namespace Telranix.SolneVo.Imaging
                 // nearly flat curve is not refined forever.
                 float tiny = MathF.Max(MathF.Abs(v1 - v0), 1.0f) * (1.0f / 256.0f);
 
-                ptr[0] = v0;
-                ptr[fCount] = v1;
+                entries[0] = v0;
+                entries[fCount] = v1;
 
                 // Crudely sample the 1-D function with successively smaller intervals until small enough.
 
@@ -566,24 +566,24 @@ namespace Telranix.SolneVo.Imaging
 
                     double output = function.Evaluate(input);
 
-                    ptr[index] = (float)output;
+                    entries[index] = (float)output;
                 }
             }
 
             // A copy of the last entry is placed past the end so Interpolate at x == 1.0 can read
             // index fCount + 1 and still return the last value.
-            ptr[this.fCount + 1] = ptr[this.fCount];
+            entries[this.fCount + 1] = entries[this.fCount];
         }
 
         public unsafe float Interpolate(float x)
         {
-            var ptr = (float*)this.handle;
+            var entries = (float*)this.handle;
             // There is no clamping: x must lie in [0, 1], or the read leaves the fCount + 2
             // entries that were allocated.
             float xScaled = x * fCount;
             float pos = (int)xScaled;
             float d = xScaled - pos;
-            return ptr[(int)pos] * (1.0f - d) + ptr[(int)pos + 1] * d;
+            return entries[(int)pos] * (1.0f - d) + entries[(int)pos + 1] * d;
         }
 
         public nint Table
@@ -616,7 +616,7 @@ namespace Telranix.SolneVo.Imaging
 
         public unsafe void Expand16(nint table16)
         {
-            var ptr = (byte*)this.handle;
+            var entries = (byte*)this.handle;
             // Each 16-bit input step moves fCount/65535 table entries; with 4096 entries that is
             // about 0.0625, so about 16 outputs share one segment.
             double scale = this.fCount / (double)0xFFFF;
@@ -649,7 +649,7 @@ namespace Telranix.SolneVo.Imaging
                     t -= 1.0;
 
                     x0 = x1;
-                    x1 = ((float*)ptr)[index1];
+                    x1 = ((float*)entries)[index1];
 
                     a = x0 * 0xFFFF + 0.5;
                     b = (x1 - x0) * 0xFFFF;
@@ -659,7 +659,7 @@ namespace Telranix.SolneVo.Imaging
         }
         private unsafe void DoUntabulate(dng_1d_function function, int lower, int upper, float tiny)
         {
-            var ptr = (float*)this.handle;
+            var entries = (float*)this.handle;
             int k = upper - lower;
             bool needsSubsampling = false;
 
@@ -671,9 +671,9 @@ namespace Telranix.SolneVo.Imaging
             }
             else
             {
-                float lowerVal = ptr[upper];
-                float upperVal = ptr[lower];
-                float diff = System.Math.Abs(lowerVal - upperVal);
+                float upperVal = entries[upper];
+                float lowerVal = entries[lower];
+                float diff = System.Math.Abs(upperVal - lowerVal);
 
                 if (diff > tiny)
                 {
@@ -687,7 +687,7 @@ namespace Telranix.SolneVo.Imaging
                 // recursion stops at spans of 2, whose single midpoint is then evaluated directly.
                 int midpoint = (lower + upper) >> 1;
 
-                ptr[midpoint] = (float)function.Evaluate(midpoint * (1.0 / (float)this.fCount));
+                entries[midpoint] = (float)function.Evaluate(midpoint * (1.0 / (float)this.fCount));
 
                 if (k > 2)
                 {
@@ -700,15 +700,15 @@ namespace Telranix.SolneVo.Imaging
                 // Intervals that are small and flat enough are filled by straight-line
                 // interpolation between their already evaluated end values, not by calling the
                 // function.
-                double v0 = ptr[lower];
-                double slope = (ptr[upper] - v0) / k;
+                double v0 = entries[lower];
+                double slope = (entries[upper] - v0) / k;
                 int j;
 
                 for (j = lower + 1; j < upper; j++)
                 {
                     v0 += slope;
 
-                    ptr[j] = (float)v0;
+                    entries[j] = (float)v0;
                 }
             }
         }

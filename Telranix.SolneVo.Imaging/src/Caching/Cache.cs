@@ -11,7 +11,7 @@ namespace Telranix.SolneVo.Imaging.Caching
         private static Hashtable cache = new Hashtable();
         private static int capacity = 100;
 
-        internal static void Add(string key, object obj)
+        internal static void Add(string key, object value)
         {
             lock (cache)
             {
@@ -41,7 +41,7 @@ namespace Telranix.SolneVo.Imaging.Caching
                     // stored.
                     if (cache.Count != capacity)
                     {
-                        cache[key] = obj;
+                        cache[key] = value;
                         Console.WriteLine("[OK] Cache size = " + cache.Count);
                     }
                     else
@@ -65,15 +65,15 @@ namespace Telranix.SolneVo.Imaging.Caching
 
         internal static object Check(string key)
         {
-            object obj;
+            object value;
 
             lock (cache)
             {
                 // Returns null when the key is absent.
-                obj = cache[key];
+                value = cache[key];
             }
 
-            return obj;
+            return value;
         }
     }
 }

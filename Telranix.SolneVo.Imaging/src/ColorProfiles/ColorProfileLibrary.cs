@@ -38,8 +38,8 @@ namespace Telranix.SolneVo.Imaging.ColorProfiles
             {
                 try
                 {
-                    var ctx2 = new ColorContext(new Uri(file));
-                    var bytes = ctx2.GetProfileBytes();
+                    var fileContext = new ColorContext(new Uri(file));
+                    var bytes = fileContext.GetProfileBytes();
                     // Comparing the length first skips the byte loop for most files.
                     if (bytes.Length == refBytes.Length)
                     {

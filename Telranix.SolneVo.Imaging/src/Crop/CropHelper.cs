@@ -78,8 +78,8 @@ namespace Telranix.SolneVo.Imaging.Crop
 				do
 				{
 					assumed = handler;
-					PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)global::System.Delegate.Combine(assumed, value);
-					handler = global::System.Threading.Interlocked.CompareExchange(ref _propertyChanged, value2, assumed);
+					PropertyChangedEventHandler combined = (PropertyChangedEventHandler)global::System.Delegate.Combine(assumed, value);
+					handler = global::System.Threading.Interlocked.CompareExchange(ref _propertyChanged, combined, assumed);
 				}
 				while (handler != assumed);
 			}
@@ -91,8 +91,8 @@ namespace Telranix.SolneVo.Imaging.Crop
 				do
 				{
 					assumed = handler;
-					PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)global::System.Delegate.Remove(assumed, value);
-					handler = global::System.Threading.Interlocked.CompareExchange(ref _propertyChanged, value2, assumed);
+					PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)global::System.Delegate.Remove(assumed, value);
+					handler = global::System.Threading.Interlocked.CompareExchange(ref _propertyChanged, remaining, assumed);
 				}
 				while (handler != assumed);
 			}
@@ -193,87 +193,87 @@ namespace Telranix.SolneVo.Imaging.Crop
 			// LargestCropSize must follow Frustum, because GetLargestCropSize clips against the
 			// Frustum property just assigned.
 			LargestCropSize = GetLargestCropSize(_aspect);
-			Rect rect = Transform.Transform(CropRect);
+			Rect rotatedCrop = Transform.Transform(CropRect);
 			// This is the area the crop centre may occupy: Bounds shrunk by half the rotated
 			// crop's bounding box on each side, and never negative. For bounds of 1000x800 and a
 			// rotated crop box of 400x300, it is (200,150) with size 600x500.
-			ConstrainedBounds = new Rect(_bounds.X + rect.Width * 0.5, _bounds.Y + rect.Height * 0.5, (_bounds.Width - rect.Width).Max(0.0), (_bounds.Height - rect.Height).Max(0.0));
-			Frustum frustum2 = new Frustum(_constrainedBounds);
-			frustum2.Transform(_transform);
-			ConstrainedFrustum = frustum2;
+			ConstrainedBounds = new Rect(_bounds.X + rotatedCrop.Width * 0.5, _bounds.Y + rotatedCrop.Height * 0.5, (_bounds.Width - rotatedCrop.Width).Max(0.0), (_bounds.Height - rotatedCrop.Height).Max(0.0));
+			Frustum constrainedFrustum = new Frustum(_constrainedBounds);
+			constrainedFrustum.Transform(_transform);
+			ConstrainedFrustum = constrainedFrustum;
 		}
 		public bool CoerceRect(ref Rect cropRect)
 		{
 			Rect outRect = Transform.Transform(cropRect);
-			double num = _bounds.Width - outRect.Width;
-			double num2 = _bounds.Height - outRect.Height;
-			double num3 = 0.0;
-			double num4 = 0.0;
+			double centerWidth = _bounds.Width - outRect.Width;
+			double centerHeight = _bounds.Height - outRect.Height;
+			double widthShrink = 0.0;
+			double heightShrink = 0.0;
 			// The centre region keeps at least 1.001 px per axis so its frustum never collapses.
 			// Any shortfall is taken off the crop instead. For a bounds width of 1000 and a
-			// rotated width of 1000.5, num is -0.5, so the crop loses 1.501 px of width.
-			if (num < 1.001)
+			// rotated width of 1000.5, centerWidth is -0.5, so the crop loses 1.501 px of width.
+			if (centerWidth < 1.001)
 			{
-				num3 = 1.001 - num;
-				num = 1.001;
+				widthShrink = 1.001 - centerWidth;
+				centerWidth = 1.001;
 			}
-			if (num2 < 1.001)
+			if (centerHeight < 1.001)
 			{
-				num4 = 1.001 - num2;
-				num2 = 1.001;
+				heightShrink = 1.001 - centerHeight;
+				centerHeight = 1.001;
 			}
-			Frustum frustum = new Frustum(new Rect(_bounds.Center().X - num * 0.5, _bounds.Center().Y - num2 * 0.5, num, num2));
+			Frustum frustum = new Frustum(new Rect(_bounds.Center().X - centerWidth * 0.5, _bounds.Center().Y - centerHeight * 0.5, centerWidth, centerHeight));
 			frustum.Transform(_transform);
-			bool flag = false;
+			bool moved = false;
 			// Crop size never drops below 1 px after that shrink.
-			cropRect = new Rect(cropRect.X, cropRect.Y, global::System.Math.Max(1.0, cropRect.Width - num3), global::System.Math.Max(1.0, cropRect.Height - num4));
+			cropRect = new Rect(cropRect.X, cropRect.Y, global::System.Math.Max(1.0, cropRect.Width - widthShrink), global::System.Math.Max(1.0, cropRect.Height - heightShrink));
 			Point point = cropRect.Center();
-			int num5 = 0;
+			int steps = 0;
 			Plane2D planeHit = default(Plane2D);
 			// At most four projections, one per side of the frustum. Each step moves the centre
 			// onto the nearest plane it lies outside.
-			while (num5 < 4 && frustum.GetNearestPlane(point, out planeHit))
+			while (steps < 4 && frustum.GetNearestPlane(point, out planeHit))
 			{
 				double signedDistanceFromPoint = planeHit.GetSignedDistanceFromPoint(point);
 				point += planeHit.Normal * (0.0 - signedDistanceFromPoint);
-				num5++;
-				flag = true;
+				steps++;
+				moved = true;
 			}
 			// Only the centre moved. The size set above is kept, and the rect is rebuilt around
 			// the new centre.
 			cropRect = new Rect(point.X - cropRect.Width * 0.5, point.Y - cropRect.Height * 0.5, cropRect.Width, cropRect.Height);
-			return flag;
+			return moved;
 		}
 		public bool CoerceCropRect(bool constrainAspectRatio)
 		{
 			Plane2D planeHit = default(Plane2D);
 			bool result = false;
 			Point point = CropRect.Center();
-			int num;
+			int steps;
 			// An oversized crop is replaced by LargestCropSize, centred on the old centre. Its
 			// aspect then follows the picture, not the old rect.
 			if (constrainAspectRatio && (CropRect.Width > LargestCropSize.Width || CropRect.Height > LargestCropSize.Height))
 			{
 				CropRect = new Rect(point.X - LargestCropSize.Width * 0.5, point.Y - LargestCropSize.Height * 0.5, LargestCropSize.Width, LargestCropSize.Height);
-				Rect rect = _transform.Transform(_cropRect);
-				double num2 = _bounds.Width - rect.Width;
-				double num3 = _bounds.Height - rect.Height;
+				Rect rotatedCrop = _transform.Transform(_cropRect);
+				double centerWidth = _bounds.Width - rotatedCrop.Width;
+				double centerHeight = _bounds.Height - rotatedCrop.Height;
 				// Same 1.001 px floor as CoerceRect, so the temporary centre region is never
 				// empty.
-				if (num2 < 1.001)
+				if (centerWidth < 1.001)
 				{
-					num2 = 1.001;
+					centerWidth = 1.001;
 				}
-				if (num3 < 1.001)
+				if (centerHeight < 1.001)
 				{
-					num3 = 1.001;
+					centerHeight = 1.001;
 				}
-				_constrainedBounds = new Rect(_bounds.Center().X - num2 * 0.5, _bounds.Center().Y - num3 * 0.5, num2, num3);
+				_constrainedBounds = new Rect(_bounds.Center().X - centerWidth * 0.5, _bounds.Center().Y - centerHeight * 0.5, centerWidth, centerHeight);
 				_constrainedFrustum = new Frustum(_constrainedBounds);
 				_constrainedFrustum.Transform(_transform);
 				result = true;
 			}
-			for (num = 0; num < 4 && _constrainedFrustum.GetNearestPlane(point, out planeHit); num++)
+			for (steps = 0; steps < 4 && _constrainedFrustum.GetNearestPlane(point, out planeHit); steps++)
 			{
 				double signedDistanceFromPoint = planeHit.GetSignedDistanceFromPoint(point);
 				point += planeHit.Normal * (0.0 - signedDistanceFromPoint);
@@ -282,8 +282,8 @@ namespace Telranix.SolneVo.Imaging.Crop
 			// The CropRect setter runs UpdateGeometry, and the lines below then rebuild the centre
 			// region from the final size.
 			CropRect = new Rect(point.X - CropRect.Width * 0.5, point.Y - CropRect.Height * 0.5, CropRect.Width, CropRect.Height);
-			Rect rect2 = _transform.Transform(_cropRect);
-			_constrainedBounds = new Rect(_bounds.X + rect2.Width * 0.5, _bounds.Y + rect2.Height * 0.5, (_bounds.Width - rect2.Width).Max(0.0), (_bounds.Height - rect2.Height).Max(0.0));
+			Rect rotatedFinalCrop = _transform.Transform(_cropRect);
+			_constrainedBounds = new Rect(_bounds.X + rotatedFinalCrop.Width * 0.5, _bounds.Y + rotatedFinalCrop.Height * 0.5, (_bounds.Width - rotatedFinalCrop.Width).Max(0.0), (_bounds.Height - rotatedFinalCrop.Height).Max(0.0));
 			_constrainedFrustum = new Frustum(_constrainedBounds);
 			_constrainedFrustum.Transform(_transform);
 			return result;
@@ -304,24 +304,24 @@ namespace Telranix.SolneVo.Imaging.Crop
 					result = true;
 				}
 			}
-			Matrix identity = Matrix.Identity;
-			identity.RotateAt(angle, Bounds.Center().X, Bounds.Center().Y);
+			Matrix rotation = Matrix.Identity;
+			rotation.RotateAt(angle, Bounds.Center().X, Bounds.Center().Y);
 			// Only the size of the rotated box matters here. It sets how far the centre must stay
 			// from the image edges at the given angle.
-			Size size2 = identity.Transform(new Rect(size)).Size;
-			Frustum frustum = new Frustum(new Rect(Bounds.X + size2.Width * 0.5, Bounds.Y + size2.Height * 0.5, (Bounds.Width - size2.Width).Max(0.0), (Bounds.Height - size2.Height).Max(0.0)));
-			frustum.Transform(identity);
-			int num = 0;
+			Size rotatedSize = rotation.Transform(new Rect(size)).Size;
+			Frustum frustum = new Frustum(new Rect(Bounds.X + rotatedSize.Width * 0.5, Bounds.Y + rotatedSize.Height * 0.5, (Bounds.Width - rotatedSize.Width).Max(0.0), (Bounds.Height - rotatedSize.Height).Max(0.0)));
+			frustum.Transform(rotation);
+			int steps = 0;
 			Plane2D planeHit = default(Plane2D);
 			// After four corrections a centre still outside by more than 1e-6 means the rect
 			// cannot fit at all, so this throws. Smaller residues are accepted.
 			while (frustum.GetNearestPlane(point, out planeHit))
 			{
 				double signedDistanceFromPoint = planeHit.GetSignedDistanceFromPoint(point);
-				if (num < 4)
+				if (steps < 4)
 				{
 					point += planeHit.Normal * (0.0 - signedDistanceFromPoint);
-					num++;
+					steps++;
 					result = true;
 					continue;
 				}
@@ -354,37 +354,37 @@ namespace Telranix.SolneVo.Imaging.Crop
 			// size that fits at any angle.
 			Size size = Bounds.Size.Constrain(aspect, false, true);
 			// This writes the field directly, so no AspectBounds change notification is raised.
-			Rect rect2 = (_aspectBounds = new Rect((Bounds.Width - size.Width) * 0.5, (Bounds.Height - size.Height) * 0.5, size.Width, size.Height));
-			Point[] array = Frustum.IntersectPolygon(new Point[2]
+			Rect aspectBounds = (_aspectBounds = new Rect((Bounds.Width - size.Width) * 0.5, (Bounds.Height - size.Height) * 0.5, size.Width, size.Height));
+			Point[] firstDiagonal = Frustum.IntersectPolygon(new Point[2]
 			{
-				rect2.TopLeft,
-				rect2.BottomRight
+				aspectBounds.TopLeft,
+				aspectBounds.BottomRight
 			});
-			Point[] array2 = Frustum.IntersectPolygon(new Point[2]
+			Point[] secondDiagonal = Frustum.IntersectPolygon(new Point[2]
 			{
-				rect2.TopRight,
-				rect2.BottomLeft
+				aspectBounds.TopRight,
+				aspectBounds.BottomLeft
 			});
-			if (array.Count() >= 2)
+			if (firstDiagonal.Count() >= 2)
 			{
-				Rect rect = new Rect(array[0], array[1]);
-				if (array2.Count() >= 2)
+				Rect firstRect = new Rect(firstDiagonal[0], firstDiagonal[1]);
+				if (secondDiagonal.Count() >= 2)
 				{
-					Rect rect3 = new Rect(array2[0], array2[1]);
+					Rect secondRect = new Rect(secondDiagonal[0], secondDiagonal[1]);
 					// On ties the second diagonal wins. Either way the narrower result is
 					// returned, because only it fits on both diagonals.
-					if (!(rect.Width < rect3.Width))
+					if (!(firstRect.Width < secondRect.Width))
 					{
-						return rect3.Size;
+						return secondRect.Size;
 					}
-					return rect.Size;
+					return firstRect.Size;
 				}
-				return rect.Size;
+				return firstRect.Size;
 			}
-			if (array2.Count() >= 2)
+			if (secondDiagonal.Count() >= 2)
 			{
-				Rect rect4 = new Rect(array2[0], array2[1]);
-				return rect4.Size;
+				Rect secondRect = new Rect(secondDiagonal[0], secondDiagonal[1]);
+				return secondRect.Size;
 			}
 			// This is reached only when neither diagonal crosses the rotated picture.
 			throw new global::System.InvalidOperationException("GetLargestCropSize");
@@ -681,27 +681,25 @@ namespace Telranix.SolneVo.Imaging.Crop
 			// Rays run from the fixed point through each corner. The smallest positive hit on any
 			// frustum plane is the largest uniform scale that keeps every corner inside. If
 			// nothing is hit, the scale is 1.
-			Ray ray = new Ray(fixedPoint, cropRect.TopLeft - fixedPoint);
-			Ray ray2 = new Ray(fixedPoint, cropRect.TopRight - fixedPoint);
-			Ray ray3 = new Ray(fixedPoint, cropRect.BottomRight - fixedPoint);
-			Ray ray4 = new Ray(fixedPoint, cropRect.BottomLeft - fixedPoint);
-			Ray[] array = new Ray[4];
-			array[0] = ray;
-			array[1] = ray2;
-			array[2] = ray3;
-			array[3] = ray4;
-			Ray[] array2 = array;
+			Ray topLeftRay = new Ray(fixedPoint, cropRect.TopLeft - fixedPoint);
+			Ray topRightRay = new Ray(fixedPoint, cropRect.TopRight - fixedPoint);
+			Ray bottomRightRay = new Ray(fixedPoint, cropRect.BottomRight - fixedPoint);
+			Ray bottomLeftRay = new Ray(fixedPoint, cropRect.BottomLeft - fixedPoint);
+			Ray[] cornerRays = new Ray[4];
+			cornerRays[0] = topLeftRay;
+			cornerRays[1] = topRightRay;
+			cornerRays[2] = bottomRightRay;
+			cornerRays[3] = bottomLeftRay;
 			double result = 1.0;
-			double num = double.PositiveInfinity;
+			double nearestScale = double.PositiveInfinity;
 			double scale = 0.0;
 			foreach (Plane2D plane in Frustum.Planes)
 			{
-				Ray[] array3 = array2;
-				foreach (Ray ray5 in array3)
+				foreach (Ray cornerRay in cornerRays)
 				{
-					if (plane.IntersectWithRay(ray5, out scale) && scale > 0.0 && scale < num)
+					if (plane.IntersectWithRay(cornerRay, out scale) && scale > 0.0 && scale < nearestScale)
 					{
-						num = scale;
+						nearestScale = scale;
 						result = scale;
 					}
 				}
@@ -716,35 +714,35 @@ namespace Telranix.SolneVo.Imaging.Crop
 		{
 			// Sets a 4 px minimum on the larger ratio, capped at 1 so a crop already under 4 px is
 			// not forced to grow.
-			double val = 4.0 / cropRect.Width;
-			double val2 = 4.0 / cropRect.Height;
-			return global::System.Math.Min(1.0, global::System.Math.Max(val, val2));
+			double widthScale = 4.0 / cropRect.Width;
+			double heightScale = 4.0 / cropRect.Height;
+			return global::System.Math.Min(1.0, global::System.Math.Max(widthScale, heightScale));
 		}
 		public double GetMaxScaleX(Rect cropRect, bool left)
 		{
-			List<Ray> list = new List<Ray>();
+			List<Ray> rays = new List<Ray>();
 			if (left)
 			{
-				list.Add(new Ray(cropRect.TopRight, cropRect.TopLeft - cropRect.TopRight));
-				list.Add(new Ray(cropRect.BottomRight, cropRect.BottomLeft - cropRect.BottomRight));
+				rays.Add(new Ray(cropRect.TopRight, cropRect.TopLeft - cropRect.TopRight));
+				rays.Add(new Ray(cropRect.BottomRight, cropRect.BottomLeft - cropRect.BottomRight));
 			}
 			else
 			{
-				list.Add(new Ray(cropRect.TopLeft, cropRect.TopRight - cropRect.TopLeft));
-				list.Add(new Ray(cropRect.BottomLeft, cropRect.BottomRight - cropRect.BottomLeft));
+				rays.Add(new Ray(cropRect.TopLeft, cropRect.TopRight - cropRect.TopLeft));
+				rays.Add(new Ray(cropRect.BottomLeft, cropRect.BottomRight - cropRect.BottomLeft));
 			}
 			double result = 1.0;
-			double num = double.PositiveInfinity;
+			double nearestScale = double.PositiveInfinity;
 			double scale = 0.0;
 			foreach (Plane2D plane in Frustum.Planes)
 			{
-				foreach (Ray item in list)
+				foreach (Ray ray in rays)
 				{
 					// Hits at a scale of 1e-6 or less are ignored, because a ray starting on a
 					// plane would otherwise report a zero scale.
-					if (plane.IntersectWithRay(item, out scale) && scale > 9.9999997473787516E-07 && scale < num)
+					if (plane.IntersectWithRay(ray, out scale) && scale > 9.9999997473787516E-07 && scale < nearestScale)
 					{
-						num = scale;
+						nearestScale = scale;
 						result = scale;
 					}
 				}
@@ -753,27 +751,27 @@ namespace Telranix.SolneVo.Imaging.Crop
 		}
 		public double GetMaxScaleY(Rect cropRect, bool top)
 		{
-			List<Ray> list = new List<Ray>();
+			List<Ray> rays = new List<Ray>();
 			if (top)
 			{
-				list.Add(new Ray(cropRect.BottomLeft, cropRect.TopLeft - cropRect.BottomLeft));
-				list.Add(new Ray(cropRect.BottomRight, cropRect.TopRight - cropRect.BottomRight));
+				rays.Add(new Ray(cropRect.BottomLeft, cropRect.TopLeft - cropRect.BottomLeft));
+				rays.Add(new Ray(cropRect.BottomRight, cropRect.TopRight - cropRect.BottomRight));
 			}
 			else
 			{
-				list.Add(new Ray(cropRect.TopLeft, cropRect.BottomLeft - cropRect.TopLeft));
-				list.Add(new Ray(cropRect.TopRight, cropRect.BottomRight - cropRect.TopRight));
+				rays.Add(new Ray(cropRect.TopLeft, cropRect.BottomLeft - cropRect.TopLeft));
+				rays.Add(new Ray(cropRect.TopRight, cropRect.BottomRight - cropRect.TopRight));
 			}
 			double result = 1.0;
-			double num = double.PositiveInfinity;
+			double nearestScale = double.PositiveInfinity;
 			double scale = 0.0;
 			foreach (Plane2D plane in Frustum.Planes)
 			{
-				foreach (Ray item in list)
+				foreach (Ray ray in rays)
 				{
-					if (plane.IntersectWithRay(item, out scale) && scale > 9.9999997473787516E-07 && scale < num)
+					if (plane.IntersectWithRay(ray, out scale) && scale > 9.9999997473787516E-07 && scale < nearestScale)
 					{
-						num = scale;
+						nearestScale = scale;
 						result = scale;
 					}
 				}
@@ -782,20 +780,20 @@ namespace Telranix.SolneVo.Imaging.Crop
 		}
 		public double GetMaxScale(Point fixedPoint, Vector vector)
 		{
-			List<Ray> list = new List<Ray>();
-			list.Add(new Ray(fixedPoint, vector));
-			list.Add(new Ray(fixedPoint, new Vector(vector.X, 0.0)));
-			list.Add(new Ray(fixedPoint, new Vector(0.0, vector.Y)));
+			List<Ray> rays = new List<Ray>();
+			rays.Add(new Ray(fixedPoint, vector));
+			rays.Add(new Ray(fixedPoint, new Vector(vector.X, 0.0)));
+			rays.Add(new Ray(fixedPoint, new Vector(0.0, vector.Y)));
 			double result = 1.0;
-			double num = double.PositiveInfinity;
+			double nearestScale = double.PositiveInfinity;
 			double scale = 0.0;
 			foreach (Plane2D plane in Frustum.Planes)
 			{
-				foreach (Ray item in list)
+				foreach (Ray ray in rays)
 				{
-					if (plane.IntersectWithRay(item, out scale) && scale > 9.9999997473787516E-07 && scale < num)
+					if (plane.IntersectWithRay(ray, out scale) && scale > 9.9999997473787516E-07 && scale < nearestScale)
 					{
-						num = scale;
+						nearestScale = scale;
 						result = scale;
 					}
 				}
@@ -804,189 +802,189 @@ namespace Telranix.SolneVo.Imaging.Crop
 		}
 		public Vector GetMaxScaleXY(Point fixedPoint, Vector vector)
 		{
-			Vector vector2 = new Vector(vector.X, 0.0);
-			Vector vector3 = new Vector(0.0, vector.Y);
-			Point p = fixedPoint + vector;
-			Ray r = new Ray(fixedPoint, vector2);
-			Ray r2 = new Ray(fixedPoint, vector3);
-			Ray r3 = new Ray(fixedPoint, vector);
+			Vector horizontal = new Vector(vector.X, 0.0);
+			Vector vertical = new Vector(0.0, vector.Y);
+			Point target = fixedPoint + vector;
+			Ray horizontalRay = new Ray(fixedPoint, horizontal);
+			Ray verticalRay = new Ray(fixedPoint, vertical);
+			Ray diagonalRay = new Ray(fixedPoint, vector);
 			Vector result = new Vector(1.0, 1.0);
-			if (Frustum.IntersectWithRay(r, out var scale) && scale < 1.0)
+			if (Frustum.IntersectWithRay(horizontalRay, out var scale) && scale < 1.0)
 			{
 				result.X = scale;
 			}
-			if (Frustum.IntersectWithRay(r2, out scale) && scale < 1.0)
+			if (Frustum.IntersectWithRay(verticalRay, out scale) && scale < 1.0)
 			{
 				result.Y = scale;
 			}
-			if (Frustum.IntersectWithRay(r3, out scale) && scale < 1.0)
+			if (Frustum.IntersectWithRay(diagonalRay, out scale) && scale < 1.0)
 			{
-				Point nearestPointInsideFrustum = Frustum.GetNearestPointInsideFrustum(p);
+				Point nearestPointInsideFrustum = Frustum.GetNearestPointInsideFrustum(target);
 				// Along the diagonal, each axis is capped by how far the nearest inside point lies
 				// from the fixed point on that axis.
-				result.X = ((nearestPointInsideFrustum.X - fixedPoint.X) / (p.X - fixedPoint.X)).Min(result.X);
-				result.Y = ((nearestPointInsideFrustum.Y - fixedPoint.Y) / (p.Y - fixedPoint.Y)).Min(result.Y);
+				result.X = ((nearestPointInsideFrustum.X - fixedPoint.X) / (target.X - fixedPoint.X)).Min(result.X);
+				result.Y = ((nearestPointInsideFrustum.Y - fixedPoint.Y) / (target.Y - fixedPoint.Y)).Min(result.Y);
 			}
 			return result;
 		}
 		public void Resize(CropHandle handle, Point start, Point current)
 		{
-			Point point = GetFixedPoint(handle, _actionStartCropRect);
+			Point fixedPoint = GetFixedPoint(handle, _actionStartCropRect);
 			Point handlePoint = GetHandlePoint(handle, _actionStartCropRect);
 			// The grab offset between the pointer and the handle is removed, so the handle does
 			// not jump to the pointer at the first move.
-			Vector vector = handlePoint - start;
-			start += vector;
-			current += vector;
-			Vector vector2 = current - start;
-			Vector vector3 = new Vector(1.0, 1.0);
+			Vector grabOffset = handlePoint - start;
+			start += grabOffset;
+			current += grabOffset;
+			Vector drag = current - start;
+			Vector scale = new Vector(1.0, 1.0);
 			bool widthIsZero = global::System.Math.Abs(_actionStartCropRect.Width) < 1E-06;
 			bool heightIsZero = global::System.Math.Abs(_actionStartCropRect.Height) < 1E-06;
 			if (Constrained && !widthIsZero && !heightIsZero)
 			{
-				vector3.Y = (vector3.X = 0.0);
+				scale.Y = (scale.X = 0.0);
 			}
 			if (handle != CropHandle.Top && handle != CropHandle.Bottom)
 			{
-				double num2 = start.X - point.X;
-				if ((global::System.Math.Abs(num2) < 1E-06) | widthIsZero)
+				double startDistanceX = start.X - fixedPoint.X;
+				if ((global::System.Math.Abs(startDistanceX) < 1E-06) | widthIsZero)
 				{
-					vector3.X = 1.0;
+					scale.X = 1.0;
 					if (current.X - start.X < 0.0)
 					{
-						vector3.X = 0.0 - vector3.X;
+						scale.X = 0.0 - scale.X;
 					}
 				}
 				else
 				{
 					// Scale is the distance from the fixed point now divided by the distance at
 					// the start. With fixed x=100, start 300 and current 400, it is 1.5.
-					vector3.X = (current.X - point.X) / num2;
+					scale.X = (current.X - fixedPoint.X) / startDistanceX;
 				}
 			}
 			if (handle != CropHandle.Left && handle != CropHandle.Right)
 			{
-				double num3 = start.Y - point.Y;
+				double startDistanceY = start.Y - fixedPoint.Y;
 				// When the start height is zero, the scale is ±1 by drag direction, because the
 				// ratio cannot be taken.
-				if ((global::System.Math.Abs(num3) < 1E-06) | heightIsZero)
+				if ((global::System.Math.Abs(startDistanceY) < 1E-06) | heightIsZero)
 				{
-					vector3.Y = 1.0;
+					scale.Y = 1.0;
 					if (current.Y - start.Y < 0.0)
 					{
-						vector3.Y = 0.0 - vector3.Y;
+						scale.Y = 0.0 - scale.Y;
 					}
 				}
 				else
 				{
-					vector3.Y = (current.Y - point.Y) / num3;
+					scale.Y = (current.Y - fixedPoint.Y) / startDistanceY;
 				}
 			}
 			if (handle == CropHandle.Left || handle == CropHandle.Top || handle == CropHandle.Right || handle == CropHandle.Bottom)
 			{
-				Matrix identity = Matrix.Identity;
+				Matrix matrix = Matrix.Identity;
 				// If the drag crosses the fixed point, the start rect is mirrored first, so the
 				// limits are measured on the side the crop will occupy.
-				Vector vector4 = new Vector((vector3.X < 0.0) ? (-1.0) : 1.0, (vector3.Y < 0.0) ? (-1.0) : 1.0);
-				identity.ScaleAt(vector4.X, vector4.Y, point.X, point.Y);
+				Vector mirror = new Vector((scale.X < 0.0) ? (-1.0) : 1.0, (scale.Y < 0.0) ? (-1.0) : 1.0);
+				matrix.ScaleAt(mirror.X, mirror.Y, fixedPoint.X, fixedPoint.Y);
 				Point topLeft = _actionStartCropRect.TopLeft;
 				Point bottomRight = _actionStartCropRect.BottomRight;
-				Rect rectBounds = new Rect(identity.Transform(topLeft), identity.Transform(bottomRight));
+				Rect rectBounds = new Rect(matrix.Transform(topLeft), matrix.Transform(bottomRight));
 				if (Constrained && !widthIsZero && !heightIsZero)
 				{
 					// Constrained edge drags scale both axes by the larger factor, which keeps the
 					// aspect, then cap it by the frustum limit.
-					double val = global::System.Math.Max(global::System.Math.Abs(vector3.X), global::System.Math.Abs(vector3.Y));
-					double maxScale = GetMaxScale(rectBounds, point);
-					val = global::System.Math.Min(val, maxScale);
-					vector3.X = ((vector3.X < 0.0) ? (0.0 - val) : val);
-					vector3.Y = ((vector3.Y < 0.0) ? (0.0 - val) : val);
+					double uniformScale = global::System.Math.Max(global::System.Math.Abs(scale.X), global::System.Math.Abs(scale.Y));
+					double maxScale = GetMaxScale(rectBounds, fixedPoint);
+					uniformScale = global::System.Math.Min(uniformScale, maxScale);
+					scale.X = ((scale.X < 0.0) ? (0.0 - uniformScale) : uniformScale);
+					scale.Y = ((scale.Y < 0.0) ? (0.0 - uniformScale) : uniformScale);
 				}
 				else
 				{
-					double num4 = global::System.Math.Abs(vector3.X);
-					double num5 = global::System.Math.Abs(vector3.Y);
+					double scaleX = global::System.Math.Abs(scale.X);
+					double scaleY = global::System.Math.Abs(scale.Y);
 					if (handle == CropHandle.Left || handle == CropHandle.Right)
 					{
-						double maxScaleX = GetMaxScaleX(rectBounds, current.X < point.X);
-						double minScaleX = GetMinScaleX(rectBounds, current.X < point.X);
-						num4 = num4.Clamp(minScaleX, maxScaleX);
+						double maxScaleX = GetMaxScaleX(rectBounds, current.X < fixedPoint.X);
+						double minScaleX = GetMinScaleX(rectBounds, current.X < fixedPoint.X);
+						scaleX = scaleX.Clamp(minScaleX, maxScaleX);
 					}
 					if (handle == CropHandle.Top || handle == CropHandle.Bottom)
 					{
-						double maxScaleY = GetMaxScaleY(rectBounds, current.Y < point.Y);
-						num5 = global::System.Math.Min(num5, maxScaleY);
+						double maxScaleY = GetMaxScaleY(rectBounds, current.Y < fixedPoint.Y);
+						scaleY = global::System.Math.Min(scaleY, maxScaleY);
 					}
-					vector3.X = ((vector3.X < 0.0) ? (0.0 - num4) : num4);
-					vector3.Y = ((vector3.Y < 0.0) ? (0.0 - num5) : num5);
+					scale.X = ((scale.X < 0.0) ? (0.0 - scaleX) : scaleX);
+					scale.Y = ((scale.Y < 0.0) ? (0.0 - scaleY) : scaleY);
 				}
-				identity = Matrix.Identity;
-				identity.ScaleAt(vector3.X, vector3.Y, point.X, point.Y);
-				Rect outRect = identity.Transform(_actionStartCropRect);
+				matrix = Matrix.Identity;
+				matrix.ScaleAt(scale.X, scale.Y, fixedPoint.X, fixedPoint.Y);
+				Rect outRect = matrix.Transform(_actionStartCropRect);
 				CoerceRect(ref outRect);
 				CropRect = outRect;
 				return;
 			}
-			Point point2 = handlePoint + vector2;
-			Vector vector5 = point2 - point;
-			Vector size = new Vector(global::System.Math.Abs(vector5.X), global::System.Math.Abs(vector5.Y));
-			Vector vector6 = new Vector((vector5.X < 0.0) ? (-1.0) : 1.0, (vector5.Y < 0.0) ? (-1.0) : 1.0);
-			Size size2 = new Size(size.X, size.Y);
+			Point corner = handlePoint + drag;
+			Vector diagonal = corner - fixedPoint;
+			Vector extent = new Vector(global::System.Math.Abs(diagonal.X), global::System.Math.Abs(diagonal.Y));
+			Vector direction = new Vector((diagonal.X < 0.0) ? (-1.0) : 1.0, (diagonal.Y < 0.0) ? (-1.0) : 1.0);
+			Size cornerSize = new Size(extent.X, extent.Y);
 			if (Constrained)
 			{
 				// Corner drags under constraint snap to the start aspect. Direction comes back
 				// from the sign vector.
-				size2 = size2.Constrain(_actionStartCropRect.Aspect(), true, false);
-				point2.X = point.X + size2.Width * vector6.X;
-				point2.Y = point.Y + size2.Height * vector6.Y;
-				vector5 = point2 - point;
-				double maxScale2 = GetMaxScale(point, vector5);
-				if (maxScale2 < 1.0)
+				cornerSize = cornerSize.Constrain(_actionStartCropRect.Aspect(), true, false);
+				corner.X = fixedPoint.X + cornerSize.Width * direction.X;
+				corner.Y = fixedPoint.Y + cornerSize.Height * direction.Y;
+				diagonal = corner - fixedPoint;
+				double cornerMaxScale = GetMaxScale(fixedPoint, diagonal);
+				if (cornerMaxScale < 1.0)
 				{
-					vector5 *= maxScale2;
+					diagonal *= cornerMaxScale;
 					// A NaN scale leaves the crop as it was for this move.
-					if (double.IsNaN(vector5.X) || double.IsNaN(vector5.Y))
+					if (double.IsNaN(diagonal.X) || double.IsNaN(diagonal.Y))
 					{
 						return;
 					}
-					point2 = point + vector5;
+					corner = fixedPoint + diagonal;
 				}
 			}
 			else
 			{
-				Vector maxScaleXY = GetMaxScaleXY(point, vector5);
+				Vector maxScaleXY = GetMaxScaleXY(fixedPoint, diagonal);
 				if (maxScaleXY.X < 1.0)
 				{
-					vector5.X *= maxScaleXY.X;
+					diagonal.X *= maxScaleXY.X;
 				}
 				if (maxScaleXY.Y < 1.0)
 				{
-					vector5.Y *= maxScaleXY.Y;
+					diagonal.Y *= maxScaleXY.Y;
 				}
-				point2 = point + vector5;
+				corner = fixedPoint + diagonal;
 			}
-			Rect outRect2 = new Rect(point, point2);
-			CoerceRect(ref outRect2);
-			CropRect = outRect2;
+			Rect cornerRect = new Rect(fixedPoint, corner);
+			CoerceRect(ref cornerRect);
+			CropRect = cornerRect;
 		}
 		protected Size ComputeSizeFromScaledDimensions(double scaledWidth, double scaledHeight)
 		{
 			Size result = new Size(global::System.Math.Abs(scaledWidth), global::System.Math.Abs(scaledHeight));
-			double num = 0.0;
-			// With num at 0 this only takes absolute values, and a size never drops below zero.
-			result.Width = global::System.Math.Max(global::System.Math.Min(_actionStartCropRect.Width, num), result.Width);
-			result.Height = global::System.Math.Max(global::System.Math.Min(_actionStartCropRect.Height, num), result.Height);
+			double minimumSize = 0.0;
+			// With minimumSize at 0 this only takes absolute values, and a size never drops below zero.
+			result.Width = global::System.Math.Max(global::System.Math.Min(_actionStartCropRect.Width, minimumSize), result.Width);
+			result.Height = global::System.Math.Max(global::System.Math.Min(_actionStartCropRect.Height, minimumSize), result.Height);
 			return result;
 		}
 		protected Size ComputeNewSize(CropHandle handle, Vector scale, Point dragStartPosition, Point dragCurrentPosition)
 		{
-			bool num = global::System.Math.Abs(_actionStartCropRect.Width) < 1E-06;
-			bool flag = global::System.Math.Abs(_actionStartCropRect.Height) < 1E-06;
-			bool flag2 = handle != CropHandle.Top && handle != CropHandle.Bottom && num;
-			bool flag3 = handle != CropHandle.Left && handle != CropHandle.Right && flag;
+			bool widthIsZero = global::System.Math.Abs(_actionStartCropRect.Width) < 1E-06;
+			bool heightIsZero = global::System.Math.Abs(_actionStartCropRect.Height) < 1E-06;
+			bool useDragWidth = handle != CropHandle.Top && handle != CropHandle.Bottom && widthIsZero;
+			bool useDragHeight = handle != CropHandle.Left && handle != CropHandle.Right && heightIsZero;
 			double scaledWidth;
 			double scaledHeight;
-			if (flag2)
+			if (useDragWidth)
 			{
 				scaledWidth = dragCurrentPosition.X - dragStartPosition.X;
 			}
@@ -994,7 +992,7 @@ namespace Telranix.SolneVo.Imaging.Crop
 			{
 				scaledWidth = _actionStartCropRect.Width * scale.X;
 			}
-			if (flag3)
+			if (useDragHeight)
 			{
 				scaledHeight = dragCurrentPosition.Y - dragStartPosition.Y;
 			}
@@ -1027,33 +1025,33 @@ namespace Telranix.SolneVo.Imaging.Crop
 		}
 		public void Straighten(Point start, Point current)
 		{
-			Vector vector = current - start;
-			double val = 0.0;
+			Vector line = current - start;
+			double angle = 0.0;
 			// The dominant axis decides whether the drawn line means horizontal or vertical.
 			// Flipping keeps the angle within ±90: dragging (100,10) measures 5.71 degrees, so
 			// Angle drops by 5.71.
-			if (vector.X.Abs() > vector.Y.Abs())
+			if (line.X.Abs() > line.Y.Abs())
 			{
-				if (vector.X < 0.0)
+				if (line.X < 0.0)
 				{
-					vector = -vector;
+					line = -line;
 				}
-				val = GetAngle(new Point(vector.X, vector.Y), default(Point));
+				angle = GetAngle(new Point(line.X, line.Y), default(Point));
 			}
 			else
 			{
-				if (vector.Y < 0.0)
+				if (line.Y < 0.0)
 				{
-					vector = -vector;
+					line = -line;
 				}
-				val = GetAngle(new Point(vector.X, vector.Y), default(Point)) - 90.0;
+				angle = GetAngle(new Point(line.X, line.Y), default(Point)) - 90.0;
 			}
-			val = Angle - val;
-			Angle = val.Clamp(-45.0, 45.0);
+			angle = Angle - angle;
+			Angle = angle.Clamp(-45.0, 45.0);
 			// Angle is already set here, so the action starts from the new angle. Rotate then
 			// mainly re-validates the crop for it.
 			BeginAction(CropHandle.OutsideRect, default(Point));
-			Rotate(val);
+			Rotate(angle);
 			EndAction();
 		}
 	}

@@ -57,9 +57,9 @@ public class CropHelper2 : NotificationObject
             throw new ArgumentOutOfRangeException("cropAngle", "cropAngle must be >= -45 and <= 45");
         }
         _imageRect = new Rect(0.0, 0.0, pixelWidth, pixelHeight);
-        Matrix identity = Matrix.Identity;
-        identity.RotateAt(cropAngle, _imageRect.Center().X, _imageRect.Center().Y);
-        Rect rotatedImageRect = identity.Transform(_imageRect);
+        Matrix rotation = Matrix.Identity;
+        rotation.RotateAt(cropAngle, _imageRect.Center().X, _imageRect.Center().Y);
+        Rect rotatedImageRect = rotation.Transform(_imageRect);
         // A crop that overshoots the rotated bounds by up to 0.1 pixel is clipped to them; any
         // larger overshoot throws. The right and bottom edges are checked against Width and Height
         // rather than Right and Bottom.
@@ -97,9 +97,9 @@ public class CropHelper2 : NotificationObject
     {
         get
         {
-            Matrix identity = Matrix.Identity;
-            identity.RotateAt(CropAngle, _imageRect.Center().X, _imageRect.Center().Y);
-            return identity;
+            Matrix rotation = Matrix.Identity;
+            rotation.RotateAt(CropAngle, _imageRect.Center().X, _imageRect.Center().Y);
+            return rotation;
         }
     }
 
@@ -168,38 +168,38 @@ public class CropHelper2 : NotificationObject
         }
         start = _orientationInverseMatrix.Transform(start);
         current = _orientationInverseMatrix.Transform(current);
-        Point point = _dragStartRect.Center();
-        Point point2 = _imageRect.Center();
-        Vector vector = start - point;
-        Vector vector2 = current - point;
+        Point cropCenter = _dragStartRect.Center();
+        Point imageCenter = _imageRect.Center();
+        Vector startOffset = start - cropCenter;
+        Vector currentOffset = current - cropCenter;
         // A negative dot product means the pointer has swept more than 90 degrees, so the update
         // is skipped to avoid a jump of the sign.
-        if (Vector.Multiply(vector, vector2) < 0.0)
+        if (Vector.Multiply(startOffset, currentOffset) < 0.0)
         {
             return;
         }
-        double num = Math.Atan2(vector.Y, vector.X).ToDegrees();
-        double num2 = Math.Atan2(vector2.Y, vector2.X).ToDegrees() - num;
+        double startAngle = Math.Atan2(startOffset.Y, startOffset.X).ToDegrees();
+        double delta = Math.Atan2(currentOffset.Y, currentOffset.X).ToDegrees() - startAngle;
         // Wraps the difference into (-90, 90] so that crossing the atan2 seam at +/-180 degrees
         // does not flip the angle.
-        if (num2 < -90.0)
+        if (delta < -90.0)
         {
-            num2 += 360.0;
+            delta += 360.0;
         }
-        if (num2 > 90.0)
+        if (delta > 90.0)
         {
-            num2 -= 360.0;
+            delta -= 360.0;
         }
         // Clamps the delta so that the total angle stays within +/-45 degrees.
-        num2 = num2.Clamp(-45.0 - _dragStartAngle, 45.0 - _dragStartAngle);
-        Matrix identity = Matrix.Identity;
-        identity.RotateAt(num2, point2.X, point2.Y);
-        Vector vector3 = identity.Transform(point) - point;
+        delta = delta.Clamp(-45.0 - _dragStartAngle, 45.0 - _dragStartAngle);
+        Matrix rotation = Matrix.Identity;
+        rotation.RotateAt(delta, imageCenter.X, imageCenter.Y);
+        Vector shift = rotation.Transform(cropCenter) - cropCenter;
         Rect cropRect = _dragStartRect;
-        cropRect.Offset(vector3);
-        double num3 = _dragStartAngle + num2;
-        CropAngle = num3.Clamp(-45.0, 45.0);
-        CropRect = ConstrainCropRect(cropRect, num3, allowResize: true);
+        cropRect.Offset(shift);
+        double newAngle = _dragStartAngle + delta;
+        CropAngle = newAngle.Clamp(-45.0, 45.0);
+        CropRect = ConstrainCropRect(cropRect, newAngle, allowResize: true);
     }
 
     /// <summary>
@@ -212,17 +212,17 @@ public class CropHelper2 : NotificationObject
         {
             throw new InvalidOperationException("Rotate without BeginDragging");
         }
-        Point point = _dragStartRect.Center();
-        Point point2 = _imageRect.Center();
-        double num = (cropAngle - _dragStartAngle).Clamp(-45.0 - _dragStartAngle, 45.0 - _dragStartAngle);
-        Matrix identity = Matrix.Identity;
-        identity.RotateAt(num, point2.X, point2.Y);
-        Vector vector = identity.Transform(point) - point;
+        Point cropCenter = _dragStartRect.Center();
+        Point imageCenter = _imageRect.Center();
+        double delta = (cropAngle - _dragStartAngle).Clamp(-45.0 - _dragStartAngle, 45.0 - _dragStartAngle);
+        Matrix rotation = Matrix.Identity;
+        rotation.RotateAt(delta, imageCenter.X, imageCenter.Y);
+        Vector shift = rotation.Transform(cropCenter) - cropCenter;
         Rect cropRect = _dragStartRect;
-        cropRect.Offset(vector);
-        double num2 = _dragStartAngle + num;
-        CropAngle = num2.Clamp(-45.0, 45.0);
-        CropRect = ConstrainCropRect(cropRect, num2, allowResize: true);
+        cropRect.Offset(shift);
+        double newAngle = _dragStartAngle + delta;
+        CropAngle = newAngle.Clamp(-45.0, 45.0);
+        CropRect = ConstrainCropRect(cropRect, newAngle, allowResize: true);
     }
 
     /// <summary>
@@ -234,29 +234,29 @@ public class CropHelper2 : NotificationObject
     {
         start = _orientationInverseMatrix.Transform(start);
         current = _orientationInverseMatrix.Transform(current);
-        Vector vector = current - start;
-        double num;
-        if (Math.Abs(vector.X) > Math.Abs(vector.Y))
+        Vector line = current - start;
+        double tilt;
+        if (Math.Abs(line.X) > Math.Abs(line.Y))
         {
             // The vector is flipped into the right or lower half so that the angle stays within
             // about +/-45 degrees of the axis.
-            if (vector.X < 0.0)
+            if (line.X < 0.0)
             {
-                vector = -vector;
+                line = -line;
             }
-            num = GetAngle(new Point(vector.X, vector.Y), default(Point));
+            tilt = GetAngle(new Point(line.X, line.Y), default(Point));
         }
         else
         {
-            if (vector.Y < 0.0)
+            if (line.Y < 0.0)
             {
-                vector = -vector;
+                line = -line;
             }
-            num = GetAngle(new Point(vector.X, vector.Y), default(Point)) - 90.0;
+            tilt = GetAngle(new Point(line.X, line.Y), default(Point)) - 90.0;
         }
-        num = (num - _angle).Clamp(-45.0, 45.0);
+        tilt = (tilt - _angle).Clamp(-45.0, 45.0);
         BeginDragging();
-        Rotate(0.0 - num);
+        Rotate(0.0 - tilt);
         EndDragging();
     }
 
@@ -321,23 +321,23 @@ public class CropHelper2 : NotificationObject
         Point fixedPoint = GetFixedPoint(handle, _dragStartRect);
         // The pointer is shifted by the offset between the grab point and the handle. This stops
         // the handle from jumping to the pointer when the grab was slightly off it.
-        Vector handlePoint = GetHandlePoint(handle, _dragStartRect) - start;
-        start += handlePoint;
-        current += handlePoint;
+        Vector grabOffset = GetHandlePoint(handle, _dragStartRect) - start;
+        start += grabOffset;
+        current += grabOffset;
         Vector s = new Vector(1.0, 1.0);
-        bool flag = Math.Abs(_dragStartRect.Width) < 1E-06;
-        bool flag2 = Math.Abs(_dragStartRect.Height) < 1E-06;
+        bool widthIsZero = Math.Abs(_dragStartRect.Width) < 1E-06;
+        bool heightIsZero = Math.Abs(_dragStartRect.Height) < 1E-06;
         // With proportions kept, the axis a side handle does not drive starts at 0. The later max
         // of the absolute values then takes the driven axis alone.
-        if (_constrained && !flag && !flag2)
+        if (_constrained && !widthIsZero && !heightIsZero)
         {
             s.X = (s.Y = 0.0);
         }
         if (handle != CropHelper.CropHandle.Top && handle != CropHelper.CropHandle.Bottom)
         {
-            double num = start.X - fixedPoint.X;
+            double startDistanceX = start.X - fixedPoint.X;
             // With no span to divide by, only the drag direction is kept, as a scale of 1 or -1.
-            if (Math.Abs(num) < 1E-06 || flag)
+            if (Math.Abs(startDistanceX) < 1E-06 || widthIsZero)
             {
                 s.X = 1.0;
                 if (current.X - start.X < 0.0)
@@ -347,13 +347,13 @@ public class CropHelper2 : NotificationObject
             }
             else
             {
-                s.X = (current.X - fixedPoint.X) / num;
+                s.X = (current.X - fixedPoint.X) / startDistanceX;
             }
         }
         if (handle != CropHelper.CropHandle.Left && handle != CropHelper.CropHandle.Right)
         {
-            double num2 = start.Y - fixedPoint.Y;
-            if (Math.Abs(num2) < 1E-06 || flag2)
+            double startDistanceY = start.Y - fixedPoint.Y;
+            if (Math.Abs(startDistanceY) < 1E-06 || heightIsZero)
             {
                 s.Y = 1.0;
                 if (current.Y - start.Y < 0.0)
@@ -363,14 +363,14 @@ public class CropHelper2 : NotificationObject
             }
             else
             {
-                s.Y = (current.Y - fixedPoint.Y) / num2;
+                s.Y = (current.Y - fixedPoint.Y) / startDistanceY;
             }
         }
-        if (_constrained && !flag && !flag2)
+        if (_constrained && !widthIsZero && !heightIsZero)
         {
-            double val = Math.Max(Math.Abs(s.X), Math.Abs(s.Y));
-            s.X = ((s.X < 0.0) ? (0.0 - val) : val);
-            s.Y = ((s.Y < 0.0) ? (0.0 - val) : val);
+            double uniformScale = Math.Max(Math.Abs(s.X), Math.Abs(s.Y));
+            s.X = ((s.X < 0.0) ? (0.0 - uniformScale) : uniformScale);
+            s.Y = ((s.Y < 0.0) ? (0.0 - uniformScale) : uniformScale);
         }
         // A NaN scale leaves the crop unchanged for this move.
         if (double.IsNaN(s.X) || double.IsNaN(s.Y))
@@ -381,50 +381,50 @@ public class CropHelper2 : NotificationObject
         var scaleAt = new Matrix();
         // The rect is first mirrored by sign only, so the limits below are measured on the side
         // the crop is growing toward.
-        Vector scaleAbs = new(s.X < 0 ? -1 : 1, s.Y < 0 ? -1 : 1);
-        scaleAt.ScaleAt(scaleAbs.X, scaleAbs.Y, fixedPoint.X, fixedPoint.Y);
+        Vector scaleSign = new(s.X < 0 ? -1 : 1, s.Y < 0 ? -1 : 1);
+        scaleAt.ScaleAt(scaleSign.X, scaleSign.Y, fixedPoint.X, fixedPoint.Y);
 
         Point oldTopLeft = _dragStartRect.TopLeft;
         Point oldBottomRight = _dragStartRect.BottomRight;
         Rect transformedCropRect = new(scaleAt.Transform(oldTopLeft), scaleAt.Transform(oldBottomRight));
 
-        if (_constrained && !flag && !flag2)
+        if (_constrained && !widthIsZero && !heightIsZero)
         {
-            double num3 = Math.Max(Math.Abs(s.X), Math.Abs(s.Y));
+            double uniformScale = Math.Max(Math.Abs(s.X), Math.Abs(s.Y));
             double maxScale = GetMaxScale(transformedCropRect, fixedPoint);
-            double num4 = GetMinScaleX(transformedCropRect);
-            double num5 = GetMinScaleY(transformedCropRect);
-            double b = Math.Max(num4, num5);
+            double minScaleX = GetMinScaleX(transformedCropRect);
+            double minScaleY = GetMinScaleY(transformedCropRect);
+            double minScale = Math.Max(minScaleX, minScaleY);
             // The uniform scale is clamped so that the smallest side stays at least 1 pixel and no
             // corner crosses the rotated image edge.
-            num3 = num3.Clamp(b, maxScale);
-            s.X = ((s.X < 0.0) ? (0.0 - num3) : num3);
-            s.Y = ((s.Y < 0.0) ? (0.0 - num3) : num3);
+            uniformScale = uniformScale.Clamp(minScale, maxScale);
+            s.X = ((s.X < 0.0) ? (0.0 - uniformScale) : uniformScale);
+            s.Y = ((s.Y < 0.0) ? (0.0 - uniformScale) : uniformScale);
         }
         else
         {
-            double num3 = Math.Abs(s.X);
-            double num4 = Math.Abs(s.Y);
+            double scaleX = Math.Abs(s.X);
+            double scaleY = Math.Abs(s.Y);
             if (handle == CropHelper.CropHandle.Left || handle == CropHelper.CropHandle.Right || handle == CropHelper.CropHandle.TopLeft || handle == CropHelper.CropHandle.TopRight || handle == CropHelper.CropHandle.BottomLeft || handle == CropHelper.CropHandle.BottomRight)
             {
                 double maxScaleX = GetMaxScaleX(transformedCropRect, current.X < fixedPoint.X);
                 double minScaleX = GetMinScaleX(transformedCropRect);
-                num3 = num3.Clamp(minScaleX, maxScaleX);
+                scaleX = scaleX.Clamp(minScaleX, maxScaleX);
             }
             if (handle == CropHelper.CropHandle.Top || handle == CropHelper.CropHandle.Bottom || handle == CropHelper.CropHandle.TopLeft || handle == CropHelper.CropHandle.BottomLeft || handle == CropHelper.CropHandle.TopRight || handle == CropHelper.CropHandle.BottomRight)
             {
                 double maxScaleY = GetMaxScaleY(transformedCropRect, current.Y < fixedPoint.Y);
                 double minScaleY = GetMinScaleY(transformedCropRect);
-                num4 = num4.Clamp(minScaleY, maxScaleY);
+                scaleY = scaleY.Clamp(minScaleY, maxScaleY);
             }
-            s.X = ((s.X < 0.0) ? (0.0 - num3) : num3);
-            s.Y = ((s.Y < 0.0) ? (0.0 - num4) : num4);
+            s.X = ((s.X < 0.0) ? (0.0 - scaleX) : scaleX);
+            s.Y = ((s.Y < 0.0) ? (0.0 - scaleY) : scaleY);
         }
 
         scaleAt = new Matrix();
         scaleAt.ScaleAt(s.X, s.Y, fixedPoint.X, fixedPoint.Y);
-        Rect transformedCropRect2 = scaleAt.Transform(_dragStartRect);
-        CropRect = ConstrainCropRect(transformedCropRect2, CropAngle, allowResize: true);
+        Rect scaledRect = scaleAt.Transform(_dragStartRect);
+        CropRect = ConstrainCropRect(scaledRect, CropAngle, allowResize: true);
     }
 
     /// <summary>
@@ -439,14 +439,14 @@ public class CropHelper2 : NotificationObject
             frustum.Transform(RotationMatrix);
         }
         double result = 1.0;
-        double num = double.PositiveInfinity;
+        double nearest = double.PositiveInfinity;
         foreach (Ray ray in rays)
         {
             // Hits at near-zero distance are ignored, so a corner lying on the boundary does not
             // stop growth entirely.
-            if (frustum.IntersectWithRay(ray, out var distance) && distance > 1E-06 && distance < num)
+            if (frustum.IntersectWithRay(ray, out var distance) && distance > 1E-06 && distance < nearest)
             {
-                num = (result = distance);
+                nearest = (result = distance);
             }
         }
         return result;
@@ -463,30 +463,30 @@ public class CropHelper2 : NotificationObject
     /// </summary>
     private Vector GetMaxScaleV(Point origin, Vector vector)
     {
-        Vector vector2 = new Vector(vector.X, 0.0);
-        Vector vector3 = new Vector(0.0, vector.Y);
-        Point point3 = origin + vector;
-        Ray ray = new Ray(origin, vector2);
-        Ray ray2 = new Ray(origin, vector3);
-        Ray ray3 = new Ray(origin, vector);
+        Vector horizontal = new Vector(vector.X, 0.0);
+        Vector vertical = new Vector(0.0, vector.Y);
+        Point target = origin + vector;
+        Ray horizontalRay = new Ray(origin, horizontal);
+        Ray verticalRay = new Ray(origin, vertical);
+        Ray diagonalRay = new Ray(origin, vector);
         Vector result = new Vector(1.0, 1.0);
         Frustum frustum = new Frustum(_imageRect);
         frustum.Transform(RotationMatrix);
-        if (frustum.IntersectWithRay(ray, out var distance) && distance < 1.0)
+        if (frustum.IntersectWithRay(horizontalRay, out var distance) && distance < 1.0)
         {
-            ray.Evaluate(distance);
+            horizontalRay.Evaluate(distance);
             result.X = distance;
         }
-        if (frustum.IntersectWithRay(ray2, out distance) && distance < 1.0)
+        if (frustum.IntersectWithRay(verticalRay, out distance) && distance < 1.0)
         {
-            ray2.Evaluate(distance);
+            verticalRay.Evaluate(distance);
             result.Y = distance;
         }
-        if (frustum.IntersectWithRay(ray3, out distance) && distance < 1.0)
+        if (frustum.IntersectWithRay(diagonalRay, out distance) && distance < 1.0)
         {
-            Point nearestPointInsideFrustum = frustum.GetNearestPointInsideFrustum(point3);
-            result.X = Math.Min((nearestPointInsideFrustum.X - origin.X) / (point3.X - origin.X), result.X);
-            result.Y = Math.Min((nearestPointInsideFrustum.Y - origin.Y) / (point3.Y - origin.Y), result.Y);
+            Point nearestPointInsideFrustum = frustum.GetNearestPointInsideFrustum(target);
+            result.X = Math.Min((nearestPointInsideFrustum.X - origin.X) / (target.X - origin.X), result.X);
+            result.Y = Math.Min((nearestPointInsideFrustum.Y - origin.Y) / (target.Y - origin.Y), result.Y);
         }
         return result;
     }
@@ -521,21 +521,21 @@ public class CropHelper2 : NotificationObject
     /// </summary>
     private Size GetLargestCropSize(Size aspectRatio, double angle)
     {
-        double num = _imageRect.Width / aspectRatio.Width;
-        double num2 = _imageRect.Height / aspectRatio.Height;
-        double val = Math.Min(num, num2);
-        aspectRatio.Width *= val;
-        aspectRatio.Height *= val;
+        double widthFit = _imageRect.Width / aspectRatio.Width;
+        double heightFit = _imageRect.Height / aspectRatio.Height;
+        double fitScale = Math.Min(widthFit, heightFit);
+        aspectRatio.Width *= fitScale;
+        aspectRatio.Height *= fitScale;
         if (angle != 0.0)
         {
             angle = Math.Abs(angle.ToRadians());
             // A w x h box rotated by a has a bounding width of w*cos a + h*sin a and a bounding
             // height of h*cos a + w*sin a. The smaller of the two fit factors wins.
-            double num3 = _imageRect.Width / (aspectRatio.Width * Math.Cos(angle) + aspectRatio.Height * Math.Sin(angle));
-            double num4 = _imageRect.Height / (aspectRatio.Height * Math.Cos(angle) + aspectRatio.Width * Math.Sin(angle));
-            num3 = Math.Min(num3, num4);
-            aspectRatio.Width *= num3;
-            aspectRatio.Height *= num3;
+            double rotatedFit = _imageRect.Width / (aspectRatio.Width * Math.Cos(angle) + aspectRatio.Height * Math.Sin(angle));
+            double rotatedHeightFit = _imageRect.Height / (aspectRatio.Height * Math.Cos(angle) + aspectRatio.Width * Math.Sin(angle));
+            rotatedFit = Math.Min(rotatedFit, rotatedHeightFit);
+            aspectRatio.Width *= rotatedFit;
+            aspectRatio.Height *= rotatedFit;
         }
         return aspectRatio;
     }
@@ -547,36 +547,36 @@ public class CropHelper2 : NotificationObject
     /// </summary>
     public Rect ConstrainCropRect(Rect cropRect, double angle, bool allowResize)
     {
-        Point point = cropRect.Center();
+        Point center = cropRect.Center();
         Size size = cropRect.Size;
-        bool flag = false;
+        bool changed = false;
         if (allowResize)
         {
             Size largestCropSize = GetLargestCropSize(cropRect.Size, angle);
             if (size.Width > largestCropSize.Width || size.Height > largestCropSize.Height)
             {
                 size = largestCropSize;
-                flag = true;
+                changed = true;
             }
         }
-        Matrix identity = Matrix.Identity;
-        Point point2 = _imageRect.Center();
-        identity.RotateAt(angle, point2.X, point2.Y);
-        Rect rect = identity.Transform(new Rect(size));
-        Size size2 = rect.Size;
+        Matrix rotation = Matrix.Identity;
+        Point imageCenter = _imageRect.Center();
+        rotation.RotateAt(angle, imageCenter.X, imageCenter.Y);
+        Rect rotatedBox = rotation.Transform(new Rect(size));
+        Size rotatedSize = rotatedBox.Size;
         // The frustum is the region the crop center may occupy: the image shrunk by half the
         // rotated crop extent on each side, then rotated. For a 1000x800 image and a 200x100 crop
         // at angle 0, the center must lie in the rect from (100,50) to (900,750).
-        Frustum frustum = new Frustum(new Rect(_imageRect.X + size2.Width * 0.5, _imageRect.Y + size2.Height * 0.5, Math.Max(_imageRect.Width - size2.Width, 0.0), Math.Max(_imageRect.Height - size2.Height, 0.0)));
-        frustum.Transform(identity);
+        Frustum frustum = new Frustum(new Rect(_imageRect.X + rotatedSize.Width * 0.5, _imageRect.Y + rotatedSize.Height * 0.5, Math.Max(_imageRect.Width - rotatedSize.Width, 0.0), Math.Max(_imageRect.Height - rotatedSize.Height, 0.0)));
+        frustum.Transform(rotation);
         Plane2D cropRectPlane = default(Plane2D);
-        int num = 0;
+        int steps = 0;
         // Each pass projects the center onto the nearest violated plane. After four passes the
         // center must sit on a plane, otherwise the size cannot fit and the method throws.
-        while (frustum.GetNearestPlane(point, out cropRectPlane))
+        while (frustum.GetNearestPlane(center, out cropRectPlane))
         {
-            double signedDistanceFromPoint = cropRectPlane.GetSignedDistanceFromPoint(point);
-            if (num >= 4)
+            double signedDistanceFromPoint = cropRectPlane.GetSignedDistanceFromPoint(center);
+            if (steps >= 4)
             {
                 if (Math.Abs(signedDistanceFromPoint) > 1E-06)
                 {
@@ -584,15 +584,15 @@ public class CropHelper2 : NotificationObject
                 }
                 break;
             }
-            point += cropRectPlane.Normal * (0.0 - signedDistanceFromPoint);
-            num++;
-            flag = true;
+            center += cropRectPlane.Normal * (0.0 - signedDistanceFromPoint);
+            steps++;
+            changed = true;
         }
-        if (!flag)
+        if (!changed)
         {
             return cropRect;
         }
-        return new Rect(point.X - size.Width * 0.5, point.Y - size.Height * 0.5, size.Width, size.Height);
+        return new Rect(center.X - size.Width * 0.5, center.Y - size.Height * 0.5, size.Width, size.Height);
     }
 
     public bool IsDragging

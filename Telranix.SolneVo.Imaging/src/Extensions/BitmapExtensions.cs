@@ -155,7 +155,7 @@ namespace Telranix.SolneVo.Imaging.Extensions
 
             bitmapSource.CopyPixels(pixels, width * 4, 0);
 
-            var array = new Rgb8[width, height];
+            var rgbPixels = new Rgb8[width, height];
 
             for (var y = (height - 1); y > -1; y--)
             {
@@ -169,11 +169,11 @@ namespace Telranix.SolneVo.Imaging.Extensions
                         R = (byte)((c >> 16) & 0xff),
                     };
 
-                    array[x, y] = rgb;
+                    rgbPixels[x, y] = rgb;
                 }
             }
 
-            return array;
+            return rgbPixels;
         }
 
         /// <summary>

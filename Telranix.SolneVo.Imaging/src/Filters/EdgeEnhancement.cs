@@ -538,7 +538,7 @@ namespace Telranix.SolneVo.Imaging.Filters
                 hist[(int)gray[i]]++;
             }
 
-            var array = new int[256];
+            var mapping = new int[256];
             int oldOffset = 0,
                 newOffset = 0;
             int numPixels = gray.Length;
@@ -550,11 +550,11 @@ namespace Telranix.SolneVo.Imaging.Filters
                 // The long arithmetic avoids int overflow of oldOffset * 255, which would occur
                 // above 8,421,504 pixels.
                 int mapped = (int)((long)oldOffset * 255 / numPixels);
-                // Output levels newOffset + 1 through mapped receive level i. array[0] is never
+                // Output levels newOffset + 1 through mapped receive level i. mapping[0] is never
                 // written, so it stays 0.
                 for (int k = newOffset + 1; k <= mapped; k++)
                 {
-                    array[k] = i;
+                    mapping[k] = i;
                 }
                 newOffset = mapped;
             }
@@ -562,7 +562,7 @@ namespace Telranix.SolneVo.Imaging.Filters
             // Set mapping
             for (i = 0; i < numPixels; i++)
             {
-                gray[i] = array[gray[i]];
+                gray[i] = mapping[gray[i]];
             }
         }
 

@@ -129,18 +129,18 @@ namespace Telranix.SolneVo.Imaging.Helpers
 		/// </summary>
 		public static float sRgbToScRgb(byte bval)
 		{
-			float num = (float)(int)bval / 255f;
-			if (num <= 0f)
+			float normalized = (float)(int)bval / 255f;
+			if (normalized <= 0f)
 			{
 				return 0f;
 			}
-			if (num <= 0.04045)
+			if (normalized <= 0.04045)
 			{
-				return num / 12.92f;
+				return normalized / 12.92f;
 			}
-			if (num < 1f)
+			if (normalized < 1f)
 			{
-				return (float)System.Math.Pow((num + 0.055) / 1.055, 2.4);
+				return (float)System.Math.Pow((normalized + 0.055) / 1.055, 2.4);
 			}
 			return 1f;
 		}
@@ -174,25 +174,25 @@ namespace Telranix.SolneVo.Imaging.Helpers
 			// h is in degrees, and each 60-degree sector picks one case. h = 360 gives sector 6,
 			// which falls to the default case just as sector 5 does.
 			h /= 60f;
-			int num = (int)System.Math.Floor(h);
-			float num2 = h - (float)num;
-			float num3 = v * (1f - s);
-			float num4 = v * (1f - s * num2);
-			float num5 = v * (1f - s * (1f - num2));
-			switch (num)
+			int sector = (int)System.Math.Floor(h);
+			float fraction = h - (float)sector;
+			float lowest = v * (1f - s);
+			float falling = v * (1f - s * fraction);
+			float rising = v * (1f - s * (1f - fraction));
+			switch (sector)
 			{
 			case 0:
-				return Color.FromScRgb(1f, v, num5, num3);
+				return Color.FromScRgb(1f, v, rising, lowest);
 			case 1:
-				return Color.FromScRgb(1f, num4, v, num3);
+				return Color.FromScRgb(1f, falling, v, lowest);
 			case 2:
-				return Color.FromScRgb(1f, num3, v, num5);
+				return Color.FromScRgb(1f, lowest, v, rising);
 			case 3:
-				return Color.FromScRgb(1f, num3, num4, v);
+				return Color.FromScRgb(1f, lowest, falling, v);
 			case 4:
-				return Color.FromScRgb(1f, num5, num3, v);
+				return Color.FromScRgb(1f, rising, lowest, v);
 			default:
-				return Color.FromScRgb(1f, v, num3, num4);
+				return Color.FromScRgb(1f, v, lowest, falling);
 			}
 		}
 
@@ -200,142 +200,142 @@ namespace Telranix.SolneVo.Imaging.Helpers
 		{
 			// h is in degrees, and s and l are in 0..1.
 			h /= 60f;
-			float num7;
-			float num6;
-			float num5;
+			float green;
+			float red;
+			float blue;
 			if (s == 0f)
 			{
-				num7 = (num6 = (num5 = l));
+				green = (red = (blue = l));
 			}
 			else
 			{
-				float num4;
+				float lowest;
 				if (l <= 0.5f)
 				{
-					num4 = l * (1f - s);
+					lowest = l * (1f - s);
 				}
 				else
 				{
-					num4 = l - s * (1f - l);
+					lowest = l - s * (1f - l);
 				}
-				float num2 = 2f * l - num4;
+				float highest = 2f * l - lowest;
 				if (h < 1f)
 				{
-					num6 = num2;
+					red = highest;
 					if (h < 0f)
 					{
-						num7 = num4;
-						num5 = num7 - h * (num2 - num4);
+						green = lowest;
+						blue = green - h * (highest - lowest);
 					}
 					else
 					{
-						num5 = num4;
-						num7 = h * (num2 - num4) + num5;
+						blue = lowest;
+						green = h * (highest - lowest) + blue;
 					}
 				}
 				else if (h < 3f)
 				{
-					num7 = num2;
+					green = highest;
 					if (h < 2f)
 					{
-						num5 = num4;
-						num6 = num5 - (h - 2f) * (num2 - num4);
+						blue = lowest;
+						red = blue - (h - 2f) * (highest - lowest);
 					}
 					else
 					{
-						num6 = num4;
-						num5 = (h - 2f) * (num2 - num4) + num6;
+						red = lowest;
+						blue = (h - 2f) * (highest - lowest) + red;
 					}
 				}
 				else
 				{
-					num5 = num2;
+					blue = highest;
 					if (h < 4f)
 					{
-						num6 = num4;
-						num7 = num6 - (h - 4f) * (num2 - num4);
+						red = lowest;
+						green = red - (h - 4f) * (highest - lowest);
 					}
 					else
 					{
-						num7 = num4;
-						num6 = (h - 4f) * (num2 - num4) + num7;
+						green = lowest;
+						red = (h - 4f) * (highest - lowest) + green;
 					}
 				}
 			}
 			// Channels are clamped to 0..255 and truncated, not rounded.
-			r = (int)System.Math.Min(System.Math.Max(num6 * 255f, 0f), 255f);
-			g = (int)System.Math.Min(System.Math.Max(num7 * 255f, 0f), 255f);
-			b = (int)System.Math.Min(System.Math.Max(num5 * 255f, 0f), 255f);
+			r = (int)System.Math.Min(System.Math.Max(red * 255f, 0f), 255f);
+			g = (int)System.Math.Min(System.Math.Max(green * 255f, 0f), 255f);
+			b = (int)System.Math.Min(System.Math.Max(blue * 255f, 0f), 255f);
 		}
 
 		public static void HSLToRGB(float h, float s, float l, out float r, out float g, out float b)
 		{
 			h /= 60f;
-			float num7;
-			float num6;
-			float num5;
+			float green;
+			float red;
+			float blue;
 			if (s == 0f)
 			{
-				num7 = (num6 = (num5 = l));
+				green = (red = (blue = l));
 			}
 			else
 			{
-				float num4;
+				float lowest;
 				if (l <= 0.5f)
 				{
-					num4 = l * (1f - s);
+					lowest = l * (1f - s);
 				}
 				else
 				{
-					num4 = l - s * (1f - l);
+					lowest = l - s * (1f - l);
 				}
-				float num2 = 2f * l - num4;
+				float highest = 2f * l - lowest;
 				if (h < 1f)
 				{
-					num6 = num2;
+					red = highest;
 					if (h < 0f)
 					{
-						num7 = num4;
-						num5 = num7 - h * (num2 - num4);
+						green = lowest;
+						blue = green - h * (highest - lowest);
 					}
 					else
 					{
-						num5 = num4;
-						num7 = h * (num2 - num4) + num5;
+						blue = lowest;
+						green = h * (highest - lowest) + blue;
 					}
 				}
 				else if (h < 3f)
 				{
-					num7 = num2;
+					green = highest;
 					if (h < 2f)
 					{
-						num5 = num4;
-						num6 = num5 - (h - 2f) * (num2 - num4);
+						blue = lowest;
+						red = blue - (h - 2f) * (highest - lowest);
 					}
 					else
 					{
-						num6 = num4;
-						num5 = (h - 2f) * (num2 - num4) + num6;
+						red = lowest;
+						blue = (h - 2f) * (highest - lowest) + red;
 					}
 				}
 				else
 				{
-					num5 = num2;
+					blue = highest;
 					if (h < 4f)
 					{
-						num6 = num4;
-						num7 = num6 - (h - 4f) * (num2 - num4);
+						red = lowest;
+						green = red - (h - 4f) * (highest - lowest);
 					}
 					else
 					{
-						num7 = num4;
-						num6 = (h - 4f) * (num2 - num4) + num7;
+						green = lowest;
+						red = (h - 4f) * (highest - lowest) + green;
 					}
 				}
 			}
-			r = System.Math.Min(System.Math.Max(num6, 0f), 1f);
-			g = System.Math.Min(System.Math.Max(num7, 0f), 1f);
-			b = System.Math.Min(System.Math.Max(num5, 0f), 1f);
+			r = System.Math.Min(System.Math.Max(red, 0f), 1f);
+			g = System.Math.Min(System.Math.Max(green, 0f), 1f);
+			b = System.Math.Min(System.Math.Max(blue, 0f), 1f);
 		}
 
 		/// <summary>
@@ -344,17 +344,17 @@ namespace Telranix.SolneVo.Imaging.Helpers
 		/// </summary>
 		public static void RGBToHSL(int r, int g, int b, out float h, out float s, out float l)
 		{
-			float num = (float)r / 255f;
-			float num2 = (float)g / 255f;
-			float num3 = (float)b / 255f;
-			float num4 = System.Math.Min(num, System.Math.Min(num2, num3));
-			float num5 = System.Math.Max(num, System.Math.Max(num2, num3));
+			float red = (float)r / 255f;
+			float green = (float)g / 255f;
+			float blue = (float)b / 255f;
+			float minimum = System.Math.Min(red, System.Math.Min(green, blue));
+			float maximum = System.Math.Max(red, System.Math.Max(green, blue));
 			h = 0f;
 			s = 0f;
-			l = (num5 + num4) / 2f;
+			l = (maximum + minimum) / 2f;
 			// Equal max and min means a grey, so s and h stay 0. This also avoids dividing by zero
 			// below.
-			if (num5 == num4)
+			if (maximum == minimum)
 			{
 				s = 0f;
 				h = 0f;
@@ -362,24 +362,24 @@ namespace Telranix.SolneVo.Imaging.Helpers
 			}
 			if (l < 0.5f)
 			{
-				s = (num5 - num4) / (num5 + num4);
+				s = (maximum - minimum) / (maximum + minimum);
 			}
 			else
 			{
-				s = (num5 - num4) / (2f - num5 - num4);
+				s = (maximum - minimum) / (2f - maximum - minimum);
 			}
-			float num6 = num5 - num4;
-			if (num == num5)
+			float chroma = maximum - minimum;
+			if (red == maximum)
 			{
-				h = (num2 - num3) / num6;
+				h = (green - blue) / chroma;
 			}
-			else if (num2 == num5)
+			else if (green == maximum)
 			{
-				h = 2f + (num3 - num) / num6;
+				h = 2f + (blue - red) / chroma;
 			}
-			else if (num3 == num5)
+			else if (blue == maximum)
 			{
-				h = 4f + (num - num2) / num6;
+				h = 4f + (red - green) / chroma;
 			}
 			h *= 60f;
 			// Red-dominant colours with b > g give a negative hue, which is wrapped into [0,360).
@@ -391,15 +391,15 @@ namespace Telranix.SolneVo.Imaging.Helpers
 
 		public static void RGBToHSL(float r, float g, float b, out float h, out float s, out float l)
 		{
-			float num = r;
-			float num2 = g;
-			float num3 = b;
-			float num4 = System.Math.Min(num, System.Math.Min(num2, num3));
-			float num5 = System.Math.Max(num, System.Math.Max(num2, num3));
+			float red = r;
+			float green = g;
+			float blue = b;
+			float minimum = System.Math.Min(red, System.Math.Min(green, blue));
+			float maximum = System.Math.Max(red, System.Math.Max(green, blue));
 			h = 0f;
 			s = 0f;
-			l = (num5 + num4) / 2f;
-			if (num5 == num4)
+			l = (maximum + minimum) / 2f;
+			if (maximum == minimum)
 			{
 				s = 0f;
 				h = 0f;
@@ -407,24 +407,24 @@ namespace Telranix.SolneVo.Imaging.Helpers
 			}
 			if (l < 0.5f)
 			{
-				s = (num5 - num4) / (num5 + num4);
+				s = (maximum - minimum) / (maximum + minimum);
 			}
 			else
 			{
-				s = (num5 - num4) / (2f - num5 - num4);
+				s = (maximum - minimum) / (2f - maximum - minimum);
 			}
-			float num6 = num5 - num4;
-			if (num == num5)
+			float chroma = maximum - minimum;
+			if (red == maximum)
 			{
-				h = (num2 - num3) / num6;
+				h = (green - blue) / chroma;
 			}
-			else if (num2 == num5)
+			else if (green == maximum)
 			{
-				h = 2f + (num3 - num) / num6;
+				h = 2f + (blue - red) / chroma;
 			}
-			else if (num3 == num5)
+			else if (blue == maximum)
 			{
-				h = 4f + (num - num2) / num6;
+				h = 4f + (red - green) / chroma;
 			}
 			h *= 60f;
 			if (h < 0f)
@@ -443,46 +443,46 @@ namespace Telranix.SolneVo.Imaging.Helpers
 	{
 		public static unsafe void ToBGRA(IntPtr pL, IntPtr pA, IntPtr pB, int nbPixels, IntPtr bgraOutput)
 		{
-			byte* ptr = (byte*)(void*)bgraOutput;
-			float* ptr2 = (float*)(void*)pL;
-			float* ptr3 = (float*)(void*)pA;
-			float* ptr4 = (float*)(void*)pB;
+			byte* bgra = (byte*)(void*)bgraOutput;
+			float* lValues = (float*)(void*)pL;
+			float* aValues = (float*)(void*)pA;
+			float* bValues = (float*)(void*)pB;
 			// These are the D65 white point chromaticities, x, y and 1 - x - y.
-			float num = 0.3127f;
-			float num2 = 0.329f;
-			float num3 = 0.3583f;
+			float whiteX = 0.3127f;
+			float whiteY = 0.329f;
+			float whiteZ = 0.3583f;
 			// This is the XYZ to linear RGB matrix for the sRGB primaries.
-			float num4 = 3.240479f;
-			float num5 = -1.53715f;
-			float num6 = -0.498535f;
-			float num7 = -0.969256f;
-			float num8 = 1.875992f;
-			float num9 = 0.041556f;
-			float num10 = 0.055648f;
-			float num11 = -0.204043f;
-			float num12 = 1.057311f;
-			int num13 = 0;
+			float rx = 3.240479f;
+			float ry = -1.53715f;
+			float rz = -0.498535f;
+			float gx = -0.969256f;
+			float gy = 1.875992f;
+			float gz = 0.041556f;
+			float bx = 0.055648f;
+			float by = -0.204043f;
+			float bz = 1.057311f;
+			int offset = 0;
 			for (int i = 0; i < nbPixels; i++)
 			{
-				float num14 = ptr2[i];
-				float num15 = ptr3[i];
-				float num16 = ptr4[i];
-				float num17 = (num14 + 16f) / 116f;
-				float num18 = num17 + num15 / 500f;
+				float lightness = lValues[i];
+				float aValue = aValues[i];
+				float bValue = bValues[i];
+				float fy = (lightness + 16f) / 116f;
+				float f = fy + aValue / 500f;
 				// 0.207 is about 6/29, where the Lab curve switches between its cube and linear
 				// parts.
-				float num19 = (num18 > 0.207f) ? ((float)System.Math.Pow(num18, 3.0)) : ((116f * num18 - 16f) / 903.3f);
-				float num20 = num * num19;
-				float num21 = num2 * MathF.Pow(num17, 3f);
-				num18 = num17 - num16 / 200f;
-				num19 = ((!(num18 > 0.207f)) ? ((116f * num18 - 16f) / 903.3f) : MathF.Pow(num18, 3f));
-				float num22 = num3 * MathF.Pow(num18, 3f);
+				float ratio = (f > 0.207f) ? ((float)System.Math.Pow(f, 3.0)) : ((116f * f - 16f) / 903.3f);
+				float x = whiteX * ratio;
+				float y = whiteY * MathF.Pow(fy, 3f);
+				f = fy - bValue / 200f;
+				ratio = ((!(f > 0.207f)) ? ((116f * f - 16f) / 903.3f) : MathF.Pow(f, 3f));
+				float z = whiteZ * MathF.Pow(f, 3f);
 				// Bytes are written in B, G, R, A order with alpha opaque. The byte cast
 				// truncates.
-				ptr[num13++] = (byte)(num10 * num20 + num11 * num21 + num12 * num22);
-				ptr[num13++] = (byte)(num7 * num20 + num8 * num21 + num9 * num22);
-				ptr[num13++] = (byte)(num4 * num20 + num5 * num21 + num6 * num22);
-				ptr[num13++] = byte.MaxValue;
+				bgra[offset++] = (byte)(bx * x + by * y + bz * z);
+				bgra[offset++] = (byte)(gx * x + gy * y + gz * z);
+				bgra[offset++] = (byte)(rx * x + ry * y + rz * z);
+				bgra[offset++] = byte.MaxValue;
 			}
 		}
 	}
@@ -493,19 +493,19 @@ namespace Telranix.SolneVo.Imaging.Helpers
 		/// </summary>
 		public static unsafe void ToBGRA(IntPtr grayPixels, int nbPixels, IntPtr outputBgra)
 		{
-			byte* ptr = (byte*)(void*)grayPixels;
-			byte* ptr2 = (byte*)(void*)outputBgra;
-			if ((IntPtr)ptr2 == IntPtr.Zero)
+			byte* gray = (byte*)(void*)grayPixels;
+			byte* bgra = (byte*)(void*)outputBgra;
+			if ((IntPtr)bgra == IntPtr.Zero)
 			{
 				throw new Exception("Output buffer is null");
 			}
 			for (int i = 0; i < nbPixels; i++)
 			{
-				byte b = *(ptr++);
-				*(ptr2++) = b;
-				*(ptr2++) = b;
-				*(ptr2++) = b;
-				*(ptr2++) = byte.MaxValue;
+				byte b = *(gray++);
+				*(bgra++) = b;
+				*(bgra++) = b;
+				*(bgra++) = b;
+				*(bgra++) = byte.MaxValue;
 			}
 		}
 	}
@@ -517,35 +517,35 @@ namespace Telranix.SolneVo.Imaging.Helpers
 		/// </summary>
 		public static unsafe void ToGrayscale(IntPtr pixels, int nbPixels, IntPtr outputGrayscale)
 		{
-			byte* ptr = (byte*)(void*)outputGrayscale;
-			byte* ptr2 = (byte*)(void*)pixels;
-			float num = 0f;
-			float num2 = 0f;
-			float num3 = 0f;
+			byte* gray = (byte*)(void*)outputGrayscale;
+			byte* bgra = (byte*)(void*)pixels;
+			float red = 0f;
+			float green = 0f;
+			float blue = 0f;
 			for (int i = 0; i < nbPixels; i++)
 			{
-				num3 = (float)(int)(*(ptr2++));
-				num2 = (float)(int)(*(ptr2++));
-				num = (float)(int)(*(ptr2++));
-				ptr2++;
+				blue = (float)(int)(*(bgra++));
+				green = (float)(int)(*(bgra++));
+				red = (float)(int)(*(bgra++));
+				bgra++;
 				// These are the Rec. 601 luma weights. Example: (R,G,B) = (255,0,0) gives 76.
-				ptr[i] = (byte)(num * 0.299f + num2 * 0.587f + num3 * 0.114f);
+				gray[i] = (byte)(red * 0.299f + green * 0.587f + blue * 0.114f);
 			}
 		}
 
 		public static unsafe void ToCIELab(IntPtr pixels, int nbPixels, IntPtr outputL, IntPtr outputA, IntPtr outputB)
 		{
-			float* ptr = (float*)(void*)outputL;
-			float* ptr2 = (float*)(void*)outputA;
-			float* ptr3 = (float*)(void*)outputB;
-			byte* ptr4 = (byte*)(void*)pixels;
-			int num = 0;
+			float* lValues = (float*)(void*)outputL;
+			float* aValues = (float*)(void*)outputA;
+			float* bValues = (float*)(void*)outputB;
+			byte* bgra = (byte*)(void*)pixels;
+			int offset = 0;
 			for (int i = 0; i < nbPixels; i++)
 			{
-				float blue = ptr4[num++];
-				float green = ptr4[num++];
-				float red = ptr4[num++];
-				num++;
+				float blue = bgra[offset++];
+				float green = bgra[offset++];
+				float red = bgra[offset++];
+				offset++;
 				// Channels enter this matrix on the 0..255 scale, without gamma decoding or
 				// rescaling.
 				float x = 0.412453f * red + 0.35758f * green + 0.180423f * blue;
@@ -559,9 +559,9 @@ namespace Telranix.SolneVo.Imaging.Helpers
 				float fx = (xRatio > 0.008856f) ? ((float)System.Math.Pow(xRatio, 1f / 3f)) : (7.787f * xRatio + 16f / 116f);
 				float fy = (yRatio > 0.008856f) ? ((float)System.Math.Pow(yRatio, 1f / 3f)) : (7.787f * yRatio + 16f / 116f);
 				float fz = (zRatio > 0.008856f) ? ((float)System.Math.Pow(zRatio, 1f / 3f)) : (7.787f * zRatio + 16f / 116f);
-				ptr[i] = lightness;
-				ptr2[i] = 500f * (fx - fy);
-				ptr3[i] = 200f * (fy - fz);
+				lValues[i] = lightness;
+				aValues[i] = 500f * (fx - fy);
+				bValues[i] = 200f * (fy - fz);
 			}
 		}
 	}
@@ -569,22 +569,22 @@ namespace Telranix.SolneVo.Imaging.Helpers
 	{
 		public static unsafe void To8bits(byte threshold, IntPtr pixels, int nbPixels, IntPtr outputBW8)
 		{
-			byte* ptr = (byte*)(void*)outputBW8;
-			byte* ptr2 = (byte*)(void*)pixels;
-			byte b = 0;
-			float num = 0f;
-			float num2 = 0f;
+			byte* output = (byte*)(void*)outputBW8;
+			byte* bgra = (byte*)(void*)pixels;
+			byte grayValue = 0;
+			float green = 0f;
+			float blue = 0f;
 			for (int i = 0; i < nbPixels; i++)
 			{
-				num2 = (float)(int)(*(ptr2++));
-				num = (float)(int)(*(ptr2++));
-				// After two increments ptr2 sits on red, so the step of 2 below skips red and
+				blue = (float)(int)(*(bgra++));
+				green = (float)(int)(*(bgra++));
+				// After two increments bgra sits on red, so the step of 2 below skips red and
 				// alpha.
-				b = (byte)((float)(int)(*ptr2) * 0.299f + num * 0.587f + num2 * 0.114f);
-				ptr2 += 2;
+				grayValue = (byte)((float)(int)(*bgra) * 0.299f + green * 0.587f + blue * 0.114f);
+				bgra += 2;
 				// A grey value equal to threshold becomes white, so a threshold of 0 makes every
 				// pixel white.
-				ptr[i] = ((b >= threshold) ? byte.MaxValue : ((byte)0));
+				output[i] = ((grayValue >= threshold) ? byte.MaxValue : ((byte)0));
 			}
 		}
 	}
@@ -681,11 +681,11 @@ namespace Telranix.SolneVo.Imaging.Helpers
 					direction = (direction + 1) % 8;
 					continue;
 				}
-				// Values at or below D7Ckd43eKcM are background. Each one is tagged in labels with
-				// aJLkd6Ecnii, so the row scan can tell that this side has already been traced.
-				if (_mask.Get(next.X, next.Y) <= _mask.D7Ckd43eKcM)
+				// Values at or below BackgroundThreshold are background. Each one is tagged in labels with
+				// TracedBackgroundLabel, so the row scan can tell that this side has already been traced.
+				if (_mask.Get(next.X, next.Y) <= _mask.BackgroundThreshold)
 				{
-					labels.Set(next.X, next.Y, labels.aJLkd6Ecnii);
+					labels.Set(next.X, next.Y, labels.TracedBackgroundLabel);
 					direction = (direction + 1) % 8;
 					continue;
 				}
@@ -698,27 +698,27 @@ namespace Telranix.SolneVo.Imaging.Helpers
 		private Contour TraceContour(Int32Point start, int direction, ushort label, LocalAdjustmentsMask labels)
 		{
 			Int32Point current = start;
-			int num = FindNextPoint(ref current, direction, labels);
-			Contour contour = new Contour(current, num);
+			int heading = FindNextPoint(ref current, direction, labels);
+			Contour contour = new Contour(current, heading);
 			Int32Point previous = current;
 			Int32Point first = current;
 			// The loop stops only when the walk comes back to start and its next step is again
 			// first. A contour that passes through start more than once is therefore not cut
 			// short. When start equals first, as for an isolated pixel, the loop body never runs.
-			for (bool flag = start == first; !flag; flag = previous == start && current == first)
+			for (bool closed = start == first; !closed; closed = previous == start && current == first)
 			{
 				labels.Set(current, label);
 				Int32Point next = current;
 				// Adding 6 mod 8 turns back two steps from the direction just taken before
 				// searching again. This keeps the walk hugging the boundary.
-				num = FindNextPoint(ref next, (num + 6) % 8, labels);
+				heading = FindNextPoint(ref next, (heading + 6) % 8, labels);
 				previous = current;
 				current = next;
 				if (!(previous == start && current == first))
 				{
 					// The closing step back onto first is left out, so the first point is not
 					// repeated.
-					contour.Add(next, num);
+					contour.Add(next, heading);
 				}
 			}
 			return contour;
@@ -731,125 +731,125 @@ namespace Telranix.SolneVo.Imaging.Helpers
 			LocalAdjustmentsMask labels = new LocalAdjustmentsMask(_mask.PixelWidth, _mask.PixelHeight, GrayBitDepth.SixteenBit);
 			innerContours = new List<Contour>();
 			outerContours = new List<Contour>();
-			ushort num = 0;
+			ushort labelCount = 0;
 			if (_mask.Format.Is16Bit())
 			{
 				for (int i = 0; i < _mask.PixelHeight; i++)
 				{
-					ushort* ptr = (ushort*)(void*)IntPtr.Add(_mask.Buffer, i * _mask.Stride);
-					ushort* ptr2 = (ushort*)(void*)IntPtr.Add(labels.Buffer, i * labels.Stride);
-					ushort num2 = 0;
+					ushort* maskPixel = (ushort*)(void*)IntPtr.Add(_mask.Buffer, i * _mask.Stride);
+					ushort* labelPixel = (ushort*)(void*)IntPtr.Add(labels.Buffer, i * labels.Stride);
+					ushort runLabel = 0;
 					for (int j = 0; j < _mask.PixelWidth; j++)
 					{
 						// In a 16-bit mask only values above 32767, the upper half of the range,
 						// count as selected. The 8-bit loop below uses 127 in the same way.
-						if (32767 < *ptr)
+						if (32767 < *maskPixel)
 						{
 							// Inside a run that already carries a label, each further selected
 							// pixel only inherits that label.
-							if (num2 != 0)
+							if (runLabel != 0)
 							{
-								*ptr2 = num2;
+								*labelPixel = runLabel;
 							}
 							else
 							{
 								// At the start of a run, a nonzero label means an earlier outer
 								// trace already reached this pixel. Only an unlabelled pixel
 								// starts a new outer contour.
-								num2 = *ptr2;
-								if (0 == num2)
+								runLabel = *labelPixel;
+								if (0 == runLabel)
 								{
 									// Labels are ushort, so after 65535 regions the counter wraps
 									// round to 0.
-									num++;
-									num2 = num;
+									labelCount++;
+									runLabel = labelCount;
 									Int32Point start = new Int32Point(j, i);
 									// Rows are scanned top to bottom and left to right, so this is
 									// the region's first pixel in that order. Direction 0 is +X.
-									Contour contour = TraceContour(start, 0, num2, labels);
+									Contour contour = TraceContour(start, 0, runLabel, labels);
 									// Count > minPoints - 1 means at least minPoints points. With
 									// the default of 1, any contour that has a point is kept.
 									if (contour.Points.Count > minPoints - 1)
 									{
 										outerContours.Add(contour);
 									}
-									*ptr2 = num2;
+									*labelPixel = runLabel;
 								}
 							}
 						}
-						else if (num2 != 0)
+						else if (runLabel != 0)
 						{
 							// The previous pixel ended a run of selected pixels. If this
 							// unselected pixel was not tagged by an earlier trace, that run edge
 							// is a boundary nobody has walked yet, and it is traced as an inner
 							// contour.
-							if (0 == (*ptr2))
+							if (0 == (*labelPixel))
 							{
 								// The inner trace starts from the last selected pixel, j - 1,
 								// heading in direction 1, which is (+1, +1).
-								Int32Point start2 = new Int32Point(j - 1, i);
-								Contour contour2 = TraceContour(start2, 1, num2, labels);
-								if (contour2.Points.Count > minPoints - 1)
+								Int32Point innerStart = new Int32Point(j - 1, i);
+								Contour innerContour = TraceContour(innerStart, 1, runLabel, labels);
+								if (innerContour.Points.Count > minPoints - 1)
 								{
-									innerContours.Add(contour2);
+									innerContours.Add(innerContour);
 								}
 							}
-							num2 = 0;
+							runLabel = 0;
 						}
 						// The mask pointer steps 2 bytes per 16-bit sample and the label pointer
 						// always steps 2 bytes.
-						ptr = (ushort*)((byte*)ptr + 2);
-						ptr2 = (ushort*)((byte*)ptr2 + 2);
+						maskPixel = (ushort*)((byte*)maskPixel + 2);
+						labelPixel = (ushort*)((byte*)labelPixel + 2);
 					}
 				}
 				return;
 			}
 			for (int k = 0; k < _mask.PixelHeight; k++)
 			{
-				byte* ptr3 = (byte*)(void*)IntPtr.Add(_mask.Buffer, k * _mask.Stride);
-				ushort* ptr4 = (ushort*)(void*)IntPtr.Add(labels.Buffer, k * labels.Stride);
-				ushort num3 = 0;
+				byte* maskPixel = (byte*)(void*)IntPtr.Add(_mask.Buffer, k * _mask.Stride);
+				ushort* labelPixel = (ushort*)(void*)IntPtr.Add(labels.Buffer, k * labels.Stride);
+				ushort runLabel = 0;
 				for (int l = 0; l < _mask.PixelWidth; l++)
 				{
-					if (127 < *ptr3)
+					if (127 < *maskPixel)
 					{
-						if (num3 != 0)
+						if (runLabel != 0)
 						{
-							*ptr4 = num3;
+							*labelPixel = runLabel;
 						}
 						else
 						{
-							num3 = *ptr4;
-							if (0 == num3)
+							runLabel = *labelPixel;
+							if (0 == runLabel)
 							{
-								num++;
-								num3 = num;
-								Int32Point start3 = new Int32Point(l, k);
-								Contour contour3 = TraceContour(start3, 0, num3, labels);
-								if (contour3.Points.Count > minPoints - 1)
+								labelCount++;
+								runLabel = labelCount;
+								Int32Point start = new Int32Point(l, k);
+								Contour contour = TraceContour(start, 0, runLabel, labels);
+								if (contour.Points.Count > minPoints - 1)
 								{
-									outerContours.Add(contour3);
+									outerContours.Add(contour);
 								}
-								*ptr4 = num3;
+								*labelPixel = runLabel;
 							}
 						}
 					}
-					else if (num3 != 0)
+					else if (runLabel != 0)
 					{
-						if (0 == (*ptr4))
+						if (0 == (*labelPixel))
 						{
-							Int32Point start4 = new Int32Point(l - 1, k);
-							Contour contour4 = TraceContour(start4, 1, num3, labels);
-							if (contour4.Points.Count > minPoints - 1)
+							Int32Point innerStart = new Int32Point(l - 1, k);
+							Contour innerContour = TraceContour(innerStart, 1, runLabel, labels);
+							if (innerContour.Points.Count > minPoints - 1)
 							{
-								innerContours.Add(contour4);
+								innerContours.Add(innerContour);
 							}
 						}
-						num3 = 0;
+						runLabel = 0;
 					}
 					// An 8-bit mask steps 1 byte per pixel, but the labels are still 16-bit.
-					ptr3 = (byte*)((byte*)ptr3 + 1);
-					ptr4 = (ushort*)((byte*)ptr4 + 2);
+					maskPixel = maskPixel + 1;
+					labelPixel = (ushort*)((byte*)labelPixel + 2);
 				}
 			}
 		}

@@ -114,28 +114,28 @@ public partial class ContourDetector
         List<Contour> innerContours = new List<Contour>();
         GetAllContours(out innerContours, out outerContours);
         PathGeometry pathGeometry = new PathGeometry();
-        foreach (Contour item in outerContours)
+        foreach (Contour contour in outerContours)
         {
             PathFigure pathFigure = new PathFigure();
-            pathFigure.StartPoint = item.StartPoint;
-            pathFigure.Segments.Add((PathSegment)new PolyLineSegment((IEnumerable<Point>)item.Points, isStroked: true));
+            pathFigure.StartPoint = contour.StartPoint;
+            pathFigure.Segments.Add(new PolyLineSegment(contour.Points, isStroked: true));
             pathFigure.IsClosed = true;
             pathGeometry.Figures.Add(pathFigure);
         }
-        foreach (Contour item2 in innerContours)
+        foreach (Contour contour in innerContours)
         {
-            PathFigure pathFigure2 = new PathFigure();
-            pathFigure2.StartPoint = item2.StartPoint;
-            pathFigure2.Segments.Add((PathSegment)new PolyLineSegment((IEnumerable<Point>)item2.Points, isStroked: true));
-            pathFigure2.IsClosed = true;
-            pathGeometry.Figures.Add(pathFigure2);
+            PathFigure pathFigure = new PathFigure();
+            pathFigure.StartPoint = contour.StartPoint;
+            pathFigure.Segments.Add(new PolyLineSegment(contour.Points, isStroked: true));
+            pathFigure.IsClosed = true;
+            pathGeometry.Figures.Add(pathFigure);
         }
         TransformGroup transformGroup = new TransformGroup();
         if (normalize)
         {
             // Normalizing maps pixel 0 to 0 and pixel width-1 to 1; a size of 1 in either
             // dimension would divide by zero.
-            transformGroup.Children.Add((Transform)new ScaleTransform(1.0 / (double)(_size.Width - 1), 1.0 / (double)(_size.Height - 1)));
+            transformGroup.Children.Add(new ScaleTransform(1.0 / (double)(_size.Width - 1), 1.0 / (double)(_size.Height - 1)));
         }
         pathGeometry = pathGeometry.TransformGeometry(transformGroup);
         return pathGeometry;

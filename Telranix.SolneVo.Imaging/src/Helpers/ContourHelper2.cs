@@ -235,28 +235,28 @@ public class ContourHelper2
         List<Contour> innerContours = new List<Contour>();
         GetAllContours(out innerContours, out outerContours);
         PathGeometry pathGeometry = new PathGeometry();
-        foreach (Contour item in outerContours)
+        foreach (Contour contour in outerContours)
         {
             PathFigure pathFigure = new PathFigure();
-            pathFigure.StartPoint = item.StartPoint;
+            pathFigure.StartPoint = contour.StartPoint;
             // PolyLineSegment gets the whole point list, the start point included, so the first
             // point comes twice; IsClosed joins the last point back to it.
-            pathFigure.Segments.Add((PathSegment)new PolyLineSegment((IEnumerable<Point>)item.Points, isStroked: true));
+            pathFigure.Segments.Add(new PolyLineSegment(contour.Points, isStroked: true));
             pathFigure.IsClosed = true;
             pathGeometry.Figures.Add(pathFigure);
         }
-        foreach (Contour item2 in innerContours)
+        foreach (Contour contour in innerContours)
         {
-            PathFigure pathFigure2 = new PathFigure();
-            pathFigure2.StartPoint = item2.StartPoint;
-            pathFigure2.Segments.Add((PathSegment)new PolyLineSegment((IEnumerable<Point>)item2.Points, isStroked: true));
-            pathFigure2.IsClosed = true;
-            pathGeometry.Figures.Add(pathFigure2);
+            PathFigure pathFigure = new PathFigure();
+            pathFigure.StartPoint = contour.StartPoint;
+            pathFigure.Segments.Add(new PolyLineSegment(contour.Points, isStroked: true));
+            pathFigure.IsClosed = true;
+            pathGeometry.Figures.Add(pathFigure);
         }
         TransformGroup transformGroup = new TransformGroup();
         if (normalize)
         {
-            transformGroup.Children.Add((Transform)new ScaleTransform(1.0 / (double)(_mask.PixelWidth - 1), 1.0 / (double)(_mask.PixelHeight - 1)));
+            transformGroup.Children.Add(new ScaleTransform(1.0 / (double)(_mask.PixelWidth - 1), 1.0 / (double)(_mask.PixelHeight - 1)));
         }
         pathGeometry = pathGeometry.TransformGeometry(transformGroup);
         return pathGeometry;

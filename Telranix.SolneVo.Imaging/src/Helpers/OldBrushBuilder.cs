@@ -147,27 +147,27 @@ public class OldBrushBuilder : DisposableObject
 
 	public List<Point> Append(Point point)
 	{
-		List<Point> list = new List<Point>();
+		List<Point> dabs = new List<Point>();
 		// Dab spacing in pixels, e.g. 30 * 0.25 = 7.5; if this is zero or less the loop below
 		// never ends.
-		double num = (double)BrushSize * Spacing;
-		double num2 = point.Distance(_lastPoint);
+		double spacing = (double)BrushSize * Spacing;
+		double distance = point.Distance(_lastPoint);
 		// Envelope time is the path length walked so far, so dabs can be sampled at equal
 		// distances instead of equal pointer events.
-		_envX.AddKeyFrame(new EnvelopeKey(point.X, _envX.EndTime + num2, _shape));
-		_envY.AddKeyFrame(new EnvelopeKey(point.Y, _envY.EndTime + num2, _shape));
+		_envX.AddKeyFrame(new EnvelopeKey(point.X, _envX.EndTime + distance, _shape));
+		_envY.AddKeyFrame(new EnvelopeKey(point.Y, _envY.EndTime + distance, _shape));
 		// Distance left over from earlier segments carries forward, so spacing stays even across
 		// Append calls.
-		_left += num2;
-		while (_left >= num)
+		_left += distance;
+		while (_left >= spacing)
 		{
 			_step++;
-			_left -= num;
+			_left -= spacing;
 			// Dab k sits at path length k * spacing, measured from the Begin point.
-			list.Add(new Point(_envX.Evaluate((double)_step * num), _envY.Evaluate((double)_step * num)));
+			dabs.Add(new Point(_envX.Evaluate((double)_step * spacing), _envY.Evaluate((double)_step * spacing)));
 		}
 		_lastPoint = point;
-		return list;
+		return dabs;
 	}
 
 	public IppMemoryBitmap BrushImage
@@ -200,21 +200,21 @@ public class OldBrushBuilder : DisposableObject
 			return;
 		}
 		_brushImage = new IppMemoryBitmap(ActualBrushSize, ActualBrushSize, PixelFormats.Gray8, 0);
-		double num = (double)BrushSize * 0.5;
-		Point point = new Point((double)_brushImage.PixelWidth * 0.5, (double)_brushImage.PixelHeight * 0.5);
+		double radius = (double)BrushSize * 0.5;
+		Point center = new Point((double)_brushImage.PixelWidth * 0.5, (double)_brushImage.PixelHeight * 0.5);
 		// Smoothstep runs from radius - (radius * Feather + 0.5) to radius + (radius * Feather +
 		// 0.5), so the edge is at least one pixel wide even when Feather is 0.
-		double num2 = num - (num * Feather + 0.5);
-		double num3 = num + (num * Feather + 0.5);
+		double edgeStart = radius - (radius * Feather + 0.5);
+		double edgeEnd = radius + (radius * Feather + 0.5);
 		int stride = _brushImage.Stride;
 		for (int i = 0; i < _brushImage.PixelHeight; i++)
 		{
 			// Rows start Stride bytes apart, which can be more than PixelWidth.
-			byte* ptr = (byte*)(void*)IntPtr.Add(_brushImage.Buffer, i * stride);
+			byte* pixel = (byte*)(void*)IntPtr.Add(_brushImage.Buffer, i * stride);
 			for (int j = 0; j < _brushImage.PixelWidth; j++)
 			{
-				double num4 = point.Distance(new Point(j, i));
-				*(ptr++) = (byte)Math.Min(255.0, ((1.0 - MathHelper.Smoothstep(num4, num2, num3)) * _opacity * 255.0 + 0.5));
+				double distance = center.Distance(new Point(j, i));
+				*(pixel++) = (byte)Math.Min(255.0, ((1.0 - MathHelper.Smoothstep(distance, edgeStart, edgeEnd)) * _opacity * 255.0 + 0.5));
 			}
 		}
 	}

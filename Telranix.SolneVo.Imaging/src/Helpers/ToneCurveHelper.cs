@@ -18,11 +18,11 @@ namespace Telranix.SolneVo.Imaging.Helpers
         public static Array GetFromCache(string cacheID)
         {
             // Reads under the same lock that the writers use.
-            Array array;
+            Array cached;
             lock (s_PadLock)
             {
-                if (s_Cache.TryGetValue(cacheID, out array))
-                    return array;
+                if (s_Cache.TryGetValue(cacheID, out cached))
+                    return cached;
             }
             return null;
         }
@@ -109,12 +109,10 @@ namespace Telranix.SolneVo.Imaging.Helpers
             }
             if (destinationType == TableType.Byte)
             {
-                byte[] table = new byte[sampleCount];
-                return table;
+                return new byte[sampleCount];
             }
 
-            float[] values = new float[sampleCount];
-            return values;
+            return new float[sampleCount];
         }
 
         public Array GetExposureTable(double exposure, int count, Type destinationType)

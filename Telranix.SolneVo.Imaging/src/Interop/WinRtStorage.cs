@@ -43,44 +43,44 @@ namespace Telranix.SolneVo.Imaging.Interop
 
         internal static Task<object> GetFileFromPathAsync(string path)
         {
-            object obj = Api.Value.GetFileFromPath(path);
+            object operation = Api.Value.GetFileFromPath(path);
             // The AsTask delegate returns a Task of a WinRT type known only at run time, so Result
             // is read through dynamic; a fault or cancellation in the WinRT operation is rethrown
             // from Result inside this continuation.
-            return ((Task)Api.Value.StorageFileAsTask.DynamicInvoke(obj)).ContinueWith<object>(t => ((dynamic)t).Result);
+            return ((Task)Api.Value.StorageFileAsTask.DynamicInvoke(operation)).ContinueWith<object>(t => ((dynamic)t).Result);
         }
 
         internal static Task<object> OpenAsync(object storageFile, int winRtMode)
         {
-            object obj = Api.Value.Open.DynamicInvoke(storageFile, winRtMode);
-            return ((Task)Api.Value.RandomAccessStreamAsTask.DynamicInvoke(obj)).ContinueWith<object>(t => ((dynamic)t).Result);
+            object operation = Api.Value.Open.DynamicInvoke(storageFile, winRtMode);
+            return ((Task)Api.Value.RandomAccessStreamAsTask.DynamicInvoke(operation)).ContinueWith<object>(t => ((dynamic)t).Result);
         }
 
         internal static Task<object> GetImagePropertiesAsync(object storageFile)
         {
             // The content properties object comes from the file's Properties property, read by
             // reflection because the file is only known as object.
-            object obj = storageFile.GetType().GetProperty("Properties").GetValue(storageFile, null);
-            object obj2 = Api.Value.GetImageProperties.DynamicInvoke(obj);
-            return ((Task)Api.Value.ImagePropertiesAsTask.DynamicInvoke(obj2)).ContinueWith<object>(t => ((dynamic)t).Result);
+            object contentProperties = storageFile.GetType().GetProperty("Properties").GetValue(storageFile, null);
+            object operation = Api.Value.GetImageProperties.DynamicInvoke(contentProperties);
+            return ((Task)Api.Value.ImagePropertiesAsTask.DynamicInvoke(operation)).ContinueWith<object>(t => ((dynamic)t).Result);
         }
 
         internal static Task<object> GetBasicPropertiesAsync(object storageFile)
         {
-            object obj = Api.Value.GetBasicProperties.DynamicInvoke(storageFile);
-            return ((Task)Api.Value.BasicPropertiesAsTask.DynamicInvoke(obj)).ContinueWith<object>(t => ((dynamic)t).Result);
+            object operation = Api.Value.GetBasicProperties.DynamicInvoke(storageFile);
+            return ((Task)Api.Value.BasicPropertiesAsTask.DynamicInvoke(operation)).ContinueWith<object>(t => ((dynamic)t).Result);
         }
 
         internal static Task<object> GetThumbnailAsync(object storageFile, int thumbnailMode)
         {
-            object obj = Api.Value.GetThumbnail.DynamicInvoke(storageFile, thumbnailMode);
-            return ((Task)Api.Value.ThumbnailAsTask.DynamicInvoke(obj)).ContinueWith<object>(t => ((dynamic)t).Result);
+            object operation = Api.Value.GetThumbnail.DynamicInvoke(storageFile, thumbnailMode);
+            return ((Task)Api.Value.ThumbnailAsTask.DynamicInvoke(operation)).ContinueWith<object>(t => ((dynamic)t).Result);
         }
 
         internal static Task<object> GetThumbnailAsync(object storageFile, int thumbnailMode, uint requestedSize)
         {
-            object obj = Api.Value.GetThumbnailWithSize.DynamicInvoke(storageFile, thumbnailMode, requestedSize);
-            return ((Task)Api.Value.ThumbnailAsTask.DynamicInvoke(obj)).ContinueWith<object>(t => ((dynamic)t).Result);
+            object operation = Api.Value.GetThumbnailWithSize.DynamicInvoke(storageFile, thumbnailMode, requestedSize);
+            return ((Task)Api.Value.ThumbnailAsTask.DynamicInvoke(operation)).ContinueWith<object>(t => ((dynamic)t).Result);
         }
 
         internal static Stream AsStream(object randomAccessStream)

@@ -70,15 +70,15 @@ namespace Telranix.SolneVo.Imaging.Lensfun
     public override string ToString() {
       switch (this.Model) {
         case LfDistortionModel.Poly3:
-          return string.Format("Model={0} Focal={1} K1={2}", (object) this.Model, (object) this.Focal, (object) this.Terms[0]);
+          return string.Format("Model={0} Focal={1} K1={2}", this.Model, this.Focal, this.Terms[0]);
         case LfDistortionModel.Poly5:
-          return string.Format("Model={0} Focal={1} K1={2} K2={3}", (object) this.Model, (object) this.Focal, (object) this.Terms[0], (object) this.Terms[1]);
+          return string.Format("Model={0} Focal={1} K1={2} K2={3}", this.Model, this.Focal, this.Terms[0], this.Terms[1]);
         case LfDistortionModel.Fov1:
-          return string.Format("Model={0} Focal={1} Omega={2}", (object) this.Model, (object) this.Focal, (object) this.Terms[0]);
+          return string.Format("Model={0} Focal={1} Omega={2}", this.Model, this.Focal, this.Terms[0]);
         case LfDistortionModel.PtLens:
-          return string.Format("Model={0} Focal={1} A={2} B={3} C={4}", (object) this.Model, (object) this.Focal, (object) this.Terms[0], (object) this.Terms[1], (object) this.Terms[2]);
+          return string.Format("Model={0} Focal={1} A={2} B={3} C={4}", this.Model, this.Focal, this.Terms[0], this.Terms[1], this.Terms[2]);
         default:
-          return string.Format("Model={0} Focal={1}", (object) this.Model, (object) this.Focal);
+          return string.Format("Model={0} Focal={1}", this.Model, this.Focal);
       }
     }
   }

@@ -34,10 +34,10 @@ namespace Telranix.SolneVo.Imaging.Lensfun
     /// at r² = 0.5 gives 0.75.
     /// </summary>
     public override float GetBrightness(float x, float y) {
-      float num1 = x * x + y * y;
-      float num2 = num1 * num1;
-      float num3 = num2 * num1;
-      return 1f + this.k1 * num1 + this.k2 * num2 + this.k3 * num3;
+      float r2 = x * x + y * y;
+      float r4 = r2 * r2;
+      float r6 = r4 * r2;
+      return 1f + this.k1 * r2 + this.k2 * r4 + this.k3 * r6;
     }
   }
 }

@@ -16,9 +16,9 @@ namespace Telranix.SolneVo.Imaging.Lensfun
     public override void Undistort(ref float x, ref float y) {
       // The factor is 1 - k1 + k1·r², which leaves the unit radius fixed. Example: k1 = 0.1 and r²
       // = 0.25 gives 0.925.
-      float num = this.oneMinusK1 + this.k1 * (x * x + y * y);
-      x = x * num;
-      y = y * num;
+      float scale = this.oneMinusK1 + this.k1 * (x * x + y * y);
+      x = x * scale;
+      y = y * scale;
     }
 
     public override LfDistortionModel Model {

@@ -10,11 +10,11 @@ namespace Telranix.SolneVo.Imaging.Lensfun
     }
 
     public override void Undistort(ref float x, ref float y) {
-      float num1 = x * x + y * y;
+      float radiusSquared = x * x + y * y;
       // The factor is 1 + k1·r² + k2·r⁴. Example: k1 = 0.1, k2 = 0.01 and r² = 1 gives 1.11.
-      float num2 = 1f + this.k1 * num1 + this.k2 * num1 * num1;
-      x = x * num2;
-      y = y * num2;
+      float scale = 1f + this.k1 * radiusSquared + this.k2 * radiusSquared * radiusSquared;
+      x = x * scale;
+      y = y * scale;
     }
 
     public override LfDistortionModel Model {

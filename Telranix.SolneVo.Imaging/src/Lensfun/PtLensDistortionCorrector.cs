@@ -17,13 +17,13 @@ namespace Telranix.SolneVo.Imaging.Lensfun
     }
 
     public override void Undistort(ref float x, ref float y) {
-      float num1 = x * x + y * y;
-      float num2 = (float) Math.Sqrt((double) num1);
+      float radiusSquared = x * x + y * y;
+      float radius = (float) Math.Sqrt((double) radiusSquared);
       // The factor is a·r³ + b·r² + c·r + d, with r taken from the square root. Example: a = b = c
       // = 0 gives 1, the identity.
-      float num3 = this.a * num1 * num2 + this.b * num1 + this.c * num2 + this.d;
-      x = x * num3;
-      y = y * num3;
+      float scale = this.a * radiusSquared * radius + this.b * radiusSquared + this.c * radius + this.d;
+      x = x * scale;
+      y = y * scale;
     }
 
     public override LfDistortionModel Model {

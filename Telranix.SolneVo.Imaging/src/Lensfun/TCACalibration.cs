@@ -73,11 +73,11 @@ namespace Telranix.SolneVo.Imaging.Lensfun
     public override string ToString() {
       switch (this.Model) {
         case TCAModel.Linear:
-          return string.Format("Model={0} Focal={1} KR={2} KB={3}", (object) this.Model, (object) this.Focal, (object) this.Terms[0], (object) this.Terms[1]);
+          return string.Format("Model={0} Focal={1} KR={2} KB={3}", this.Model, this.Focal, this.Terms[0], this.Terms[1]);
         case TCAModel.Poly3:
-          return string.Format("Model={0} Focal={1} BR={2} CR={3} VR={4} BB={5} CB={6} VB={7}", (object) this.Model, (object) this.Focal, (object) this.Terms[0], (object) this.Terms[1], (object) this.Terms[2], (object) this.Terms[3], (object) this.Terms[4], (object) this.Terms[5]);
+          return string.Format("Model={0} Focal={1} BR={2} CR={3} VR={4} BB={5} CB={6} VB={7}", this.Model, this.Focal, this.Terms[0], this.Terms[1], this.Terms[2], this.Terms[3], this.Terms[4], this.Terms[5]);
         default:
-          return string.Format("Model={0} Focal={1}", (object) this.Model, (object) this.Focal);
+          return string.Format("Model={0} Focal={1}", this.Model, this.Focal);
       }
     }
   }

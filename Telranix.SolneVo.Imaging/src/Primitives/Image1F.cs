@@ -574,8 +574,7 @@ namespace Telranix.SolneVo.Imaging.Primitives
             }
 
             var gaussian = new float[] { 1, 4, 6, 4, 1 };
-            var result2 = Convolve(result, gaussian, gaussian, 4);
-            return result2;
+            return Convolve(result, gaussian, gaussian, 4);
         }
 
         /// <summary>

@@ -215,8 +215,7 @@ using ColorHelper = Telranix.SolneVo.Imaging.Helpers.ColorHelper;
             {
                 return false;
             }
-            PixelBgra128F value2 = (PixelBgra128F)o;
-            return PixelBgra128F.Equals(this, value2);
+            return PixelBgra128F.Equals(this, (PixelBgra128F)o);
         }
 
         /// <summary>

@@ -143,8 +143,7 @@ public struct PixelBgra128s : IFormattable
         {
             return false;
         }
-        PixelBgra128s value2 = (PixelBgra128s)o;
-        return Equals(this, value2);
+        return Equals(this, (PixelBgra128s)o);
     }
 
     /// <summary>

@@ -370,8 +370,7 @@ using ColorHelper = Telranix.SolneVo.Imaging.Helpers.ColorHelper;
             {
                 return false;
             }
-            PixelRgb128F value2 = (PixelRgb128F)o;
-            return PixelRgb128F.Equals(this, value2);
+            return PixelRgb128F.Equals(this, (PixelRgb128F)o);
         }
 
         /// <summary>

@@ -13,29 +13,27 @@ namespace ShellIntegration
 		public object GetValue(string keyPath, string valueName)
 		{
 			RegistryKey registryKey = Registry.ClassesRoot;
-			string[] array = keyPath.Split(new char[]
+			string[] segments = keyPath.Split(new char[]
 			{
 				'\\'
 			});
-			bool flag = array == null || array.Length == 0;
+			bool isEmpty = segments == null || segments.Length == 0;
 			object result;
-			if (flag)
+			if (isEmpty)
 			{
 				result = null;
 			}
 			else
 			{
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < segments.Length; i++)
 				{
-					registryKey = registryKey.OpenSubKey(array[i]);
-					bool flag2 = registryKey == null;
-					if (flag2)
+					registryKey = registryKey.OpenSubKey(segments[i]);
+					if (registryKey == null)
 					{
 						result = null;
 						return result;
 					}
-					bool flag3 = i == array.Length - 1;
-					if (flag3)
+					if (i == segments.Length - 1)
 					{
 						// Environment names are left unexpanded, so a stored "%SystemRoot%" comes
 						// back literally.
@@ -55,39 +53,33 @@ namespace ShellIntegration
 		public void SetValue(string keyPath, string valueName, object value)
 		{
 			RegistryKey registryKey = Registry.ClassesRoot;
-			RegistryKey registryKey2 = registryKey;
-			string[] array = keyPath.Split(new char[]
+			RegistryKey parentKey = registryKey;
+			string[] segments = keyPath.Split(new char[]
 			{
 				'\\'
 			});
-			bool flag = array == null || array.Length == 0;
-			if (!flag)
+			if (!(segments == null || segments.Length == 0))
 			{
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < segments.Length; i++)
 				{
-					registryKey = registryKey.OpenSubKey(array[i], true);
-					bool flag2 = registryKey == null;
-					if (flag2)
+					registryKey = registryKey.OpenSubKey(segments[i], true);
+					if (registryKey == null)
 					{
 						// The key could not be opened for writing, so it is created under the
 						// previous segment's key.
-						registryKey = registryKey2.CreateSubKey(array[i]);
+						registryKey = parentKey.CreateSubKey(segments[i]);
 					}
-					bool flag3 = i == array.Length - 1;
-					if (flag3)
+					if (i == segments.Length - 1)
 					{
-						bool flag4 = value is string;
-						if (flag4)
+						if (value is string)
 						{
 							registryKey.SetValue(valueName, value.ToString());
 						}
 						else
 						{
-							bool flag5 = value is uint || value.GetType().IsEnum;
-							if (flag5)
+							if (value is uint || value.GetType().IsEnum)
 							{
-								bool flag6 = registryKey.GetValue(valueName, null) == null;
-								if (flag6)
+								if (registryKey.GetValue(valueName, null) == null)
 								{
 									// A new value defaults to a DWORD.
 									registryKey.SetValue(valueName, value, RegistryValueKind.DWord);
@@ -95,30 +87,27 @@ namespace ShellIntegration
 								else
 								{
 									RegistryValueKind valueKind = registryKey.GetValueKind(valueName);
-									bool flag7 = valueKind == RegistryValueKind.DWord;
-									if (flag7)
+									if (valueKind == RegistryValueKind.DWord)
 									{
 										registryKey.SetValue(valueName, value, RegistryValueKind.DWord);
 									}
 									else
 									{
-										bool flag8 = valueKind == RegistryValueKind.Binary;
-										if (flag8)
+										if (valueKind == RegistryValueKind.Binary)
 										{
 											// Little-endian byte order: 0x12345678 is stored as 78
 											// 56 34 12.
-											uint num = unchecked((uint)Convert.ToInt64(value));
+											uint dword = unchecked((uint)Convert.ToInt64(value));
 											byte[] bytes = new byte[4];
-											bytes[0] = (byte)(num & 255U);
-											bytes[1] = (byte)((num & 65280U) >> 8);
-											bytes[2] = (byte)((num & 16711680U) >> 16);
-											bytes[3] = (byte)((num & 4278190080U) >> 24);
+											bytes[0] = (byte)(dword & 255U);
+											bytes[1] = (byte)((dword & 65280U) >> 8);
+											bytes[2] = (byte)((dword & 16711680U) >> 16);
+											bytes[3] = (byte)((dword & 4278190080U) >> 24);
 											registryKey.SetValue(valueName, bytes, RegistryValueKind.Binary);
 										}
 										else
 										{
-											bool flag9 = valueKind == RegistryValueKind.String;
-											if (flag9)
+											if (valueKind == RegistryValueKind.String)
 											{
 												// A string value gets "x" plus eight uppercase hex
 												// digits, e.g. 255 becomes "x000000FF".
@@ -130,8 +119,7 @@ namespace ShellIntegration
 							}
 							else
 							{
-								bool flag10 = value is Guid;
-								if (flag10)
+								if (value is Guid)
 								{
 									registryKey.SetValue(valueName, ((Guid)value).ToString("B"));
 								}
@@ -139,10 +127,9 @@ namespace ShellIntegration
 						}
 					}
 					// The current key becomes the parent for the next segment's create fallback.
-					registryKey2 = registryKey;
+					parentKey = registryKey;
 				}
-				bool flag11 = registryKey != null;
-				if (flag11)
+				if (registryKey != null)
 				{
 					registryKey.Close();
 				}
@@ -152,23 +139,20 @@ namespace ShellIntegration
 		public void DeleteValue(string keyPath, string valueName)
 		{
 			RegistryKey registryKey = Registry.ClassesRoot;
-			string[] array = keyPath.Split(new char[]
+			string[] segments = keyPath.Split(new char[]
 			{
 				'\\'
 			});
-			bool flag = array == null || array.Length == 0;
-			if (!flag)
+			if (!(segments == null || segments.Length == 0))
 			{
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < segments.Length; i++)
 				{
-					registryKey = registryKey.OpenSubKey(array[i], true);
-					bool flag2 = registryKey == null;
-					if (flag2)
+					registryKey = registryKey.OpenSubKey(segments[i], true);
+					if (registryKey == null)
 					{
 						break;
 					}
-					bool flag3 = i == array.Length - 1;
-					if (flag3)
+					if (i == segments.Length - 1)
 					{
 						// Passing false means an absent value is ignored rather than throwing.
 						registryKey.DeleteValue(valueName, false);

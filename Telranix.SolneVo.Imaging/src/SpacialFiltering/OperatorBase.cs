@@ -36,7 +36,7 @@ namespace Telranix.SolneVo.Imaging.SpacialFiltering
         }
         protected void RaiseProgressChanged(int percentComplete)
         {
-            ProgressChanged?.Invoke(this, new ProgressChangedEventArgs((int)percentComplete));
+            ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(percentComplete));
         }
         /// <summary>
         /// Changes one pixel in place (3 bytes, or 4 with alpha).

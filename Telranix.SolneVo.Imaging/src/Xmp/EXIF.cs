@@ -839,13 +839,13 @@ namespace Telranix.SolneVo.Imaging.Xmp
                         // 1, so 5/0 reads as 5/1.
                         if (value.GetType() == typeof(ulong) && property.PropertyType == typeof(Rational?))
                         {
-                            ulong num = (ulong)value;
+                            ulong packed = (ulong)value;
                             // Casting to int reinterprets the bits as signed in both branches. An
                             // unsigned half above int.MaxValue therefore comes out negative.
-                            int denominator = (int)(num >> 32);
-                            int num2 = (int)num;
-                            Rational value2 = new Rational(num2, (denominator != 0) ? denominator : 1);
-                            property.SetValue(this, value2);
+                            int denominator = (int)(packed >> 32);
+                            int numerator = (int)packed;
+                            Rational rational = new Rational(numerator, (denominator != 0) ? denominator : 1);
+                            property.SetValue(this, rational);
                             // continue skips the allValues.Add at the end of the loop, so the raw
                             // value is recorded here for Save before moving on.
                             allValues.Add(item, value);
@@ -853,11 +853,11 @@ namespace Telranix.SolneVo.Imaging.Xmp
                         }
                         else if (value.GetType() == typeof(long) && property.PropertyType == typeof(Rational?))
                         {
-                            long num3 = (long)value;
-                            int denominator2 = (int)(num3 >> 32);
-                            int nom = (int)num3;
-                            Rational value3 = new Rational(nom, (denominator2 != 0) ? denominator2 : 1);
-                            property.SetValue(this, value3);
+                            long packed = (long)value;
+                            int denominator = (int)(packed >> 32);
+                            int numerator = (int)packed;
+                            Rational rational = new Rational(numerator, (denominator != 0) ? denominator : 1);
+                            property.SetValue(this, rational);
                             allValues.Add(item, value);
                             continue;
                         }
@@ -882,13 +882,13 @@ namespace Telranix.SolneVo.Imaging.Xmp
                             });
                             if (constructor != null)
                             {
-                                object value4 = constructor.Invoke(new object[1]
+                                object converted = constructor.Invoke(new object[1]
                                 {
                                 value
                                 });
-                                if (value4 != null)
+                                if (converted != null)
                                 {
-                                    property.SetValue(this, value4);
+                                    property.SetValue(this, converted);
                                 }
                                 else
                                 {

@@ -379,37 +379,37 @@ namespace Telranix.SolneVo.Imaging.Xmp
 				string name = query.Substring(1);
 				PropertyInfo match = FindProperty(name);
 
-				object val = null;
+				object value = null;
 				try
 				{
-					// A failing read leaves val null, so the tag is skipped entirely and is not
+					// A failing read leaves value null, so the tag is skipped entirely and is not
 					// stored in Others.
-					val = metadata.GetQuery(query);
+					value = metadata.GetQuery(query);
 				}
 				catch { }
 
 				// ----- Found the corresponding property
-				if (match != null && val != null)
+				if (match != null && value != null)
 				{
 					try
 					{
 						// Rational arrays arrive as packed 64-bit integers and must be unpacked
 						// element by element, because a direct SetValue would fail on the array
 						// type.
-						if (val.GetType() == typeof(ulong[]) && match.PropertyType == typeof(Rational[]))
+						if (value.GetType() == typeof(ulong[]) && match.PropertyType == typeof(Rational[]))
 						{
-							ulong[] tab = (ulong[])val;
+							ulong[] tab = (ulong[])value;
 							match.SetValue(this, tab.Select(RationalFromUnsigned).ToArray(), null);
 						}
-						else if (val.GetType() == typeof(long[]) && match.PropertyType == typeof(Rational[]))
+						else if (value.GetType() == typeof(long[]) && match.PropertyType == typeof(Rational[]))
 						{
-							long[] tab = (long[])val;
+							long[] tab = (long[])value;
 							match.SetValue(this, tab.Select(RationalFromSigned).ToArray(), null);
 						}
-						else if (val is ulong && match.PropertyType == typeof(Rational?))
-							match.SetValue(this, GetRational((ulong)val), null);
+						else if (value is ulong && match.PropertyType == typeof(Rational?))
+							match.SetValue(this, GetRational((ulong)value), null);
 						else
-							match.SetValue(this, val, null);
+							match.SetValue(this, value, null);
 					}
 					catch (Exception)
 					{
@@ -417,31 +417,31 @@ namespace Telranix.SolneVo.Imaging.Xmp
 						// constructor on the property type that takes the raw value's type.
 						try
 						{
-							ConstructorInfo ctor = match.PropertyType.GetConstructor(new Type[] { val.GetType() });
+							ConstructorInfo ctor = match.PropertyType.GetConstructor(new Type[] { value.GetType() });
 							if (ctor != null)
 							{
-								object converted = ctor.Invoke(new object[] { val });
+								object converted = ctor.Invoke(new object[] { value });
 								// Values that cannot be assigned in any way are kept in Others
 								// under their query path instead of being lost. Others.Add throws
 								// if the same query is seen twice.
 								if (converted != null) match.SetValue(this, converted, null);
-								else Others.Add(query, val);
+								else Others.Add(query, value);
 							}
 							else
-								Others.Add(query, val);
+								Others.Add(query, value);
 						}
 						catch (Exception)
 						{
-							if (val != null)
-								Others.Add(query, val);
+							if (value != null)
+								Others.Add(query, value);
 						}
 					}
 				}
 				else
 				{
 					// Tags with no matching property are kept in Others by their query path.
-					if (val != null)
-						Others.Add(query, val);
+					if (value != null)
+						Others.Add(query, value);
 				}
 			}
 		}
@@ -474,14 +474,14 @@ namespace Telranix.SolneVo.Imaging.Xmp
 		/// <summary>
 		/// Typed wrappers give Select a single overload to bind to for each array element type.
 		/// </summary>
-		private Rational RationalFromUnsigned(ulong val)
+		private Rational RationalFromUnsigned(ulong packed)
 		{
-			return GetRational(val);
+			return GetRational(packed);
 		}
 
-		private Rational RationalFromSigned(long val)
+		private Rational RationalFromSigned(long packed)
 		{
-			return GetRational(val);
+			return GetRational(packed);
 		}
 	}
 }

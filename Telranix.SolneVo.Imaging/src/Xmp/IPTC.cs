@@ -143,7 +143,7 @@ namespace Telranix.SolneVo.Imaging.Xmp
                 // The query name starts with a slash, so it is dropped before matching;
                 // "/{ushort=256}" becomes "{ushort=256}" and maps to ImageWidth by its attribute.
                 var propInfo = FindProperty(prop.Substring(1));
-                var val = metadata.GetQuery(prop);
+                var value = metadata.GetQuery(prop);
 
                 if (propInfo != null)
                 {
@@ -152,17 +152,17 @@ namespace Telranix.SolneVo.Imaging.Xmp
                         // SetValue throws when the query result's runtime type does not fit the
                         // property type, and then the tag goes to the leftover map instead of
                         // stopping the read.
-                        propInfo.SetValue(this, val);
+                        propInfo.SetValue(this, value);
                     } catch(Exception)
                     {
                         // A query name that appears again replaces the earlier leftover value
                         // instead of ending the read.
-                        _otherProperties[prop] = val;
+                        _otherProperties[prop] = value;
                     }
                 }
                 else
                 {
-                    _otherProperties[prop] = val;
+                    _otherProperties[prop] = value;
                 }
             }
         }

@@ -160,7 +160,7 @@ namespace Telranix.SolneVo.Imaging.Xmp
                 // The leading slash is cut from the query name, so "/{ushort=34665}" matches the
                 // Exif property through its attribute id.
                 var propInfo = FindProperty(prop.Substring(1));
-                var val = metadata.GetQuery(prop);
+                var value = metadata.GetQuery(prop);
 
                 if (propInfo != null)
                 {
@@ -168,17 +168,17 @@ namespace Telranix.SolneVo.Imaging.Xmp
                     {
                         // A value whose type does not fit the property, such as a nested block for
                         // a string property, is kept aside instead of ending the read.
-                        propInfo.SetValue(this, val);
+                        propInfo.SetValue(this, value);
                     } catch(Exception)
                     {
                         // A key already present is overwritten, so reading the same block twice
                         // into one instance keeps the latest value here or below.
-                        _otherProperties[prop] = val;
+                        _otherProperties[prop] = value;
                     }
                 }
                 else
                 {
-                    _otherProperties[prop] = val;
+                    _otherProperties[prop] = value;
                 }
             }
         }

@@ -275,27 +275,27 @@ namespace Telranix.SolneVo.Imaging.Xmp
                         }
                         if (xmpProperty != null)
                         {
-                            object val = metadata.GetQuery(query);
+                            object value = metadata.GetQuery(query);
                             // The property type must have a constructor taking BitmapMetadata or
                             // string; other value types are dropped silently.
-                            if (val is BitmapMetadata)
+                            if (value is BitmapMetadata)
                             {
                                 ConstructorInfo constructor = xmpProperty.PropertyType.GetConstructor(new Type[]{typeof(BitmapMetadata)});
                                 if (constructor != null)
                                 {
-                                    var instance = constructor.Invoke(new object[] { val });
+                                    var instance = constructor.Invoke(new object[] { value });
                                     if (instance != null)
                                     {
                                         xmpProperty.SetValue(xmpSchemaObject, instance, null);
                                     }
                                 }
                             }
-                            else if (val is string)
+                            else if (value is string)
                             {
                                 ConstructorInfo constructor = xmpProperty.PropertyType.GetConstructor(new Type[] { typeof(string) });
                                 if (constructor != null)
                                 {
-                                    var instance = constructor.Invoke(new object[] { val });
+                                    var instance = constructor.Invoke(new object[] { value });
                                     if (instance != null)
                                     {
                                         xmpProperty.SetValue(xmpSchemaObject, instance, null);

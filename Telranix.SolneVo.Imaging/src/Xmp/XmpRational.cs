@@ -29,8 +29,8 @@ namespace Telranix.SolneVo.Imaging.Xmp
 		public XmpRational(long value)
         {
             int den = (int)(value >> 32);
-            int num = (int)(value & uint.MaxValue);
-            m_value = new Rational(num, den == 0 ? 1 : den);
+            int numerator = (int)(value & uint.MaxValue);
+            m_value = new Rational(numerator, den == 0 ? 1 : den);
         }
 
         public XmpRational(string value)

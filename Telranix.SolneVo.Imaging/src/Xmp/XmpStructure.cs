@@ -13,18 +13,18 @@ namespace Telranix.SolneVo.Imaging.Xmp
         {
             // The namespace prefix comes from the XmpAttribute on the concrete subclass; only the
             // first such attribute is used.
-            var ns = GetType().GetCustomAttributes(false).OfType<XmpAttribute>().FirstOrDefault();
-            if (ns == null)
+            var xmpAttribute = GetType().GetCustomAttributes(false).OfType<XmpAttribute>().FirstOrDefault();
+            if (xmpAttribute == null)
             {
                 throw new ArgumentNullException("XmpAttribute");
             }
 
-            if (String.IsNullOrEmpty(ns.Namespace))
+            if (String.IsNullOrEmpty(xmpAttribute.Namespace))
             {
                 throw new ArgumentNullException("XmpAttribute.Namespace");
             }
 
-            return ns.Namespace;
+            return xmpAttribute.Namespace;
         }
 
         #region ctor
@@ -63,16 +63,16 @@ namespace Telranix.SolneVo.Imaging.Xmp
             bool found = false;
             foreach (var prop in GetType().GetProperties())
             {
-                var ns2 = prop.GetCustomAttributes(false).OfType<XmpAttribute>().FirstOrDefault();
-                string pi = prop.Name;
+                var xmpAttribute = prop.GetCustomAttributes(false).OfType<XmpAttribute>().FirstOrDefault();
+                string propertyId = prop.Name;
                 // A PropertyId on the attribute overrides the C# property name as the XMP field
                 // name.
-                if (ns2 != null && !String.IsNullOrEmpty(ns2.PropertyId))
+                if (xmpAttribute != null && !String.IsNullOrEmpty(xmpAttribute.PropertyId))
                 {
-                    pi = ns2.PropertyId;
+                    propertyId = xmpAttribute.PropertyId;
                 }
 
-                object objValue = metadata.GetQuery(ns + pi)!;
+                object objValue = metadata.GetQuery(ns + propertyId)!;
                 if (objValue != null)
                 {
                     // A property is filled only when its type has a public constructor taking
@@ -98,16 +98,16 @@ namespace Telranix.SolneVo.Imaging.Xmp
                 var dico = metadata.Extract(false);
                 foreach (var prop in GetType().GetProperties())
                 {
-                    var ns2 = prop.GetCustomAttributes(false).OfType<XmpAttribute>().FirstOrDefault();
-                    string pi = prop.Name;
-                    if (ns2 != null && !String.IsNullOrEmpty(ns2.PropertyId))
+                    var xmpAttribute = prop.GetCustomAttributes(false).OfType<XmpAttribute>().FirstOrDefault();
+                    string propertyId = prop.Name;
+                    if (xmpAttribute != null && !String.IsNullOrEmpty(xmpAttribute.PropertyId))
                     {
-                        pi = ns2.PropertyId;
+                        propertyId = xmpAttribute.PropertyId;
                     }
 
                     // Matching is by key suffix only and takes the first hit, so a short name such
                     // as "A" or "L" can match an unrelated key that ends with the same letters.
-                    string? sKey = dico.Keys.FirstOrDefault(q => q.EndsWith(pi));
+                    string? sKey = dico.Keys.FirstOrDefault(q => q.EndsWith(propertyId));
                     var objValue = (!string.IsNullOrEmpty(sKey)) ? dico[sKey]! : null;
 
                     if (objValue != null)
@@ -138,14 +138,14 @@ namespace Telranix.SolneVo.Imaging.Xmp
                 // XMP values are written.
                 if (prop.GetValue(this, null) is IXmpObject xmpObject)
                 {
-                    var ns2 = prop.GetCustomAttributes(false).OfType<XmpAttribute>().FirstOrDefault();
-                    string pi = prop.Name;
-                    if (ns2 != null && !String.IsNullOrEmpty(ns2.PropertyId))
+                    var xmpAttribute = prop.GetCustomAttributes(false).OfType<XmpAttribute>().FirstOrDefault();
+                    string propertyId = prop.Name;
+                    if (xmpAttribute != null && !String.IsNullOrEmpty(xmpAttribute.PropertyId))
                     {
-                        pi = ns2.PropertyId;
+                        propertyId = xmpAttribute.PropertyId;
                     }
 
-                    metadata.SetQueryIfNotNull(ns + pi, xmpObject.GetValue());
+                    metadata.SetQueryIfNotNull(ns + propertyId, xmpObject.GetValue());
                 }
             }
 

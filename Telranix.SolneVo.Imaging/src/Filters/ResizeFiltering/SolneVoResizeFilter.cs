@@ -60,12 +60,12 @@ namespace Telranix.SolneVo.Imaging.Filters.ResizeFiltering
         }
         public static T[][] CreateJaggedRectArray<T>(int length1, int length2)
         {
-            var array = new T[length1][];
+            var rows = new T[length1][];
             while (--length1 > -1)
             {
-                array[length1] = new T[length2];
+                rows[length1] = new T[length2];
             }
-            return array;
+            return rows;
         }
         public sealed class Enlarger
         {

@@ -44,212 +44,212 @@ public class ImageProcessorExifParserEventArgs : EventArgs
 
 	public long Base => base_;
 
-	private unsafe short ToInt16(byte[] a, int b)
+	private unsafe short ToInt16(byte[] bytes, int offset)
 	{
-		fixed (byte* ptr = &a[b])
+		fixed (byte* data = &bytes[offset])
 		{
-			if (b % 2 == 0 && IsLittleEndian)
+			if (offset % 2 == 0 && IsLittleEndian)
 			{
-				return *(short*)ptr;
+				return *(short*)data;
 			}
 			if (IsLittleEndian)
 			{
-				return (short)(*ptr | (ptr[1] << 8));
+				return (short)(*data | (data[1] << 8));
 			}
-			return (short)((*ptr << 8) | ptr[1]);
+			return (short)((*data << 8) | data[1]);
 		}
 	}
 
-	private unsafe int ToInt32(byte[] a, int b)
+	private unsafe int ToInt32(byte[] bytes, int offset)
 	{
-		fixed (byte* ptr = &a[b])
+		fixed (byte* data = &bytes[offset])
 		{
-			if (b % 4 == 0 && IsLittleEndian)
+			if (offset % 4 == 0 && IsLittleEndian)
 			{
-				return *(int*)ptr;
+				return *(int*)data;
 			}
 			if (IsLittleEndian)
 			{
-				return *ptr | (ptr[1] << 8) | (ptr[2] << 16) | (ptr[3] << 24);
+				return *data | (data[1] << 8) | (data[2] << 16) | (data[3] << 24);
 			}
-			return (*ptr << 24) | (ptr[1] << 16) | (ptr[2] << 8) | ptr[3];
+			return (*data << 24) | (data[1] << 16) | (data[2] << 8) | data[3];
 		}
 	}
 
-	private unsafe long ToInt64(byte[] a, int b)
+	private unsafe long ToInt64(byte[] bytes, int offset)
 	{
-		fixed (byte* ptr = &a[b])
+		fixed (byte* data = &bytes[offset])
 		{
-			if (b % 8 == 0 && IsLittleEndian)
+			if (offset % 8 == 0 && IsLittleEndian)
 			{
-				return *(long*)ptr;
+				return *(long*)data;
 			}
 			if (IsLittleEndian)
 			{
-				return (uint)(*ptr | (ptr[1] << 8) | (ptr[2] << 16) | (ptr[3] << 24)) | ((long)(ptr[4] | (ptr[5] << 8) | (ptr[6] << 16) | (ptr[7] << 24)) << 32);
+				return (uint)(*data | (data[1] << 8) | (data[2] << 16) | (data[3] << 24)) | ((long)(data[4] | (data[5] << 8) | (data[6] << 16) | (data[7] << 24)) << 32);
 			}
-			return (uint)((ptr[4] << 24) | (ptr[5] << 16) | (ptr[6] << 8) | ptr[7]) | ((long)((*ptr << 24) | (ptr[1] << 16) | (ptr[2] << 8) | ptr[3]) << 32);
+			return (uint)((data[4] << 24) | (data[5] << 16) | (data[6] << 8) | data[7]) | ((long)((*data << 24) | (data[1] << 16) | (data[2] << 8) | data[3]) << 32);
 		}
 	}
 
-	private ushort UToInt16(byte[] a, int b)
+	private ushort UToInt16(byte[] bytes, int offset)
 	{
-		return (ushort)ToInt16(a, b);
+		return (ushort)ToInt16(bytes, offset);
 	}
 
-	private uint UToInt32(byte[] a, int b)
+	private uint UToInt32(byte[] bytes, int offset)
 	{
-		return (uint)ToInt32(a, b);
+		return (uint)ToInt32(bytes, offset);
 	}
 
-	private ulong UToInt64(byte[] a, int b)
+	private ulong UToInt64(byte[] bytes, int offset)
 	{
-		return (ulong)ToInt64(a, b);
+		return (ulong)ToInt64(bytes, offset);
 	}
 
-	private unsafe float ToFloat(byte[] a, int b)
+	private unsafe float ToFloat(byte[] bytes, int offset)
 	{
-		int num = ToInt32(a, b);
-		return *(float*)(&num);
+		int bits = ToInt32(bytes, offset);
+		return *(float*)(&bits);
 	}
 
-	private unsafe double ToDouble(byte[] a, int b)
+	private unsafe double ToDouble(byte[] bytes, int offset)
 	{
-		long num = ToInt64(a, b);
-		return *(double*)(&num);
+		long bits = ToInt64(bytes, offset);
+		return *(double*)(&bits);
 	}
 
 	public string GetString()
 	{
-		byte[] array = new byte[Len];
-		fread(array, new nint(1), new nint(Len), Ifp);
-		return Encoding.ASCII.GetString(array);
+		byte[] buffer = new byte[Len];
+		fread(buffer, new nint(1), new nint(Len), Ifp);
+		return Encoding.ASCII.GetString(buffer);
 	}
 
 	public byte[] GetBytes()
 	{
-		byte[] array = new byte[Len];
-		fread(array, new nint(1), new nint(Len), Ifp);
-		return array;
+		byte[] buffer = new byte[Len];
+		fread(buffer, new nint(1), new nint(Len), Ifp);
+		return buffer;
 	}
 
 	public ushort[] GetUShorts()
 	{
-		byte[] array = new byte[checked(2 * Len)];
-		fread(array, new nint(2), new nint(Len), Ifp);
-		ushort[] array2 = new ushort[Len];
+		byte[] buffer = new byte[checked(2 * Len)];
+		fread(buffer, new nint(2), new nint(Len), Ifp);
+		ushort[] values = new ushort[Len];
 		for (int i = 0; i < Len; i++)
 		{
-			array2[i] = UToInt16(array, i << 1);
+			values[i] = UToInt16(buffer, i << 1);
 		}
-		return array2;
+		return values;
 	}
 
 	public short[] GetShorts()
 	{
-		byte[] array = new byte[checked(2 * Len)];
-		fread(array, new nint(2), new nint(Len), Ifp);
-		short[] array2 = new short[Len];
+		byte[] buffer = new byte[checked(2 * Len)];
+		fread(buffer, new nint(2), new nint(Len), Ifp);
+		short[] values = new short[Len];
 		for (int i = 0; i < Len; i++)
 		{
-			array2[i] = ToInt16(array, i << 1);
+			values[i] = ToInt16(buffer, i << 1);
 		}
-		return array2;
+		return values;
 	}
 
 	public uint[] GetUInts()
 	{
-		byte[] array = new byte[checked(4 * Len)];
-		fread(array, new nint(4), new nint(Len), Ifp);
-		uint[] array2 = new uint[Len];
+		byte[] buffer = new byte[checked(4 * Len)];
+		fread(buffer, new nint(4), new nint(Len), Ifp);
+		uint[] values = new uint[Len];
 		for (int i = 0; i < Len; i++)
 		{
-			array2[i] = UToInt32(array, i << 2);
+			values[i] = UToInt32(buffer, i << 2);
 		}
-		return array2;
+		return values;
 	}
 
 	public int[] GetInts()
 	{
-		byte[] array = new byte[checked(4 * Len)];
-		fread(array, new nint(4), new nint(Len), Ifp);
-		int[] array2 = new int[Len];
+		byte[] buffer = new byte[checked(4 * Len)];
+		fread(buffer, new nint(4), new nint(Len), Ifp);
+		int[] values = new int[Len];
 		for (int i = 0; i < Len; i++)
 		{
-			array2[i] = ToInt32(array, i << 2);
+			values[i] = ToInt32(buffer, i << 2);
 		}
-		return array2;
+		return values;
 	}
 
 	public ulong[] GetULongs()
 	{
-		byte[] array = new byte[checked(8 * Len)];
-		fread(array, new nint(8), new nint(Len), Ifp);
-		ulong[] array2 = new ulong[Len];
+		byte[] buffer = new byte[checked(8 * Len)];
+		fread(buffer, new nint(8), new nint(Len), Ifp);
+		ulong[] values = new ulong[Len];
 		for (int i = 0; i < Len; i++)
 		{
-			array2[i] = UToInt64(array, i << 3);
+			values[i] = UToInt64(buffer, i << 3);
 		}
-		return array2;
+		return values;
 	}
 
 	public long[] GetLongs()
 	{
-		byte[] array = new byte[checked(8 * Len)];
-		fread(array, new nint(8), new nint(Len), Ifp);
-		long[] array2 = new long[Len];
+		byte[] buffer = new byte[checked(8 * Len)];
+		fread(buffer, new nint(8), new nint(Len), Ifp);
+		long[] values = new long[Len];
 		for (int i = 0; i < Len; i++)
 		{
-			array2[i] = ToInt64(array, i << 3);
+			values[i] = ToInt64(buffer, i << 3);
 		}
-		return array2;
+		return values;
 	}
 
 	public float[] GetFloats()
 	{
-		byte[] array = new byte[checked(4 * Len)];
-		fread(array, new nint(4), new nint(Len), Ifp);
-		float[] array2 = new float[Len];
+		byte[] buffer = new byte[checked(4 * Len)];
+		fread(buffer, new nint(4), new nint(Len), Ifp);
+		float[] values = new float[Len];
 		for (int i = 0; i < Len; i++)
 		{
-			array2[i] = ToFloat(array, i << 2);
+			values[i] = ToFloat(buffer, i << 2);
 		}
-		return array2;
+		return values;
 	}
 
 	public double[] GetDoubles()
 	{
-		byte[] array = new byte[checked(8 * Len)];
-		fread(array, new nint(8), new nint(Len), Ifp);
-		double[] array2 = new double[Len];
+		byte[] buffer = new byte[checked(8 * Len)];
+		fread(buffer, new nint(8), new nint(Len), Ifp);
+		double[] values = new double[Len];
 		for (int i = 0; i < Len; i++)
 		{
-			array2[i] = ToDouble(array, i << 3);
+			values[i] = ToDouble(buffer, i << 3);
 		}
-		return array2;
+		return values;
 	}
 
 	public System.Rational[] GetRationals()
 	{
-		byte[] array = new byte[checked(8 * Len)];
-		fread(array, new nint(8), new nint(Len), Ifp);
-		System.Rational[] array2 = new System.Rational[Len];
+		byte[] buffer = new byte[checked(8 * Len)];
+		fread(buffer, new nint(8), new nint(Len), Ifp);
+		System.Rational[] values = new System.Rational[Len];
 		for (int i = 0; i < Len; i++)
 		{
-			array2[i] = new System.Rational(ToInt64(array, i << 3));
+			values[i] = new System.Rational(ToInt64(buffer, i << 3));
 		}
-		return array2;
+		return values;
 	}
 
 	public System.Rational[] GetURationals()
 	{
-		byte[] array = new byte[checked(8 * Len)];
-		fread(array, new nint(8), new nint(Len), Ifp);
-		System.Rational[] array2 = new System.Rational[Len];
+		byte[] buffer = new byte[checked(8 * Len)];
+		fread(buffer, new nint(8), new nint(Len), Ifp);
+		System.Rational[] values = new System.Rational[Len];
 		for (int i = 0; i < Len; i++)
 		{
-			array2[i] = new System.Rational(UToInt64(array, i << 3));
+			values[i] = new System.Rational(UToInt64(buffer, i << 3));
 		}
-		return array2;
+		return values;
 	}
 }

@@ -65,10 +65,10 @@ namespace System.Windows.Media.Imaging
 			for (int i = 0; i < query.Length; i++)
 			{
 				// The first non-null value wins; this GetQuery does not check ContainsQuery first.
-				object query2 = _metadata.GetQuery(query[i]);
-				if (query2 != null)
+				object value = _metadata.GetQuery(query[i]);
+				if (value != null)
 				{
-					return query2;
+					return value;
 				}
 			}
 			return null;
@@ -76,12 +76,12 @@ namespace System.Windows.Media.Imaging
 
 		public double? GetDouble(string query)
 		{
-			object query2 = GetQuery(query);
+			object value = GetQuery(query);
 			// Typed getters need an exact runtime type match, so a float or int value gives null
 			// rather than being converted.
-			if (query2 != null && query2.GetType() == typeof(double))
+			if (value != null && value.GetType() == typeof(double))
 			{
-				return (double)query2;
+				return (double)value;
 			}
 			return null;
 		}
@@ -126,53 +126,53 @@ namespace System.Windows.Media.Imaging
 
 		public void SetDate(string query, DateTime value)
 		{
-			FILETIME value2 = default(FILETIME);
+			FILETIME fileTimeValue = default(FILETIME);
 			// ToFileTime treats the value as local time unless its Kind is Utc, and it throws for
 			// dates before 1601.
 			long fileTime = value.ToFileTime();
-			value2.dwLowDateTime = (int)fileTime;
+			fileTimeValue.dwLowDateTime = (int)fileTime;
 			// The 64-bit tick count is split into two 32-bit halves, which GetDate joins back
 			// together.
-			value2.dwHighDateTime = (int)((fileTime >> 32) & 0xFFFFFFFFu);
-			_metadata.SetQuery(query, value2);
+			fileTimeValue.dwHighDateTime = (int)((fileTime >> 32) & 0xFFFFFFFFu);
+			_metadata.SetQuery(query, fileTimeValue);
 		}
 
 		public double[] GetDoubleArray(string query)
 		{
-			object query2 = GetQuery(query);
-			if (query2 != null && query2.GetType() == typeof(double[]))
+			object value = GetQuery(query);
+			if (value != null && value.GetType() == typeof(double[]))
 			{
-				return (double[])query2;
+				return (double[])value;
 			}
 			return null;
 		}
 
 		public uint? GetUInt32(string query)
 		{
-			object query2 = GetQuery(query);
-			if (query2 != null && query2.GetType() == typeof(uint))
+			object value = GetQuery(query);
+			if (value != null && value.GetType() == typeof(uint))
 			{
-				return (uint)query2;
+				return (uint)value;
 			}
 			return null;
 		}
 
 		public uint[] GetUInt32Array(string query)
 		{
-			object query2 = GetQuery(query);
-			if (query2 != null && query2.GetType() == typeof(uint[]))
+			object value = GetQuery(query);
+			if (value != null && value.GetType() == typeof(uint[]))
 			{
-				return (uint[])query2;
+				return (uint[])value;
 			}
 			return null;
 		}
 
 		public byte[] GetByteArray(string query)
 		{
-			object query2 = GetQuery(query);
-			if (query2 != null && query2.GetType() == typeof(byte[]))
+			object value = GetQuery(query);
+			if (value != null && value.GetType() == typeof(byte[]))
 			{
-				return (byte[])query2;
+				return (byte[])value;
 			}
 			return null;
 		}

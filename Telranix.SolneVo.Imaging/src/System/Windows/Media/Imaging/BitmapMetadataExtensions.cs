@@ -187,12 +187,12 @@ namespace System.Windows.Media.Imaging
 					break;
 				case PhotoOrientation.PHOTO_ORIENTATION_TRANSPOSE:
 				{
-					TransformGroup transformGroup2 = new TransformGroup();
+					TransformGroup transformGroup = new TransformGroup();
 					// Children of a TransformGroup apply in order, so the flip happens before the
 					// 90 degree rotation; swapping them gives a different image.
-					transformGroup2.Children.Add(new ScaleTransform(1.0, -1.0));
-					transformGroup2.Children.Add(new RotateTransform(90.0));
-					transform = transformGroup2;
+					transformGroup.Children.Add(new ScaleTransform(1.0, -1.0));
+					transformGroup.Children.Add(new RotateTransform(90.0));
+					transform = transformGroup;
 					break;
 				}
 				// ROTATE270 maps to +90 and ROTATE90 to -90 here, the reverse of the names; keep
@@ -222,18 +222,18 @@ namespace System.Windows.Media.Imaging
 			{
 				if (metadata.ContainsQuery(query))
 				{
-					object query2 = metadata.GetQuery(query);
+					object storedValue = metadata.GetQuery(query);
 					// A null stored value falls through to false with a default result.
-					if (query2 != null)
+					if (storedValue != null)
 					{
 						if (typeof(T).IsEnum)
 						{
 							// Enum.ToObject accepts any integral value, so unnamed numbers still
 							// succeed.
-							object result2 = Enum.ToObject(typeof(T), query2);
-							if (result2 != null)
+							object enumValue = Enum.ToObject(typeof(T), storedValue);
+							if (enumValue != null)
 							{
-								result = (T)result2;
+								result = (T)enumValue;
 								return true;
 							}
 						}
@@ -242,12 +242,12 @@ namespace System.Windows.Media.Imaging
 							// Matrix is cast directly and skips Convert.ChangeType.
 							if (typeof(T) == typeof(Matrix))
 							{
-								result = (T)query2;
+								result = (T)storedValue;
 								return true;
 							}
 							if (typeof(T) == typeof(string))
 							{
-								string text = (string)query2;
+								string text = (string)storedValue;
 								// Blank or whitespace strings come back as null but still count as
 								// found.
 								text = (string.IsNullOrWhiteSpace(text) ? null : text);
@@ -256,7 +256,7 @@ namespace System.Windows.Media.Imaging
 							}
 							// Conversion failures from ChangeType, such as FormatException or
 							// InvalidCastException, are not caught and propagate.
-							result = (T)Convert.ChangeType(query2, typeof(T));
+							result = (T)Convert.ChangeType(storedValue, typeof(T));
 							return true;
 						}
 					}
@@ -321,36 +321,36 @@ namespace System.Windows.Media.Imaging
 		{
 			// Enumerating BitmapMetadata yields the child query names relative to this block, so
 			// name is prefixed to build the full path.
-			foreach (string item in metadata)
+			foreach (string query in metadata)
 			{
-				string text = name + item;
+				string path = name + query;
 				try
 				{
 					// Null values are stored as an empty string so every enumerated key still
 					// appears.
-					object obj = metadata.GetQuery(item) ?? ((object)string.Empty);
-					if (obj is BitmapMetadata bitmapMetadata)
+					object value = metadata.GetQuery(query) ?? string.Empty;
+					if (value is BitmapMetadata childMetadata)
 					{
 						if (indent)
 						{
-							Dictionary<string, object> dictionary = new Dictionary<string, object>();
+							Dictionary<string, object> children = new Dictionary<string, object>();
 							// With indent, nested blocks become nested dictionaries keyed by their
 							// full path; without it, the block object and its children all go into
 							// one flat dictionary.
-							props.Add(text, dictionary);
-							bitmapMetadata.CollectQueries(text, dictionary, indent);
+							props.Add(path, children);
+							childMetadata.CollectQueries(path, children, indent);
 						}
 						else
 						{
-							props.Add(text, obj);
-							bitmapMetadata.CollectQueries(text, props, indent);
+							props.Add(path, value);
+							childMetadata.CollectQueries(path, props, indent);
 						}
 					}
 					else
 					{
 						// Add throws on a duplicate key, and that entry is then dropped silently
 						// by the catch below, as is any entry whose read fails.
-						props.Add(text, obj);
+						props.Add(path, value);
 					}
 				}
 				catch (Exception)

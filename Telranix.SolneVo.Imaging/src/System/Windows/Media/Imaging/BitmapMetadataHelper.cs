@@ -68,12 +68,12 @@ namespace System.Windows.Media.Imaging
                 object metadataOrientation = _metadata.GetQuery("System.Photo.Orientation");
                 if (metadataOrientation is ushort)
                 {
-                    ushort val = (ushort)metadataOrientation;
+                    ushort rawValue = (ushort)metadataOrientation;
                     // Raw values that are not defined in PhotoOrientation fall back to NORMAL
                     // instead of producing an undefined enum value.
-                    if (Enum.IsDefined(typeof(PhotoOrientation), val))
+                    if (Enum.IsDefined(typeof(PhotoOrientation), rawValue))
                     {
-                        return (PhotoOrientation)Enum.ToObject(typeof(PhotoOrientation), val);
+                        return (PhotoOrientation)Enum.ToObject(typeof(PhotoOrientation), rawValue);
                     }
                 }
                 return PhotoOrientation.PHOTO_ORIENTATION_NORMAL;
@@ -155,9 +155,9 @@ namespace System.Windows.Media.Imaging
             {
                 // This pattern repeats below: a missing tag or a value of another type reads as 0,
                 // so 0 cannot be told apart from "not set".
-                if (GetQuery("System.Photo.Aperture") is double val)
+                if (GetQuery("System.Photo.Aperture") is double rawValue)
                 {
-                    return val;
+                    return rawValue;
                 }
                 return 0;
             }
@@ -172,9 +172,9 @@ namespace System.Windows.Media.Imaging
         {
             get
             {
-                if (GetQuery("System.Photo.FocalLength") is double val)
+                if (GetQuery("System.Photo.FocalLength") is double rawValue)
                 {
-                    return val;
+                    return rawValue;
                 }
                 return 0;               
             }
@@ -192,9 +192,9 @@ namespace System.Windows.Media.Imaging
             {
                 // Only a boxed ushort matches here; a value of another type fails the pattern and
                 // reads as 0.
-                if (GetQuery("System.Photo.FocalLengthInFilm") is ushort val)
+                if (GetQuery("System.Photo.FocalLengthInFilm") is ushort rawValue)
                 {
-                    return Convert.ToInt32(val, CultureInfo.InvariantCulture);
+                    return Convert.ToInt32(rawValue, CultureInfo.InvariantCulture);
                 }
                 return 0;
             }
@@ -210,9 +210,9 @@ namespace System.Windows.Media.Imaging
         {
             get
             {
-                if (GetQuery("System.Photo.FocalPlaneXResolution") is double val)
+                if (GetQuery("System.Photo.FocalPlaneXResolution") is double rawValue)
                 {
-                    return val;
+                    return rawValue;
                 }
                 return 0;
             }
@@ -227,9 +227,9 @@ namespace System.Windows.Media.Imaging
         {
             get
             {
-                if (GetQuery("System.Photo.FocalPlaneYResolution") is double val)
+                if (GetQuery("System.Photo.FocalPlaneYResolution") is double rawValue)
                 {
-                    return val;
+                    return rawValue;
                 }
                 return 0;
             }
@@ -244,9 +244,9 @@ namespace System.Windows.Media.Imaging
         {
             get
             {
-                if (GetQuery("System.Photo.ExposureBias") is double val)
+                if (GetQuery("System.Photo.ExposureBias") is double rawValue)
                 {
-                    return val;
+                    return rawValue;
                 }
                 return 0;
             }
@@ -267,10 +267,10 @@ namespace System.Windows.Media.Imaging
                 // enum, give Unknown.
                 if (metadataExposureProgram is uint)
                 {
-                    uint val = (uint)metadataExposureProgram;
-                     if (Enum.IsDefined(typeof(PhotoExposureProgram), val))
+                    uint rawValue = (uint)metadataExposureProgram;
+                     if (Enum.IsDefined(typeof(PhotoExposureProgram), rawValue))
                     {
-                        return (PhotoExposureProgram)Enum.ToObject(typeof(PhotoExposureProgram), val);
+                        return (PhotoExposureProgram)Enum.ToObject(typeof(PhotoExposureProgram), rawValue);
                     }
                 }
                 return PhotoExposureProgram.Unknown;
@@ -288,12 +288,12 @@ namespace System.Windows.Media.Imaging
                 object metadataFlash = _metadata.GetQuery("System.Photo.Flash");
                 if (metadataFlash is uint)
                 {
-                    uint val = (uint)metadataFlash;
+                    uint rawValue = (uint)metadataFlash;
                     // Combined flag values count as defined only if the enum declares them;
                     // otherwise the result is NoFlash.
-                    if (Enum.IsDefined(typeof(PhotoFlash), val))
+                    if (Enum.IsDefined(typeof(PhotoFlash), rawValue))
                     {
-                        return (PhotoFlash)Enum.ToObject(typeof(PhotoFlash), val);
+                        return (PhotoFlash)Enum.ToObject(typeof(PhotoFlash), rawValue);
                     }
                 }
                 return PhotoFlash.NoFlash;
@@ -311,9 +311,9 @@ namespace System.Windows.Media.Imaging
         {
             get
             {
-                if (GetQuery("System.Photo.ExposureIndex") is double val)
+                if (GetQuery("System.Photo.ExposureIndex") is double rawValue)
                 {
-                    return val;
+                    return rawValue;
                 }
                 return 0;
             }
@@ -328,9 +328,9 @@ namespace System.Windows.Media.Imaging
         {
             get
             {
-                if (GetQuery("System.Photo.FlashEnergy") is double val)
+                if (GetQuery("System.Photo.FlashEnergy") is double rawValue)
                 {
-                    return val;
+                    return rawValue;
                 }
                 return 0;
             }
@@ -345,9 +345,9 @@ namespace System.Windows.Media.Imaging
         {
             get
             {
-                if (GetQuery("System.Photo.FNumber") is double val)
+                if (GetQuery("System.Photo.FNumber") is double rawValue)
                 {
-                    return val;
+                    return rawValue;
                 }
                 return 0;
             }
@@ -362,9 +362,9 @@ namespace System.Windows.Media.Imaging
         {
             get
             {
-                if (GetQuery("System.Photo.ShutterSpeed") is double val)
+                if (GetQuery("System.Photo.ShutterSpeed") is double rawValue)
                 {
-                    return val;
+                    return rawValue;
                 }
                 return 0;
             }
@@ -379,9 +379,9 @@ namespace System.Windows.Media.Imaging
         {
             get
             {
-                if (GetQuery("System.Photo.ExposureTime") is double val)
+                if (GetQuery("System.Photo.ExposureTime") is double rawValue)
                 {
-                    return val;
+                    return rawValue;
                 }
                 return 0;
             }

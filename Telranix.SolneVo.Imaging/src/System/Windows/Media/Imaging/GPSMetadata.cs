@@ -103,20 +103,20 @@ namespace System.Windows.Media.Imaging
                 {
                     if (uarr.Length == 3)
                     {
-                        var r1 = (Rational)uarr[0];
-                        var r2 = (Rational)uarr[1];
-                        var r3 = (Rational)uarr[2];
-                        return new TimeSpan((int)r1.ToDouble(), (int)r2.ToDouble(), (int)r3.ToDouble());
+                        var hours = (Rational)uarr[0];
+                        var minutes = (Rational)uarr[1];
+                        var seconds = (Rational)uarr[2];
+                        return new TimeSpan((int)hours.ToDouble(), (int)minutes.ToDouble(), (int)seconds.ToDouble());
                     }
                 }
                 else if (value is long[] larr)
                 {
                     if (larr.Length == 3)
                     {
-                        var r1 = (Rational)larr[0];
-                        var r2 = (Rational)larr[1];
-                        var r3 = (Rational)larr[2];
-                        return new TimeSpan((int)r1.ToDouble(), (int)r2.ToDouble(), (int)r3.ToDouble());
+                        var hours = (Rational)larr[0];
+                        var minutes = (Rational)larr[1];
+                        var seconds = (Rational)larr[2];
+                        return new TimeSpan((int)hours.ToDouble(), (int)minutes.ToDouble(), (int)seconds.ToDouble());
                     }
                 }
             }
@@ -134,10 +134,10 @@ namespace System.Windows.Media.Imaging
             {
                 if (uarr.Length == 3)
                 {
-                    var r1 = (Rational)uarr[0];
-                    var r2 = (Rational)uarr[1];
-                    var r3 = (Rational)uarr[2];
-                    var gps = (r1.ToDouble() < 0 ? -1 : 1) * (Math.Abs(r1.ToDouble()) + r2.ToDouble() / 60.0 + r3.ToDouble() / 3600.0);
+                    var degrees = (Rational)uarr[0];
+                    var minutes = (Rational)uarr[1];
+                    var seconds = (Rational)uarr[2];
+                    var gps = (degrees.ToDouble() < 0 ? -1 : 1) * (Math.Abs(degrees.ToDouble()) + minutes.ToDouble() / 60.0 + seconds.ToDouble() / 3600.0);
                     return new GPSCoordinates(gps);
                 }
             }
@@ -145,10 +145,10 @@ namespace System.Windows.Media.Imaging
             {
                 if (larr.Length == 3)
                 {
-                    var r1 = (Rational)larr[0];
-                    var r2 = (Rational)larr[1];
-                    var r3 = (Rational)larr[2];
-                    var gps = (r1.ToDouble() < 0 ? -1 : 1) * (Math.Abs(r1.ToDouble()) + r2.ToDouble() / 60.0 + r3.ToDouble() / 3600.0);
+                    var degrees = (Rational)larr[0];
+                    var minutes = (Rational)larr[1];
+                    var seconds = (Rational)larr[2];
+                    var gps = (degrees.ToDouble() < 0 ? -1 : 1) * (Math.Abs(degrees.ToDouble()) + minutes.ToDouble() / 60.0 + seconds.ToDouble() / 3600.0);
                     return new GPSCoordinates(gps);
                 }
             }
@@ -170,11 +170,9 @@ namespace System.Windows.Media.Imaging
                 var value = GetQuery(GPSTagCodes.GPSAltitudeRef);
                 if (value is byte bval)
                 {
-                    var byte_value = (byte)bval;
                     // Any byte value converts, even one that is not defined in GPSAltitudeRef; no
                     // range check is done.
-                    var ar = (GPSAltitudeRef)(Enum.ToObject(typeof(GPSAltitudeRef), byte_value));
-                    return ar;
+                    return (GPSAltitudeRef)(Enum.ToObject(typeof(GPSAltitudeRef), bval));
                 }
                 return null;
             }

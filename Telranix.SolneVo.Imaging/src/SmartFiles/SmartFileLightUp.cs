@@ -294,8 +294,7 @@ namespace Telranix.SolneVo.Imaging.SmartFiles
                     // The Properties member is read through reflection. If it is absent,
                     // GetProperty returns null and the resulting NullReferenceException is
                     // swallowed below, so the method returns null.
-                    var fileProp = smartFile.GetType().GetProperty("Properties").GetValue(smartFile, null);
-                    return fileProp;
+                    return smartFile.GetType().GetProperty("Properties").GetValue(smartFile, null);
                 }
                 catch (Exception)
                 {
