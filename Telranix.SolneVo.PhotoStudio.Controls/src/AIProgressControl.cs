@@ -194,24 +194,24 @@ public class AIProgressControl : ContentControl
 
 	static AIProgressControl()
 	{
-		StageDurationProperty = DependencyProperty.Register("StageDuration", typeof(int), typeof(AIProgressControl), new PropertyMetadata((object)2));
-		IsIndeterminateProperty = DependencyProperty.Register("IsIndeterminate", typeof(bool), typeof(AIProgressControl), new PropertyMetadata((object)false));
-		PercentageValueProperty = DependencyProperty.Register("PercentageValue", typeof(double), typeof(AIProgressControl), new PropertyMetadata((object)0.0));
-		IsAiOperationProperty = DependencyProperty.Register("IsAiOperation", typeof(bool), typeof(AIProgressControl), new PropertyMetadata((object)false, OnIsAiOperationPropertyChanged));
-		IsActiveProperty = DependencyProperty.Register("IsActive", typeof(bool), typeof(AIProgressControl), new PropertyMetadata((object)false, OnIsActivePropertyChanged));
-		StopDurationProperty = DependencyProperty.Register("StopDuration", typeof(double), typeof(AIProgressControl), new PropertyMetadata((object)2.0));
-		LineOpacityProperty = DependencyProperty.Register("LineOpacity", typeof(double), typeof(AIProgressControl), new PropertyMetadata((object)1.0, OnLineOpacityPropertyChanged));
-		LineThicknessProperty = DependencyProperty.Register("LineThickness", typeof(double), typeof(AIProgressControl), new PropertyMetadata((object)2.0, OnLineThicknessPropertyChanged));
-		MinLifetimeProperty = DependencyProperty.Register("MinLifetime", typeof(double), typeof(AIProgressControl), new PropertyMetadata((object)1.0));
-		MaxLifetimeProperty = DependencyProperty.Register("MaxLifetime", typeof(double), typeof(AIProgressControl), new PropertyMetadata((object)2.0));
-		MinLengthProperty = DependencyProperty.Register("MinLength", typeof(double), typeof(AIProgressControl), new PropertyMetadata((object)5.0));
-		MaxLengthProperty = DependencyProperty.Register("MaxLength", typeof(double), typeof(AIProgressControl), new PropertyMetadata((object)10.0));
-		MinOffsetProperty = DependencyProperty.Register("MinOffset", typeof(double), typeof(AIProgressControl), new PropertyMetadata((object)(-100.0)));
-		MaxOffsetProperty = DependencyProperty.Register("MaxOffset", typeof(double), typeof(AIProgressControl), new PropertyMetadata((object)100.0));
-		ParticlesPerSecondProperty = DependencyProperty.Register("ParticlesPerSecond", typeof(int), typeof(AIProgressControl), new PropertyMetadata((object)20));
-		MaxParticlesProperty = DependencyProperty.Register("MaxParticles", typeof(int), typeof(AIProgressControl), new PropertyMetadata((object)100));
-		StopAnimationProperty = DependencyProperty.Register("StopAnimation", typeof(AIProgressControlStopAnimation), typeof(AIProgressControl), new PropertyMetadata((object)AIProgressControlStopAnimation.StopEmitting));
-		FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(AIProgressControl), new FrameworkPropertyMetadata((object)typeof(AIProgressControl)));
+		StageDurationProperty = DependencyProperty.Register("StageDuration", typeof(int), typeof(AIProgressControl), new PropertyMetadata(2));
+		IsIndeterminateProperty = DependencyProperty.Register("IsIndeterminate", typeof(bool), typeof(AIProgressControl), new PropertyMetadata(false));
+		PercentageValueProperty = DependencyProperty.Register("PercentageValue", typeof(double), typeof(AIProgressControl), new PropertyMetadata(0.0));
+		IsAiOperationProperty = DependencyProperty.Register("IsAiOperation", typeof(bool), typeof(AIProgressControl), new PropertyMetadata(false, OnIsAiOperationPropertyChanged));
+		IsActiveProperty = DependencyProperty.Register("IsActive", typeof(bool), typeof(AIProgressControl), new PropertyMetadata(false, OnIsActivePropertyChanged));
+		StopDurationProperty = DependencyProperty.Register("StopDuration", typeof(double), typeof(AIProgressControl), new PropertyMetadata(2.0));
+		LineOpacityProperty = DependencyProperty.Register("LineOpacity", typeof(double), typeof(AIProgressControl), new PropertyMetadata(1.0, OnLineOpacityPropertyChanged));
+		LineThicknessProperty = DependencyProperty.Register("LineThickness", typeof(double), typeof(AIProgressControl), new PropertyMetadata(2.0, OnLineThicknessPropertyChanged));
+		MinLifetimeProperty = DependencyProperty.Register("MinLifetime", typeof(double), typeof(AIProgressControl), new PropertyMetadata(1.0));
+		MaxLifetimeProperty = DependencyProperty.Register("MaxLifetime", typeof(double), typeof(AIProgressControl), new PropertyMetadata(2.0));
+		MinLengthProperty = DependencyProperty.Register("MinLength", typeof(double), typeof(AIProgressControl), new PropertyMetadata(5.0));
+		MaxLengthProperty = DependencyProperty.Register("MaxLength", typeof(double), typeof(AIProgressControl), new PropertyMetadata(10.0));
+		MinOffsetProperty = DependencyProperty.Register("MinOffset", typeof(double), typeof(AIProgressControl), new PropertyMetadata(-100.0));
+		MaxOffsetProperty = DependencyProperty.Register("MaxOffset", typeof(double), typeof(AIProgressControl), new PropertyMetadata(100.0));
+		ParticlesPerSecondProperty = DependencyProperty.Register("ParticlesPerSecond", typeof(int), typeof(AIProgressControl), new PropertyMetadata(20));
+		MaxParticlesProperty = DependencyProperty.Register("MaxParticles", typeof(int), typeof(AIProgressControl), new PropertyMetadata(100));
+		StopAnimationProperty = DependencyProperty.Register("StopAnimation", typeof(AIProgressControlStopAnimation), typeof(AIProgressControl), new PropertyMetadata(AIProgressControlStopAnimation.StopEmitting));
+		FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(AIProgressControl), new FrameworkPropertyMetadata(typeof(AIProgressControl)));
 	}
 
 	public bool IsActive
@@ -279,8 +279,7 @@ public class AIProgressControl : ContentControl
 			new Pen(new SolidColorBrush(global::System.Windows.Media.Color.FromArgb(color, byte.MaxValue, 21, 13)), LineThickness),
 			new Pen(new SolidColorBrush(global::System.Windows.Media.Color.FromArgb(color, 45, 232, 217)), LineThickness)
 		};
-		Pen[] array = allPens;
-		foreach (Pen pen in array)
+		foreach (Pen pen in allPens)
 		{
 			// Pens are frozen because they are shared by every draw call. Changing opacity or
 			// thickness rebuilds the whole set.
@@ -290,21 +289,21 @@ public class AIProgressControl : ContentControl
 
 	private void UpdateParticles(double dt)
 	{
-		int num = activeParticles;
-		while (num-- > 0)
+		int index = activeParticles;
+		while (index-- > 0)
 		{
-			LineParticle value = particles[num];
-			value.life += dt;
-			if (value.life < value.maxLife)
+			LineParticle particle = particles[index];
+			particle.life += dt;
+			if (particle.life < particle.maxLife)
 			{
-				particles[num] = value;
+				particles[index] = particle;
 			}
 			else
 			{
 				// Swap-remove: the last live particle fills the dead slot, so the array stays
 				// packed from 0 to activeParticles-1 without shifting. Walking down from the end
 				// means the moved particle was already aged this frame.
-				particles[num] = particles[activeParticles - 1];
+				particles[index] = particles[activeParticles - 1];
 				activeParticles--;
 			}
 		}
@@ -316,48 +315,48 @@ public class AIProgressControl : ContentControl
 		{
 			return;
 		}
-		double num = 0.0;
+		double stopProgress = 0.0;
 		if (stopStart != -1)
 		{
 			// Stop progress runs from 0 to 1 over StopDuration seconds after the stop began. With
 			// StopDuration 2 and 500 ms elapsed, it is 0.25. At 1 or more nothing is drawn.
-			num = (double)(stopwatch.ElapsedMilliseconds - stopStart) / (StopDuration * 1000.0);
+			stopProgress = (double)(stopwatch.ElapsedMilliseconds - stopStart) / (StopDuration * 1000.0);
 		}
-		if (num >= 1.0)
+		if (stopProgress >= 1.0)
 		{
 			return;
 		}
-		double num2 = LineThickness * 0.5;
-		List<LineParticle> list = new List<LineParticle>();
+		double halfThickness = LineThickness * 0.5;
+		List<LineParticle> drawOrder = new List<LineParticle>();
 		for (int i = 0; i < count; i++)
 		{
-			list.Add(particles[i]);
+			drawOrder.Add(particles[i]);
 		}
 		// Sorting by Layer draws particles in emission order, so newer lines always paint over
 		// older ones, whatever order swap-removal left in the array.
-		list = list.OrderBy((LineParticle p) => p.Layer).ToList();
+		drawOrder = drawOrder.OrderBy((LineParticle p) => p.Layer).ToList();
 		if (stopStart != -1 && StopAnimation == AIProgressControlStopAnimation.FadeOut)
 		{
 			// One opacity layer over all lines gives FadeOut. This must stay paired with the Pop
 			// below on the same condition, or the DrawingContext stack is left unbalanced.
-			dc.PushOpacity(1.0 - num);
+			dc.PushOpacity(1.0 - stopProgress);
 		}
-		double num3 = ((stopStart != -1 && StopAnimation == AIProgressControlStopAnimation.ZeroSize) ? (1.0 - num) : 1.0);
+		double sizeFactor = ((stopStart != -1 && StopAnimation == AIProgressControlStopAnimation.ZeroSize) ? (1.0 - stopProgress) : 1.0);
 		for (int j = 0; j < count; j++)
 		{
-			LineParticle particle = list[j];
-			double num4 = particle.life / particle.maxLife;
-			double num5 = MathHelper.Lerp(particle.startX, particle.endX, num4);
+			LineParticle particle = drawOrder[j];
+			double lifeFraction = particle.life / particle.maxLife;
+			double centerX = MathHelper.Lerp(particle.startX, particle.endX, lifeFraction);
 			// Length follows a parabola over the particle's life: 4·t·(1−t) is 0 at birth and
 			// death and 1 at mid-life. With length 10 at t = 0.25 the line is 10·0.1875·4 = 7.5
 			// long, then scaled by the ZeroSize factor.
-			double num6 = particle.length * (num4 * (1.0 - num4)) * 4.0 * num3;
-			double pt = num5 - num6 * 0.5;
-			double pt2 = num5 + num6 * 0.5;
+			double lineLength = particle.length * (lifeFraction * (1.0 - lifeFraction)) * 4.0 * sizeFactor;
+			double lineStartX = centerX - lineLength * 0.5;
+			double lineEndX = centerX + lineLength * 0.5;
 			// Even layers draw along the top edge and odd layers along the bottom, inset by half
 			// the thickness so the stroke stays inside the control.
-			double num7 = ((particle.Layer % 2 == 0) ? num2 : (ActualHeight - num2));
-			dc.DrawLine(allPens[particle.Color], new Point(pt, num7), new Point(pt2, num7));
+			double y = ((particle.Layer % 2 == 0) ? halfThickness : (ActualHeight - halfThickness));
+			dc.DrawLine(allPens[particle.Color], new Point(lineStartX, y), new Point(lineEndX, y));
 		}
 		if (stopStart != -1 && StopAnimation == AIProgressControlStopAnimation.FadeOut)
 		{
@@ -370,10 +369,10 @@ public class AIProgressControl : ContentControl
 		// Stage advances every StageDuration seconds, and every fourth stage (stage % 4 == 2)
 		// switches to long lines. Elapsed.Seconds is only the seconds component, 0–59, so the
 		// cycle restarts each minute. A StageDuration of 0 throws a DivideByZeroException.
-		int num = stopwatch.Elapsed.Seconds / StageDuration;
-		if (num != stage)
+		int currentStage = stopwatch.Elapsed.Seconds / StageDuration;
+		if (currentStage != stage)
 		{
-			stage = num;
+			stage = currentStage;
 		}
 		if (stage % 4 == 2)
 		{
@@ -390,11 +389,11 @@ public class AIProgressControl : ContentControl
 		long elapsedMilliseconds = stopwatch.ElapsedMilliseconds;
 		// The frame delta in seconds drives aging and emission both. lastTime is reset to 0
 		// together with the stopwatch restart, so the first frame does not get a huge delta.
-		double num2 = (double)(elapsedMilliseconds - lastTime) / 1000.0;
+		double frameSeconds = (elapsedMilliseconds - lastTime) / 1000.0;
 		lastTime = elapsedMilliseconds;
-		UpdateParticles(num2);
-		timeSinceLastEmit += num2;
-		deltaTime += num2;
+		UpdateParticles(frameSeconds);
+		timeSinceLastEmit += frameSeconds;
+		deltaTime += frameSeconds;
 		if (activeParticles > 0)
 		{
 			RenderParticles(dc, activeParticles);
@@ -415,28 +414,28 @@ public class AIProgressControl : ContentControl
 		{
 			return;
 		}
-		int num = 0;
+		int emitCount = 0;
 		// Emission interval in seconds: at 20 per second one particle is due every 0.05 s.
 		// Leftover time stays in deltaTime for the next frame. If ParticlesPerSecond is 0, the
 		// interval is infinite and nothing is emitted.
-		double num2 = 1.0 / ParticlesPerSecond;
-		if (num2 > 0.001f)
+		double emitInterval = 1.0 / ParticlesPerSecond;
+		if (emitInterval > 0.001f)
 		{
-			while (deltaTime >= num2)
+			while (deltaTime >= emitInterval)
 			{
-				num++;
-				deltaTime -= num2;
+				emitCount++;
+				deltaTime -= emitInterval;
 			}
 			// Clamps the burst so the pool never holds more than MaxParticles. MaxParticles must
 			// not exceed the 500-slot array allocated in the constructor.
-			if (activeParticles + num > MaxParticles)
+			if (activeParticles + emitCount > MaxParticles)
 			{
-				num = MaxParticles - activeParticles;
+				emitCount = MaxParticles - activeParticles;
 			}
 		}
-		if (num > 0)
+		if (emitCount > 0)
 		{
-			EmitParticles(num);
+			EmitParticles(emitCount);
 		}
 	}
 

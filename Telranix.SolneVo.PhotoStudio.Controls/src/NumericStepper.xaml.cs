@@ -72,7 +72,7 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
         {
             // Snapshot taken before the typed character is applied, so a rejected keystroke can be
             // undone.
-            _prevTextboxText = (string) ((TextBox) e.Source).Text;
+            _prevTextboxText = ((TextBox) e.Source).Text;
         }
 
         private void TextChanged(object d, TextChangedEventArgs e)

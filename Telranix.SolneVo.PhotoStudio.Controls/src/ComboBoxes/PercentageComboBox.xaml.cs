@@ -18,9 +18,9 @@ namespace Telranix.SolneVo.PhotoStudio.Controls.ComboBoxes
 			{
 				if ( item is PercentageComboBoxItem percentageComboBoxItem )
 				{
-					double? value = percentageComboBoxItem.Value;
-					double num = (double)e.NewValue;
-					if ( value.GetValueOrDefault() == num && value.HasValue )
+					double? itemValue = percentageComboBoxItem.Value;
+					double newValue = (double)e.NewValue;
+					if ( itemValue.GetValueOrDefault() == newValue && itemValue.HasValue )
 					{
 						percentageComboBoxItem.IsSelected = true;
 					}
@@ -64,16 +64,16 @@ namespace Telranix.SolneVo.PhotoStudio.Controls.ComboBoxes
 			}
 		}
 
-		private static void SelectItemByUid( DependencyObject d, object e )
+		private static void SelectItemByUid( DependencyObject d, object newValue )
 		{
-			string text = e as string;
+			string uid = newValue as string;
 			// The foreach casts every item to ComboBoxItem, so a non-ComboBoxItem entry throws.
 			// Items that are not TextComboBoxItem keep their selection.
 			foreach ( ComboBoxItem item in ( (BaseComboBox)d ).Items )
 			{
 				if ( item is TextComboBoxItem )
 				{
-					if ( string.IsNullOrEmpty( text ) || item.Uid != text )
+					if ( string.IsNullOrEmpty( uid ) || item.Uid != uid )
 					{
 						item.IsSelected = false;
 					}

@@ -18,8 +18,7 @@ public class NumericFormattingConverter : IValueConverter
         // The value must be a boxed double, or this cast throws.
         var number = (double)value;
         // Formatting uses the current thread culture, so the decimal separator may be a comma.
-        var str = number.ToString(_format);
-        return str;
+        return number.ToString(_format);
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -49,37 +49,37 @@ public class UndoRedoDebugAdorner : AdornerBase
         // The lists stay empty until the first stack change, because nothing fills them here.
         UndoService.UndoStackChanged += HandleUndoStackChanged;
         UndoService.RedoStackChanged += HandleRedoStackChanged;
-        ListView listView = new ListView
+        ListView undoList = new ListView
         {
             Header = "Undos",
             VerticalAlignment = VerticalAlignment.Top,
             HorizontalAlignment = HorizontalAlignment.Left,
             Background = new SolidColorBrush(Color.FromArgb(128, 0, 0, 0))
         };
-        ListView listView2 = new ListView
+        ListView redoList = new ListView
         {
             Header = "Redos",
             VerticalAlignment = VerticalAlignment.Top,
             HorizontalAlignment = HorizontalAlignment.Left,
             Background = new SolidColorBrush(Color.FromArgb(128, 0, 0, 0))
         };
-        listView.ItemsSource = Undos;
-        listView2.ItemsSource = Redos;
-        UniformGrid obj = new UniformGrid
+        undoList.ItemsSource = Undos;
+        redoList.ItemsSource = Redos;
+        UniformGrid grid = new UniformGrid
         {
             Rows = 1,
             ColumnSpacing = 8.0
         };
-        obj.Children.Add(listView);
-        obj.Children.Add(listView2);
-        base.Children.Add(obj);
+        grid.Children.Add(undoList);
+        grid.Children.Add(redoList);
+        base.Children.Add(grid);
         // Binding to the adorned element's actual size keeps the grid covering it as the canvas
         // resizes.
-        obj.SetBinding(FrameworkElement.WidthProperty, new Binding("ActualWidth")
+        grid.SetBinding(FrameworkElement.WidthProperty, new Binding("ActualWidth")
         {
             Source = base.AdornedElement
         });
-        obj.SetBinding(FrameworkElement.HeightProperty, new Binding("ActualHeight")
+        grid.SetBinding(FrameworkElement.HeightProperty, new Binding("ActualHeight")
         {
             Source = base.AdornedElement
         });

@@ -119,19 +119,19 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
 			}
 			using Process p = new();
 			p.StartInfo.FileName = _path;
-			p.StartInfo.Arguments = " -charset latin " + ((object)arguments).ToString();
+			p.StartInfo.Arguments = " -charset latin " + arguments.ToString();
 			p.StartInfo.UseShellExecute = false;
 			p.StartInfo.RedirectStandardOutput = true;
 			p.StartInfo.CreateNoWindow = true;
 			p.Start();
 			// Output is read fully before WaitForExit so a full output pipe cannot block the child
 			// process.
-			string Toto = await p.StandardOutput.ReadToEndAsync();
+			string output = await p.StandardOutput.ReadToEndAsync();
 			Encoding encIso = Encoding.GetEncoding("ISO-8859-1");
 			Encoding utf8 = Encoding.UTF8;
 			// Re-encodes the text to ISO-8859-1; characters outside Latin-1 become substitution
 			// characters.
-			byte[] utf8Bytes = utf8.GetBytes(Toto);
+			byte[] utf8Bytes = utf8.GetBytes(output);
 			byte[] isoBytes = Encoding.Convert(utf8, encIso, utf8Bytes);
 			string isoText = encIso.GetString(isoBytes);
 			p.WaitForExit();
@@ -166,7 +166,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
 		{
 			using Process process = new();
 			process.StartInfo.FileName = Path;
-			process.StartInfo.Arguments = ((object)arguments).ToString();
+			process.StartInfo.Arguments = arguments.ToString();
 			process.StartInfo.UseShellExecute = false;
 			process.StartInfo.CreateNoWindow = true;
 			process.Start();
@@ -177,24 +177,24 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
 
 		public string GetString(string arguments)
 		{
-			Process process2 = new()
+			Process process = new()
 			{
 				StartInfo =
 				{
 					FileName = Path,
-					Arguments = ((object)arguments).ToString(),
+					Arguments = arguments.ToString(),
 					UseShellExecute = false,
 					RedirectStandardOutput = true,
 					StandardOutputEncoding = Encoding.UTF8,
 					CreateNoWindow = true
 				}
 			};
-			process2.Start();
+			process.Start();
 			// Reading to the end before waiting avoids the pipe deadlock; the 30 second wait only
 			// follows that read.
-			string result = process2.StandardOutput.ReadToEnd();
-			process2.WaitForExit(30000);
-			process2.Close();
+			string result = process.StandardOutput.ReadToEnd();
+			process.WaitForExit(30000);
+			process.Close();
 			return result;
 		}
 

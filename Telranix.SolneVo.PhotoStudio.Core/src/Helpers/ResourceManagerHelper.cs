@@ -21,8 +21,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
 			}
 			BindingFlags bindingFlags = BindingFlags.Static | BindingFlags.Public;
 			PropertyInfo[] properties = resourceType.GetProperties(bindingFlags);
-			PropertyInfo[] array = properties;
-			foreach (PropertyInfo pi in array)
+			foreach (PropertyInfo pi in properties)
 			{
 				if (pi.PropertyType == typeof(ResourceManager))
 				{

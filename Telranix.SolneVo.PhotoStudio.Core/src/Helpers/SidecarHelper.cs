@@ -84,10 +84,10 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
                     // was.
                     try
                     {
-                        string res2 = res.Decompress();
-                        if (res2.StartsWith("{") && res2.EndsWith("}"))
+                        string decompressed = res.Decompress();
+                        if (decompressed.StartsWith("{") && decompressed.EndsWith("}"))
                         {
-                            return res2;
+                            return decompressed;
                         }
                     }
                     catch (Exception ) {/* ignore*/}
@@ -112,12 +112,12 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Helpers
                 {
                     try
                     {
-                        string res2 = res.Compress();
+                        string compressed = res.Compress();
                         // The compressed result is kept only if it no longer looks brace-wrapped,
                         // otherwise DecompressIfNeeded could not tell it from plain text.
-                        if (!(res2.StartsWith("{") && res2.EndsWith("}")))
+                        if (!(compressed.StartsWith("{") && compressed.EndsWith("}")))
                         {
-                            return res2;
+                            return compressed;
                         }
                     }
                     catch (Exception ) {/* ignore*/}

@@ -122,8 +122,7 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Services
 					{
 						return null;
 					}
-					var responseString = await responseMessage.Content.ReadAsStringAsync();
-					return responseString;
+					return await responseMessage.Content.ReadAsStringAsync();
 				}
 				catch (HttpRequestException)
 				{

@@ -10,11 +10,11 @@ namespace Telranix.SolneVo.PhotoStudio.Core.ValidationAttributes
 		/// </summary>
 		public override bool IsValid(object value)
 		{
-			if (!(value is string value2))
+			if (!(value is string text))
 			{
 				return false;
 			}
-			return value2.Any(char.IsLetter);
+			return text.Any(char.IsLetter);
 		}
 
 		/// <summary>

@@ -10,12 +10,12 @@ namespace Telranix.SolneVo.PhotoStudio.Core.ValidationAttributes
 		/// </summary>
 		public override bool IsValid(object value)
 		{
-			if (!(value is string value2))
+			if (!(value is string text))
 			{
 				return false;
 			}
 			// The "administrator" check is already covered by "admin" as a substring.
-			return !value2.Contains("admin", StringComparison.InvariantCultureIgnoreCase) && !value2.Contains("administrator", StringComparison.InvariantCultureIgnoreCase) && !value2.Contains("password", StringComparison.InvariantCultureIgnoreCase);
+			return !text.Contains("admin", StringComparison.InvariantCultureIgnoreCase) && !text.Contains("administrator", StringComparison.InvariantCultureIgnoreCase) && !text.Contains("password", StringComparison.InvariantCultureIgnoreCase);
 		}
 
 		public override string FormatErrorMessage(string name)

@@ -14,8 +14,8 @@ namespace Telranix.SolneVo.PhotoStudio.Core.ValidationAttributes
 		{
 			object objectInstance = context.ObjectInstance;
 			// An unknown property name yields null, which counts as empty.
-			object value2 = objectInstance.GetType().GetProperty(Name)?.GetValue(objectInstance, null);
-			if (IsEmptyValue(value2) && IsEmptyValue(value))
+			object otherValue = objectInstance.GetType().GetProperty(Name)?.GetValue(objectInstance, null);
+			if (IsEmptyValue(otherValue) && IsEmptyValue(value))
 			{
 				return new ValidationResult(string.Empty);
 			}

@@ -40,21 +40,20 @@ namespace RemoveBgViewModels
     }
 
     /// <summary>
-    /// Its field is named canChangeBackground, so the flag it carries is read as whether the
-    /// background may be changed.
+    /// Whether the selection tool is active, so the editor lets the user select.
     /// </summary>
     class FlagPayload
     {
-        private bool canChangeBackground;
+        private bool canSelect;
 
         public bool GetFlag()
         {
-            return canChangeBackground;
+            return canSelect;
         }
 
         public void SetFlag(bool value)
         {
-            canChangeBackground = value;
+            canSelect = value;
         }
     }
 
@@ -63,42 +62,42 @@ namespace RemoveBgViewModels
     }
 
     /// <summary>
-    /// Primary, secondary and tertiary map onto the fields foreground, background and integrated.
+    /// Primary, secondary and tertiary hold the source, filtered and watermarked images.
     /// </summary>
     class BitmapSetPayload
     {
-        private BitmapSource foreground;
-        private BitmapSource background;
-        private BitmapSource integrated;
+        private BitmapSource sourceImage;
+        private BitmapSource filteredImage;
+        private BitmapSource watermarkedImage;
 
         public BitmapSource GetPrimary()
         {
-            return foreground;
+            return sourceImage;
         }
 
         public void SetPrimary(BitmapSource value)
         {
-            foreground = value;
+            sourceImage = value;
         }
 
         public BitmapSource GetSecondary()
         {
-            return background;
+            return filteredImage;
         }
 
         public void SetSecondary(BitmapSource value)
         {
-            background = value;
+            filteredImage = value;
         }
 
         public BitmapSource GetTertiary()
         {
-            return integrated;
+            return watermarkedImage;
         }
 
         public void SetTertiary(BitmapSource value)
         {
-            integrated = value;
+            watermarkedImage = value;
         }
     }
 
@@ -159,32 +158,32 @@ namespace RemoveBgViewModels
     }
 
     /// <summary>
-    /// Current maps onto the field ps and Previous onto fs; either may be left null, since nothing
-    /// here checks them.
+    /// The settings before and after a change; either may be left null, since nothing here checks
+    /// them.
     /// </summary>
     class ImageSettingsPairPayload
     {
-        private ImageSettings ps;
-        private ImageSettings fs;
+        private ImageSettings oldSettings;
+        private ImageSettings newSettings;
 
-        public ImageSettings GetCurrent()
+        public ImageSettings GetOld()
         {
-            return ps;
+            return oldSettings;
         }
 
-        public void SetCurrent(ImageSettings value)
+        public void SetOld(ImageSettings value)
         {
-            ps = value;
+            oldSettings = value;
         }
 
-        public ImageSettings GetPrevious()
+        public ImageSettings GetNew()
         {
-            return fs;
+            return newSettings;
         }
 
-        public void SetPrevious(ImageSettings value)
+        public void SetNew(ImageSettings value)
         {
-            fs = value;
+            newSettings = value;
         }
     }
 }

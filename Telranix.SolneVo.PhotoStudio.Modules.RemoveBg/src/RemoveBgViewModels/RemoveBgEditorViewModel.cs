@@ -206,14 +206,14 @@ namespace RemoveBgViewModels
         {
             // Special behavior for the Selection setting: when the type or size changes, update the UI
             // instead of launching another asynchronous call
-            var currentSelection = settings.GetCurrent().Selection;
-            var newSelection = settings.GetPrevious().Selection;
-            bool selectionUnchanged = currentSelection.IsDeepEqual(newSelection);
+            var oldSelection = settings.GetOld().Selection;
+            var newSelection = settings.GetNew().Selection;
+            bool selectionUnchanged = oldSelection.IsDeepEqual(newSelection);
 
             // A change to the selection type or brush size only refreshes the brush controls. Any
             // other settings change re-runs the image pipeline.
-            if (!selectionUnchanged) { UpdateLocalSetting(settings.GetPrevious()); }
-            else { await UpdateImageWithCurrentSettings(settings.GetPrevious()); }
+            if (!selectionUnchanged) { UpdateLocalSetting(settings.GetNew()); }
+            else { await UpdateImageWithCurrentSettings(settings.GetNew()); }
         }
 
         protected override async void DataBind(ImageSettings settings)

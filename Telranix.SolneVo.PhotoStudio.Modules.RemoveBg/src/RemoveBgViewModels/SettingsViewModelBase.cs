@@ -56,7 +56,7 @@ internal abstract partial class SettingsViewModelBase : BindableBase
 
     protected virtual void OnSettingsChanged(ImageSettingsPairPayload payload)
     {
-        DataBind(payload.GetPrevious());
+        DataBind(payload.GetNew());
     }
 
     /// <summary>

@@ -37,14 +37,14 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Models
 
 			var currentDirtyRectArea = dirtyRect.Area();
 			var rowDirtyRectUnionArea = _rowSmartUnionDirtyRects[^1].Area();
-			var bigIntersect = _rowSmartUnionDirtyRects[^1].Union(dirtyRect);
+			var rowUnion = _rowSmartUnionDirtyRects[^1].Union(dirtyRect);
 			// A rect becomes a new row entry only when merging it would add more area than it has
 			// itself. For example, a 10x10 rect next to a 10x10 entry grows the union by 100,
 			// which is not more than 100, so the two are merged.
-			if (bigIntersect.Area() - rowDirtyRectUnionArea > currentDirtyRectArea)
+			if (rowUnion.Area() - rowDirtyRectUnionArea > currentDirtyRectArea)
 				_rowSmartUnionDirtyRects.Add(dirtyRect);
 			else
-				_rowSmartUnionDirtyRects[^1] = bigIntersect;
+				_rowSmartUnionDirtyRects[^1] = rowUnion;
 		}
 
 		public Int32Rect GetDirtyRect()

@@ -119,15 +119,15 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.ViewModels
         /// Applies a recent or scale-adjusted combination as the radial background without adding
         /// it to the recent colours.
         /// </summary>
-        private void SelectRecentColor(GradientColor obj)
+        private void SelectRecentColor(GradientColor gradientColor)
         {
             UpdateSettings(settings => settings.Background = new BackgroundColorSettings
             {
                 Color = new ColorSettings
                 {
-                    StartColor = obj.StartColor,
-                    EndColor = obj.EndColor,
-                    ScaleOrAngle = obj.ScaleOrAngle,
+                    StartColor = gradientColor.StartColor,
+                    EndColor = gradientColor.EndColor,
+                    ScaleOrAngle = gradientColor.ScaleOrAngle,
                 },
                 Type = ImageColorType.RadialGradient,
             });

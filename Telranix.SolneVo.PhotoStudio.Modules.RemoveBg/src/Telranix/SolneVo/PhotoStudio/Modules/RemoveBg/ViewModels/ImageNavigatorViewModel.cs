@@ -16,20 +16,20 @@ public class ImageNavigatorViewModel : BindableBase
 
     public ImageNavigatorViewModel(IEventAggregator eventAggregator, IArtBoardImageStorage artBoardImageStorage)
     {
-        eventAggregator.GetEvent<BitmapSetEvent>().Subscribe(ToggleFocusLost, ThreadOption.UIThread);
-        eventAggregator.GetEvent<BitmapEvent>().Subscribe(ToggleImageCloseHoverEnded, ThreadOption.UIThread);
+        eventAggregator.GetEvent<BitmapSetEvent>().Subscribe(OnFilteredImageChanged, ThreadOption.UIThread);
+        eventAggregator.GetEvent<BitmapEvent>().Subscribe(OnPrimaryImageChanged, ThreadOption.UIThread);
         // Null when the artboard storage holds nothing yet.
         ModifiedImage = artBoardImageStorage.Get()?.Source;
     }
 
-    private void ToggleImageCloseHoverEnded(BitmapPayload p)
+    private void OnPrimaryImageChanged(BitmapPayload payload)
     {
-        ModifiedImage = p.GetBitmap();
+        ModifiedImage = payload.GetBitmap();
     }
 
-    private void ToggleFocusLost(BitmapSetPayload p)
+    private void OnFilteredImageChanged(BitmapSetPayload payload)
     {
-        ModifiedImage = p.GetSecondary();
+        ModifiedImage = payload.GetSecondary();
     }
 
     public BitmapSource ModifiedImage

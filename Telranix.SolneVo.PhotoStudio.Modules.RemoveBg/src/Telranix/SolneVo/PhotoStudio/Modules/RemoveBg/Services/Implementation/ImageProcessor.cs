@@ -438,9 +438,9 @@ public class ImageProcessor : IImageProcessor
         if (bmp.Format == PixelFormats.Bgr32 || (bmp.Format == PixelFormats.Bgra32 && !CutoutHelper.IsTransparent(bmp)))
         {
             // Disable alpha channel manually
-            var bmp2 = new IppMemoryBitmap(new IppFormatConvertedBitmap(bmp, PixelFormats.Rgb24));
+            var rgb24Bitmap = new IppMemoryBitmap(new IppFormatConvertedBitmap(bmp, PixelFormats.Rgb24));
             bmp.Dispose();
-            bmp = bmp2;
+            bmp = rgb24Bitmap;
         }
 
         bmp.Freeze();

@@ -38,10 +38,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
             
             var settingsEvent = _eventAggregator.GetEvent<ImageSettingsEvent>();
             var payload = new ImageSettingsPairPayload();
-            // The payload's "current" slot holds the old settings and "previous" holds the new
-            // ones; the undo service reads them in that order.
-            payload.SetCurrent(oldSettinsg);
-            payload.SetPrevious(settings);
+            payload.SetOld(oldSettinsg);
+            payload.SetNew(settings);
             settingsEvent.Publish(payload);
         }
 
@@ -55,8 +53,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
             {
                 var settingsEvent = _eventAggregator.GetEvent<ImageSettingsEvent>();
                 var payload = new ImageSettingsPairPayload();
-                payload.SetCurrent(old);
-                payload.SetPrevious(defaultSettings);
+                payload.SetOld(old);
+                payload.SetNew(defaultSettings);
                 settingsEvent.Publish(payload);
             }
             return defaultSettings;

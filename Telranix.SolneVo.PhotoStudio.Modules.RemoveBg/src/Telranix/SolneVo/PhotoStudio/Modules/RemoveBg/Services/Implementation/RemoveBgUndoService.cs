@@ -58,11 +58,11 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
 
         private void UndoSettingsChanged(ImageSettingsPairPayload settingsPayload)
         {
-            ImageSettings selectionSettings = settingsPayload.GetCurrent();
+            ImageSettings oldSettings = settingsPayload.GetOld();
             
             // Only changes that keep the selection are recorded here; a selection change arrives
             // through the selection event.
-            if (selectionSettings == null || selectionSettings.Selection.IsDeepEqual(settingsPayload.GetPrevious()?.Selection))
+            if (oldSettings == null || oldSettings.Selection.IsDeepEqual(settingsPayload.GetNew()?.Selection))
             {
                 if (!_isGenerated)
                 {
@@ -72,13 +72,13 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
             
                 ImageSettingsHistoryItem selectionItem = new ImageSettingsHistoryItem
                 {
-                    Settings = settingsPayload?.GetPrevious(), HasUserDefinedMask = _artBoardImageStorage.Get()?.UserDefinedMask != null
+                    Settings = settingsPayload?.GetNew(), HasUserDefinedMask = _artBoardImageStorage.Get()?.UserDefinedMask != null
 
                 };
             
                 // A change of background kind, image type or colour type always starts a new
                 // history entry.
-                if (IsBackgroundSettingsChanged(settingsPayload?.GetCurrent()?.Background, settingsPayload?.GetPrevious()?.Background))
+                if (IsBackgroundSettingsChanged(settingsPayload?.GetOld()?.Background, settingsPayload?.GetNew()?.Background))
                 {
                     PushHistoryItem(selectionItem);
                 }
@@ -89,7 +89,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
                     switch (_item)
                     {
                         case ImageSettingsHistoryItem oldItem:
-                            TrySetChangedProperty(oldItem, settingsPayload?.GetPrevious());
+                            TrySetChangedProperty(oldItem, settingsPayload?.GetNew());
                             break;
                         case null:
                         case ImageSelectionHistoryItem _:
@@ -242,9 +242,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
             var eventAggregator = _eventAggregator.GetEvent<ImageSettingsEvent>();
 
             var payload = new ImageSettingsPairPayload();
-            payload.SetCurrent(historyItem.Settings);
+            payload.SetOld(historyItem.Settings);
             // Both slots hold the same settings, so the undo handler sees no selection change.
-            payload.SetPrevious(historyItem.Settings);
+            payload.SetNew(historyItem.Settings);
             eventAggregator.Publish(payload);
         }
 
@@ -259,8 +259,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
 
             var eventAggregator = _eventAggregator.GetEvent<ImageSettingsEvent>();
             var payload = new ImageSettingsPairPayload();
-            payload.SetCurrent(settings);
-            payload.SetPrevious(settings);
+            payload.SetOld(settings);
+            payload.SetNew(settings);
             eventAggregator.Publish(payload);
         }
         public void ResetToDefault()

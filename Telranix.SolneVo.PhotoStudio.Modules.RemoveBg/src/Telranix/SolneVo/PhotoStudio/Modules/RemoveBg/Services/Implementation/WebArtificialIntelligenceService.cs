@@ -37,7 +37,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
 
         // The HTTP call is blocked on synchronously, so this method stalls its caller until the
         // response arrives.
-        using (Stream stream = AsPngStream(scaled))
+        using (Stream stream = AsBmpStream(scaled))
         using (HttpContent content = _solnevoWebApi.RemoveBackgroundAsync(stream).GetAwaiter().GetResult())
           using (var ms = new MemoryStream(content.ReadAsByteArrayAsync().GetAwaiter().GetResult()))
             using (var resizedBitmap = new ResizedBitmap(ms.ConvertToBitmapImageSafe(), mask.Size()))
@@ -53,10 +53,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.RemoveBg.Services.Implementation
       return mask;
     }
 
-        private Stream AsPngStream(BitmapSource source)
+        private Stream AsBmpStream(BitmapSource source)
         {
             MemoryStream stream = new MemoryStream();
-            // Encodes as BMP despite the method name.
             BmpBitmapEncoder encoder = new BmpBitmapEncoder();
             encoder.Frames.Add(BitmapFrame.Create(source));
             encoder.Save(stream);

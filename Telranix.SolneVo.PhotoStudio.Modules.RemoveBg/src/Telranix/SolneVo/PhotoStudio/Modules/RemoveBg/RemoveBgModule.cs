@@ -85,9 +85,9 @@ public class RemoveBgModuleDefinition : ModuleDefinition
 	{
 		get
 		{
-			List<RoutedUICommand> list = new List<RoutedUICommand>();
-			list.AddRange(BaseCommands<ViewCommands, Telranix.SolneVo.PhotoStudio.Core.Properties.StringTable>.AllCommands);
-			return list;
+			List<RoutedUICommand> commands = new List<RoutedUICommand>();
+			commands.AddRange(BaseCommands<ViewCommands, Telranix.SolneVo.PhotoStudio.Core.Properties.StringTable>.AllCommands);
+			return commands;
 		}
 	}
 
