@@ -81,9 +81,9 @@ public class EraseModuleDefinition : ModuleDefinition
         get
         {
             // A new list on every read, so callers can change it without affecting later reads.
-            List<RoutedUICommand> list = new List<RoutedUICommand>();
-            list.AddRange(BaseCommands<ViewCommands, StringTable>.AllCommands);
-            return list;
+            List<RoutedUICommand> commands = new List<RoutedUICommand>();
+            commands.AddRange(BaseCommands<ViewCommands, StringTable>.AllCommands);
+            return commands;
         }
     }
 }

@@ -117,19 +117,19 @@ public class PatchToolAdorner : EraseToolAdorner<PatchToolBehavior>
 				dc.DrawGeometry(null, base.SelectionPen, marqueeTrackerGeometry);
 				dc.DrawGeometry(null, base.SelectionDashedPen, marqueeTrackerGeometry);
 			}
-			Geometry geometry2 = base.ViewModel.Selection.Geometry;
+			Geometry selectionGeometry = base.ViewModel.Selection.Geometry;
 			// The tinted fill and outline are clipped to the adorned element so they never spill
 			// outside it.
-			if (!geometry2.IsObviouslyEmpty())
+			if (!selectionGeometry.IsObviouslyEmpty())
 			{
 				dc.PushClip(new RectangleGeometry(new Rect(base.AdornedElement.RenderSize)));
-				dc.DrawGeometry(null, base.SelectionPen, geometry2);
-				dc.DrawGeometry(null, base.SelectionDashedPen, geometry2);
+				dc.DrawGeometry(null, base.SelectionPen, selectionGeometry);
+				dc.DrawGeometry(null, base.SelectionDashedPen, selectionGeometry);
 				// The red tint marks only the target-selection mode; source mode shows the outline
 				// alone.
 				if (!base.Behavior.IsSource)
 				{
-					dc.DrawGeometry(new SolidColorBrush(Color.FromArgb(32, byte.MaxValue, 0, 0)), null, geometry2);
+					dc.DrawGeometry(new SolidColorBrush(Color.FromArgb(32, byte.MaxValue, 0, 0)), null, selectionGeometry);
 				}
 				dc.Pop();
 			}

@@ -246,13 +246,12 @@ public class SelectionAdorner : EraseToolAdorner<SelectionToolBehavior>
 		{
 			Source = this
 		});
-		SelectionAdorner selectionAdorner2 = this;
-		Path path2 = new Path();
-		path2.Stroke = System.Windows.Media.Brushes.White;
+		Path dashedPath = new Path();
+		dashedPath.Stroke = System.Windows.Media.Brushes.White;
 		// The white dashed path shares the dash pattern of the dashed pen and takes thickness,
 		// visibility and geometry from the black path, so only the black path needs updating.
-		path2.StrokeDashArray = base.SelectionDashedPen.DashStyle.Dashes;
-		selectionAdorner2.m_DashedPath = path2;
+		dashedPath.StrokeDashArray = base.SelectionDashedPen.DashStyle.Dashes;
+		m_DashedPath = dashedPath;
 		m_DashedPath.SetBinding(Shape.StrokeThicknessProperty, new System.Windows.Data.Binding("StrokeThickness")
 		{
 			Source = m_SelectionPath

@@ -129,15 +129,15 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Controls
                         {
                             foreach (DoubleKeyFrame doubleKeyFrame in ((DoubleAnimationUsingKeyFrames)timeline).KeyFrames)
                             {
-                                Binding binding2 = BindingOperations.GetBinding(doubleKeyFrame, DoubleKeyFrame.ValueProperty);
-                                if (binding2 != null)
+                                Binding binding = BindingOperations.GetBinding(doubleKeyFrame, DoubleKeyFrame.ValueProperty);
+                                if (binding != null)
                                 {
                                     BindingOperations.SetBinding(doubleKeyFrame, DoubleKeyFrame.ValueProperty, new Binding
                                     {
-                                        Path = binding2.Path,
+                                        Path = binding.Path,
                                         Source = control,
-                                        FallbackValue = binding2.FallbackValue,
-                                        Mode = binding2.Mode
+                                        FallbackValue = binding.FallbackValue,
+                                        Mode = binding.Mode
                                     });
                                 }
                             }
@@ -146,44 +146,44 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Controls
                         {
                             foreach (Int32KeyFrame int32KeyFrame in ((Int32AnimationUsingKeyFrames)timeline).KeyFrames)
                             {
-                                Binding binding3 = BindingOperations.GetBinding(int32KeyFrame, Int32KeyFrame.ValueProperty);
-                                if (binding3 != null)
+                                Binding binding = BindingOperations.GetBinding(int32KeyFrame, Int32KeyFrame.ValueProperty);
+                                if (binding != null)
                                 {
                                     BindingOperations.SetBinding(int32KeyFrame, Int32KeyFrame.ValueProperty, new Binding
                                     {
-                                        Path = binding3.Path,
+                                        Path = binding.Path,
                                         Source = control,
-                                        FallbackValue = binding3.FallbackValue,
-                                        Mode = binding3.Mode
+                                        FallbackValue = binding.FallbackValue,
+                                        Mode = binding.Mode
                                     });
                                 }
                             }
                         }
                         else if (timeline is DoubleAnimation)
                         {
-                            Binding binding4 = BindingOperations.GetBinding(timeline, DoubleAnimation.ToProperty);
-                            if (binding4 != null)
+                            Binding binding = BindingOperations.GetBinding(timeline, DoubleAnimation.ToProperty);
+                            if (binding != null)
                             {
                                 BindingOperations.SetBinding(timeline, DoubleAnimation.ToProperty, new Binding
                                 {
-                                    Path = binding4.Path,
+                                    Path = binding.Path,
                                     Source = control,
-                                    FallbackValue = binding4.FallbackValue,
-                                    Mode = binding4.Mode
+                                    FallbackValue = binding.FallbackValue,
+                                    Mode = binding.Mode
                                 });
                             }
                         }
                         else if (timeline is ColorAnimation)
                         {
-                            Binding binding5 = BindingOperations.GetBinding(timeline, ColorAnimation.ToProperty);
-                            if (binding5 != null)
+                            Binding binding = BindingOperations.GetBinding(timeline, ColorAnimation.ToProperty);
+                            if (binding != null)
                             {
                                 BindingOperations.SetBinding(timeline, ColorAnimation.ToProperty, new Binding
                                 {
-                                    Path = binding5.Path,
+                                    Path = binding.Path,
                                     Source = control,
-                                    FallbackValue = binding5.FallbackValue,
-                                    Mode = binding5.Mode
+                                    FallbackValue = binding.FallbackValue,
+                                    Mode = binding.Mode
                                 });
                             }
                         }
@@ -235,17 +235,17 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Controls
             // no geometry or before layout gives a size the last settings are kept.
             if (!isTemplateMissing && ellipse != null && Geometry != null && ActualWidth > 0 && ActualHeight > 0)
             {
-                Point point = Geometry.Bounds.Center();
+                Point center = Geometry.Bounds.Center();
                 // The reference size is 928 by 608 scaled to the control; for a control larger
-                // than that, num2 falls below 1.
+                // than that, penScale falls below 1.
                 new ImageLength(ImageLengthType.WidthAndHeight, 928.0, 608.0, true).ComputeSize((int)ActualWidth, (int)ActualHeight, out var width, out var height);
-                // Capped at 1 so the outline is never thinner than 3 units; at num2 = 0.5 the pen
+                // Capped at 1 so the outline is never thinner than 3 units; at penScale = 0.5 the pen
                 // width becomes 6.
-                double num2 = System.Math.Min(1.0, System.Math.Max(width, height) / System.Math.Max(ActualWidth, ActualHeight));
+                double penScale = System.Math.Min(1.0, System.Math.Max(width, height) / System.Math.Max(ActualWidth, ActualHeight));
                 // For 300 by 400 bounds the diagonal is 500, giving a radius of 375 and a diameter
                 // of 750.
-                double num = System.Math.Sqrt(Geometry.Bounds.Width * Geometry.Bounds.Width + Geometry.Bounds.Height * Geometry.Bounds.Height) * 0.75;
-                Pen pen = new Pen(Brushes.White, 3.0 / num2);
+                double ellipseRadius = System.Math.Sqrt(Geometry.Bounds.Width * Geometry.Bounds.Width + Geometry.Bounds.Height * Geometry.Bounds.Height) * 0.75;
+                Pen pen = new Pen(Brushes.White, 3.0 / penScale);
                 pen.LineJoin = PenLineJoin.Round;
                 // Frozen pen and geometry can be shared with the render thread and are never
                 // changed afterwards.
@@ -253,9 +253,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Controls
                 PathGeometry pathGeometry = Geometry.GetWidenedPathGeometry(pen);
                 pathGeometry.Freeze();
                 TemplateSettings.ClipGeometry = pathGeometry;
-                TemplateSettings.EllipseDiameter = num * 2.0;
-                TemplateSettings.CircleHorizontalOffset = point.X;
-                TemplateSettings.CircleVerticalOffset = point.Y;
+                TemplateSettings.EllipseDiameter = ellipseRadius * 2.0;
+                TemplateSettings.CircleHorizontalOffset = center.X;
+                TemplateSettings.CircleVerticalOffset = center.Y;
             }
         }
     }

@@ -438,7 +438,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
             // only end if such an offset exists.
             for (int y = 0; y < _heightNNF; y++)
             {
-                NearestMatch* ptr = GetNNLine(y);
+                NearestMatch* match = GetNNLine(y);
 
                 for (int x = 0; x < _widthNNF; x++)
                 {
@@ -454,9 +454,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 
                             if (!NNFIsDilatedMasked(offsetRandX, offsetRandY))
                             {
-                                ptr->X = (short)offsetRandX;
-                                ptr->Y = (short)offsetRandY;
-                                ptr->D = Distance(x, y, offsetRandX, offsetRandY);
+                                match->X = (short)offsetRandX;
+                                match->Y = (short)offsetRandY;
+                                match->D = Distance(x, y, offsetRandX, offsetRandY);
                                 done = true;
                             }
                         }
@@ -464,12 +464,12 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
                     else
                     {
                         // Initialize unmasked areas to 0 distance
-                        ptr->X = (short)x;
-                        ptr->Y = (short)y;
-                        ptr->D = 0;
+                        match->X = (short)x;
+                        match->Y = (short)y;
+                        match->D = 0;
                     }
 
-                    ptr++;
+                    match++;
                 }
             }
         }
@@ -487,18 +487,18 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
             {
                 for (int y = 0; y < _heightNNF; y++)
                 {
-                    NearestMatch* ptr = GetNN(0, y);
+                    NearestMatch* match = GetNN(0, y);
 
                     for (int x = 0; x < _widthNNF; x++)
                     {
                         // Entries marked int.MaxValue stay untouched, so they remain excluded from
                         // the search.
-                        if (IsDilatedMasked(x, y) && ptr->D != int.MaxValue)
+                        if (IsDilatedMasked(x, y) && match->D != int.MaxValue)
                         {
-                            ptr->D = Distance(x, y, ptr->X, ptr->Y);
+                            match->D = Distance(x, y, match->X, match->Y);
                         }
 
-                        ptr++;
+                        match++;
                     }
                 }
             }
@@ -506,22 +506,22 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
             {
                 for (int y = 0; y < _heightNNF; y++)
                 {
-                    NearestMatch* ptr = GetNN(0, y);
+                    NearestMatch* match = GetNN(0, y);
 
                     for (int x = 0; x < _widthNNF; x++)
                     {
                         if (IsDilatedMasked(x, y))
                         {
-                            ptr->D = Distance(x, y, ptr->X, ptr->Y);
+                            match->D = Distance(x, y, match->X, match->Y);
                         }
                         else
                         {
-                            ptr->X = (short)x;
-                            ptr->Y = (short)y;
-                            ptr->D = 0;
+                            match->X = (short)x;
+                            match->Y = (short)y;
+                            match->D = 0;
                         }
 
-                        ptr++;
+                        match++;
                     }
                 }
             }

@@ -315,8 +315,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 
 				BitmapSource thumb = ResizeImage(source, out var thumbCrop);
 
-				thumb.TryGetBuffer(out var intPtr, out var stride);
-				IDisposableReadOnlyCollection<DisposableNamedOnnxValue> session = PhaseOneObjectDetection(thumb.PixelWidth, thumb.PixelHeight, intPtr, stride, thumb.Format.IsBgr(), token);
+				thumb.TryGetBuffer(out var buffer, out var stride);
+				IDisposableReadOnlyCollection<DisposableNamedOnnxValue> session = PhaseOneObjectDetection(thumb.PixelWidth, thumb.PixelHeight, buffer, stride, thumb.Format.IsBgr(), token);
 				if (session == null)
 				{
 					return result;

@@ -86,11 +86,11 @@ public class SelectionModel : NotificationObject
 		}
 		set
 		{
-			Geometry geometry = _geometry;
+			Geometry oldGeometry = _geometry;
 			if (SetAndRaisePropertyChanged(ref _geometry, value, "Geometry"))
 			{
 				UpdateState();
-				OnChanged(geometry, _geometry);
+				OnChanged(oldGeometry, _geometry);
 			}
 		}
 	}
@@ -103,10 +103,10 @@ public class SelectionModel : NotificationObject
 		}
 		private set
 		{
-			Rect rect = new Rect(0.0, 0.0, (double)PixelWidth, (double)PixelHeight);
-			Rect rect2 = value;
-			rect2.Intersect(rect);
-			SetAndRaisePropertyChanged(ref _bounds, rect2, "Bounds");
+			Rect imageRect = new Rect(0.0, 0.0, (double)PixelWidth, (double)PixelHeight);
+			Rect clippedBounds = value;
+			clippedBounds.Intersect(imageRect);
+			SetAndRaisePropertyChanged(ref _bounds, clippedBounds, "Bounds");
 		}
 	}
 
@@ -227,14 +227,14 @@ public class SelectionModel : NotificationObject
 	{
 		if (!IsFull)
 		{
-			Geometry geometry = _geometry;
-			Rect rect = new Rect(0.0, 0.0, (double)PixelWidth, (double)PixelHeight);
-			_geometry = new RectangleGeometry(rect);
+			Geometry oldGeometry = _geometry;
+			Rect imageRect = new Rect(0.0, 0.0, (double)PixelWidth, (double)PixelHeight);
+			_geometry = new RectangleGeometry(imageRect);
 			RaisePropertyChanged("Geometry");
-			Bounds = rect;
+			Bounds = imageRect;
 			IsEmpty = false;
 			IsFull = true;
-			OnChanged(geometry, _geometry);
+			OnChanged(oldGeometry, _geometry);
 			return true;
 		}
 		return false;
@@ -256,10 +256,10 @@ public class SelectionModel : NotificationObject
 		}
 		else
 		{
-			Rect rect = new Rect(0.0, 0.0, (double)PixelWidth, (double)PixelHeight);
+			Rect imageRect = new Rect(0.0, 0.0, (double)PixelWidth, (double)PixelHeight);
 			// The result is the image rectangle minus the current shape, so any part of the old
 			// selection outside the image is dropped rather than kept.
-			Geometry = Geometry.Combine(new RectangleGeometry(rect), _geometry, GeometryCombineMode.Exclude, null, FlatteningTolerance, ToleranceType.Absolute).AsStreamGeometry();
+			Geometry = Geometry.Combine(new RectangleGeometry(imageRect), _geometry, GeometryCombineMode.Exclude, null, FlatteningTolerance, ToleranceType.Absolute).AsStreamGeometry();
 			return true;
 		}
 		return false;
@@ -423,16 +423,15 @@ public class SelectionModel : NotificationObject
 			Rect clipBounds = new Rect(0.0, 0.0, (double)PixelWidth, (double)PixelHeight);
 			// Stroke points whose circle would fall wholly outside the image are dropped before
 			// drawing.
-			Point[] array = (from p in _brushStroke.Append(center)
+			Point[] strokePoints = (from p in _brushStroke.Append(center)
 				where clipBounds.IntersectsWith(new Rect(p.X - _brushRadius, p.Y - _brushRadius, _brushRadius * 2.0, _brushRadius * 2.0))
 				select p).ToArray();
 			_lastBrushPoint = center;
-			Point[] array2 = array;
-			for (int i = 0; i < array2.Length; i++)
+			for (int i = 0; i < strokePoints.Length; i++)
 			{
-				Point point = array2[i];
+				Point dabCenter = strokePoints[i];
 				// A separate Combine runs for each point, so longer moves between calls cost more.
-				result |= DrawCircle(point, _brushRadius, _brushMode);
+				result |= DrawCircle(dabCenter, _brushRadius, _brushMode);
 			}
 			_hasChanged |= result;
 		}
@@ -544,19 +543,17 @@ public class SelectionModel : NotificationObject
 		if (!IsEmpty)
 		{
 			// An identity transform still rebuilds the geometry but reports no change.
-			bool flag = !transform.IsIdentity();
-			_hasChanged |= flag;
+			bool changed = !transform.IsIdentity();
+			_hasChanged |= changed;
 			if (_isTransforming)
 			{
-				PathGeometry geometry = _transformOrigin.TransformGeometry(transform);
-				Geometry = geometry;
+				Geometry = _transformOrigin.TransformGeometry(transform);
 			}
 			else
 			{
-				PathGeometry geometry = Geometry.TransformGeometry(transform);
-				Geometry = geometry;
+				Geometry = Geometry.TransformGeometry(transform);
 			}
-			return flag;
+			return changed;
 		}
 		return false;
 	}
@@ -571,17 +568,17 @@ public class SelectionModel : NotificationObject
 				// the crop rectangle into that rotated frame. For a 100x50 image turned 90 degrees
 				// the bounds start at (25, -25), so a crop at (0, 0) becomes (25, -25).
 				RotateTransform rotateTransform = new RotateTransform(angle, (double)PixelWidth * 0.5, (double)PixelHeight * 0.5);
-				Int32Rect int32Rect = rotateTransform.TransformBounds(new Rect(0.0, 0.0, (double)PixelWidth, (double)PixelHeight)).AsInt32RectRoundOut();
+				Int32Rect rotatedBounds = rotateTransform.TransformBounds(new Rect(0.0, 0.0, (double)PixelWidth, (double)PixelHeight)).AsInt32RectRoundOut();
 				// This sets Transform on the current Geometry object itself, not on a copy.
 				Geometry.Transform = rotateTransform;
-				cropRect.X += int32Rect.X;
-				cropRect.Y += int32Rect.Y;
+				cropRect.X += rotatedBounds.X;
+				cropRect.Y += rotatedBounds.Y;
 				// The translate moves the cropped result back so the crop corner becomes (0, 0).
-				StreamGeometry geometry = Geometry.Combine(Geometry, new RectangleGeometry(new Rect(cropRect.X, cropRect.Y, cropRect.Width, cropRect.Height)), GeometryCombineMode.Intersect, new TranslateTransform((double)(-cropRect.X), (double)(-cropRect.Y)), FlatteningTolerance, ToleranceType.Absolute).AsStreamGeometry();
+				StreamGeometry croppedGeometry = Geometry.Combine(Geometry, new RectangleGeometry(new Rect(cropRect.X, cropRect.Y, cropRect.Width, cropRect.Height)), GeometryCombineMode.Intersect, new TranslateTransform((double)(-cropRect.X), (double)(-cropRect.Y)), FlatteningTolerance, ToleranceType.Absolute).AsStreamGeometry();
 				// Updates are suspended so that the geometry and the new size cause a single
 				// Changed event and one state update against the new size.
 				SuspendUpdates();
-				Geometry = geometry;
+				Geometry = croppedGeometry;
 				PixelWidth = cropRect.Width;
 				PixelHeight = cropRect.Height;
 				ResumeUpdates();
@@ -595,9 +592,9 @@ public class SelectionModel : NotificationObject
 				}
 				// The image-space offset is already applied by the Transform above, so the clip
 				// rectangle starts at (0, 0).
-				PathGeometry geometry2 = Geometry.Combine(Geometry, new RectangleGeometry(new Rect(0.0, 0.0, cropRect.Width, cropRect.Height)), GeometryCombineMode.Intersect, null);
+				PathGeometry croppedGeometry = Geometry.Combine(Geometry, new RectangleGeometry(new Rect(0.0, 0.0, cropRect.Width, cropRect.Height)), GeometryCombineMode.Intersect, null);
 				SuspendUpdates();
-				Geometry = geometry2;
+				Geometry = croppedGeometry;
 				PixelWidth = cropRect.Width;
 				PixelHeight = cropRect.Height;
 				ResumeUpdates();
@@ -618,21 +615,21 @@ public class SelectionModel : NotificationObject
 	/// </summary>
 	public Geometry GetClippedGeometry()
 	{
-		Int32Rect rect = new Int32Rect(0, 0, PixelWidth, PixelHeight);
+		Int32Rect imageRect = new Int32Rect(0, 0, PixelWidth, PixelHeight);
 		if (IsEmpty)
 		{
 			return null;
 		}
-		Int32Rect int32Rect = Geometry.Bounds.AsInt32RectRoundOut();
-		if (!int32Rect.IntersectsWith(rect))
+		Int32Rect geometryBounds = Geometry.Bounds.AsInt32RectRoundOut();
+		if (!geometryBounds.IntersectsWith(imageRect))
 		{
 			return null;
 		}
-		if (rect.Contains(int32Rect))
+		if (imageRect.Contains(geometryBounds))
 		{
 			return Geometry;
 		}
-		RectangleGeometry rectangleGeometry = new RectangleGeometry(rect.AsRect());
+		RectangleGeometry rectangleGeometry = new RectangleGeometry(imageRect.AsRect());
 		if (Geometry.FillContains(rectangleGeometry))
 		{
 			return rectangleGeometry;
@@ -719,58 +716,58 @@ public class SelectionModel : NotificationObject
 		}
 		if (typeof(T) == typeof(bool[,]))
 		{
-			byte[] array = new byte[bitmapSource.PixelWidth * bitmapSource.PixelHeight];
-			bitmapSource.CopyPixels(array, bitmapSource.PixelWidth, 0);
+			byte[] pixels = new byte[bitmapSource.PixelWidth * bitmapSource.PixelHeight];
+			bitmapSource.CopyPixels(pixels, bitmapSource.PixelWidth, 0);
 			// This array is indexed [x, y], not [row, column].
-			bool[,] array2 = new bool[bitmapSource.PixelWidth, bitmapSource.PixelHeight];
-			int num = 0;
-			int num2 = 0;
-			while (num < bitmapSource.PixelHeight)
+			bool[,] mask = new bool[bitmapSource.PixelWidth, bitmapSource.PixelHeight];
+			int y = 0;
+			int index = 0;
+			while (y < bitmapSource.PixelHeight)
 			{
 				for (int i = 0; i < bitmapSource.PixelWidth; i++)
 				{
-					array2[i, num] = array[num2] > binaryThreshold;
-					num2++;
+					mask[i, y] = pixels[index] > binaryThreshold;
+					index++;
 				}
-				num++;
+				y++;
 			}
-			return array2 as T;
+			return mask as T;
 		}
 		if (typeof(T) == typeof(bool[]))
 		{
-			byte[] array3 = new byte[bitmapSource.PixelWidth * bitmapSource.PixelHeight];
-			bitmapSource.CopyPixels(array3, bitmapSource.PixelWidth, 0);
-			bool[] array4 = new bool[bitmapSource.PixelWidth * bitmapSource.PixelHeight];
+			byte[] pixels = new byte[bitmapSource.PixelWidth * bitmapSource.PixelHeight];
+			bitmapSource.CopyPixels(pixels, bitmapSource.PixelWidth, 0);
+			bool[] mask = new bool[bitmapSource.PixelWidth * bitmapSource.PixelHeight];
 			int j = 0;
-			int num3 = 0;
+			int index = 0;
 			while (j < bitmapSource.PixelHeight)
 			{
 				for (int k = 0; k < bitmapSource.PixelWidth; k++)
 				{
-					array4[num3] = array3[num3] > binaryThreshold;
-					num3++;
+					mask[index] = pixels[index] > binaryThreshold;
+					index++;
 				}
 				j++;
 			}
-			return array4 as T;
+			return mask as T;
 		}
 		if (typeof(T) == typeof(uint[]))
 		{
-			byte[] array5 = new byte[bitmapSource.PixelWidth * bitmapSource.PixelHeight];
-			bitmapSource.CopyPixels(array5, bitmapSource.PixelWidth, 0);
-			uint[] array6 = new uint[bitmapSource.PixelWidth * bitmapSource.PixelHeight];
+			byte[] pixels = new byte[bitmapSource.PixelWidth * bitmapSource.PixelHeight];
+			bitmapSource.CopyPixels(pixels, bitmapSource.PixelWidth, 0);
+			uint[] values = new uint[bitmapSource.PixelWidth * bitmapSource.PixelHeight];
 			int l = 0;
-			int num4 = 0;
+			int index = 0;
 			while (l < bitmapSource.PixelHeight)
 			{
 				for (int m = 0; m < bitmapSource.PixelWidth; m++)
 				{
-					array6[num4] = array5[num4];
-					num4++;
+					values[index] = pixels[index];
+					index++;
 				}
 				l++;
 			}
-			return array6 as T;
+			return values as T;
 		}
 		if (typeof(T) == typeof(IppImage))
 		{
@@ -796,8 +793,8 @@ public class SelectionModel : NotificationObject
 	public string Save()
 	{
 		StringBuilder stringBuilder = new StringBuilder();
-		string text = (IsEmpty ? "Empty" : new GeometryConverter().ConvertToInvariantString(Geometry).Replace("System.Windows.Media.", "").Replace("Geometry", ""));
-		stringBuilder.AppendLine($"<Selection Width=\"{PixelWidth}\" Height=\"{PixelHeight}\" Geometry=\"{text}\" Bounds=\"{Bounds.ToString(CultureInfo.InvariantCulture)}\" />");
+		string geometryText = (IsEmpty ? "Empty" : new GeometryConverter().ConvertToInvariantString(Geometry).Replace("System.Windows.Media.", "").Replace("Geometry", ""));
+		stringBuilder.AppendLine($"<Selection Width=\"{PixelWidth}\" Height=\"{PixelHeight}\" Geometry=\"{geometryText}\" Bounds=\"{Bounds.ToString(CultureInfo.InvariantCulture)}\" />");
 		return stringBuilder.ToString();
 	}
 
@@ -818,60 +815,60 @@ public class SelectionModel : NotificationObject
 		xmlDocument.LoadXml(xml);
 		if (xmlDocument.FirstChild.Name == "Selection")
 		{
-			Rect empty = default(Rect);
-			string text = null;
-			int num = 0;
-			int num2 = 0;
+			Rect bounds = default(Rect);
+			string geometryText = null;
+			int width = 0;
+			int height = 0;
 			System.Xml.XmlAttributeCollection attributes = xmlDocument.FirstChild.Attributes;
-			foreach (System.Xml.XmlAttribute item in attributes)
+			foreach (System.Xml.XmlAttribute attribute in attributes)
 			{
-				if (item.Name == "Geometry")
+				if (attribute.Name == "Geometry")
 				{
-					text = item.Value;
+					geometryText = attribute.Value;
 				}
-				else if (item.Name == "Bounds")
+				else if (attribute.Name == "Bounds")
 				{
-					empty = Rect.Parse(item.Value);
+					bounds = Rect.Parse(attribute.Value);
 				}
-				else if (item.Name == "Width")
+				else if (attribute.Name == "Width")
 				{
-					num = int.Parse(item.Value);
+					width = int.Parse(attribute.Value);
 				}
-				else if (item.Name == "Height")
+				else if (attribute.Name == "Height")
 				{
-					num2 = int.Parse(item.Value);
+					height = int.Parse(attribute.Value);
 				}
 			}
 			SuspendUpdates();
-			if (text == "Empty")
+			if (geometryText == "Empty")
 			{
 				Geometry = null;
 			}
-			else if (text == "Rectangle")
+			else if (geometryText == "Rectangle")
 			{
-				Geometry = new RectangleGeometry(empty);
+				Geometry = new RectangleGeometry(bounds);
 			}
-			else if (text == "Ellipse")
+			else if (geometryText == "Ellipse")
 			{
-				Geometry = new EllipseGeometry(empty);
+				Geometry = new EllipseGeometry(bounds);
 			}
 			else
 			{
-				Geometry geometry = new GeometryConverter().ConvertFromInvariantString(text) as Geometry;
-				PathGeometry geometry2 = new PathGeometry();
+				Geometry parsedGeometry = new GeometryConverter().ConvertFromInvariantString(geometryText) as Geometry;
+				PathGeometry pathGeometry = new PathGeometry();
 				// Wrapped in a new PathGeometry so the selection is not the converter's own
 				// object.
-				geometry2.AddGeometry(geometry);
-				Geometry = geometry2;
+				pathGeometry.AddGeometry(parsedGeometry);
+				Geometry = pathGeometry;
 			}
-			if (num != PixelWidth)
+			if (width != PixelWidth)
 			{
-				PixelWidth = num;
+				PixelWidth = width;
 				_hasChanged = true;
 			}
-			if (num2 != PixelHeight)
+			if (height != PixelHeight)
 			{
-				PixelHeight = num2;
+				PixelHeight = height;
 				_hasChanged = true;
 			}
 			ResumeUpdates();

@@ -60,9 +60,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.UndoUnits
             }
             // After the swap, an insert turns into a remove at the same index and the reverse, so
             // the next Apply undoes this one.
-            T val = _oldChildNode;
+            T oldChildNode = _oldChildNode;
             _oldChildNode = _newChildNode;
-            _newChildNode = val;
+            _newChildNode = oldChildNode;
         }
 
         /// <summary>

@@ -175,9 +175,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.UndoUnits
 	{
 		private object node;
 		private string propertyKey;
-		private T oldValue2;
-		private T newValue2;
-		private bool firstRedoFlag2;
+		private T oldValue;
+		private T newValue;
+		private bool isFirstRedo;
 
 		public override int MergeKey => node.GetHashCode() ^ propertyKey.GetHashCode();
 
@@ -193,9 +193,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.UndoUnits
 		{
 			this.node = node;
 			this.propertyKey = propertyKey;
-			oldValue2 = oldValue;
-			newValue2 = newValue;
-			firstRedoFlag2 = isFirstRedo;
+			this.oldValue = oldValue;
+			this.newValue = newValue;
+			this.isFirstRedo = isFirstRedo;
 		}
 
 		/// <summary>
@@ -214,14 +214,14 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.UndoUnits
 				previousUnit.propertyKey == propertyKey)
 			{
 				// Same cancellation rule: going from A to B and then back to A gives Nop.
-				if (EqualityComparer<T>.Default.Equals(previousUnit.oldValue2, newValue2))
+				if (EqualityComparer<T>.Default.Equals(previousUnit.oldValue, newValue))
 				{
 					// Best-case scenario, e.g. nudging in one direction and then back again.
 					// We can just pretend that this operation had no effect.
 					return UndoUnitMergeResult.Nop;
 				}
 
-				mergedUnit = new PropertyChangeUndoUnit<T>(node, propertyKey, previousUnit.oldValue2, newValue2);
+				mergedUnit = new PropertyChangeUndoUnit<T>(node, propertyKey, previousUnit.oldValue, newValue);
 				return UndoUnitMergeResult.Merged;
 
 			}
@@ -243,32 +243,32 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.UndoUnits
 
 		private void UndoOrRedo()
 		{
-			if(firstRedoFlag2)
-				firstRedoFlag2 = false;
+			if(isFirstRedo)
+				isFirstRedo = false;
 			else
-				node.SetPropertyValue(propertyKey, newValue2);
+				node.SetPropertyValue(propertyKey, newValue);
 
-			var tempValue = oldValue2;
-			oldValue2 = newValue2;
-			newValue2 = tempValue;
+			var tempValue = oldValue;
+			oldValue = newValue;
+			newValue = tempValue;
 		}
 
 		public override string ToString()
 		{
-			if (oldValue2 == null)
+			if (oldValue == null)
 			{
 				return String.Format(CultureInfo.InvariantCulture, "{0}[{1}]: add {2}", node,
-					propertyKey, newValue2);
+					propertyKey, newValue);
 			}
 
-			if (newValue2 == null)
+			if (newValue == null)
 			{
 				return String.Format(CultureInfo.InvariantCulture, "{0}[{1}]: remove {2}", node, propertyKey,
-									 oldValue2);
+									 oldValue);
 			}
 
 			return String.Format(CultureInfo.InvariantCulture, "{0}[{1}]: replace {2} with {3}",
-				node, propertyKey, oldValue2, newValue2);
+				node, propertyKey, oldValue, newValue);
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 	{
 		public AutoDetectionHelper(string debugDir)
 		{
-			option1 = new ImageLength(ImageLengthType.WidthAndHeight, 1333, 800, false);
+			detectionSize = new ImageLength(ImageLengthType.WidthAndHeight, 1333, 800, false);
 			taskScheduler = new OrderedTaskScheduler();
 			this.debugDir = debugDir;
 		}
@@ -41,9 +41,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 				descaled.TryGetBuffer(out var ps, out var stride);
 				var data = DetectObjectsUsingPreparedImage(descaled.PixelWidth, descaled.PixelHeight, ps, stride, descaled.Format.IsBgr(), false, threshold);
 				data.CoarseImageSize = coarseSize;
-				foreach (var obj in data)
+				foreach (var detectedObject in data)
 				{
-					var r = obj.Bounds;
+					var r = detectedObject.Bounds;
 					r.Intersect(new Rect(0, 0, data.CoarseImageSize.Width, data.CoarseImageSize.Height));
 				}
 				return data;
@@ -60,7 +60,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 			if (tmp.Format != PixelFormats.Bgr24) tmp = new IppFormatConvertedBitmap(tmp, PixelFormats.Bgr24);
 			// Fits the image into 1333x800. The padding below only ever adds columns and rows on
 			// the right and bottom, so box coordinates keep the same origin as the resized image.
-			option1.ComputeSize(original.PixelWidth, original.PixelHeight, out var w, out var h);
+			detectionSize.ComputeSize(original.PixelWidth, original.PixelHeight, out var w, out var h);
 			if (tmp.PixelWidth != w || tmp.PixelHeight != h) tmp = new ResizedBitmap(tmp, w, h, IppiInterpolationType.Cubic);
 			coarseSize = new Int32Size(w, h);
 			// A 1333x750 result becomes 1344x800: width (1333 + 31) / 32 * 32 = 1344, and height
@@ -223,7 +223,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 		public event TypedEventHandler<AutoDetectionHelper, ProgressEventArgs> Progress;
 		public event TypedEventHandler<AutoDetectionHelper, AutoDetectCompletedEventArgs> Completed;
 
-		private readonly ImageLength option1;
+		private readonly ImageLength detectionSize;
 		private readonly TaskScheduler taskScheduler;
 		private readonly string debugDir;
 		internal Exception LastError { get; private set; }

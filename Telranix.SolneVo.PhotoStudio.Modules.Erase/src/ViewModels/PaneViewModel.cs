@@ -128,9 +128,9 @@ public class PaneViewModel : NotificationObject
             _tool = e.Tool;
             if (_tool != null)
             {
-                string name2 = _tool.GetType().Name;
-                RaisePropertyChanged("Is" + name2);
-                RaisePropertyChanged(name2);
+                string name = _tool.GetType().Name;
+                RaisePropertyChanged("Is" + name);
+                RaisePropertyChanged(name);
             }
         }
     }

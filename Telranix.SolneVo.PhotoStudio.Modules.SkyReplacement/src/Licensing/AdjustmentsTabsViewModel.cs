@@ -84,8 +84,7 @@ namespace Licensing
 				// NavigateTo pass no parameters.
 				NavigationParameters navigationParameters = new NavigationParameters();
 				navigationParameters.Add("EditSelectionEnabled", true);
-				NavigationParameters navigationParameters2 = navigationParameters;
-				_regionManager.RequestNavigate("SkyReplacement_AdjustmentsContentRegion", value, navigationParameters2);
+				_regionManager.RequestNavigate("SkyReplacement_AdjustmentsContentRegion", value, navigationParameters);
 				// The field is set directly and the change raised by hand so the setter's
 				// NavigateTo does not issue a second navigation to the view just requested.
 				// Earlier set flags are not cleared here.

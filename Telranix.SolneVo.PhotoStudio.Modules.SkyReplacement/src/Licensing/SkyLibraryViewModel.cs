@@ -87,12 +87,12 @@ namespace Licensing
 			// the same category, else any other non-plus sky, else null.
 			if (item.UniqueId == SkyId)
 			{
-				// The cast compares references, so only this exact item is excluded.
-				IEnumerable<SkyDataItem> source = DataSource<SkyDataSource, SkyDataItem>.Items.Where((SkyDataItem i) => (object)i != item && !i.IsPlus);
-				SkyDataItem skyDataItem = source.FirstOrDefault((SkyDataItem i) => i.Category == item.Category);
+				// The comparison is by reference, so only this exact item is excluded.
+				IEnumerable<SkyDataItem> candidates = DataSource<SkyDataSource, SkyDataItem>.Items.Where((SkyDataItem i) => i != item && !i.IsPlus);
+				SkyDataItem skyDataItem = candidates.FirstOrDefault((SkyDataItem i) => i.Category == item.Category);
 				if (skyDataItem == null)
 				{
-					skyDataItem = source.FirstOrDefault();
+					skyDataItem = candidates.FirstOrDefault();
 				}
 				// Selection is moved before removal so SkyId never names an item no longer in the
 				// source.

@@ -14,7 +14,7 @@ internal class SkyReplacementLoadedViewModel : PhotoStudioLoadedUnloadedViewMode
 	{
 		get
 		{
-			return base.ActiveViewModel?.LhWHLKR3Ayh;
+			return base.ActiveViewModel?.Engine;
 		}
 	}
 

@@ -276,10 +276,10 @@ public class CloneStampBehavior : EraseToolBehavior
             // the two points.
             if (base.IsControlDown && _lastPosition.HasValue)
             {
-                List<Point> list = _brushBuilder.Append(position);
-                if (list.Count > 0)
+                List<Point> segmentPoints = _brushBuilder.Append(position);
+                if (segmentPoints.Count > 0)
                 {
-                    Clone(list.AsInt32Points(), Offset.Value);
+                    Clone(segmentPoints.AsInt32Points(), Offset.Value);
                 }
             }
             else
@@ -304,10 +304,10 @@ public class CloneStampBehavior : EraseToolBehavior
     {
         if (IsCloning)
         {
-            List<Point> list = _brushBuilder.Append(dragCurrentPosition);
-            if (list.Count > 0)
+            List<Point> strokePoints = _brushBuilder.Append(dragCurrentPosition);
+            if (strokePoints.Count > 0)
             {
-                Clone(list.AsInt32Points(), Offset.Value);
+                Clone(strokePoints.AsInt32Points(), Offset.Value);
             }
             return true;
         }
@@ -361,43 +361,43 @@ public class CloneStampBehavior : EraseToolBehavior
         IppImage brushImageFloat = _brushBuilder.BrushImageFloat;
         int actualBrushSize = _brushBuilder.ActualBrushSize;
         Int32Rect brushBounds = new Int32Rect(0, 0, actualBrushSize, actualBrushSize);
-        bool flag = true;
+        bool ensureCoverageTiles = true;
         // A non-zero offset means the destination differs from the source area, so its tiles must
         // be captured too.
-        bool num = offset != default(Int32Point);
-        bool flag2 = false;
+        bool capturesDestination = offset != default(Int32Point);
+        bool isLocked = false;
         foreach (Int32Point point in points)
         {
             // Each point is the brush centre; the top-left is half the brush size back, e.g. point
             // (50,50) with size 21 gives (40,40).
             Int32Point dstRoiOffset = new Int32Point(point.X - actualBrushSize / 2, point.Y - actualBrushSize / 2);
-            Int32Point dstRoiSize = new Int32Point(dstRoiOffset.X + offset.X, dstRoiOffset.Y + offset.Y);
-            Int32Point dstRoiOffset2 = new Int32Point(0, 0);
+            Int32Point srcRoiOffset = new Int32Point(dstRoiOffset.X + offset.X, dstRoiOffset.Y + offset.Y);
+            Int32Point brushRoiOffset = new Int32Point(0, 0);
             int width = actualBrushSize;
             int height = actualBrushSize;
             // CheckBounds clips the source, destination and brush rectangles together to the same
             // width and height; a dab fully outside is skipped.
-            if (BoundsHelper.CheckBounds(ref dstRoiSize, ref dstRoiOffset, ref dstRoiOffset2, ref width, ref height, bounds, bounds, brushBounds))
+            if (BoundsHelper.CheckBounds(ref srcRoiOffset, ref dstRoiOffset, ref brushRoiOffset, ref width, ref height, bounds, bounds, brushBounds))
             {
-                Int32Rect srcRoiRect = new Int32Rect(dstRoiSize.X, dstRoiSize.Y, width, height);
+                Int32Rect srcRoiRect = new Int32Rect(srcRoiOffset.X, srcRoiOffset.Y, width, height);
                 Int32Rect dstRoiRect = new Int32Rect(dstRoiOffset.X, dstRoiOffset.Y, width, height);
-                Int32Rect brushRect = new Int32Rect(dstRoiOffset2.X, dstRoiOffset2.Y, width, height);
+                Int32Rect brushRect = new Int32Rect(brushRoiOffset.X, brushRoiOffset.Y, width, height);
                 // Source tiles are captured before the image is written, so later reads see the
                 // pre-stroke pixels.
                 _initialBitmap.EnsureTiles(srcRoiRect, true);
-                if (num)
+                if (capturesDestination)
                 {
                     _initialBitmap.EnsureTiles(dstRoiRect, true);
                 }
-                if (flag)
+                if (ensureCoverageTiles)
                 {
                     _brushAccumulationBitmap.EnsureTiles(dstRoiRect);
                 }
                 // The bitmap is locked once for all dabs in this call and unlocked after the loop,
                 // only if some dab was drawn.
-                if (!flag2)
+                if (!isLocked)
                 {
-                    flag2 = true;
+                    isLocked = true;
                     ActiveViewModel.Image.Lock();
                 }
                 // Pointer into the brush mask at the clipped corner, so a dab cut at an edge uses
@@ -409,7 +409,7 @@ public class CloneStampBehavior : EraseToolBehavior
                 _dirtyList.AddDirtyRect(dstRoiRect);
             }
         }
-        if (flag2)
+        if (isLocked)
         {
             ActiveViewModel.Image.Unlock();
         }
@@ -427,17 +427,17 @@ public class CloneStampBehavior : EraseToolBehavior
         // Source pixels and the current destination pixels both come from the snapshot, converted
         // to four float channels.
         using (IppImage iSrcImage = IppImage.Create(srcBitmap, srcRoiRect, default(Int32Thickness), IppFormat.Format32fC4))
-        using (IppImage iSrcImage2 = IppImage.Create(_brushAccumulationBitmap, dstRoiRect, default(Int32Thickness), IppFormat.Format32fGray))
+        using (IppImage coverageImage = IppImage.Create(_brushAccumulationBitmap, dstRoiRect, default(Int32Thickness), IppFormat.Format32fGray))
         {
             using (IppImage iDstImage = IppImage.Create(srcBitmap, dstRoiRect, default(Int32Thickness), IppFormat.Format32fC4))
             {
-                IPP.CloneStamp_32f_C4R((IntPtr)iSrcImage, iSrcImage.Stride, (IntPtr)iDstImage, iDstImage.Stride, (IntPtr)dstImage, dstImage.Stride, dstRoiSize, pBrush, brushStride, (IntPtr)iSrcImage2, iSrcImage2.Stride, (float)Opacity, (float)Flow);
+                IPP.CloneStamp_32f_C4R((IntPtr)iSrcImage, iSrcImage.Stride, (IntPtr)iDstImage, iDstImage.Stride, (IntPtr)dstImage, dstImage.Stride, dstRoiSize, pBrush, brushStride, (IntPtr)coverageImage, coverageImage.Stride, (float)Opacity, (float)Flow);
             }
             // Coverage is written back only when the image is a separate copy; otherwise it was
             // edited in place.
-            if (iSrcImage2.OwnsHandle)
+            if (coverageImage.OwnsHandle)
             {
-                _brushAccumulationBitmap.WritePixels(iSrcImage2.Bounds, (IntPtr)iSrcImage2, iSrcImage2.Stride, dstRoiOffset.X, dstRoiOffset.Y);
+                _brushAccumulationBitmap.WritePixels(coverageImage.Bounds, (IntPtr)coverageImage, coverageImage.Stride, dstRoiOffset.X, dstRoiOffset.Y);
             }
         }
         // The blended float result is converted back into the bitmap's own pixel format directly
@@ -454,27 +454,27 @@ public class CloneStampBehavior : EraseToolBehavior
             Offset = null;
             UpdateCursorImage();
         }
-        List<Int32Rect> list = _dirtyList?.GetDirtyRects();
+        List<Int32Rect> dirtyRects = _dirtyList?.GetDirtyRects();
         // Only a stroke that painted produces an undo step.
-        if (!IsCloning || list == null)
+        if (!IsCloning || dirtyRects == null)
         {
             return;
         }
-        if (list.Count > 0)
+        if (dirtyRects.Count > 0)
         {
             EnsureEditTransaction(StringTable.UndoUnit_CloneStamp);
-            List<SelectableObject> list2 = new List<SelectableObject>();
-            foreach (Int32Rect item in list)
+            List<SelectableObject> touchedObjects = new List<SelectableObject>();
+            foreach (Int32Rect dirtyRect in dirtyRects)
             {
                 // Forces each dirty area's pre-stroke pixels into the snapshot, which the undo
                 // unit uses as the old image.
-                _initialBitmap.EnsureTiles(item, true);
-                base.EditTransaction.AddUndoUnit(new ImageChangeUndoUnit(ActiveViewModel, item, _initialBitmap, item.X, item.Y, false));
+                _initialBitmap.EnsureTiles(dirtyRect, true);
+                base.EditTransaction.AddUndoUnit(new ImageChangeUndoUnit(ActiveViewModel, dirtyRect, _initialBitmap, dirtyRect.X, dirtyRect.Y, false));
                 // Objects over changed areas are collected so they can be dropped once, in the same
                 // undo step, after all rectangles.
-                list2.AddRange(ActiveViewModel.FindObjectsInRect(item, list2));
+                touchedObjects.AddRange(ActiveViewModel.FindObjectsInRect(dirtyRect, touchedObjects));
             }
-            ActiveViewModel.RecordSelectionChange(null, list2);
+            ActiveViewModel.RecordSelectionChange(null, touchedObjects);
             CommitEditTransaction();
         }
         // Caches are dropped so the next stroke starts from the current image and empty coverage.
@@ -628,75 +628,75 @@ public class DirtyList
 {
     private DirtyListMethod _method;
 
-    private List<Int32Rect> _rectangle;
+    private List<Int32Rect> _allUnion;
 
-    private List<Int32Rect> _rectangles;
+    private List<Int32Rect> _smartUnion;
 
-    private List<Int32Rect> _rects;
+    private List<Int32Rect> _allRects;
 
     public DirtyList(DirtyListMethod method = DirtyListMethod.SmartUnion)
     {
-        _rectangle = new List<Int32Rect>();
-        _rectangles = new List<Int32Rect>();
-        _rects = new List<Int32Rect>();
+        _allUnion = new List<Int32Rect>();
+        _smartUnion = new List<Int32Rect>();
+        _allRects = new List<Int32Rect>();
         _method = method;
     }
 
     public void AddDirtyRect(Int32Rect dirtyRect)
     {
-        if (_rectangle.Count == 0)
+        if (_allUnion.Count == 0)
         {
-            _rectangle.Add(dirtyRect);
+            _allUnion.Add(dirtyRect);
         }
         else
         {
             // Slot 0 keeps the union of everything added.
-            _rectangle[0] = _rectangle[0].Union(dirtyRect);
+            _allUnion[0] = _allUnion[0].Union(dirtyRect);
         }
-        _rects.Add(dirtyRect);
-        if (_rectangles.Count == 0)
+        _allRects.Add(dirtyRect);
+        if (_smartUnion.Count == 0)
         {
-            _rectangles.Add(dirtyRect);
+            _smartUnion.Add(dirtyRect);
         }
-        int num = dirtyRect.Area();
-        int num2 = _rectangles[_rectangles.Count - 1].Area();
-        Int32Rect int32Rect = _rectangles[_rectangles.Count - 1].Union(dirtyRect);
+        int area = dirtyRect.Area();
+        int lastArea = _smartUnion[_smartUnion.Count - 1].Area();
+        Int32Rect newUnion = _smartUnion[_smartUnion.Count - 1].Union(dirtyRect);
         // A rectangle joins the last group only if the union grows by no more than the rectangle's
         // own area; otherwise it starts a new group.
-        if (int32Rect.Area() - num2 <= num)
+        if (newUnion.Area() - lastArea <= area)
         {
-            _rectangles[_rectangles.Count - 1] = int32Rect;
+            _smartUnion[_smartUnion.Count - 1] = newUnion;
         }
         else
         {
-            _rectangles.Add(dirtyRect);
+            _smartUnion.Add(dirtyRect);
         }
     }
 
     public Int32Rect GetDirtyRect()
     {
-        if (_rectangle.Count <= 0)
+        if (_allUnion.Count <= 0)
         {
             return Int32Rect.Empty;
         }
-        return _rectangle[0];
+        return _allUnion[0];
     }
 
     public List<Int32Rect> GetDirtyRects()
     {
         // Returns the form with the least total area; on ties the grouped list wins. Rectangles in
         // the raw list may overlap, so its area can count pixels twice.
-        int num = _rectangle.Sum((Int32Rect r) => r.Area());
-        int num2 = _rectangles.Sum((Int32Rect r) => r.Area());
-        int num3 = _rects.Sum((Int32Rect r) => r.Area());
-        if (num3 < System.Math.Min(num, num2))
+        int allUnionArea = _allUnion.Sum((Int32Rect r) => r.Area());
+        int smartUnionArea = _smartUnion.Sum((Int32Rect r) => r.Area());
+        int allRectsArea = _allRects.Sum((Int32Rect r) => r.Area());
+        if (allRectsArea < System.Math.Min(allUnionArea, smartUnionArea))
         {
-            return _rects;
+            return _allRects;
         }
-        if (num < System.Math.Min(num2, num3))
+        if (allUnionArea < System.Math.Min(smartUnionArea, allRectsArea))
         {
-            return _rectangle;
+            return _allUnion;
         }
-        return _rectangles;
+        return _smartUnion;
     }
 }

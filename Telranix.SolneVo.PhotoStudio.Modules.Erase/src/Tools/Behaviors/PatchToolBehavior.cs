@@ -58,18 +58,18 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors
 				base.CopyPixelsCore(sourceRect, buffer, bufferSize, stride);
 				// The second bitmap is the in-place lerp target, and its float copy is what gets
 				// converted into the buffer.
-				using (var ippImage3 = IppImage.Create(other, sourceRect, new Int32Thickness(), IppFormat.Float_32_4, IppChannelOrder.RGB, true))
+				using (var targetImage = IppImage.Create(other, sourceRect, new Int32Thickness(), IppFormat.Float_32_4, IppChannelOrder.RGB, true))
 				{
-					using (var ippImage = IppImage.Create(base.Source, sourceRect, new Int32Thickness(), IppFormat.Float_32_4, IppChannelOrder.RGB))
+					using (var sourceImage = IppImage.Create(base.Source, sourceRect, new Int32Thickness(), IppFormat.Float_32_4, IppChannelOrder.RGB))
 					{
-						using (var ippImage2 = IppImage.Create(mask, sourceRect, new Int32Thickness(), IppFormat.Float_32_1, IppChannelOrder.RGB))
+						using (var maskImage = IppImage.Create(mask, sourceRect, new Int32Thickness(), IppFormat.Float_32_1, IppChannelOrder.RGB))
 						{
-							IPP.Lerp_32f_C4IMR(ippImage, ippImage.Stride, ippImage3, ippImage3.Stride, ippImage2, ippImage2.Stride, ippImage.Bounds);
+							IPP.Lerp_32f_C4IMR(sourceImage, sourceImage.Stride, targetImage, targetImage.Stride, maskImage, maskImage.Stride, sourceImage.Bounds);
 						}
 					}
 					// Channel order is swapped when the target format's RGB ordering differs from
 					// the float image's.
-					IPP.Convert(ippImage3, ippImage3.Stride, ippImage3.Format, buffer, stride, IPP.GetIppFormat(base.Format), ippImage3.Bounds, ippImage3.IsRGB != base.Format.IsRGB());
+					IPP.Convert(targetImage, targetImage.Stride, targetImage.Format, buffer, stride, IPP.GetIppFormat(base.Format), targetImage.Bounds, targetImage.IsRGB != base.Format.IsRGB());
 				}
 			}
 		}
@@ -238,17 +238,17 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors
                 return;
             }
             // Source, destination and mask share one size and differ only in origin.
-            Int32Rect int32Rect = new Int32Rect(srcRect.X, srcRect.Y, sizeRect.Width, sizeRect.Height);
-            Int32Rect int32Rect2 = new Int32Rect(dstRect.X, dstRect.Y, sizeRect.Width, sizeRect.Height);
-            Int32Rect rect = new Int32Rect(maskOrigin.X, maskOrigin.Y, sizeRect.Width, sizeRect.Height);
-            base.ActiveViewModel.Image.BackBufferAt(int32Rect.X, int32Rect.Y);
-            base.ActiveViewModel.Image.BackBufferAt(int32Rect2.X, int32Rect2.Y);
+            Int32Rect srcRoi = new Int32Rect(srcRect.X, srcRect.Y, sizeRect.Width, sizeRect.Height);
+            Int32Rect dstRoi = new Int32Rect(dstRect.X, dstRect.Y, sizeRect.Width, sizeRect.Height);
+            Int32Rect maskRoi = new Int32Rect(maskOrigin.X, maskOrigin.Y, sizeRect.Width, sizeRect.Height);
+            base.ActiveViewModel.Image.BackBufferAt(srcRoi.X, srcRoi.Y);
+            base.ActiveViewModel.Image.BackBufferAt(dstRoi.X, dstRoi.Y);
             int backBufferStride = base.ActiveViewModel.Image.BackBufferStride;
             // Pixels and mask are captured here, on the UI thread, because the selection is
             // cleared right after and the worker must not read live state.
-            IppImage srcImage = IppImage.Create(base.ActiveViewModel.Image, int32Rect, new Int32Thickness(), IppFormat.RGB_8_3);
-            IppImage dstImage = IppImage.Create(base.ActiveViewModel.Image, int32Rect2, new Int32Thickness(), IppFormat.RGB_8_3, IppChannelOrder.RGB, true);
-            IppImage maskImage = base.Selection.Rasterize<IppImage>(rect);
+            IppImage srcImage = IppImage.Create(base.ActiveViewModel.Image, srcRoi, new Int32Thickness(), IppFormat.RGB_8_3);
+            IppImage dstImage = IppImage.Create(base.ActiveViewModel.Image, dstRoi, new Int32Thickness(), IppFormat.RGB_8_3, IppChannelOrder.RGB, true);
+            IppImage maskImage = base.Selection.Rasterize<IppImage>(maskRoi);
             // Saved before Clear so the undo unit can restore the outline.
             string undoSelectionData = base.Selection.Save();
             base.Selection.Clear();
@@ -261,24 +261,24 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Tools.Behaviors
                 CV.SeamlessClone_8u_C3IR(srcImage, srcImage.Stride, dstImage, dstImage.Stride, maskImage.Buffer, maskImage.Stride, srcImage.Size, CloneMode);
                 srcImage.Dispose();
                 srcImage = null;
-                List<SelectableObject> item = ActiveViewModel.FindIntersectingObjects(rect.TopLeft(), new IppImageBitmap(maskImage));
+                List<SelectableObject> touchedObjects = ActiveViewModel.FindIntersectingObjects(maskRoi.TopLeft(), new IppImageBitmap(maskImage));
                 maskImage.Dispose();
                 maskImage = null;
                 IppImageBitmap ippImageBitmap = new IppImageBitmap(dstImage);
                 ippImageBitmap.Freeze();
-                return new Tuple<BitmapSource, List<SelectableObject>>(ippImageBitmap, item);
+                return new Tuple<BitmapSource, List<SelectableObject>>(ippImageBitmap, touchedObjects);
             }, token, TaskCreationOptions.LongRunning, _taskScheduler).ContinueWith(delegate(Task<Tuple<BitmapSource, List<SelectableObject>>> antecedant)
             {
                 if (!antecedant.IsFaulted && !antecedant.IsCanceled)
                 {
-                    BitmapSource item = antecedant.Result.Item1;
-                    List<SelectableObject> item2 = antecedant.Result.Item2;
+                    BitmapSource patch = antecedant.Result.Item1;
+                    List<SelectableObject> touchedObjects = antecedant.Result.Item2;
                     EnsureEditTransaction(UndoDescription);
                     // The undo unit stores only the changed region, placed at the destination
                     // origin.
-                    base.EditTransaction.AddUndoUnit(new ImageChangeUndoUnit(base.ActiveViewModel, item.Bounds(), item, dstRect.X, dstRect.Y, true));
+                    base.EditTransaction.AddUndoUnit(new ImageChangeUndoUnit(base.ActiveViewModel, patch.Bounds(), patch, dstRect.X, dstRect.Y, true));
                     base.EditTransaction.AddUndoUnit(new SelectionChangeUndoUnit(base.ActiveViewModel, undoSelectionData, false));
-                    base.ActiveViewModel.RecordSelectionChange(null, item2);
+                    base.ActiveViewModel.RecordSelectionChange(null, touchedObjects);
                     CommitEditTransaction();
                 }
                 base.ActiveViewModel.IsPatching = false;

@@ -45,9 +45,9 @@ public class SkyReplacementModuleDefinition : ModuleDefinition
 	{
 		get
 		{
-			List<RoutedUICommand> list = new List<RoutedUICommand>();
-			list.AddRange(ViewCommands.AllCommands);
-			return list;
+			List<RoutedUICommand> commands = new List<RoutedUICommand>();
+			commands.AddRange(ViewCommands.AllCommands);
+			return commands;
 		}
 	}
 

@@ -103,7 +103,7 @@ public class CropAdorner : EditAdorner
         IppMemoryBitmap cropImage = CropBehavior.CropImage;
         Rect imageRect = cropHelper.ImageRect;
         Rect cropRect = cropHelper.CropRect;
-        Rect rect2 = cropHelper.RotatedImageRect;
+        Rect rotatedImageRect = cropHelper.RotatedImageRect;
         Matrix rotationMatrix = cropHelper.RotationMatrix;
         Matrix orientationMatrix = cropHelper.OrientationMatrix;
         // The orientation transform stays pushed through the frame and guides and is popped just
@@ -118,173 +118,172 @@ public class CropAdorner : EditAdorner
         dc.Pop();
         // This covers the rotated image area minus the crop rect, and only this area gets the
         // half-opacity copy. It dims without drawing twice over the sharp part.
-        dc.PushClip(Geometry.Combine(new RectangleGeometry(rect2), new RectangleGeometry(cropRect), GeometryCombineMode.Exclude, null));
+        dc.PushClip(Geometry.Combine(new RectangleGeometry(rotatedImageRect), new RectangleGeometry(cropRect), GeometryCombineMode.Exclude, null));
         dc.PushTransform(new MatrixTransform(rotationMatrix));
-        DrawingContext drawingContext = dc;
         ImageBrush imageBrush = new ImageBrush(cropImage);
         imageBrush.Opacity = 0.5;
-        drawingContext.DrawRectangle(imageBrush, null, imageRect);
+        dc.DrawRectangle(imageBrush, null, imageRect);
         dc.Pop();
         dc.Pop();
         // The sizes scale with InvZoomFactor, so at any zoom the marks are 3 screen units thick
         // and 12 long.
-        Geometry geometry = CreateCornerMarksGeometry(cropRect, base.InvZoomFactor * 3.0, base.InvZoomFactor * 12.0);
-        Geometry geometry2 = CreateGuideGeometry(cropRect, CropGuideType.Thirds);
+        Geometry cornerMarks = CreateCornerMarksGeometry(cropRect, base.InvZoomFactor * 3.0, base.InvZoomFactor * 12.0);
+        Geometry guides = CreateGuideGeometry(cropRect, CropGuideType.Thirds);
         // All shadow strokes are drawn first, and the bold white strokes go on top. The shadow
         // then shows only as an outline and never covers another element's white.
-        if (geometry != null && !geometry.IsEmpty())
+        if (cornerMarks != null && !cornerMarks.IsEmpty())
         {
-            dc.DrawGeometry(null, base.WhitePenShadow, geometry);
+            dc.DrawGeometry(null, base.WhitePenShadow, cornerMarks);
         }
         dc.DrawRectangle(null, base.WhitePenShadow, cropRect);
-        if (geometry2 != null && !geometry2.IsEmpty())
+        if (guides != null && !guides.IsEmpty())
         {
             // The guides are drawn at a third of full opacity so they stay lighter than the frame.
             dc.PushOpacity(1.0 / 3.0);
-            dc.DrawGeometry(null, base.WhitePenShadow, geometry2);
+            dc.DrawGeometry(null, base.WhitePenShadow, guides);
             dc.Pop();
         }
-        if (geometry != null && !geometry.IsEmpty())
+        if (cornerMarks != null && !cornerMarks.IsEmpty())
         {
-            dc.DrawGeometry(Brushes.White, base.BoldWhitePen, geometry);
+            dc.DrawGeometry(Brushes.White, base.BoldWhitePen, cornerMarks);
         }
         dc.DrawRectangle(null, base.BoldWhitePen, cropRect);
-        if (geometry2 != null && !geometry2.IsEmpty())
+        if (guides != null && !guides.IsEmpty())
         {
             dc.PushOpacity(1.0 / 3.0);
-            dc.DrawGeometry(null, base.WhitePen, geometry2);
+            dc.DrawGeometry(null, base.WhitePen, guides);
             dc.Pop();
         }
         dc.Pop();
         // The crop rect is mapped through orientation only, so a 90° turn swaps the width and
         // height shown.
-        Rect rect3 = orientationMatrix.Transform(cropRect);
-        // The return value is discarded, so rect3 keeps its fractional size. The F0 format below
+        Rect labelRect = orientationMatrix.Transform(cropRect);
+        // The return value is discarded, so labelRect keeps its fractional size. The F0 format below
         // does the visible rounding.
-        rect3.AsInt32RectRound();
+        labelRect.AsInt32RectRound();
         // A crop with zero height gets no label.
-        if (rect3.Height > 0.0)
+        if (labelRect.Height > 0.0)
         {
             // For example, 4000 × 3000 gives 12000000 / 1000000 = 12.0 MP. Crops under 0.1 MP show
             // only the pixel size.
-            double num = rect3.Width * rect3.Height / 1000000.0;
-            string text = $"{rect3.Width:F0} × {rect3.Height:F0} px";
-            if (num >= 0.1)
+            double megapixels = labelRect.Width * labelRect.Height / 1000000.0;
+            string label = $"{labelRect.Width:F0} × {labelRect.Height:F0} px";
+            if (megapixels >= 0.1)
             {
-                text += $" ({num:F1} MP)";
+                label += $" ({megapixels:F1} MP)";
             }
-            double num2 = 14.0 * base.InvZoomFactor;
-            FormattedText formattedText = new FormattedText(text, CultureInfo.InvariantCulture, FlowDirection.LeftToRight, new Typeface("Arial"), num2, Brushes.Black);
-            FormattedText formattedText2 = new FormattedText(text, CultureInfo.InvariantCulture, FlowDirection.LeftToRight, new Typeface("Arial"), num2, Brushes.White);
+            double fontSize = 14.0 * base.InvZoomFactor;
+            FormattedText shadowText = new FormattedText(label, CultureInfo.InvariantCulture, FlowDirection.LeftToRight, new Typeface("Arial"), fontSize, Brushes.Black);
+            FormattedText labelText = new FormattedText(label, CultureInfo.InvariantCulture, FlowDirection.LeftToRight, new Typeface("Arial"), fontSize, Brushes.White);
             // The black copy sits one screen unit lower than the white copy, so it shows as a drop
             // shadow above the crop's top-left corner.
-            dc.DrawText(formattedText, rect3.TopLeft + new Vector(0.0, -formattedText.Height - 3.0 * base.InvZoomFactor));
-            dc.DrawText(formattedText2, rect3.TopLeft + new Vector(0.0, -formattedText2.Height - 4.0 * base.InvZoomFactor));
+            dc.DrawText(shadowText, labelRect.TopLeft + new Vector(0.0, -shadowText.Height - 3.0 * base.InvZoomFactor));
+            dc.DrawText(labelText, labelRect.TopLeft + new Vector(0.0, -labelText.Height - 4.0 * base.InvZoomFactor));
         }
         // The reference line needs straightening mode and both drag points to be set.
         if (!CropBehavior.IsStraightening || !CropBehavior.DragStartPosition.HasValue || !CropBehavior.DragCurrentPosition.HasValue)
         {
             return;
         }
-        Point point = CropBehavior.DragStartPosition.Value;
-        Point point2 = CropBehavior.DragCurrentPosition.Value;
+        Point dragStart = CropBehavior.DragStartPosition.Value;
+        Point dragCurrent = CropBehavior.DragCurrentPosition.Value;
         // Nothing is drawn until the pointer moves away from the start point.
-        if (!point.IsClose(point2))
+        if (!dragStart.IsClose(dragCurrent))
         {
-            base.DrawLine(dc, point, point2, AdornerBase.CommonStates.Showed);
-            base.DrawHandle(dc, point, AdornerBase.CommonStates.Previous);
-            base.DrawHandle(dc, point2, AdornerBase.CommonStates.Next);
+            base.DrawLine(dc, dragStart, dragCurrent, AdornerBase.CommonStates.Showed);
+            base.DrawHandle(dc, dragStart, AdornerBase.CommonStates.Previous);
+            base.DrawHandle(dc, dragCurrent, AdornerBase.CommonStates.Next);
         }
     }
     /// <summary>
-    /// Builds closed, filled L shapes at the four corners, with thickness e pointing outward. Each
-    /// arm is f long, capped at half the side. Edge tabs at the side midpoints are added when there
-    /// is room.
+    /// Builds closed, filled L shapes at the four corners, with thickness pointing outward. Each
+    /// arm is armLength long, capped at half the side. Edge tabs at the side midpoints are added
+    /// when there is room.
     /// </summary>
-    internal static Geometry CreateCornerMarksGeometry(Rect b, double e, double f)
+    internal static Geometry CreateCornerMarksGeometry(Rect rect, double thickness, double armLength)
     {
         StreamGeometry streamGeometry = new StreamGeometry();
-        double num = System.Math.Min(f, b.Width * 0.5);
-        double num2 = System.Math.Min(f, b.Height * 0.5);
-        // The half-length of an edge tab is the average of f and e. With e=3 and f=12 it is 7.5,
-        // so a tab is 15 long.
-        double num3 = (f + e) * 0.5;
+        double horizontalArm = System.Math.Min(armLength, rect.Width * 0.5);
+        double verticalArm = System.Math.Min(armLength, rect.Height * 0.5);
+        // The half-length of an edge tab is the average of armLength and thickness. With thickness=3
+        // and armLength=12 it is 7.5, so a tab is 15 long.
+        double tabHalfLength = (armLength + thickness) * 0.5;
         using (StreamGeometryContext streamGeometryContext = streamGeometry.Open())
         {
-            streamGeometryContext.BeginFigure(b.TopLeft, isFilled: true, isClosed: true);
-            streamGeometryContext.LineTo(b.TopLeft + new Vector(0.0, num2), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.TopLeft + new Vector(0.0 - e, num2), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.TopLeft + new Vector(0.0 - e, 0.0 - e), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.TopLeft + new Vector(num, 0.0 - e), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.TopLeft + new Vector(num, 0.0), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.BeginFigure(b.TopRight, isFilled: true, isClosed: true);
-            streamGeometryContext.LineTo(b.TopRight + new Vector(0.0 - num, 0.0), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.TopRight + new Vector(0.0 - num, 0.0 - e), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.TopRight + new Vector(e, 0.0 - e), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.TopRight + new Vector(e, num2), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.TopRight + new Vector(0.0, num2), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.BeginFigure(b.BottomRight, isFilled: true, isClosed: true);
-            streamGeometryContext.LineTo(b.BottomRight + new Vector(0.0, 0.0 - num2), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.BottomRight + new Vector(e, 0.0 - num2), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.BottomRight + new Vector(e, e), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.BottomRight + new Vector(0.0 - num, e), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.BottomRight + new Vector(0.0 - num, 0.0), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.BeginFigure(b.BottomLeft, isFilled: true, isClosed: true);
-            streamGeometryContext.LineTo(b.BottomLeft + new Vector(num, 0.0), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.BottomLeft + new Vector(num, e), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.BottomLeft + new Vector(0.0 - e, e), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.BottomLeft + new Vector(0.0 - e, 0.0 - num2), isStroked: true, isSmoothJoin: false);
-            streamGeometryContext.LineTo(b.BottomLeft + new Vector(0.0, 0.0 - num2), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.BeginFigure(rect.TopLeft, isFilled: true, isClosed: true);
+            streamGeometryContext.LineTo(rect.TopLeft + new Vector(0.0, verticalArm), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.TopLeft + new Vector(0.0 - thickness, verticalArm), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.TopLeft + new Vector(0.0 - thickness, 0.0 - thickness), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.TopLeft + new Vector(horizontalArm, 0.0 - thickness), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.TopLeft + new Vector(horizontalArm, 0.0), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.BeginFigure(rect.TopRight, isFilled: true, isClosed: true);
+            streamGeometryContext.LineTo(rect.TopRight + new Vector(0.0 - horizontalArm, 0.0), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.TopRight + new Vector(0.0 - horizontalArm, 0.0 - thickness), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.TopRight + new Vector(thickness, 0.0 - thickness), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.TopRight + new Vector(thickness, verticalArm), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.TopRight + new Vector(0.0, verticalArm), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.BeginFigure(rect.BottomRight, isFilled: true, isClosed: true);
+            streamGeometryContext.LineTo(rect.BottomRight + new Vector(0.0, 0.0 - verticalArm), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.BottomRight + new Vector(thickness, 0.0 - verticalArm), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.BottomRight + new Vector(thickness, thickness), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.BottomRight + new Vector(0.0 - horizontalArm, thickness), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.BottomRight + new Vector(0.0 - horizontalArm, 0.0), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.BeginFigure(rect.BottomLeft, isFilled: true, isClosed: true);
+            streamGeometryContext.LineTo(rect.BottomLeft + new Vector(horizontalArm, 0.0), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.BottomLeft + new Vector(horizontalArm, thickness), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.BottomLeft + new Vector(0.0 - thickness, thickness), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.BottomLeft + new Vector(0.0 - thickness, 0.0 - verticalArm), isStroked: true, isSmoothJoin: false);
+            streamGeometryContext.LineTo(rect.BottomLeft + new Vector(0.0, 0.0 - verticalArm), isStroked: true, isSmoothJoin: false);
             // The side tabs are added only if the space between the top and bottom corner arms is
             // longer than the half-tab. Otherwise they would overlap the corner marks.
-            if (num3 < b.Height - num2 - num2)
+            if (tabHalfLength < rect.Height - verticalArm - verticalArm)
             {
-                streamGeometryContext.BeginFigure(b.MiddleRight() + new Vector(0.0, num3), isFilled: true, isClosed: true);
-                streamGeometryContext.LineTo(b.MiddleRight() + new Vector(0.0, 0.0 - num3), isStroked: true, isSmoothJoin: false);
-                streamGeometryContext.LineTo(b.MiddleRight() + new Vector(e, 0.0 - num3), isStroked: true, isSmoothJoin: false);
-                streamGeometryContext.LineTo(b.MiddleRight() + new Vector(e, num3), isStroked: true, isSmoothJoin: false);
-                streamGeometryContext.BeginFigure(b.MiddleLeft() + new Vector(0.0, 0.0 - num3), isFilled: true, isClosed: true);
-                streamGeometryContext.LineTo(b.MiddleLeft() + new Vector(0.0, num3), isStroked: true, isSmoothJoin: false);
-                streamGeometryContext.LineTo(b.MiddleLeft() + new Vector(0.0 - e, num3), isStroked: true, isSmoothJoin: false);
-                streamGeometryContext.LineTo(b.MiddleLeft() + new Vector(0.0 - e, 0.0 - num3), isStroked: true, isSmoothJoin: false);
+                streamGeometryContext.BeginFigure(rect.MiddleRight() + new Vector(0.0, tabHalfLength), isFilled: true, isClosed: true);
+                streamGeometryContext.LineTo(rect.MiddleRight() + new Vector(0.0, 0.0 - tabHalfLength), isStroked: true, isSmoothJoin: false);
+                streamGeometryContext.LineTo(rect.MiddleRight() + new Vector(thickness, 0.0 - tabHalfLength), isStroked: true, isSmoothJoin: false);
+                streamGeometryContext.LineTo(rect.MiddleRight() + new Vector(thickness, tabHalfLength), isStroked: true, isSmoothJoin: false);
+                streamGeometryContext.BeginFigure(rect.MiddleLeft() + new Vector(0.0, 0.0 - tabHalfLength), isFilled: true, isClosed: true);
+                streamGeometryContext.LineTo(rect.MiddleLeft() + new Vector(0.0, tabHalfLength), isStroked: true, isSmoothJoin: false);
+                streamGeometryContext.LineTo(rect.MiddleLeft() + new Vector(0.0 - thickness, tabHalfLength), isStroked: true, isSmoothJoin: false);
+                streamGeometryContext.LineTo(rect.MiddleLeft() + new Vector(0.0 - thickness, 0.0 - tabHalfLength), isStroked: true, isSmoothJoin: false);
             }
             // The same test for the top and bottom tabs, using the space left between the left and
             // right corner arms.
-            if (num3 < b.Width - num - num)
+            if (tabHalfLength < rect.Width - horizontalArm - horizontalArm)
             {
-                streamGeometryContext.BeginFigure(b.TopCenter() + new Vector(0.0 - num3, 0.0), isFilled: true, isClosed: true);
-                streamGeometryContext.LineTo(b.TopCenter() + new Vector(0.0 - num3, 0.0 - e), isStroked: true, isSmoothJoin: false);
-                streamGeometryContext.LineTo(b.TopCenter() + new Vector(num3, 0.0 - e), isStroked: true, isSmoothJoin: false);
-                streamGeometryContext.LineTo(b.TopCenter() + new Vector(num3, 0.0), isStroked: true, isSmoothJoin: false);
-                streamGeometryContext.BeginFigure(b.BottomCenter() + new Vector(0.0 - num3, 0.0), isFilled: true, isClosed: true);
-                streamGeometryContext.LineTo(b.BottomCenter() + new Vector(num3, 0.0), isStroked: true, isSmoothJoin: false);
-                streamGeometryContext.LineTo(b.BottomCenter() + new Vector(num3, e), isStroked: true, isSmoothJoin: false);
-                streamGeometryContext.LineTo(b.BottomCenter() + new Vector(0.0 - num3, e), isStroked: true, isSmoothJoin: false);
+                streamGeometryContext.BeginFigure(rect.TopCenter() + new Vector(0.0 - tabHalfLength, 0.0), isFilled: true, isClosed: true);
+                streamGeometryContext.LineTo(rect.TopCenter() + new Vector(0.0 - tabHalfLength, 0.0 - thickness), isStroked: true, isSmoothJoin: false);
+                streamGeometryContext.LineTo(rect.TopCenter() + new Vector(tabHalfLength, 0.0 - thickness), isStroked: true, isSmoothJoin: false);
+                streamGeometryContext.LineTo(rect.TopCenter() + new Vector(tabHalfLength, 0.0), isStroked: true, isSmoothJoin: false);
+                streamGeometryContext.BeginFigure(rect.BottomCenter() + new Vector(0.0 - tabHalfLength, 0.0), isFilled: true, isClosed: true);
+                streamGeometryContext.LineTo(rect.BottomCenter() + new Vector(tabHalfLength, 0.0), isStroked: true, isSmoothJoin: false);
+                streamGeometryContext.LineTo(rect.BottomCenter() + new Vector(tabHalfLength, thickness), isStroked: true, isSmoothJoin: false);
+                streamGeometryContext.LineTo(rect.BottomCenter() + new Vector(0.0 - tabHalfLength, thickness), isStroked: true, isSmoothJoin: false);
             }
         }
         // It is frozen so the geometry can be shared and drawn without change tracking.
         streamGeometry.Freeze();
         return streamGeometry;
     }
-    internal static Geometry CreateGuideGeometry(Rect b, CropGuideType e)
+    internal static Geometry CreateGuideGeometry(Rect rect, CropGuideType guideType)
     {
-        // Zero is treated as no guides, and an empty geometry is returned. Any other value that is
+        // None is treated as no guides, and an empty geometry is returned. Any other value that is
         // not Thirds gives an empty but frozen StreamGeometry.
-        if (e != 0)
+        if (guideType != CropGuideType.None)
         {
             StreamGeometry streamGeometry = new StreamGeometry();
             using (StreamGeometryContext streamGeometryContext = streamGeometry.Open())
             {
-                if (e == CropGuideType.Thirds)
+                if (guideType == CropGuideType.Thirds)
                 {
-                    streamGeometryContext.BeginFigure(b.RelativePoint(1.0 / 3.0, 0.0), isFilled: false, isClosed: false);
-                    streamGeometryContext.LineTo(b.RelativePoint(1.0 / 3.0, 1.0), isStroked: true, isSmoothJoin: false);
-                    streamGeometryContext.BeginFigure(b.RelativePoint(2.0 / 3.0, 0.0), isFilled: false, isClosed: false);
-                    streamGeometryContext.LineTo(b.RelativePoint(2.0 / 3.0, 1.0), isStroked: true, isSmoothJoin: false);
-                    streamGeometryContext.BeginFigure(b.RelativePoint(0.0, 1.0 / 3.0), isFilled: false, isClosed: false);
-                    streamGeometryContext.LineTo(b.RelativePoint(1.0, 1.0 / 3.0), isStroked: true, isSmoothJoin: false);
-                    streamGeometryContext.BeginFigure(b.RelativePoint(0.0, 2.0 / 3.0), isFilled: false, isClosed: false);
-                    streamGeometryContext.LineTo(b.RelativePoint(1.0, 2.0 / 3.0), isStroked: true, isSmoothJoin: false);
+                    streamGeometryContext.BeginFigure(rect.RelativePoint(1.0 / 3.0, 0.0), isFilled: false, isClosed: false);
+                    streamGeometryContext.LineTo(rect.RelativePoint(1.0 / 3.0, 1.0), isStroked: true, isSmoothJoin: false);
+                    streamGeometryContext.BeginFigure(rect.RelativePoint(2.0 / 3.0, 0.0), isFilled: false, isClosed: false);
+                    streamGeometryContext.LineTo(rect.RelativePoint(2.0 / 3.0, 1.0), isStroked: true, isSmoothJoin: false);
+                    streamGeometryContext.BeginFigure(rect.RelativePoint(0.0, 1.0 / 3.0), isFilled: false, isClosed: false);
+                    streamGeometryContext.LineTo(rect.RelativePoint(1.0, 1.0 / 3.0), isStroked: true, isSmoothJoin: false);
+                    streamGeometryContext.BeginFigure(rect.RelativePoint(0.0, 2.0 / 3.0), isFilled: false, isClosed: false);
+                    streamGeometryContext.LineTo(rect.RelativePoint(1.0, 2.0 / 3.0), isStroked: true, isSmoothJoin: false);
                 }
             }
             streamGeometry.Freeze();

@@ -194,29 +194,29 @@ public sealed class HistogramControl : Control
         // outside the panel. A filled polygon then has no visible side edges, and its base runs
         // along the bottom.
         pointCollection.Add(new Point(-1.0, size.Height));
-        int num = counts.Length;
-        for (int i = 0; i < num; i++)
+        int binCount = counts.Length;
+        for (int i = 0; i < binCount; i++)
         {
             // Each bin is divided by maxHeight, so a count equal to maxHeight reaches the top edge
             // (y = 0) and a count of 0 sits on the bottom edge (y = size.Height). Counts above
             // maxHeight give negative y and draw above the panel.
-            double num2 = counts[i];
+            double level = counts[i];
             // Smoothing is a weighted average over five bins with weights 1-4-6-4-1. At the ends
             // the missing neighbours are dropped from both the sum and the divisor, so an edge bin
             // is not pulled toward zero. For example, at i = 0 with counts 10, 20, 30 the result
             // is (6*10 + 4*20 + 30) / 11 = 170 / 11, about 15.45.
             if (IsSmoothingEnabled)
             {
-                num2 *= 6.0;
-                int num3 = 6;
+                level *= 6.0;
+                int weightSum = 6;
                 if (i > 0)
                 {
-                    num3 += 4;
-                    num2 += (double)counts[i - 1] * 4.0;
+                    weightSum += 4;
+                    level += (double)counts[i - 1] * 4.0;
                     if (i > 1)
                     {
-                        num3++;
-                        num2 += (double)counts[i - 2];
+                        weightSum++;
+                        level += (double)counts[i - 2];
                     }
                 }
                 // The right-hand neighbour checks use fixed indices 255 and 254, not the array
@@ -224,21 +224,21 @@ public sealed class HistogramControl : Control
                 // entries, and past 256 entries the upper bins lose their right-hand neighbours.
                 if (i < 255)
                 {
-                    num3 += 4;
-                    num2 += (double)counts[i + 1] * 4.0;
+                    weightSum += 4;
+                    level += (double)counts[i + 1] * 4.0;
                     if (i < 254)
                     {
-                        num3++;
-                        num2 += (double)counts[i + 2];
+                        weightSum++;
+                        level += (double)counts[i + 2];
                     }
                 }
-                num2 /= (double)num3;
+                level /= (double)weightSum;
             }
-            num2 /= (double)maxHeight;
+            level /= (double)maxHeight;
             // The x position spreads bins evenly so that the first bin sits at 0 and the last at
             // Width. With 256 bins, bin 128 lands at Width * 128 / 255. An array with a single
             // entry divides by zero here and gives a NaN x.
-            pointCollection.Add(new Point(size.Width * ((double)i / (double)(num - 1)), (double)size.Height - num2 * size.Height));
+            pointCollection.Add(new Point(size.Width * ((double)i / (double)(binCount - 1)), size.Height - level * size.Height));
         }
         pointCollection.Add(new Point(size.Width + 1.0, size.Height));
         return pointCollection;
@@ -432,11 +432,11 @@ public sealed class HistogramControl : Control
             CurrentHue2 = null;
             return;
         }
-        double num = 30.0;
+        double hueStep = 30.0;
         // Math.Round uses banker's rounding, so an exact midpoint goes to the even multiple. For
         // example, 45 / 30 = 1.5 rounds to 2 and gives 60, while 15 / 30 = 0.5 rounds to 0 and
         // gives 0. Values near 360 can round up to 360 itself.
-        CurrentHue2 = num * Math.Round(newValue.Value / num);
+        CurrentHue2 = hueStep * Math.Round(newValue.Value / hueStep);
     }
 
     public static readonly DependencyProperty ISOSpeedProperty;

@@ -690,10 +690,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Controls
 
 		private bool CoerceOffsets()
 		{
-			Vector vector = new Vector(ClampOffset(_scrollState.Offset.X, _scrollState.ExtentSize.Width, _scrollState.ViewportSize.Width), ClampOffset(_scrollState.Offset.Y, _scrollState.ExtentSize.Height, _scrollState.ViewportSize.Height));
-			bool result = _scrollState.PreviousOffset.IsClose(vector);
-			_scrollState.PreviousOffset = vector;
-			return result;
+			Vector clampedOffset = new Vector(ClampOffset(_scrollState.Offset.X, _scrollState.ExtentSize.Width, _scrollState.ViewportSize.Width), ClampOffset(_scrollState.Offset.Y, _scrollState.ExtentSize.Height, _scrollState.ViewportSize.Height));
+			bool isUnchanged = _scrollState.PreviousOffset.IsClose(clampedOffset);
+			_scrollState.PreviousOffset = clampedOffset;
+			return isUnchanged;
 		}
 
 		private static void OnCanContentScrollChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -81,9 +81,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.DataModel {
 		// </summary>
 		public FrameSide[] GetSides(Int32Size imageSize, int rotation, double scaleFactor, out double scale) {
 			GetDescription();
-			int num = 0;
+			int halvings = 0;
 			scale = 1.0;
-			FrameSide[] array = new FrameSide[4] {
+			FrameSide[] rotatedSides = new FrameSide[4] {
 				description.Left,
 				description.Top,
 				description.Right,
@@ -97,50 +97,50 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.DataModel {
 			// Each quarter turn shifts every side one slot forward, so the former bottom becomes
 			// the left.
 			for(int i = 0; i<rotation; i++) {
-				FrameSide frameSide = array[3];
-				array[3] = array[2];
-				array[2] = array[1];
-				array[1] = array[0];
-				array[0] = frameSide;
+				FrameSide lastSide = rotatedSides[3];
+				rotatedSides[3] = rotatedSides[2];
+				rotatedSides[2] = rotatedSides[1];
+				rotatedSides[1] = rotatedSides[0];
+				rotatedSides[0] = lastSide;
 			}
-			FrameSide[] array2 = new FrameSide[4];
+			FrameSide[] scaledSides = new FrameSide[4];
 			for(int j = 0; j<4; j++) {
 				// All four result entries are always non-null, even for sides the frame does not
 				// define; those keep zero sizes.
-				array2[j] = new FrameSide();
-				if (array[j]!=null)
-					array2[j].ImagePath = array[j].ImagePath;
+				scaledSides[j] = new FrameSide();
+				if (rotatedSides[j]!=null)
+					scaledSides[j].ImagePath = rotatedSides[j].ImagePath;
 			}
 			// Each pass halves the side sizes (1, 0.5, 0.25, ...) and then computes the scale
 			// needed to stretch them over the image; looping stops once that scale is at least
 			// 0.5.
 			do {
-				scale = System.Math.Pow(0.5, num++);
-				int num2 = 0;
+				scale = System.Math.Pow(0.5, halvings++);
+				int widestSide = 0;
 				for(int k = 0; k<4; k++) {
-					if(array[k]!=null) {
+					if(rotatedSides[k]!=null) {
 						// Sizes round up and opaque widths round down, so the scaled opaque part
 						// never exceeds the scaled side.
-						array2[k].Width = (int)System.Math.Ceiling((double)array[k].Width*scale);
-						array2[k].Height = (int)System.Math.Ceiling((double)array[k].Height*scale);
-						array2[k].OpaqueWidth = (int)System.Math.Floor((double)array[k].OpaqueWidth*scale);
-						num2 = System.Math.Max(num2, array2[k].Width);
+						scaledSides[k].Width = (int)System.Math.Ceiling((double)rotatedSides[k].Width*scale);
+						scaledSides[k].Height = (int)System.Math.Ceiling((double)rotatedSides[k].Height*scale);
+						scaledSides[k].OpaqueWidth = (int)System.Math.Floor((double)rotatedSides[k].OpaqueWidth*scale);
+						widestSide = System.Math.Max(widestSide, scaledSides[k].Width);
 					}
 				}
 				// Left and right span the image height, top and bottom span its width, each less
 				// the opaque widths of the two perpendicular sides. Example: height 1000, widest
 				// side 600, opaque widths 50 and 50 give 1000/500 = 2.
-				double num3 = ((array[0]==null) ? 0.0 : ((double)imageSize.Height/(double)(num2-array2[1].OpaqueWidth-array2[3].OpaqueWidth)));
-				double num4 = ((array[1]==null) ? 0.0 : ((double)imageSize.Width/(double)(num2-array2[0].OpaqueWidth-array2[2].OpaqueWidth)));
-				double num5 = ((array[2]==null) ? 0.0 : ((double)imageSize.Height/(double)(num2-array2[1].OpaqueWidth-array2[3].OpaqueWidth)));
-				double num6 = ((array[3]==null) ? 0.0 : ((double)imageSize.Width/(double)(num2-array2[0].OpaqueWidth-array2[2].OpaqueWidth)));
+				double leftScale = ((rotatedSides[0]==null) ? 0.0 : ((double)imageSize.Height/(double)(widestSide-scaledSides[1].OpaqueWidth-scaledSides[3].OpaqueWidth)));
+				double topScale = ((rotatedSides[1]==null) ? 0.0 : ((double)imageSize.Width/(double)(widestSide-scaledSides[0].OpaqueWidth-scaledSides[2].OpaqueWidth)));
+				double rightScale = ((rotatedSides[2]==null) ? 0.0 : ((double)imageSize.Height/(double)(widestSide-scaledSides[1].OpaqueWidth-scaledSides[3].OpaqueWidth)));
+				double bottomScale = ((rotatedSides[3]==null) ? 0.0 : ((double)imageSize.Width/(double)(widestSide-scaledSides[0].OpaqueWidth-scaledSides[2].OpaqueWidth)));
 				// The largest needed scale wins, so every side covers its edge; scaleFactor then
 				// multiplies it.
-				scale = System.Math.Max(System.Math.Max(num3, num5), System.Math.Max(num4, num6))*scaleFactor;
+				scale = System.Math.Max(System.Math.Max(leftScale, rightScale), System.Math.Max(topScale, bottomScale))*scaleFactor;
 			} while(scale<0.5);
 			// The out scale is the one from the last pass and applies to the sizes in the returned
 			// array.
-			return array2;
+			return scaledSides;
 		}
 
 		// <summary>

@@ -772,11 +772,11 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models
                   // Worker threads finish in any order, so the counter is atomic. Only every
                   // fourth report is sent. The mono pass fills 0..0.46 of the auto progress and
                   // the colour pass 0.46..1.
-                  int val = Interlocked.Increment( ref progress );
-                  double percentag = val / ( parameters.Count - 1.0 );
+                  int completed = Interlocked.Increment( ref progress );
+                  double percentag = completed / ( parameters.Count - 1.0 );
 
                   // Throttle progress reports
-                  if ( ( val % 4 ) == 0 )
+                  if ( ( completed % 4 ) == 0 )
                   {
                       SendAutoProgress( ctxt, percentag * 0.46 );
                   }
@@ -849,11 +849,11 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models
                 current.MSE = mse;
                 current.PSNR = psnr;
 
-                int val = Interlocked.Increment( ref progress );
-                double percentag = val / ( parameters.Count - 1.0 );
+                int completed = Interlocked.Increment( ref progress );
+                double percentag = completed / ( parameters.Count - 1.0 );
 
                 // Throttle progress reports
-                if ( ( val % 4 ) == 0 )
+                if ( ( completed % 4 ) == 0 )
                 {
                     SendAutoProgress( ctxt, 0.46 + percentag * 0.54 );
                 }

@@ -305,30 +305,30 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels
         {
             add
             {
-                TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs> current1 = _progress;
-                TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs> current2;
+                TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs> observed = _progress;
+                TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs> expected;
                 // Lock-free subscription. If another thread changed the delegate between the read
                 // and the exchange, the loop retries with the new value so no handler is lost.
                 do
                 {
-                    current2 = current1;
-                    TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs> value2 = (TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs>)Delegate.Combine(current2, value);
-                    current1 = System.Threading.Interlocked.CompareExchange(ref _progress, value2, current2);
+                    expected = observed;
+                    TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs> updated = (TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs>)Delegate.Combine(expected, value);
+                    observed = System.Threading.Interlocked.CompareExchange(ref _progress, updated, expected);
                 }
-                while (current1 != current2);
+                while (observed != expected);
             }
 
             remove
             {
-                TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs> current1 = _progress;
-                TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs> current2;
+                TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs> observed = _progress;
+                TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs> expected;
                 do
                 {
-                    current2 = current1;
-                    TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs> value2 = (TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs>)Delegate.Remove(current2, value);
-                    current1 = System.Threading.Interlocked.CompareExchange(ref _progress, value2, current2);
+                    expected = observed;
+                    TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs> updated = (TypedEventHandler<AutoCorrectionHelper, ProgressEventArgs>)Delegate.Remove(expected, value);
+                    observed = System.Threading.Interlocked.CompareExchange(ref _progress, updated, expected);
                 }
-                while (current1 != current2);
+                while (observed != expected);
             }
         }
 
@@ -336,28 +336,28 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.ViewModels
         {
             add
             {
-                TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs> current1 = _completed;
-                TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs> current2;
+                TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs> observed = _completed;
+                TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs> expected;
                 do
                 {
-                    current2 = current1;
-                    TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs> value2 = (TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs>)Delegate.Combine(current2, value);
-                    current1 = System.Threading.Interlocked.CompareExchange(ref _completed, value2, current2);
+                    expected = observed;
+                    TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs> updated = (TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs>)Delegate.Combine(expected, value);
+                    observed = System.Threading.Interlocked.CompareExchange(ref _completed, updated, expected);
                 }
-                while (current1 != current2);
+                while (observed != expected);
             }
 
             remove
             {
-                TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs> current1 = _completed;
-                TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs> current2;
+                TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs> observed = _completed;
+                TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs> expected;
                 do
                 {
-                    current2 = current1;
-                    TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs> value2 = (TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs>)Delegate.Remove(current2, value);
-                    current1 = System.Threading.Interlocked.CompareExchange(ref _completed, value2, current2);
+                    expected = observed;
+                    TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs> updated = (TypedEventHandler<AutoCorrectionHelper, EstimateExposureCompletedEventArgs>)Delegate.Remove(expected, value);
+                    observed = System.Threading.Interlocked.CompareExchange(ref _completed, updated, expected);
                 }
-                while (current1 != current2);
+                while (observed != expected);
             }
         }
 

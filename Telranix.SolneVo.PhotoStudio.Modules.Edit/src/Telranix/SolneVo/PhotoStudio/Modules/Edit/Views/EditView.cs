@@ -720,12 +720,12 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 			lastCropRect = crop;
 			lastCropAngle = rotation;
 			BitmapSourcePyramid imagePyramid = ViewModel.renderer.ImagePyramid;
-			System.Windows.Rect rect = new System.Windows.Rect(0.0, 0.0, 1.0, 1.0);
+			System.Windows.Rect fullRect = new System.Windows.Rect(0.0, 0.0, 1.0, 1.0);
 			pyramid = new List<BitmapSource>();
 			BitmapSource bitmapSource = imagePyramid[0];
 			// The crop rectangle is normalized to 0..1. It is scaled to this level's pixel size
 			// before CropHelper works out the region inside the rotated bounds.
-			if (crop != rect || rotation != 0.0)
+			if (crop != fullRect || rotation != 0.0)
 			{
 				System.Windows.Rect r = crop;
 				r.Scale(bitmapSource.PixelWidth, bitmapSource.PixelHeight);
@@ -773,23 +773,23 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 			// level is half the size of the one before. For example, a scale of 0.25 gives log2 =
 			// -2, so level 2 is chosen; a scale of 1 or more gives 0 or less and is clamped to the
 			// full-size level.
-			int num = (int)Math.Round(0.0 - Math.Log(requestedSize.ComputeScale(bitmapSource.PixelWidth, bitmapSource.PixelHeight, 1.0), 2.0));
+			int level = (int)Math.Round(0.0 - Math.Log(requestedSize.ComputeScale(bitmapSource.PixelWidth, bitmapSource.PixelHeight, 1.0), 2.0));
 			// The index is clamped to the pyramid's real depth, so a small request on a shallow
 			// pyramid still picks an existing level and the loop below never reads past the last
 			// one.
-			num = System.IntHelper.Clamp(num, 0, imagePyramid.LevelCount - 1);
-			double num2 = 0.5;
+			level = System.IntHelper.Clamp(level, 0, imagePyramid.LevelCount - 1);
+			double levelScale = 0.5;
 			// The loop builds every level from 1 up to the chosen one, so pyramid ends up holding
-			// num + 1 entries and pyramid[num] below always exists.
-			for (int i = 1; i <= num; i++)
+			// level + 1 entries and pyramid[level] below always exists.
+			for (int i = 1; i <= level; i++)
 			{
 				bitmapSource = imagePyramid[i];
-				if (crop != rect || rotation != 0.0)
+				if (crop != fullRect || rotation != 0.0)
 				{
-					System.Windows.Rect r2 = crop;
-					r2.Scale(bitmapSource.PixelWidth, bitmapSource.PixelHeight);
-					CropHelper cropHelper2 = new CropHelper(bitmapSource.PixelWidth, bitmapSource.PixelHeight, rotation, r2);
-					if (cropHelper2.CropRectInTransformedBoundsCoordinates.Width == 0 || cropHelper2.CropRectInTransformedBoundsCoordinates.Height == 0)
+					System.Windows.Rect r = crop;
+					r.Scale(bitmapSource.PixelWidth, bitmapSource.PixelHeight);
+					CropHelper cropHelper = new CropHelper(bitmapSource.PixelWidth, bitmapSource.PixelHeight, rotation, r);
+					if (cropHelper.CropRectInTransformedBoundsCoordinates.Width == 0 || cropHelper.CropRectInTransformedBoundsCoordinates.Height == 0)
 					{
 						return null;
 					}
@@ -797,16 +797,16 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 					{
 						bitmapSource = new RotatedBitmap(bitmapSource, rotation, WarpInterpolationType.Linear);
 					}
-					bitmapSource = new CroppedBitmapEx(bitmapSource, cropHelper2.CropRectInTransformedBoundsCoordinates);
+					bitmapSource = new CroppedBitmapEx(bitmapSource, cropHelper.CropRectInTransformedBoundsCoordinates);
 				}
 				if (frameId != null)
 				{
-					FrameDataItem frameDataItem2 = FrameDataSource.Items.FirstOrDefault((FrameDataItem f) => f.UniqueId == frameId);
-					if (frameDataItem2 != null)
+					FrameDataItem frameDataItem = FrameDataSource.Items.FirstOrDefault((FrameDataItem f) => f.UniqueId == frameId);
+					if (frameDataItem != null)
 					{
-						FrameSide[] sides2 = frameDataItem2.GetSides(bitmapSource.Size(), frameRotation, frameScale, out var scale2);
-						Int32Thickness framePadding2 = new Int32Thickness((int)Math.Ceiling((double)sides2[0].OpaqueWidth * scale2), (int)Math.Ceiling((double)sides2[1].OpaqueWidth * scale2), (int)Math.Ceiling((double)sides2[2].OpaqueWidth * scale2), (int)Math.Ceiling((double)sides2[3].OpaqueWidth * scale2));
-						bitmapSource = new BorderedBitmap2(bitmapSource, framePadding2, IppiBorderType.Transparent, Colors.Transparent);
+						FrameSide[] sides = frameDataItem.GetSides(bitmapSource.Size(), frameRotation, frameScale, out var scale);
+						Int32Thickness framePadding = new Int32Thickness((int)Math.Ceiling((double)sides[0].OpaqueWidth * scale), (int)Math.Ceiling((double)sides[1].OpaqueWidth * scale), (int)Math.Ceiling((double)sides[2].OpaqueWidth * scale), (int)Math.Ceiling((double)sides[3].OpaqueWidth * scale));
+						bitmapSource = new BorderedBitmap2(bitmapSource, framePadding, IppiBorderType.Transparent, Colors.Transparent);
 					}
 				}
 				if (rotateFlip != RotateFlipType.RotateNoneFlipNone)
@@ -816,9 +816,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 				bitmapSource = bitmapSource.EnsureFormat(format);
 				bitmapSource.Freeze();
 				pyramid.Add(bitmapSource);
-				num2 *= 0.5;
+				levelScale *= 0.5;
 			}
-			return pyramid[num];
+			return pyramid[level];
 		}
 
 		private void CreateBeforeArtboard()
@@ -868,11 +868,11 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Views
 				return;
 			}
 			RotateFlipType rotateFlip = ((settings.Orientation.AffectsRender ? settings.Orientation.RotateFlip : RotateFlipType.RotateNoneFlipNone));
-			System.Windows.Rect rect = (settings.Crop.AffectsRender ? settings.Crop.CropRect : new System.Windows.Rect(0.0, 0.0, 1.0, 1.0));
-			double crop = (settings.Crop.AffectsRender ? settings.Crop.Angle : 0.0);
+			System.Windows.Rect cropRect = (settings.Crop.AffectsRender ? settings.Crop.CropRect : new System.Windows.Rect(0.0, 0.0, 1.0, 1.0));
+			double cropAngle = (settings.Crop.AffectsRender ? settings.Crop.Angle : 0.0);
 			// The before image is rebuilt only when orientation, crop rectangle or crop angle
 			// changes. Frame changes alone do not trigger a rebuild unless force is set.
-			if (!force && rotateFlip == lastRotateFlip && rect == lastCropRect && crop == lastCropAngle)
+			if (!force && rotateFlip == lastRotateFlip && cropRect == lastCropRect && cropAngle == lastCropAngle)
 			{
 				return;
 			}

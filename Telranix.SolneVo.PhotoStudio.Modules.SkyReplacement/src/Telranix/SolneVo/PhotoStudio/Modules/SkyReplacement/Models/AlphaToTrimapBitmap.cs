@@ -58,26 +58,26 @@ public class AlphaToTrimapBitmap : CancellableChainedBitmap
     /// </summary>
     public static byte[,] CreateCircularMask(int size)
     {
-        byte[,] array = new byte[size, size];
-        double num = (double)size * 0.5;
+        byte[,] mask = new byte[size, size];
+        double radius = (double)size * 0.5;
         // Centre offset: coordinates run from 0.5 - size/2 in unit steps, so the disk is symmetric
         // for odd and even sizes.
-        double num2 = 0.5 - num;
-        double num3 = 0.5 - num;
-        double num4 = num * num;
+        double dx = 0.5 - radius;
+        double dy = 0.5 - radius;
+        double radiusSquared = radius * radius;
         for (int i = 0; i < size; i++)
         {
-            num2 = 0.5 - num;
-            double num5 = num3 * num3;
+            dx = 0.5 - radius;
+            double dySquared = dy * dy;
             for (int j = 0; j < size; j++)
             {
-                double num6 = num2 * num2 + num5;
-                array[i, j] = (byte)((num6 <= num4) ? 255u : 0u);
-                num2 += 1.0;
+                double distanceSquared = dx * dx + dySquared;
+                mask[i, j] = (byte)((distanceSquared <= radiusSquared) ? 255u : 0u);
+                dx += 1.0;
             }
-            num3 += 1.0;
+            dy += 1.0;
         }
-        return array;
+        return mask;
     }
 
     /// <summary>

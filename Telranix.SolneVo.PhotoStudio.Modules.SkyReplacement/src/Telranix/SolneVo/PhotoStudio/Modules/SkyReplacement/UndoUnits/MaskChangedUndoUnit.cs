@@ -75,27 +75,27 @@ public class MaskChangedUndoUnit : UndoUnit
 		// The merged unit covers the union of both rectangles, so a stroke at (0,0,10,10) followed
 		// by one at (20,0,5,5) gives (0,0,25,10).
 		Int32Rect rect = this._rect;
-		Int32Rect command1Rect = mcuu._rect;
-		Int32Rect rect1 = rect.Union(command1Rect);
+		Int32Rect otherRect = mcuu._rect;
+		Int32Rect mergedRect = rect.Union(otherRect);
         // Copies the current pixels; the two backups below then put back the state before both
         // edits, which is copied as the merged unit's saved content.
-        var bitmap1 = new IppMemoryBitmap(Mask, rect1);
+        var currentMask = new IppMemoryBitmap(Mask, mergedRect);
 		mcuu.BackupMaskForMerge();
 		this.BackupMaskForMerge();
-        var bitmap2 = new IppMemoryBitmap(Mask, rect1);
+        var savedMask = new IppMemoryBitmap(Mask, mergedRect);
 		// Writes the current pixels back, so merging leaves the visible mask as it was.
-		Mask.WritePixels(bitmap1.Bounds(), bitmap1, rect1.X, rect1.Y);
-		bitmap1.Dispose();
+		Mask.WritePixels(currentMask.Bounds(), currentMask, mergedRect.X, mergedRect.Y);
+		currentMask.Dispose();
 		if (!string.IsNullOrEmpty(mcuu._maskPath) && File.Exists(mcuu._maskPath))
 			FileHelper.TryDeleteUnique(mcuu._maskPath);
 		if (!string.IsNullOrEmpty(_maskPath) && File.Exists(_maskPath))
 			FileHelper.TryDeleteUnique(_maskPath);
 		// The merged unit skips its first backup because the mask already shows the newest state.
-		mergedUnit = new MaskChangedUndoUnit(_vm, default, bitmap2, rect1.X, rect1.Y, false)
+		mergedUnit = new MaskChangedUndoUnit(_vm, default, savedMask, mergedRect.X, mergedRect.Y, false)
         {
             _mask_init = false
         };
-		bitmap2.Dispose();
+		savedMask.Dispose();
 		return UndoUnitMergeResult.Merged;
 	}
 

@@ -69,13 +69,13 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.ViewModels
 			base.ViewService_ActiveViewChanged(sender, e);
 			// The old view is unsubscribed before the new one is subscribed so a view model never
 			// stays attached after its view is left.
-			if (e.OldView is Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Views.SkyReplacementView skyReplacementView)
+			if (e.OldView is Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Views.SkyReplacementView oldView)
 			{
-				skyReplacementView.ViewModel.StateChanged -= OnViewModelStateChanged;
+				oldView.ViewModel.StateChanged -= OnViewModelStateChanged;
 			}
-			if (e.NewView is Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Views.SkyReplacementView skyReplacementView2)
+			if (e.NewView is Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.Views.SkyReplacementView newView)
 			{
-				skyReplacementView2.ViewModel.StateChanged += OnViewModelStateChanged;
+				newView.ViewModel.StateChanged += OnViewModelStateChanged;
 			}
 			// Every view switch returns to the automatic tab.
 			IsAutoAiTabSelected = true;
@@ -89,8 +89,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.ViewModels
 			{
 				NavigationParameters navigationParameters = new NavigationParameters();
 				navigationParameters.Add("FurtherNavigationView", "SkyReplacement_SelectionView");
-				NavigationParameters navigationParameters2 = navigationParameters;
-				_regionManager.RequestNavigate("SkyReplacement_TopTabsContentRegion", "SkyReplacement_AdjustmentsView", navigationParameters2);
+				_regionManager.RequestNavigate("SkyReplacement_TopTabsContentRegion", "SkyReplacement_AdjustmentsView", navigationParameters);
 				// Set through the field because the setter would navigate again without the
 				// further view parameter. The automatic tab flag is left as it was.
 				_isAdjustmentsTabSelected = true;

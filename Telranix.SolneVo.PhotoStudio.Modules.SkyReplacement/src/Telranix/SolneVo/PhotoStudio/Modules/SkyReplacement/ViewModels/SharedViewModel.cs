@@ -51,9 +51,9 @@ public partial class SharedViewModel : LoadedUnloadedViewModel
         lastTool = e.Tool;
         if (lastTool != null)
         {
-            string propertyName2 = lastTool.GetType().Name;
-            OnPropertyChanged("Is" + propertyName2);
-            OnPropertyChanged(propertyName2);
+            string propertyName = lastTool.GetType().Name;
+            OnPropertyChanged("Is" + propertyName);
+            OnPropertyChanged(propertyName);
         }
     }
 

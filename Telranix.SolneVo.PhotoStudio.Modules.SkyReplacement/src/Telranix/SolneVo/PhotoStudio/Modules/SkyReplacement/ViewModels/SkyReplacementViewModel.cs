@@ -168,7 +168,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.SkyReplacement.ViewModels
                         // Loading ends here and a second, AI-flagged operation starts for the
                         // final stage; the Ready, Faulted and Canceled cases close that second
                         // operation.
-                        this._eventAggregator.GetEvent<LongRunningOperationFinishedEvent>().Publish(new LongRunningOperationFinishedPayload((FeatureType)(-1)));
+                        this._eventAggregator.GetEvent<LongRunningOperationFinishedEvent>().Publish(new LongRunningOperationFinishedPayload(FeatureType.None));
                         LongRunningOperationStartedPayload cll_2 = new LongRunningOperationStartedPayload() { Message = StringTable.AiLoading, IsAiOperation = true };
                         this._eventAggregator.GetEvent<LongRunningOperationStartedEvent>().Publish(cll_2);
                         break;

@@ -381,12 +381,12 @@ public class SkyReplacementView : PhotoStudioView
 	/// </summary>
 	protected override void InitializeCommands()
 	{
-		string text = typeof(SkyReplacementCommand).FullName;
-		text = text.Substring(0, text.LastIndexOf('.'));
+		string commandNamespace = typeof(SkyReplacementCommand).FullName;
+		commandNamespace = commandNamespace.Substring(0, commandNamespace.LastIndexOf('.'));
 		RoutedUICommand[] allCommands = BaseCommands<ViewCommands, StringTable>.AllCommands.ToArray();
 		foreach (RoutedUICommand routedUICommand in allCommands)
 		{
-			Type type = Type.GetType(text + "." + routedUICommand.Name + "Command");
+			Type type = Type.GetType(commandNamespace + "." + routedUICommand.Name + "Command");
 			if (type != null)
 			{
 				SceneCommand sceneCommand = Activator.CreateInstance(type, ViewModel) as SceneCommand;
@@ -535,7 +535,7 @@ public class SkyReplacementView : PhotoStudioView
 	private void OnViewChanged(object sender, ScrollViewViewChangedEventArgs args)
 	{
 		ScrollView scrollView = (ScrollView)sender;
-		bool flag = args.HorizontalChange != 0.0 || args.VerticalChange != 0.0 || args.ZoomChange != 0.0;
+		bool hasViewChanged = args.HorizontalChange != 0.0 || args.VerticalChange != 0.0 || args.ZoomChange != 0.0;
 		// While either view is being panned or scrolled, rendering waits for the timer; otherwise
 		// it is requested at once.
 		if (base.Artboard.IsPanning || base.Artboard.IsInScroll || TrimapArtboard.IsPanning || TrimapArtboard.IsInScroll)
@@ -550,7 +550,7 @@ public class SkyReplacementView : PhotoStudioView
 		// _isSyncingView blocks the reentrant ViewChanged that SyncView raises on the other view,
 		// so the two views do not bounce updates back and forth. A zero-change event is not
 		// mirrored.
-		if (!_isSyncingView & flag)
+		if (!_isSyncingView & hasViewChanged)
 		{
 			_isSyncingView = true;
 			GetOtherArtboard(scrollView)?.SyncView(scrollView);

@@ -108,7 +108,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Models.Corrections {
 			// Fields are set directly so construction raises no change notifications; a new
 			// texture starts at full intensity.
 			intensity = 1.0;
-			blendMode = (TextureBlendMode)11;
+			blendMode = TextureBlendMode.LinearDodge;
 		}
 	}
 }

@@ -102,15 +102,15 @@ public class CropBehavior : EditToolBehavior
 
     private void AddOriginal()
     {
-        Rational rational;
+        Rational originalRatio;
         // The current crop size is rounded and clamped to at least 1 so that the ratio never has a
         // zero term. A 0.4x300 rectangle becomes 1:300.
-        Rational rational2 = new Rational((int)Math.Max(1.0, Math.Round(CropRect.Width)), (int)Math.Max(1.0, Math.Round(CropRect.Height)));
-        rational2.Simplify();
+        Rational cropRatio = new Rational((int)Math.Max(1.0, Math.Round(CropRect.Width)), (int)Math.Max(1.0, Math.Round(CropRect.Height)));
+        cropRatio.Simplify();
 
         // Below 1 means taller than wide. A turned orientation swaps the sides, so the answer is
         // inverted.
-        bool isPortrait = rational2.ToDouble() < 1d;
+        bool isPortrait = cropRatio.ToDouble() < 1d;
 
         if (IsTurned)
         {
@@ -122,14 +122,14 @@ public class CropBehavior : EditToolBehavior
         // 4000x3000 photo gives 3000:4000 for a portrait crop and 4000:3000 for a landscape one.
         if (isPortrait)
         {
-            rational = new Rational(Math.Min(ActiveViewModel.OriginalPixelWidth, ActiveViewModel.OriginalPixelHeight), Math.Max(ActiveViewModel.OriginalPixelWidth, ActiveViewModel.OriginalPixelHeight));
+            originalRatio = new Rational(Math.Min(ActiveViewModel.OriginalPixelWidth, ActiveViewModel.OriginalPixelHeight), Math.Max(ActiveViewModel.OriginalPixelWidth, ActiveViewModel.OriginalPixelHeight));
         }
         else
         {
-            rational = new Rational(Math.Max(ActiveViewModel.OriginalPixelWidth, ActiveViewModel.OriginalPixelHeight), Math.Min(ActiveViewModel.OriginalPixelWidth, ActiveViewModel.OriginalPixelHeight));
+            originalRatio = new Rational(Math.Max(ActiveViewModel.OriginalPixelWidth, ActiveViewModel.OriginalPixelHeight), Math.Min(ActiveViewModel.OriginalPixelWidth, ActiveViewModel.OriginalPixelHeight));
         }
 
-        AspectRatioViewModel current = new AspectRatioViewModel(new AppCropRatio(StringTable.CropRatio_Original, rational))
+        AspectRatioViewModel current = new AspectRatioViewModel(new AppCropRatio(StringTable.CropRatio_Original, originalRatio))
         {
             ToolTip = StringTable.CropRatio_Original_Desc
         };
@@ -291,11 +291,11 @@ public class CropBehavior : EditToolBehavior
         // before this call.
         AddAspectRatios();
         ComputeCropImage();
-        bool flag = RotateFlipHelper.IsTurned(_orientation);
+        bool isTurned = RotateFlipHelper.IsTurned(_orientation);
         // With a 90 or 270 degree turn, width and height swap in the layout, so a 4000x3000 photo
         // is laid out 3000 wide and 4000 tall.
-        ActiveView.CropLayoutWidth = (flag ? ActiveViewModel.OriginalPixelHeight : ActiveViewModel.OriginalPixelWidth);
-        ActiveView.CropLayoutHeight = (flag ? ActiveViewModel.OriginalPixelWidth : ActiveViewModel.OriginalPixelHeight);
+        ActiveView.CropLayoutWidth = (isTurned ? ActiveViewModel.OriginalPixelHeight : ActiveViewModel.OriginalPixelWidth);
+        ActiveView.CropLayoutHeight = (isTurned ? ActiveViewModel.OriginalPixelWidth : ActiveViewModel.OriginalPixelHeight);
         ActiveView.IsCropAdornerVisible = true;
         ActiveView.IsWatermarkAdornerEnabled = false;
         // Undo stays disabled while the tool is active, so the many intermediate helper changes
@@ -362,11 +362,11 @@ public class CropBehavior : EditToolBehavior
         // old helper no longer raises events.
         cropHelper = new CropHelper2(ActiveViewModel.OriginalPixelWidth, ActiveViewModel.OriginalPixelHeight, Angle, CropRect, Constrained, RotateFlipHelper.ToExifOrientation(RotateFlip));
         cropHelper.PropertyChanged += ImageHelper_PropertyChanged;
-        bool flag = RotateFlipHelper.IsTurned(RotateFlip);
+        bool isTurned = RotateFlipHelper.IsTurned(RotateFlip);
         double cropLayoutWidth = ActiveView.CropLayoutWidth;
         double cropLayoutHeight = ActiveView.CropLayoutHeight;
-        ActiveView.CropLayoutWidth = (flag ? ActiveViewModel.OriginalPixelHeight : ActiveViewModel.OriginalPixelWidth);
-        ActiveView.CropLayoutHeight = (flag ? ActiveViewModel.OriginalPixelWidth : ActiveViewModel.OriginalPixelHeight);
+        ActiveView.CropLayoutWidth = (isTurned ? ActiveViewModel.OriginalPixelHeight : ActiveViewModel.OriginalPixelWidth);
+        ActiveView.CropLayoutHeight = (isTurned ? ActiveViewModel.OriginalPixelWidth : ActiveViewModel.OriginalPixelHeight);
         // Only a real change in layout size refits the artboard. A 180 degree turn keeps both
         // sides, so it skips this.
         if (cropLayoutWidth != ActiveView.CropLayoutWidth || cropLayoutHeight != ActiveView.CropLayoutHeight)
@@ -401,10 +401,10 @@ public class CropBehavior : EditToolBehavior
         _dragHandle = CropHelper.CropHandle.None;
         // The pointer is mapped back through the inverse orientation before hit testing, because
         // the handles are defined on the unrotated crop rectangle in 0..1 unit space.
-        object obj = _handleHelper.HitTest(cropHelper.OrientationInverseMatrix.Transform(pointerPosition), cropHelper.CropRect, Matrix.Identity, ActiveView.Artboard.DpiAwareZoomFactor);
-        if (obj != null && obj is CropHelper.CropHandle)
+        object hit = _handleHelper.HitTest(cropHelper.OrientationInverseMatrix.Transform(pointerPosition), cropHelper.CropRect, Matrix.Identity, ActiveView.Artboard.DpiAwareZoomFactor);
+        if (hit != null && hit is CropHelper.CropHandle)
         {
-            Telranix.SolneVo.Imaging.Crop.CropHelper.CropHandle cropHandle = (_dragHandle = (CropHelper.CropHandle)obj);
+            Telranix.SolneVo.Imaging.Crop.CropHelper.CropHandle cropHandle = (_dragHandle = (CropHelper.CropHandle)hit);
             if (cropHandle == CropHelper.CropHandle.InsideRect)
             {
                 cropHelper.BeginDragging();
@@ -415,7 +415,7 @@ public class CropBehavior : EditToolBehavior
                 cropHelper.BeginDragging();
             }
         }
-        else if (obj == null)
+        else if (hit == null)
         {
             _dragHandle = CropHelper.CropHandle.OutsideRect;
             cropHelper.BeginDragging();
@@ -513,10 +513,10 @@ public class CropBehavior : EditToolBehavior
         {
             return ToolCursors.Level;
         }
-        object obj = _handleHelper.HitTest(cropHelper.OrientationInverseMatrix.Transform(pointerPosition), cropHelper.CropRect, Matrix.Identity, ActiveView.Artboard.DpiAwareZoomFactor);
-        if (obj != null && obj is CropHelper.CropHandle)
+        object hit = _handleHelper.HitTest(cropHelper.OrientationInverseMatrix.Transform(pointerPosition), cropHelper.CropRect, Matrix.Identity, ActiveView.Artboard.DpiAwareZoomFactor);
+        if (hit != null && hit is CropHelper.CropHandle)
         {
-            CropHelper.CropHandle cropHandle = (CropHelper.CropHandle)obj;
+            CropHelper.CropHandle cropHandle = (CropHelper.CropHandle)hit;
             if (cropHandle == CropHelper.CropHandle.InsideRect)
             {
                 return ToolCursors.Grab;

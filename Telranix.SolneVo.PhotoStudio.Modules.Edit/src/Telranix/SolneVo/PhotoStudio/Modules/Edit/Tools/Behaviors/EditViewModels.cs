@@ -62,20 +62,20 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Tools.Behaviors
 
 		public System.Collections.Generic.List<System.Windows.Point> Append(System.Windows.Point point)
 		{
-			System.Collections.Generic.List<System.Windows.Point> list = new System.Collections.Generic.List<System.Windows.Point>();
-			double num = _diameter * Spacing;
-			double val = System.Windows.PointExtensions.Distance(point, _lastPoint);
-			_xEnvelope.AddKeyFrame(new System.Windows.Media.EnvelopeKey(point.X, _xEnvelope.EndTime + val, _envelopeShape));
-			_yEnvelope.AddKeyFrame(new System.Windows.Media.EnvelopeKey(point.Y, _yEnvelope.EndTime + val, _envelopeShape));
-			_pendingDistance += val;
-			while (_pendingDistance >= num)
+			System.Collections.Generic.List<System.Windows.Point> dabPoints = new System.Collections.Generic.List<System.Windows.Point>();
+			double dabSpacing = _diameter * Spacing;
+			double distance = System.Windows.PointExtensions.Distance(point, _lastPoint);
+			_xEnvelope.AddKeyFrame(new System.Windows.Media.EnvelopeKey(point.X, _xEnvelope.EndTime + distance, _envelopeShape));
+			_yEnvelope.AddKeyFrame(new System.Windows.Media.EnvelopeKey(point.Y, _yEnvelope.EndTime + distance, _envelopeShape));
+			_pendingDistance += distance;
+			while (_pendingDistance >= dabSpacing)
 			{
 				_dabCount++;
-				_pendingDistance -= num;
-				list.Add(new System.Windows.Point(_xEnvelope.Evaluate((double)_dabCount * num), _yEnvelope.Evaluate((double)_dabCount * num)));
+				_pendingDistance -= dabSpacing;
+				dabPoints.Add(new System.Windows.Point(_xEnvelope.Evaluate((double)_dabCount * dabSpacing), _yEnvelope.Evaluate((double)_dabCount * dabSpacing)));
 			}
 			_lastPoint = point;
-			return list;
+			return dabPoints;
 		}
 	}
 	public class StrokeInfoViewModel : NotificationObject
@@ -199,10 +199,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Services
 	{
 		public System.Windows.Media.Color? GetColor(int slotNumber)
 		{
-			string text = FramesRecentColors.Default[$"FramesRecentColor{slotNumber}"]?.ToString();
-			if (!string.IsNullOrEmpty(text))
+			string storedColor = FramesRecentColors.Default[$"FramesRecentColor{slotNumber}"]?.ToString();
+			if (!string.IsNullOrEmpty(storedColor))
 			{
-				return (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(text);
+				return (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(storedColor);
 			}
 			return null;
 		}

@@ -624,29 +624,29 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Edit.Tools.Behaviors
             {
                 if (delta > 0 && BrushSize < 1)
                 {
-                    var val = BrushSize;
+                    var brushSize = BrushSize;
 
-                    val = System.Math.Sqrt(val);
+                    brushSize = System.Math.Sqrt(brushSize);
 
-                    val = System.Math.Min(val + 0.01, 1);
+                    brushSize = System.Math.Min(brushSize + 0.01, 1);
 
-                    val *= val;
+                    brushSize *= brushSize;
 
-                    BrushSize = val;
+                    BrushSize = brushSize;
 
                     return true;
                 }
                 if (delta < 0 && BrushSize > 0.001)
                 {
-                    var val = BrushSize;
+                    var brushSize = BrushSize;
 
-                    val = System.Math.Sqrt(val);
+                    brushSize = System.Math.Sqrt(brushSize);
 
-                    val = System.Math.Max(val - 0.01, 0.001);
+                    brushSize = System.Math.Max(brushSize - 0.01, 0.001);
 
-                    val *= val;
+                    brushSize *= brushSize;
 
-                    BrushSize = val;
+                    BrushSize = brushSize;
 
                     return true;
                 }

@@ -146,7 +146,7 @@ public class FullSkyReplacementBitmap : ProgressChainedBitmap
             IppImage alpha = null;
             if (_settings.Edge.Decontaminate)
             {
-                var estimator = new FastMultiLevelForegroundEstimator((IppMemoryBitmap)(object)Source, mask);
+                var estimator = new FastMultiLevelForegroundEstimator((IppMemoryBitmap)Source, mask);
                 estimator.Progress += OnForegroundEstimationProgress;
                 estimator.EstimateTiled_8u_C3R(out foreground, out alpha, 512, 512, Token);
                 estimator.Progress -= OnForegroundEstimationProgress;
@@ -162,7 +162,7 @@ public class FullSkyReplacementBitmap : ProgressChainedBitmap
             // Compose with sky
             var skySize = _sky.Size;
             var atmosphere = new SkyBitmap(new SkyModel(_sky.FullPath, (int)skySize.Width, (int)skySize.Height) { Exposure = _settings.Sky.Exposure, Temperature = _settings.Sky.Temperature }, Source.PixelWidth, Source.PixelHeight, Source.Format, foregroundHeightRatio, _settings.Sky.Flip, _settings.Sky.Scale, _settings.Sky.HorizontalOffset, _settings.Sky.VerticalOffset, IppiInterpolationType.IPPI_INTER_CUBIC);
-            var airlight = EstimateAirlight((IppMemoryBitmap)(object)Source, mask);
+            var airlight = EstimateAirlight((IppMemoryBitmap)Source, mask);
             var blender = new CompositionBitmap3(Source, mask, foreground, null, atmosphere, Token);
             // The tint is applied only when the sky has a known mean colour.
             if (_settings.Sky.ForegroundAdaptation > 0 && _sky.MeanColor != null)

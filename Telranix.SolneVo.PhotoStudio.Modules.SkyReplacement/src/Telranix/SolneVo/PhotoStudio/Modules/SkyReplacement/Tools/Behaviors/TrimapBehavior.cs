@@ -237,39 +237,39 @@ public class TrimapBehavior : SkyReplacementToolBehavior
     private void Fill(System.Collections.Generic.List<Int32Point> points)
     {
         ActiveView.GetBrushOutlineAdorner()?.AddPoints(points, ZoomedBrushSize);
-        bool flag = false;
+        bool isLocked = false;
         byte label = Label;
         Int32Point srcPoint = default(Int32Point);
         foreach (Int32Point point in points)
         {
             CreatePencilImage(ZoomedBrushSize);
             int width = pencil.Width;
-            int num = width >> 1;
-            // Square stamp centred on the point; for width 101, num = 50 so the square spans
+            int halfWidth = width >> 1;
+            // Square stamp centred on the point; for width 101, halfWidth = 50 so the square spans
             // x-50..x+50.
-            Int32Rect @int = new Int32Rect(point.X - num, point.Y - num, width, width);
+            Int32Rect stampRect = new Int32Rect(point.X - halfWidth, point.Y - halfWidth, width, width);
             // Clips the stamp to the mask bounds and moves srcPoint to the matching offset inside
             // the pencil image; fully outside points are skipped.
-            if (BoundsHelper.GetDrawData(ref @int, Mask.Bounds(), out srcPoint))
+            if (BoundsHelper.GetDrawData(ref stampRect, Mask.Bounds(), out srcPoint))
             {
                 // Tiles are copied before the first write into them, keeping trimapCopy equal to
                 // the pre-stroke state.
-                trimapCopy.EnsureTiles(@int, initFromSource: true);
-                if (!flag)
+                trimapCopy.EnsureTiles(stampRect, initFromSource: true);
+                if (!isLocked)
                 {
-                    flag = true;
+                    isLocked = true;
                     // The bitmap is locked once, lazily, and only if some point actually draws, so
                     // Unlock below always pairs with it.
                     Mask.Lock();
                 }
                 // Masked set: writes the label only where the pencil image is nonzero, giving a
                 // round brush.
-                IPP.Set_8u_C1MR(label, Mask.BackBufferAt(@int.X, @int.Y), Mask.BackBufferStride, @int.OffsetTo(0, 0), pencil[srcPoint.X, srcPoint.Y], pencil.Stride);
-                Mask.AddDirtyRect(@int);
-                _dirtyList.AddDirtyRect(@int);
+                IPP.Set_8u_C1MR(label, Mask.BackBufferAt(stampRect.X, stampRect.Y), Mask.BackBufferStride, stampRect.OffsetTo(0, 0), pencil[srcPoint.X, srcPoint.Y], pencil.Stride);
+                Mask.AddDirtyRect(stampRect);
+                _dirtyList.AddDirtyRect(stampRect);
             }
         }
-        if (flag)
+        if (isLocked)
         {
             Mask.Unlock();
         }
