@@ -25,7 +25,7 @@ namespace CanvaTool
 				if (!char.IsDigit(c))
 					break;
 
-				int digit = (int)CharUnicodeInfo.GetDecimalDigitValue(c);
+				int digit = CharUnicodeInfo.GetDecimalDigitValue(c);
 				if (result > (long.MaxValue - digit) / 10)
 					return long.MaxValue;
 				result = result * 10 + digit;

@@ -15,35 +15,35 @@ namespace OneFix.Converters
         {
             // The value must be an enumerable of BlendMode; a null value throws when enumerated in
             // the loop below.
-            var blendModeAA = (IEnumerable<BlendMode>)value;
-            var blendModeBB = new List<string> { };
-            foreach (var ii in blendModeAA)
+            var blendModes = (IEnumerable<BlendMode>)value;
+            var displayKeys = new List<string> { };
+            foreach (var blendMode in blendModes)
             {
                 // An empty string marks a mode with no display key, so modes outside the four
                 // cases are dropped rather than listed.
-                string xx = "";
-                switch (ii)
+                string displayKey = "";
+                switch (blendMode)
                 {
                     case BlendMode.COLOR:
-                        xx = "flagdata_modeColor";
+                        displayKey = "flagdata_modeColor";
                         break;
                     case BlendMode.LUMINOSITY:
-                        xx = "flagdata_modeLuminosity";
+                        displayKey = "flagdata_modeLuminosity";
                         break;
                     case BlendMode.SATURATION:
-                        xx = "flagdata_modeSaturation";
+                        displayKey = "flagdata_modeSaturation";
                         break;
                     case BlendMode.HUE:
-                        xx = "flagdata_modeHue";
+                        displayKey = "flagdata_modeHue";
                         break;
                 };
                 // Dropping unknown modes shifts later entries, so their positions can disagree
                 // with BlendModeToIndexConverter.
-                if (xx != "")
-                { blendModeBB.Add(xx); }
+                if (displayKey != "")
+                { displayKeys.Add(displayKey); }
             };
             // The list holds resource-style key strings, one per recognised mode, in input order.
-            return (blendModeBB);
+            return (displayKeys);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -15,14 +15,14 @@ namespace OneFix.Converters
         {
             if (value is System.Collections.ObjectModel.ObservableCollection<PresetThumbnailViewModel>)
             {
-                var viewModel = value as System.Collections.ObjectModel.ObservableCollection<PresetThumbnailViewModel>;
-                System.Collections.ObjectModel.ObservableCollection<PresetThumbnailViewModel> viewModel2;
+                var presets = value as System.Collections.ObjectModel.ObservableCollection<PresetThumbnailViewModel>;
+                System.Collections.ObjectModel.ObservableCollection<PresetThumbnailViewModel> favoritePresets;
 
                 // A new collection is built on every conversion, so later changes to the source or
                 // to a preset's favourite status are not reflected until the binding re-evaluates.
-                viewModel2 = new System.Collections.ObjectModel.ObservableCollection<PresetThumbnailViewModel>(
-                    viewModel.Where(aa => aa.FavoriteButtonStatus == true));
-                return (viewModel2);
+                favoritePresets = new System.Collections.ObjectModel.ObservableCollection<PresetThumbnailViewModel>(
+                    presets.Where(preset => preset.FavoriteButtonStatus == true));
+                return (favoritePresets);
             };
             
             // Any value that is not this exact collection type, including null, yields null.

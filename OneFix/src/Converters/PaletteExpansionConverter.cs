@@ -25,11 +25,11 @@ namespace OneFix.Converters
         {
             // The value must be a boxed PaletteFlags; any other type, including null, throws an
             // invalid cast exception here.
-            PaletteFlags  enumNormalState;
-            enumNormalState = (PaletteFlags)value;
+            PaletteFlags  paletteFlags;
+            paletteFlags = (PaletteFlags)value;
             // HasFlag tests only the IsExpanded bit, so any other flags set alongside it do not
             // change the result.
-            if (enumNormalState.HasFlag(PaletteFlags.IsExpanded))
+            if (paletteFlags.HasFlag(PaletteFlags.IsExpanded))
             { return (true); }
             else
             { return (false); }

@@ -16,15 +16,15 @@ namespace OneFix.Converters
         {
             if (value is ObservableMangoCollection<PresetThumbnailViewModel>)
             {
-                var viewModel = value as ObservableMangoCollection<PresetThumbnailViewModel>;
+                var presets = value as ObservableMangoCollection<PresetThumbnailViewModel>;
                 // An empty group reports Expanded because there is no first item to read.
-                if (viewModel.Count == 0)
+                if (presets.Count == 0)
                 { return "Expanded"; }
                 else
                 {
                     // Only the first preset's GroupDisplayStatus decides the whole group; true
                     // maps to Collapsed.
-                    if (viewModel[0].GroupDisplayStatus == true)
+                    if (presets[0].GroupDisplayStatus == true)
                     { return "Collapsed"; }
                     else
                     { return "Expanded"; }

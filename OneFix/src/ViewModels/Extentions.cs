@@ -17,17 +17,17 @@ namespace OneFix.ViewModels
 			{
 				return null;
 			}
-			UIElement uIElement = visual;
-			UIElement uIElement2;
+			UIElement current = visual;
+			UIElement parent;
 			// The element itself is never matched; the walk also ends at the first parent that is
 			// not a UIElement.
-			while ((uIElement2 = (VisualTreeHelper.GetParent(uIElement) as UIElement)) != null)
+			while ((parent = (VisualTreeHelper.GetParent(current) as UIElement)) != null)
 			{
-				if (type.IsAssignableFrom(uIElement2.GetType()))
+				if (type.IsAssignableFrom(parent.GetType()))
 				{
-					return uIElement2;
+					return parent;
 				}
-				uIElement = uIElement2;
+				current = parent;
 			}
 			return null;
 		}

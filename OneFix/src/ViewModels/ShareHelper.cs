@@ -117,10 +117,10 @@ namespace OneFix.ViewModels
             if (!string.IsNullOrEmpty(path))
             {
                 this._viewModel.LastProcessImagePath = path;
-                string str = path;
-                OpenSourceService service = new OpenSourceService("", "", Path.GetDirectoryName(str), 0);
+                string imagePath = path;
+                OpenSourceService service = new OpenSourceService("", "", Path.GetDirectoryName(imagePath), 0);
                 SaveOption saveOption = Helper.MakeSaveOption(_viewModel.GetCommonSaveOptions(), 0);
-                ExportWork exportWork = new ExportWork(_viewModel.ExportController, str, saveOption, false);
+                ExportWork exportWork = new ExportWork(_viewModel.ExportController, imagePath, saveOption, false);
                 // Only the first OpenSourceService among the offline services is added; the break
                 // stops any later ones being added too.
                 foreach (OfflineService offlineService in _viewModel.ExportController.OfflineServices)

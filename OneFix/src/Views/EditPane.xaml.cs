@@ -127,16 +127,16 @@ namespace OneFix.Views
 
         private List<Palette> GetExpanders(PivotItem item)
         {
-            var arr = new List<Palette>();
+            var palettes = new List<Palette>();
 
             foreach (var child in ((System.Windows.Controls.Panel)((System.Windows.Controls.ContentControl)item).Content).Children)
             {
                 if (child is Palette)
                 {
-                    arr.Add(child as Palette);
+                    palettes.Add(child as Palette);
                 }
             }
-            return arr;
+            return palettes;
         }
 
         private void CropExpander_Click(object sender, RoutedEventArgs e)

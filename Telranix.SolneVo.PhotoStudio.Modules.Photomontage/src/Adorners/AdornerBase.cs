@@ -205,7 +205,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Adorners
         protected override Size MeasureOverride(Size constraint)
         {
             if (children != null)
-                children.ForEach(child => ((UIElement)child).Measure(constraint));
+                children.ForEach(child => child.Measure(constraint));
 
             return base.MeasureOverride(constraint);
         }
@@ -214,7 +214,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Adorners
         {
             // Each child is placed at the origin at its own desired size, ignoring finalSize.
             if (children != null)
-                children.ForEach(child => ((UIElement)child).Arrange(new Rect(((UIElement)child).DesiredSize)));
+                children.ForEach(child => child.Arrange(new Rect(child.DesiredSize)));
 
             return base.ArrangeOverride(finalSize);
         }

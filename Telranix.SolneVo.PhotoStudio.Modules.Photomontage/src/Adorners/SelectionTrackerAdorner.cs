@@ -390,12 +390,12 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Adorners
                 // Only the first rich text element in edit mode gets the yellow marker.
                 if (sel is RichTextElement rt && rt.IsInEditMode)
                 {
-                    var e = sel.GetBounds();
+                    var bounds = sel.GetBounds();
                     dc.PushTransform(new MatrixTransform(sel.GetEffectiveRenderTransform()));
                     // The margin and pen width are multiplied by InvZoomFactor, so they keep the
                     // same size on screen at any zoom.
-                    var e2 = e.Inflate(new Thickness(2 * InvZoomFactor));
-                    dc.DrawRectangle(null, new Pen(Brushes.Yellow, 3 * InvZoomFactor), e2);
+                    var markerBounds = bounds.Inflate(new Thickness(2 * InvZoomFactor));
+                    dc.DrawRectangle(null, new Pen(Brushes.Yellow, 3 * InvZoomFactor), markerBounds);
                     dc.Pop();
                     break;
                 }

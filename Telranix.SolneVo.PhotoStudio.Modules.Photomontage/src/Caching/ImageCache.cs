@@ -66,18 +66,18 @@ internal static class ImageCache
             // values and live references are kept.
             if (hashtable.Count == maxCount)
             {
-                ArrayList list = new ArrayList();
+                ArrayList keysToRemove = new ArrayList();
                 foreach (DictionaryEntry entry in hashtable)
                 {
                     WeakReference target = entry.Value as WeakReference;
                     if ((target != null) && (target.Target == null))
                     {
-                        list.Add(entry.Key);
+                        keysToRemove.Add(entry.Key);
                     }
                 }
-                foreach (object obj2 in list)
+                foreach (object key in keysToRemove)
                 {
-                    hashtable.Remove(obj2);
+                    hashtable.Remove(key);
                 }
             }
 
@@ -98,28 +98,28 @@ internal static class ImageCache
     {
         lock (hashtable)
         {
-            ArrayList list = new ArrayList();
+            ArrayList keysToRemove = new ArrayList();
             foreach (DictionaryEntry entry in hashtable)
             {
                 WeakReference target = entry.Value as WeakReference;
                 if ((target != null) && (target.Target == null))
                 {
-                    list.Add(entry.Key);
+                    keysToRemove.Add(entry.Key);
                 }
                 else if (cleanCache == CleanCacheEnum.All)
                 {
-                    list.Add(entry.Key);
+                    keysToRemove.Add(entry.Key);
                 }
                 else if (cleanCache == CleanCacheEnum.AllButMainAndCutOutImage && !Equals(entry.Key, ImageDocumentNode.MainImage)
                     && !Equals(entry.Key, ImageDocumentNode.CutOutImage))
                 {
-                    list.Add(entry.Key);
+                    keysToRemove.Add(entry.Key);
                 }
             }
 
-            foreach (object obj2 in list)
+            foreach (object key in keysToRemove)
             {
-                hashtable.Remove(obj2);
+                hashtable.Remove(key);
             }
         }
     }

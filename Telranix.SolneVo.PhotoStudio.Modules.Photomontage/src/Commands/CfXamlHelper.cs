@@ -95,22 +95,22 @@ public static class CfXamlHelper
                 }
                 _ = int.Parse(copiedUri.Split('/')[1].Substring(10));
                 using Stream copiedStream = copiedPart.GetStream();
-                List<UIElement> list = new List<UIElement>();
+                List<UIElement> elements = new List<UIElement>();
                 List<Rect> rects = new List<Rect>();
                 object parsed = XamlReader.Parse(LoadRects(copiedStream, rects));
                 if (parsed is System.Collections.ArrayList)
                 {
                     foreach (UIElement element in (System.Collections.ArrayList)parsed)
                     {
-                        list.Add(element);
+                        elements.Add(element);
                     }
                 }
                 else if (parsed is UIElement)
                 {
-                    list.Add((UIElement)parsed);
+                    elements.Add((UIElement)parsed);
                 }
                 int index = 0;
-                foreach (UIElement element in list)
+                foreach (UIElement element in elements)
                 {
                     canvas.Children.Add(element);
                     element.SetValue(FrameworkElement.WidthProperty, rects[index].Width);
@@ -136,8 +136,8 @@ public static class CfXamlHelper
         {
             canvas.Width = rect.Width;
             canvas.Height = rect.Height;
-            ((DependencyObject)canvas).SetValue(Canvas.LeftProperty, -rect.X);
-            ((DependencyObject)canvas).SetValue(Canvas.TopProperty, -rect.Y);
+            canvas.SetValue(Canvas.LeftProperty, -rect.X);
+            canvas.SetValue(Canvas.TopProperty, -rect.Y);
         }
 
         return canvas;

@@ -36,10 +36,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Commands
 
         public override void Execute(object parameter)
         {
-            using (ISceneEditTransaction obj = ViewModel.Document.CreateEditTransaction(StringTable.UndoUnit_Delete))
+            using (ISceneEditTransaction transaction = ViewModel.Document.CreateEditTransaction(StringTable.UndoUnit_Delete))
             {
-                this.InternalExecute(obj);
-                obj.Commit(true);
+                this.InternalExecute(transaction);
+                transaction.Commit(true);
             }
         }
 

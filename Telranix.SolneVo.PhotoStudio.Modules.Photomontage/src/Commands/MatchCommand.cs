@@ -59,10 +59,10 @@ public abstract class MatchCommand : PhotomontageCommand
 
 	public override void Execute(object parameter)
 	{
-		Base2DElement obj = ((SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, SceneElementOrderedCollection>)((SceneViewModel)ViewModel).ElementSelectionSet).PrimarySelection as Base2DElement;
+		Base2DElement primaryElement = ((SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, SceneElementOrderedCollection>)((SceneViewModel)ViewModel).ElementSelectionSet).PrimarySelection as Base2DElement;
 		// The reference size is captured before any change so every element gets the same target
 		// values.
-		Size primarySize = new Size(obj.Width, obj.Height);
+		Size primarySize = new Size(primaryElement.Width, primaryElement.Height);
 		// All width and height changes go into one transaction, so a single undo restores every
 		// element.
 		ISceneEditTransaction sceneEditTransaction = ((Telranix.SolneVo.DesignSurface.Models.SceneDocument)ViewModel.Document).CreateEditTransaction(UndoDescription);
@@ -71,7 +71,7 @@ public abstract class MatchCommand : PhotomontageCommand
 			foreach (Base2DElement item in ((SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, SceneElementOrderedCollection>)((SceneViewModel)ViewModel).ElementSelectionSet).Selection)
 			{
 				// The primary element is skipped; it is the reference and keeps its size.
-				if (item != obj)
+				if (item != primaryElement)
 				{
 					Size size = GetSize(item, primarySize);
 					// Both Width and Height units are always added, even when one axis keeps its

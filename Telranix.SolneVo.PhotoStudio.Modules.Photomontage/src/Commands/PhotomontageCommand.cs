@@ -24,7 +24,7 @@ public class PhotomontageCommand : SceneCommand
 	/// <summary>
 	/// Class name without "Command", for example MatchWidthCommand gives "MatchWidth".
 	/// </summary>
-	protected string UndoString => ((object)this).GetType().Name.Replace("Command", "");
+	protected string UndoString => GetType().Name.Replace("Command", "");
 
 	public PhotomontageCommand(PhotomontageViewModel vm)
 		: base(vm)

@@ -137,12 +137,12 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
                         // given.
                         rtf = AdjustFontSize(rtf, d, action, 0.0033333333333333335, 1638.0);
 
-                        using (MemoryStream ms2 = new MemoryStream())
+                        using (MemoryStream adjustedStream = new MemoryStream())
                         {
                             byte[] toArray = Encoding.Default.GetBytes(rtf);
-                            ms2.Write(toArray, 0, toArray.Length);
-                            ms2.Seek(0, SeekOrigin.Begin);
-                            tr.Load(ms2, DataFormats.Xaml);
+                            adjustedStream.Write(toArray, 0, toArray.Length);
+                            adjustedStream.Seek(0, SeekOrigin.Begin);
+                            tr.Load(adjustedStream, DataFormats.Xaml);
                         }
                     }
                 }
@@ -412,9 +412,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
         private void RTB_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
             e.Handled = true;
-            var event2 = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
-            event2.RoutedEvent = UIElement.MouseWheelEvent;
-            this.RaiseEvent(event2);
+            var wheelEvent = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+            wheelEvent.RoutedEvent = UIElement.MouseWheelEvent;
+            this.RaiseEvent(wheelEvent);
         }
 
         private void RTB_GotFocus(object sender, RoutedEventArgs e)

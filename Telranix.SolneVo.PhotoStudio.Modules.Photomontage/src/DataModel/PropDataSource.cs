@@ -153,10 +153,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
                         int i = 0;
                         foreach (string file in Directory.EnumerateFiles(folder, "*.*").Where(f => f.IsMatchExtensions(".png", DataItem.LinkExtension, ".jpg")))
                         {
-                            string realtiveFile = Path.GetFileName(file).ToLowerInvariant();
+                            string fileId = Path.GetFileName(file).ToLowerInvariant();
                             // Ids are lower-cased file names, so the same name in two search paths
                             // or folders resolves to one item.
-                            PropDataItem item = items.FirstOrDefault(i => i.UniqueId == realtiveFile);
+                            PropDataItem item = items.FirstOrDefault(i => i.UniqueId == fileId);
                             if (item == null)
                             {
                                 // id is not serialized, use the file name as unique id (case insensitive)
@@ -166,7 +166,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
                                 // on.
                                 try
                                 {
-                                    item = new PropDataItem(realtiveFile, relativefile)
+                                    item = new PropDataItem(fileId, relativefile)
                                     {
                                         Category = category,
                                         Priority = order * 1000 + i++ // Ensure sorting in group

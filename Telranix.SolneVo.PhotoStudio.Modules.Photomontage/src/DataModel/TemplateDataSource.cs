@@ -61,10 +61,10 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
                         // ignored.
                         foreach (string file in Directory.GetFiles(folder, "*.zip"))
                         {
-                            string realtiveFile = Path.GetFileName(file).ToLowerInvariant();
+                            string fileId = Path.GetFileName(file).ToLowerInvariant();
                             // Lower-cased file names act as ids, so a file found again on reload
                             // matches its existing item instead of being duplicated.
-                            TemplateDataItem item = items.FirstOrDefault(i => i.UniqueId == realtiveFile);
+                            TemplateDataItem item = items.FirstOrDefault(i => i.UniqueId == fileId);
                             if (item == null)
                             {
                                 // id is not serialized, use the file name as unique id (case insensitive)
@@ -73,7 +73,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
                                 // A template whose item cannot be built is skipped.
                                 try
                                 {
-                                    item = new TemplateDataItem(realtiveFile, relativefile)
+                                    item = new TemplateDataItem(fileId, relativefile)
                                     {
                                         Category = category,
                                         Priority = order * 1000 + i++ // Ensure sorting in group
@@ -81,11 +81,11 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.DataModel
 
                                     // These compare against the lower-cased name, so the literals
                                     // must stay lower case.
-                                    if (realtiveFile == "a4 - landscape.zip")
+                                    if (fileId == "a4 - landscape.zip")
                                     {
                                         item.Description = StringTable.Templates_Custom_Landscape;
                                     }
-                                    else if (realtiveFile == "a4 - portrait.zip")
+                                    else if (fileId == "a4 - portrait.zip")
                                     {
                                         item.Description = StringTable.Templates_Custom_Portrait;
                                     }

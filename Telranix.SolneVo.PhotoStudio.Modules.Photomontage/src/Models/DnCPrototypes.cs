@@ -119,7 +119,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models
                 
                 // Strips every public property except those of type Matrix, so the written JSON
                 // carries only the matrix form of the transform.
-                value.GetType().GetProperties().Where(p => p.PropertyType != typeof(Matrix)).Select(p => p.Name).ForEach(p => o.Remove((string)p));
+                value.GetType().GetProperties().Where(p => p.PropertyType != typeof(Matrix)).Select(p => p.Name).ForEach(p => o.Remove(p));
                 // Write out the key-value pairs of the properties we want to write
                 o.WriteTo(writer);
             }

@@ -22,7 +22,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models
         {
             Line line = element as Line;
 
-            UIElement element2 = base.ApplyProperties(element);
+            UIElement appliedElement = base.ApplyProperties(element);
 
             if (line != null)
             {
@@ -81,7 +81,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models
                 line.RenderTransform = new MatrixTransform(t.Value);
             }
 
-            return element2;
+            return appliedElement;
         }
 
 

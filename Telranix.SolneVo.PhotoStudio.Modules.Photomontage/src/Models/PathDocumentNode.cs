@@ -58,14 +58,14 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models
         {
             Path path = element as Path;
 
-            UIElement element2 = base.ApplyProperties(element);
+            UIElement appliedElement = base.ApplyProperties(element);
 
             if (path != null)
             {
                 path.Data = this.PathGeometry == null ? null : this.PathGeometry.CloneCurrentValue();
             }
 
-            return element2;
+            return appliedElement;
         }
 
 

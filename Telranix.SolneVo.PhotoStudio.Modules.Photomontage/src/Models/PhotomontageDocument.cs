@@ -112,22 +112,22 @@ public class PhotomontageDocument : PhotoStudioDocument
 		{
 			return false;
 		}
-		bool flag = false;
+		bool saved = false;
 		// The document is written to a sibling temporary file first, so a failure while writing
 		// leaves the existing file untouched.
-		string text = fileName + ".temporary";
+		string tempFileName = fileName + ".temporary";
 		if (File.Exists(fileName) && (File.GetAttributes(fileName) & FileAttributes.ReadOnly) != 0)
 		{
 			throw new UnauthorizedAccessException(string.Format(System.Globalization.CultureInfo.CurrentCulture, "Document is readonly", fileName));
 		}
 		try
 		{
-			DirectoryInfo directory = new FileInfo(text).Directory;
-			if (!Directory.Exists(System.IO.Path.GetDirectoryName(text)))
+			DirectoryInfo directory = new FileInfo(tempFileName).Directory;
+			if (!Directory.Exists(System.IO.Path.GetDirectoryName(tempFileName)))
 			{
 				directory.Create();
 			}
-			using Stream stream = new FileStream(text, FileMode.Create);
+			using Stream stream = new FileStream(tempFileName, FileMode.Create);
 			if (saveAsTemplate)
 			{
 				SaveCoreAsTemplate(stream);
@@ -136,7 +136,7 @@ public class PhotomontageDocument : PhotoStudioDocument
 			{
 				SaveCore(stream);
 			}
-			flag = true;
+			saved = true;
 		}
 		finally
 		{
@@ -146,9 +146,9 @@ public class PhotomontageDocument : PhotoStudioDocument
 			}
 			try
 			{
-				if (flag)
+				if (saved)
 				{
-					bool flag2 = false;
+					bool hadExistingFile = false;
 					DateTime creationTime = DateTime.Now;
 					try
 					{
@@ -158,7 +158,7 @@ public class PhotomontageDocument : PhotoStudioDocument
 						if (File.Exists(fileName))
 						{
 							creationTime = File.GetCreationTime(fileName);
-							flag2 = true;
+							hadExistingFile = true;
 							File.SetAttributes(fileName, FileAttributes.Normal);
 							File.Delete(fileName);
 						}
@@ -166,22 +166,22 @@ public class PhotomontageDocument : PhotoStudioDocument
 					catch (IOException)
 					{
 					}
-					File.Move(text, fileName);
-					if (flag2)
+					File.Move(tempFileName, fileName);
+					if (hadExistingFile)
 					{
 						File.SetCreationTime(fileName, creationTime);
 					}
 				}
-				else if (File.Exists(text))
+				else if (File.Exists(tempFileName))
 				{
-					File.Delete(text);
+					File.Delete(tempFileName);
 				}
 			}
 			finally
 			{
 				if (base.Container != null)
 				{
-					base.Container.DocumentSaveCompleted(this, flag);
+					base.Container.DocumentSaveCompleted(this, saved);
 				}
 			}
 		}
@@ -223,30 +223,30 @@ public class PhotomontageDocument : PhotoStudioDocument
 		{
 			return;
 		}
-		using Package package2 = Package.Open(sourcePackageName, FileMode.Open, FileAccess.Read);
-		if (!package2.PartExists(partUri))
+		using Package sourcePackage = Package.Open(sourcePackageName, FileMode.Open, FileAccess.Read);
+		if (!sourcePackage.PartExists(partUri))
 		{
 			return;
 		}
-		PackagePart part = package2.GetPart(partUri);
+		PackagePart part = sourcePackage.GetPart(partUri);
 		PackagePart packagePart = package.CreatePart(partUri, part.ContentType);
-		using Stream stream = part.GetStream(FileMode.Open, FileAccess.Read);
-		using Stream stream2 = packagePart.GetStream();
-		stream.CopyTo(stream2);
+		using Stream sourceStream = part.GetStream(FileMode.Open, FileAccess.Read);
+		using Stream targetStream = packagePart.GetStream();
+		sourceStream.CopyTo(targetStream);
 	}
 
 	private void SaveCore(Stream stream, bool saveAsTemplate)
 	{
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
+		Dictionary<string, string> packagePaths = new Dictionary<string, string>();
 		using Package package = Package.Open(stream, FileMode.Create);
 		if (saveAsTemplate)
 		{
 			// A template must stand alone, so every referenced media file is copied into the
 			// package and its path rewritten to "package:<name>".
-			IEnumerable<MediaDocumentNode> obj = from e in RootNode.GetDescendants()
+			IEnumerable<MediaDocumentNode> mediaNodes = from e in RootNode.GetDescendants()
 				where e is MediaDocumentNode
 				select (e as MediaDocumentNode);
-			foreach (MediaDocumentNode item in obj)
+			foreach (MediaDocumentNode item in mediaNodes)
 			{
 				if (item is EmbeddedImageDocumentNode embeddedImageDocumentNode)
 				{
@@ -265,10 +265,10 @@ public class PhotomontageDocument : PhotoStudioDocument
 						if (item is MetafileDocumentNode)
 						{
 							string fullPath = DataItem.GetFullPath(item.Path, MetafileDataItem.SearchPaths);
-							string text2 = System.IO.Path.GetFileName(item.Path).Replace(".link", "");
+							string partName = System.IO.Path.GetFileName(item.Path).Replace(".link", "");
 							// A second node with the same path maps to the same package entry.
-							dictionary[item.Path] = "package:" + text2;
-							AddFileToPackageIfNotExists(package, text2, "image/svg+xml", File.ReadAllBytes(fullPath));
+							packagePaths[item.Path] = "package:" + partName;
+							AddFileToPackageIfNotExists(package, partName, "image/svg+xml", File.ReadAllBytes(fullPath));
 						}
 						else
 						{
@@ -276,11 +276,11 @@ public class PhotomontageDocument : PhotoStudioDocument
 							{
 								continue;
 							}
-							string fullPath2 = DataItem.GetFullPath(item.Path, PropDataItem.SearchPaths);
-							string text3 = System.IO.Path.GetFileName(item.Path).Replace(".link", "");
-							dictionary[item.Path] = "package:" + text3;
+							string fullPath = DataItem.GetFullPath(item.Path, PropDataItem.SearchPaths);
+							string partName = System.IO.Path.GetFileName(item.Path).Replace(".link", "");
+							packagePaths[item.Path] = "package:" + partName;
 							// Any extension other than png is stored as image/jpeg.
-							AddFileToPackageIfNotExists(package, text3, fullPath2.IsMatchExtension("png") ? "image/png" : "image/jpeg", File.ReadAllBytes(fullPath2));
+							AddFileToPackageIfNotExists(package, partName, fullPath.IsMatchExtension("png") ? "image/png" : "image/jpeg", File.ReadAllBytes(fullPath));
 						}
 						continue;
 					}
@@ -290,59 +290,59 @@ public class PhotomontageDocument : PhotoStudioDocument
 					if (path != null)
 					{
 						string fileName = System.IO.Path.GetFileName(path);
-						dictionary[memoryImageDocumentNode.Path] = "package:" + fileName;
+						packagePaths[memoryImageDocumentNode.Path] = "package:" + fileName;
 						AddFileToPackageIfNotExists(package, fileName, path.IsMatchExtension("png") ? "image/png" : "image/jpeg", File.ReadAllBytes(path));
 					}
 				}
 			}
 		}
 		Uri uri = PackUriHelper.CreatePartUri(new Uri("content.xml", UriKind.Relative));
-		using (Stream stream2 = package.CreatePart(uri, "text/xml").GetStream())
+		using (Stream contentStream = package.CreatePart(uri, "text/xml").GetStream())
 		{
 			RootNode.Version = CurrentVersion;
-			string text4 = XamlWriter.Save(RootNode);
+			string xaml = XamlWriter.Save(RootNode);
 			if (saveAsTemplate)
 			{
-				string value = Guid.NewGuid().ToString();
-				string value2 = Guid.NewGuid().ToString();
-				string value3 = Guid.NewGuid().ToString();
-				text4 = text4.Replace("EmbeddedImageDocumentNode", value);
-				text4 = text4.Replace("EmbeddedMetafileDocumentNode", value2);
-				text4 = text4.Replace("MemoryImageDocumentNode", value3);
+				string embeddedImagePlaceholder = Guid.NewGuid().ToString();
+				string embeddedMetafilePlaceholder = Guid.NewGuid().ToString();
+				string memoryImagePlaceholder = Guid.NewGuid().ToString();
+				xaml = xaml.Replace("EmbeddedImageDocumentNode", embeddedImagePlaceholder);
+				xaml = xaml.Replace("EmbeddedMetafileDocumentNode", embeddedMetafilePlaceholder);
+				xaml = xaml.Replace("MemoryImageDocumentNode", memoryImagePlaceholder);
 				// Rename order matters: the three Embedded/Memory names are swapped to GUID
 				// placeholders first, because "ImageDocumentNode" and "MetafileDocumentNode" are
 				// substrings of them and would otherwise be rewritten twice.
-				text4 = text4.Replace("ImageDocumentNode", "EmbeddedImageDocumentNode");
-				text4 = text4.Replace("MetafileDocumentNode", "EmbeddedMetafileDocumentNode");
+				xaml = xaml.Replace("ImageDocumentNode", "EmbeddedImageDocumentNode");
+				xaml = xaml.Replace("MetafileDocumentNode", "EmbeddedMetafileDocumentNode");
 				// Memory images are restored as EmbeddedImageDocumentNode too, since their bytes
 				// were written into the package above.
-				text4 = text4.Replace(value3, "EmbeddedImageDocumentNode");
-				text4 = text4.Replace(value, "EmbeddedImageDocumentNode");
-				text4 = text4.Replace(value2, "EmbeddedMetafileDocumentNode");
-				foreach (KeyValuePair<string, string> item2 in dictionary)
+				xaml = xaml.Replace(memoryImagePlaceholder, "EmbeddedImageDocumentNode");
+				xaml = xaml.Replace(embeddedImagePlaceholder, "EmbeddedImageDocumentNode");
+				xaml = xaml.Replace(embeddedMetafilePlaceholder, "EmbeddedMetafileDocumentNode");
+				foreach (KeyValuePair<string, string> packagePath in packagePaths)
 				{
 					// Only exact Path="..." attributes are rewritten, so a path that XamlWriter
 					// escapes differently stays unchanged.
-					text4 = text4.Replace("Path=\"" + item2.Key + "\"", "Path=\"" + item2.Value + "\"");
+					xaml = xaml.Replace("Path=\"" + packagePath.Key + "\"", "Path=\"" + packagePath.Value + "\"");
 				}
 			}
-			using StreamWriter streamWriter = new StreamWriter(stream2);
-			streamWriter.Write(text4);
+			using StreamWriter streamWriter = new StreamWriter(contentStream);
+			streamWriter.Write(xaml);
 		}
 		// Thumbnail rendered at 256 px with embedded images loaded at 512 px; encoding failures
 		// are swallowed so the save still succeeds, leaving an empty thumbnail part.
-		BitmapSource source = GenerateBitmap(new ImageLength(ImageLengthType.LongEdge, 256.0), new ImageLength(ImageLengthType.LongEdge, 512.0));
-		if (source != null)
+		BitmapSource thumbnail = GenerateBitmap(new ImageLength(ImageLengthType.LongEdge, 256.0), new ImageLength(ImageLengthType.LongEdge, 512.0));
+		if (thumbnail != null)
 		{
 			uri = PackUriHelper.CreatePartUri(new Uri("main_thumbnail.jpg", UriKind.Relative));
-			using Stream stream3 = package.CreatePart(uri, "image/jpeg").GetStream();
+			using Stream thumbnailStream = package.CreatePart(uri, "image/jpeg").GetStream();
 			try
 			{
 				JpegBitmapEncoder jpegBitmapEncoder = new JpegBitmapEncoder();
 				// The converted bitmap is copied into a WriteableBitmap before JPEG encoding.
-				WriteableBitmap source2 = new WriteableBitmap(source);
-				jpegBitmapEncoder.Frames.Add(BitmapFrame.Create(source2));
-				jpegBitmapEncoder.Save(stream3);
+				WriteableBitmap writeableThumbnail = new WriteableBitmap(thumbnail);
+				jpegBitmapEncoder.Frames.Add(BitmapFrame.Create(writeableThumbnail));
+				jpegBitmapEncoder.Save(thumbnailStream);
 			}
 			catch (Exception)
 			{
@@ -373,32 +373,31 @@ public class PhotomontageDocument : PhotoStudioDocument
 		fixedDocumentLoader.Load(embeddedImagesSize);
 		if (drawWatermark)
 		{
-			BitmapImage arg = new BitmapImage(UriHelper.MakePackUri("Resources/watermark.png", Assembly.GetEntryAssembly()));
-			ImageBrush obj = new ImageBrush(arg)
+			BitmapImage watermark = new BitmapImage(UriHelper.MakePackUri("Resources/watermark.png", Assembly.GetEntryAssembly()));
+			ImageBrush watermarkBrush = new ImageBrush(watermark)
 			{
 				TileMode = TileMode.Tile,
 				ViewportUnits = BrushMappingMode.Absolute
 			};
-			obj.Viewport = new Rect(0.0, 0.0, arg.PixelWidth, arg.PixelHeight);
-			ImageBrush fill = obj;
+			watermarkBrush.Viewport = new Rect(0.0, 0.0, watermark.PixelWidth, watermark.PixelHeight);
 			Rectangle element = new Rectangle
 			{
-				Fill = fill,
+				Fill = watermarkBrush,
 				Width = frameworkElement.Width,
 				Height = frameworkElement.Height
 			};
 			((Panel)frameworkElement).Children.Add(element);
 		}
 		BitmapSource bitmapSource = Render(frameworkElement, documentSize);
-		BitmapSource source = Render(frameworkElement, thumbSize);
+		BitmapSource thumbnailSource = Render(frameworkElement, thumbSize);
 		bitmapSource.Freeze();
 		bitmapSource = new IppFormatConvertedBitmap(bitmapSource, pageDocumentNode.Background.IsTransparent() ? PixelFormats.Bgra32 : PixelFormats.Rgb24);
 		bitmapSource.Freeze();
-		source.Freeze();
-		source = new IppFormatConvertedBitmap(source, pageDocumentNode.Background.IsTransparent() ? PixelFormats.Bgra32 : PixelFormats.Rgb24);
-		source.Freeze();
+		thumbnailSource.Freeze();
+		thumbnailSource = new IppFormatConvertedBitmap(thumbnailSource, pageDocumentNode.Background.IsTransparent() ? PixelFormats.Bgra32 : PixelFormats.Rgb24);
+		thumbnailSource.Freeze();
 		// The thumbnail records the full image's pixel size and 96 dpi.
-		thumb = new ThumbnailBitmap(source, bitmapSource.PixelWidth, bitmapSource.PixelHeight, 96.0, 96.0);
+		thumb = new ThumbnailBitmap(thumbnailSource, bitmapSource.PixelWidth, bitmapSource.PixelHeight, 96.0, 96.0);
 		return bitmapSource;
 	}
 
@@ -406,30 +405,30 @@ public class PhotomontageDocument : PhotoStudioDocument
 	{
 		// Canvas size is rounded and clamped to at least 1 px, since RenderTargetBitmap cannot
 		// have a zero dimension.
-		int num = (int)Math.Max(1.0, Math.Round(canvas.Width));
-		int num2 = (int)Math.Max(1.0, Math.Round(canvas.Height));
-		documentSize.ComputeSize(num, num2, out var width, out var height);
+		int canvasWidth = (int)Math.Max(1.0, Math.Round(canvas.Width));
+		int canvasHeight = (int)Math.Max(1.0, Math.Round(canvas.Height));
+		documentSize.ComputeSize(canvasWidth, canvasHeight, out var width, out var height);
 		// When the requested size differs, a Viewbox scales the canvas; the child is detached
 		// afterwards so the canvas can be parented again.
-		if (num != width || num2 != height)
+		if (canvasWidth != width || canvasHeight != height)
 		{
 			Viewbox viewbox = new Viewbox();
 			viewbox.Child = canvas;
-			RenderTargetBitmap renderTargetBitmap = new RenderTargetBitmap(width, height, 96.0, 96.0, PixelFormats.Default);
+			RenderTargetBitmap scaledBitmap = new RenderTargetBitmap(width, height, 96.0, 96.0, PixelFormats.Default);
 			RenderOptions.SetBitmapScalingMode(viewbox, BitmapScalingMode.HighQuality);
 			viewbox.Measure(new Size(width, height));
 			viewbox.Arrange(new Rect(0.0, 0.0, width, height));
-			renderTargetBitmap.Render(viewbox);
-			renderTargetBitmap.Freeze();
+			scaledBitmap.Render(viewbox);
+			scaledBitmap.Freeze();
 			viewbox.Child = null;
-			return renderTargetBitmap;
+			return scaledBitmap;
 		}
-		RenderTargetBitmap renderTargetBitmap2 = new RenderTargetBitmap(width, height, 96.0, 96.0, PixelFormats.Default);
+		RenderTargetBitmap canvasBitmap = new RenderTargetBitmap(width, height, 96.0, 96.0, PixelFormats.Default);
 		canvas.Measure(new Size(width, height));
 		canvas.Arrange(new Rect(0.0, 0.0, width, height));
-		renderTargetBitmap2.Render(canvas);
-		renderTargetBitmap2.Freeze();
-		return renderTargetBitmap2;
+		canvasBitmap.Render(canvas);
+		canvasBitmap.Freeze();
+		return canvasBitmap;
 	}
 
 	static PhotomontageDocument()
@@ -446,8 +445,8 @@ public static class PolygonGeometrySource
 	/// </summary>
 	internal static Point PolarToXY(double angle)
 	{
-		double num = angle * Math.PI / 180.0;
-		return new Point(0.5 + 0.5 * Math.Sin(num), 0.5 - 0.5 * Math.Cos(num));
+		double radians = angle * Math.PI / 180.0;
+		return new Point(0.5 + 0.5 * Math.Sin(radians), 0.5 - 0.5 * Math.Cos(radians));
 	}
 
 	internal static Point NormToPixel(Rect bounds, Point normBasedPoint)
@@ -475,10 +474,10 @@ public static class PolygonGeometrySource
 
 	internal static Rect ScaleRect(this Rect r, double scaleX, double scaleY)
 	{
-		Point point = r.Center();
-		double num = r.Width * scaleX;
-		double num2 = r.Height * scaleY;
-		return new Rect(point.X - num / 2.0, point.Y - num2 / 2.0, num, num2);
+		Point center = r.Center();
+		double width = r.Width * scaleX;
+		double height = r.Height * scaleY;
+		return new Rect(center.X - width / 2.0, center.Y - height / 2.0, width, height);
 	}
 
 	internal static Rect ScaleRect(this Rect r, double scale)
@@ -490,8 +489,8 @@ public static class PolygonGeometrySource
 	{
 		// Shrinks the layout bounds by half the stroke on every side so the stroke stays inside
 		// them.
-		double num = 0.0 - ComputeHalfStroke(stroke, strokeThickness);
-		layoutBounds.Inflate(num, num);
+		double negativeHalfStroke = 0.0 - ComputeHalfStroke(stroke, strokeThickness);
+		layoutBounds.Inflate(negativeHalfStroke, negativeHalfStroke);
 		return layoutBounds;
 	}
 
@@ -499,35 +498,35 @@ public static class PolygonGeometrySource
 	{
 		// Point count is clamped to 3..100 and inner radius to 0..1; an inner radius of 1 yields a
 		// plain polygon.
-		int num = Math.Max(3, Math.Min(100, pointCount));
-		double num2 = 360.0 / (double)num;
-		double num3 = Math.Max(0.0, Math.Min(1.0, innerRadius));
-		Point[] array;
-		if (num3 < 1.0)
+		int vertexCount = Math.Max(3, Math.Min(100, pointCount));
+		double angleStep = 360.0 / (double)vertexCount;
+		double clampedInnerRadius = Math.Max(0.0, Math.Min(1.0, innerRadius));
+		Point[] points;
+		if (clampedInnerRadius < 1.0)
 		{
 			// Inner vertices are scaled by cos(pi/n), so innerRadius 1 would place them on the
 			// outer edges; for 5 points and radius 0.5, scale is 0.5 x 0.809 = 0.405.
-			double num4 = Math.Cos(Math.PI / (double)num);
-			double num5 = num3 * num4;
-			double num6 = num2 / 2.0;
-			array = new Point[num * 2];
-			Rect bounds = logicalBounds.ScaleRect(num5);
-			for (int i = 0; i < num; i++)
+			double cosHalfStep = Math.Cos(Math.PI / (double)vertexCount);
+			double innerScale = clampedInnerRadius * cosHalfStep;
+			double halfStep = angleStep / 2.0;
+			points = new Point[vertexCount * 2];
+			Rect innerBounds = logicalBounds.ScaleRect(innerScale);
+			for (int i = 0; i < vertexCount; i++)
 			{
-				double num7 = num2 * (double)i;
-				array[i * 2] = PolarToPixel(num7, logicalBounds);
+				double outerAngle = angleStep * (double)i;
+				points[i * 2] = PolarToPixel(outerAngle, logicalBounds);
 				// Inner points sit halfway between outer points, alternating outer and inner to
 				// form the star.
-				array[i * 2 + 1] = PolarToPixel(num7 + num6, bounds);
+				points[i * 2 + 1] = PolarToPixel(outerAngle + halfStep, innerBounds);
 			}
 		}
 		else
 		{
-			array = new Point[num];
-			for (int j = 0; j < num; j++)
+			points = new Point[vertexCount];
+			for (int j = 0; j < vertexCount; j++)
 			{
-				double angle = num2 * (double)j;
-				array[j] = PolarToPixel(angle, logicalBounds);
+				double angle = angleStep * (double)j;
+				points[j] = PolarToPixel(angle, logicalBounds);
 			}
 		}
 		PathGeometry pathGeometry = new PathGeometry();
@@ -537,11 +536,11 @@ public static class PolygonGeometrySource
 			IsFilled = true
 		};
 		pathGeometry.Figures.Add(pathFigure);
-		pathFigure.StartPoint = array[0];
+		pathFigure.StartPoint = points[0];
 		PolyLineSegment polyLineSegment = new PolyLineSegment();
-		for (int k = 1; k < array.Length; k++)
+		for (int k = 1; k < points.Length; k++)
 		{
-			polyLineSegment.Points.Add(array[k]);
+			polyLineSegment.Points.Add(points[k]);
 		}
 		pathFigure.Segments.Add(polyLineSegment);
 		return pathGeometry;

@@ -54,7 +54,7 @@ namespace PhotomontageSupport
 		/// </summary>
 		private Dictionary<Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels.Base2DElement, System.Windows.Size> ComputeTargetSizes(ref System.Windows.Vector scale)
 		{
-			var dictionary = new Dictionary<Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels.Base2DElement, System.Windows.Size>();
+			var targetSizes = new Dictionary<Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels.Base2DElement, System.Windows.Size>();
 			var absoluteScale = new System.Windows.Vector(System.Math.Abs(scale.X), System.Math.Abs(scale.Y));
 			bool widthScaleLocked = false;
 			bool heightScaleLocked = false;
@@ -62,12 +62,12 @@ namespace PhotomontageSupport
 			while (index < base.EditingElementSet.Selection.Count)
 			{
 				Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels.Base2DElement base2DElement = base.EditingElementSet.Selection[index];
-				System.Windows.Rect rect = base.StartBoundsDictionary[base2DElement];
+				System.Windows.Rect startBounds = base.StartBoundsDictionary[base2DElement];
 				var size = default(System.Windows.Size);
 				// A start size under 1E-06 counts as zero. Multiplying it by any scale would still
 				// give zero.
-				bool zeroWidth = System.Math.Abs(rect.Width) < 1E-06;
-				bool zeroHeight = System.Math.Abs(rect.Height) < 1E-06;
+				bool zeroWidth = System.Math.Abs(startBounds.Width) < 1E-06;
+				bool zeroHeight = System.Math.Abs(startBounds.Height) < 1E-06;
 				// For a zero-width element dragged by a left or right edge, the width comes from
 				// the pointer travel instead.
 				if (zeroWidth && TestFlags(Telranix.SolneVo.DesignSurface.Tools.EdgeFlags.Left | Telranix.SolneVo.DesignSurface.Tools.EdgeFlags.Right))
@@ -76,7 +76,7 @@ namespace PhotomontageSupport
 				}
 				else
 				{
-					size.Width = rect.Width * absoluteScale.X;
+					size.Width = startBounds.Width * absoluteScale.X;
 				}
 				if (zeroHeight && TestFlags(Telranix.SolneVo.DesignSurface.Tools.EdgeFlags.Top | Telranix.SolneVo.DesignSurface.Tools.EdgeFlags.Bottom))
 				{
@@ -84,7 +84,7 @@ namespace PhotomontageSupport
 				}
 				else
 				{
-					size.Height = rect.Height * absoluteScale.Y;
+					size.Height = startBounds.Height * absoluteScale.Y;
 				}
 				double computedStrokeThickness = Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Behaviors.Tasks.Base2DElementExtensions.GetComputedStrokeThickness(base2DElement);
 				bool restart;
@@ -92,24 +92,24 @@ namespace PhotomontageSupport
 				// start size. The scale on the other axis is pinned to 1 for the whole selection.
 				// Each lock flag lets this happen at most once per axis, which bounds the number
 				// of restarts.
-				if (rect.Width < computedStrokeThickness || rect.Height < computedStrokeThickness)
+				if (startBounds.Width < computedStrokeThickness || startBounds.Height < computedStrokeThickness)
 				{
 					restart = false;
-					if (!widthScaleLocked && rect.Height < computedStrokeThickness)
+					if (!widthScaleLocked && startBounds.Height < computedStrokeThickness)
 					{
 						scale.X = 1.0;
 						absoluteScale.X = 1.0;
 						widthScaleLocked = true;
 						restart = true;
-						size.Height = rect.Height;
+						size.Height = startBounds.Height;
 					}
-					if (!heightScaleLocked && rect.Width < computedStrokeThickness)
+					if (!heightScaleLocked && startBounds.Width < computedStrokeThickness)
 					{
 						scale.Y = 1.0;
 						absoluteScale.Y = 1.0;
 						heightScaleLocked = true;
 						restart = true;
-						size.Width = rect.Width;
+						size.Width = startBounds.Width;
 					}
 				}
 				else if (size.Width >= computedStrokeThickness && size.Height >= computedStrokeThickness)
@@ -120,12 +120,12 @@ namespace PhotomontageSupport
 				{
 					if (!widthScaleLocked && size.Width < computedStrokeThickness)
 					{
-						scale.X = System.Math.Min(1.0, (computedStrokeThickness + 0.1) / rect.Width);
+						scale.X = System.Math.Min(1.0, (computedStrokeThickness + 0.1) / startBounds.Width);
 						absoluteScale.X = System.Math.Abs(scale.X);
 					}
 					if (!heightScaleLocked && size.Height < computedStrokeThickness)
 					{
-						scale.Y = System.Math.Min(1.0, (computedStrokeThickness + 0.1) / rect.Height);
+						scale.Y = System.Math.Min(1.0, (computedStrokeThickness + 0.1) / startBounds.Height);
 						absoluteScale.Y = System.Math.Abs(scale.Y);
 					}
 					restart = true;
@@ -136,18 +136,18 @@ namespace PhotomontageSupport
 				}
 				else
 				{
-					dictionary[base2DElement] = size;
+					targetSizes[base2DElement] = size;
 				}
 				index++;
 			}
-			return dictionary;
+			return targetSizes;
 		}
 
 		protected override void ApplyScale(System.Windows.Vector scale, System.Windows.Point origin)
 		{
 			// Must run first, because it may clamp scale and every later line uses the clamped
 			// value.
-			var dictionary = this.ComputeTargetSizes(ref scale);
+			var targetSizes = this.ComputeTargetSizes(ref scale);
 			// Sizes come from the absolute scale. The mirror is restored below by flipping the
 			// sign of the decomposed ScaleX/ScaleY.
 			var flipSigns = new System.Windows.Vector((scale.X < 0.0) ? (-1) : 1, (scale.Y < 0.0) ? (-1) : 1);
@@ -155,23 +155,23 @@ namespace PhotomontageSupport
 			Matrix inverseSharedTransform = startSharedTransform.SafeInverse();
 			foreach (Telranix.SolneVo.PhotoStudio.Modules.Photomontage.ViewModels.Base2DElement base2DElement in base.EditingElementSet.Selection)
 			{
-				double width = dictionary[base2DElement].Width;
-				double height = dictionary[base2DElement].Height;
-				System.Windows.Rect rect = base.StartBoundsDictionary[base2DElement];
+				double width = targetSizes[base2DElement].Width;
+				double height = targetSizes[base2DElement].Height;
+				System.Windows.Rect startBounds = base.StartBoundsDictionary[base2DElement];
 				System.Windows.Point renderTransformOrigin = base2DElement.RenderTransformOrigin;
 				// This is the render-transform origin inside the start bounds. Example: rect
 				// (10,20,100,50) with origin (0.5,0.5) gives (60,45).
-				var point = new System.Windows.Point(rect.X + rect.Width * renderTransformOrigin.X, rect.Y + rect.Height * renderTransformOrigin.Y);
+				var renderOrigin = new System.Windows.Point(startBounds.X + startBounds.Width * renderTransformOrigin.X, startBounds.Y + startBounds.Height * renderTransformOrigin.Y);
 				Matrix elementToElements = base.ElementToElementsTransformDictionary[base2DElement];
 				var pivotTranslation = default(Matrix);
 				pivotTranslation.Translate(-origin.X, -origin.Y);
-				System.Windows.Point pivotRelativePoint = (elementToElements * pivotTranslation).Transform(point);
+				System.Windows.Point pivotRelativePoint = (elementToElements * pivotTranslation).Transform(renderOrigin);
 				// This is how far that point moves when scaled about the drag origin.
 				System.Windows.Vector originShift = new System.Windows.Point(pivotRelativePoint.X * scale.X, pivotRelativePoint.Y * scale.Y) - pivotRelativePoint;
 				// Changing the layout size also moves the render origin. Example: width 100→150
 				// with origin X 0.5 shifts it by 25. That amount is subtracted so only the
 				// scale-about-origin movement remains.
-				var sizeShift = new System.Windows.Vector((width - rect.Width) * renderTransformOrigin.X, (height - rect.Height) * renderTransformOrigin.Y);
+				var sizeShift = new System.Windows.Vector((width - startBounds.Width) * renderTransformOrigin.X, (height - startBounds.Height) * renderTransformOrigin.Y);
 				var translationDelta = originShift * startSharedTransform - sizeShift;
 				Matrix startTransform = base.StartTransformsDictionary[base2DElement];
 				Matrix scaledTransform = default(Matrix);

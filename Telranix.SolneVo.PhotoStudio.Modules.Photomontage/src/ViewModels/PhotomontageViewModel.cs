@@ -379,34 +379,34 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 				else
 				{
 					IppMemoryBitmap cutoutImage = _renderingEngine.CutoutImage;
-					imageLength.ComputeSize((int)item.Size.Width, (int)item.Size.Height, out var width2, out var height2);
-					Rectangle rectangle2 = new Rectangle
+					imageLength.ComputeSize((int)item.Size.Width, (int)item.Size.Height, out var boxWidth, out var boxHeight);
+					Rectangle checkerboardBox = new Rectangle
 					{
-						Width = width2,
-						Height = height2,
+						Width = boxWidth,
+						Height = boxHeight,
 						Fill = CheckerboardHelper.MakeCheckerboardBrush(12.0, Color.FromRgb(224, 224, 224), Colors.White),
 						Stroke = new SolidColorBrush(Color.FromArgb(128, 0, 0, 0)),
 						StrokeThickness = 1.0
 					};
-					Canvas.SetLeft(rectangle2, renderTargetBitmap.PixelWidth - width2 >> 1);
-					Canvas.SetTop(rectangle2, renderTargetBitmap.PixelHeight - height2 >> 1);
-					canvas.Children.Add(rectangle2);
+					Canvas.SetLeft(checkerboardBox, renderTargetBitmap.PixelWidth - boxWidth >> 1);
+					Canvas.SetTop(checkerboardBox, renderTargetBitmap.PixelHeight - boxHeight >> 1);
+					canvas.Children.Add(checkerboardBox);
 					if (state == 2)
 					{
 						// The cut-out is fitted inside the template's checkerboard box and aligned
 						// to its bottom edge. This matches the bottom alignment used when the
 						// template is really loaded.
-						new ImageLength(ImageLengthType.WidthAndHeight, width2, height2, false).ComputeSize(cutoutImage.PixelWidth, cutoutImage.PixelHeight, out var width3, out var height3);
-						Image child2 = new Image
+						new ImageLength(ImageLengthType.WidthAndHeight, boxWidth, boxHeight, false).ComputeSize(cutoutImage.PixelWidth, cutoutImage.PixelHeight, out var cutoutWidth, out var cutoutHeight);
+						Image cutoutChild = new Image
 						{
-							Source = new IppMemoryBitmap(new ResizedBitmap(cutoutImage, width3, height3)),
-							Width = width3,
-							Height = height3,
+							Source = new IppMemoryBitmap(new ResizedBitmap(cutoutImage, cutoutWidth, cutoutHeight)),
+							Width = cutoutWidth,
+							Height = cutoutHeight,
 							Stretch = Stretch.Fill
 						};
-						Canvas.SetLeft(child2, renderTargetBitmap.PixelWidth - width3 >> 1);
-						Canvas.SetTop(child2, (renderTargetBitmap.PixelHeight - height2 >> 1) + height2 - height3);
-						canvas.Children.Add(child2);
+						Canvas.SetLeft(cutoutChild, renderTargetBitmap.PixelWidth - cutoutWidth >> 1);
+						Canvas.SetTop(cutoutChild, (renderTargetBitmap.PixelHeight - boxHeight >> 1) + boxHeight - cutoutHeight);
+						canvas.Children.Add(cutoutChild);
 					}
 				}
 				canvas.Measure(new Size(renderTargetBitmap.PixelWidth, renderTargetBitmap.PixelHeight));
@@ -445,15 +445,15 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 	/// </summary>
 	protected override void InitializeCommands()
 	{
-		string text = typeof(PhotomontageCommands).FullName;
-		text = text.Substring(0, text.LastIndexOf('.'));
+		string commandNamespace = typeof(PhotomontageCommands).FullName;
+		commandNamespace = commandNamespace.Substring(0, commandNamespace.LastIndexOf('.'));
 		IEnumerable<RoutedUICommand> allCommands = BaseCommands<PhotomontageCommands, Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Properties.StringTable>.AllCommands;
 		foreach (RoutedUICommand routedUICommand in allCommands)
 		{
-			Type type = Type.GetType(text + "." + ((RoutedCommand)routedUICommand).Name + "Command");
+			Type type = Type.GetType(commandNamespace + "." + routedUICommand.Name + "Command");
 			if (type != null && Activator.CreateInstance(type, this) is SceneCommand sceneCommand)
 			{
-				AddCommand(((RoutedCommand)routedUICommand).Name, sceneCommand);
+				AddCommand(routedUICommand.Name, sceneCommand);
 			}
 		}
 		base.InitializeCommands();
@@ -527,9 +527,9 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 			sceneEditTransaction.Commit(mergeUndoUnitsWithPreceding: true);
 			if (initialXaml != xaml)
 			{
-				ISceneEditTransaction sceneEditTransaction2 = Document.CreateEditTransaction(StringTable.UndoUnit_Text);
-				sceneEditTransaction2.AddUndoUnit(new PropertyDictionaryChangeUndoUnit(this, richTextElement.DocumentNode, "Xaml", initialXaml, xaml));
-				sceneEditTransaction2.Commit(mergeUndoUnitsWithPreceding: true);
+				ISceneEditTransaction textEditTransaction = Document.CreateEditTransaction(StringTable.UndoUnit_Text);
+				textEditTransaction.AddUndoUnit(new PropertyDictionaryChangeUndoUnit(this, richTextElement.DocumentNode, "Xaml", initialXaml, xaml));
+				textEditTransaction.Commit(mergeUndoUnitsWithPreceding: true);
 			}
 		}
 		// The temporary list is refilled in OnSelectionChanged, so it always holds the rich text
@@ -661,9 +661,9 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 		thumbnail = _renderingEngine.Thumbnail;
 		if (thumbnail == null)
 		{
-			ImageLength imageSize2 = ImageLength.Thumbnail;
-			imageSize2.ComputeSize(image.PixelWidth, image.PixelHeight, out var width2, out var height2);
-			thumbnail = new ThumbnailBitmap(new ResizedBitmap(image, width2, height2), image.PixelWidth, image.PixelHeight, 96.0, 96.0);
+			ImageLength thumbnailSize = ImageLength.Thumbnail;
+			thumbnailSize.ComputeSize(image.PixelWidth, image.PixelHeight, out var thumbnailWidth, out var thumbnailHeight);
+			thumbnail = new ThumbnailBitmap(new ResizedBitmap(image, thumbnailWidth, thumbnailHeight), image.PixelWidth, image.PixelHeight, 96.0, 96.0);
 			thumbnail.Freeze();
 		}
 		return image;
@@ -673,16 +673,16 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 	{
 		AnalyticsEditCollection analyticsEditCollection = new AnalyticsEditCollection();
 		Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models.PageDocumentNode pageDocumentNode = Document.RootNode.Children[0] as Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models.PageDocumentNode;
-		IEnumerable<RichTextDocumentNode> source = from node in pageDocumentNode.Children.OfType<RichTextDocumentNode>()
+		IEnumerable<RichTextDocumentNode> textNodes = from node in pageDocumentNode.Children.OfType<RichTextDocumentNode>()
 			where node.DataItemId != null
 			select node;
-		IEnumerable<ImageDocumentNode> source2 = from node in pageDocumentNode.Children.OfType<ImageDocumentNode>()
+		IEnumerable<ImageDocumentNode> imageNodes = from node in pageDocumentNode.Children.OfType<ImageDocumentNode>()
 			where node.DataItemId != null
 			select node;
-		IEnumerable<MetafileDocumentNode> source3 = from node in pageDocumentNode.Children.OfType<MetafileDocumentNode>()
+		IEnumerable<MetafileDocumentNode> metafileNodes = from node in pageDocumentNode.Children.OfType<MetafileDocumentNode>()
 			where node.DataItemId != null
 			select node;
-		IEnumerable<MetafileDocumentNode> source4 = from node in pageDocumentNode.Children.OfType<MetafileDocumentNode>()
+		IEnumerable<MetafileDocumentNode> shapeNodes = from node in pageDocumentNode.Children.OfType<MetafileDocumentNode>()
 			where node.DataItemId != null
 			select node;
 		// The page name is reported as a template only when it contains a backslash. The root
@@ -691,36 +691,36 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 		{
 			analyticsEditCollection.Add("Photomontage", "Template", pageDocumentNode.Name);
 		}
-		if (source.Count() > 0)
+		if (textNodes.Count() > 0)
 		{
-			analyticsEditCollection.Add("Photomontage", "Texts", null, source.Count());
-			foreach (RichTextDocumentNode item in source)
+			analyticsEditCollection.Add("Photomontage", "Texts", null, textNodes.Count());
+			foreach (RichTextDocumentNode textNode in textNodes)
 			{
-				analyticsEditCollection.Add("Photomontage", "Text", item.IsCustom ? "CreateText" : item.DataItemId);
+				analyticsEditCollection.Add("Photomontage", "Text", textNode.IsCustom ? "CreateText" : textNode.DataItemId);
 			}
 		}
-		if (source2.Count() > 0)
+		if (imageNodes.Count() > 0)
 		{
-			analyticsEditCollection.Add("Photomontage", "Images", null, source2.Count());
-			foreach (ImageDocumentNode item2 in source2)
+			analyticsEditCollection.Add("Photomontage", "Images", null, imageNodes.Count());
+			foreach (ImageDocumentNode imageNode in imageNodes)
 			{
-				analyticsEditCollection.Add("Photomontage", "Image", item2.IsCustom ? "Custom" : item2.DataItemId);
+				analyticsEditCollection.Add("Photomontage", "Image", imageNode.IsCustom ? "Custom" : imageNode.DataItemId);
 			}
 		}
-		if (source3.Count() > 0)
+		if (metafileNodes.Count() > 0)
 		{
-			analyticsEditCollection.Add("Photomontage", "Metafiles", null, source3.Count());
-			foreach (MetafileDocumentNode item3 in source3)
+			analyticsEditCollection.Add("Photomontage", "Metafiles", null, metafileNodes.Count());
+			foreach (MetafileDocumentNode metafileNode in metafileNodes)
 			{
-				analyticsEditCollection.Add("Photomontage", "Metafile", item3.IsCustom ? "Custom" : item3.DataItemId);
+				analyticsEditCollection.Add("Photomontage", "Metafile", metafileNode.IsCustom ? "Custom" : metafileNode.DataItemId);
 			}
 		}
-		if (source4.Count() > 0)
+		if (shapeNodes.Count() > 0)
 		{
-			analyticsEditCollection.Add("Photomontage", "Shapes", null, source4.Count());
-			foreach (MetafileDocumentNode item4 in source4)
+			analyticsEditCollection.Add("Photomontage", "Shapes", null, shapeNodes.Count());
+			foreach (MetafileDocumentNode shapeNode in shapeNodes)
 			{
-				analyticsEditCollection.Add("Photomontage", "Shape", item4.DataItemId);
+				analyticsEditCollection.Add("Photomontage", "Shape", shapeNode.DataItemId);
 			}
 		}
 		if (!string.IsNullOrEmpty(Document.RootNode.TemplateId))
@@ -759,7 +759,7 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 			using Package package = Package.Open(fullPath, FileMode.Open, FileAccess.Read);
 			Uri uri = PackUriHelper.CreatePartUri(new Uri("content.xml", UriKind.Relative));
 			using Stream stream = package.GetPart(uri).GetStream();
-			Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models.PageDocumentNode pageDocumentNode2 = (XamlReader.Load(stream) as RootDocumentNode).Children[0] as Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models.PageDocumentNode;
+			Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models.PageDocumentNode templatePage = (XamlReader.Load(stream) as RootDocumentNode).Children[0] as Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Models.PageDocumentNode;
 			// Every removal unit targets index 0, so the loop ends only if adding a
 			// DocumentNodeCollectionChangeUndoUnit applies the removal at once; each pass takes
 			// out the current first child until the page is empty.
@@ -767,8 +767,8 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 			{
 				sceneEditTransaction.AddUndoUnit(new DocumentNodeCollectionChangeUndoUnit(this, pageDocumentNode, 0, pageDocumentNode.Children[0], null));
 			}
-			sceneEditTransaction.AddUndoUnit(new PropertyDictionaryChangeUndoUnit(this, pageDocumentNode, "Width", pageDocumentNode.Width, pageDocumentNode2.Width));
-			sceneEditTransaction.AddUndoUnit(new PropertyDictionaryChangeUndoUnit(this, pageDocumentNode, "Height", pageDocumentNode.Height, pageDocumentNode2.Height));
+			sceneEditTransaction.AddUndoUnit(new PropertyDictionaryChangeUndoUnit(this, pageDocumentNode, "Width", pageDocumentNode.Width, templatePage.Width));
+			sceneEditTransaction.AddUndoUnit(new PropertyDictionaryChangeUndoUnit(this, pageDocumentNode, "Height", pageDocumentNode.Height, templatePage.Height));
 			// Templates whose path contains one of these markers always get a white page
 			// background; any other template keeps its own background.
 			if (fullPath.Contains("Cover ") || fullPath.Contains("Card ") || fullPath.Contains("Funny "))
@@ -777,15 +777,15 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 			}
 			else
 			{
-				sceneEditTransaction.AddUndoUnit(new PropertyDictionaryChangeUndoUnit(this, pageDocumentNode, "Background", pageDocumentNode.Background, pageDocumentNode2.Background));
+				sceneEditTransaction.AddUndoUnit(new PropertyDictionaryChangeUndoUnit(this, pageDocumentNode, "Background", pageDocumentNode.Background, templatePage.Background));
 			}
-			for (int i = 0; i < pageDocumentNode2.Children.Count; i++)
+			for (int i = 0; i < templatePage.Children.Count; i++)
 			{
 				// A placeholder is replaced by the cut-out, fitted uniformly inside the
 				// placeholder box and bottom-aligned. For a 200x300 box and a 400x400 cut-out, the
 				// fitted size is 200x200; TranslationY then gains 300 - 200 = 100, so the image
 				// sits on the box's bottom edge.
-				if (pageDocumentNode2.Children[i] is Base2DDocumentNode { IsCutoutPlaceholder: not false } base2DDocumentNode)
+				if (templatePage.Children[i] is Base2DDocumentNode { IsCutoutPlaceholder: not false } base2DDocumentNode)
 				{
 					MemoryImageDocumentNode memoryImageDocumentNode = new MemoryImageDocumentNode();
 					IppMemoryBitmap cutoutImage = _renderingEngine.CutoutImage;
@@ -808,22 +808,22 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 					memoryImageDocumentNode.RenderTransform.TranslationY += bounds.Bottom - stretchedBounds.Height;
 					memoryImageDocumentNode.RenderTransformOrigin = base2DDocumentNode.RenderTransformOrigin;
 					memoryImageDocumentNode.Opacity = base2DDocumentNode.Opacity;
-					pageDocumentNode2.Children[i] = memoryImageDocumentNode;
+					templatePage.Children[i] = memoryImageDocumentNode;
 				}
-				else if (pageDocumentNode2.Children[i] is EmbeddedImageDocumentNode embeddedImageDocumentNode)
+				else if (templatePage.Children[i] is EmbeddedImageDocumentNode embeddedImageDocumentNode)
 				{
 					// Template-relative "package:" paths are rewritten to use this template's file
 					// name so the embedded resource can still be found once the node leaves the
 					// package.
 					embeddedImageDocumentNode.Path = embeddedImageDocumentNode.Path.Replace("package:", template.FileName + ":");
 				}
-				else if (pageDocumentNode2.Children[i] is EmbeddedMetafileDocumentNode embeddedMetafileDocumentNode)
+				else if (templatePage.Children[i] is EmbeddedMetafileDocumentNode embeddedMetafileDocumentNode)
 				{
 					embeddedMetafileDocumentNode.Path = embeddedMetafileDocumentNode.Path.Replace("package:", template.FileName + ":");
 				}
 				// The page was emptied above, so adding each template child at index i rebuilds
 				// the page in the template's own order.
-				sceneEditTransaction.AddUndoUnit(new DocumentNodeCollectionChangeUndoUnit(this, pageDocumentNode, i, null, pageDocumentNode2.Children[i]));
+				sceneEditTransaction.AddUndoUnit(new DocumentNodeCollectionChangeUndoUnit(this, pageDocumentNode, i, null, templatePage.Children[i]));
 			}
 		}
 		else
@@ -837,14 +837,14 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 			sceneEditTransaction.AddUndoUnit(new PropertyDictionaryChangeUndoUnit(this, pageDocumentNode, "Height", pageDocumentNode.Height, renderingEngine.Image.PixelHeight));
 			sceneEditTransaction.AddUndoUnit(new PropertyDictionaryChangeUndoUnit(this, pageDocumentNode, "Background", pageDocumentNode.Background, Brushes.Transparent));
 			sceneEditTransaction.AddUndoUnit(new PropertyDictionaryChangeUndoUnit(this, pageDocumentNode, "Name", pageDocumentNode.Name, template.UniqueId));
-			MemoryImageDocumentNode memoryImageDocumentNode2 = new MemoryImageDocumentNode();
+			MemoryImageDocumentNode mainImageNode = new MemoryImageDocumentNode();
 			IppMemoryBitmap image = renderingEngine.Image;
 			ImageDocumentNode.MainImage.Release();
 			ImageDocumentNode.MainImage.SetTarget(new WeakReference(image));
-			memoryImageDocumentNode2.Path = ImageDocumentNode.MainImage;
-			memoryImageDocumentNode2.Width = renderingEngine.Image.PixelWidth;
-			memoryImageDocumentNode2.Height = renderingEngine.Image.PixelHeight;
-			sceneEditTransaction.AddUndoUnit(new DocumentNodeCollectionChangeUndoUnit(this, pageDocumentNode, 0, null, memoryImageDocumentNode2));
+			mainImageNode.Path = ImageDocumentNode.MainImage;
+			mainImageNode.Width = renderingEngine.Image.PixelWidth;
+			mainImageNode.Height = renderingEngine.Image.PixelHeight;
+			sceneEditTransaction.AddUndoUnit(new DocumentNodeCollectionChangeUndoUnit(this, pageDocumentNode, 0, null, mainImageNode));
 		}
 		// The cleared selection was recorded in this transaction, so the template switch and the
 		// cleared selection are undone together, as one step of their own.

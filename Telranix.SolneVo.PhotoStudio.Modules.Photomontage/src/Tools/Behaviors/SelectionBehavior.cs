@@ -93,9 +93,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 		{
 			get
 			{
-				var itIsDefinitelyNotPossibleToUseTheRubberBandingToolInTheViewOfAnActiveCamouflageSheet = true;
-
-				return itIsDefinitelyNotPossibleToUseTheRubberBandingToolInTheViewOfAnActiveCamouflageSheet;
+				return true;
 			}
 		}
 
