@@ -287,7 +287,7 @@ public class PhotomontageViewModel : PhotoStudioViewModel, IWeakEventListener
 		case RenderingEngineState.CuttingOut:
 			// This ends the loading operation so a separate AI-flagged operation can be shown
 			// while the cut-out runs. The feature value here is a cast of -1.
-			_eventAggregator.GetEvent<LongRunningOperationFinishedEvent>().Publish(new LongRunningOperationFinishedPayload((FeatureType)(-1)));
+			_eventAggregator.GetEvent<LongRunningOperationFinishedEvent>().Publish(new LongRunningOperationFinishedPayload(FeatureType.None));
 			_eventAggregator.GetEvent<LongRunningOperationStartedEvent>().Publish(new LongRunningOperationStartedPayload
 			{
 				Message = StringTable.AiLoading,
