@@ -56,10 +56,10 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
         }
 
         /// <summary>Override to do release the ColorPicker (disconnects events, releases bindings, etc. For avoiding memory leaks.</summary>
-        /// <param name="obj">The object to release.</param>
-        protected override void DestroyColorPickerCore(Object obj)
+        /// <param name="editor">The object to release.</param>
+        protected override void DestroyColorPickerCore(Object editor)
         {
-            ColorPicker picker = obj as ColorPicker;
+            ColorPicker picker = editor as ColorPicker;
             if (picker != null)
                 picker.ColorChanged -= PickerColorChanged;
         }
@@ -189,10 +189,10 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
 
         /// <summary>Override to release the slider (disconnects events, releases bindings, etc). For
         /// avoiding memory leaks.</summary>
-        /// <param name="obj">The object to release.</param>
-        protected override void DestroySliderCore(Object obj)
+        /// <param name="editor">The object to release.</param>
+        protected override void DestroySliderCore(Object editor)
         {
-            Sliders.LabeledToolbarSlider slider = obj as Sliders.LabeledToolbarSlider;
+            Sliders.LabeledToolbarSlider slider = editor as Sliders.LabeledToolbarSlider;
             if (slider != null)
                 slider.ValueChanged -= SliderValueChanged;
         }

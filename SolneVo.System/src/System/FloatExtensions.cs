@@ -26,68 +26,68 @@ public static class FloatExtensions
     /// <summary>
     /// Convert a value in millimeters as a textual representation.
     /// </summary>
-    /// <param name="num">The focal length in int.</param>
+    /// <param name="focalLength">The focal length in int.</param>
     /// <param name="cropFactor">CropFactor.</param>
     /// <returns>Returns a textual representation of focal length.</returns>
-    public static string ToFocalLengthString(this int num, float cropFactor = 1) => num <= 0 ? null : $"{num} mm";
+    public static string ToFocalLengthString(this int focalLength, float cropFactor = 1) => focalLength <= 0 ? null : $"{focalLength} mm";
 
     /// <summary>
     /// Convert a value in millimeters as a textual representation.
     /// </summary>
-    /// <param name="num">The focal length in float.</param>
+    /// <param name="focalLength">The focal length in float.</param>
     /// <param name="cropFactor">CropFactor.</param>
     /// <returns>Returns a textual representation of focal length.</returns>
-    public static string ToFocalLengthString(this float num, float cropFactor = 1) => num <= 0 ? null : string.Format("{0:0.#} mm", num);
+    public static string ToFocalLengthString(this float focalLength, float cropFactor = 1) => focalLength <= 0 ? null : string.Format("{0:0.#} mm", focalLength);
 
     /// <summary>
     /// Convert a value in millimeters as a textual representation.
     /// </summary>
-    /// <param name="num">The focal length in double.</param>
+    /// <param name="focalLength">The focal length in double.</param>
     /// <param name="cropFactor">CropFactor.</param>
     /// <returns>Returns a textual representation of focal length.</returns>
-    public static string ToFocalLengthString(this double num, float cropFactor = 1) => num <= 0 ? null : string.Format("{0:F0} mm", num);
+    public static string ToFocalLengthString(this double focalLength, float cropFactor = 1) => focalLength <= 0 ? null : string.Format("{0:F0} mm", focalLength);
 
     /// <summary>
     /// Convert a value in ISO as a textual representation.
     /// </summary>
-    /// <param name="num">ISO value to convert.</param>
+    /// <param name="iso">ISO value to convert.</param>
     /// <returns>Returns a textual representation of ISO value.</returns>
-    public static string ToISOString(this int num) => num <= 0 ? null : $"ISO {num}";
+    public static string ToISOString(this int iso) => iso <= 0 ? null : $"ISO {iso}";
 
     /// <summary>
     /// Convert a value in F number as a textual representation.
     /// </summary>
-    /// <param name="num">Aperture value in float.</param>
+    /// <param name="aperture">Aperture value in float.</param>
     /// <returns>Returns a textual representation of aperture value.</returns>
-    public static string ToApertureString(this float num) => num <= 0 ? null : "ƒ/" + string.Format("{0:0.#}", num);
+    public static string ToApertureString(this float aperture) => aperture <= 0 ? null : "ƒ/" + string.Format("{0:0.#}", aperture);
 
     /// <summary>
     /// Convert a value in F number as a textual representation.
     /// </summary>
-    /// <param name="num">Aperture value in double.</param>
+    /// <param name="aperture">Aperture value in double.</param>
     /// <returns>Returns a textual representation of aperture value.</returns>
-    public static string ToApertureString(this double num) => num <= 0 ? null : "ƒ/" + string.Format("{0:0.#}", num);
+    public static string ToApertureString(this double aperture) => aperture <= 0 ? null : "ƒ/" + string.Format("{0:0.#}", aperture);
 
     /// <summary>
     /// Convert a value in seconds as a textual representation.
     /// </summary>
-    /// <param name="num">Value to convert in float.</param>
+    /// <param name="seconds">Value to convert in float.</param>
     /// <param name="unit">Include a unit?</param>
     /// <returns>Returns a textual representation of shutter speed value.</returns>
-    public static string ToShutterSpeedString(this float num, bool unit = true)
+    public static string ToShutterSpeedString(this float seconds, bool unit = true)
     {
         // Zero, negative and NaN-free non-positive values mean no exposure data, so the result is
         // null rather than text.
-        if (num <= 0)
+        if (seconds <= 0)
             return null;
 
         // Exposures of one second or longer keep their fractional value, so 2.5 prints "2.5 s".
-        if (num >= 1)
-            return string.Format(unit ? "{0:0.#} s" : "{0:0.#}", num);
+        if (seconds >= 1)
+            return string.Format(unit ? "{0:0.#} s" : "{0:0.#}", seconds);
 
         // Only values strictly between 0 and 1 reach here, so the inverse is greater than 1. For
         // example, 0.004 s gives 250 and prints "1/250 s".
-        var floatingInverse = 1 / num;
+        var floatingInverse = 1 / seconds;
         var inverse = (int)Math.Round(floatingInverse);
         // Rounding can bring the inverse down to 1, as with 0.7 s (1.43 rounds to 1). That case
         // prints "1 s" rather than "1/1 s". A value of 0.6 gives 1.67, which rounds to 2 and
@@ -98,22 +98,22 @@ public static class FloatExtensions
     /// <summary>
     /// Convert a value in seconds as a textual representation.
     /// </summary>
-    /// <param name="num">Value to convert in double.</param>
+    /// <param name="seconds">Value to convert in double.</param>
     /// <param name="unit">Include a unit?</param>
     /// <returns>Returns a textual representation of shutter speed value.</returns>
-    public static string ToShutterSpeedString(this double num, bool unit = true)
+    public static string ToShutterSpeedString(this double seconds, bool unit = true)
     {
         // Non-positive input returns null so that callers can treat it as missing exposure data.
-        if (num <= 0)
+        if (seconds <= 0)
             return null;
 
         // Exposures of one second or longer print as plain seconds with one optional decimal.
-        if (num >= 1)
-            return string.Format(unit ? "{0:0.#} s" : "{0:0.#}", num);
+        if (seconds >= 1)
+            return string.Format(unit ? "{0:0.#} s" : "{0:0.#}", seconds);
 
         // Only values strictly between 0 and 1 reach here. For example, 0.004 s inverts to 250 and
         // prints "1/250 s".
-        var floatingInverse = 1 / num;
+        var floatingInverse = 1 / seconds;
         var inverse = (int)Math.Round(floatingInverse);
         // A value such as 0.7 s rounds its inverse to 1 and prints "1 s", never "1/1 s".
         return inverse == 1 ? unit ? "1 s" : "1" : unit ? $"1/{inverse} s" : $"1/{inverse}";
@@ -137,10 +137,10 @@ public static class FloatExtensions
         // zero of about 1.2e-6. For example, with a = 1000 and b = 1000.0001 the tolerance is 2010
         // * 1.19e-7 ≈ 2.4e-4, so a difference of 1e-4 counts as close.
         var epsilon = (Abs(a) + Abs(b) + 10.0f) * FloatEpsilon;
-        var n = a - b;
+        var difference = a - b;
         // Both bounds are strict, so a difference exactly equal to epsilon is not close. A NaN
         // operand fails both comparisons and returns false.
-        return -epsilon < n && epsilon > n;
+        return -epsilon < difference && epsilon > difference;
     }
 
     /// <summary>
@@ -258,21 +258,21 @@ public static class FloatExtensions
     /// Convert from sRGB to linear RGB
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static float ToLinearRGB(this float num)
+    public static float ToLinearRGB(this float srgb)
     {
         // Negative input is clamped to 0 and input of 1 or more to 1, so the result always lies in
         // [0, 1].
-        if (num <= 0)
+        if (srgb <= 0)
             return 0;
 
         // Below this threshold sRGB uses a linear segment instead of the power curve, which avoids
         // the steep slope of the curve near zero.
-        if (num <= 0.04045)
-            return num / 12.92f;
+        if (srgb <= 0.04045)
+            return srgb / 12.92f;
 
         // The power curve maps sRGB 0.5 to ((0.5 + 0.055) / 1.055)^2.4 ≈ 0.214 linear.
-        if (num < 1)
-            return (float)Math.Pow((num + 0.055) / 1.055, 2.4);
+        if (srgb < 1)
+            return (float)Math.Pow((srgb + 0.055) / 1.055, 2.4);
 
         return 1;
     }
@@ -281,43 +281,43 @@ public static class FloatExtensions
     /// Convert from sRGB to linear RGB, preserving the sign of the parameter
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static float ToLinearRGBSafe(this float num)
+    public static float ToLinearRGBSafe(this float srgb)
     {
         // Zero returns early; the sign mirroring below would otherwise recurse on -0.
-        if (num == 0)
+        if (srgb == 0)
             return 0;
 
         // The curve is applied to the magnitude and the sign is restored, which keeps out-of-gamut
         // negative values continuous. No clamping is done above 1.
-        if (num < 0)
-            return -ToLinearRGBSafe(-num);
+        if (srgb < 0)
+            return -ToLinearRGBSafe(-srgb);
 
-        if (num <= 0.04045)
-            return num / 12.92f;
+        if (srgb <= 0.04045)
+            return srgb / 12.92f;
 
         // Values above 1 are extrapolated along the same curve rather than clipped.
-        return (float)Math.Pow((num + 0.055) / 1.055, 2.4);
+        return (float)Math.Pow((srgb + 0.055) / 1.055, 2.4);
     }
 
     /// <summary>
     /// Convert from linear RGB to sRGB
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static float ToSRGB(this float val)
+    public static float ToSRGB(this float linear)
     {
         // Output is clamped to [0, 1] just as it is in the sRGB-to-linear conversion.
-        if (val <= 0)
+        if (linear <= 0)
             return 0;
 
         // This threshold is the inverse of the 0.04045 sRGB threshold, since 0.04045 / 12.92 ≈
         // 0.0031308. It keeps the two conversions consistent.
-        if (val <= 0.0031308f)
-            return val * 12.92f;
+        if (linear <= 0.0031308f)
+            return linear * 12.92f;
 
         // The output is the inverse of the power curve. For example, linear 0.214 maps back to
         // about 0.5.
-        if (val < 1)
-            return 1.055f * (float)Math.Pow(val, 1 / 2.4) - 0.055f;
+        if (linear < 1)
+            return 1.055f * (float)Math.Pow(linear, 1 / 2.4) - 0.055f;
 
         return 1;
     }
@@ -326,22 +326,22 @@ public static class FloatExtensions
     /// Convert from linear RGB to sRGB, preserving the sign of the parameter
     /// </summary>
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static float ToSRGBSafe(this float val)
+    public static float ToSRGBSafe(this float linear)
     {
         // Zero returns early so that -0 does not enter the sign mirroring.
-        if (val == 0)
+        if (linear == 0)
             return 0;
 
         // The sign is mirrored so that negative linear values convert symmetrically. Nothing is
         // clamped above 1.
-        if (val < 0)
-            return -ToSRGBSafe(-val);
+        if (linear < 0)
+            return -ToSRGBSafe(-linear);
 
-        if (val <= 0.0031308f)
-            return val * 12.92f;
+        if (linear <= 0.0031308f)
+            return linear * 12.92f;
 
         // Input above 1 continues along the curve, giving sRGB values above 1.
-        return 1.055f * (float)Math.Pow(val, 1 / 2.4) - 0.055f;
+        return 1.055f * (float)Math.Pow(linear, 1 / 2.4) - 0.055f;
     }
 
     /// <summary>

@@ -412,25 +412,25 @@ namespace System
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-		/// <param name="num">packed value: numerator in the low 32 bits, denominator in the high 32 bits</param>
-		public Rational(ulong num)
+		/// <param name="packed">packed value: numerator in the low 32 bits, denominator in the high 32 bits</param>
+		public Rational(ulong packed)
 		{
 			// Bit reinterpretation: a low word of 0xFFFFFFFF becomes numerator -1. No sign
 			// normalisation is done, so the denominator may stay negative.
-			_numerator = (int)(uint)num;
-			_denominator = (int)(uint)((num >> 32) & 0xFFFFFFFFu);
+			_numerator = (int)(uint)packed;
+			_denominator = (int)(uint)((packed >> 32) & 0xFFFFFFFFu);
 		}
 
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-		/// <param name="num">packed value: numerator in the low 32 bits, denominator in the high 32 bits</param>
-		public Rational(long num)
+		/// <param name="packed">packed value: numerator in the low 32 bits, denominator in the high 32 bits</param>
+		public Rational(long packed)
 		{
 			// The low 32 bits become the numerator and the high 32 the denominator; (2L << 32) | 1
 			// gives 1/2.
-			_numerator = (int)num;
-			_denominator = (int)((num >> 32) & 0xFFFFFFFFL);
+			_numerator = (int)packed;
+			_denominator = (int)((packed >> 32) & 0xFFFFFFFFL);
 			// Only a pair where both parts are negative is flipped; a negative denominator with a
 			// positive numerator is kept as is.
 			if (_numerator < 0 == _denominator < 0 && _denominator < 0)
@@ -473,11 +473,11 @@ namespace System
 		}
 
 		/// <summary>
-		/// Given a floating point value and a maximum denominator, compute the corresponding Rational.
+		/// Given a floating point value and a denominator, compute the corresponding Rational.
 		/// </summary>
 		/// <param name="x">a number</param>
-		/// <param name="dd">maximum denominator</param>
-		public Rational(double x, int dd)
+		/// <param name="denominator">the denominator, or 0 to pick one from the size of x</param>
+		public Rational(double x, int denominator)
 		{
 			if (x == 0.0)
 			{
@@ -485,29 +485,29 @@ namespace System
 				_denominator = 1;
 				return;
 			}
-			// A dd of 0 picks a scale from the size of x: 1 from 32768 up, 32768 for 1 up to
-			// 32768, and 2^30 below 1, which keeps x*dd under about 2^30 in each band.
-			if (dd == 0)
+			// A denominator of 0 picks a scale from the size of x: 1 from 32768 up, 32768 for 1 up to
+			// 32768, and 2^30 below 1, which keeps x*denominator under about 2^30 in each band.
+			if (denominator == 0)
 			{
 				double magnitude = Math.Abs(x);
 				if (magnitude >= 32768.0)
 				{
-					dd = 1;
+					denominator = 1;
 				}
 				else if (magnitude >= 1.0)
 				{
 					// 1.5 becomes 49152/32768.
-					dd = 32768;
+					denominator = 32768;
 				}
 				else
 				{
-					dd = 1073741824;
+					denominator = 1073741824;
 				}
 			}
 			// Math.Round rounds halves to even. No reduction is done, so 0.5 becomes
-			// 536870912/1073741824. A negative dd passed by the caller is stored as is.
-			_numerator = (int)Math.Round(x * (double)dd);
-			_denominator = dd;
+			// 536870912/1073741824. A negative denominator passed by the caller is stored as is.
+			_numerator = (int)Math.Round(x * denominator);
+			_denominator = denominator;
 		}
 
 		/// <summary>
@@ -533,21 +533,21 @@ namespace System
 		/// <summary>
 		/// Explicit conversion from an ulong.
 		/// </summary>
-		/// <param name="num">the ulong to convert</param>
+		/// <param name="packed">the ulong to convert</param>
 		/// <returns>the equivalent Rational</returns>
-		public static explicit operator Rational(ulong num)
+		public static explicit operator Rational(ulong packed)
 		{
-			return new Rational(num);
+			return new Rational(packed);
 		}
 
 		/// <summary>
 		/// Explicit conversion from a long.
 		/// </summary>
-		/// <param name="num">the long to convert</param>
+		/// <param name="packed">the long to convert</param>
 		/// <returns>the equivalent Rational</returns>
-		public static explicit operator Rational(long num)
+		public static explicit operator Rational(long packed)
 		{
-			return new Rational(num);
+			return new Rational(packed);
 		}
 
 		/// <summary>

@@ -16,12 +16,12 @@ public static class DisposeHelper
     /// <remarks>
     ///     Typically recommended for use from the DisposeManagedResources method
     /// </remarks>
-    /// <param name="obj">Field to set to null if disposed</param>
-    public static void SafeDispose(ref object obj) {
+    /// <param name="field">Field to set to null if disposed</param>
+    public static void SafeDispose(ref object field) {
         // Objects that do not implement IDisposable are left alone and the reference is kept.
-        if (obj != null && obj is IDisposable) {
-            ((IDisposable)obj).Dispose();
-            obj = null;
+        if (field != null && field is IDisposable) {
+            ((IDisposable)field).Dispose();
+            field = null;
         }
     }
 
@@ -32,25 +32,25 @@ public static class DisposeHelper
     /// <remarks>
     ///     Typically recommended for use from the DisposeManagedResources method
     /// </remarks>
-    /// <param name="obj">Field to set to null if disposed</param>
-    public static void SafeDispose<T>(ref T obj) where T : class, IDisposable {
+    /// <param name="field">Field to set to null if disposed</param>
+    public static void SafeDispose<T>(ref T field) where T : class, IDisposable {
         // The reference is cleared only after Dispose returns; if Dispose throws, it keeps its
         // value.
-        if (obj != null) {
-            obj.Dispose();
-            obj = null;
+        if (field != null) {
+            field.Dispose();
+            field = null;
         }
     }
 
     /// <summary>
     ///     Disposes of the specified lazy object if it has been created
     /// </summary>
-    /// <param name="obj">Lazy object to dispose</param>
-    public static void SafeDispose<T>(Lazy<T> obj) where T : class, IDisposable {
-        // Never forces creation. obj must not be null, and the Lazy keeps returning the disposed
+    /// <param name="lazy">Lazy object to dispose</param>
+    public static void SafeDispose<T>(Lazy<T> lazy) where T : class, IDisposable {
+        // Never forces creation. lazy must not be null, and the Lazy keeps returning the disposed
         // instance.
-        if (obj.IsValueCreated)
-            obj.Value.Dispose();
+        if (lazy.IsValueCreated)
+            lazy.Value.Dispose();
     }
 
     #endregion

@@ -250,7 +250,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(RecognizesMarkdownProperty, (System.Object)value);
+            this.SetValue(RecognizesMarkdownProperty, value);
         }
     }
     //
@@ -266,7 +266,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(FontSizeProperty, (System.Object)value);
+            this.SetValue(FontSizeProperty, value);
         }
     }
     //
@@ -282,7 +282,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(FontStyleProperty, (System.Object)value);
+            this.SetValue(FontStyleProperty, value);
         }
     }
     //
@@ -299,7 +299,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(FontStretchProperty, (System.Object)value);
+            this.SetValue(FontStretchProperty, value);
         }
     }
     //
@@ -322,7 +322,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(FontWeightProperty, (System.Object)value);
+            this.SetValue(FontWeightProperty, value);
         }
     }
     //
@@ -339,7 +339,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(FontFamilyProperty, (System.Object)value);
+            this.SetValue(FontFamilyProperty, value);
         }
     }
     /// <summary>
@@ -376,7 +376,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(TextWrappingProperty, (System.Object)value);
+            this.SetValue(TextWrappingProperty, value);
         }
     }
     //
@@ -393,7 +393,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(TextAlignmentProperty, (System.Object)value);
+            this.SetValue(TextAlignmentProperty, value);
         }
     }
     //
@@ -410,7 +410,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(TextTrimmingProperty, (System.Object)value);
+            this.SetValue(TextTrimmingProperty, value);
         }
     }
     //
@@ -429,7 +429,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(HorizontalContentAlignmentProperty, (System.Object)value);
+            this.SetValue(HorizontalContentAlignmentProperty, value);
         }
     }
     //
@@ -447,7 +447,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(VerticalContentAlignmentProperty, (System.Object)value);
+            this.SetValue(VerticalContentAlignmentProperty, value);
         }
     }
     //
@@ -463,7 +463,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(ForegroundProperty, (System.Object)value);
+            this.SetValue(ForegroundProperty, value);
         }
     }
     //
@@ -480,7 +480,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(ContentTransitionsProperty, (System.Object)value);
+            this.SetValue(ContentTransitionsProperty, value);
         }
     }
     //
@@ -496,7 +496,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(BackgroundProperty, (System.Object)value);
+            this.SetValue(BackgroundProperty, value);
         }
     }
     //
@@ -514,7 +514,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(BackgroundSizingProperty, (System.Object)value);
+            this.SetValue(BackgroundSizingProperty, value);
         }
     }
     //
@@ -531,7 +531,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(BackgroundTransitionProperty, (System.Object)value);
+            this.SetValue(BackgroundTransitionProperty, value);
         }
     }
     //
@@ -549,7 +549,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(ChildTransitionsProperty, (System.Object)value);
+            this.SetValue(ChildTransitionsProperty, value);
         }
     }
     //
@@ -565,7 +565,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(BorderThicknessProperty, (System.Object)value);
+            this.SetValue(BorderThicknessProperty, value);
         }
     }
     private static System.Boolean IsThicknessValid(System.Object value)
@@ -587,7 +587,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(CornerRadiusProperty, (System.Object)value);
+            this.SetValue(CornerRadiusProperty, value);
         }
     }
     private static System.Boolean IsCornerRadiusValid(System.Object value)
@@ -609,7 +609,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(PaddingProperty, (System.Object)value);
+            this.SetValue(PaddingProperty, value);
         }
     }
     //
@@ -625,7 +625,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(BorderBrushProperty, (System.Object)value);
+            this.SetValue(BorderBrushProperty, value);
         }
     }
     //
@@ -844,7 +844,7 @@ public class ContentPresenter : System.Windows.Controls.ContentPresenter
         }
         set
         {
-            this.SetValue(ClipToProperty, (System.Object)value);
+            this.SetValue(ClipToProperty, value);
         }
     }
     /// <summary>

@@ -91,14 +91,14 @@ public static class DragAndDropManager
 
     private static void OnDragPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        UIElement uIElement = d as UIElement;
+        UIElement element = d as UIElement;
         if ((bool)e.NewValue)
         {
-            uIElement.MouseEnter += OnDragElementMouseEnter;
+            element.MouseEnter += OnDragElementMouseEnter;
         }
         else
         {
-            uIElement.MouseEnter -= OnDragElementMouseEnter;
+            element.MouseEnter -= OnDragElementMouseEnter;
         }
     }
 
@@ -200,7 +200,7 @@ public static class DragAndDropManager
         s_isDragVisualInitialized = true;
         // InitializeCover runs once per root; SetRootVisual clears the flag so the next drag
         // rebinds the cover and key handlers to the new root.
-        UIElement uIElement = RootVisual as FrameworkElement;
+        UIElement rootElement = RootVisual as FrameworkElement;
         Grid grid = RootVisual as Grid;
         if (grid == null)
         {
@@ -229,8 +229,8 @@ public static class DragAndDropManager
         }
         // Key handlers are attached to RootVisual itself, so Escape and Ctrl are only seen while
         // focus is inside that element.
-        uIElement.KeyDown += OnRootKeyDown;
-        uIElement.KeyUp += OnRootKeyUp;
+        rootElement.KeyDown += OnRootKeyDown;
+        rootElement.KeyUp += OnRootKeyUp;
     }
 
     public static HitTestResultBehavior MyHitTestResult(HitTestResult result)

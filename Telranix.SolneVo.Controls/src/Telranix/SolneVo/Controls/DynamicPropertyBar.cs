@@ -652,9 +652,9 @@ namespace Telranix.SolneVo.Controls
       return colorPicker;
     }
 
-    protected virtual void DestroyColorPickerCore(object obj)
+    protected virtual void DestroyColorPickerCore(object editor)
     {
-      if (obj is ColorPicker colorPicker)
+      if (editor is ColorPicker colorPicker)
       {
         colorPicker.ColorChanged -= OnColorPickerColorChanged;
       }
@@ -1212,9 +1212,9 @@ namespace Telranix.SolneVo.Controls
       DestroySliderCore(flyout.Content);
     }
 
-    protected virtual void DestroySliderCore(object obj)
+    protected virtual void DestroySliderCore(object editor)
     {
-      if (obj is not Slider slider)
+      if (editor is not Slider slider)
       {
         return;
       }

@@ -292,9 +292,9 @@ public class NumberFormatter : INumberFormatterOptions, INumberFormatter,
     /// Formats the specified double value for output purposes
     /// and returns the formatted string.
     /// </summary>
-    public string FormatDouble(double num)
+    public string FormatDouble(double value)
     {
-        if (double.IsNaN(num))
+        if (double.IsNaN(value))
         {
             return "";
         }
@@ -307,7 +307,7 @@ public class NumberFormatter : INumberFormatterOptions, INumberFormatter,
                 {
                     // Formatting divides by the factor that parsing multiplies by, so a value in
                     // base units round-trips through the displayed unit.
-                    num /= m_unitFactors[index];
+                    value /= m_unitFactors[index];
                     break;
                 }
             }
@@ -319,11 +319,11 @@ public class NumberFormatter : INumberFormatterOptions, INumberFormatter,
         culture.NumberDecimalDigits = FractionDigits;
         // "N" applies group separators and FractionDigits but ignores IntegerDigits and
         // IsDecimalPointAlwaysDisplayed.
-        string result = num.ToString("N", culture);
+        string result = value.ToString("N", culture);
 
         // Zero and negative values get no added sign; negatives already carry the culture's minus
         // sign.
-        if (num > 0 && IsSignAlwaysDisplayed)
+        if (value > 0 && IsSignAlwaysDisplayed)
         {
             result = "+" + result;
         }
@@ -350,9 +350,9 @@ public class NumberFormatter : INumberFormatterOptions, INumberFormatter,
     /// output purposes in a number box. The value is rounded to the given
     /// number of digits and returned without the unit.
     /// </summary>
-    public string FormatDoubleForNumberBox(double num, int digits)
+    public string FormatDoubleForNumberBox(double value, int digits)
     {
-        if (double.IsNaN(num))
+        if (double.IsNaN(value))
         {
             return "";
         }
@@ -363,13 +363,13 @@ public class NumberFormatter : INumberFormatterOptions, INumberFormatter,
             {
                 if (DisplayedUnit == m_unitStrings[index])
                 {
-                    num /= m_unitFactors[index];
+                    value /= m_unitFactors[index];
                     break;
                 }
             }
         }
 
-        return Math.Round(num, digits).ToString(null, m_cultureInfo);
+        return Math.Round(value, digits).ToString(null, m_cultureInfo);
     }
 
     /// <summary>

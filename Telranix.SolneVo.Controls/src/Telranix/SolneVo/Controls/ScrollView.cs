@@ -1474,15 +1474,15 @@ namespace Telranix.SolneVo.Controls
             EnqueueCommand(ScrollCommandKind.ChangeView, new ChangeViewRequest(normalizedHorizontalOffset, normalizedVerticalOffset, normalizedZoomFactor), null);
         }
 
-        private void SetHorizontalOffset(double h)
+        private void SetHorizontalOffset(double offset)
         {
-            double normalizedHorizontalOffset = CanScrollOutsideBounds ? h : ScrollPresenter.ValidateOffset(h, "offset");
+            double normalizedHorizontalOffset = CanScrollOutsideBounds ? offset : ScrollPresenter.ValidateOffset(offset, "offset");
             HorizontalOffset = normalizedHorizontalOffset;
         }
 
-        private void SetVerticalOffset(double v)
+        private void SetVerticalOffset(double offset)
         {
-            double normalizedVerticalOffset = CanScrollOutsideBounds ? v : ScrollPresenter.ValidateOffset(v, "offset");
+            double normalizedVerticalOffset = CanScrollOutsideBounds ? offset : ScrollPresenter.ValidateOffset(offset, "offset");
             VerticalOffset = normalizedVerticalOffset;
         }
 
@@ -3053,9 +3053,9 @@ namespace Telranix.SolneVo.Controls
                 visualTarget = KeyboardNavigation_GetVisualRoot.InvokeWithArgument(null, element);
             }
 
-            var rectangle = KeyboardNavigation_GetRectangle.InvokeWithArgument(null, ScrollContentPresenter);
-            var rectangle1 = KeyboardNavigation_GetRectangle.InvokeWithArgument(null, element);
-            return rectangle.IntersectsWith(rectangle1);
+            var presenterBounds = KeyboardNavigation_GetRectangle.InvokeWithArgument(null, ScrollContentPresenter);
+            var elementBounds = KeyboardNavigation_GetRectangle.InvokeWithArgument(null, element);
+            return presenterBounds.IntersectsWith(elementBounds);
         }
 
         /// <summary>

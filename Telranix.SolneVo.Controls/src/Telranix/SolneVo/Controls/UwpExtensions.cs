@@ -64,17 +64,17 @@ public static class UwpExtensions
     /// any rounded corners already applied in place. On older systems nothing happens, and the
     /// stored value is kept.
     /// </summary>
-    private static void OnUseAcrylicPropertyChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+    private static void OnUseAcrylicPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        if ((bool)b.NewValue && IsWindows11)
+        if ((bool)e.NewValue && IsWindows11)
         {
             // ContextMenu is tested before Popup and Window so that each type gets its own
             // SetRoundedCorner overload. A target of any other type is ignored without error.
-            if (a is ContextMenu contextMenu)
+            if (d is ContextMenu contextMenu)
                 contextMenu.SetRoundedCorner(CornerPreference.Round);
-            else if (a is Popup popup)
+            else if (d is Popup popup)
                 popup.SetRoundedCorner(CornerPreference.Round);
-            else if (a is Window window)
+            else if (d is Window window)
                 window.SetRoundedCorner(CornerPreference.Round);
         }
     }
@@ -91,17 +91,17 @@ public static class UwpExtensions
     /// This runs only when the value becomes true and the OS version is at least 10.0.18363.
     /// Turning it off does not call anything to remove the blur.
     /// </summary>
-    private static void OnIsAcrylicPropertyChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+    private static void OnIsAcrylicPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         // Version comparison goes component by component, so 10.0.19041 passes and 10.0.17763 does
         // not.
-        if ((bool)b.NewValue && Environment.OSVersion.Version >= new Version("10.0.18363.0"))
+        if ((bool)e.NewValue && Environment.OSVersion.Version >= new Version("10.0.18363.0"))
         {
-            if (a is Window window)
+            if (d is Window window)
                 window.EnableBlur();
-            else if (a is ContextMenu dropMenu)
+            else if (d is ContextMenu dropMenu)
                 dropMenu.EnableBlur();
-            else if (a is Popup popup)
+            else if (d is Popup popup)
                 popup.EnableBlur();
         }
     }
@@ -138,9 +138,9 @@ public static class UwpExtensions
     /// A handler is attached on every change, including a change to false. Each Loaded handler
     /// removes itself when it runs, which keeps duplicates from piling up across loads.
     /// </summary>
-    private static void OnIsTemplateFocusTargetPropertyChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+    private static void OnIsTemplateFocusTargetPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        if (a is FrameworkElement element)
+        if (d is FrameworkElement element)
             element.Loaded += OnFrameworkElementLoaded;
     }
 
@@ -149,9 +149,9 @@ public static class UwpExtensions
     /// This measures how far the element sits inside its templated parent and hands that inset to
     /// the parent's focus visual.
     /// </summary>
-    private static void OnFrameworkElementLoaded(object a, RoutedEventArgs b)
+    private static void OnFrameworkElementLoaded(object sender, RoutedEventArgs e)
     {
-        var element = a as FrameworkElement;
+        var element = sender as FrameworkElement;
         // The handler unsubscribes first, so the measurement happens only once per attachment even
         // if the element is loaded again.
         element!.Loaded -= OnFrameworkElementLoaded;
@@ -187,10 +187,10 @@ public static class UwpExtensions
     /// Only MenuItem uses this value; it is copied into the item's own Icon. On other targets the
     /// value is just stored. Setting null clears the menu icon.
     /// </summary>
-    private static void OnIconPropertyChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+    private static void OnIconPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        if (a is MenuItem menuItem)
-            menuItem.Icon = b.NewValue;
+        if (d is MenuItem menuItem)
+            menuItem.Icon = e.NewValue;
     }
 
     public static BackgroundSizing GetBackgroundSizing(DependencyObject obj) =>
@@ -246,11 +246,11 @@ public static class UwpExtensions
     /// it. Assigning a second non-empty value attaches the handler again, so the length would then
     /// be written twice per change.
     /// </summary>
-    private static void OnPlaceholderTextPropertyChanged(DependencyObject a, DependencyPropertyChangedEventArgs b)
+    private static void OnPlaceholderTextPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        if (a is PasswordBox passwordBox)
+        if (d is PasswordBox passwordBox)
         {
-            if (!string.IsNullOrEmpty((string)b.NewValue))
+            if (!string.IsNullOrEmpty((string)e.NewValue))
                 passwordBox.PasswordChanged += OnPasswordBoxPasswordChanged;
             else
                 passwordBox.PasswordChanged -= OnPasswordBoxPasswordChanged;
@@ -262,9 +262,9 @@ public static class UwpExtensions
     /// PasswordLength where templates can bind to it. The text of the password is never stored
     /// here.
     /// </summary>
-    private static void OnPasswordBoxPasswordChanged(object a, RoutedEventArgs b)
+    private static void OnPasswordBoxPasswordChanged(object sender, RoutedEventArgs e)
     {
-        var passwordBox = a as PasswordBox;
+        var passwordBox = sender as PasswordBox;
         // SecurePassword returns a new copy each time. Disposing it right after reading Length
         // keeps the copy from lingering in memory.
         using (SecureString secureString = passwordBox.SecurePassword)

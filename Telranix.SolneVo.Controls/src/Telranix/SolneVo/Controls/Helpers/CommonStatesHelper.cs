@@ -924,9 +924,9 @@ public class CommonStatesHelper
 
 		if (!processed)
 		{
-			if (element is IClickable iClickable)
+			if (element is IClickable clickable)
 			{
-				iClickable.OnClick();
+				clickable.OnClick();
 			}
 			else if (element is ICommandSource commandSource)
 			{
