@@ -460,27 +460,27 @@ namespace Telranix.SolneVo.Imaging
         {
             // An empty outer list passes zero contours with empty arrays. A null list, or a null
             // inner list, throws before anything is pinned.
-            int nCounters = pts.Count;
+            int nContours = pts.Count;
             double multiplier = Math.Pow(2, shift);
 
-            IntPtr[] ppts = new IntPtr[nCounters];
-            int[] pts_npts = new int[nCounters];
+            IntPtr[] ppts = new IntPtr[nContours];
+            int[] pts_npts = new int[nContours];
             // Each contour's point array must stay at a fixed address while native code reads it
             // through ppts. The array is pinned until after the call, and every handle is freed
             // afterwards.
             var pts_array = new List<GCHandle>();             // List of pinned arrays. We need to upin them.
 
-            for (int iCounters = 0; iCounters < nCounters; iCounters++)
+            for (int iContour = 0; iContour < nContours; iContour++)
             {
-                int npts = pts[iCounters].Count;
-                pts_npts[iCounters] = npts;
+                int npts = pts[iContour].Count;
+                pts_npts[iContour] = npts;
 
                 var pts_tmp = new Int32Point[npts];
 
                 for (int i = 0; i < npts; i++)
                 {
-                    int x = (int)Math.Round(pts[iCounters][i].X * multiplier);
-                    int y = (int)Math.Round(pts[iCounters][i].Y * multiplier);
+                    int x = (int)Math.Round(pts[iContour][i].X * multiplier);
+                    int y = (int)Math.Round(pts[iContour][i].Y * multiplier);
                     pts_tmp[i] = new Int32Point(x, y);
                 }
 
@@ -488,16 +488,16 @@ namespace Telranix.SolneVo.Imaging
                 // valid while this handle is allocated.
                 var pinnedArray = GCHandle.Alloc(pts_tmp, GCHandleType.Pinned);
                 pts_array.Add(pinnedArray);
-                ppts[iCounters] = pinnedArray.AddrOfPinnedObject();
+                ppts[iContour] = pinnedArray.AddrOfPinnedObject();
             }
 
             // The offset goes through the same 2^shift scaling as the points, so both share one
             // fixed-point scale.
-            FillPoly_32f_C1R(pDst, dstStep, dstSize, ppts, pts_npts, nCounters, color, antialiased, shift, new Int32Point((int)Math.Round(offset.X * multiplier), (int)Math.Round(offset.Y * multiplier)));
+            FillPoly_32f_C1R(pDst, dstStep, dstSize, ppts, pts_npts, nContours, color, antialiased, shift, new Int32Point((int)Math.Round(offset.X * multiplier), (int)Math.Round(offset.Y * multiplier)));
 
             // Handles are freed only after the native call returns. Freeing earlier would let the
             // collector move arrays that native code is still reading.
-            for (int iArray = 0; iArray < nCounters; iArray++)
+            for (int iArray = 0; iArray < nContours; iArray++)
             {
                 pts_array[iArray].Free();
             }
@@ -509,11 +509,11 @@ namespace Telranix.SolneVo.Imaging
         /// </summary>
         public static void FillPoly_32f_C1R(IntPtr pDst, int dstStep, Int32Size dstSize, IList<Point> pts, float color, bool antialiased, int shift, Point offset)
         {
-            int nCounters = 1;
+            int nContours = 1;
             double multiplier = Math.Pow(2, shift);
 
-            IntPtr[] ppts = new IntPtr[nCounters];
-            int[] pts_npts = new int[nCounters];
+            IntPtr[] ppts = new IntPtr[nContours];
+            int[] pts_npts = new int[nContours];
             var pts_array = new List<GCHandle>();             // List of pinned arrays. We need to upin them.
 
             pts_npts[0] = pts.Count;
@@ -532,9 +532,9 @@ namespace Telranix.SolneVo.Imaging
             pts_array.Add(pinnedArray);
             ppts[0] = pinnedArray.AddrOfPinnedObject();
 
-            FillPoly_32f_C1R(pDst, dstStep, dstSize, ppts, pts_npts, nCounters, color, antialiased, shift, new Int32Point((int)Math.Round(offset.X * multiplier), (int)Math.Round(offset.Y * multiplier)));
+            FillPoly_32f_C1R(pDst, dstStep, dstSize, ppts, pts_npts, nContours, color, antialiased, shift, new Int32Point((int)Math.Round(offset.X * multiplier), (int)Math.Round(offset.Y * multiplier)));
 
-            for (int iArray = 0; iArray < nCounters; iArray++)
+            for (int iArray = 0; iArray < nContours; iArray++)
             {
                 pts_array[iArray].Free();
             }
@@ -551,24 +551,24 @@ namespace Telranix.SolneVo.Imaging
         /// </summary>
         public static void FillPoly_8u_C1R(IntPtr pDst, int dstStep, Int32Size dstSize, List<List<Point>> pts, byte color, int lineType = (int)CvLineType.LINE_8, int shift = 0, Point offset = new Point())
         {
-            int nCounters = pts.Count;
+            int nContours = pts.Count;
             double multiplier = Math.Pow(2, shift);
 
-            IntPtr[] ppts = new IntPtr[nCounters];
-            int[] pts_npts = new int[nCounters];
+            IntPtr[] ppts = new IntPtr[nContours];
+            int[] pts_npts = new int[nContours];
             var pts_array = new List<GCHandle>();             // List of pinned arrays. We need to upin them.
 
-            for (int iCounters = 0; iCounters < nCounters; iCounters++)
+            for (int iContour = 0; iContour < nContours; iContour++)
             {
-                int npts = pts[iCounters].Count;
-                pts_npts[iCounters] = npts;
+                int npts = pts[iContour].Count;
+                pts_npts[iContour] = npts;
 
                 var pts_tmp = new Int32Point[npts];
 
                 for (int i = 0; i < npts; i++)
                 {
-                    int x = (int)Math.Round(pts[iCounters][i].X * multiplier);
-                    int y = (int)Math.Round(pts[iCounters][i].Y * multiplier);
+                    int x = (int)Math.Round(pts[iContour][i].X * multiplier);
+                    int y = (int)Math.Round(pts[iContour][i].Y * multiplier);
                     pts_tmp[i] = new Int32Point(x, y);
                 }
 
@@ -576,14 +576,14 @@ namespace Telranix.SolneVo.Imaging
                 // after drawing.
                 var pinnedArray = GCHandle.Alloc(pts_tmp, GCHandleType.Pinned);
                 pts_array.Add(pinnedArray);
-                ppts[iCounters] = pinnedArray.AddrOfPinnedObject();
+                ppts[iContour] = pinnedArray.AddrOfPinnedObject();
             }
 
             // The offset is scaled to the same fixed-point precision as the points.
-            FillPoly_8u_C1R(pDst, dstStep, dstSize, ppts, pts_npts, nCounters, color, lineType, shift, new Int32Point((int)Math.Round(offset.X * multiplier), (int)Math.Round(offset.Y * multiplier)));
+            FillPoly_8u_C1R(pDst, dstStep, dstSize, ppts, pts_npts, nContours, color, lineType, shift, new Int32Point((int)Math.Round(offset.X * multiplier), (int)Math.Round(offset.Y * multiplier)));
 
             // One handle is released per contour, in the same count that was pinned.
-            for (int iArray = 0; iArray < nCounters; iArray++)
+            for (int iArray = 0; iArray < nContours; iArray++)
             {
                 pts_array[iArray].Free();
             }
@@ -595,11 +595,11 @@ namespace Telranix.SolneVo.Imaging
         /// </summary>
         public static void FillPoly_8u_C1R(IntPtr pDst, int dstStep, Int32Size dstSize, IList<Point> pts, byte color, int lineType = (int)CvLineType.LINE_8, int shift = 0, Point offset = new Point())
         {
-            int nCounters = 1;
+            int nContours = 1;
             double multiplier = Math.Pow(2, shift);
 
-            IntPtr[] ppts = new IntPtr[nCounters];
-            int[] pts_npts = new int[nCounters];
+            IntPtr[] ppts = new IntPtr[nContours];
+            int[] pts_npts = new int[nContours];
             var pts_array = new List<GCHandle>();             // List of pinned arrays. We need to upin them.
 
             pts_npts[0] = pts.Count;
@@ -616,9 +616,9 @@ namespace Telranix.SolneVo.Imaging
             pts_array.Add(pinnedArray);
             ppts[0] = pinnedArray.AddrOfPinnedObject();
 
-            FillPoly_8u_C1R(pDst, dstStep, dstSize, ppts, pts_npts, nCounters, color, lineType, shift, new Int32Point((int)Math.Round(offset.X * multiplier), (int)Math.Round(offset.Y * multiplier)));
+            FillPoly_8u_C1R(pDst, dstStep, dstSize, ppts, pts_npts, nContours, color, lineType, shift, new Int32Point((int)Math.Round(offset.X * multiplier), (int)Math.Round(offset.Y * multiplier)));
 
-            for (int iArray = 0; iArray < nCounters; iArray++)
+            for (int iArray = 0; iArray < nContours; iArray++)
             {
                 pts_array[iArray].Free();
             }
@@ -639,11 +639,11 @@ namespace Telranix.SolneVo.Imaging
         public static void Polylines_8u_C1R(IntPtr pDst, int dstStep, Int32Size dstSize, IList<Point> pts, byte color, bool isClosed, int thickness,
             int lineType = (int)CvLineType.LINE_8, int shift = 0)
         {
-            int nCounters = 1;
+            int nContours = 1;
             double multiplier = Math.Pow(2, shift);
 
-            IntPtr[] ppts = new IntPtr[nCounters];
-            int[] pts_npts = new int[nCounters];
+            IntPtr[] ppts = new IntPtr[nContours];
+            int[] pts_npts = new int[nContours];
             var pts_array = new List<GCHandle>();             // List of pinned arrays. We need to upin them.
 
             pts_npts[0] = pts.Count;
@@ -662,10 +662,10 @@ namespace Telranix.SolneVo.Imaging
             ppts[0] = pinnedArray.AddrOfPinnedObject();
 
             // This passes a single contour.
-            Polylines_8u_C1R(pDst, dstStep, dstSize, ppts, pts_npts, nCounters, isClosed, color, thickness, lineType, shift);
+            Polylines_8u_C1R(pDst, dstStep, dstSize, ppts, pts_npts, nContours, isClosed, color, thickness, lineType, shift);
 
             // The pinned handle is released after drawing.
-            for (int iArray = 0; iArray < nCounters; iArray++)
+            for (int iArray = 0; iArray < nContours; iArray++)
             {
                 pts_array[iArray].Free();
             }

@@ -970,9 +970,9 @@ namespace Telranix.SolneVo.Imaging
                         {
                             artists.AddRange(imageProperties.Artist);
                         }
-                        foreach (var cc in creator)
+                        foreach (var creatorQuery in creator)
                         {
-                            var artist = (string)creator.GetQuery(cc);
+                            var artist = (string)creator.GetQuery(creatorQuery);
                             if (!string.IsNullOrWhiteSpace(artist) && !artists.Contains(artist))
                                 artists.Add(artist);
                         }
@@ -985,49 +985,49 @@ namespace Telranix.SolneVo.Imaging
                     // case-sensitive, so "Sky" and "sky" are both kept.
                     if (bitmapMetadata.TryGetQuery($"{metadataPath}/dc:subject", out BitmapMetadata subject))
                     {
-                        var keywords2 = new List<string>();
+                        var mergedKeywords = new List<string>();
                         if (imageProperties.Keywords?.Count > 0)
                         {
-                            keywords2.AddRange(imageProperties.Keywords);
+                            mergedKeywords.AddRange(imageProperties.Keywords);
                         }
-                        foreach (var kk in subject)
+                        foreach (var subjectQuery in subject)
                         {
-                            var tok = new TokenizerHelper((string)subject.GetQuery(kk), '\"', ',', false);
+                            var tok = new TokenizerHelper((string)subject.GetQuery(subjectQuery), '\"', ',', false);
                             while (tok.NextToken(true))
                             {
                                 var keyword = tok.GetCurrentToken();
-                                if (!string.IsNullOrWhiteSpace(keyword) && !keywords2.Contains(keyword))
-                                    keywords2.Add(keyword);
+                                if (!string.IsNullOrWhiteSpace(keyword) && !mergedKeywords.Contains(keyword))
+                                    mergedKeywords.Add(keyword);
                             }
                         }
-                        imageProperties.Keywords = keywords2;
+                        imageProperties.Keywords = mergedKeywords;
                     }
 
                     // Each contact-info child is matched by its exact query path. Blank values
                     // never overwrite a field, and unknown children are ignored.
                     if (bitmapMetadata.TryGetQuery($"{metadataPath}/Iptc4xmpCore:CreatorContactInfo", out BitmapMetadata CreatorContactInfo))
                     {
-                         foreach (var kk in CreatorContactInfo)
+                         foreach (var contactQuery in CreatorContactInfo)
                         {
-                            string val = (string)CreatorContactInfo.GetQuery(kk);
-                            if(!string.IsNullOrWhiteSpace(val))
+                            string contactValue = (string)CreatorContactInfo.GetQuery(contactQuery);
+                            if(!string.IsNullOrWhiteSpace(contactValue))
                             {
-                                if (kk == "/Iptc4xmpCore:CiAdrExtadr")
-                                    imageProperties.CreatorStreet = val;
-                                else if (kk == "/Iptc4xmpCore:CiAdrCity")
-                                    imageProperties.CreatorCity =val;
-                                else if (kk == "/Iptc4xmpCore:CiAdrRegion")
-                                    imageProperties.CreatorRegion = val;
-                                else if (kk == "/Iptc4xmpCore:CiAdrPcode")
-                                    imageProperties.CreatorPostalCode = val;
-                                else if (kk == "/Iptc4xmpCore:CiAdrCtry")
-                                    imageProperties.CreatorCountry = val;
-                                else if (kk == "/Iptc4xmpCore:CiTelWork")
-                                    imageProperties.CreatorTelephone = val;
-                                else if (kk == "/Iptc4xmpCore:CiEmailWork")
-                                    imageProperties.CreatorEmail = val;
-                                else if (kk == "/Iptc4xmpCore:CiUrlWork")
-                                    imageProperties.CreatorUrl = val;
+                                if (contactQuery == "/Iptc4xmpCore:CiAdrExtadr")
+                                    imageProperties.CreatorStreet = contactValue;
+                                else if (contactQuery == "/Iptc4xmpCore:CiAdrCity")
+                                    imageProperties.CreatorCity =contactValue;
+                                else if (contactQuery == "/Iptc4xmpCore:CiAdrRegion")
+                                    imageProperties.CreatorRegion = contactValue;
+                                else if (contactQuery == "/Iptc4xmpCore:CiAdrPcode")
+                                    imageProperties.CreatorPostalCode = contactValue;
+                                else if (contactQuery == "/Iptc4xmpCore:CiAdrCtry")
+                                    imageProperties.CreatorCountry = contactValue;
+                                else if (contactQuery == "/Iptc4xmpCore:CiTelWork")
+                                    imageProperties.CreatorTelephone = contactValue;
+                                else if (contactQuery == "/Iptc4xmpCore:CiEmailWork")
+                                    imageProperties.CreatorEmail = contactValue;
+                                else if (contactQuery == "/Iptc4xmpCore:CiUrlWork")
+                                    imageProperties.CreatorUrl = contactValue;
                             }
                         }
                     }

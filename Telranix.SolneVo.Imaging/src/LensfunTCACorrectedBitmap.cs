@@ -44,69 +44,69 @@ namespace Telranix.SolneVo.Imaging
         {
             float[] colour = new float[3];
             // Floor, not a cast, so negative coordinates still round toward the lower pixel.
-            int x_mas2 = (int)Math.Floor(x);
-            int y_mas2 = (int)Math.Floor(y);
-            float arit_x = x - x_mas2;
-            float arit_y = y - y_mas2;
-            float arit2_x = 1 - arit_x;
-            float arit2_y = 1 - arit_y;
+            int floorX = (int)Math.Floor(x);
+            int floorY = (int)Math.Floor(y);
+            float fracX = x - floorX;
+            float fracY = y - floorY;
+            float invFracX = 1 - fracX;
+            float invFracY = 1 - fracY;
 
             for (int m = 0; m < 3; m++)
             {
                 float* aux = (float*)(void*)image;
                 //Caso en que el tercero esta afuera en el eje y
-                if (y_mas2 == h - 1)
+                if (floorY == h - 1)
                 {
                     //caso en que el tercero esta afuera en el eje x
-                    if (x_mas2 == w - 1)
+                    if (floorX == w - 1)
                     {
                         // At the bottom-right pixel no neighbour exists, so the pixel value is
                         // copied without blending.
-                        aux = aux + y_mas2 * (width / 4);
-                        aux += x_mas2 * 4;
+                        aux = aux + floorY * (width / 4);
+                        aux += floorX * 4;
                         colour[m] = *(aux + m);
                     }
                     //caso en que el tercero esta dentro del limite de x y el cuarto no lo esta(esto significa que cae justo soble el limite de y)
                     else
                     {
-                        aux = aux + y_mas2 * (width / 4);
-                        aux += x_mas2 * 4;
-                        float val1 = *(aux + m);
+                        aux = aux + floorY * (width / 4);
+                        aux += floorX * 4;
+                        float left = *(aux + m);
                         aux += 4;
-                        float val2 = *(aux + m);
-                        colour[m] = arit2_x * val1 + arit_x * val2;
+                        float right = *(aux + m);
+                        colour[m] = invFracX * left + fracX * right;
                     }
                 }
                 //caso el tercero esta dentro del limite de y
                 else
                 {
                     //el tercero esta fuera del limite x y el cuarto tambien, pero solo afecta a x
-                    if (x_mas2 == w - 1)
+                    if (floorX == w - 1)
                     {
                         // On the last column only the pixel below is blended in, weighted by the
                         // vertical fraction.
-                        aux = aux + y_mas2 * (width / 4);
-                        aux += x_mas2 * 4;
-                        float val1 = *(aux + m);
+                        aux = aux + floorY * (width / 4);
+                        aux += floorX * 4;
+                        float top = *(aux + m);
                         aux += width / 4;
-                        float val2 = *(aux + m);
-                        colour[m] = arit2_y * val1 + arit_y * val2;
+                        float bottom = *(aux + m);
+                        colour[m] = invFracY * top + fracY * bottom;
                     }
                     //caso ni el cuarto ni el tercero afuera
                     else
                     {
-                        aux = aux + y_mas2 * (width / 4);
-                        aux += x_mas2 * 4;
-                        float val1 = *(aux + m);
+                        aux = aux + floorY * (width / 4);
+                        aux += floorX * 4;
+                        float topLeft = *(aux + m);
                         aux += 4;
-                        float val2 = *(aux + m);
+                        float topRight = *(aux + m);
                         aux += width / 4 - 4;
-                        float val3 = *(aux + m);
+                        float bottomLeft = *(aux + m);
                         aux += 4;
-                        float val4 = *(aux + m);
+                        float bottomRight = *(aux + m);
                         // Weights sum to 1, e.g. fractions 0.25 and 0.5 give 0.375, 0.125, 0.125
                         // and 0.375.
-                        colour[m] = arit2_x * arit2_y * val1 + arit_x * arit2_y * val2 + arit_x * arit_y * val4 + arit2_x * arit_y * val3;
+                        colour[m] = invFracX * invFracY * topLeft + fracX * invFracY * topRight + fracX * fracY * bottomRight + invFracX * fracY * bottomLeft;
                     }
                 }
             }

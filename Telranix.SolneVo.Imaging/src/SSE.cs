@@ -88,22 +88,22 @@ public static class SSE
 	public static extern bool VerifySSE4Support();
 
 	[DllImport("SolneVo.Imaging.SSE.dll", CallingConvention = CallingConvention.StdCall)]
-	public unsafe static extern bool MatrixMult(byte* array, int w, int h, int stride, float* mat, bool saturate);
+	public unsafe static extern bool MatrixMult(byte* buffer, int w, int h, int stride, float* mat, bool saturate);
 
 	[DllImport("SolneVo.Imaging.SSE.dll", CallingConvention = CallingConvention.StdCall)]
-	public unsafe static extern bool MatrixMult_2(byte* array, int w, int h, int stride, float* mat, bool saturate);
+	public unsafe static extern bool MatrixMult_2(byte* buffer, int w, int h, int stride, float* mat, bool saturate);
 
 	[DllImport("SolneVo.Imaging.SSE.dll", CallingConvention = CallingConvention.StdCall)]
-	public unsafe static extern bool Adjust_Rgba64_SSE(byte* array, int w, int h, int stride, float exposure);
+	public unsafe static extern bool Adjust_Rgba64_SSE(byte* buffer, int w, int h, int stride, float exposure);
 
 	[DllImport("SolneVo.Imaging.SSE.dll", CallingConvention = CallingConvention.StdCall)]
-	public unsafe static extern void Adjust_Rgba128F_SSE(byte* array, int w, int h, int stride, float exposure, float brightness, float contrast, float saturation, float vibrancy, float highlights);
+	public unsafe static extern void Adjust_Rgba128F_SSE(byte* buffer, int w, int h, int stride, float exposure, float brightness, float contrast, float saturation, float vibrancy, float highlights);
 
 	[DllImport("SolneVo.Imaging.SSE.dll", CallingConvention = CallingConvention.StdCall)]
-	public unsafe static extern void Adjust_HSL_Rgba128F_SSE(byte* array, int w, int h, int stride, float4* lut);
+	public unsafe static extern void Adjust_HSL_Rgba128F_SSE(byte* buffer, int w, int h, int stride, float4* lut);
 
 	[DllImport("SolneVo.Imaging.SSE.dll", CallingConvention = CallingConvention.StdCall)]
-	public unsafe static extern void Adjust_HSL_V2_Rgba128F_SSE(byte* array, int w, int h, int stride, float4* lut);
+	public unsafe static extern void Adjust_HSL_V2_Rgba128F_SSE(byte* buffer, int w, int h, int stride, float4* lut);
 
 	[DllImport("SolneVo.Imaging.SSE.dll", CallingConvention = CallingConvention.StdCall)]
 	public unsafe static extern void GaussianBlur_Rgba128F_SSE(byte* pSource, int sourceStride, byte* pDest, int destStride, int width, int height, float* pKernel, int kernelSize, int* padding);

@@ -1040,18 +1040,18 @@ namespace Telranix.SolneVo.Imaging
                 // the diagonal, is moved up to limit rounding error.
                 for (k = i; k < rows; k++)
                 {
-                    double temp3 = Math.Abs(temp[k][i]);
+                    double magnitude = Math.Abs(temp[k][i]);
 
-                    if (temp3 > pivotSize)
+                    if (magnitude > pivotSize)
                     {
-                        pivotSize = temp3;
+                        pivotSize = magnitude;
                         pivot = k;
                     }
                 }
 
-                double temp2 = temp[pivot][i];
+                double pivotValue = temp[pivot][i];
 
-                if (Math.Abs(temp2) < 1.0e-10)
+                if (Math.Abs(pivotValue) < 1.0e-10)
                     throw new InvalidOperationException();
 
                 if (i != pivot)
@@ -1060,14 +1060,14 @@ namespace Telranix.SolneVo.Imaging
                     // same row operations.
                     for (j = 0; j < cols; j++)
                     {
-                        double temp5 = temp[i][j];
+                        double swapped = temp[i][j];
                         temp[i][j] = temp[pivot][j];
-                        temp[pivot][j] = temp5;
+                        temp[pivot][j] = swapped;
                     }
                 }
 
                 for (j = 0; j < cols; j++)
-                    temp[i][j] /= temp2;
+                    temp[i][j] /= pivotValue;
 
                 // Clearing the column above as well as below the pivot leaves the left half as
                 // identity and the right half as the inverse, with no back substitution.
@@ -1077,10 +1077,10 @@ namespace Telranix.SolneVo.Imaging
                     {
                         // Read before the inner loop because that loop overwrites temp[k][i] when
                         // j reaches i.
-                        double temp4 = temp[k][i];
+                        double rowFactor = temp[k][i];
 
                         for (j = 0; j < cols; j++)
-                            temp[k][j] -= temp4 * temp[i][j];
+                            temp[k][j] -= rowFactor * temp[i][j];
                     }
                 }
             }

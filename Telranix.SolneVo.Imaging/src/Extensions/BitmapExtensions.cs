@@ -110,11 +110,11 @@ namespace Telranix.SolneVo.Imaging.Extensions
                     {
                         // A separate row pointer for each y keeps back-buffer row padding out of
                         // the mask.
-                        var pbuff = (byte*)writeableBitmap.BackBufferAt(0, y);
+                        var rowPointer = (byte*)writeableBitmap.BackBufferAt(0, y);
 
                         for (var x = 0; x < width; x++)
                         {
-                            mask[x, y] = *pbuff++ != 0;
+                            mask[x, y] = *rowPointer++ != 0;
                         }
                     }
                 }
@@ -187,14 +187,14 @@ namespace Telranix.SolneVo.Imaging.Extensions
             width = bitmapSource.PixelWidth;
             height = bitmapSource.PixelHeight;
 
-            // Despite its name this is the pixel count, which for Gray8 equals the byte count.
-            var stride = width * height;
-            var pixels = new byte[stride];
-            var mask = new uint[stride];
+            // For Gray8 the pixel count equals the byte count.
+            var pixelCount = width * height;
+            var pixels = new byte[pixelCount];
+            var mask = new uint[pixelCount];
 
             bitmapSource.CopyPixels(pixels, width, 0);
 
-            for (var i = 0; i < stride; i++)
+            for (var i = 0; i < pixelCount; i++)
             {
                 mask[i] = pixels[i];
             }

@@ -128,19 +128,19 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus AddScale_32f_C4IR(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Adjust_32f_AC4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float value, float value2, float value3, float value4, float value5, float value6, float value7, float value8, float value9, float value10);
+        public static extern IppStatus Adjust_32f_AC4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float exposure, float brightness, float contrast, float proContrast, float shadows, float highlights, float darks, float whites, float saturation, float vibrance);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Adjust_32f_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Size roiSize, ref MaskedValue value, ref MaskedValue value2);
+        public static extern IppStatus Adjust_32f_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Size roiSize, ref MaskedValue exposure, ref MaskedValue saturation);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus AdjustBrightness_32f_C4IR(IntPtr pSrc, int srcStep, Int32Rect roiRect, IntPtr pSrcDst, int srcDstStep);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus AdjustExposureLin_32f_C4IMR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, IntPtr pMask, int maskStep, float value2, float value3);
+        public static extern IppStatus AdjustExposureLin_32f_C4IMR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float exposure, IntPtr pMask, int maskStep, float value2, float value3);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus AdjustExposureLin_32f_C4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value);
+        public static extern IppStatus AdjustExposureLin_32f_C4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float exposure);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus AdjustSaturation_32f_AC4IR(IntPtr pSrc, int srcStep, Int32Rect roiRect, IntPtr pSrcDst, int srcDstStep);
@@ -164,19 +164,19 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus ApplyMapWhiteBalance_32f_AC4R(IntPtr pSrcDst, int srcDstStep, IntPtr pMap, int mapStep, Int32Rect roiRect, IntPtr pLut, Int32Size lutSize, int lutStep, bool flag1, bool flag2);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Blend_32f_C4IR(IntPtr pSrc, int srcStep, IntPtr pSrcDst, int srcDstStep, Int32Size roiSize, uint value, float value2);
+        public static extern IppStatus Blend_32f_C4IR(IntPtr pSrc, int srcStep, IntPtr pSrcDst, int srcDstStep, Int32Size roiSize, uint blendMode, float opacity);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus BlurTexture_32f_C4MR(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, IntPtr pMask, int maskStep, Int32Rect roiRect, float value, int n, int n2);
+        public static extern IppStatus BlurTexture_32f_C4MR(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, IntPtr pMask, int maskStep, Int32Rect roiRect, float angle, int kernelRadius, int n2);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus BlurTexture_32f_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float value, float value2, int n);
+        public static extern IppStatus BlurTexture_32f_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float angle, float kernelRadius, int n);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Canny_16s8u_C1R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus Canny_16s8u_C1R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, float threshold1, float threshold2);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Canny_32f8u_C1R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus Canny_32f8u_C1R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, float threshold1, float threshold2);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus CircularDof1C_32f_AC4MR(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, Int32Rect roiRect, IntPtr pSrc3, int src3Step, float[] values, IntPtr pDst, int dstStep, float value);
@@ -197,49 +197,49 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus CircularDof2C_32f_C4R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, Int32Rect roiRect, IntPtr pDst, int dstStep, float[] values, float value);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus CloneStamp_32f_C4R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pSrc3, int src3Step, Int32Size roiSize, IntPtr pSrc4, int src4Step, IntPtr pDst, int dstStep, float value, float value2);
+        public static extern IppStatus CloneStamp_32f_C4R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pSrc3, int src3Step, Int32Size roiSize, IntPtr pSrc4, int src4Step, IntPtr pDst, int dstStep, float opacity, float flow);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Colorize1_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2, bool flag);
+        public static extern IppStatus Colorize1_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float hue, float saturation, bool preserveLuminosity);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Colorize2_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2, float value3, float value4, bool flag);
+        public static extern IppStatus Colorize2_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float hue1, float saturation1, float hue2, float saturation2, bool preserveLuminosity);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Colorize3_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2, float value3, float value4, float value5, float value6, bool flag);
+        public static extern IppStatus Colorize3_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float hue1, float saturation1, float hue2, float saturation2, float hue3, float saturation3, bool preserveLuminosity);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus ColorToGray_16u_AC4C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float[] values);
+        public static extern IppStatus ColorToGray_16u_AC4C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float[] coeffs);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus ColorToGray_16u_C3C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float[] values);
+        public static extern IppStatus ColorToGray_16u_C3C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float[] coeffs);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus ColorToGray_32f_AC4C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float[] values);
+        public static extern IppStatus ColorToGray_32f_AC4C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float[] coeffs);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus ColorToGray_32f_C3C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float[] values);
+        public static extern IppStatus ColorToGray_32f_C3C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float[] coeffs);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus ColorToGray_8u_AC4C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float[] values);
+        public static extern IppStatus ColorToGray_8u_AC4C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float[] coeffs);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus ColorToGray_8u_C3C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float[] values);
+        public static extern IppStatus ColorToGray_8u_C3C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float[] coeffs);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus ColorTwist_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float[] values);
+        public static extern IppStatus ColorTwist_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float[] twist);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus ColorTwist_32f_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float[] values);
+        public static extern IppStatus ColorTwist_32f_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float[] twist);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus CompareC_8u_C1R(IntPtr pSrc, int srcStep, byte value, IntPtr pDst, int dstStep, Int32Rect roiRect, IppCmpOp ippCmpOp);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Contrast_32f_AC4IR(IntPtr pSrc, int srcStep, Int32Rect roiRect, float value, IntPtr pSrcDst, int srcDstStep);
+        public static extern IppStatus Contrast_32f_AC4IR(IntPtr pSrc, int srcStep, Int32Rect roiRect, float contrast, IntPtr pSrcDst, int srcDstStep);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Contrast_32f_C4IR(IntPtr pSrc, int srcStep, Int32Rect roiRect, float value, IntPtr pSrcDst, int srcDstStep);
+        public static extern IppStatus Contrast_32f_C4IR(IntPtr pSrc, int srcStep, Int32Rect roiRect, float contrast, IntPtr pSrcDst, int srcDstStep);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus Copy_16u_AC4C3R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect);
@@ -536,16 +536,16 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus CreateMapLinearGradient_32f_C1R(IntPtr pDst, int dstStep, Int32Point roiOffset, Int32Size roiSize, PointF point, PointF point2);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus CreateMapPerspectiveUndistort_32f_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Point roiOffset, Int32Size roiSize, float value, float value2, float value3, float value4, float value5, float value6, float value7, float value8, float value9, LfDistortionModel model, float value10, out Int32Rect srcRoi);
+        public static extern IppStatus CreateMapPerspectiveUndistort_32f_C1R(IntPtr pMapX, int mapXStep, IntPtr pMapY, int mapYStep, Int32Point roiOffset, Int32Size roiSize, float fx, float fy, float cx, float cy, float k1, float k2, float k3, float k4, float k5, LfDistortionModel model, float modelData, out Int32Rect srcRoi);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus CreateMapRadialGradient_32f_C1R(IntPtr pDst, int dstStep, Int32Point roiOffset, Int32Size roiSize, PointF point, float value, float value2, float value3, float value4, bool flag, float value5, float value6);
+        public static extern IppStatus CreateMapRadialGradient_32f_C1R(IntPtr pDst, int dstStep, Int32Point roiOffset, Int32Size roiSize, PointF point, float radiusX, float radiusY, float angle, float feather, bool flag, float value5, float value6);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus CreateMapShadowsHighlights_32f_C1R(IntPtr pSrc1, int src1Step, Int32Rect roiRect, IntPtr pSrc2, int src2Step, float value, IntPtr pSrc3, int src3Step, float value2, IntPtr pDst, int dstStep, float value3, float value4, float value5);
+        public static extern IppStatus CreateMapShadowsHighlights_32f_C1R(IntPtr pSrc1, int src1Step, Int32Rect roiRect, IntPtr pSrc2, int src2Step, float shadows, IntPtr pSrc3, int src3Step, float highlights, IntPtr pDst, int dstStep, float value3, float value4, float power);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus CreateMapWhiteBalance_32f_AC4R(IntPtr pSrc1, int src1Step, Int32Rect roiRect, float value, IntPtr pSrc2, int src2Step, float value2, IntPtr pDst, int dstStep);
+        public static extern IppStatus CreateMapWhiteBalance_32f_AC4R(IntPtr pSrc1, int src1Step, Int32Rect roiRect, float temperature, IntPtr pSrc2, int src2Step, float tint, IntPtr pDst, int dstStep);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus Curve_16u_AC4IR(IntPtr pSrc, int srcStep, Int32Rect roiRect, IntPtr pSrcDst, int srcDstStep, bool flag, bool flag2);
@@ -569,10 +569,10 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus Curve_8u_C1IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, IntPtr pTable, int tableCount, bool flag1, float value);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Dehaze_32f_AC4MR(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, Int32Rect roiRect, float[] values, IntPtr pSrc3, int src3Step, float value, IntPtr pDst, int dstStep, float value2);
+        public static extern IppStatus Dehaze_32f_AC4MR(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, Int32Rect roiRect, float[] airlight, IntPtr pSrc3, int src3Step, float t0, IntPtr pDst, int dstStep, float amount);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Dehaze_32f_AC4R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, Int32Rect roiRect, float[] values, IntPtr pDst, int dstStep, float value, float value2);
+        public static extern IppStatus Dehaze_32f_AC4R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, Int32Rect roiRect, float[] airlight, IntPtr pDst, int dstStep, float t0, float amount);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus DilateBorder_8u_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, byte[,] pMask, Int32Size roiSize, IppiBorderType borderType, int n);
@@ -631,7 +631,7 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus DivC_32f_C4R(IntPtr pSrc, int srcStep, float[] values, IntPtr pDst, int dstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus DrawStroke_32f_C1R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, Int32Point roiOffset, Int32Size roiSize, IntPtr pDst, Int32Size dstSize, int dstStep, int n, Int32Point[] points, float value, float value2, float value3);
+        public static extern IppStatus DrawStroke_32f_C1R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, Int32Point roiOffset, Int32Size roiSize, IntPtr pDst, Int32Size dstSize, int dstStep, int n, Int32Point[] points, float opacity, float flow, float value3);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus Exp_32f_C1IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
@@ -655,43 +655,43 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus FastMultiLevelForegroundEstimationComputeLevel_8u_C3R(IntPtr pImage, int imageStep, IntPtr pAlpha, int alphaStep, IntPtr pForeground, int foregroundStep, IntPtr pBackground, int backgroundStep, IntPtr pDstForeground, int dstForegroundStep, IntPtr pDstBackground, int dstBackgroundStep, Int32Rect roiRect, float omega, float regularization, bool useOpenMP);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FilterBilateralBorder_32f_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, int n, float value, float value2, IppiBorderType borderType, int n2);
+        public static extern IppStatus FilterBilateralBorder_32f_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, int radius, float squareSigmaRange, float squareSigmaSpace, IppiBorderType borderType, int borderValue);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FilterBoxBorder_32f_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size roiSize, IppiBorderType borderType, float value);
+        public static extern IppStatus FilterBoxBorder_32f_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size maskSize, IppiBorderType borderType, float borderValue);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FilterBoxBorder_32f_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size roiSize, IppiBorderType borderType, float[] values);
+        public static extern IppStatus FilterBoxBorder_32f_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size maskSize, IppiBorderType borderType, float[] borderValue);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FilterBoxBorder_8u_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size roiSize, IppiBorderType borderType, int n);
+        public static extern IppStatus FilterBoxBorder_8u_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size maskSize, IppiBorderType borderType, int borderValue);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FilterBoxBorder_8u_C3R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size roiSize, IppiBorderType borderType, byte[] values);
+        public static extern IppStatus FilterBoxBorder_8u_C3R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size maskSize, IppiBorderType borderType, byte[] borderValue);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FilterBoxBorder_8u_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size roiSize, IppiBorderType borderType, byte[] values);
+        public static extern IppStatus FilterBoxBorder_8u_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size maskSize, IppiBorderType borderType, byte[] borderValue);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FilterBoxBorder_16u_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size roiSize, IppiBorderType borderType, ushort value);
+        public static extern IppStatus FilterBoxBorder_16u_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size maskSize, IppiBorderType borderType, ushort borderValue);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FilterBoxBorder_16u_C3R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size roiSize, IppiBorderType borderType, ushort[] values);
+        public static extern IppStatus FilterBoxBorder_16u_C3R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size maskSize, IppiBorderType borderType, ushort[] borderValue);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FilterBoxBorder_16u_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size roiSize, IppiBorderType borderType, ushort[] values);
+        public static extern IppStatus FilterBoxBorder_16u_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, Int32Size maskSize, IppiBorderType borderType, ushort[] borderValue);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FilterGaussianBorder_32f_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float value, int n, IppiBorderType borderType, float value2);
+        public static extern IppStatus FilterGaussianBorder_32f_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float sigma, int kernelSize, IppiBorderType borderType, float borderValue);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FilterGuidedBorder_32f_C3C1R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, int n, float value, IppiBorderType borderType, int n2);
+        public static extern IppStatus FilterGuidedBorder_32f_C3C1R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, int radius, float eps, IppiBorderType borderType, int borderValue);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FilterLaplaceBorder_32f_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, IppiMaskSize mask, IppiBorderType borderType, float value);
+        public static extern IppStatus FilterLaplaceBorder_32f_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, IppiMaskSize mask, IppiBorderType borderType, float borderValue);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FilterSelfGuidedBorder_32f_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, int n, float value, IppiBorderType borderType, float value2);
+        public static extern IppStatus FilterSelfGuidedBorder_32f_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, int radius, float eps, IppiBorderType borderType, float borderValue);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus FilterSeparable_32f_C1R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, Int32Rect roiRect, IntPtr pSrc3, int src3Step, IntPtr pDst, int dstStep, IppiBorderType borderType);
@@ -709,7 +709,7 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus FilterSobelNegVertBorder_8u16s_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, IppiMaskSize mask, IppiBorderType borderType, int n);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus FixVignette_32f_C4IR(IntPtr pSrcDst, int srcDstStep, Int32Point roiOffset, Int32Size roiSize, float value, float value2, float value3, float value4, float value5, float value6, float value7, float value8);
+        public static extern IppStatus FixVignette_32f_C4IR(IntPtr pSrcDst, int srcDstStep, Int32Point roiOffset, Int32Size roiSize, float fx, float fy, float cx, float cy, float k1, float k2, float k3, float value8);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern void Free(IntPtr ptr);
@@ -721,13 +721,13 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus GammaFwd_16u_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus GammaFwd_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus GammaFwd_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float vMin, float vMax);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus GammaFwd_32f_AC4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, int n, int n2);
+        public static extern IppStatus GammaFwd_32f_AC4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, int vMin, int vMax);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus GammaFwd_32f_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus GammaFwd_32f_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float vMin, float vMax);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus GammaFwd_8u_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
@@ -742,10 +742,10 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus GammaInv_16u_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus GammaInv_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus GammaInv_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float vMin, float vMax);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus GammaInv_32f_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus GammaInv_32f_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float vMin, float vMax);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus GammaInv_8u_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
@@ -754,7 +754,7 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus GammaInv_8u_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus GaussianBlurEst_32f_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float value);
+        public static extern IppStatus GaussianBlurEst_32f_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float sigma);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus GaussianPyramid_16u_C1R(IntPtr[] pPtrs, int[] values, Int32Size roiSize, int n, short[] values2, int n2);
@@ -781,13 +781,13 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus GetPerspectiveTransform(Int32Rect srcRoi, double[,] quad, double[,] coeffs);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern float GetScaleDistorsionPoly3(int width, int height, float value, float value2, float value3, float value4, float value5);
+        public static extern float GetScaleDistorsionPoly3(int width, int height, float cx, float cy, float k1, float normScale, float normUnScale);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern float GetScaleDistorsionPoly5(int width, int height, float value, float value2, float value3, float value4, float value5, float value6);
+        public static extern float GetScaleDistorsionPoly5(int width, int height, float cx, float cy, float k2, float k1, float normScale, float normUnScale);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern float GetScaleDistorsionPtLens(int width, int height, float value, float value2, float value3, float value4, float value5, float value6, float value7);
+        public static extern float GetScaleDistorsionPtLens(int width, int height, float cx, float cy, float k1, float k2, float k3, float normScale, float normUnScale);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static unsafe extern int GetUnknownCoordinates_8u_C1R(IntPtr pSrc, int srcStep, Int32Point roiOffset, Int32Size roiSize, Int32Point* ptr);
@@ -847,7 +847,7 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus LabToRGB_32f_C3R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LabToSRGB_32f_P3AC4R(IntPtr[] pPtrs, int[] values, IntPtr pSrc, int srcStep, Int32Rect roiRect);
+        public static extern IppStatus LabToSRGB_32f_P3AC4R(IntPtr[] planes, int[] planeSteps, IntPtr pDst, int dstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus LensBlur_32f_AC4MR(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, IntPtr pMask, int maskStep, Int32Rect roiRect, int n);
@@ -856,28 +856,28 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus Lerp_32f_C4IMR(IntPtr pSrc, int srcStep, IntPtr pSrcDst, int srcDstStep, IntPtr pMask, int maskStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LerpC_32f_AC4IR(IntPtr pSrc, int srcStep, IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value);
+        public static extern IppStatus LerpC_32f_AC4IR(IntPtr pSrc, int srcStep, IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float t);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LerpC_32f_AC4R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, float value);
+        public static extern IppStatus LerpC_32f_AC4R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, float t);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LerpC_32f_C1IR(IntPtr pSrc, int srcStep, IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value);
+        public static extern IppStatus LerpC_32f_C1IR(IntPtr pSrc, int srcStep, IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float t);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LerpC_32f_C1R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, float value);
+        public static extern IppStatus LerpC_32f_C1R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, float t);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LerpC_32f_C3IR(IntPtr pSrc, int srcStep, IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value);
+        public static extern IppStatus LerpC_32f_C3IR(IntPtr pSrc, int srcStep, IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float t);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LerpC_32f_C3R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, float value);
+        public static extern IppStatus LerpC_32f_C3R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, float t);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LerpC_32f_C4IR(IntPtr pSrc, int srcStep, IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value);
+        public static extern IppStatus LerpC_32f_C4IR(IntPtr pSrc, int srcStep, IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float t);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LerpC_32f_C4R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, float value);
+        public static extern IppStatus LerpC_32f_C4R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pDst, int dstStep, Int32Rect roiRect, float t);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus LinearToLog10_32f_AC4IR(float[] values, float[] values2, IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
@@ -892,16 +892,16 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus LinearToLog10_32f_C4IR(float[] values, float[] values2, IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LinToLog_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus LinToLog_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float midtones, float range);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LinToLog_32f_C1IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus LinToLog_32f_C1IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float midtones, float range);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LinToLog_32f_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus LinToLog_32f_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float midtones, float range);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LinToLog_32f_C4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus LinToLog_32f_C4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float midtones, float range);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus Ln_32f_C1IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
@@ -928,16 +928,16 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus Log10ToLinear_32f_C4IR(float[] values, float[] values2, IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LogToLin_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus LogToLin_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float midtones, float range);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LogToLin_32f_C1IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus LogToLin_32f_C1IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float midtones, float range);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LogToLin_32f_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus LogToLin_32f_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float midtones, float range);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LogToLin_32f_C4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float value, float value2);
+        public static extern IppStatus LogToLin_32f_C4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float midtones, float range);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus LUT2D_32f_AC4IR(IntPtr pSrc1, int src1Step, Int32Rect roiRect, IntPtr pSrc2, int src2Step, IntPtr pDst, Int32Size dstSize, int dstStep, float value, float value2);
@@ -952,7 +952,7 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus LUT3D_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float[] pLut, int lutSize, double strength, bool clamp);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus LUT_8u_C1IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, byte[] values);
+        public static extern IppStatus LUT_8u_C1IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, byte[] lut);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus LUTPalette_16u32f_C1R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, Int32Rect roiRect, IntPtr pDst, int dstStep);
@@ -994,10 +994,10 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus LUVToRGB_32f_AC4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Mask_32f_AC4R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pSrc3, int src3Step, Int32Rect roiRect, float value, IntPtr pDst, int dstStep, float value2, float value3);
+        public static extern IppStatus Mask_32f_AC4R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pSrc3, int src3Step, Int32Rect roiRect, float weight, IntPtr pDst, int dstStep, float value2, float value3);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Mask_32f_C4R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pSrc3, int src3Step, Int32Rect roiRect, float value, IntPtr pDst, int dstStep, float value2, float value3);
+        public static extern IppStatus Mask_32f_C4R(IntPtr pSrc1, int src1Step, IntPtr pSrc2, int src2Step, IntPtr pSrc3, int src3Step, Int32Rect roiRect, float weight, IntPtr pDst, int dstStep, float value2, float value3);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus Max_32f_AC4IR(IntPtr pSrc, int srcStep, IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
@@ -1048,10 +1048,10 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus MaxC_32f_C4R(IntPtr pSrc, int srcStep, float[] values, IntPtr pDst, int dstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Mean_StdDev_8u_C1R(IntPtr pSrc, int srcStep, Int32Rect roiRect, out double result, out double result2);
+        public static extern IppStatus Mean_StdDev_8u_C1R(IntPtr pSrc, int srcStep, Int32Rect roiRect, out double mean, out double stdDev);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus Mean_StdDev_8u_C3CR(IntPtr pSrc, int srcStep, Int32Rect roiRect, int n, out double result, out double result2);
+        public static extern IppStatus Mean_StdDev_8u_C3CR(IntPtr pSrc, int srcStep, Int32Rect roiRect, int channel, out double mean, out double stdDev);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern double MeanSquaredError_32f_AC4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect);
@@ -1060,10 +1060,10 @@ namespace Telranix.SolneVo.Imaging
         public static extern double MeanSquaredError_32f_C1R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus MidtoneContrast_32f_AC4IR(IntPtr pSrc, int srcStep, Int32Rect roiRect, float value, IntPtr pSrcDst, int srcDstStep);
+        public static extern IppStatus MidtoneContrast_32f_AC4IR(IntPtr pSrc, int srcStep, Int32Rect roiRect, float contrast, IntPtr pSrcDst, int srcDstStep);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus MidtoneContrast_32f_C4IR(IntPtr pSrc, int srcStep, Int32Rect roiRect, float value, IntPtr pSrcDst, int srcDstStep);
+        public static extern IppStatus MidtoneContrast_32f_C4IR(IntPtr pSrc, int srcStep, Int32Rect roiRect, float contrast, IntPtr pSrcDst, int srcDstStep);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus Min_32f_AC4IR(IntPtr pSrc, int srcStep, IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
@@ -1797,7 +1797,7 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus Sqrt_32f_C4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus SRGBToLab_32f_AC4P3R(IntPtr pSrc, int srcStep, IntPtr[] pPtrs, int[] values, Int32Rect roiRect);
+        public static extern IppStatus SRGBToLab_32f_AC4P3R(IntPtr pSrc, int srcStep, IntPtr[] planes, int[] planeSteps, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus SRGBToRGB_16u_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect);
@@ -1977,169 +1977,169 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus Uncharted2Tonemap_32f_C4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineCubic_16u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineCubic_16u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineCubic_16u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineCubic_16u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineCubic_16u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineCubic_16u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineCubic_32f_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineCubic_32f_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineCubic_32f_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineCubic_32f_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineCubic_32f_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineCubic_32f_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineCubic_8u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineCubic_8u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineCubic_8u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineCubic_8u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineCubic_8u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineCubic_8u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineLinear_16u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineLinear_16u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineLinear_16u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineLinear_16u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineLinear_16u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineLinear_16u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineLinear_32f_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineLinear_32f_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineLinear_32f_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineLinear_32f_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineLinear_32f_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineLinear_32f_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineLinear_8u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineLinear_8u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineLinear_8u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineLinear_8u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineLinear_8u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineLinear_8u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineNearest_16u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineNearest_16u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineNearest_16u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineNearest_16u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineNearest_16u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineNearest_16u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineNearest_32f_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineNearest_32f_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineNearest_32f_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineNearest_32f_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineNearest_32f_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineNearest_32f_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineNearest_8u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineNearest_8u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineNearest_8u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineNearest_8u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpAffineNearest_8u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpAffineNearest_8u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveCubic_16u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveCubic_16u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveCubic_16u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveCubic_16u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveCubic_16u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveCubic_16u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveCubic_32f_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveCubic_32f_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveCubic_32f_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveCubic_32f_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveCubic_32f_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveCubic_32f_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveCubic_8u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveCubic_8u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveCubic_8u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveCubic_8u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveCubic_8u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double value, double value2, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveCubic_8u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, double cubicB, double cubicC, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveLinear_16u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveLinear_16u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveLinear_16u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveLinear_16u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveLinear_16u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveLinear_16u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveLinear_32f_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveLinear_32f_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveLinear_32f_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveLinear_32f_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveLinear_32f_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveLinear_32f_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveLinear_8u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveLinear_8u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveLinear_8u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveLinear_8u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveLinear_8u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveLinear_8u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveNearest_16u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveNearest_16u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveNearest_16u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveNearest_16u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveNearest_16u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveNearest_16u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveNearest_32f_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveNearest_32f_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveNearest_32f_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveNearest_32f_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveNearest_32f_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveNearest_32f_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveNearest_8u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveNearest_8u_C1R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveNearest_8u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveNearest_8u_C3R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus WarpPerspectiveNearest_8u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] values, bool flag);
+        public static extern IppStatus WarpPerspectiveNearest_8u_C4R(IntPtr pSrc, Int32Size srcSize, int srcStep, Int32Rect roiRect, IntPtr pDst, Int32Size dstSize, int dstStep, Int32Point roiOffset, Int32Size roiSize, double[,] coeffs, IppiWarpDirection direction, IppiBorderType borderType, double[] borderValue, bool smoothEdge);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus XMImageCalcBuffers_32f_C4R(IntPtr pSrc1, int src1Step, ref Int32Size roiSize, uint value, IntPtr ptr, IntPtr ptr2, IntPtr ptr3, IntPtr ptr4, IntPtr ptr5, IntPtr pSrc2, int src2Step, IntPtr ptr6, IntPtr ptr7, IntPtr pDst, int dstStep, float value2);
+        public static extern IppStatus XMImageCalcBuffers_32f_C4R(IntPtr pSrc1, int src1Step, ref Int32Size roiSize, uint packedBorder, IntPtr bigBuffer1, IntPtr bigBuffer2, IntPtr bigBuffer3, IntPtr bigBuffer4, IntPtr bigBuffer5, IntPtr pSrc2, int src2Step, IntPtr smallBuffer1, IntPtr smallBuffer2, IntPtr pDst, int dstStep, float noiseThreshold);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus YUVToRGB_8u_P3C3R(IntPtr[] pPtrs, int n, IntPtr pSrc, int srcStep, Int32Rect roiRect);
