@@ -63,18 +63,18 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
             var textBox = d as TextBox;
 
             // read from clipboard!
-            string text = Clipboard.GetText(TextDataFormat.Text);
+            string clipboardText = Clipboard.GetText(TextDataFormat.Text);
 
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(clipboardText))
             {
                 // Trim text
-                text = text.Trim();
+                clipboardText = clipboardText.Trim();
 
                 // Check if clipboard contains Integer value
                 int value;
-                if (Int32.TryParse(text, out value))
+                if (Int32.TryParse(clipboardText, out value))
                 {
-                    textBox.Text = text;
+                    textBox.Text = clipboardText;
                 }
             }
 
@@ -307,22 +307,22 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
         {
 			// A clipboard read that throws leaves the text empty, so pasting is simply reported as
 			// unavailable.
-			var text = string.Empty;
+			var clipboardText = string.Empty;
 			try
 			{
-                text = Clipboard.GetText(TextDataFormat.Text);
+                clipboardText = Clipboard.GetText(TextDataFormat.Text);
 			}
 			catch (Exception)
 			{
 			}
-			if (!string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(clipboardText))
             {
                 // Trim text
-                text = text.Trim();
+                clipboardText = clipboardText.Trim();
 
                 // Check if clipboard contains Integer value
                 int value;
-                if (Int32.TryParse(text, out value))
+                if (Int32.TryParse(clipboardText, out value))
                 {
                     e.CanExecute = true;
                     e.Handled = true;
@@ -339,18 +339,18 @@ namespace Telranix.SolneVo.PhotoStudio.Controls
             var textBox = d as TextBox;
 
             // read from clipboard!
-            string text = Clipboard.GetText(TextDataFormat.Text);
+            string clipboardText = Clipboard.GetText(TextDataFormat.Text);
 
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(clipboardText))
             {
                 // Trim text
-                text = text.Trim();
+                clipboardText = clipboardText.Trim();
 
                 // Check if clipboard contains Integer value
                 int value;
-                if (Int32.TryParse(text, out value))
+                if (Int32.TryParse(clipboardText, out value))
                 {
-                    textBox.Text = text;
+                    textBox.Text = clipboardText;
                 }
             }
 

@@ -407,12 +407,12 @@ public partial class LabeledToolbarSlider : UserControl
         // ConvertBack on the group is expected to strip the units suffix, so "12 px" parses as 12;
         // text that still fails to parse restores the last shown value instead of keeping the bad
         // input.
-        if ( _ValueConverterGroup.ConvertBack( TextBox.Text, null, null, null ) is string text &&
-             double.TryParse( text, out double val ) )
+        if ( _ValueConverterGroup.ConvertBack( TextBox.Text, null, null, null ) is string valueText &&
+             double.TryParse( valueText, out double typedValue ) )
         {
             // A typed value goes through the slider so it is clamped to SliderMinimum and
             // SliderMaximum and then reaches Value by way of OnSliderValueChanged.
-            Slider.Value = val;
+            Slider.Value = typedValue;
         }
         else
         {

@@ -389,8 +389,7 @@ namespace SharpVectors.Converters
                 color = GradientColor(paint) ?? _settings.FallbackFill;
             else if (!TryParseColor(paint, currentColor, out color))
                 color = _settings.FallbackFill;
-            var brush = new SolidColorBrush(color) { Opacity = Math.Max(0, Math.Min(1, opacity)) };
-            return brush;
+            return new SolidColorBrush(color) { Opacity = Math.Max(0, Math.Min(1, opacity)) };
         }
 
         /// <summary>A gradient paint is drawn with its first stop colour.</summary>
@@ -404,12 +403,12 @@ namespace SharpVectors.Converters
                 var stop = gradient.Elements().FirstOrDefault(e => e.Name.LocalName == "stop");
                 if (stop != null)
                 {
-                    string text = (string)stop.Attribute("stop-color");
+                    string stopColor = (string)stop.Attribute("stop-color");
                     var css = (string)stop.Attribute("style");
                     var cm = css == null ? Match.Empty : Regex.Match(css, @"stop-color\s*:\s*([^;]+)");
                     if (cm.Success)
-                        text = cm.Groups[1].Value;
-                    return TryParseColor(text ?? "black", Colors.Black, out var c) ? c : (Color?)null;
+                        stopColor = cm.Groups[1].Value;
+                    return TryParseColor(stopColor ?? "black", Colors.Black, out var c) ? c : (Color?)null;
                 }
                 string href = (string)gradient.Attribute(XLinkNs + "href") ?? (string)gradient.Attribute("href");
                 gradient = href != null && href.StartsWith("#") && _ids.TryGetValue(href.Substring(1), out var next) ? next : null;

@@ -89,16 +89,16 @@ namespace Telranix.SolneVo.PhotoStudio.Controls.Sliders
         private void UpdateValueFromSlider()
         {
             var newValue = _valueSlider;
-            var newSingleValue = _doubleRoundingConverter?.Convert(newValue, default, default, default)!;
+            var roundedValue = _doubleRoundingConverter?.Convert(newValue, default, default, default)!;
             // The result is boxed, so this compares it with null and not with zero; a rounded
             // value of 0 is still committed. It is null only before Loaded has created the
             // rounding converter.
-            if (newSingleValue != default)
+            if (roundedValue != default)
             {
                 // Setting Value runs OnValueChanged, which writes the rounded value back into the
                 // slider with this handler detached, so the thumb snaps to the rounded position
                 // without looping.
-                Value = (double)newSingleValue!;
+                Value = (double)roundedValue!;
                 ValueChanged?.Invoke(this, new RoutedPropertyChangedEventArgs<double>(default, newValue));
             }
         }

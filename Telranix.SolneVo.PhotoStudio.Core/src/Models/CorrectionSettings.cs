@@ -143,21 +143,21 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Models
             }
             else if (property.PropertyType == typeof(double[]))
             {
-                var array = (double[])property.GetValue(this, null);
-                var arrayIdentity = (double[])property.GetValue(identity, null);
+                var values = (double[])property.GetValue(this, null);
+                var identityValues = (double[])property.GetValue(identity, null);
 
-                if (array == null && arrayIdentity == null)
+                if (values == null && identityValues == null)
                 {
                     return true;
                 }
-                else if ((array == null && arrayIdentity != null) || (array != null && arrayIdentity == null) || (array?.Length != arrayIdentity?.Length))
+                else if ((values == null && identityValues != null) || (values != null && identityValues == null) || (values?.Length != identityValues?.Length))
                 {
                     return false;
                 }
 
-                for (int i = 0; i < array?.Length; i++)
+                for (int i = 0; i < values?.Length; i++)
                 {
-                    if (!DoubleExtensions.IsClose(array[i], arrayIdentity[i]))
+                    if (!DoubleExtensions.IsClose(values[i], identityValues[i]))
                     {
                         return false;
                     }
@@ -221,21 +221,21 @@ namespace Telranix.SolneVo.PhotoStudio.Core.Models
             }
             else if (property.PropertyType == typeof(Vector3D[]))
             {
-                var array = (Vector3D[])property.GetValue(this, null);
-                var arrayIdentity = (Vector3D[])property.GetValue(identity, null);
+                var values = (Vector3D[])property.GetValue(this, null);
+                var identityValues = (Vector3D[])property.GetValue(identity, null);
 
-                if (array == null && arrayIdentity == null)
+                if (values == null && identityValues == null)
                 {
                     return true;
                 }
-                else if ((array == null && arrayIdentity != null) || (array != null && arrayIdentity == null) || (array?.Length != arrayIdentity?.Length))
+                else if ((values == null && identityValues != null) || (values != null && identityValues == null) || (values?.Length != identityValues?.Length))
                 {
                     return false;
                 }
 
-                for (var i = 0; i < array?.Length; ++i)
+                for (var i = 0; i < values?.Length; ++i)
                 {
-                    if (array[i] != arrayIdentity[i])
+                    if (values[i] != identityValues[i])
                     {
                         return false;
                     }

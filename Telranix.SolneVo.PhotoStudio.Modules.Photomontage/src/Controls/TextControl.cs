@@ -131,16 +131,16 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
                     using (MemoryStream ms = new MemoryStream())
                     {
                         tr.Save(ms, DataFormats.Xaml);
-                        string rtf = Encoding.Default.GetString(ms.ToArray());
+                        string xaml = Encoding.Default.GetString(ms.ToArray());
                         // The XAML is passed straight through, so only the FontSize branch of
                         // AdjustFontSize applies here, and the result is clamped to the bounds
                         // given.
-                        rtf = AdjustFontSize(rtf, d, action, 0.0033333333333333335, 1638.0);
+                        xaml = AdjustFontSize(xaml, d, action, 0.0033333333333333335, 1638.0);
 
                         using (MemoryStream adjustedStream = new MemoryStream())
                         {
-                            byte[] toArray = Encoding.Default.GetBytes(rtf);
-                            adjustedStream.Write(toArray, 0, toArray.Length);
+                            byte[] xamlBytes = Encoding.Default.GetBytes(xaml);
+                            adjustedStream.Write(xamlBytes, 0, xamlBytes.Length);
                             adjustedStream.Seek(0, SeekOrigin.Begin);
                             tr.Load(adjustedStream, DataFormats.Xaml);
                         }
@@ -153,7 +153,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
 
                 _ignorePropertyChange = false;
 
-                UpdateSelection2();
+                UpdateCaretAndHighlight();
             }
         }
 
@@ -181,8 +181,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
             string old = t.Text;
             using (MemoryStream textStream = new MemoryStream())
             {
-                byte[] toArray = System.Text.Encoding.Default.GetBytes(s);
-                textStream.Write(toArray, 0, toArray.Length);
+                byte[] markupBytes = System.Text.Encoding.Default.GetBytes(s);
+                textStream.Write(markupBytes, 0, markupBytes.Length);
                 textStream.Seek(0, SeekOrigin.Begin);
                 t.Load(textStream, s.StartsWith(@"<Section") ? DataFormats.Xaml : DataFormats.Rtf);
                 string value = t.Text;
@@ -419,12 +419,12 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
 
         private void RTB_GotFocus(object sender, RoutedEventArgs e)
         {
-            UpdateSelection2();
+            UpdateCaretAndHighlight();
         }
 
         private void RTB_LostFocus(object sender, RoutedEventArgs e)
         {
-            UpdateSelection2();
+            UpdateCaretAndHighlight();
         }
 
         /// <summary>
@@ -465,17 +465,17 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
 
         private void RTB_GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
-            UpdateSelection2();
+            UpdateCaretAndHighlight();
         }
 
         private void RTB_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
-            UpdateSelection2();
+            UpdateCaretAndHighlight();
         }
 
         private void RTB_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            UpdateSelection2();
+            UpdateCaretAndHighlight();
         }
 
         /// <summary>
@@ -483,7 +483,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
         /// member, to redraw its caret and highlight once the dispatcher is idle. Any exception is
         /// only written to the console, so a failed lookup does not stop the editor.
         /// </summary>
-        private void OnUpdateSelectionDP()
+        private void QueueCaretAndHighlightUpdate()
         {
             var sel = Selection;
             if (sel != null)
@@ -507,9 +507,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
         /// Focus, size and formatting changes all end here so the caret and highlight are redrawn
         /// after each of them.
         /// </summary>
-        private void UpdateSelection2()
+        private void UpdateCaretAndHighlight()
         {
-            OnUpdateSelectionDP();
+            QueueCaretAndHighlightUpdate();
         }
 
         private void RTB_SelectionChanged(object sender, RoutedEventArgs e)
@@ -621,9 +621,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
             }
         }
 
-        private void RichTextControl1_Loaded(object sender, RoutedEventArgs e)
+        private void TextControl_Loaded(object sender, RoutedEventArgs e)
         {
-            Loaded -= RichTextControl1_Loaded;
+            Loaded -= TextControl_Loaded;
 
             if (!_ignoreTextChanged)
             {
@@ -750,7 +750,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
                 SaveText();
 
                 _ignorePropertyChange = false;
-                UpdateSelection2();
+                UpdateCaretAndHighlight();
             }
         }
 
@@ -777,7 +777,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
                 SaveText();
 
                 _ignorePropertyChange = false;
-                UpdateSelection2();
+                UpdateCaretAndHighlight();
             }
         }
 
@@ -886,7 +886,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
                 SaveText();
 
                 _ignorePropertyChange = false;
-                UpdateSelection2();
+                UpdateCaretAndHighlight();
             }
         }
 
@@ -918,7 +918,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
 
                 _ignorePropertyChange = false;
 
-                UpdateSelection2();
+                UpdateCaretAndHighlight();
             }
         }
 
@@ -944,7 +944,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
                 SaveText();
 
                 _ignorePropertyChange = false;
-                UpdateSelection2();
+                UpdateCaretAndHighlight();
             }
         }
 
@@ -974,7 +974,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
                 SaveText();
 
                 _ignorePropertyChange = false;
-                UpdateSelection2();
+                UpdateCaretAndHighlight();
             }
         }
 
@@ -1000,7 +1000,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
                 SaveText();
 
                 _ignorePropertyChange = false;
-                UpdateSelection2();
+                UpdateCaretAndHighlight();
             }
         }
 
@@ -1029,7 +1029,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
                 SaveText();
 
                 _ignorePropertyChange = false;
-                UpdateSelection2();
+                UpdateCaretAndHighlight();
             }
         }
 
@@ -1073,9 +1073,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
             // Only the width is corrected; the caret height is left to the layout.
             double vr = 1;
 
-            ScaleTransform theTransform = new ScaleTransform(hr, vr);
-
-            caret.RenderTransform = theTransform;
+            caret.RenderTransform = new ScaleTransform(hr, vr);
         }
     }
 }

@@ -161,12 +161,12 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 				element = null;
 				return SelectionHandleHitResult.None;
 			}
-			if ((((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)ElementSelectionSet).Selection.Count > 0))
+			if ((ElementSelectionSet.Selection.Count > 0))
 			{
-				Base2DElement primarySelection = (Base2DElement)((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)ElementSelectionSet).PrimarySelection;
+				Base2DElement primarySelection = (Base2DElement)ElementSelectionSet.PrimarySelection;
 				AdornerSceneNodeSet selectionTracker = ActiveViewModel.SelectionTracker;
 				SelectionHandleHitResult result = SelectionHandleHitResult.None;
-				if ((((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)ElementSelectionSet).Selection.Count == 1))
+				if ((ElementSelectionSet.Selection.Count == 1))
 				{
 					if (primarySelection.IsLocked)
 					{
@@ -179,15 +179,15 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 					// Order sets priority where handles overlap: corner and side resize handles
 					// win over the edge move strips, which win over the wider rotate rings. The
 					// first non-null hit is taken.
-					object action = (object)this.borderHelper.HitTestResizeOutside(pointerPosition, primarySelectionRectangle, matrix, scale)
-						?? (object)this.edgeHelper.HitTestResizeOutside(pointerPosition, primarySelectionRectangle, matrix, scale)
-						?? (object)this.rotateHelper.HitTestResizeOutside(pointerPosition, primarySelectionRectangle, matrix, scale);
+					object action = this.borderHelper.HitTestResizeOutside(pointerPosition, primarySelectionRectangle, matrix, scale)
+						?? this.edgeHelper.HitTestResizeOutside(pointerPosition, primarySelectionRectangle, matrix, scale)
+						?? this.rotateHelper.HitTestResizeOutside(pointerPosition, primarySelectionRectangle, matrix, scale);
 					if ((action is SelectionHandleHitResult))
 					{
 						result = (SelectionHandleHitResult)action;
 					}
 				}
-				else if ((((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)ElementSelectionSet)
+				else if ((ElementSelectionSet
 					.Selection.Count > 1 && selectionTracker != null))
 				{
 					Rect selectionBounds = selectionTracker.Bounds;
@@ -195,9 +195,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 					var scale = ((Telranix.SolneVo.DesignSurface.Views.SceneView)ActiveView).Artboard.DpiAwareZoomFactor;
 					// With several elements, only the resize handles use the outside test; the
 					// edge and rotate handles use the plain hit test against the tracker's bounds.
-					object action = (object)this.borderHelper.HitTestResizeOutside(pointerPosition, selectionBounds, transformMatrix, scale)
-						?? (object)this.edgeHelper.HitTest(pointerPosition, selectionBounds, transformMatrix, scale)
-						?? (object)this.rotateHelper.HitTest(pointerPosition, selectionBounds, transformMatrix, scale);
+					object action = this.borderHelper.HitTestResizeOutside(pointerPosition, selectionBounds, transformMatrix, scale)
+						?? this.edgeHelper.HitTest(pointerPosition, selectionBounds, transformMatrix, scale)
+						?? this.rotateHelper.HitTest(pointerPosition, selectionBounds, transformMatrix, scale);
 					if ((action is SelectionHandleHitResult))
 					{
 						result = (SelectionHandleHitResult)action;
@@ -271,7 +271,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 					}
 					else
 					{
-						if ((((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)ElementSelectionSet).Selection
+						if ((ElementSelectionSet.Selection
 							.Contains(hitElements[0])))
 						{
 							return SelectionHandleHitResult.Move;
@@ -301,26 +301,26 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 				SceneElementSelectionSet selection = this.ActiveViewModel.ElementSelectionSet;
 				if (toggle)
 				{
-					((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)selection).ToggleSelection(element);
+					selection.ToggleSelection(element);
 				}
 				else if (add)
 				{
-					((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)selection).ExtendSelection(element);
+					selection.ExtendSelection(element);
 				}
 				else
 				{
-					if ((((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)selection)
+					if ((selection
 						.IsSelected(element)))
 					{
-						if ((object)((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)selection).PrimarySelection != element)
+						if ((object)selection.PrimarySelection != element)
 						{
-							((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)selection).ToggleSelection(element);
-							((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)selection).ToggleSelection(element);
+							selection.ToggleSelection(element);
+							selection.ToggleSelection(element);
 						}
 					}
 					else
 					{
-						((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)selection).SetSelection(element);
+						selection.SetSelection(element);
 					}
 				}
 			}
@@ -338,7 +338,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 
 		protected override Cursor OnQueryCursor(Point position)
 		{
-			Base2DElement element = ((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)ElementSelectionSet)
+			Base2DElement element = ElementSelectionSet
 				.PrimarySelection as Base2DElement;
 			SelectionHandleHitResult hitResult = IsButtonDown ? ActiveHandle : GetAction(position, out element);
 			if (startRubberBand)
@@ -422,7 +422,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 			Point inRootPoint = ActiveViewModel.ActiveEditingContainer.GetTransformToRoot().Transform(pointerPosition);
 			SceneElement selectableInRoot = ActiveView.GetSelectableElementAtPoint(inRootPoint, false);
 			if ((selectableInRoot != null
-				&& !(((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet)
+				&& !(((SceneViewModel)ActiveViewModel).ElementSelectionSet
 				.Selection.Contains(selectableInRoot))))
 			{
 				PreviewElement = selectableInRoot as Base2DElement;
@@ -458,7 +458,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 			if (action == SelectionHandleHitResult.Edit)
 			{
 				startElementToEdit = true;
-				if (((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)ElementSelectionSet).IsSelected(pointedElement))
+				if (ElementSelectionSet.IsSelected(pointedElement))
 				{
 					action = SelectionHandleHitResult.Move;
 				}
@@ -476,7 +476,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 			}
 			if ((action != SelectionHandleHitResult.None))
 			{
-				bool hasMultipleElements = ((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet).Count> 1;
+				bool hasMultipleElements = ((SceneViewModel)ActiveViewModel).ElementSelectionSet.Count> 1;
 				// Relies on the enum order: every value from TopLeft through RotateScale is
 				// treated as a resize. Reordering SelectionHandleHitResult changes which handles
 				// resize.
@@ -522,7 +522,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 							task.EdgeFlags = Telranix.SolneVo.DesignSurface.Tools.EdgeFlags.MaxX | Telranix.SolneVo.DesignSurface.Tools.EdgeFlags.MaxY;
 							break;
 					}
-					PushBehavior((Telranix.SolneVo.DesignSurface.Tools.ToolBehaviorBase)task);
+					PushBehavior(task);
 				}
 				else if (action == SelectionHandleHitResult.Selection)
 				{
@@ -593,7 +593,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 			pointedElement = ActiveView.GetSelectableElementAtPoint(inRootPoint, false) as Base2DElement;
 			if ((pointedElement != null))
 			{
-				activatePointedElementInMove = (((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet).IsSelected((SceneElement)pointedElement));
+				activatePointedElementInMove = (((SceneViewModel)ActiveViewModel).ElementSelectionSet.IsSelected(pointedElement));
 				TryToTriggerTextEditing(oldElemAtCursor, pointedElement);
 				// Control only starts a toggle when the active tool is a selection tool; Shift
 				// extends, and Alt without Shift starts the hidden-element pick handled in
@@ -629,8 +629,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 			// Editing starts only on a second click on the same editable text element when it is
 			// the sole, primary selection.
 			if ((richText != null && newElemAtCursor == oldElemAtCursor
-				&& ((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)ElementSelectionSet).Count == 1
-				&& newElemAtCursor == ((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)ElementSelectionSet).PrimarySelection
+				&& ElementSelectionSet.Count == 1
+				&& newElemAtCursor == ElementSelectionSet.PrimarySelection
 				&& richText.IsEditable))
 			{
 				this.startElementToEdit = true;
@@ -671,7 +671,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 					// element, that element becomes the one moved, which keeps a multi-selection
 					// intact.
 					if (newTarget == null || 
-						!((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet).IsSelected(newTarget))
+						!((SceneViewModel)ActiveViewModel).ElementSelectionSet.IsSelected(newTarget))
 					{
 						SelectElement(pointedElement);
 					}
@@ -690,7 +690,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 				RubberBand = new Rect(dragStartPosition, dragCurrentPosition);
 			}
 			else if (((pointedElement != null
-				&& (((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet).IsSelected((SceneElement)pointedElement)
+				&& (((SceneViewModel)ActiveViewModel).ElementSelectionSet.IsSelected(pointedElement)
 					|| startElementSelection || startElementAdd))
 				|| CanUseRubberBanding == false))
 			{
@@ -698,7 +698,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 				{
 					if ((startElementSelection || startElementAdd))
 					{
-						if (!((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet).IsSelected(pointedElement))
+						if (!((SceneViewModel)ActiveViewModel).ElementSelectionSet.IsSelected(pointedElement))
 						{
 							SelectElement(pointedElement, isolatedClickPositionInCanvas);
 						}
@@ -706,7 +706,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 				}
 				// Counted after any selection change above, so the right single or multi-element
 				// task is chosen.
-				bool hasMultipleElements = ((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet).Selection.Count> 1;
+				bool hasMultipleElements = ((SceneViewModel)ActiveViewModel).ElementSelectionSet.Selection.Count> 1;
 				willMove = true;
 				TranslateTask task;
 				if (hasMultipleElements)
@@ -744,8 +744,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 		private IList<SceneElement> GetElementsInRubberBand(Point startPoint, Point endPoint)
 		{
 			Rect rect = new Rect(startPoint, endPoint);
-			IList<SceneElement> elements = ActiveView.GetSelectableElementsInRectangle(rect, false, true);
-			return elements;
+			return ActiveView.GetSelectableElementsInRectangle(rect, false, true);
 		}
 
 		private void CompleteRubberBanding(Point inCanvasPoint)
@@ -761,13 +760,13 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 				// clears the selection, and otherwise the band replaces the selection.
 				if ((isShiftDown))
 				{
-					((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet)
-						.ExtendSelection((ICollection<SceneElement>)inRubberBand);
+					((SceneViewModel)ActiveViewModel).ElementSelectionSet
+						.ExtendSelection(inRubberBand);
 				}
 				else if ((isControlDown))
 				{
-					((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet)
-						.ToggleSelection((ICollection<SceneElement>)inRubberBand);
+					((SceneViewModel)ActiveViewModel).ElementSelectionSet
+						.ToggleSelection(inRubberBand);
 				}
 				else if ((inRubberBand.Count == 0))
 				{
@@ -775,8 +774,8 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 				}
 				else
 				{
-					((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet)
-						.SetSelection((ICollection<SceneElement>)inRubberBand, (SceneElement)null);
+					((SceneViewModel)ActiveViewModel).ElementSelectionSet
+						.SetSelection(inRubberBand, null);
 				}
 			}
 			// These are reset on every path so the next press starts with no band.
@@ -874,7 +873,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 			// restart editing.
 			if (element.IsInEditMode == false)
 			{
-				((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)ElementSelectionSet).SetSelection(element);
+				ElementSelectionSet.SetSelection(element);
 
 				// Start undo transaction
 				EnsureEditTransaction("EnterEditMode", true);
@@ -904,7 +903,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 		{
 			Matrix topContainerMatrix = ActiveViewModel.ActiveEditingContainer.GetTransformToRoot();
 			Point inRootPoint = topContainerMatrix.Transform(pointerPosition);
-			var selectedElements = ((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveView.ViewModel).ElementSelectionSet).Selection;
+			var selectedElements = ((SceneViewModel)ActiveView.ViewModel).ElementSelectionSet.Selection;
 			// Elements that are not selectable map to null in the filter, and only visually
 			// selectable ones are kept.
 			var hitElements = ActiveView.GetElementsAtPoint(inRootPoint, (SceneElement sel) =>
@@ -934,7 +933,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 
 		private void ClearSelection()
 		{
-			((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet).Clear(true);
+			((SceneViewModel)ActiveViewModel).ElementSelectionSet.Clear(true);
 		}
 
 		protected override bool OnKey(System.Windows.Input.Key key, bool isDown)
@@ -983,9 +982,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 		protected virtual bool CanNudge(Vector offset)
 		{
 			// An empty selection, or one with any locked element, cannot be nudged.
-			if ((!((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)ElementSelectionSet).IsEmpty))
+			if ((!ElementSelectionSet.IsEmpty))
 			{
-				return !((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet).Selection.Any(e => e.IsLocked);
+				return !((SceneViewModel)ActiveViewModel).ElementSelectionSet.Selection.Any(e => e.IsLocked);
 			}
 			return false;
 		}
@@ -1028,7 +1027,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 			List<Vector> axisFlips = new List<Vector>();
 			bool isLocked = false;
 			Vector axisStay = new Vector(1, 1);
-			foreach (var element in ((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet).Selection)
+			foreach (var element in ((SceneViewModel)ActiveViewModel).ElementSelectionSet.Selection)
 			{
 				if (!isLocked)
 				{
@@ -1039,7 +1038,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Tools.Behaviors
 			// whole step.
 			EnsureEditTransaction(Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Properties.StringTable.UndoUnit_Nudge);
 			int i = 0;
-			foreach (var element in ((Telranix.SolneVo.Core.SelectionSet<Telranix.SolneVo.DesignSurface.ViewModels.SceneElement, Telranix.SolneVo.DesignSurface.ViewModels.SceneElementOrderedCollection>)((SceneViewModel)ActiveViewModel).ElementSelectionSet).Selection)
+			foreach (var element in ((SceneViewModel)ActiveViewModel).ElementSelectionSet.Selection)
 			{
 				TranslateElement((Base2DElement)element, new Vector(flowAmount.X * axisFlips[i].X, flowAmount.Y * axisFlips[i].Y));
 				i++;
