@@ -724,7 +724,7 @@ namespace Telranix.SolneVo.Imaging
         public static extern IppStatus GammaFwd_32f_AC4IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float vMin, float vMax);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
-        public static extern IppStatus GammaFwd_32f_AC4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, int vMin, int vMax);
+        public static extern IppStatus GammaFwd_32f_AC4R(IntPtr pSrc, int srcStep, IntPtr pDst, int dstStep, Int32Rect roiRect, float vMin, float vMax);
 
         [DllImport(DllName, CallingConvention = CallingConvention.StdCall)]
         public static extern IppStatus GammaFwd_32f_C3IR(IntPtr pSrcDst, int srcDstStep, Int32Rect roiRect, float vMin, float vMax);
