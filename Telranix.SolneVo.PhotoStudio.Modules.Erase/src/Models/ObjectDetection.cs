@@ -368,31 +368,31 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 				for (int i2 = 0; i2 < MaxObjs; i2++)
 				{
 					float* pClasses = (float*)(void*)objectClasses[i2].Buffer;
-					// Softmax over the class logits for one object. Despite the names, sumXp
-					// tracks the largest exponential and maxXp accumulates the total, so sumXp /
-					// maxXp is the winning class's probability. For example, logits 2, 0 and 0
+					// Softmax over the class logits for one object: maxXp tracks the largest
+					// exponential and sumXp accumulates the total, so maxXp / sumXp is the winning
+					// class's probability. For example, logits 2, 0 and 0
 					// give e^2 / (e^2 + 2), about 0.79.
-					double sumXp = System.Math.Exp(pClasses[0]);
+					double maxXp = System.Math.Exp(pClasses[0]);
 					int maxClazz = 0;
-					double maxXp = sumXp;
+					double sumXp = maxXp;
 					for (int j2 = 1; j2 < MaxClasses; j2++)
 					{
 						double xp = System.Math.Exp(pClasses[j2]);
-						if (xp > sumXp)
+						if (xp > maxXp)
 						{
-							sumXp = xp;
+							maxXp = xp;
 							maxClazz = j2;
 						}
-						maxXp += xp;
+						sumXp += xp;
 					}
 					// If the total is near zero, the division is skipped and the raw exponential
 					// is kept as the score.
-					if (maxXp > 9.999999974752427E-07)
+					if (sumXp > 9.999999974752427E-07)
 					{
-						sumXp /= maxXp;
+						maxXp /= sumXp;
 					}
 					maxClassIdx[i2] = maxClazz;
-					confScores[i2] = sumXp;
+					confScores[i2] = maxXp;
 					// Per-object masks are written to disk only when that folder already exists on
 					// the desktop. Nothing is created otherwise.
 					if (Directory.Exists(desktopPath))
@@ -402,7 +402,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 					// Masks of ignored classes or below the threshold are disposed and nulled, so
 					// the next loop skips them. objectClasses is released either way because only
 					// the index and score are needed after this.
-					if (IsIgnored((DetectedObjectType)maxClazz) || sumXp < threshold)
+					if (IsIgnored((DetectedObjectType)maxClazz) || maxXp < threshold)
 					{
 						outMask[i2].Dispose();
 						outMask[i2] = null;
