@@ -27,8 +27,8 @@ public class EXIF
     public MetadataProperty<double?> ExposureIndex => GetCachedMetadataProperty<double?>("System.Photo.ExposureIndex");
     public MetadataProperty<uint?> ApertureDenominator => GetCachedMetadataProperty<uint?>("System.Photo.ApertureDenominator");
     public MetadataProperty<uint?> ApertureNumerator => GetCachedMetadataProperty<uint?>("System.Photo.ApertureNumerator");
-    public MetadataProperty<uint?> ExposureBiasDenominator => GetCachedMetadataProperty<uint?>("System.Photo.ExposureBiasDenominator");
-    public MetadataProperty<uint?> ExposureBiasNumerator => GetCachedMetadataProperty<uint?>("System.Photo.ExposureBiasNumerator");
+    public MetadataProperty<int?> ExposureBiasDenominator => GetCachedMetadataProperty<int?>("System.Photo.ExposureBiasDenominator");
+    public MetadataProperty<int?> ExposureBiasNumerator => GetCachedMetadataProperty<int?>("System.Photo.ExposureBiasNumerator");
     public MetadataProperty<double?> Brightness => GetCachedMetadataProperty<double?>("System.Photo.Brightness");
     public MetadataProperty<uint?> BrightnessDenominator => GetCachedMetadataProperty<uint?>("System.Photo.BrightnessDenominator");
     public MetadataProperty<uint?> BrightnessNumerator => GetCachedMetadataProperty<uint?>("System.Photo.BrightnessNumerator");

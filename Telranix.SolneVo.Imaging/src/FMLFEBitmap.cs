@@ -326,7 +326,7 @@ namespace Telranix.SolneVo.Imaging
 			{
 				Estimate(I, A, F, B, omega, reg, UseOpenMP);
 			}
-			IppImage.Convert(F, IPP.GetIppFormat(Format), false);
+			IPP.Convert(F, F.Stride, F.Format, buffer, stride, IPP.GetIppFormat(Format), F.Bounds);
 		}
 	}
 }

@@ -117,9 +117,17 @@ public class ClarityBitmap : MaskedBitmapEx
             var hazeMask    = IppImage.FastGlobalSmootherFilter(inputImage, mLambda, mSigmaColor, 3);
             var first       = IppImage.Subtract(inputImage, hazeMask);
             hazeMask.Dispose();
-            // The weights here are the global values only; the clamped mask offsets and the masks
-            // are not used in this branch.
-            first.Multiply(new[] { mClarity });
+            // Each layer is weighted as in the single-effect path: the clamped offset, or per pixel
+            // the global amount plus the mask, held to [-1, 1].
+            if (clarityMask is null)
+                first.Multiply(new[] { additiveClarity });
+            else
+            {
+                using var clarityWeight = IppImage.Add(clarityMask, additiveClarity);
+                clarityWeight.Max(-1f);
+                clarityWeight.Min(1f);
+                first.Multiply(clarityWeight);
+            }
 
             var texturedMask = new IppImage(
                 inputImage.Width,
@@ -146,7 +154,15 @@ public class ClarityBitmap : MaskedBitmapEx
 
             var second = IppImage.Subtract(inputImage, texturedMask);
             texturedMask.Dispose();
-            second.Multiply(new[] { mTexture });
+            if (textureMask is null)
+                second.Multiply(new[] { additiveTexture });
+            else
+            {
+                using var textureWeight = IppImage.Add(textureMask, additiveTexture);
+                textureWeight.Max(-1f);
+                textureWeight.Min(1f);
+                second.Multiply(textureWeight);
+            }
             // Both detail layers are added to the same input, so they stack rather than one
             // filtering the other's output.
             inputImage.Add(first);

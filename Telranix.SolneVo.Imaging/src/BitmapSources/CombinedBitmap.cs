@@ -24,6 +24,10 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             ExpressionType = expressionType;
         }
 
+        protected CombinedBitmap()
+        {
+        }
+
         #endregion
 
         #region P:Source1
@@ -144,25 +148,31 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
         #region M:Clone2
 
-        /// <summary>
-        /// The cast assumes the base clone is a ChainedBitmap; this class derives from
-        /// CustomBitmap, so the cast throws unless that holds.
-        /// </summary>
-        public new ChainedBitmap Clone()
+        public new CombinedBitmap Clone()
         {
-            return (ChainedBitmap)base.Clone();
+            return (CombinedBitmap)base.Clone();
         }
 
         #endregion
 
         #region M:CloneCurrentValue2
 
-        /// <summary>
-        /// The same cast applies to the current-value clone.
-        /// </summary>
-        public new ChainedBitmap CloneCurrentValue()
+        public new CombinedBitmap CloneCurrentValue()
         {
-            return (ChainedBitmap)base.CloneCurrentValue();
+            return (CombinedBitmap)base.CloneCurrentValue();
+        }
+
+        #endregion
+
+        #region M:CopyCore
+
+        protected override void CopyCore(CustomBitmap sourceBitmap, bool useCurrentValue, bool willBeFrozen)
+        {
+            base.CopyCore(sourceBitmap, useCurrentValue, willBeFrozen);
+            var combinedBitmap = (CombinedBitmap)sourceBitmap;
+            _source1 = combinedBitmap._source1;
+            _source2 = combinedBitmap._source2;
+            _expressionType = combinedBitmap._expressionType;
         }
 
         #endregion

@@ -540,7 +540,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             using (IppImage ipp_B = new IppImage(sourceRect.Width, sourceRect.Height, IppFormat.ippFormat_32f_C4, (Int32Thickness)resizing, true))
             {
                 Estimate(ipp_I, ipp_A, ipp_F, ipp_B, omega, reg, UseOpenMP);
-                IppImage.Convert(ipp_F, IPP.GetIppFormat(Format), false);
+                IPP.Convert(ipp_F, ipp_F.Stride, ipp_F.Format, buffer, stride, IPP.GetIppFormat(Format), ipp_F.Bounds);
             }
         }
     }

@@ -107,9 +107,12 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             {
                 return false;
             }
-            // Removes only the first occurrence and leaves every edge that touches the vertex in
-            // place.
+            // Removes only the first occurrence, and every edge that touches the vertex with its
+            // weight.
             _vertices.Remove(vertex);
+            foreach (IPairValue<T> pair in _edges.FindAll(edge => edge.Contains(vertex)))
+                _weights.Remove(pair);
+            _edges.RemoveAll(edge => edge.Contains(vertex));
             return true;
         }
 
@@ -126,9 +129,12 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             }
             foreach (var vertex in vertices)
             {
-                // No null check is made on each item, unlike DeleteVertex, and edges are not
-                // removed either.
+                // No null check is made on each item, unlike DeleteVertex; a null item removes no
+                // edges.
                 _vertices.Remove(vertex);
+                foreach (IPairValue<T> pair in _edges.FindAll(edge => vertex != null && edge.Contains(vertex)))
+                    _weights.Remove(pair);
+                _edges.RemoveAll(edge => vertex != null && edge.Contains(vertex));
             }
         }
 

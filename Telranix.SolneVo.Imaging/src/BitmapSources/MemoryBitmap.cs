@@ -29,10 +29,6 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
 
         public MemoryBitmap(int pixelWidth, int pixelHeight, PixelFormat pixelFormat, int alignment, Int32Size tile, Int32Size border)
         {
-            // Overrides the alignment argument, so this constructor always aligns rows to 16
-            // bytes.
-            alignment = 16;
-
             _memoryBitmapCount++;
 
             _memoryBitmapId = ++_memoryBitmapTotalCount;

@@ -237,21 +237,17 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                     float luminancemetric = R * 0.299f + G * 0.587f + B * 0.114f;
                     float rednessmetricL = 2.0f * rednessmetricD - luminancemetric;
 
-                    rednessmetricD = Math.Max(0.0f, rednessmetricD * dividerD);                    
-                    rednessmetricL = Math.Max(0.0f, rednessmetricL * dividerL);
-
-                    float avg = rednessmetricD * rednessmetricL;
-
-                    *pakedDest++ = avg;
-                    *pakedDest++ = avg;
-                    *pakedDest++ = avg;
+                    *pakedDest++ = rednessmetricD;
+                    *pakedDest++ = rednessmetricL;
+                    *pakedDest++ = rednessmetricD;
                     *pakedDest++ = 1;
                     
                     pakedData += 3;
                 }
             }
             
-            // This pass reads the products from the first pass and scales them again.
+            // This pass reads the raw redness (channel 0) and luma-weighted redness (channel 1) of
+            // the first pass, normalizes both by the given maxima and multiplies them.
             for (int y = 0; y < size.Height; y++)
             {
                 float* pakedDest = (float*)IntPtr.Add(destBuffer, y * destStride);

@@ -41,8 +41,8 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         {
             base.CopyPixelsCore(sourceRect, buffer, bufferSize, stride);
 
-            // The whole mask is converted on every call, whatever the requested rectangle is.
-            var ippLum = IppImage.Create(_luma);
+            // Only the requested rectangle of the mask is converted, so the map matches the tile.
+            var ippLum = IppImage.Create(_luma, sourceRect);
             var ippMap = new IppImage(ippLum.Width, ippLum.Height, ippLum.Format);
             // Builds the map from luminosity without mask pointers, so only the global shadows and
             // highlights amounts apply. Power shapes the tonal response.
@@ -50,7 +50,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
                 _shadows, IntPtr.Zero, 0, _highlights, IntPtr.Zero, 0, 3, 1.3333334f, (float)Power);
             ippLum.Dispose();
 
-            // Uses the map bounds, not the tile rectangle. The table size passed is width and
+            // The map bounds are the tile size. The table size passed is width and
             // height minus one, which gives the index range.
             IPP.LUT2D_32f_C4IR(buffer, stride, ippMap.Bounds, ippMap, ippMap.Stride, exposureAdjustmentLut.Buffer,
                 new Int32Size(exposureAdjustmentLut.Width - 1, exposureAdjustmentLut.Height - 1), exposureAdjustmentLut.Stride, 5, 0.1f);

@@ -189,8 +189,8 @@ public class TiledBitmap<Tile, TileFactory> : ChainedBitmap
 
                 // Offset of this piece within the caller buffer, used as the tile write's source
                 // rectangle.
-                int offsetX = rect.X - destRect.X;
-                int offsetY = rect.Y - destRect.Y;
+                int offsetX = sourceRect.X + rect.X - destRect.X;
+                int offsetY = sourceRect.Y + rect.Y - destRect.Y;
 
                 rect.X -= tile.SourceRect.X;
                 rect.Y -= tile.SourceRect.Y;

@@ -26,14 +26,13 @@ namespace Telranix.SolneVo.Imaging.Primitives
         }
 
         /// <summary>
-        /// Parameters are assigned to the fields in the order B, G, R, so the first argument lands
-        /// in B and the third in R.
+        /// Takes the components in R, G, B order; the fields are laid out B, G, R.
         /// </summary>
         public Float3(float r, float g, float b)
         {
-            B = r;
+            B = b;
             G = g;
-            R = b;
+            R = r;
         }
 
         public void Clip()

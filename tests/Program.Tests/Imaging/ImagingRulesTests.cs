@@ -122,5 +122,26 @@ namespace Program.Tests.Imaging
             Assert.Equal(0.25, gamma.Evaluate(0.25), 9);
             Assert.Equal(0.25, gamma.EvaluateInverse(0.25), 9);
         }
+
+        [Fact]
+        public void DeletedVertexTakesItsEdgesAlong()
+        {
+            // Deleting a vertex, alone or in a range, drops the edges into and out of it.
+            var graph = new DirectedGraph<int, float>();
+            graph.AddVertices(new[] { 1, 2, 3, 4 });
+            graph.AddEdge(1, 2, 0.5f);
+            graph.AddEdge(2, 3, 0.25f);
+            graph.AddEdge(3, 4, 0.75f);
+
+            Assert.True(graph.DeleteVertex(2));
+            Assert.Equal(1, graph.EdgeCount());
+            Assert.Equal(0, graph.Degrees(1));
+            Assert.Empty(graph.AdjacentVertices(1));
+            Assert.Throws<ArgumentException>(() => graph.GetWeight(2, 3));
+
+            graph.DeleteVertices(new[] { 4 });
+            Assert.Equal(0, graph.EdgeCount());
+            Assert.Equal(0, graph.OutDegrees(3));
+        }
     }
 }
