@@ -170,7 +170,7 @@ namespace System.Windows.Media
             if (start.Shape == EnvelopeShape.Bezier)
                 controlValue = start.Value + start.OutgoingValue;
             else
-                controlValue = start.Value + start.IncomingValue / 3.0;
+                controlValue = start.Value + this.Outgoing(key0, key1) / 3.0;
             return MathHelper.Bezier(start.Value, controlValue, end.IncomingValue + end.Value, end.Value, u);
         }
 
