@@ -47,8 +47,8 @@ namespace Telranix.SolneVo.Controls
                FormPanel.DockProperty.AddOwner(
                    typeof(FormSection));
 
-            // HasAdvancedItems defaults to false and is cleared again whenever a container is
-            // prepared.
+            // HasAdvancedItems defaults to false; a local value on an item container is cleared
+            // whenever that container is prepared.
             HasAdvancedItemsProperty =
                 DependencyProperty.Register(
                     nameof(HasAdvancedItems),
@@ -234,25 +234,24 @@ namespace Telranix.SolneVo.Controls
         /// </param>
         protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
         {
-            // The base call has to run first so the container is fully set up before the section's
-            // own state is touched.
+            // The base call has to run first so the container is fully set up before its own state
+            // is touched.
             base.PrepareContainerForItemOverride(element, item);
 
-            // This clears HasAdvancedItems on the section, not on the container, and it runs once
-            // for every container that is prepared. A value set locally is reset as soon as items
-            // are generated, so it only lasts while the section has no generated containers.
-            ClearProperties();
+            // This clears HasAdvancedItems on the container, not on the section, so a value set
+            // locally on the section is kept.
+            ClearProperties(element);
         }
 
 
         /// <summary>
         /// Clears the effect of the <see cref="HasAdvancedItemsProperty"/> if it was set.
         /// </summary>
-        void ClearProperties()
+        void ClearProperties(DependencyObject element)
         {
             // ClearValue removes a local value but leaves styles, triggers and inherited values in
             // place, so a HasAdvancedItems supplied by a style still applies.
-            ClearValue(HasAdvancedItemsProperty);
+            element.ClearValue(HasAdvancedItemsProperty);
         }
 
 

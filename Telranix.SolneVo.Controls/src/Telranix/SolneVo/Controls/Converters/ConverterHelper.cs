@@ -102,20 +102,20 @@ namespace Telranix.SolneVo.Controls.Converters
         }
 
         /// <summary>
-        /// The flag comes from the parameter, not the value. Nonzero means visible; null or non-int
-        /// means hidden.
+        /// The flag comes from the value. Nonzero means visible; null or non-int means hidden. The
+        /// parameter can invert the result.
         /// </summary>
         public static Visibility IntToVisible(object value, object parameter)
         {
             bool boolValue = false;
 
-            if (parameter is int)
+            if (value is int)
             {
-                boolValue = (int)parameter != 0;
+                boolValue = (int)value != 0;
             }
-            else if (parameter is int?)
+            else if (value is int?)
             {
-                var nullable = (int?)parameter;
+                var nullable = (int?)value;
                 boolValue = nullable.HasValue ? nullable.Value != 0 : false;
             }
 
