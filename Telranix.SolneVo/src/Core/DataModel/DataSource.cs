@@ -165,14 +165,14 @@ namespace Telranix.SolneVo.Core.DataModel
             {
                 if (_items != null)
                     return;
-            }
-            // Items and groups are filled inside one deferred refresh, so bound views get a single
-            // reset instead of one notice per added item.
-            _items = new DeferrableObservableCollection<TDataItem>();
-            _groups = new ObservableCollection<DataGroup<TDataItem>>();
-            using (_items.DeferRefresh())
-            {
-                GetData(_items, _groups);
+                // Items and groups are filled inside one deferred refresh, so bound views get a
+                // single reset instead of one notice per added item.
+                _items = new DeferrableObservableCollection<TDataItem>();
+                _groups = new ObservableCollection<DataGroup<TDataItem>>();
+                using (_items.DeferRefresh())
+                {
+                    GetData(_items, _groups);
+                }
             }
         }
 
