@@ -82,7 +82,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Commands
     }
 
     /// <summary>
-    /// Base for show and hide over the current selection. Subclasses change only Show and
+    /// Base for show and hide over every element of the page. Subclasses change only Show and
     /// UndoDescription.
     /// </summary>
     public class ShowAllCommand : FormatAllObjectsCommand
@@ -126,10 +126,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Commands
         /// </summary>
         public override void Execute(object parameter)
         {
-            SceneElementSelectionSet oSelectionSet = ViewModel.ElementSelectionSet;
             using (ISceneEditTransaction transaction = ViewModel.Document.CreateEditTransaction(UndoDescription))
             {
-                foreach (Base2DElement element in oSelectionSet.Selection)
+                foreach (Base2DElement element in ViewModel.ViewRoot.GetChildren())
                 {
                     // Elements that cannot be hidden are skipped. Their visibility stays
                     // unchanged.
@@ -140,7 +139,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Commands
                         transaction.AddUndoUnit(new PropertyDictionaryChangeUndoUnit(this.ViewModel, element.DocumentNode, "IsVisible", element.IsVisible, this.Show));
                     }
                 }
-                // The transaction is committed even when no element qualified or the selection was
+                // The transaction is committed even when no element qualified or the page was
                 // empty.
                 transaction.Commit(true);
             }

@@ -1,6 +1,7 @@
 namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
 {
     using Telranix.SolneVo.Controls;
+    using Telranix.SolneVo.Controls.Converters;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Data;
@@ -49,6 +50,21 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Controls
                 stvi.SetBinding(FrameworkElement.OpacityProperty, new Binding("Opacity")
                 {
                     Source = item,
+                });
+
+                // Hidden elements collapse their whole row, including its children.
+                stvi.SetBinding(VisibilityProperty, new Binding("IsVisible")
+                {
+                    Source = item,
+                    Converter = new System.Windows.Controls.BooleanToVisibilityConverter(),
+                });
+
+                // Locked elements ignore the mouse, so they cannot be selected or dragged from the
+                // tree.
+                stvi.SetBinding(IsHitTestVisibleProperty, new Binding("IsLocked")
+                {
+                    Source = item,
+                    Converter = new InverseBooleanConverter(),
                 });
 
                 // Dropping is allowed only where the element says so; items without IsDropTarget

@@ -89,25 +89,25 @@ namespace PhotomontageSupport
 				double computedStrokeThickness = Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Behaviors.Tasks.Base2DElementExtensions.GetComputedStrokeThickness(base2DElement);
 				bool restart;
 				// If an element already starts thinner than its stroke, its thin side keeps its
-				// start size. The scale on the other axis is pinned to 1 for the whole selection.
+				// start size. The scale on that axis is pinned to 1 for the whole selection.
 				// Each lock flag lets this happen at most once per axis, which bounds the number
 				// of restarts.
 				if (startBounds.Width < computedStrokeThickness || startBounds.Height < computedStrokeThickness)
 				{
 					restart = false;
-					if (!widthScaleLocked && startBounds.Height < computedStrokeThickness)
-					{
-						scale.X = 1.0;
-						absoluteScale.X = 1.0;
-						widthScaleLocked = true;
-						restart = true;
-						size.Height = startBounds.Height;
-					}
-					if (!heightScaleLocked && startBounds.Width < computedStrokeThickness)
+					if (!heightScaleLocked && startBounds.Height < computedStrokeThickness)
 					{
 						scale.Y = 1.0;
 						absoluteScale.Y = 1.0;
 						heightScaleLocked = true;
+						restart = true;
+						size.Height = startBounds.Height;
+					}
+					if (!widthScaleLocked && startBounds.Width < computedStrokeThickness)
+					{
+						scale.X = 1.0;
+						absoluteScale.X = 1.0;
+						widthScaleLocked = true;
 						restart = true;
 						size.Width = startBounds.Width;
 					}

@@ -89,8 +89,11 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Photomontage.Views
                         element = element.ParentNode;
                     #endregion
 
+                    if (_hitTestModifier != null)
+                        element = _hitTestModifier(element);
+
                     // Elements directly under the root, and the root itself, are never reported.
-                    if (element.ParentNode != null && !(element.ParentNode is RootElement))
+                    if (element != null && element.ParentNode != null && !(element.ParentNode is RootElement))
                     {
                         // Several visuals of one element can be hit; the dictionary keeps the
                         // result free of duplicates, so Stop fires only on the first new element.
