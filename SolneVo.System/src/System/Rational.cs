@@ -48,15 +48,12 @@ namespace System
 		public static readonly Rational UnsignedInfinity;
 
 		/// <summary>
-		/// Denominator 0 marks the special values; the numerator picks which one. Zero is (0,0),
-		/// not (0,1), so Equals(Zero) matches only that exact pair.
+		/// Denominator 0 marks the special values; the numerator picks which one. Zero is (0,1).
 		/// </summary>
 		static Rational()
 		{
 			NegativeInfinity = new Rational(-1, 0);
-			// Zero is stored as 0/0, so a value built as 0/1 is not Equals(Zero), and the ==
-			// shortcuts below treat the two differently.
-			Zero = new Rational(0, 0);
+			Zero = new Rational(0, 1);
 			One = new Rational(1, 1);
 			PositiveInfinity = new Rational(1, 0);
 			// These numerators only tell the special values apart; CompareTo cross-multiplies, so
@@ -117,14 +114,13 @@ namespace System
 		/// <returns>true iff a equals b</returns>
 		public static bool operator ==(Rational a, Rational b)
 		{
-			// The (0,0) Zero is tested first because CompareTo against a zero denominator gives 0
-			// for any other value, which would make everything equal Zero.
-			if (a.Equals(Zero))
+			// A zero numerator is tested first because CompareTo against a zero denominator gives 0
+			// for any other value; so 0/0, the default value, 0/1 and 0/5 are all equal to Zero.
+			if (a.Numerator == 0)
 			{
-				return b.Equals(Zero);
+				return b.Numerator == 0;
 			}
-			// Any value other than the exact (0,0) pair is unequal to Zero, including 0/1 and 0/5.
-			if (b.Equals(Zero))
+			if (b.Numerator == 0)
 			{
 				return false;
 			}
@@ -141,11 +137,11 @@ namespace System
 		public static bool operator !=(Rational a, Rational b)
 		{
 			// Mirrors == so the two operators always give opposite answers.
-			if (a.Equals(Zero))
+			if (a.Numerator == 0)
 			{
-				return !b.Equals(Zero);
+				return b.Numerator != 0;
 			}
-			if (b.Equals(Zero))
+			if (b.Numerator == 0)
 			{
 				return true;
 			}
@@ -569,8 +565,7 @@ namespace System
 		/// <returns>a + b</returns>
 		public static Rational Add(Rational a, Rational b)
 		{
-			// Adding the exact (0,0) Zero returns the other operand unchanged; a 0/1 operand goes
-			// through the common-denominator path.
+			// Adding any zero value returns the other operand unchanged.
 			if (b == Zero)
 			{
 				return a;
@@ -580,9 +575,9 @@ namespace System
 				return b;
 			}
 			int commonDenominator = CommonDenominator(a, b);
-			// 1/4 + 1/6: the common denominator 12 gives 3 + 2 = 5/12. Each numerator times the
-			// common denominator is computed in int, and can overflow.
-			return new Rational(a.Numerator * commonDenominator / a.Denominator + b.Numerator * commonDenominator / b.Denominator, commonDenominator);
+			// 1/4 + 1/6: the common denominator 12 gives 3 + 2 = 5/12. Each numerator is multiplied
+			// by the common denominator over its own denominator, divided first.
+			return new Rational(a.Numerator * (commonDenominator / a.Denominator) + b.Numerator * (commonDenominator / b.Denominator), commonDenominator);
 		}
 
 		/// <summary>
@@ -614,7 +609,7 @@ namespace System
 				return -b;
 			}
 			int commonDenominator = CommonDenominator(a, b);
-			return new Rational(a.Numerator * commonDenominator / a.Denominator - b.Numerator * commonDenominator / b.Denominator, commonDenominator);
+			return new Rational(a.Numerator * (commonDenominator / a.Denominator) - b.Numerator * (commonDenominator / b.Denominator), commonDenominator);
 		}
 
 		/// <summary>

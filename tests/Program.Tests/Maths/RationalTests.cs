@@ -37,6 +37,17 @@ namespace Program.Tests.Maths
 
             Assert.Equal(5.0 / 12.0, sum.ToDouble(), 10);
             Assert.Equal(new Rational(1, 4), new Rational(1, 4) + Rational.Zero);
+            // 1000000000 * 1000 would overflow int before the division by 1000.
+            Assert.Equal(1000000.001, (new Rational(1000000000, 1000) + new Rational(1, 1000)).ToDouble(), 6);
+            Assert.Equal(999999.999, (new Rational(1000000000, 1000) - new Rational(1, 1000)).ToDouble(), 6);
+        }
+
+        [Fact]
+        public void ZeroIsARealZero()
+        {
+            Assert.True(new Rational(0, 1) == Rational.Zero);
+            Assert.True(new Rational(1, 4) - new Rational(1, 4) == Rational.Zero);
+            Assert.True(Rational.Zero < Rational.One);
         }
 
         [Fact]

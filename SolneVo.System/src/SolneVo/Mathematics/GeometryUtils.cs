@@ -468,7 +468,7 @@ namespace SolneVo.Mathematics
 
             if (type == typeof(QuadraticBezierSegment))
             {
-                return 1;
+                return 3;
             }
 
             if (type == typeof(BezierSegment))

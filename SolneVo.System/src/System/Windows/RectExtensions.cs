@@ -250,15 +250,18 @@ namespace System.Windows
                     if (rect.Height == 0.0)
                         hasZeroDimension = true;
                 }
-                // A zero-size dimension keeps the factors independent, since uniform scaling of a
-                // line would be undefined.
-                if (mode != Stretch.Fill && !hasZeroDimension)
+                // Stretch.None keeps the identity scale. A zero-size dimension keeps the factors
+                // independent, since uniform scaling of a line would be undefined.
+                if (mode == Stretch.None)
+                {
+                    scatchWidth = scatchHeight = 1.0;
+                }
+                else if (mode != Stretch.Fill && !hasZeroDimension)
                 {
                     if (mode == Stretch.Uniform)
                     {
                         // Uniform takes the smaller factor to fit inside; otherwise
-                        // (UniformToFill) it takes the larger to cover. Stretch.None also lands in
-                        // this branch.
+                        // (UniformToFill) it takes the larger to cover.
                         if (scatchHeight > scatchWidth)
                             scatchHeight = scatchWidth;
                         else

@@ -126,5 +126,42 @@ public class BoundingBox
         return !(VectorBoolExtensions.GreaterThanAny(mins, maxes1) || VectorBoolExtensions.GreaterThanAny(mins1, maxes));
     }
 
-    public bool Intersects(BoundingOrientedBox box) => box.Intersects(this);
+    /// <summary>
+    /// Separating-axis test over the three world axes, the three axes of the oriented box and
+    /// their nine cross products; touching counts as intersecting.
+    /// </summary>
+    public bool Intersects(BoundingOrientedBox box)
+    {
+        Vector3[] corners = GetCorners();
+        Vector3[] boxCorners = box.GetCorners();
+        Vector3[] worldAxes = { Vector3.UnitX, Vector3.UnitY, Vector3.UnitZ };
+        foreach (Vector3 worldAxis in worldAxes)
+        {
+            Vector3 boxAxis = Vector3.Transform(worldAxis, box.Orientation);
+            if (Separates(worldAxis, corners, boxCorners) || Separates(boxAxis, corners, boxCorners))
+                return false;
+            // A zero cross product (parallel edges) projects everything to 0 and separates nothing.
+            foreach (Vector3 otherAxis in worldAxes)
+            {
+                if (Separates(Vector3.Cross(otherAxis, boxAxis), corners, boxCorners))
+                    return false;
+            }
+        }
+        return true;
+    }
+
+    private static bool Separates(Vector3 axis, Vector3[] corners, Vector3[] otherCorners)
+    {
+        float min = float.MaxValue, max = float.MinValue, otherMin = float.MaxValue, otherMax = float.MinValue;
+        for (int i = 0; i < CORNER_COUNT; i++)
+        {
+            float d = Vector3.Dot(corners[i], axis);
+            float otherD = Vector3.Dot(otherCorners[i], axis);
+            min = Math.Min(min, d);
+            max = Math.Max(max, d);
+            otherMin = Math.Min(otherMin, otherD);
+            otherMax = Math.Max(otherMax, otherD);
+        }
+        return max < otherMin || otherMax < min;
+    }
 }
