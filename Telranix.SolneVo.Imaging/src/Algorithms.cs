@@ -607,6 +607,32 @@ namespace Telranix.SolneVo.Imaging
             return src;
         }
 
+        // The cores work on single-channel pyramids, so a three-channel image is filtered one
+        // channel at a time and the results are put back together.
+        private static IppImage per_channel(IppImage I, Func<IppImage, IppImage> filter)
+        {
+            if (I.Format != IppFormat.ippFormat_32f_C3)
+                return filter(I);
+
+            IppImage O = new IppImage(I.Width, I.Height, IppFormat.ippFormat_32f_C3);
+
+            for (int c = 0; c < 3; ++c)
+            {
+                IppImage Ic = new IppImage(I.Width, I.Height, IppFormat.ippFormat_32f_C1);
+
+                IPP.Copy_32f_C3C1R((nint)I + c * sizeof(float), I.Stride, Ic, Ic.Stride, I.Bounds);
+
+                IppImage Oc = filter(Ic);
+
+                IPP.Copy_32f_C1C3R(Oc, Oc.Stride, (nint)O + c * sizeof(float), O.Stride, O.Bounds);
+
+                Oc.Dispose();
+                Ic.Dispose();
+            }
+
+            return O;
+        }
+
         public static unsafe IppImage lapfilter_core_color(IppImage I, float sigma_r, float alpha, float beta)
         {
             var gp = gaussian_pyramid(I, kernel);
@@ -630,9 +656,8 @@ namespace Telranix.SolneVo.Imaging
                     {
                         float g0 = *pR++;
 
-                        // The remapping is always done with r_gray and the pyramids are single
-                        // channel, so this path reads one float per pixel even though it is named
-                        // colour.
+                        // The pyramids are single channel; a colour image comes here one channel
+                        // at a time through per_channel.
                         var rr = r_gray(I, g0, sigma_r, alpha, beta);
                         var rl = laplacian_pyramid(rr, kernel, k + 2);
 
@@ -822,9 +847,9 @@ namespace Telranix.SolneVo.Imaging
                 if (colorRemapping == ColorRemapping.Std)
                 {
                     if (fastLLF >= 3)
-                        Ifinal = fast_lapfilter_core_gray(I, sigma_r, alpha, beta, fastLLF, minlog, maxlog);
+                        Ifinal = per_channel(I, J => fast_lapfilter_core_gray(J, sigma_r, alpha, beta, fastLLF, minlog, maxlog));
                     else
-                        Ifinal = lapfilter_core_color(I, sigma_r, alpha, beta);
+                        Ifinal = per_channel(I, J => lapfilter_core_color(J, sigma_r, alpha, beta));
 
                 }
                 else

@@ -2192,13 +2192,19 @@ namespace Telranix.SolneVo.Imaging
                     break;
                 case IppFormat.ippFormat_32f_C4:
                     if (right.Format == IppFormat.ippFormat_32f_C1)
-                        IPP.Scale_32f_C3R(left, left.Stride, right, right.Stride, dst, dst.Stride, dst.BoundsWithBorder);
+                    {
+                        IPP.Copy_32f_C4R(left, left.Stride, dst, dst.Stride, dst.BoundsWithBorder);
+                        IPP.Scale_32f_C4IR(right, right.Stride, dst, dst.Stride, dst.BoundsWithBorder);
+                    }
                     else
                         IPP.Mul_32f_C4R(left, left.Stride, right, right.Stride, dst, dst.Stride, dst.BoundsWithBorder);
                     break;
                 case IppFormat.ippFormat_32f_AC4:
                     if (right.Format == IppFormat.ippFormat_32f_C1)
-                        IPP.Scale_32f_C3R(left, left.Stride, right, right.Stride, dst, dst.Stride, dst.BoundsWithBorder);
+                    {
+                        IPP.Copy_32f_AC4R(left, left.Stride, dst, dst.Stride, dst.BoundsWithBorder);
+                        IPP.Scale_32f_AC4IR(right, right.Stride, dst, dst.Stride, dst.BoundsWithBorder);
+                    }
                     else
                         IPP.Mul_32f_AC4R(left, left.Stride, right, right.Stride, dst, dst.Stride, dst.BoundsWithBorder);
                     break;

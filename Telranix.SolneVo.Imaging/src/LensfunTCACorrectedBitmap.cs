@@ -17,7 +17,7 @@ namespace Telranix.SolneVo.Imaging
         /// fx, fy, cx and cy are fractions, scaled like the other filters: fx by the longer side,
         /// cx by width.
         /// </summary>
-        public LensfunTCACorrectedBitmap(BitmapSource source, double fx, double fy, double cx, double cy, double br = 0, double vr = 1.000188946723938, double bb = -0d, double cr = 0, double vb = 9999547, double cb = 0)
+        public LensfunTCACorrectedBitmap(BitmapSource source, double fx, double fy, double cx, double cy, double br = 0, double vr = 1.000188946723938, double bb = -0d, double cr = 0, double vb = 0.9999547, double cb = 0)
                : base(source)
         {
             InterpolationType = LensDistortionInterpolationType.Linear;

@@ -278,7 +278,7 @@ namespace Telranix.SolneVo.Imaging
 					{
 						return;
 					}
-					IPP.RGBToSRGB_32f_AC4R(pSrc, srcStep, pDst, dstStep, roiRect);
+					IPP.SRGBToRGB_32f_AC4R(pSrc, srcStep, pDst, dstStep, roiRect);
 					return;
 				}
 				else if (dstBytesPerChannel == 2)

@@ -606,7 +606,7 @@ namespace Telranix.SolneVo.Imaging
             for (int r = 0; r < Rows; r++)
             {
                 for (int c = 0; c < Cols; c++)
-                    values[index++] = this[c][r];
+                    values[index++] = this[r][c];
             }
 
             return values;
@@ -621,9 +621,9 @@ namespace Telranix.SolneVo.Imaging
             double[] values = new double[Rows * Cols];
 
             int index = 0;
-            for (int r = 0; r < Rows; r++)
+            for (int c = 0; c < Cols; c++)
             {
-                for (int c = 0; c < Cols; c++)
+                for (int r = 0; r < Rows; r++)
                     values[index++] = this[r][c];
             }
 
@@ -642,7 +642,7 @@ namespace Telranix.SolneVo.Imaging
             for (int r = 0; r < Rows; r++)
             {
                 for (int c = 0; c < Cols; c++)
-                    values[index++] = (float)this[c][r];
+                    values[index++] = (float)this[r][c];
             }
 
             return values;
@@ -657,9 +657,9 @@ namespace Telranix.SolneVo.Imaging
             float[] values = new float[Rows * Cols];
 
             int index = 0;
-            for (int r = 0; r < Rows; r++)
+            for (int c = 0; c < Cols; c++)
             {
-                for (int c = 0; c < Cols; c++)
+                for (int r = 0; r < Rows; r++)
                     values[index++] = (float)this[r][c];
             }
 

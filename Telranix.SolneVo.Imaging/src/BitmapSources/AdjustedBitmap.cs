@@ -167,8 +167,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       };
 
       // Adjust_32f_C4R works on sRGB-encoded values, so the ProPhoto pixels are first turned into
-      // linear sRGB and then given the sRGB curve.
-      XMMatrix3x3F mat =  new XMMatrix3x3F(dng_matrices.ProPhotoRGBToSRGB.ToRowMajorArray32());
+      // linear sRGB and then given the sRGB curve. XMMatrix3x3F works on row vectors like
+      // ColorMatrix, the transpose of dng_matrix, so the dng matrices go in column-major order.
+      XMMatrix3x3F mat =  new XMMatrix3x3F(dng_matrices.ProPhotoRGBToSRGB.ToColumnMajorArray32());
       SSE.ColorTwist_32f_C4IR(buffer, stride, rc, mat);
       SSE.RGBToSRGB_Rgb128F_Lut(buffer, stride, rc);
 
@@ -177,7 +178,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
       // Undoes the two conversions above in reverse order: first the curve, then the matrix. The
       // result is back in the same space the base class produced.
       SSE.SRGBToRGB_Rgb128F_Lut(buffer, stride, rc);
-      XMMatrix3x3F rmat = new XMMatrix3x3F(dng_matrices.SRGBToProPhotoRGB.ToRowMajorArray32());
+      XMMatrix3x3F rmat = new XMMatrix3x3F(dng_matrices.SRGBToProPhotoRGB.ToColumnMajorArray32());
 
       SSE.ColorTwist_32f_C4IR(buffer, stride, rc, rmat);
     }

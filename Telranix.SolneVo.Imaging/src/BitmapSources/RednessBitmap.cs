@@ -273,9 +273,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
             // The source is converted to three-channel 32-bit float RGB for the mask routines.
             IppImage srcImage = IppImage.Create(Source, sourceRect, default(Int32Thickness), IppFormat.ippFormat_32f_C3, IppChannelOrder.RGB, true, IppiBorderType.ippBorderDefault, null);
 
-            // Any algorithm not listed, and Threshold itself, each go to a routine whose name
-            // differs from the value.
-            if (Algo == RedEyeAlgo.Threshold)
+            // Redness gives the basic clamped mask; Threshold, and any value not listed, gives
+            // the threshold routine.
+            if (Algo == RedEyeAlgo.Redness)
                 ComputeRednessMask(srcImage, srcImage.Stride, buffer, stride, size);
             else if (Algo == RedEyeAlgo.ReddishPR1)
                 ComputeRednessMask_PR1(srcImage, srcImage.Stride, buffer, stride, size);

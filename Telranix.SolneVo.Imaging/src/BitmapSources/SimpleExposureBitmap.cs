@@ -61,7 +61,7 @@ public class SimpleExposureBitmap : ChainedBitmap
                     ToLinearRgb(buffer, stride, roi, bytesPerChannel);
                 }
 
-                IPP.MulC_32f_C3IR(new[] { factor, factor, factor }, buffer, stride, roi);
+                Multiply(buffer, stride, roi, factor, IppFormat.ippFormat_32f_C3, bytesPerChannel);
 
                 if (!_destinationIsLinear)
                 {
@@ -75,7 +75,7 @@ public class SimpleExposureBitmap : ChainedBitmap
                     ToLinearRgba(buffer, stride, roi, bytesPerChannel);
                 }
 
-                IPP.MulC_32f_AC4IR(new[] { factor, factor, factor }, buffer, stride, roi);
+                Multiply(buffer, stride, roi, factor, IppFormat.ippFormat_32f_AC4, bytesPerChannel);
 
                 if (!_destinationIsLinear)
                 {
@@ -83,6 +83,27 @@ public class SimpleExposureBitmap : ChainedBitmap
                 }
                 break;
         }
+    }
+
+    /// <summary>
+    /// Float pixels are multiplied in place. 8-bit and 16-bit pixels are multiplied in a float copy
+    /// of the region and written back, values past white clipping to white. The AC4 float format
+    /// leaves alpha unchanged.
+    /// </summary>
+    private void Multiply(nint buffer, int stride, Int32Rect roi, float factor, IppFormat floatFormat, int bytesPerChannel)
+    {
+        if (bytesPerChannel == 4)
+        {
+            using IppImage pixels = new IppImage(roi.Width, roi.Height, floatFormat, buffer, stride);
+            pixels.Multiply(factor);
+            return;
+        }
+
+        IppFormat format = IPP.GetIppFormat(Format);
+        using IppImage image = new IppImage(roi.Width, roi.Height, floatFormat);
+        IPP.Convert(buffer, stride, format, image, image.Stride, floatFormat, roi);
+        image.Multiply(factor);
+        IPP.Convert(image, image.Stride, floatFormat, buffer, stride, format, roi);
     }
 
     /// <summary>

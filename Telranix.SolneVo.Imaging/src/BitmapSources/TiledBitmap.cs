@@ -90,13 +90,9 @@ public class TiledBitmap<Tile, TileFactory> : ChainedBitmap
 
                     if (Source != null)
                     {
-                        // The cast assumes Source is a WriteableBitmap; any other BitmapSource
-                        // gives null here.
-                        WriteableBitmap srcBitmap = Source as WriteableBitmap;
-
-                        // The whole back buffer is passed and the tile's own SourceRect selects
-                        // its part, so tile and Source share one pixel coordinate space.
-                        tile.WritePixels(tile.SourceRect, srcBitmap.BackBuffer, srcBitmap.BufferSize(2), srcBitmap.BackBufferStride, 0, 0);
+                        // The tile's own SourceRect selects its part of Source, so tile and Source
+                        // share one pixel coordinate space.
+                        tile.WritePixels(tile.SourceRect, Source, 0, 0);
                     }
                 }
             }

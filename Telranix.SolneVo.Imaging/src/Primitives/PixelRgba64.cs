@@ -244,15 +244,15 @@ namespace Telranix.SolneVo.Imaging.Primitives
 		}
 
 		/// <summary>
-		/// The int product can overflow. 65535 * 65535 = 4294836225 exceeds int.MaxValue and wraps
-		/// in an unchecked context.
+		/// Channels multiply as fractions of 65535, so white keeps the other pixel unchanged. The
+		/// product is computed as long, so 65535 * 65535 does not wrap.
 		/// </summary>
 		public static PixelRgba128i operator *(PixelRgba64 pixel1, PixelRgba64 pixel2)
 		{
 			return new PixelRgba128i(
-				pixel1._r * pixel2._r,
-				pixel1._g * pixel2._g,
-				pixel1._b * pixel2._b
+				(int)((long)pixel1._r * pixel2._r / 65535),
+				(int)((long)pixel1._g * pixel2._g / 65535),
+				(int)((long)pixel1._b * pixel2._b / 65535)
 				);
 		}
 
@@ -271,9 +271,9 @@ namespace Telranix.SolneVo.Imaging.Primitives
 		public static PixelRgba128i Multiply(PixelRgba64 pixel1, PixelRgba64 pixel2)
 		{
 			return new PixelRgba128i(
-				pixel1._r * pixel2._r,
-				pixel1._g * pixel2._g,
-				pixel1._b * pixel2._b
+				(int)((long)pixel1._r * pixel2._r / 65535),
+				(int)((long)pixel1._g * pixel2._g / 65535),
+				(int)((long)pixel1._b * pixel2._b / 65535)
 				);
 		}
 		public static PixelRgba128i Multiply(PixelRgba64 pixel1, ushort pixel2)

@@ -349,12 +349,12 @@ namespace Telranix.SolneVo.Imaging.Xmp
 			}
 			else
 			{
-				// Any other length takes only the first two parts, and the second is divided by
-				// 100, not 60. Example: 48/1, 8567/100 gives 48 + 85.67/100 = 48.8567. Callers
-				// must pass at least two elements, or indexing throws.
+				// Any other length takes only the first two parts, degrees and decimal minutes.
+				// Example: 48/1, 5140/100 gives 48 + 51.40/60 = 48.8567. Callers must pass at
+				// least two elements, or indexing throws.
 				double degree = val[0].ToDouble();
 				double minutes = val[1].ToDouble();
-				return degree + minutes / 100;
+				return degree + minutes / 60.0;
 			}
 		}
 

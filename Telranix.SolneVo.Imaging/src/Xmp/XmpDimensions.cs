@@ -35,6 +35,6 @@ namespace Telranix.SolneVo.Imaging.Xmp
         /// <summary>
         /// Gets or Sets unit
         /// </summary>
-        public XmpOpenChoiceOfText? type { get; set; }
+        public XmpOpenChoiceOfText? unit { get; set; }
     }
 }

@@ -4,6 +4,7 @@ using System.Text;
 using Telranix.SolneVo.Imaging;
 using Telranix.SolneVo.Imaging.BitmapSources;
 using Telranix.SolneVo.Imaging.Crop;
+using Telranix.SolneVo.Imaging.Primitives;
 using Telranix.SolneVo.Imaging.Xmp;
 using Xunit;
 
@@ -74,6 +75,27 @@ namespace Program.Tests.Imaging
         }
 
         [Fact]
+        public void MatrixArraysFollowTheirNamedOrder()
+        {
+            var m = new dng_matrix(2, 3);
+            m[0][0] = 1; m[0][1] = 2; m[0][2] = 3;
+            m[1][0] = 4; m[1][1] = 5; m[1][2] = 6;
+
+            Assert.Equal(new[] { 1.0, 2, 3, 4, 5, 6 }, m.ToRowMajorArray());
+            Assert.Equal(new[] { 1.0, 4, 2, 5, 3, 6 }, m.ToColumnMajorArray());
+            Assert.Equal(new[] { 1f, 4, 2, 5, 3, 6 }, m.ToColumnMajorArray32());
+        }
+
+        [Fact]
+        public void GpsDegreesAndDecimalMinutesGiveDecimalDegrees()
+        {
+            // 48 degrees 51.40 minutes south is 48 + 51.40/60.
+            var gps = new GPS { GPSLatitude = new[] { new Rational(48, 1), new Rational(5140, 100) }, GPSLatitudeRef = "S" };
+
+            Assert.Equal(-48.856667, gps.GetLatitude()!.Value, 5);
+        }
+
+        [Fact]
         public void CropRatiosAreNamedFromTheStringTableOrTheirAspect()
         {
             // The edit module's ratio list shows these names; an auto-named ratio follows Swap.
@@ -121,6 +143,16 @@ namespace Program.Tests.Imaging
 
             Assert.Equal(0.25, gamma.Evaluate(0.25), 9);
             Assert.Equal(0.25, gamma.EvaluateInverse(0.25), 9);
+        }
+
+        [Fact]
+        public void BrightPixelsMultiplyAsFractionsOfWhite()
+        {
+            // 50000 * 50000 is past int.MaxValue; the product is scaled back into 0..65535.
+            PixelRgba128i product = new PixelRgba64(50000, 65535, 0) * new PixelRgba64(50000, 30000, 9);
+
+            Assert.Equal((38147, 30000, 0), (product.R, product.G, product.B));
+            Assert.Equal(38147, PixelRgba64.Multiply(new PixelRgba64(50000), new PixelRgba64(50000)).R);
         }
 
         [Fact]

@@ -154,13 +154,13 @@ namespace System.Windows.Media.Imaging
 					transform = RotateFlipType.Rotate90FlipX;
 					break;
 				case PhotoOrientation.PHOTO_ORIENTATION_ROTATE90:
-					transform = RotateFlipType.Rotate90FlipNone;
+					transform = RotateFlipType.Rotate270FlipNone;
 					break;
 				case PhotoOrientation.PHOTO_ORIENTATION_TRANSVERSE:
 					transform = RotateFlipType.Rotate270FlipX;
 					break;
 				case PhotoOrientation.PHOTO_ORIENTATION_ROTATE270:
-					transform = RotateFlipType.Rotate270FlipNone;
+					transform = RotateFlipType.Rotate90FlipNone;
 					break;
 				}
 			}
