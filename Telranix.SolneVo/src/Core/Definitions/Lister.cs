@@ -1109,8 +1109,9 @@ namespace Telranix.SolneVo.Core.Definitions
 				_filesListBox.SelectionChanged += OnSelectionChanged;
 			}
 
-			// _editPathTextBox is only attached here if it was set before; this method never looks
-			// it up in the template.
+			// The path editor is the template's PART_EditPathTextBox; without it the path cannot be
+			// edited.
+			_editPathTextBox = GetTemplateChild("PART_EditPathTextBox") as TextBox;
 			if (_editPathTextBox != null)
 			{
 				_editPathTextBox.LostFocus += OnEditPathTextBoxLostFocus;
