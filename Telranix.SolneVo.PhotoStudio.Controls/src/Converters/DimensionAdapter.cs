@@ -9,9 +9,9 @@ public class DimensionAdapter : IValueConverter
     // Used to convert units into cm if need
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-        // Only a culture named exactly "en" passes values through unchanged. Every other name,
-        // "en-US" included, is treated as centimetres, so 2 becomes 5.08.
-        if (culture.Name != "en")
+        // Any English culture ("en", "en-US", ...) passes values through unchanged. Every other
+        // language is treated as centimetres, so 2 becomes 5.08.
+        if (culture.TwoLetterISOLanguageName != "en")
         {
             if (value is string val)
             {
@@ -36,7 +36,7 @@ public class DimensionAdapter : IValueConverter
     // Convert cm into inches if need
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
     {
-        if (culture.Name != "en")
+        if (culture.TwoLetterISOLanguageName != "en")
         {
             if (value is string val)
             {
