@@ -41,11 +41,15 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 				descaled.TryGetBuffer(out var ps, out var stride);
 				var data = DetectObjectsUsingPreparedImage(descaled.PixelWidth, descaled.PixelHeight, ps, stride, descaled.Format.IsBgr(), false, threshold);
 				data.CoarseImageSize = coarseSize;
-				foreach (var detectedObject in data)
+				for (int i = 0; i < data.Count; i++)
 				{
+					var detectedObject = data[i];
 					var r = detectedObject.Bounds;
 					r.Intersect(new Rect(0, 0, data.CoarseImageSize.Width, data.CoarseImageSize.Height));
+					data[i] = new DetectedObject(r, detectedObject.Type, detectedObject.Score, detectedObject.MaskF, detectedObject.Color);
 				}
+				// A box lying wholly in the padding clips to Rect.Empty and is no detection.
+				data.RemoveAll(o => o.Bounds.IsEmpty);
 				return data;
 			}
 			finally
@@ -137,9 +141,9 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.ViewModels
 				var p = (byte*)(buffer + y * stride);
 				for (int x = 0; x < width; x++, p += 3)
 				{
-					input[0, y, x] = p[offset_A] + base_C;
+					input[0, y, x] = p[offset_A] + base_A;
 					input[1, y, x] = p[1] + base_B;
-					input[2, y, x] = p[offset_B] + base_A;
+					input[2, y, x] = p[offset_B] + base_C;
 				}
 			}
 
