@@ -93,8 +93,7 @@ namespace Telranix.SolneVo.Imaging
         /// </summary>        
         public void Clear()
         {
-            // Only the size is reset; stored entries remain and reappear if the size is set again
-            // by SetIdentity.
+            // Only the size is reset; stored entries remain in storage.
             mRows = 0;
             mCols = 0;
         }
@@ -105,13 +104,15 @@ namespace Telranix.SolneVo.Imaging
         /// <param name="count">matrix size</param>
         public void SetIdentity(int count)
         {
-            // Only the diagonal is written; off-diagonal entries keep their previous values. count
-            // must be at most 4.
+            // Every entry of the count x count block is written. count must be at most 4.
             mRows = count;
             mCols = count;
 
             for (int j = 0; j < count; j++)
-                mData[j][j] = 1.0;
+            {
+                for (int k = 0; k < count; k++)
+                    mData[j][k] = (j == k) ? 1.0 : 0.0;
+            }
         }
 
         /// <summary>
@@ -127,7 +128,7 @@ namespace Telranix.SolneVo.Imaging
             if (method == AdaptationMethod.Bradford)
             {
                 // Both white points are mapped into the cone space of the chosen transform, and
-                // the result is Bradford · D · InvBradford with D holding the per-channel ratios
+                // the result is InvBradford · D · Bradford with D holding the per-channel ratios
                 // destination / source. A zero source cone component yields an infinite or NaN
                 // entry rather than an exception.
                 dng_vector sourceCone = dng_vector.Multiply(dng_matrices.Bradford, refWhite);
@@ -135,7 +136,7 @@ namespace Telranix.SolneVo.Imaging
 
                 dng_matrix_3by3 temp = new dng_matrix_3by3(destCone.X / sourceCone.X, 0.0, 0.0, 0.0, destCone.Y / sourceCone.Y, 0.0, 0.0, 0.0, destCone.Z / sourceCone.Z);
 
-                return Multiply(Multiply(dng_matrices.Bradford, temp), dng_matrices.InvBradford);
+                return Multiply(Multiply(dng_matrices.InvBradford, temp), dng_matrices.Bradford);
             }
             else if (method == AdaptationMethod.VonKries)
             {
@@ -144,7 +145,7 @@ namespace Telranix.SolneVo.Imaging
 
                 dng_matrix_3by3 temp = new dng_matrix_3by3(destCone.X / sourceCone.X, 0.0, 0.0, 0.0, destCone.Y / sourceCone.Y, 0.0, 0.0, 0.0, destCone.Z / sourceCone.Z);
 
-                return Multiply(Multiply(dng_matrices.VonKries, temp), dng_matrices.InvVonKries);
+                return Multiply(Multiply(dng_matrices.InvVonKries, temp), dng_matrices.VonKries);
             }
             else
             {

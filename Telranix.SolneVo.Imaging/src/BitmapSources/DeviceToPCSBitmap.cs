@@ -382,8 +382,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         public ProfileType ProfileType => this._profileType;
 
         /// <summary>
-        /// Any connection space other than XYZ is reported as Lab.
+        /// Any connection space other than XYZ is reported as Lab. A colour space (no profile)
+        /// converts to the XYZ PCS through its matrix.
         /// </summary>
-        public ConnectionSpace ConnectionSpace => this.m_profile.ProfileConnectionColorSpace == ColorSpaceSignature.XYZData ? ConnectionSpace.XYZ : ConnectionSpace.Lab;
+        public ConnectionSpace ConnectionSpace => this.m_profile == null || this.m_profile.ProfileConnectionColorSpace == ColorSpaceSignature.XYZData ? ConnectionSpace.XYZ : ConnectionSpace.Lab;
     }
 }

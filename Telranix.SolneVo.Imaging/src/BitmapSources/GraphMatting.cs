@@ -16,7 +16,7 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         protected readonly List<IPairValue<T>> _edges;
         /// <summary>
         /// Edge weights are keyed by pair equality, so a duplicate edge overwrites the weight but
-        /// stays twice in _edges.
+        /// stays twice in _edges; the weight is kept until the last copy is deleted.
         /// </summary>
         protected readonly Dictionary<IPairValue<T>, K> _weights;
 
@@ -240,10 +240,11 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
         public override bool DeleteEdge(T vertex1, T vertex2)
         {
             PairValue<T> pair = new PairValue<T>(vertex1, vertex2);
-            // Removes one copy of the edge but the whole weight entry, and reports true even if
-            // there was no such edge.
+            // Removes one copy of the edge, and its weight entry once no copy is left; reports
+            // true even if there was no such edge.
             _edges.Remove(pair);
-            _weights.Remove(pair);
+            if (!_edges.Contains(pair))
+                _weights.Remove(pair);
             return true;
         }
 

@@ -434,9 +434,9 @@ namespace Telranix.SolneVo.Imaging.BitmapSources
     {
       get
       {
-        // Any connection space other than XYZ is reported as Lab. This requires the ICC
-        // constructor; after the DNG constructor, profile is null.
-        if (profile.ProfileConnectionColorSpace == ColorSpaceSignature.XYZData)
+        // Any connection space other than XYZ is reported as Lab. After the DNG constructor,
+        // profile is null and the colour space converts from the XYZ PCS through its matrix.
+        if (profile == null || profile.ProfileConnectionColorSpace == ColorSpaceSignature.XYZData)
           return ConnectionSpace.XYZ;
 
         return ConnectionSpace.Lab;

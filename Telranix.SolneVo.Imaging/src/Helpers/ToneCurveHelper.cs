@@ -204,7 +204,9 @@ namespace Telranix.SolneVo.Imaging.Helpers
             // find the interection between line P0P1 and P2P3
             IntersectLines(P0, P1, P2, P3, out u, out v);
 
-            Point curveEnd = new Point(v, 1);
+            // A slope below 1 (negative shadow) meets y = 1 only beyond x = 1, so the curve then
+            // ends where the line leaves the unit square, at P1 = (1, slope).
+            Point curveEnd = (exposureFactor < 1) ? P1 : new Point(v, 1);
 
             for (int i = 0; i < 255; i++)
             {

@@ -58,9 +58,9 @@ namespace Telranix.SolneVo.Imaging.Xmp
         private XmpInteger focalLengthIn35mmFilm;
         private short? sceneCaptureType;
         private short? gainControl;
-        private Rational? contrast;
-        private Rational? saturation;
-        private Rational? sharpness;
+        private ushort? contrast;
+        private ushort? saturation;
+        private ushort? sharpness;
         private object deviceSettingDescription;
         private short? subjectDistanceRange;
         private XmpText imageUniqueID;
@@ -658,7 +658,7 @@ namespace Telranix.SolneVo.Imaging.Xmp
         }
 
         [Exif(PropertyId = "{ushort=41992}")]
-        public Rational? Contrast
+        public ushort? Contrast
         {
             get
             {
@@ -671,7 +671,7 @@ namespace Telranix.SolneVo.Imaging.Xmp
         }
 
         [Exif(PropertyId = "{ushort=41993}")]
-        public Rational? Saturation
+        public ushort? Saturation
         {
             get
             {
@@ -684,7 +684,7 @@ namespace Telranix.SolneVo.Imaging.Xmp
         }
 
         [Exif(PropertyId = "{ushort=41994}")]
-        public Rational? Sharpness
+        public ushort? Sharpness
         {
             get
             {

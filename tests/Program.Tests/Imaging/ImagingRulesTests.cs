@@ -174,6 +174,33 @@ namespace Program.Tests.Imaging
             graph.DeleteVertices(new[] { 4 });
             Assert.Equal(0, graph.EdgeCount());
             Assert.Equal(0, graph.OutDegrees(3));
+
+            // An edge added twice keeps its weight until its last copy is deleted.
+            graph.AddEdge(1, 3, 0.5f);
+            graph.AddEdge(1, 3, 0.5f);
+            graph.DeleteEdge(1, 3);
+            Assert.True(graph.AreAdjacent(1, 3));
+            Assert.Equal(0.5f, graph.GetWeight(1, 3));
+            graph.DeleteEdge(1, 3);
+            Assert.Throws<ArgumentException>(() => graph.GetWeight(1, 3));
+        }
+
+        [Fact]
+        public void ChromaticAdaptationTakesTheSourceWhiteToTheDestinationWhite()
+        {
+            var d65 = new dng_vector_3(0.95047, 1, 1.08883);
+            var d50 = new dng_vector_3(0.96422, 1, 0.82521);
+            foreach (var method in new[] { System.Windows.Media.AdaptationMethod.Bradford, System.Windows.Media.AdaptationMethod.VonKries })
+            {
+                dng_vector white = dng_matrix.CreateChromaticAdaptation(d65, d50, method) * d65;
+                for (int i = 0; i < 3; i++)
+                    Assert.Equal(d50[i], white[i], 6);
+            }
+
+            // SetIdentity clears what the matrix held before.
+            var m = new dng_matrix_3by3(1, 2, 3, 4, 5, 6, 7, 8, 9);
+            m.SetIdentity(3);
+            Assert.True(m.IsIdentity());
         }
     }
 }
