@@ -830,7 +830,7 @@ namespace System
 
 			MultiplyVector(ref vx, ref vy, ref vz);
 
-			return new Vector(vx / vz, vy / vz);
+			return new Vector(vx, vy);
 		}
 
 		public void Transform(Vector[] vectors)
@@ -845,7 +845,7 @@ namespace System
 
 					MultiplyVector(ref vx, ref vy, ref vz);
 
-					vectors[i] = new Vector(vx / vz, vy / vz);
+					vectors[i] = new Vector(vx, vy);
 				}
 			}
 		}

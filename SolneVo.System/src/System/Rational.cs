@@ -574,6 +574,12 @@ namespace System
 			{
 				return b;
 			}
+			// A zero denominator marks a special value: it absorbs an ordinary operand, and two
+			// different special values, such as opposite infinities, give Indeterminate.
+			if (a.Denominator == 0 || b.Denominator == 0)
+			{
+				return b.Denominator != 0 || Equals(a, b) ? a : a.Denominator != 0 ? b : Indeterminate;
+			}
 			int commonDenominator = CommonDenominator(a, b);
 			// 1/4 + 1/6: the common denominator 12 gives 3 + 2 = 5/12. Each numerator is multiplied
 			// by the common denominator over its own denominator, divided first.
@@ -607,6 +613,10 @@ namespace System
 			{
 				// Negating b here flips its sign through the constructor.
 				return -b;
+			}
+			if (a.Denominator == 0 || b.Denominator == 0)
+			{
+				return Add(a, -b);
 			}
 			int commonDenominator = CommonDenominator(a, b);
 			return new Rational(a.Numerator * (commonDenominator / a.Denominator) - b.Numerator * (commonDenominator / b.Denominator), commonDenominator);
@@ -689,14 +699,14 @@ namespace System
 			// Multiplying by the sign of the denominator makes it positive after division, so 3/-6
 			// becomes -1/2, assuming the helper returns a non-negative divisor.
 			int divisor = Math.Sign(_denominator) * MathHelper.GreatestCommonDivisor(_numerator, _denominator);
-			// A zero divisor arises from a zero denominator, which turns every special value,
-			// including the infinities, into 0/1.
-			if (divisor == 0)
+			// A zero numerator gives 0/1. Otherwise a zero divisor arises only from a zero
+			// denominator, and the special value, such as an infinity, is kept as it is.
+			if (_numerator == 0)
 			{
 				_numerator = 0;
 				_denominator = 1;
 			}
-			else
+			else if (divisor != 0)
 			{
 				_numerator /= divisor;
 				_denominator /= divisor;

@@ -51,6 +51,19 @@ namespace Program.Tests.Maths
         }
 
         [Fact]
+        public void ZeroDenominatorValuesStaySpecial()
+        {
+            // Sums and Simplify keep infinities; opposite infinities are indeterminate.
+            Assert.True(Rational.Equals(Rational.PositiveInfinity, Rational.PositiveInfinity + new Rational(1, 2)));
+            Assert.True(Rational.Equals(Rational.NegativeInfinity, new Rational(1, 2) - Rational.PositiveInfinity));
+            Assert.True(Rational.Equals(Rational.Indeterminate, Rational.PositiveInfinity + Rational.NegativeInfinity));
+            Rational simplified = Rational.Simplify(Rational.PositiveInfinity);
+            Assert.Equal((1, 0), (simplified.Numerator, simplified.Denominator));
+            simplified = Rational.Simplify(new Rational(6, -4));
+            Assert.Equal((-3, 2), (simplified.Numerator, simplified.Denominator));
+        }
+
+        [Fact]
         public void ParseRejectsExtraTokens()
         {
             Assert.ThrowsAny<Exception>(() => Rational.Parse("1/2/3"));

@@ -152,12 +152,17 @@ namespace SolneVo.Mathematics.Geolocation
                 if (!withDirection)
                 {
                     string strWithComma = "";
+                    bool gap = false;
                     foreach (char c in input)
                     {
                         if (!char.IsWhiteSpace(c))
                         {
-                            // Whitespace is removed in this branch, and lowercase n and s also
-                            // count as hemisphere letters.
+                            // Whitespace is removed in this branch, except that a gap between two
+                            // digits stays as one space, the separator of "12 30.75"; lowercase n
+                            // and s also count as hemisphere letters.
+                            if (gap && char.IsDigit(c) && strWithComma.Length > 0 && char.IsDigit(strWithComma[^1]))
+                                strWithComma += " ";
+                            gap = false;
                             strWithComma += c.ToString();
                             if (c == 'S' || c == 'N' || c == 's' || c == 'n')
                             {
@@ -165,6 +170,8 @@ namespace SolneVo.Mathematics.Geolocation
                                 withDirection = true;
                             }
                         }
+                        else
+                            gap = true;
                     }
                     input = strWithComma;
                 }
