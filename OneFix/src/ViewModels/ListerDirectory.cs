@@ -91,7 +91,7 @@ namespace OneFix.ViewModels
         }
 
         /// <summary>
-        /// Overrides the base value, which is already true, so the result stays the same.
+        /// Always a directory, whatever its attributes hold.
         /// </summary>
         public override bool IsDirectory
         {

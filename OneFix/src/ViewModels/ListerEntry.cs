@@ -88,19 +88,19 @@ namespace OneFix.ViewModels
         //
         public string DisplayName => _displayName;
 
-        public virtual bool IsDirectory => true;
+        public virtual bool IsDirectory => (_attributes & FileAttributes.Directory) != 0;
 
         public FileAttributes Attributes => _attributes;
 
         //
         // Is this a hidden?
         //
-        public bool IsHidden => true;
+        public bool IsHidden => (_attributes & FileAttributes.Hidden) != 0;
 
         //
         // Is this a system entry?
         //
-        public bool IsSystem => true;
+        public bool IsSystem => (_attributes & FileAttributes.System) != 0;
 
         //
         // Get the description (lazy).

@@ -164,9 +164,8 @@ namespace Telranix.SolneVo.Controls
         private void ApplyTemplateInternal(bool useTransitions)
         {
             VisualStateManager.GoToState(this, (IsZoomedInViewActive) ? "ZoomInView" : "ZoomOutView", useTransitions);
-            // The zoom-out button state is always set to hidden, whatever IsZoomOutButtonEnabled
-            // holds.
-            VisualStateManager.GoToState(this, "ZoomOutButtonHidden", false);
+            // The zoom-out button is shown or hidden according to IsZoomOutButtonEnabled.
+            VisualStateManager.GoToState(this, (IsZoomOutButtonEnabled) ? "ZoomOutButtonVisible" : "ZoomOutButtonHidden", false);
         }
 
         public static readonly DependencyProperty ZoomedOutViewProperty;

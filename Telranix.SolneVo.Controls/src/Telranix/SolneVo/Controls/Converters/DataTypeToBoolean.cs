@@ -54,7 +54,7 @@ namespace Telranix.SolneVo.Controls.Converters
                 expectedType = parameter.GetType();
             }
 
-            // A null value yields false even when Negation is set, because there is no type to
+            // A null value yields false even when Negation is Inverse, because there is no type to
             // compare.
             if (null == value)
             {
@@ -66,7 +66,7 @@ namespace Telranix.SolneVo.Controls.Converters
             // example, typeof(object) matches only plain object instances.
             bool ret = (expectedType == valueType);
 
-            // Any Negation other than None inverts the result.
+            // Negation.Inverse inverts the result.
             return (this.Negation == DataTypeNegation.Normal) ? ret : !ret;
         }
     }
