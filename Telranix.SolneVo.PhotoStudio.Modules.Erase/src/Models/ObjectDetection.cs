@@ -130,12 +130,12 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.Models
 				// Channel offsets swap for BGR buffers so that channel 0 is always red.
 				int redShift = isBgr ? 2 : 0;
 				int blueShift = isBgr ? 0 : 2;
-				float redBias = -103.53f;
+				float redBias = -123.675f;
 				float greenBias = -116.28f;
-				float blueBias = -123.675f;
-				float redDiv = 0.017429193f;
+				float blueBias = -103.53f;
+				float redDiv = 0.017124753f;
 				float greenDiv = 0.017507004f;
-				float blueDiv = 0.017124753f;
+				float blueDiv = 0.017429193f;
 				for (int yy = 0; yy < height; yy++)
 				{
 					byte* p = (byte*)(void*)(buffer + yy * stride);

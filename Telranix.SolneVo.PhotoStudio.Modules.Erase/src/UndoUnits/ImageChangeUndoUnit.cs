@@ -62,7 +62,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.UndoUnits
 			// This is the first instance of this undo since the app was started
 			if (_newSession)
 			{
-				// Clear out previous session
+				// Clear out a previous session of this process id
 				FileHelper.TryDeleteUnique(Directory.GetFiles(GetTempFilePath()));
 				_newSession = false;
 			}
@@ -151,7 +151,7 @@ namespace Telranix.SolneVo.PhotoStudio.Modules.Erase.UndoUnits
 		/// <returns>the path to the undo folder</returns>
 		private string GetTempFilePath()
 		{
-			var tempPath = Path.Combine(Path.GetTempPath(), "Eraser", "Undo");
+			var tempPath = Path.Combine(Path.GetTempPath(), "Eraser", "Undo", Environment.ProcessId.ToString());
 			Directory.CreateDirectory(tempPath);
 
 			return tempPath;

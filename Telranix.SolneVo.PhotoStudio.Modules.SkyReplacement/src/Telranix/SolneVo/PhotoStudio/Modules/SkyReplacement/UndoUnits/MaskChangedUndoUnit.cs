@@ -18,8 +18,8 @@ public class MaskChangedUndoUnit : UndoUnit
 	protected SkyReplacementViewModel _vm;
 
     /// <summary>
-    /// Shared by all instances, so the undo folder is emptied only when the first unit in the
-    /// process is created.
+    /// Shared by all instances, so this process's undo folder is emptied only when the first unit
+    /// in the process is created.
     /// </summary>
     private static bool s_mask_recreate = true;
 	private string _maskPath;
@@ -31,7 +31,7 @@ public class MaskChangedUndoUnit : UndoUnit
 
     private string CreateUndoFolder()
     {
-        var foldername = Path.Combine(Path.GetTempPath(), "SkyReplacement", "Undo");
+        var foldername = Path.Combine(Path.GetTempPath(), "SkyReplacement", "Undo", Environment.ProcessId.ToString());
         Directory.CreateDirectory(foldername);
         return foldername;
     }
